@@ -1,0 +1,11 @@
+using ValteMex.Settings.DAL;
+
+namespace ValteMex.Settings
+{
+    /// <summary>
+    /// Uses the JSON metadata reader and the JSON cache file.
+    /// </summary>
+    public class SettingsCacheCreator : SettingsCacheCreator<JsonLocalSettingsDAL, JsonSettingMetadataDAL>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.HighAvailability.Contract
+{
+    abstract public class IoCModuleBase
+    {
+        abstract public void Bind(IoCContainerBase ioc);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.HighAvailability.Contract
+{
+    abstract public class PluginBase
+    {
+        abstract public bool Start();
+    }
+}

@@ -1,0 +1,80 @@
+using System;
+using System.IdentityModel.Selectors;
+using System.Security.Cryptography.X509Certificates;
+using System.ServiceModel;
+using System.ServiceModel.Security;
+using ValteMex.Logging;
+using ValteMex.Netflow.Common;
+
+namespace ValteMex.Netflow.Contracts
+{
+    public class NTABusinessLayerProxy : ClientBase<INTABusinessLayerService>, INTABusinessLayerService, ICollectorServicesDAL
+    {
+        private static readonly Log _log = new Log();
+
+        public NTABusinessLayerProxy() : this("localhost", 17777)
+        {
+        }
+
+        public NTABusinessLayerProxy(string server, int port) : base(new NetTcpBinding("NTA.WindowsClientOverTcp"),
+                                                                     new EndpointAddress(
+                                                                         string.Format(
+                                                                             "net.tcp://{0}:{1}/orion/nta/BusinessLayerService",
+                                                                             server, port)))
+        {
+            // authentication configuration
+            ChannelFactory.Credentials.UserName.UserName = server;
+            ChannelFactory.Credentials.UserName.Password = MessageUtilities.GetPassword(server);
+
+            var chainPolicy = new X509ChainPolicy();
+            chainPolicy.VerificationFlags = X509VerificationFlags.IgnoreNotTimeValid |
+                                            X509VerificationFlags.AllowUnknownCertificateAuthority;
+
+            ChannelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode =
+                X509CertificateValidationMode.Custom;
+            ChannelFactory.Credentials.ServiceCertificate.Authentication.CustomCertificateValidator =
+                X509CertificateValidator.CreateChainTrustValidator(true, chainPolicy);
+
+            ChannelFactory.Open();
+        }
+
+        #region INTABusinessLayer Members
+
+        public ILicenseInfo GetLicenseInfo()
+        {
+            return Channel.GetLicenseInfo();
+        }
+
+        public void UpdatedCollectorService(string serverName, string port)
+        {
+            PerformRemoteAction(() => Channel.UpdatedCollectorService(serverName, port));
+        }
+
+        public void DeleteCollectorService(string serverName)
+        {
+            PerformRemoteAction(() => Channel.DeleteCollectorService(serverName));
+        }
+
+        private void PerformRemoteAction(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (CommunicationException exception)
+            {
+                _log.ErrorFormat(
+                    "Exception thrown during bussinessLayer call (more information can be in NetFlowService log - swdebug.log): {0}",
+                    exception);
+                throw;
+            }
+        }
+
+        public void ResetUnknownTrafficNotifications(string accountId)
+        {
+            Channel.ResetUnknownTrafficNotifications(accountId);
+        }
+
+        #endregion INTABusinessLayer Members
+    }
+}

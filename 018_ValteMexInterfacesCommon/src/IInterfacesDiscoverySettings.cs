@@ -1,0 +1,9 @@
+using System;
+
+namespace ValteMex.Interfaces.Common
+{
+	public interface IInterfacesDiscoverySettings
+	{
+		TimeSpan EtherStatsMappingCacheDuration { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.Interfaces.Common.Models.Discovery
+{
+    public interface IDiscoveredPollerIdentifier
+    {
+        string Identifier { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace ValteMex.Orion.ActiveDiagnostics.View
+{
+	public partial class ConfigurationOptionsView : UserControl
+	{
+		public ConfigurationOptionsView()
+		{
+			// Only loads the XAML layout; no logic lives here.
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.Data.Query.Expressions
+{
+    public interface IFieldExpression : IExpression
+    {
+        string FieldName { get; } 
+    }
+}

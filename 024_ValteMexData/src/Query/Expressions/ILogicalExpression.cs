@@ -1,0 +1,7 @@
+namespace ValteMex.Data.Query.Expressions
+{
+    public interface ILogicalExpression : IBinaryExpression, IExpression
+    {
+        LogicalConnector Connector { get; }
+    }
+}

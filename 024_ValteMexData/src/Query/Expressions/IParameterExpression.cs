@@ -1,0 +1,7 @@
+namespace ValteMex.Data.Query.Expressions
+{
+    public interface IParameterExpression : IExpression
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.Common.Installer
+{
+    public interface IPatchFinder
+    {
+        /// <summary>
+        /// Looks up an installed patch by its id.
+        /// </summary>
+        bool IsPatchInstalled(string patchId);
+    }
+}

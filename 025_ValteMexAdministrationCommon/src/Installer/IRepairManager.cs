@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.Common.Installer
+{
+    public interface IRepairManager
+    {
+        /// <summary>
+        /// Repairs the current installation.
+        /// </summary>
+        void Repair();
+    }
+}

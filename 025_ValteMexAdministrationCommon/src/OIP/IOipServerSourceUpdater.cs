@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.Common.OIP
+{
+    public interface IOipServerSourceUpdater
+    {
+        /// <summary>
+        /// Updates OIP sources on installed servers.
+        /// </summary>
+        void UpdateSource();
+    }
+}

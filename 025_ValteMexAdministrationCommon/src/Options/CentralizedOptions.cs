@@ -1,0 +1,18 @@
+using ValteMex.ReleaseManagement.Model;
+using Settings = ValteMex.Orion.Core.Common.Settings.ValteMexAdministrationSettings;
+
+namespace ValteMex.Administration.Common.Options
+{
+    public class CentralizedOptions : OptionsProviderBase
+    {
+        public CentralizedOptions()
+        {
+            // Sets ProductStage only when the central settings flag RC; otherwise this provider
+            // stays empty.
+            if (Settings.Instance.RcStage)
+            {
+                this.Values["ProductStage"] = ProductStage.RC.ToString();
+            }
+        }
+    }
+}

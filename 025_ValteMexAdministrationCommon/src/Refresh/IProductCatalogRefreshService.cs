@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.Common.Refresh
+{
+    /// <summary>
+    /// Reloads the product catalog on request.
+    /// </summary>
+    public interface IProductCatalogRefreshService
+    {
+        void Refresh();
+    }
+}

@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using ValteMex.InformationService.Linq.ExpressionDefinition;
+namespace ValteMex.InformationService.Linq.SWQL;
+
+/// <summary>
+/// Base visitor for the query tree. Each clause is visited and the result is assigned back onto the
+/// same node, so nodes change in place. Expressions go through the standard ExpressionVisitor.
+/// </summary>
+public class SwqlTreeVisitor : ExpressionVisitor
+{
+	/// <summary>
+	/// The node is changed in place and returned. A subclass that needs an unchanged original must
+	/// build a new SelectClause itself.
+	/// </summary>
+	public virtual Clause VisitSelect(SelectClause selectNode)
+	{
+		if (selectNode.Columns != null)
+		{
+			selectNode.Columns = selectNode.Columns.Accept(this);
+		}
+		if (selectNode.From != null)
+		{
+			selectNode.From = selectNode.From.Accept(this);
+		}
+		if (selectNode.GroupBy != null)
+		{
+			selectNode.GroupBy = selectNode.GroupBy.Accept(this);
+		}
+		if (selectNode.Join != null)
+		{
+			selectNode.Join = ((Clause)selectNode.Join).Accept<JoinClause>(this);
+		}
+		if (selectNode.OrderBy != null)
+		{
+			selectNode.OrderBy = selectNode.OrderBy.Accept(this);
+		}
+		if (selectNode.Where != null)
+		{
+			selectNode.Where = ((Clause)selectNode.Where).Accept<WhereClause>(this);
+		}
+		if (selectNode.WithRows != null)
+		{
+			selectNode.WithRows = ((Clause)selectNode.WithRows).Accept<WithRowsClause>(this);
+		}
+		return selectNode;
+	}
+
+	public virtual ReadOnlyCollection<ColumnsClause> VisitColumns(ReadOnlyCollection<ColumnsClause> columnsNode)
+	{
+		foreach (ColumnsClause clause in columnsNode)
+		{
+			clause.Accept(this);
+		}
+		return columnsNode;
+	}
+
+	public virtual Clause VisitColumn(ColumnsClause columnNode)
+	{
+		if (columnNode.Expression != null)
+		{
+			columnNode.Expression = columnNode.Expression.Accept(this);
+		}
+		return columnNode;
+	}
+
+	public virtual Clause VisitSourceEntity(SourceClause sourceNode)
+	{
+		return sourceNode;
+	}
+
+	public virtual Clause VisitWhere(WhereClause whereNode)
+	{
+		if (whereNode.Condition != null)
+		{
+			whereNode.Condition = whereNode.Condition.Accept(this);
+		}
+		return whereNode;
+	}
+
+	public virtual Clause VisitJoin(JoinClause joinNode)
+	{
+		// Both Join and Condition must be set, because neither is null-checked here.
+		joinNode.Join = joinNode.Join.Accept(this);
+		joinNode.Condition = joinNode.Condition.Accept(this);
+		return joinNode;
+	}
+
+	public virtual Clause VisitWithRows(WithRowsClause withRowsNode)
+	{
+		return withRowsNode;
+	}
+
+	public virtual ReadOnlyCollection<GroupByClause> VisitGroupBy(ReadOnlyCollection<GroupByClause> groupByNode)
+	{
+		if (groupByNode != null && groupByNode.Count > 0)
+		{
+			foreach (GroupByClause clause in groupByNode)
+			{
+				clause.GroupBy = clause.GroupBy.Accept(this);
+			}
+		}
+		return groupByNode;
+	}
+
+	public virtual ReadOnlyCollection<OrderByClause> VisitOrderBys(ReadOnlyCollection<OrderByClause> orderByNode)
+	{
+		if (orderByNode != null && orderByNode.Count > 0)
+		{
+			foreach (OrderByClause clause in orderByNode)
+			{
+				clause.Accept(this);
+			}
+		}
+		return orderByNode;
+	}
+
+	public virtual Clause VisitOrderBy(OrderByClause orderBy)
+	{
+		if (orderBy.Expr != null)
+		{
+			orderBy.Expr = orderBy.Expr.Accept(this);
+		}
+		return orderBy;
+	}
+
+	/// <summary>
+	/// Members are returned in declaration order. For MemberInit only MemberAssignment bindings
+	/// count, and any other expression type throws.
+	/// </summary>
+	private static List<Expression> GetMembers(Expression expression)
+	{
+		if (expression is NewExpression newExpression)
+		{
+			return newExpression.Arguments.ToList();
+		}
+		if (expression is MemberInitExpression memberInitExpression)
+		{
+			return memberInitExpression.Bindings.OfType<MemberAssignment>().Select((MemberAssignment i) => i.Expression).ToList();
+		}
+		throw new Exception("Invalid expression type");
+	}
+
+	protected override Expression VisitBinary(BinaryExpression node)
+	{
+		// A bare member operand of && or || becomes an explicit comparison with true. When both
+		// sides are member accesses, only the left one is rewritten here.
+		if ((node.NodeType == ExpressionType.AndAlso || node.NodeType == ExpressionType.OrElse) && node.Left.NodeType == ExpressionType.MemberAccess)
+		{
+			return CreateBinaryExpressionForSingleProperty(node, leftSide: true);
+		}
+		if ((node.NodeType == ExpressionType.AndAlso || node.NodeType == ExpressionType.OrElse) && node.Right.NodeType == ExpressionType.MemberAccess)
+		{
+			return CreateBinaryExpressionForSingleProperty(node, leftSide: false);
+		}
+		// Equality between two constructed objects is expanded by member position, not by name.
+		// For example, new {A=x,B=y} == new {A=p,B=q} becomes x==p && y==q, and != becomes x!=p ||
+		// y!=q.
+		if ((node.NodeType == ExpressionType.Equal || node.NodeType == ExpressionType.NotEqual) && (node.Left.NodeType == ExpressionType.New || node.Left.NodeType == ExpressionType.MemberInit) && (node.Right.NodeType == ExpressionType.New || node.Right.NodeType == ExpressionType.MemberInit))
+		{
+			List<Expression> members = GetMembers(node.Left);
+			List<Expression> members2 = GetMembers(node.Right);
+			// Both sides need at least one member and the same member count.
+			if (!members.Any() || !members2.Any())
+			{
+				throw new Exception("Empty structures are not supported");
+			}
+			if (members.Count != members2.Count)
+			{
+				throw new Exception("Left and right expressions have different number of member");
+			}
+			BinaryExpression binaryExpression = null;
+			for (int i = 0; i < members.Count; i++)
+			{
+				BinaryExpression binaryExpression2 = ((node.NodeType != ExpressionType.Equal) ? Expression.NotEqual(members[i], members2[i]) : Expression.Equal(members[i], members2[i]));
+				if (binaryExpression == null)
+				{
+					binaryExpression = binaryExpression2;
+					continue;
+				}
+				binaryExpression = ((node.NodeType != ExpressionType.Equal) ? Expression.OrElse(binaryExpression, binaryExpression2) : Expression.AndAlso(binaryExpression, binaryExpression2));
+			}
+			// The expanded tree is visited again so nested parts get the same rewrites.
+			return base.VisitBinary(binaryExpression);
+		}
+		return base.VisitBinary(node);
+	}
+
+	/// <summary>
+	/// For a nullable access such as a.Flag.Value the comparison is made on a.Flag. The constant
+	/// true is converted to that property's type, for example bool?, so both sides of Equal have
+	/// the same type. The remaining operand must be a property access, otherwise the cast below
+	/// yields null and throws.
+	/// </summary>
+	private Expression CreateBinaryExpressionForSingleProperty(BinaryExpression node, bool leftSide)
+	{
+		Expression expression = (leftSide ? node.Left : node.Right);
+		Expression expression2 = expression;
+		// .Value is removed only when its target is itself a member access, so p.Value on a
+		// parameter is left as it is.
+		if (expression is MemberExpression { Expression: var expression3 } memberExpression && expression3.NodeType == ExpressionType.MemberAccess && memberExpression.Member.Name == "Value")
+		{
+			expression2 = memberExpression.Expression;
+		}
+		Type propertyType = (((expression2 as MemberExpression).Member as PropertyInfo)).PropertyType;
+		BinaryExpression left = Expression.Equal(expression2, Expression.Convert(Expression.Constant(true), propertyType));
+		if (leftSide)
+		{
+			return base.VisitBinary(Expression.MakeBinary(node.NodeType, left, node.Right));
+		}
+		return base.VisitBinary(Expression.MakeBinary(node.NodeType, node.Left, left));
+	}
+
+	public virtual Expression VisitColumnExpr(ColumnExpression column)
+	{
+		return column;
+	}
+
+	/// <summary>
+	/// The tree is changed in place before the check. Callers holding the old QueryExpression will
+	/// also see the new projection.
+	/// </summary>
+	public virtual Expression VisitQuery(QueryExpression query)
+	{
+		Expression body = query.Tree.Projection.Accept(this);
+		if (body != query.Tree.Projection)
+		{
+			query.Tree.Projection = body;
+			return new QueryExpression(query.Tree);
+		}
+		return query;
+	}
+}

@@ -1,0 +1,365 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using ValteMex.Logging;
+
+namespace ValteMex.Data.SQL
+{
+    /// <summary>
+    /// Each Execute method disposes the command it is given, so a command cannot be run twice
+    /// through these helpers.
+    /// </summary>
+    public static class SqlHelper
+    {
+        #region Private Fields
+
+        private static readonly Log log = new Log();
+
+        private static TimeSpan longRunningQueryTime = TimeSpan.FromSeconds(30);
+
+        #endregion
+
+        #region Public Properties
+
+        /// <summary>
+        /// Time taken to execute a query which makes that query a Long Running Query
+        /// </summary>
+        public static TimeSpan LongRunningQueryTime
+        {
+            get { return longRunningQueryTime; }
+            set { longRunningQueryTime = value; }
+        }
+
+        #endregion
+
+        #region Command Helpers
+
+        /// <summary>
+        /// CommandTimeout 0 means no time limit; it is not the 15 seconds in
+        /// DatabaseFunctions.CommandTimeout.
+        /// </summary>
+        public static SqlCommand GetStoredProcCommand(string storedProcedureName)
+        {
+            return new SqlCommand
+                   {
+                       CommandType = CommandType.StoredProcedure,
+                       CommandText = storedProcedureName,
+                       CommandTimeout = 0
+                   };
+        }
+
+        public static SqlCommand GetTextCommand(string sqlText)
+        {
+            return new SqlCommand
+                   {
+                       CommandType = CommandType.Text,
+                       CommandText = sqlText,
+                       CommandTimeout = 0
+                   };
+        }
+
+        #endregion
+
+        #region ExecuteScalar
+        public static object ExecuteScalar(string storedProcedureName)
+        {
+            return ExecuteScalar(GetStoredProcCommand(storedProcedureName));
+        }
+
+        public static object ExecuteScalar(SqlCommand command)
+        {
+            return ExecuteScalar(command, null, null);
+        }
+
+        public static object ExecuteScalar(SqlCommand command, SqlConnection connection)
+        {
+            return ExecuteScalar(command, connection, null);
+        }
+
+        /// <summary>
+        /// A connection opened here is disposed in finally; a connection from the caller is left
+        /// open for the caller.
+        /// </summary>
+        public static object ExecuteScalar(SqlCommand command, SqlConnection connection, SqlTransaction transaction)
+        {
+            Stopwatch stopwatch = Stopwatch.StartNew();
+            if (command == null)
+                throw new ArgumentNullException("command");
+
+            bool connectionOpenedInternally = false;
+            if (connection == null)
+            {
+                connection = DatabaseFunctions.OpenNewDatabaseConnection();
+                connectionOpenedInternally = true;
+            }
+            try
+            {
+                using (command)
+                {
+                    command.Connection = connection;
+
+                    if (transaction != null) command.Transaction = transaction;
+
+                    SqlLogging.LogSql(command);
+
+                    DateTime timeStarted = DateTime.Now;
+
+                    var result = command.ExecuteScalar();
+
+                    SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
+
+                    // The row count passed on is always 1, whatever the result.
+                    LogToStatistics(command.CommandText, stopwatch.Elapsed, 1);
+
+                    return result;
+                }
+            }
+            finally
+            {
+                if (connectionOpenedInternally)
+                    connection.Dispose();
+            }
+        }
+
+        #endregion
+
+        #region ExecuteReader
+        /// <summary>
+        /// The command is disposed on return while the reader is still open; the reader still works
+        /// because it does not need the command object.
+        /// </summary>
+        public static IDataReader ExecuteReader(string storedProcedureName)
+        {
+            using (SqlCommand command = GetStoredProcCommand(storedProcedureName))
+            {
+                return ExecuteReader(command, null);
+            }
+        }
+
+        public static IDataReader ExecuteReader(SqlCommand command)
+        {
+            return ExecuteReader(command, null);
+        }
+
+        /// <summary>
+        /// A connection opened here is closed only when the caller disposes the returned reader,
+        /// through CloseConnection.
+        /// </summary>
+        public static IDataReader ExecuteReader(SqlCommand command, SqlConnection connection)
+        {
+            Stopwatch stopwatch = Stopwatch.StartNew();
+            if (command == null)
+                throw new ArgumentNullException("command");
+
+            bool connectionOpenedInternally = (connection == null);
+            command.Connection = connection ?? DatabaseFunctions.OpenNewDatabaseConnection();
+
+            SqlLogging.LogSql(command);
+
+            DateTime timeStarted = DateTime.Now;
+
+            IDataReader result = command.ExecuteReader(connectionOpenedInternally ? CommandBehavior.CloseConnection : CommandBehavior.Default);
+
+            SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
+
+            // Time and row count are recorded when the reader is returned, before any rows are
+            // read; rows are reported as 0.
+            LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), 0);
+
+            return result;
+        }
+
+        #endregion
+
+        #region ExecuteDataset
+        public static DataSet ExecuteDataSet(string storedProcedureName)
+        {
+            return ExecuteDataSet(GetStoredProcCommand(storedProcedureName));
+        }
+
+        public static DataSet ExecuteDataSet(SqlCommand command)
+        {
+            DataSet dataSet = new DataSet();
+            return ExecuteDataSet(command, dataSet);
+        }
+
+        /// <summary>
+        /// The connection is opened only if the command has none; using(null) is allowed, so a
+        /// caller's connection stays open.
+        /// </summary>
+        public static DataSet ExecuteDataSet(SqlCommand command, DataSet dataSet)
+        {
+            Stopwatch stopwatch = Stopwatch.StartNew();
+            if (command == null)
+                throw new ArgumentNullException("command");
+
+            SqlConnection connection = null;
+            if (command.Connection == null)
+            {
+                connection = DatabaseFunctions.OpenNewDatabaseConnection();
+                command.Connection = connection;
+            }
+
+            using (connection)
+            {
+                using (command)
+                {
+                    SqlLogging.LogSql(command);
+
+                    using (SqlDataAdapter adapter = new SqlDataAdapter(command))
+                    {
+                        DateTime timeStarted = DateTime.Now;
+
+                        adapter.Fill(dataSet);
+
+                        SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
+                        LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), 0);
+
+                        return dataSet;
+                    }
+                }
+            }
+        }
+
+        public static DataTable ExecuteDataTable(SqlCommand command, DataTable dataTable)
+        {
+            Stopwatch stopwatch = Stopwatch.StartNew();
+            if (command == null)
+                throw new ArgumentNullException("command");
+
+            SqlConnection connection = null;
+            if (command.Connection == null)
+            {
+                connection = DatabaseFunctions.OpenNewDatabaseConnection();
+                command.Connection = connection;
+            }
+
+            using (connection)
+            {
+                using (command)
+                {
+                    SqlLogging.LogSql(command);
+
+                    using (SqlDataAdapter adapter = new SqlDataAdapter(command))
+                    {
+                        DateTime timeStarted = DateTime.Now;
+
+                        adapter.Fill(dataTable);
+
+                        SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
+                        LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), dataTable.Rows.Count);
+
+                        return dataTable;
+                    }
+                }
+            }
+        }
+        #endregion
+
+        #region ExecuteNonQuery
+
+        public static int ExecuteNonQuery(string storedProcedureName)
+        {
+            return ExecuteNonQuery(GetStoredProcCommand(storedProcedureName));
+        }
+
+        public static int ExecuteNonQuery(SqlCommand command)
+        {
+            return ExecuteNonQuery(command, null, null);
+        }
+
+        /// <summary>
+        /// Rows reported are the ExecuteNonQuery result, which is -1 for statements that affect no
+        /// row count, such as many stored procedures.
+        /// </summary>
+        public static int ExecuteNonQuery(SqlCommand command, SqlConnection connection, SqlTransaction transaction)
+        {
+            Stopwatch stopwatch = Stopwatch.StartNew();
+            if (command == null)
+                throw new ArgumentNullException("command");
+
+            bool connectionOpenedInternally = false;
+            if (connection == null)
+            {
+                connection = DatabaseFunctions.OpenNewDatabaseConnection();
+                connectionOpenedInternally = true;
+            }
+
+            try
+            {
+                using (command)
+                {
+                    command.Connection = connection;
+
+                    if (transaction != null)
+                        command.Transaction = transaction;
+
+                    SqlLogging.LogSql(command);
+
+                    DateTime timeStarted = DateTime.Now;
+
+                    int result = command.ExecuteNonQuery();
+
+                    SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
+                    LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), result);
+
+                    return result;
+                }
+            }
+            finally
+            {
+                if (connectionOpenedInternally)
+                    connection.Dispose();
+            }
+        }
+        #endregion
+
+        #region BulkInserts
+
+        /// <summary>
+        /// Uses its own new connection, with no transaction and no time limit. A null table throws
+        /// before any logging.
+        /// </summary>
+        public static void ExecuteBulkCopy(string destinationTable, DataTable table)
+        {
+            Stopwatch stopwatch = Stopwatch.StartNew();
+            using (SqlConnection connection = DatabaseFunctions.OpenNewDatabaseConnection())
+            {
+                using (SqlBulkCopy bc = new SqlBulkCopy(connection))
+                {
+                    var message = string.Format("SQL: Bulk loading {0} with {1} rows.", destinationTable, table.Rows.Count);
+                    log.Debug(message);
+
+                    bc.DestinationTableName = destinationTable;
+                    bc.BulkCopyTimeout = 0;
+
+                    DateTime timeStarted = DateTime.Now;
+
+                    bc.WriteToServer(table);
+
+                    SqlLogging.LogLongRunningQuery(timeStarted, message);
+                    LogToStatistics("BulkCopy: " + destinationTable, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), 0);
+                    return;
+                }
+            }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Optional hook called after each run with query text, elapsed time and rows; exceptions
+        /// thrown by the hook reach the caller after the query has already run.
+        /// </summary>
+        public static Action<string, TimeSpan, int?> OnQueryExecuted { get; set; }
+
+        private static void LogToStatistics(string query, TimeSpan elapsedTime, int? rows)
+        {
+            if (OnQueryExecuted != null)
+            {
+                OnQueryExecuted(query, elapsedTime, rows);
+            }
+        }
+    }
+}

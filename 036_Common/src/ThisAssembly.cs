@@ -1,0 +1,21 @@
+using global::System;
+
+[global::System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
+[global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
+internal static class ThisAssembly {
+  internal const string AssemblyTitle = "ValteMex.Orion.NetObjects.Models";
+  internal const string AssemblyName = "ValteMex.Orion.NetObjects.Models";
+  internal const string AssemblyFileVersion = "2023.2.1.2035";
+  internal const string AssemblyInformationalVersion = "2023.2.1.2035+99d44514ee";
+  internal const string AssemblyVersion = "2023.2.0.0";
+  internal const string GitCommitId = "99d44514eecf8384fe192f71f8997a4b8ebb8499";
+  internal const string AssemblyConfiguration = "Release";
+  internal const string RootNamespace = "ValteMex.Orion.NetObjects.Models";
+  internal const bool IsPrerelease = false;
+
+  internal const bool IsPublicRelease = false;
+  /// <summary>
+  /// Stored as UTC ticks so the commit date carries no local time zone offset.
+  /// </summary>
+  internal static readonly DateTime GitCommitDate = new DateTime(638197397360000000L, DateTimeKind.Utc);
+}

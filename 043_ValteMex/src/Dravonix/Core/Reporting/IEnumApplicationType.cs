@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace ValteMex.Dravonix.Core.Reporting
+{
+    public interface IEnumApplicationType
+    {
+        /// <summary>
+        /// Maps each enum value to its display name.
+        /// </summary>
+        Dictionary<string, string> GetValueDisplayName();
+    }
+}

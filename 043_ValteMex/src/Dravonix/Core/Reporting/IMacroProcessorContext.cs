@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace ValteMex.Dravonix.Core.Reporting
+{
+    public interface IMacroProcessorContext
+    {
+        /// <summary>
+        /// List of macros.
+        /// </summary>
+        IList<IMacroContext> Macros { get; }
+    }
+}

@@ -1,0 +1,14 @@
+using ValteMex.Dravonix.Core.Common.Models;
+using System;
+
+namespace ValteMex.Dravonix.Core.Reporting
+{
+    public interface IReportJobStorageProvider
+    {
+        ReportJobConfiguration GetJob(Guid reportGuid);
+        /// <summary>
+        /// Returns the job's id; Guid.Empty lets the store generate one.
+        /// </summary>
+        Guid SetJob(ReportJobConfiguration schedules, Guid guid);
+    }
+}

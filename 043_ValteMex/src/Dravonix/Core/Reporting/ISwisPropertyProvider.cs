@@ -1,0 +1,17 @@
+using ValteMex.Dravonix.Core.Reporting.DAL;
+using System.Collections.Generic;
+
+namespace ValteMex.Dravonix.Core.Reporting
+{
+    public interface ISwisPropertyProvider
+    {
+        SwisEntity GetEntity(string entityName);
+
+        /// <summary>
+        /// Returns false when the entity is unknown.
+        /// </summary>
+        bool TryGetEntity(string entityName, out SwisEntity entity);
+
+        IEnumerable<SwisEntity> GetAncestors(string entityName);
+    }
+}

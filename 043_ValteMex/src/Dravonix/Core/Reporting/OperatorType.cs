@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace ValteMex.Dravonix.Core.Reporting
+{
+    /// <summary>
+    /// Serialized by WCF; renaming members changes the wire values.
+    /// </summary>
+    [DataContract]
+    public enum OperatorType
+    {
+        [EnumMember]
+        Unary,
+        [EnumMember]
+        Binary,
+        [EnumMember]
+        Nary
+    }
+}

@@ -1,0 +1,38 @@
+using ValteMex.Internationalization;
+using ValteMex.Dravonix.Core.Strings;
+
+namespace ValteMex.Dravonix.Core.Reporting
+{
+	/// <summary>
+	/// Names are localized through the ReportingOperatorType resource, so each member needs a
+	/// matching resource entry.
+	/// </summary>
+	[LocalizedByResource(typeof(Resources), "ReportingOperatorType")]
+	internal enum OperatorTypeName
+	{
+		And,
+		Or,
+		None,
+		NotAll,
+		Not,
+		Is,
+		IsNot,
+		Greater,
+		GreaterOrEqual,
+		Less,
+		LessOrEqual,
+		Contains,
+		NotContains,
+		StartWith,
+		NotStartWith,
+		EndWith,
+		NotEndWith,
+		IsEmpty,
+		IsNotEmpty,
+		DayOfWeekIs,
+		TimeOfDayIsAfter,
+		TimeOfDayIsBefore,
+		In,
+		NotIn
+	}
+}

@@ -1,0 +1,9 @@
+namespace ValteMex.JobEngine
+{
+	public interface IJobExecutionHost
+	{
+		T GetHostService<T>();
+
+		void RequestTermination();
+	}
+}

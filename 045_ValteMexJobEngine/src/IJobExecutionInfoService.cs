@@ -1,0 +1,13 @@
+namespace ValteMex.JobEngine
+{
+	public interface IJobExecutionInfoService
+	{
+		JobExecutionMode ExecutionMode { get; }
+	}
+
+	public enum JobExecutionMode
+	{
+		Poller,
+		Agent
+	}
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.JobEngine
+{
+	public interface IJobProgressService
+	{
+		void UpdateProgress(string progress);
+	}
+}

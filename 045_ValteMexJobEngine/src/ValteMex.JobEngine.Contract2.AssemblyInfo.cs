@@ -1,0 +1,28 @@
+using System;
+using System.Reflection;
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
+[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverageAttribute()]
+internal static class ThisAssembly {
+    internal const string AssemblyConfiguration = "Release";
+
+    internal const string AssemblyFileVersion = "2023.2.1.2035";
+
+    internal const string AssemblyInformationalVersion = "2023.2.1.2035+99d44514ee";
+
+    internal const string AssemblyName = "ValteMex.JobEngine.Contract2";
+
+    internal const string AssemblyTitle = "ValteMex.JobEngine.Contract2";
+
+    internal const string AssemblyVersion = "2023.2.0.0";
+
+    internal const string GitCommitId = "99d44514eecf8384fe192f71f8997a4b8ebb8499";
+
+    internal static readonly System.DateTime GitCommitDate = new DateTime(638197397360000000L, DateTimeKind.Utc);
+
+    internal const bool IsPrerelease = false;
+
+    internal const bool IsPublicRelease = false;
+
+    internal const string RootNamespace = "ValteMex.JobEngine";
+}

@@ -1,0 +1,9 @@
+namespace ValteMex.Orion.LogMgmt.Contract.Licensing
+{
+    public interface ILogSourceMonitoringEvaluator
+    {
+        string Key { get; }
+
+        bool IsNodeMonitored(int nodeId);
+    }
+}

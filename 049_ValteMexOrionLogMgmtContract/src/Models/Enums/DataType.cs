@@ -1,0 +1,9 @@
+namespace ValteMex.Orion.LogMgmt.Contract.Models.Enums
+{
+	public enum DataType
+	{
+		Text,
+		Numeric,
+		DateTime
+	}
+}

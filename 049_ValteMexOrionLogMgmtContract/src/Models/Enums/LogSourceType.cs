@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+
+namespace ValteMex.Orion.LogMgmt.Contract.Models.Enums
+{
+    [DataContract(Namespace = "http://schemas.valtemex.com/2018/05/OLM/BusinessLayerPlugin")]
+    public enum LogSourceType
+    {
+        [EnumMember]
+        Other,
+        [EnumMember]
+        Syslog,
+        [EnumMember]
+        Traps,
+        [EnumMember]
+        WindowsEvents,
+        [EnumMember]
+        VMwareEvents,
+        [EnumMember]
+        FlatFiles
+    }
+}

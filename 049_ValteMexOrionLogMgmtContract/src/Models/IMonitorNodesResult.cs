@@ -1,0 +1,7 @@
+namespace ValteMex.Orion.LogMgmt.Contract.Models
+{
+    public interface IMonitorNodesResult
+    {
+        bool Success { get; }
+    }
+}

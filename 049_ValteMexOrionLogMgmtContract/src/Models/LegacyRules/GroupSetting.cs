@@ -1,0 +1,8 @@
+namespace ValteMex.Orion.LogMgmt.Contract.Models.LegacyRules
+{
+    public enum GroupSetting
+    {
+        Any,
+        None
+    }
+}

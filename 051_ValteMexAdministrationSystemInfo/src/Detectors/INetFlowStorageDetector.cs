@@ -1,0 +1,7 @@
+namespace ValteMex.Administration.SystemInfoCollector.Detectors
+{
+	public interface INetFlowStorageDetector
+	{
+		bool IsFlowStorageInstalledRemotely();
+	}
+}

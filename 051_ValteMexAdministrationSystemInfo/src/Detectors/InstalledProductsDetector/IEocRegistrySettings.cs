@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProductsDetector
+{
+	public interface IEocRegistrySettings
+	{
+		/// <summary>
+		/// Reads the EOC version from the registry.
+		/// </summary>
+		string GetVersion();
+	}
+}

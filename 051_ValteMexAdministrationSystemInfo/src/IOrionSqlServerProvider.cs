@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.SystemInfoCollector
+{
+	public interface IOrionSqlServerProvider
+	{
+		/// <summary>
+		/// Address of the SQL server the main database uses.
+		/// </summary>
+		string GetOrionSqlServerAddress();
+	}
+}

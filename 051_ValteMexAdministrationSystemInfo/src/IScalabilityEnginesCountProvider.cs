@@ -1,0 +1,15 @@
+using ValteMex.Administration.Common.WCF;
+using ValteMex.Administration.DataProviders.Contract;
+
+namespace ValteMex.Administration.SystemInfoCollector
+{
+	/// <summary>
+	/// Supplies poller and scalability engine counts.
+	/// </summary>
+	public interface IScalabilityEnginesCountProvider
+	{
+		ScalabilityEnginesCount GetNumberOfPollers();
+
+		int GetNumberOfScalabilityEngines();
+	}
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using ValteMex.Administration.ProductCatalog.Model;
+
+namespace ValteMex.Administration.UpdatePathResolver.Conditions.Exceptions
+{
+    /// <summary>
+    /// Raised when target product versions are invalid as algorithm input; products are listed but
+    /// not reported.
+    /// </summary>
+    [Serializable]
+    public class TargetVersionsErrorException : AlgorithmInputValidationException
+    {
+        public TargetVersionsErrorException(string message, IEnumerable<ProductModel> productsWithErrors)
+            : base(message, productsWithErrors, false)
+        {
+        }
+
+        protected TargetVersionsErrorException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+        }
+    }
+}

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ValteMex.InformationService.Linq;
+
+namespace ValteMex.InformationService.Linq.Plugins.Core.System
+{
+    /// <summary>
+    /// No property here is marked as key. The entity name string recurs in both Create overloads
+    /// and must match.
+    /// </summary>
+    [EntityAttribute("System.SystemIdentifier")]
+    public class SystemIdentifier : Entity, ISwisEntity
+    {
+		private string _Identifier;
+		/// <summary>
+		/// IsLocal has three states: true, false, and null for unset.
+		/// </summary>
+		private bool? _IsLocal;
+
+        public SystemIdentifier()
+        {
+            // Both declared properties have an entry, keyed by short name.
+            propertyMapping = new Dictionary<String, String>()
+                              {
+                                  {"Identifier", "System.SystemIdentifier.Identifier"},
+                                  {"IsLocal", "System.SystemIdentifier.IsLocal"},
+                              };
+        }
+        #region Properties
+        [PropertyAttribute("Identifier")]
+        public String Identifier {
+            get { return _Identifier; }
+            // SetValue runs first, so if it throws, the field keeps its old value.
+            set { SetValue("Identifier", value); _Identifier = value; }
+        }
+
+        [PropertyAttribute("IsLocal")]
+        public Boolean? IsLocal {
+            get { return _IsLocal; }
+            set { SetValue("IsLocal", value); _IsLocal = value; }
+        }
+        #endregion
+
+        #region Static CRUD operations
+        public static SystemIdentifier Create(SwisContext db, SystemIdentifier entityToCreate)
+        {
+            return db.Create<SystemIdentifier>("System.SystemIdentifier", entityToCreate);
+        }
+        #endregion
+
+        #region Non-Static CRUD operations
+        public SystemIdentifier Create(SwisContext db)
+        {
+            return db.Create<SystemIdentifier>("System.SystemIdentifier", this);
+        }
+        #endregion
+
+        #region Static CRUD operations
+        public static SystemIdentifier Read(SwisContext db, string Uri)
+        {
+            return db.Read<SystemIdentifier>(Uri);
+        }
+        #endregion
+
+        #region Non-Static CRUD operations
+        /// <summary>
+        /// This uses this instance's Uri member. The result is returned and is not copied onto this
+        /// instance.
+        /// </summary>
+        public SystemIdentifier Read(SwisContext db)
+        {
+            return db.Read<SystemIdentifier>(Uri);
+        }
+        #endregion
+
+        #region Static CRUD operations
+        public static void Update(SwisContext db, SystemIdentifier entityToUpdate, string[] propertySet = null)
+        {
+            db.Update(entityToUpdate, propertySet);
+        }
+        #endregion
+
+        #region Non-Static CRUD operations
+        public void Update(SwisContext db, string[] propertySet = null)
+        {
+            db.Update(this, propertySet);
+        }
+        #endregion
+
+        #region Static CRUD operations
+        public static void Delete(SwisContext db, SystemIdentifier entityToDelete)
+        {
+            db.Delete(entityToDelete);
+        }
+
+        /// <summary>
+        /// The array is handed to db.BulkDelete without a null or empty check here.
+        /// </summary>
+        public static void BulkDelete(SwisContext db, SystemIdentifier[] entitiesToDelete)
+        {
+            db.BulkDelete(entitiesToDelete);
+        }
+        #endregion
+
+        #region Non-Static CRUD operations
+        public void Delete(SwisContext db)
+        {
+            db.Delete(this);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+namespace ValteMex.Topology.Common.Models.Enums
+{
+    /// <summary>
+    /// Port role in VLANs; stored as a byte in NodePortInterfaceMap.
+    /// </summary>
+    public enum VlanPortType
+    {
+        Unknown = 0,
+        Access = 1,
+        Trunk = 2
+    }
+}

@@ -1,0 +1,23 @@
+[assembly: System.Reflection.AssemblyConfiguration("Release")]
+[assembly: System.Reflection.AssemblyFileVersion("2023.2.1.2035")]
+[assembly: System.Reflection.AssemblyInformationalVersion("2023.2.1.2035+99d44514ee")]
+[assembly: System.Reflection.AssemblyTitle("ValteMex.Topology.Common")]
+[assembly: System.Reflection.AssemblyVersion("2023.2.0.0")]
+[assembly: System.Resources.NeutralResourcesLanguage("en-US")]
+
+[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
+[global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverageAttribute]
+static class ThisAssembly
+{
+    internal const string AssemblyConfiguration = "Release";
+    internal const string AssemblyFileVersion = "2023.2.1.2035";
+    internal const string AssemblyInformationalVersion = "2023.2.1.2035+99d44514ee";
+    internal const string AssemblyName = "ValteMex.Topology.Common";
+    internal const string AssemblyTitle = "ValteMex.Topology.Common";
+    internal const string AssemblyVersion = "2023.2.0.0";
+    internal const string GitCommitId = "99d44514eecf8384fe192f71f8997a4b8ebb8499";
+    internal const bool IsPrerelease = false;
+    internal const bool IsPublicRelease = false;
+    internal const string RootNamespace = "ValteMex.Topology.Common";
+    internal static readonly global::System.DateTime GitCommitDate = new global::System.DateTime(638197397360000000, global::System.DateTimeKind.Utc);
+}

@@ -1,0 +1,6 @@
+using System;
+
+internal static class GlobalConstants
+{
+    public static readonly DateTime DropDeadDate = DateTime.MaxValue;
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.Installer.Hubs
+{
+    public interface ICancellationSurveyReporter
+    {
+        /// <summary>
+        /// Tells the client to show the cancellation survey.
+        /// </summary>
+        void PublishShowCancellationSurvey();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.Installer
+{
+    public interface IInstallerUpdateHandler
+    {
+        /// <summary>
+        /// Updates the installer.
+        /// </summary>
+        void Update();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.Installer.Services
+{
+		public interface IInstallerCredentialsEncryptingService
+		{
+				/// <summary>
+				/// Takes no arguments, so the implementation gets the credentials itself.
+				/// </summary>
+				void EncryptCredentials();
+		}
+}

@@ -1,0 +1,30 @@
+namespace ValteMex.Administration.Installer.Utils
+{
+    using System;
+
+    using ValteMex.Administration.Contract.ObjectModel;
+    using ValteMex.Orion.Core.Common;
+
+    public class RegistryInstallationTypeConverter : IRegistryInstallationTypeConverter
+    {
+        /// <summary>
+        /// Maps the server role to the registry install type. The default server is recorded as an
+        /// upgrade.
+        /// </summary>
+        public OrionInstallConfiguration GetRegistryInstallType(OrionServerType serverType)
+        {
+            switch (serverType)
+            {
+                case OrionServerType.Default:
+                    return OrionInstallConfiguration.Upgrade;
+                case OrionServerType.Additional:
+                    return OrionInstallConfiguration.Additional;
+                case OrionServerType.Expansion:
+                    return OrionInstallConfiguration.DistributedNode;
+                default:
+                    // A new server type must get a mapping here, otherwise it throws.
+                    throw new ArgumentOutOfRangeException(nameof(serverType), serverType, null);
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ValteMex.Administration.Installer.Workflows
+{
+    public class FreshInstallAdvancedWorkflowPlugin : FreshInstallBaseWorkflowPlugin
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.CentralizedUpgrade
+{
+    /// <summary>
+    /// Cancels checks running on the named machine.
+    /// </summary>
+    public interface IPreflightChecksTerminator
+    {
+        void Cancel(string remoteMachine);
+    }
+}

@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using ValteMex.Administration.AdminService;
+using ValteMex.Administration.Contract.Logger;
+using ValteMex.Administration.Contract.Utils;
+using ValteMex.Administration.Contract.Utils.Extensions;
+using ValteMex.Administration.InstallExecutor.Executors;
+using ValteMex.Administration.InstallExecutor.InstallMessages;
+
+namespace ValteMex.Administration.Download
+{
+    /// <summary>
+    /// Runs download executors one at a time and forwards each executor's events to an observer
+    /// obtained from the supplied factory.
+    /// </summary>
+    public class DownloadExecutorsRunner : IDownloadExecutorsRunner
+    {
+        public DownloadExecutorsRunner(IServiceDownloadReporter downloadReporter, ILoggerFactory loggerFactory)
+        {
+            Require.NotNull(downloadReporter, "downloadReporter");
+            Require.NotNull(loggerFactory, "loggerFactory");
+
+            this.downloadReporter = downloadReporter;
+            this.logger = loggerFactory.Create(this);
+        }
+
+        public async Task ExecuteAsync(IEnumerable<IExecutor> executors, IDownloadObserverFactory downloadObserverFactory, CancellationToken cancellationToken)
+        {
+            logger.Debug("Download executors runner started");
+            
+            // Materialised once so the count passed to every observer matches the steps actually
+            // run.
+            IExecutor[] executorList = executors.ToArrayIfNeeded();
+            try
+            {
+                downloadReporter.ResetDownloadProgress();
+                
+                // With no executors an observer under a fresh Guid still receives OnCompleted, so
+                // listeners are told the download finished.
+                if (!executorList.Any())
+                {
+                    var observer = downloadObserverFactory.GetObserver(Guid.NewGuid(), executorList.Length);
+                    observer.OnCompleted();
+                }
+
+                foreach (var executor in executorList)
+                {
+                    // Checked between steps; a step already running is stopped only through the
+                    // token registration in the per-executor method.
+                    cancellationToken.ThrowIfCancellationRequested();
+                    await ExecuteAsync(executor, downloadObserverFactory, executorList.Length, cancellationToken);
+                }
+            }
+            finally
+            {
+                // Runs on normal exit and on exceptions alike, so any cancellation, including one
+                // thrown between steps, ends with a Canceled event under a fresh Guid.
+                if (cancellationToken.IsCancellationRequested)
+                {
+                    logger.Debug("Sending event informing about download cancellation.");
+
+                    var observer = downloadObserverFactory.GetObserver(Guid.NewGuid(), executorList.Length);
+                    observer.OnNext(new InstallExecutorMessage()
+                    {
+                        EventType = InstallExecutorEventType.Canceled,
+                    });
+                }
+
+                logger.Debug("Download executors runner finished");
+            }
+        }
+
+        /// <summary>
+        /// Each executor gets its own observer keyed by its Uid, with the total step count for
+        /// progress reporting.
+        /// </summary>
+        private async Task ExecuteAsync(IExecutor executor, IDownloadObserverFactory downloadObserverFactory, int executorsCount, CancellationToken cancellationToken)
+        {
+            Guid currentExecutorUid = executor.Uid;
+
+            var observer = downloadObserverFactory.GetObserver(currentExecutorUid, executorsCount);
+
+            // On cancellation the observer receives FileDownloadStopped and is disposed; disposing
+            // the registration detaches this once the executor ends.
+            using (var cancellationTokenAction = cancellationToken.Register(() =>
+            {
+                logger.InfoFormat("Cancelling executor observer for {0}", executor.Uid);
+                observer.OnNext(new InstallExecutorMessage
+                {
+                    StepName = executor.Name,
+                    EventType = InstallExecutorEventType.FileDownloadStopped,
+                    EventMessage = executor.Name,
+                    ExecutorUid = currentExecutorUid,
+                    ExecutorsTotal = executorsCount
+                });
+                observer.Dispose();
+            }))
+            {
+                // Same stop-and-dispose as on cancellation, used when the executor reports its
+                // listener was disconnected.
+                EventHandler listenerDisconnect = (s, e) =>
+                {
+                    logger.InfoFormat("Cancelling executor observer for {0} - listener was disconnected (probably removed while handling event)", executor.Uid);
+                    observer.OnNext(
+                        new InstallExecutorMessage
+                        {
+                            StepName = executor.Name,
+                            EventType = InstallExecutorEventType.FileDownloadStopped,
+                            EventMessage = executor.Name,
+                            ExecutorUid = currentExecutorUid,
+                            ExecutorsTotal = executorsCount
+                        });
+                    observer.Dispose();
+                };
+
+                logger.Debug($"Subscribing to {executor.GetType().Name} {executor.Uid} events.");
+
+                var eventSubscriber = new ExecutorEventsSubscriber(executor);
+                eventSubscriber.Subscribe(observer);
+                executor.SendListenerDisconnect += listenerDisconnect;
+
+                try
+                {
+                    await executor.ExecuteAsync();
+                }
+                finally
+                {
+                    logger.Debug($"{executor.GetType().Name} {executor.Uid} finished.");
+                    // Detached in finally so a failed or cancelled executor leaves no handler on
+                    // it.
+                    executor.SendListenerDisconnect -= listenerDisconnect;
+                    eventSubscriber.Unsubscribe();
+                }
+            }
+        }
+
+        private readonly IServiceDownloadReporter downloadReporter;
+
+        private readonly ILogger logger;
+    }
+}

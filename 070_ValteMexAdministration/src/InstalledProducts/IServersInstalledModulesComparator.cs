@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.InstalledProducts
+{
+    public interface IServersInstalledModulesComparator
+    {
+        /// <summary>
+        /// True when any server still has modules left to update.
+        /// </summary>
+        bool IsAnyServerHasNotUpdatedModules();
+    }
+}

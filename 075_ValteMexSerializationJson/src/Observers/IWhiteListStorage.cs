@@ -1,0 +1,7 @@
+namespace ValteMex.Serialization.Json.Observers
+{
+    internal interface IWhiteListStorage
+    {
+        void LogResolvedType(WhiteListLogInfo info);
+    }
+}

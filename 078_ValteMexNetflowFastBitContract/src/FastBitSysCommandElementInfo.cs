@@ -1,0 +1,38 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace ValteMex.Netflow.FastBit.Contract
+{
+    [DataContract]
+	public class FastBitSysCommandElementInfo
+	{
+		public FastBitSysCommandElementInfo(string name, Type type, string description)
+		{
+			this.Name = name;
+			this.ElementType = type;
+			this.Description = description;
+		}
+
+        [DataMember]
+        public string Name { get; private set; }
+
+        /// <summary>
+        /// Only the full type name crosses the wire; the getter resolves it again with
+        /// Type.GetType, which yields null for types outside mscorlib and the calling assembly.
+        /// </summary>
+        public Type ElementType { get{ return Type.GetType(ElementTypeName);}
+            private set { ElementTypeName = value.FullName; }
+        }
+        
+        [DataMember]
+        public string ElementTypeName { get; private set; }
+
+        [DataMember]
+        public string Description { get; private set; }
+
+        public override string ToString()
+        {
+            return Name;
+        }
+	}
+}

@@ -1,0 +1,8 @@
+namespace ValteMex.Orion.PubSub
+{
+    public enum Scope
+    {
+        Engine,
+        Server
+    }
+}

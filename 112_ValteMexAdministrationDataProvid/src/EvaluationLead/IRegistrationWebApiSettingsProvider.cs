@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.DataProviders.EvaluationLead
+{
+    /// <summary>
+    /// Endpoint for the registration web API.
+    /// </summary>
+    public interface IRegistrationWebApiSettingsProvider
+    {
+        string RegistrationWebApiEndpoint { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.DataProviders
+{
+    /// <summary>
+    /// Writes the default catalog from the given source file path.
+    /// </summary>
+    public interface IProductCatalogWriter
+    {
+        void WriteDefault(string sourcePcFilePath);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.Administration.Utils.Helpers
+{
+    public interface IEnvironmentSettingsProvider
+    {
+        bool IsFipsEnabled();
+    }
+}

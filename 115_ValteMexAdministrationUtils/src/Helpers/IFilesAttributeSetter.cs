@@ -1,0 +1,7 @@
+namespace ValteMex.Administration.Utils.Helpers
+{
+    public interface IFilesAttributeSetter
+    {
+        void RemoveReadOnlyAttribute(string destinationPath);
+    }
+}

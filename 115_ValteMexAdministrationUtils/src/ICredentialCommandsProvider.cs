@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ValteMex.Administration.Utils
+{
+    public interface ICredentialCommandsProvider
+    {
+        Dictionary<string, string> GetFromOptions();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Administration.Utils
+{
+    public interface IDirectoryCopier
+    {
+        /// <summary>
+        /// Copy previous logFiles to Log.old
+        /// </summary>
+        void CopyLogFiles();
+    }
+}

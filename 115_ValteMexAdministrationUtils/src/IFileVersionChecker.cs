@@ -1,0 +1,9 @@
+using System;
+
+namespace ValteMex.Administration.Utils
+{
+    public interface IFileVersionChecker
+    {
+        Version GetFileVersion(string filePath);
+    }
+}

@@ -1,0 +1,11 @@
+namespace ValteMex.Administration.Utils
+{
+    public interface ILocaleConfigurator
+    {
+        void SavePrimaryLocaleBackupRegistryValue(string backupRegistryValue);
+        void SavePrimaryLocaleRegistryValue(string value);
+        
+        string GetPrimaryLocaleBackupRegistryValue();
+        string GetPrimaryLocaleRegistryValue();
+    }
+}

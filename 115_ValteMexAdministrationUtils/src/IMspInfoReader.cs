@@ -1,0 +1,7 @@
+namespace ValteMex.Administration.Utils
+{
+    public interface IMspInfoReader
+    {
+        MspDatabaseInfo GetMspInfo(string mspFileName);
+    }
+}

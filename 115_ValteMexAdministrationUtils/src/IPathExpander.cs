@@ -1,0 +1,7 @@
+namespace ValteMex.Administration.Utils
+{
+    public interface IPathExpander
+    {
+        string ExpandPath(string location);
+    }
+}

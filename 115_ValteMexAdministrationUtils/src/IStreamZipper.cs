@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ValteMex.Administration.Utils
+{
+    public interface IStreamZipper
+    {
+        void Zip(string path, IReadOnlyCollection<ZipInfo> zipInfo);
+    }
+}

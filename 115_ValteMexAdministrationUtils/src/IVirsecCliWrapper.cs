@@ -1,0 +1,8 @@
+namespace ValteMex.Administration.Utils
+{
+    public interface IVirsecCliWrapper
+    {
+        void Start();
+        void Stop();
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.Administration.Utils.Logger
+{
+    public interface ILogLocation
+    {
+        void MoveToUninstallLogLocation();
+    }
+}

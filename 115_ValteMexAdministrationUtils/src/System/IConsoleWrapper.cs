@@ -1,0 +1,8 @@
+namespace ValteMex.Administration.Utils.System
+{
+    public interface IConsoleWrapper
+    {
+        string ReadLine();
+        void WriteLine(string data);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.Administration.Utils.System
+{
+    public interface IProcessModule
+    {
+        string FileName { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ValteMex.Administration.Utils.Update
+{
+    public interface IUpdaterCopyHandler
+    {
+        void CreateCopy();
+
+        string UpdaterCopyPath { get; }
+    }
+}

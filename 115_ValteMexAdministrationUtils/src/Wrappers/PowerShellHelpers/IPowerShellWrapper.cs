@@ -1,0 +1,11 @@
+using System.Collections;
+
+namespace ValteMex.Administration.Utils.Wrappers.PowerShellHelpers
+{
+    public interface IPowerShellWrapper
+    {
+        string GetDiskImagePath(char driveLetter);
+
+        T[] Invoke<T>(string command, IDictionary arguments, IEnumerable inputs = null);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.Administration.Utils.Xml
+{
+    public interface IXmlDocumentToolFactory
+    {
+        IXmlDocumentTool Create(string filePath);
+    }
+}

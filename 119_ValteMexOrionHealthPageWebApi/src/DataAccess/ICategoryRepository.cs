@@ -1,0 +1,17 @@
+using System.Collections;
+using System.Collections.Generic;
+using ValteMex.Orion.Common;
+using ValteMex.Orion.HealthPage.WebApi.Models;
+
+namespace ValteMex.Orion.HealthPage.WebApi.DataAccess
+{
+    public interface ICategoryRepository
+    {
+        IEnumerable<string> List();
+
+        /// <summary>
+        /// Looks up the category for a single test id.
+        /// </summary>
+        string GetTestCategory(string testId);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.Orion.Core.Common.Enums;
+
+public enum AutoDependencyCategory
+{
+	Network,
+	Application
+}

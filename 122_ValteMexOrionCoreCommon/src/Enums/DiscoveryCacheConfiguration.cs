@@ -1,0 +1,8 @@
+namespace ValteMex.Orion.Core.Common.Enums;
+
+public enum DiscoveryCacheConfiguration
+{
+    DoNotUseCache,
+    ForceInvalidation,
+    EnableCaching
+}

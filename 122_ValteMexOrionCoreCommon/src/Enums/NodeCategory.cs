@@ -1,0 +1,11 @@
+namespace ValteMex.Orion.Core.Common.Enums;
+
+public enum NodeCategory
+{
+    /// <summary>
+    /// Explicit values, most likely because the category is stored as a number. Keep them stable.
+    /// </summary>
+    Other = 0x0,
+    Network = 0x1,
+    Server = 0x2
+}

@@ -1,0 +1,8 @@
+namespace ValteMex.Orion.Core.Common.Enums;
+
+public enum NotificationTypeDisplayAs
+{
+	Caption,
+	CaptionWithCount,
+	LatestItemTitle
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Orion.Core.Common.Enums;
+
+public enum ScanNewNodesEnum
+{
+    Disabled,
+    Enabled,
+    AlwaysDisabled,
+    AlwaysEnabled,
+    NotAvailable
+}

@@ -1,0 +1,4 @@
+namespace ValteMex.Orion.Core.Common
+{
+    public delegate void HandleBusinessLayerException(System.Exception ex);
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ValteMex.Orion.Core.Common
+{
+    internal interface ILicensedProductSource
+    {
+        IEnumerable<ILicensedProduct> GetLicensedModules();
+    }
+}

@@ -1,0 +1,35 @@
+namespace ValteMex.Orion.Core.Common.Indications
+{
+    /// <summary>
+    /// The members are named with their namespace, with an underscore standing in for the dot.
+    /// </summary>
+    public enum IndicationType
+    {
+        /// <summary>
+        /// Instance lifecycle indications.
+        /// </summary>
+        System_InstanceCreated,
+        System_InstanceDeleted,
+        System_InstanceModified,
+
+        /// <summary>
+        /// Polling and discovery indications.
+        /// </summary>
+        Orion_PollNow,
+        Orion_Rediscovery,
+        Orion_ProcessDiscoveryResults,
+
+        /// <summary>
+        /// User session indications.
+        /// </summary>
+        Orion_UserLogin,
+        Orion_UserLogout,
+
+        /// <summary>
+        /// Alert lifecycle indications.
+        /// </summary>
+        Orion_AlertTriggered,
+        Orion_AlertUpdated,
+        Orion_AlertReset
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Runtime.Serialization;
+namespace ValteMex.Orion.Core.Common.Models
+{
+    /// <summary>
+    /// Contract name and namespace are part of the wire format, so renaming them breaks existing
+    /// callers.
+    /// </summary>
+    [Serializable]
+    [DataContract(Name = "AuditActionTypeInfo", Namespace = "http://schemas.valtemex.com/2008/Core")]
+    public class AuditActionTypeInfo
+    {
+        [DataMember]
+        public int ActionTypeId { get; set; }
+        [DataMember]
+        public string ActionType { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.ServiceModel;
+
+namespace ValteMex.Dravonix.Core.Common.Proxy.BusinessLayer
+{
+    public interface IEngineIdentityChannelExtensionFactory
+    {
+        /// <summary>
+        /// Returns the extension carrying engineId.
+        /// </summary>
+        IExtension<IContextChannel> Create(int engineId);
+    }
+}

@@ -1,0 +1,13 @@
+namespace ValteMex.Dravonix.Core.Common.Settings
+{
+    /// <summary>
+    /// Read-only view of the legacy service switches.
+    /// </summary>
+    public interface ILegacyServicesSettings
+    {
+        bool LegacySysLogServiceDisabled { get; }
+
+        bool LegacyTrapServiceDisabled { get; }
+
+    }
+}

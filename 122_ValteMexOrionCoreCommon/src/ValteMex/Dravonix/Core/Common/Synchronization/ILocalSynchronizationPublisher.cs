@@ -1,0 +1,14 @@
+using System;
+
+namespace ValteMex.Dravonix.Core.Common.Synchronization
+{
+    public interface ILocalSynchronizationPublisher<T> : IDisposable
+    {
+        string EventName { get; }
+        /// <summary>
+        /// Blocks for the signalled interval.
+        /// </summary>
+        void Notify();
+        void Initialize();
+    }
+}

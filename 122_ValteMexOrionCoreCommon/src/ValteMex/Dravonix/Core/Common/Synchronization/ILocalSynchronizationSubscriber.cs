@@ -1,0 +1,13 @@
+using System;
+
+namespace ValteMex.Dravonix.Core.Common.Synchronization
+{
+    public interface ILocalSynchronizationSubscriber<T>
+    {
+        string EventName { get; }
+        /// <summary>
+        /// Dispose the result to stop callbacks.
+        /// </summary>
+        IDisposable Subscribe(Action callback);
+    }
+}

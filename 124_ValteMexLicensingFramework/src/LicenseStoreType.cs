@@ -1,0 +1,9 @@
+namespace ValteMex.Licensing.Framework
+{
+    /// <summary>
+    /// This class has no members.
+    /// </summary>
+    public class LicenseStoreType
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Orion.TopologyDiagnostics.SwitchBuilder
+{
+    public interface ICase<in TInput> : ICase
+    {
+        /// <summary>
+        /// Must not change the input, since several cases may be evaluated against it in turn.
+        /// </summary>
+        bool Evaluate(TInput input);
+    }
+}

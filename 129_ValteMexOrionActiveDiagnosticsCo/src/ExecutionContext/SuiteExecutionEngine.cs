@@ -1,0 +1,69 @@
+using System;
+
+namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
+{
+	/// <summary>
+	/// Represents SuiteExecutionEngine entity
+	/// </summary>
+	public enum SuiteExecutionEngine
+	{
+		/// <summary>
+		/// The DIP is running as a fresh installation, no product is installed.
+		/// </summary>
+		Fresh,
+
+		/// <summary>
+		/// The DIP is running on the main poller / all-in-one box.
+		/// </summary>
+		Main,
+
+		/// <summary>
+		/// The DIP is running on any of free pollers.
+		/// </summary>
+		AdditionalPoller,
+
+		/// <summary>
+		/// The DIP is running on the extra web-site.
+		/// </summary>
+		AdditionalWebsite,
+
+		/// <summary>
+		/// The DIP is running on the HotStandby box.
+		/// </summary>
+		HotStandby,
+
+		/// <summary>
+		/// The DIP is running on the free poller - Ewok or old AEM Agent.
+		/// </summary>
+		FreePoller,
+
+		/// <summary>
+		/// The DIP is running on the basic poller.
+		/// </summary>
+		Basic
+	}
+
+	/// <summary>
+	/// Bit values differ from SuiteExecutionEngine (Main is 1 there and 2 here), so a plain cast
+	/// does not map between them.
+	/// </summary>
+	[Flags]
+	public enum SuiteExecutionEngineOptions
+	{
+		NonOrion = 1 << 0,
+		Main = 1 << 1,
+		AdditionalPoller = 1 << 2,
+		AdditionalWebsite = 1 << 3,
+		HotStandby = 1 << 4,
+		FreePoller = 1 << 5,
+		Basic = 1 << 6,
+
+		AnyPoller = Main | AdditionalPoller | FreePoller,
+		AnyWebSite = Main | AdditionalWebsite,
+		/// <summary>
+		/// AnyPoller is 38, AnyWebSite is 10 and AnyEngine is 126. NonOrion (1) lies outside
+		/// AnyEngine.
+		/// </summary>
+		AnyEngine = AnyPoller | AnyWebSite | HotStandby | Basic
+	}
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.Orion.ActiveDiagnostics.Common
+{
+	public interface ILocalizedDiagnosticsException
+    {
+        string LogginMessage { get; }
+    }
+}

@@ -1,0 +1,24 @@
+using Microsoft.Win32;
+
+namespace ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure
+{
+	public class SecurityProtocols
+	{
+		private const string Ssl2RegistryKey = @"SYSTEM\CurrentControlSet\Control\SecurityProviders\SCHANNEL\Protocols\SSL 2.0\Server";
+		
+		public static bool IsSsl2Allowed()
+		{
+			using(var rk = Registry.LocalMachine.OpenSubKey(Ssl2RegistryKey))
+			{
+				if (rk != null)
+				{
+					var val = rk.GetValue("Enabled");
+					// A missing key or a non-DWORD Enabled counts as allowed. A DWORD Enabled
+					// allows SSL 2.0 only when it is 1.
+					return !(val is int) || (int) val == 1;
+				}
+				return true;
+			}
+		}
+	}
+}

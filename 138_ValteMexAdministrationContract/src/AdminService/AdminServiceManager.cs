@@ -1,0 +1,76 @@
+using System.Security.AccessControl;
+using System.Security.Principal;
+using System.Threading;
+using ValteMex.Logging;
+
+namespace ValteMex.Administration.Contract.AdminService
+{
+    public class AdminServiceManager : IAdminServiceManager
+    {
+        private static Log log = new Log();
+
+        internal static EventWaitHandle GetRestartRequestEvent()
+        {
+            return GetRequestEvent("Global\\SWI.AdminService.RestartRequest");
+        }
+
+        internal static EventWaitHandle GetRestartSwaWebSiteEvent()
+        {
+            return GetRequestEvent("Global\\SWI.AdminService.RestartSwaWebsiteRequest");
+        }
+
+        internal static EventWaitHandle GetResetDbConnectionEvent()
+        {
+            return GetRequestEvent("Global\\SWI.AdminService.ResetDbConnectionRequest");
+        }
+
+        internal static EventWaitHandle GetStoreProductCatalogToDatabaseEvent()
+        {
+            return GetRequestEvent("Global\\SWI.AdminService.StoreProductCatalogToDatabaseRequest");
+        }
+
+        public void RequestRestart()
+        {
+            log.Info("Restart of Admin Service was requested.");
+            var restartEvent = GetRestartRequestEvent();
+            restartEvent.Set();
+        }
+
+        public void RequestRestartSwaWebsite()
+        {
+            log.Info("Restart of Admin Service Website was requested.");
+            var restartWebsiteEvent = GetRestartSwaWebSiteEvent();
+            restartWebsiteEvent.Set();
+        }
+
+        public void RequestResetDbConnection()
+        {
+            log.Info("Reset database connection was requested.");
+            var eventWaitHandle = GetResetDbConnectionEvent();
+            eventWaitHandle.Set();
+        }
+        public void RequestStoreProductCatalogToDatabase()
+        {
+            log.Info("Store Product Catalog to Database was requested.");
+            var eventWaitHandle = GetStoreProductCatalogToDatabaseEvent();
+            eventWaitHandle.Set();
+        }
+
+        private static EventWaitHandle GetRequestEvent(string name)
+        {
+            // Create a security object that grants access to everyone.
+            var rule = new EventWaitHandleAccessRule(
+                new SecurityIdentifier(WellKnownSidType.WorldSid, null),
+                EventWaitHandleRights.FullControl,
+                AccessControlType.Allow
+            );
+            
+            var security = new EventWaitHandleSecurity();
+            security.AddAccessRule(rule);
+
+            bool createdNew;
+            // Create the EventWaitHandle with the desired security
+            return new EventWaitHandle(false,EventResetMode.AutoReset,name, out createdNew, security);
+        }
+    }
+}

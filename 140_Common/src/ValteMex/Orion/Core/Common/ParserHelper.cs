@@ -1,0 +1,206 @@
+using ValteMex.Orion.MacroProcessor.Strings;
+
+namespace ValteMex.Orion.Core.Common
+{
+	/// <summary>
+	/// Static lookups from stored codes to localized text; each method takes an object, so any
+	/// value whose ToString yields the expected text or integer works.
+	/// </summary>
+	public static class ParserHelper
+	{
+		#region audit trail
+
+		/// <summary>
+		/// Returns null for null input; unknown action types fall through unchanged, so new types
+		/// still show their raw name.
+		/// </summary>
+		public static string ConvertAuditActionType(object actionType)
+		{
+			if (actionType == null) return null;
+
+			// Matching is exact and case-sensitive on the ToString text.
+			switch (actionType.ToString())
+			{
+				case "Orion.UserLogin":
+					return Resources.SQLDATA_SO0_0;
+				case "Orion.UserLogout":
+					return Resources.SQLDATA_SO0_1;
+				case "Orion.UserAdded":
+					return Resources.SQLDATA_SO0_2;
+				case "Orion.UserDeleted":
+					return Resources.SQLDATA_SO0_3;
+				case "Orion.AccessDeniedLoadingView":
+					return Resources.SQLDATA_JK0_01;
+				case "Orion.AlertAcknowledged":
+					return Resources.SQLDATA_SO0_4;
+				case "Orion.AlertNoteChanged":
+					return Resources.SQLDATA_JM0_0;
+				case "Orion.ViewChanged":
+					return Resources.SQLDATA_SO0_5;
+				case "Orion.CustomPropertyAdded":
+					return Resources.SQLDATA_SO0_21;
+				case "Orion.CustomPropertyDeleted":
+					return Resources.SQLDATA_SO0_22;
+				case "Orion.CustomPropertyChanged":
+					return Resources.SQLDATA_SO0_6;
+				case "Orion.ListResourcesAdded":
+					return Resources.SQLDATA_SO0_7;
+				case "Orion.ListResourcesDeleted":
+					return Resources.SQLDATA_SO0_8;
+				case "Orion.ListResourcesChanged":
+					return Resources.SQLDATA_SO0_9;
+				case "Orion.SettingsChanged":
+					return Resources.SQLDATA_SO0_11;
+				case "Orion.GroupAdded":
+					return Resources.SQLDATA_SO0_12;
+				case "Orion.GroupDeleted":
+					return Resources.SQLDATA_SO0_13;
+				case "Orion.GroupChanged":
+					return Resources.SQLDATA_SO0_14;
+				case "Orion.NodeAdded":
+					return Resources.SQLDATA_SO0_15;
+				case "Orion.NodeDeleted":
+					return Resources.SQLDATA_SO0_16;
+				case "Orion.NodeManaged":
+					return Resources.SQLDATA_SO0_17;
+				case "Orion.NodeUnmanaged":
+					return Resources.SQLDATA_SO0_18;
+				case "Orion.NodePollingEngineMoved":
+					return Resources.SQLDATA_SO0_19;
+				case "Orion.NodeChanged":
+					return Resources.SQLDATA_SO0_20;
+				case "Orion.ContainerMemberDefinitionAdded":
+					return Resources.SQLDATA_VS0_0;
+				case "Orion.ContainerMemberDefinitionDeleted":
+					return Resources.SQLDATA_VS0_1;
+				case "Orion.ContainerMemberDefinitionChanged":
+					return Resources.SQLDATA_VS0_2;
+				case "Orion.ThresholdChanged":
+					return Resources.SQLDATA_DP0_1;
+				case "Orion.TechnologyPollingAssignmentChanged":
+					return Resources.SQLDATA_MD0_5;
+				default:
+					return actionType.ToString();
+			}
+		}
+		#endregion
+
+		/// <summary>
+		/// Unlike the other numeric converters, null or non-numeric input returns the same text as
+		/// an unmatched number, not StatusDesc_Unknown.
+		/// </summary>
+		public static string ConvertStatsName(object statsName)
+		{
+			int stats_name;
+			if (statsName != null
+					&& int.TryParse(statsName.ToString(), out stats_name))
+			{
+				switch (stats_name)
+				{
+					case 1:
+						return Resources.REPORTPARSER_YK0_15;
+					case 2:
+						return Resources.REPORTPARSER_YK0_16;
+					case 3:
+						return Resources.REPORTPARSER_YK0_17;
+					default:
+						return Resources.REPORTPARSER_YK0_10;
+
+				}
+			}
+			return Resources.REPORTPARSER_YK0_10;
+		}
+
+		/// <summary>
+		/// Code 0 and out-of-range codes share one text; only null or non-integer input yields
+		/// StatusDesc_Unknown.
+		/// </summary>
+		public static string ConvertFailOverState(object failoverState)
+		{
+			int fostate;
+			// TryParse rejects decimals and values beyond int range, so "2.0" takes the
+			// StatusDesc_Unknown path.
+			if (failoverState != null
+					&& int.TryParse(failoverState.ToString(), out fostate))
+			{
+				switch (fostate)
+				{
+					case 0:
+						return Resources.REPORTPARSER_YK0_10;
+					case 1:
+						return Resources.REPORTPARSER_YK0_11;
+					case 2:
+						return Resources.REPORTPARSER_YK0_12;
+					case 3:
+						return Resources.REPORTPARSER_YK0_13;
+					case 4:
+						return Resources.REPORTPARSER_YK0_14;
+					default:
+						return Resources.REPORTPARSER_YK0_10;
+
+				}
+			}
+			return Resources.StatusDesc_Unknown;
+		}
+		/// <summary>
+		/// Codes 0 to 9 are mapped; 0 and any other integer share the default text, while null or
+		/// unparsable input gives StatusDesc_Unknown.
+		/// </summary>
+		public static string ConvertSyncState(object syncState)
+		{
+			int syncstate;
+			if (syncState != null
+					&& int.TryParse(syncState.ToString(), out syncstate))
+			{
+				switch (syncstate)
+				{
+					case 0:
+						return Resources.REPORTPARSER_YK0_10;
+					case 1:
+						return Resources.REPORTPARSER_YK0_1;
+					case 2:
+						return Resources.REPORTPARSER_YK0_2;
+					case 3:
+						return Resources.REPORTPARSER_YK0_3;
+					case 4:
+						return Resources.REPORTPARSER_YK0_4;
+					case 5:
+						return Resources.REPORTPARSER_YK0_5;
+					case 6:
+						return Resources.REPORTPARSER_YK0_6;
+					case 7:
+						return Resources.REPORTPARSER_YK0_7;
+					case 8:
+						return Resources.REPORTPARSER_YK0_8;
+					case 9:
+						return Resources.REPORTPARSER_YK0_9;
+					default:
+						return Resources.REPORTPARSER_YK0_10;
+				}
+			}
+			return Resources.StatusDesc_Unknown;
+		}
+
+		/// <summary>
+		/// Only 1 and 2 have their own text; every other integer, including 0 and negatives, gets
+		/// the default.
+		/// </summary>
+		public static string ConvertDirection(object direction)
+		{
+			int dir;
+			if (direction != null && int.TryParse(direction.ToString(), out dir))
+			{
+				switch (dir)
+				{
+					case 1:
+						return Resources.REPORTPARSER_YK0_18;
+					case 2:
+						return Resources.REPORTPARSER_YK0_19;
+					default:
+						return Resources.REPORTPARSER_YK0_10;
+				}
+			}
+			return Resources.StatusDesc_Unknown;
+		}
+	}
+}

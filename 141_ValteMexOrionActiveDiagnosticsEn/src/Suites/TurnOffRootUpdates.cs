@@ -1,0 +1,12 @@
+namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
+{
+    /// <summary>
+    /// Numeric values are fixed explicitly, 0 to 2.
+    /// </summary>
+    internal enum TurnOffRootUpdates
+    {
+        NotConfigured = 0,
+        Enabled = 1,
+        Disabled = 2
+    }
+}

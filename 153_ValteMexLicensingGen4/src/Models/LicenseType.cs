@@ -1,0 +1,37 @@
+using System.Runtime.Serialization;
+
+using ValteMex.Licensing.Gen4.Platform;
+
+// ReSharper disable InconsistentNaming
+
+namespace ValteMex.Licensing.Gen4.Models
+{
+    /// <summary>
+    /// Values are explicit and not contiguous. 2 and 5 are unused, and Beta (6) is declared after
+    /// VolumeCommercial (7). Keep existing numbers fixed when adding members.
+    /// </summary>
+    [DataContract(Namespace = "http://www.valtemex.com/2016/licensing")]
+    public enum LicenseType : byte
+    {
+        [EnumMember]
+        Evaluation      = 0,
+
+        [EnumMember]
+        EvalExtension   = 1,
+
+        [EnumMember]
+        FreeTool        = 3,
+
+        [EnumMember]
+        Commercial      = 4,
+
+        [EnumMember]
+        VolumeCommercial = 7,
+
+        [EnumMember]
+        Beta            = 6,
+
+        [EnumMember]
+        MSP             = 8
+    }
+}

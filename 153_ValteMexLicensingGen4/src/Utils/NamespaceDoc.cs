@@ -1,0 +1,6 @@
+namespace ValteMex.Licensing.Gen4.Utils
+{
+    internal class NamespaceDoc
+    {
+    }
+}

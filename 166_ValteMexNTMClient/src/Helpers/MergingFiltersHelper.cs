@@ -1,0 +1,44 @@
+using System;
+using System.Linq;
+using ValteMex.NTM.Data.Models;
+using ValteMex.NTM.Data.Models.Discovery;
+
+namespace ValteMex.NTM.Client.Helpers
+{
+    public static class MergingFiltersHelper
+    {
+        public static bool IsSatisfied(DiscoveredNodeEntry nodeEntry, MergingFilter filter)
+        {
+            switch (filter.GroupBy)
+            {
+                case MergeFilterGroupBy.ByVendor:
+                    // Options are compared case-insensitively, so "cisco" and "Cisco" are treated
+                    // as the same vendor.
+                    return filter.Options.Any(s => s.Equals(nodeEntry.Vendor, StringComparison.OrdinalIgnoreCase));
+
+                case MergeFilterGroupBy.ByMachineType:
+                    return filter.Options.Any(s => s.Equals(nodeEntry.MachineType, StringComparison.OrdinalIgnoreCase));
+
+                case MergeFilterGroupBy.ByLocation:
+                    return filter.Options.Any(s => s.Equals(nodeEntry.Location, StringComparison.OrdinalIgnoreCase));
+
+                case MergeFilterGroupBy.ByRole:
+                    // Only the first role after sorting is compared, so a node with several roles
+                    // matches on that one role alone.
+                    return filter.Options.Any(s => s.Equals(nodeEntry.SortRoles().FirstOrDefault().ToString(), StringComparison.OrdinalIgnoreCase));
+
+                case MergeFilterGroupBy.ByMachineTypeExactly:
+                case MergeFilterGroupBy.ByVendorExactly:
+                case MergeFilterGroupBy.ByLocationExactly:
+                    // The "Exactly" groupings never match here, so a filter using one of them
+                    // never merges any node.
+                    return false;
+
+                default:
+                    // Any grouping not listed above throws, so a new enum value needs its own case
+                    // here.
+                    throw new ArgumentOutOfRangeException();
+            }
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Drawing.Drawing2D;
+using System.Runtime.CompilerServices;
+using System.Web;
+using System.Windows.Forms;
+using Infragistics.Win;
+using Infragistics.Win.UltraWinEditors;
+using Infragistics.Win.UltraWinListView;
+using Infragistics.Win.UltraWinMaskedEdit;
+using Infragistics.Win.UltraWinStatusBar;
+using Infragistics.Win.UltraWinTabbedMdi;
+using Infragistics.Win.UltraWinToolbars;
+using Infragistics.Win.UltraWinTree;
+using Infragistics.Win.Printing;
+using Newtonsoft.Json;
+using Nevron.Diagram;
+using Nevron.Diagram.Interaction;
+using Nevron.Diagram.Layout;
+using Nevron.Diagram.Serialization;
+using Nevron.Diagram.Shapes;
+using Nevron.Diagram.WinForm;
+using Nevron.Dom;
+using Nevron.Interoperability;
+using Nevron.IO;
+using Nevron.Presentation;
+using Nevron.Presentation.Graph;
+using Nevron.Runtime;
+using Nevron.Runtime.Interfaces;
+using ValteMex.NTM.Client.Bridge;
+using ValteMex.NTM.Client.Controller;
+using ValteMex.NTM.Client.Entities;
+using ValteMex.NTM.Client.Factories;
+using ValteMex.NTM.Client.Helpers;
+using ValteMex.NTM.Client.NevronForm;
+using ValteMex.NTM.Client.NevronLayout;
+using ValteMex.NTM.Client.ServiceProxy;
+using ValteMex.NTM.Client.Strings;
+using ValteMex.NTM.Client.UndoRedo;
+using ValteMex.NTM.Common;
+using ValteMex.NTM.Common.Enums;
+using ValteMex.NTM.Common.Extensions;
+using ValteMex.NTM.Common.Settings;
+using ValteMex.NTM.Data;
+using ValteMex.NTM.Data.Models.Discovery;
+using ValteMex.NTM.Discovery.Interfaces;
+using ValteMex.NTM.Discovery.Models;
+using ValteMex.NTM.MapModel.DataAbstractionLayer;
+using ValteMex.NTM.Pollers;
+using ValteMex.NTM.Pollers.BusinessLayer;
+using ValteMex.NTM.Pollers.NtmBusinessLogic;
+using ValteMex.NTM.Security;
+using ValteMex.NTM.Strings;
+using ValteMex.NTM.Strings.Competitive;
+using ValteMex.NTM.Topology;
+using ValteMex.NTM.Topology.Net;
+using ValteMex.NTM.Topology.Net.Discovery;
+using ValteMex.Logging;
+using ValteMex.Licensing.V2.Models;
+
+namespace ValteMex.NTM.Client
+{
+    public partial class MainApp : Form
+    {
+        /// <summary>
+        /// One logger is shared by every MainApp instance and is created when the type is first
+        /// used.
+        /// </summary>
+        private static readonly Log Log = new Log();
+
+        /// <summary>
+        /// The debugger steps over this method and does not stop at breakpoints inside it.
+        /// </summary>
+        [global::System.Diagnostics.DebuggerHidden]
+        private void DisposeBase(bool disposing)
+        {
+            // A base call is never virtual, so this runs Form's Dispose(bool) even if MainApp
+            // overrides it. Pass true when called from Dispose() to release managed components,
+            // and false from a finalizer.
+            base.Dispose(disposing);
+        }
+    }
+}

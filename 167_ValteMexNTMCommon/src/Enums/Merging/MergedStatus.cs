@@ -1,0 +1,16 @@
+namespace ValteMex.NTM.Common.Enums.Merging
+{
+    /// <summary>
+    /// Implicit numbering from 0, so New is the default value.
+    /// </summary>
+    public enum MergedStatus
+    {
+        New,
+
+        Known,
+
+        Removed,
+
+        Updated
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+
+namespace ValteMex.NTM.Common.Enums
+{
+    /// <summary>
+    /// Values are serialized by name under this data contract namespace, so renaming a member
+    /// breaks stored or exchanged data.
+    /// </summary>
+    [Serializable]
+    [DataContract(Name = "NodeRole", Namespace = "http://schemas.example/NTM/DataContract/2012/03")]
+    public enum NodeRole
+    {
+        [EnumMember]
+        RouterWirelessAP = 0,
+        [EnumMember]
+        Router = 1,
+        [EnumMember]
+        L2L3Switch = 2,
+        [EnumMember]
+        Switch = 3,
+        [EnumMember]
+        WirelessController = 4,
+        [EnumMember]
+        WirelessAP = 5,
+        [EnumMember]
+        Firewall = 6,
+        [EnumMember]
+        VmWareDataCenter = 7,
+        [EnumMember]
+        VmWareHost = 8,
+        [EnumMember]
+        VmWareGuest = 9,
+        [EnumMember]
+        Server = 10,
+        [EnumMember]
+        VoIPPhone = 11,
+        [EnumMember]
+        Printer = 12,
+        [EnumMember]
+        EnergyWiseDevice = 13,
+        [EnumMember]
+        SNMPNode = 14,
+        [EnumMember]
+        WMINode = 15,
+        [EnumMember]
+        ICMPNode = 16,
+        [EnumMember]
+        Shadow = 17,
+        [EnumMember]
+        HyperVHost = 18,
+        [EnumMember]
+        HyperVGuest = 19,
+        /// <summary>
+        /// Hidden from property grids but still serializable, so it can be saved without being
+        /// offered as a choice.
+        /// </summary>
+        [Browsable(false)]
+        [EnumMember]
+        NetworkSegment = 20
+    }
+}

@@ -1,0 +1,16 @@
+using ValteMex.Orion.Topology.Common.CodeStructures;
+
+namespace ValteMex.NTM.Common.UpdateScheme
+{
+    /// <summary>
+    /// Initialize receives the container before Execute runs.
+    /// </summary>
+    public interface IUpdate
+    {
+        string Name { get; }
+
+        void Initialize(GenericServiceContainer initDataContainer);
+
+        void Execute();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml;
+
+namespace ValteMex.NTM.Common.UpdateScheme
+{
+    public interface IXmlUpdateAction
+    {
+        string Name { get; }
+
+        void Update(XmlDocument target);
+    }
+}

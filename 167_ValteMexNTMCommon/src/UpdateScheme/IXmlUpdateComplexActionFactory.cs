@@ -1,0 +1,10 @@
+namespace ValteMex.NTM.Common.UpdateScheme
+{
+    internal interface IXmlUpdateComplexActionFactory
+    {
+        /// <summary>
+        /// Builds one update action from a text description.
+        /// </summary>
+        IXmlUpdateAction CreateAction(string description);
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using ValteMex.NTM.MapModel.DataAbstractionLayer;
+
+namespace ValteMex.NTM.MapModel.Comparers
+{
+    public class NodeDataComparer : IEqualityComparer<NodeData>
+    {
+        /// <summary>
+        /// Nodes are matched by NodeID only when both have discovery results, and by Id otherwise.
+        /// Null arguments are not handled.
+        /// </summary>
+        public bool Equals(NodeData x, NodeData y)
+        {
+            if (x.DiscoveryResult != null && y.DiscoveryResult != null)
+            {
+                return x.DiscoveryResult.NodeID == y.DiscoveryResult.NodeID;
+            }
+
+            return x.Id == y.Id;
+        }
+
+        /// <summary>
+        /// A node that has a discovery result hashes by NodeID and any other node by Id, so a node
+        /// with a result and one without can be equal yet hash differently.
+        /// </summary>
+        public int GetHashCode(NodeData obj)
+        {
+            if (obj == null)
+            {
+                return 0;
+            }
+            if (obj.DiscoveryResult != null)
+            {
+                return obj.DiscoveryResult.NodeID.GetHashCode();
+            }
+            else
+            {
+                return obj.Id.GetHashCode();
+            }
+        }
+    }
+}

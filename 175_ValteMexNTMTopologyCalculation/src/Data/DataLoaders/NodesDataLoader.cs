@@ -1,0 +1,29 @@
+using System.Linq;
+using ValteMex.NTM.Data.Models.Discovery;
+using ValteMex.Orion.Topology.Calculation;
+using ValteMex.Orion.Topology.Calculation.Data;
+using ValteMex.Orion.Topology.Calculation.Data.DataLoaders;
+using ValteMex.Orion.Topology.Common.Models;
+
+namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
+{
+    /// <summary>
+    /// Stores every node with its id, including those without an IP.
+    /// </summary>
+    class NodesDataLoader : IDataLoader
+    {
+        public void LoadData(ICalculationDataAccessor calculationStoreAccessor, ICollectionsStore collectionsStore)
+        {
+            var nodes = calculationStoreAccessor.GetDataCollection<DiscoveredNodeEntry>();
+
+            var resultNodes = nodes.Select(n => new NodeTopology
+                {
+                    IP_Address = n.IPAddress?.ToString(),
+                    NodeID = n.NodeID
+                });
+            collectionsStore.InsertDataIntoStore(resultNodes);
+        }
+
+        public string LoaderName => KnownDataLoaders.NodesDataLoader;
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Packaging.Core.PostActions.Website
+{
+    /// <summary>
+    /// Orders file paths according to the versions they carry.
+    /// </summary>
+    internal interface IPathsSorter
+    {
+        IEnumerable<string> OrderByVersion(IEnumerable<string> filePaths);
+    }
+}
