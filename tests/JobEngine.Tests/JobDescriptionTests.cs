@@ -1,0 +1,30 @@
+using System;
+using ValteMex.JobEngine;
+using Xunit;
+
+namespace JobEngine.Tests
+{
+    public class JobDescriptionTests
+    {
+        [Fact]
+        public void CompressedDescriptionTravelsAsXmlAndDecompressesToItsConfiguration()
+        {
+            const string configuration = "<poll node=\"5\" />";
+            var description = new JobDescription
+            {
+                TypeName = "Pollers.Job, Pollers",
+                JobDetailConfiguration = configuration,
+                Timeout = TimeSpan.FromMinutes(2),
+                TargetNode = new HostAddress("localhost", AddressType.DnsHostName),
+            };
+            description.Compress();
+
+            var received = JobDescription.FromXml(JobDescription.ToXml(description));
+
+            Assert.Equal(description, received);
+            Assert.Equal("localhost", received.TargetNode.Address);
+            received.Decompress();
+            Assert.Equal(configuration, received.JobDetailConfiguration);
+        }
+    }
+}
