@@ -29,6 +29,10 @@ namespace ValteMex.Serialization.Json.Converters
         /// </summary>
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
+            // A null property is written as a JSON null, which reads back as null.
+            if (reader.TokenType == JsonToken.Null)
+                return null;
+
             return IPAddress.Parse(JToken.Load(reader).Value<string>());
         }
     }

@@ -38,6 +38,12 @@ namespace ValteMex.Internationalization.Exceptions
 			Cause = reason;
 		}
 
+		public TokenSubstException(Reason reason, Exception innerException, params Object[] args)
+			: base(() => GetLoggingString(reason, args), innerException)
+		{
+			Cause = reason;
+		}
+
 		public TokenSubstException() { }
 		protected TokenSubstException(SerializationInfo info, StreamingContext context)
 			: base(info, context)
