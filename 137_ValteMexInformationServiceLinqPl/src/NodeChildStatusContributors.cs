@@ -157,7 +157,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         {
             // The entity name passed here must equal the one in EntityAttribute on the class. If
             // they differ, Create targets a different entity set than Read and Update.
-            return SwisEntity.Create<NodeChildStatusContributors>(db, "Orion.NodeChildStatusContributors", (Entity)entityToCreate); 
+            return SwisEntity.Create<NodeChildStatusContributors>(db, "Orion.NodeChildStatusContributors", entityToCreate); 
         }
 
         /// <summary>

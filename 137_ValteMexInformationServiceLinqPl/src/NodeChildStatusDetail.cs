@@ -172,7 +172,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         {
             // The entity name string must match the EntityAttribute value,
             // "Orion.NodeChildStatusDetail".
-            return SwisEntity.Create<NodeChildStatusDetail>(db, "Orion.NodeChildStatusDetail", (Entity)entityToCreate); 
+            return SwisEntity.Create<NodeChildStatusDetail>(db, "Orion.NodeChildStatusDetail", entityToCreate); 
         }
 
         /// <summary>

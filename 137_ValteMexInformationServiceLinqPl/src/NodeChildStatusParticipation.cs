@@ -122,7 +122,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         public static NodeChildStatusParticipation Create(SwisContext db, NodeChildStatusParticipation entityToCreate)
         {
             // The entity name string must equal the EntityAttribute value on the class.
-            return SwisEntity.Create<NodeChildStatusParticipation>(db, "Orion.NodeChildStatusParticipation", (Entity)entityToCreate); 
+            return SwisEntity.Create<NodeChildStatusParticipation>(db, "Orion.NodeChildStatusParticipation", entityToCreate); 
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
             // These static methods hide the base ones of the same signature. A call made through a
             // NodeChildStatusContributors reference binds to the base method and uses the base
             // entity name.
-            return SwisEntity.Create<NodeChildStatusVolumes>(db, "Orion.NodeChildStatusVolumes", (Entity)entityToCreate); 
+            return SwisEntity.Create<NodeChildStatusVolumes>(db, "Orion.NodeChildStatusVolumes", entityToCreate); 
         }
 
         /// <summary>

@@ -210,7 +210,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         public static NodeIPAddresses Create(SwisContext db, NodeIPAddresses entityToCreate)
         {
             // The entity name string must match the EntityAttribute value on the class.
-            return SwisEntity.Create<NodeIPAddresses>(db, "Orion.NodeIPAddresses", (Entity)entityToCreate); 
+            return SwisEntity.Create<NodeIPAddresses>(db, "Orion.NodeIPAddresses", entityToCreate); 
         }
 
         /// <summary>

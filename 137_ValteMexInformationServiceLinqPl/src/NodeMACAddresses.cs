@@ -103,7 +103,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         public static NodeMACAddresses Create(SwisContext db, NodeMACAddresses entityToCreate)
         {
             // The entity name string must equal the EntityAttribute value.
-            return SwisEntity.Create<NodeMACAddresses>(db, "Orion.NodeMACAddresses", (Entity)entityToCreate); 
+            return SwisEntity.Create<NodeMACAddresses>(db, "Orion.NodeMACAddresses", entityToCreate); 
         }
 
         /// <summary>

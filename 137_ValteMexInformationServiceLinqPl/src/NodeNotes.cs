@@ -132,7 +132,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         public static NodeNotes Create(SwisContext db, NodeNotes entityToCreate)
         {
             // The entity name string must equal the EntityAttribute value.
-            return SwisEntity.Create<NodeNotes>(db, "Orion.NodeNotes", (Entity)entityToCreate); 
+            return SwisEntity.Create<NodeNotes>(db, "Orion.NodeNotes", entityToCreate); 
         }
 
         /// <summary>

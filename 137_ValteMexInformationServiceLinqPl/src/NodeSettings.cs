@@ -96,12 +96,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static NodeSettings Create(SwisContext db, NodeSettings entityToCreate)
         {
-            return db.Create("Orion.NodeSettings", entityToCreate);
+            return Create(db, "Orion.NodeSettings", entityToCreate);
         }
         
         public NodeSettings Create(SwisContext db)
         {
-            return db.Create("Orion.NodeSettings", this);
+            return Create(db, "Orion.NodeSettings", this);
         }
         
         /// <summary>
@@ -109,12 +109,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static NodeSettings Read(SwisContext db, string Uri)
         {
-            return db.Read<NodeSettings>(Uri);
+            return Read<NodeSettings>(db, Uri);
         }
         
         public NodeSettings Read(SwisContext db)
         {
-            return db.Read<NodeSettings>(Uri);
+            return Read<NodeSettings>(db, Uri);
         }
         
         /// <summary>
@@ -122,27 +122,27 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static void Update(SwisContext db, NodeSettings entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         
         public static void Delete(SwisContext db, NodeSettings entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
         
         public static void BulkDelete(SwisContext db, NodeSettings[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
     }
 }

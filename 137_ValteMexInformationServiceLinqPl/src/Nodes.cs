@@ -1511,6 +1511,10 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 			return linkedCollection;
 		}
 
+		/// <summary>Navigation to the discovery log entry the node came from; the Core plug-in filters on it.</summary>
+		[Property("DiscoveryLog", NavigationProperty=true)]
+		public global::ValteMex.InformationService.Linq.Plugins.OLM.System.Entity DiscoveryLog { get; set; }
+
 		[Property("Agent", NavigationProperty=true)]
 		public global::ValteMex.InformationService.Linq.Plugins.OLM.Orion.AgentManagement.Agent Agent { get; set; }
 

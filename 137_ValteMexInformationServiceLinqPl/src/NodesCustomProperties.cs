@@ -91,56 +91,56 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         {
             // The verb name and parameters go to the service unchecked, so their count and order
             // must match what the service verb expects.
-            return db.Invoke<T>("Orion.NodesCustomProperties", "CreateCustomProperty", parameters);
+            return Invoke<T>(db, "Orion.NodesCustomProperties", "CreateCustomProperty", parameters);
         }
         /// <summary>Creates a custom property assosiated with a node</summary>
         /// <param name="db">The SWIS context.</param>
         public static void CreateCustomProperty(SwisContext db, params object[] parameters)
         {
             // This overload discards any result the verb returns.
-            db.Invoke<object>("Orion.NodesCustomProperties", "CreateCustomProperty", parameters);
+            Invoke<object>(db, "Orion.NodesCustomProperties", "CreateCustomProperty", parameters);
         }
         /// <summary>Creates a custom property assosiated with a node</summary>
         /// <param name="db">The SWIS context.</param>
         public static T CreateCustomPropertyWithValues<T>(SwisContext db, params object[] parameters)
         {
-            return db.Invoke<T>("Orion.NodesCustomProperties", "CreateCustomPropertyWithValues", parameters);
+            return Invoke<T>(db, "Orion.NodesCustomProperties", "CreateCustomPropertyWithValues", parameters);
         }
         /// <summary>Creates a custom property assosiated with a node</summary>
         /// <param name="db">The SWIS context.</param>
         public static void CreateCustomPropertyWithValues(SwisContext db, params object[] parameters)
         {
-            db.Invoke<object>("Orion.NodesCustomProperties", "CreateCustomPropertyWithValues", parameters);
+            Invoke<object>(db, "Orion.NodesCustomProperties", "CreateCustomPropertyWithValues", parameters);
         }
         /// <param name="db">The SWIS context.</param>
         public static T DeleteCustomProperty<T>(SwisContext db, params object[] parameters)
         {
-            return db.Invoke<T>("Orion.NodesCustomProperties", "DeleteCustomProperty", parameters);
+            return Invoke<T>(db, "Orion.NodesCustomProperties", "DeleteCustomProperty", parameters);
         }
         /// <param name="db">The SWIS context.</param>
         public static void DeleteCustomProperty(SwisContext db, params object[] parameters)
         {
-            db.Invoke<object>("Orion.NodesCustomProperties", "DeleteCustomProperty", parameters);
+            Invoke<object>(db, "Orion.NodesCustomProperties", "DeleteCustomProperty", parameters);
         }
         /// <param name="db">The SWIS context.</param>
         public static T ModifyCustomProperty<T>(SwisContext db, params object[] parameters)
         {
-            return db.Invoke<T>("Orion.NodesCustomProperties", "ModifyCustomProperty", parameters);
+            return Invoke<T>(db, "Orion.NodesCustomProperties", "ModifyCustomProperty", parameters);
         }
         /// <param name="db">The SWIS context.</param>
         public static void ModifyCustomProperty(SwisContext db, params object[] parameters)
         {
-            db.Invoke<object>("Orion.NodesCustomProperties", "ModifyCustomProperty", parameters);
+            Invoke<object>(db, "Orion.NodesCustomProperties", "ModifyCustomProperty", parameters);
         }
         /// <param name="db">The SWIS context.</param>
         public static T ValidateCustomProperty<T>(SwisContext db, params object[] parameters)
         {
-            return db.Invoke<T>("Orion.NodesCustomProperties", "ValidateCustomProperty", parameters);
+            return Invoke<T>(db, "Orion.NodesCustomProperties", "ValidateCustomProperty", parameters);
         }
         /// <param name="db">The SWIS context.</param>
         public static void ValidateCustomProperty(SwisContext db, params object[] parameters)
         {
-            db.Invoke<object>("Orion.NodesCustomProperties", "ValidateCustomProperty", parameters);
+            Invoke<object>(db, "Orion.NodesCustomProperties", "ValidateCustomProperty", parameters);
         }
         /// <summary>
         /// This passes the entity type name explicitly, while Read, Update and Delete work from the
@@ -148,12 +148,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static NodesCustomProperties Create(SwisContext db, NodesCustomProperties entityToCreate)
         {
-            return db.Create<NodesCustomProperties>("Orion.NodesCustomProperties", entityToCreate);
+            return Create<NodesCustomProperties>(db, "Orion.NodesCustomProperties", entityToCreate);
         }
         
         public NodesCustomProperties Create(SwisContext db)
         {
-            return db.Create<NodesCustomProperties>("Orion.NodesCustomProperties", this);
+            return Create<NodesCustomProperties>(db, "Orion.NodesCustomProperties", this);
         }
         
         /// <summary>
@@ -161,12 +161,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static NodesCustomProperties Read(SwisContext db, string Uri)
         {
-            return db.Read<NodesCustomProperties>(Uri);
+            return Read<NodesCustomProperties>(db, Uri);
         }
         
         public NodesCustomProperties Read(SwisContext db)
         {
-            return db.Read<NodesCustomProperties>(Uri);
+            return Read<NodesCustomProperties>(db, Uri);
         }
         
         /// <summary>
@@ -175,17 +175,17 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static void Update(SwisContext db, NodesCustomProperties entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         
         public static void Delete(SwisContext db, NodesCustomProperties entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
         
         /// <summary>
@@ -193,12 +193,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static void BulkDelete(SwisContext db, NodesCustomProperties[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
     }
 }

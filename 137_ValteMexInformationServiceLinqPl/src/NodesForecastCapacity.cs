@@ -119,12 +119,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 
         public static NodesForecastCapacity Create(SwisContext db, NodesForecastCapacity entityToCreate)
         {
-            return db.Create("Orion.NodesForecastCapacity", entityToCreate);
+            return Create(db, "Orion.NodesForecastCapacity", entityToCreate);
         }
         
         public NodesForecastCapacity Create(SwisContext db)
         {
-            return db.Create("Orion.NodesForecastCapacity", this);
+            return Create(db, "Orion.NodesForecastCapacity", this);
         }
         
         /// <summary>
@@ -132,12 +132,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static NodesForecastCapacity Read(SwisContext db, string Uri)
         {
-            return db.Read<NodesForecastCapacity>(Uri);
+            return Read<NodesForecastCapacity>(db, Uri);
         }
         
         public NodesForecastCapacity Read(SwisContext db)
         {
-            return db.Read<NodesForecastCapacity>(Uri);
+            return Read<NodesForecastCapacity>(db, Uri);
         }
         
         /// <summary>
@@ -145,27 +145,27 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static void Update(SwisContext db, NodesForecastCapacity entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         
         public static void Delete(SwisContext db, NodesForecastCapacity entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
         
         public static void BulkDelete(SwisContext db, NodesForecastCapacity[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
     }
 }

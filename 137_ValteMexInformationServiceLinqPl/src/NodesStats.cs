@@ -555,12 +555,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static NodesStats Create(SwisContext db, NodesStats entityToCreate)
         {
-            return db.Create("Orion.NodesStats", entityToCreate);
+            return Create(db, "Orion.NodesStats", entityToCreate);
         }
         
         public NodesStats Create(SwisContext db)
         {
-            return db.Create("Orion.NodesStats", this);
+            return Create(db, "Orion.NodesStats", this);
         }
         
         /// <summary>
@@ -568,12 +568,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static NodesStats Read(SwisContext db, string Uri)
         {
-            return db.Read<NodesStats>(Uri);
+            return Read<NodesStats>(db, Uri);
         }
         
         public NodesStats Read(SwisContext db)
         {
-            return db.Read<NodesStats>(Uri);
+            return Read<NodesStats>(db, Uri);
         }
         
         /// <summary>
@@ -581,17 +581,17 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static void Update(SwisContext db, NodesStats entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         
         public static void Delete(SwisContext db, NodesStats entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
         
         /// <summary>
@@ -599,12 +599,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static void BulkDelete(SwisContext db, NodesStats[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
     }
 }

@@ -553,6 +553,10 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.WorldMap
         /// Nullable, so null is distinct from false here.
         /// </summary>
         private global::System.Nullable<bool> _AutoAdded;
+        /// <summary>Navigation to the group the point stands for; the Core plug-in filters on it.</summary>
+        [PropertyAttribute("Group", NavigationProperty = true)]
+        public ValteMex.InformationService.Linq.Plugins.OLM.System.Entity Group { get; set; }
+
         [PropertyAttribute("AutoAdded")]
         public global::System.Nullable<bool> AutoAdded
         {

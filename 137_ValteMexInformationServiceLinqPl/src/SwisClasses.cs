@@ -10,7 +10,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 /// URI: swis://Orion.SWQL/Schema/Entity[@Name='FavoriteProperties']
 /// </summary>
 [Entity("Orion.FavoriteProperties")]
-public class FavoriteProperties : OLM.System.Entity, ISwisEntity
+public class FavoriteProperties : Plugins.OLM.System.Entity, ISwisEntity
 {
 /// <summary>
 /// Every field is nullable, so a value that was never set reads as null.
@@ -122,7 +122,7 @@ _Property=value;
 /// URI: swis://Orion.SWQL/Schema/Entity[@Name='Features']
 /// </summary>
 [Entity("Orion.Features")]
-public class Features : OLM.System.Entity, ISwisEntity
+public class Features : Plugins.OLM.System.Entity, ISwisEntity
 {
 private bool? _Enabled;
 private string _Name;
@@ -370,7 +370,7 @@ return context;
 /// URI: swis://Orion.SWQL/Schema/Entity[@Name='ForecastCapacity']
 /// </summary>
 [Entity("Orion.ForecastCapacity")]
-public class ForecastCapacity : OLM.System.Entity, ISwisEntity
+public class ForecastCapacity : Plugins.OLM.System.Entity, ISwisEntity
 {
 private double? _Aavg;
 private double? _Apeak;
@@ -714,7 +714,7 @@ return context;
 /// URI: swis://Orion.SWQL/Schema/Entity[@Name='ForecastCapacitySettings']
 /// </summary>
 [Entity("Orion.ForecastCapacitySettings")]
-public class ForecastCapacitySettings : OLM.System.Entity, ISwisEntity
+public class ForecastCapacitySettings : Plugins.OLM.System.Entity, ISwisEntity
 {
 /// <summary>
 /// The thresholds here are whole numbers, while ForecastCapacity holds its thresholds as double

@@ -1,5 +1,4 @@
 using ValteMex.InformationService.Linq;
-using ValteMex.InformationService.Linq.InformationService;
 using System;
 using System.Collections.Generic;
 

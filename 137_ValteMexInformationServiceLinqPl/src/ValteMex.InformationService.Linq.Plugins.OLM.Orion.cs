@@ -5,14 +5,13 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
     using global::System.Collections.Generic;
     using global::System.Linq;
     using global::System.Linq.Expressions;
-    using OLM = ValteMex.InformationService.Linq.Plugins.OLM;
 
     /// <summary>
     /// One row of Orion.ActionAssignmentProperties, a name and value pair attached to one action
     /// assignment. ActionAssignmentPropertyID is the single key.
     /// </summary>
     [EntityAttribute("Orion.ActionAssignmentProperties")]
-    public class ActionAssignmentProperties : OLM.System.Entity, ISwisEntity
+    public class ActionAssignmentProperties : Plugins.OLM.System.Entity, ISwisEntity
     {
         Nullable<int> _ActionAssignmentID; 
         Nullable<int> _ActionAssignmentPropertyID; 
@@ -143,12 +142,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static ActionAssignmentProperties Create(SwisContext db, ActionAssignmentProperties entityToCreate)
         {
-            return (ActionAssignmentProperties)OLM.SwisEntity.Create<ActionAssignmentProperties>(db, "Orion.ActionAssignmentProperties", entityToCreate);
+            return (ActionAssignmentProperties)SwisEntity.Create<ActionAssignmentProperties>(db, "Orion.ActionAssignmentProperties", entityToCreate);
         }
         
         public ActionAssignmentProperties Create(SwisContext db)
         {
-            return (ActionAssignmentProperties)OLM.SwisEntity.Create<ActionAssignmentProperties>(db, "Orion.ActionAssignmentProperties", this);
+            return (ActionAssignmentProperties)SwisEntity.Create<ActionAssignmentProperties>(db, "Orion.ActionAssignmentProperties", this);
         }
         
         /// <summary>
@@ -157,12 +156,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static ActionAssignmentProperties Read(SwisContext db, string Uri)
         {
-            return OLM.SwisEntity.Read<ActionAssignmentProperties>(db, Uri);
+            return SwisEntity.Read<ActionAssignmentProperties>(db, Uri);
         }
         
         public ActionAssignmentProperties Read(SwisContext db)
         {
-            return OLM.SwisEntity.Read<ActionAssignmentProperties>(db, Uri);
+            return SwisEntity.Read<ActionAssignmentProperties>(db, Uri);
         }
         
         /// <summary>
@@ -171,17 +170,17 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static void Update(SwisContext db, ActionAssignmentProperties entityToUpdate, string[] propertySet = null)
         {
-            OLM.SwisEntity.Update(db, entityToUpdate, propertySet);
+            SwisEntity.Update(db, entityToUpdate, propertySet);
         }
         
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            OLM.SwisEntity.Update(db, this, propertySet);
+            SwisEntity.Update(db, this, propertySet);
         }
         
         public static void Delete(SwisContext db, ActionAssignmentProperties entityToDelete)
         {
-            OLM.SwisEntity.Delete(db, entityToDelete);
+            SwisEntity.Delete(db, entityToDelete);
         }
         
         /// <summary>
@@ -189,12 +188,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static void BulkDelete(SwisContext db, ActionAssignmentProperties[] entitiesToDelete)
         {
-            OLM.SwisEntity.BulkDelete(db, entitiesToDelete);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(SwisContext db)
         {
-            OLM.SwisEntity.Delete(db, this);
+            SwisEntity.Delete(db, this);
         }
         
     }
@@ -204,7 +203,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
     /// static methods further down call server-side verbs on this entity by name.
     /// </summary>
     [EntityAttribute("Orion.Actions")]
-    public class Actions : OLM.System.Entity, ISwisEntity
+    public class Actions : Plugins.OLM.System.Entity, ISwisEntity
     {
         Nullable<int> _ActionID; 
         String _ActionTypeID; 
@@ -411,32 +410,32 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         {
             // The entity and verb names are sent as plain strings, so a typo shows up only when
             // the server is called.
-            return OLM.SwisEntity.Invoke<T>(db, "Orion.Actions", "DeleteActionsByAssignments", parameters);
+            return SwisEntity.Invoke<T>(db, "Orion.Actions", "DeleteActionsByAssignments", parameters);
         }
         
         public static void DeleteActionsByAssignments(SwisContext db, params object[] parameters)
         {
-            OLM.SwisEntity.Invoke<Object>(db, "Orion.Actions", "DeleteActionsByAssignments", parameters);
+            SwisEntity.Invoke<Object>(db, "Orion.Actions", "DeleteActionsByAssignments", parameters);
         }
         
         public static T DeleteActionsByAssignmentsAndCategory<T>(SwisContext db, params object[] parameters)
         {
-            return OLM.SwisEntity.Invoke<T>(db, "Orion.Actions", "DeleteActionsByAssignmentsAndCategory", parameters);
+            return SwisEntity.Invoke<T>(db, "Orion.Actions", "DeleteActionsByAssignmentsAndCategory", parameters);
         }
         
         public static void DeleteActionsByAssignmentsAndCategory(SwisContext db, params object[] parameters)
         {
-            OLM.SwisEntity.Invoke<Object>(db, "Orion.Actions", "DeleteActionsByAssignmentsAndCategory", parameters);
+            SwisEntity.Invoke<Object>(db, "Orion.Actions", "DeleteActionsByAssignmentsAndCategory", parameters);
         }
         
         public static T SaveActionsForAssignments<T>(SwisContext db, params object[] parameters)
         {
-            return OLM.SwisEntity.Invoke<T>(db, "Orion.Actions", "SaveActionsForAssignments", parameters);
+            return SwisEntity.Invoke<T>(db, "Orion.Actions", "SaveActionsForAssignments", parameters);
         }
         
         public static void SaveActionsForAssignments(SwisContext db, params object[] parameters)
         {
-            OLM.SwisEntity.Invoke<Object>(db, "Orion.Actions", "SaveActionsForAssignments", parameters);
+            SwisEntity.Invoke<Object>(db, "Orion.Actions", "SaveActionsForAssignments", parameters);
         }
         
         /// <summary>
@@ -444,62 +443,62 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static T TestAlertingAction<T>(SwisContext db, params object[] parameters)
         {
-            return OLM.SwisEntity.Invoke<T>(db, "Orion.Actions", "TestAlertingAction", parameters);
+            return SwisEntity.Invoke<T>(db, "Orion.Actions", "TestAlertingAction", parameters);
         }
         
         public static void TestAlertingAction(SwisContext db, params object[] parameters)
         {
-            OLM.SwisEntity.Invoke<Object>(db, "Orion.Actions", "TestAlertingAction", parameters);
+            SwisEntity.Invoke<Object>(db, "Orion.Actions", "TestAlertingAction", parameters);
         }
         
         public static T TestReportingAction<T>(SwisContext db, params object[] parameters)
         {
-            return OLM.SwisEntity.Invoke<T>(db, "Orion.Actions", "TestReportingAction", parameters);
+            return SwisEntity.Invoke<T>(db, "Orion.Actions", "TestReportingAction", parameters);
         }
         
         public static void TestReportingAction(SwisContext db, params object[] parameters)
         {
-            OLM.SwisEntity.Invoke<Object>(db, "Orion.Actions", "TestReportingAction", parameters);
+            SwisEntity.Invoke<Object>(db, "Orion.Actions", "TestReportingAction", parameters);
         }
         
         public static T UpdateAction<T>(SwisContext db, params object[] parameters)
         {
-            return OLM.SwisEntity.Invoke<T>(db, "Orion.Actions", "UpdateAction", parameters);
+            return SwisEntity.Invoke<T>(db, "Orion.Actions", "UpdateAction", parameters);
         }
         
         public static void UpdateAction(SwisContext db, params object[] parameters)
         {
-            OLM.SwisEntity.Invoke<Object>(db, "Orion.Actions", "UpdateAction", parameters);
+            SwisEntity.Invoke<Object>(db, "Orion.Actions", "UpdateAction", parameters);
         }
         
         public static T UpdateActionsDescriptions<T>(SwisContext db, params object[] parameters)
         {
-            return OLM.SwisEntity.Invoke<T>(db, "Orion.Actions", "UpdateActionsDescriptions", parameters);
+            return SwisEntity.Invoke<T>(db, "Orion.Actions", "UpdateActionsDescriptions", parameters);
         }
         
         public static void UpdateActionsDescriptions(SwisContext db, params object[] parameters)
         {
-            OLM.SwisEntity.Invoke<Object>(db, "Orion.Actions", "UpdateActionsDescriptions", parameters);
+            SwisEntity.Invoke<Object>(db, "Orion.Actions", "UpdateActionsDescriptions", parameters);
         }
         
         public static T UpdateActionsFrequencies<T>(SwisContext db, params object[] parameters)
         {
-            return OLM.SwisEntity.Invoke<T>(db, "Orion.Actions", "UpdateActionsFrequencies", parameters);
+            return SwisEntity.Invoke<T>(db, "Orion.Actions", "UpdateActionsFrequencies", parameters);
         }
         
         public static void UpdateActionsFrequencies(SwisContext db, params object[] parameters)
         {
-            OLM.SwisEntity.Invoke<Object>(db, "Orion.Actions", "UpdateActionsFrequencies", parameters);
+            SwisEntity.Invoke<Object>(db, "Orion.Actions", "UpdateActionsFrequencies", parameters);
         }
         
         public static T UpdateActionsProperties<T>(SwisContext db, params object[] parameters)
         {
-            return OLM.SwisEntity.Invoke<T>(db, "Orion.Actions", "UpdateActionsProperties", parameters);
+            return SwisEntity.Invoke<T>(db, "Orion.Actions", "UpdateActionsProperties", parameters);
         }
         
         public static void UpdateActionsProperties(SwisContext db, params object[] parameters)
         {
-            OLM.SwisEntity.Invoke<Object>(db, "Orion.Actions", "UpdateActionsProperties", parameters);
+            SwisEntity.Invoke<Object>(db, "Orion.Actions", "UpdateActionsProperties", parameters);
         }
         
         /// <summary>
@@ -508,47 +507,47 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static Actions Create(SwisContext db, Actions entityToCreate)
         {
-            return (Actions)OLM.SwisEntity.Create<Actions>(db, "Orion.Actions", entityToCreate);
+            return (Actions)SwisEntity.Create<Actions>(db, "Orion.Actions", entityToCreate);
         }
         
         public Actions Create(SwisContext db)
         {
-            return (Actions)OLM.SwisEntity.Create<Actions>(db, "Orion.Actions", this);
+            return (Actions)SwisEntity.Create<Actions>(db, "Orion.Actions", this);
         }
         
         public static Actions Read(SwisContext db, string Uri)
         {
-            return OLM.SwisEntity.Read<Actions>(db, Uri);
+            return SwisEntity.Read<Actions>(db, Uri);
         }
         
         public Actions Read(SwisContext db)
         {
-            return OLM.SwisEntity.Read<Actions>(db, Uri);
+            return SwisEntity.Read<Actions>(db, Uri);
         }
         
         public static void Update(SwisContext db, Actions entityToUpdate, string[] propertySet = null)
         {
-            OLM.SwisEntity.Update(db, entityToUpdate, propertySet);
+            SwisEntity.Update(db, entityToUpdate, propertySet);
         }
         
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            OLM.SwisEntity.Update(db, this, propertySet);
+            SwisEntity.Update(db, this, propertySet);
         }
         
         public static void Delete(SwisContext db, Actions entityToDelete)
         {
-            OLM.SwisEntity.Delete(db, entityToDelete);
+            SwisEntity.Delete(db, entityToDelete);
         }
         
         public static void BulkDelete(SwisContext db, Actions[] entitiesToDelete)
         {
-            OLM.SwisEntity.BulkDelete(db, entitiesToDelete);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(SwisContext db)
         {
-            OLM.SwisEntity.Delete(db, this);
+            SwisEntity.Delete(db, this);
         }
     }
     
@@ -557,7 +556,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
     /// ActionAssignmentID is the key; ParentID and the two type strings are stored as given.
     /// </summary>
     [EntityAttribute("Orion.ActionsAssignments")]
-    public class ActionsAssignments : OLM.System.Entity, ISwisEntity
+    public class ActionsAssignments : Plugins.OLM.System.Entity, ISwisEntity
     {
         Nullable<int> _ActionAssignmentID; 
         Nullable<int> _ActionID; 
@@ -721,47 +720,47 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         
         public static ActionsAssignments Create(SwisContext db, ActionsAssignments entityToCreate)
         {
-            return (ActionsAssignments)OLM.SwisEntity.Create<ActionsAssignments>(db, "Orion.ActionsAssignments", entityToCreate);
+            return (ActionsAssignments)SwisEntity.Create<ActionsAssignments>(db, "Orion.ActionsAssignments", entityToCreate);
         }
         
         public ActionsAssignments Create(SwisContext db)
         {
-            return (ActionsAssignments)OLM.SwisEntity.Create<ActionsAssignments>(db, "Orion.ActionsAssignments", this);
+            return (ActionsAssignments)SwisEntity.Create<ActionsAssignments>(db, "Orion.ActionsAssignments", this);
         }
         
         public static ActionsAssignments Read(SwisContext db, string Uri)
         {
-            return OLM.SwisEntity.Read<ActionsAssignments>(db, Uri);
+            return SwisEntity.Read<ActionsAssignments>(db, Uri);
         }
         
         public ActionsAssignments Read(SwisContext db)
         {
-            return OLM.SwisEntity.Read<ActionsAssignments>(db, Uri);
+            return SwisEntity.Read<ActionsAssignments>(db, Uri);
         }
         
         public static void Update(SwisContext db, ActionsAssignments entityToUpdate, string[] propertySet = null)
         {
-            OLM.SwisEntity.Update(db, entityToUpdate, propertySet);
+            SwisEntity.Update(db, entityToUpdate, propertySet);
         }
         
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            OLM.SwisEntity.Update(db, this, propertySet);
+            SwisEntity.Update(db, this, propertySet);
         }
         
         public static void Delete(SwisContext db, ActionsAssignments entityToDelete)
         {
-            OLM.SwisEntity.Delete(db, entityToDelete);
+            SwisEntity.Delete(db, entityToDelete);
         }
         
         public static void BulkDelete(SwisContext db, ActionsAssignments[] entitiesToDelete)
         {
-            OLM.SwisEntity.BulkDelete(db, entitiesToDelete);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(SwisContext db)
         {
-            OLM.SwisEntity.Delete(db, this);
+            SwisEntity.Delete(db, this);
         }
     }
     
@@ -770,7 +769,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
     /// as key and the class has no navigation to load, so it has no Get methods.
     /// </summary>
     [EntityAttribute("Orion.ActionSchedules")]
-    public class ActionSchedules : OLM.System.Entity, ISwisEntity
+    public class ActionSchedules : Plugins.OLM.System.Entity, ISwisEntity
     {
         Nullable<int> _ActionID; 
         Nullable<int> _FrequencyID; 
@@ -816,47 +815,47 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         
         public static ActionSchedules Create(SwisContext db, ActionSchedules entityToCreate)
         {
-            return (ActionSchedules)OLM.SwisEntity.Create<ActionSchedules>(db, "Orion.ActionSchedules", entityToCreate);
+            return (ActionSchedules)SwisEntity.Create<ActionSchedules>(db, "Orion.ActionSchedules", entityToCreate);
         }
         
         public ActionSchedules Create(SwisContext db)
         {
-            return (ActionSchedules)OLM.SwisEntity.Create<ActionSchedules>(db, "Orion.ActionSchedules", this);
+            return (ActionSchedules)SwisEntity.Create<ActionSchedules>(db, "Orion.ActionSchedules", this);
         }
         
         public static ActionSchedules Read(SwisContext db, string Uri)
         {
-            return OLM.SwisEntity.Read<ActionSchedules>(db, Uri);
+            return SwisEntity.Read<ActionSchedules>(db, Uri);
         }
         
         public ActionSchedules Read(SwisContext db)
         {
-            return OLM.SwisEntity.Read<ActionSchedules>(db, Uri);
+            return SwisEntity.Read<ActionSchedules>(db, Uri);
         }
         
         public static void Update(SwisContext db, ActionSchedules entityToUpdate, string[] propertySet = null)
         {
-            OLM.SwisEntity.Update(db, entityToUpdate, propertySet);
+            SwisEntity.Update(db, entityToUpdate, propertySet);
         }
         
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            OLM.SwisEntity.Update(db, this, propertySet);
+            SwisEntity.Update(db, this, propertySet);
         }
         
         public static void Delete(SwisContext db, ActionSchedules entityToDelete)
         {
-            OLM.SwisEntity.Delete(db, entityToDelete);
+            SwisEntity.Delete(db, entityToDelete);
         }
         
         public static void BulkDelete(SwisContext db, ActionSchedules[] entitiesToDelete)
         {
-            OLM.SwisEntity.BulkDelete(db, entitiesToDelete);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(SwisContext db)
         {
-            OLM.SwisEntity.Delete(db, this);
+            SwisEntity.Delete(db, this);
         }
     }
     
@@ -865,7 +864,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
     /// ActionID and PropertyName, so each name appears at most once per action.
     /// </summary>
     [EntityAttribute("Orion.ActionsProperties")]
-    public class ActionsProperties : OLM.System.Entity, ISwisEntity
+    public class ActionsProperties : Plugins.OLM.System.Entity, ISwisEntity
     {
         Nullable<int> _ActionID; 
         String _PropertyName; 
@@ -967,47 +966,47 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         
         public static ActionsProperties Create(SwisContext db, ActionsProperties entityToCreate)
         {
-            return (ActionsProperties)OLM.SwisEntity.Create<ActionsProperties>(db, "Orion.ActionsProperties", entityToCreate);
+            return (ActionsProperties)SwisEntity.Create<ActionsProperties>(db, "Orion.ActionsProperties", entityToCreate);
         }
         
         public ActionsProperties Create(SwisContext db)
         {
-            return (ActionsProperties)OLM.SwisEntity.Create<ActionsProperties>(db, "Orion.ActionsProperties", this);
+            return (ActionsProperties)SwisEntity.Create<ActionsProperties>(db, "Orion.ActionsProperties", this);
         }
         
         public static ActionsProperties Read(SwisContext db, string Uri)
         {
-            return OLM.SwisEntity.Read<ActionsProperties>(db, Uri);
+            return SwisEntity.Read<ActionsProperties>(db, Uri);
         }
         
         public ActionsProperties Read(SwisContext db)
         {
-            return OLM.SwisEntity.Read<ActionsProperties>(db, Uri);
+            return SwisEntity.Read<ActionsProperties>(db, Uri);
         }
         
         public static void Update(SwisContext db, ActionsProperties entityToUpdate, string[] propertySet = null)
         {
-            OLM.SwisEntity.Update(db, entityToUpdate, propertySet);
+            SwisEntity.Update(db, entityToUpdate, propertySet);
         }
         
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            OLM.SwisEntity.Update(db, this, propertySet);
+            SwisEntity.Update(db, this, propertySet);
         }
         
         public static void Delete(SwisContext db, ActionsProperties entityToDelete)
         {
-            OLM.SwisEntity.Delete(db, entityToDelete);
+            SwisEntity.Delete(db, entityToDelete);
         }
         
         public static void BulkDelete(SwisContext db, ActionsProperties[] entitiesToDelete)
         {
-            OLM.SwisEntity.BulkDelete(db, entitiesToDelete);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(SwisContext db)
         {
-            OLM.SwisEntity.Delete(db, this);
+            SwisEntity.Delete(db, this);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace ValteMex.InformationService.Linq.Core
                 int ordinal;
                 string columnName;
 
-                if (expression.NodeType == (ExpressionType)SwqlExpressionType.COLUMN)
+                if (expression.NodeType == (ExpressionType)ExtendedExpressionType.Column)
                 {
                     existing = (ColumnExpression)expression;
                     // A column seen before maps to the same output column, so repeated references

@@ -44,7 +44,7 @@ namespace ValteMex.InformationService.Linq.Core
 
         private bool CanBeColumn(Expression expression)
         {
-            return expression.NodeType == (ExpressionType)SwqlExpressionType.Column;
+            return expression.NodeType == (ExpressionType)ExtendedExpressionType.Column;
         }
 
         private static Expression StripQuotes(Expression e)

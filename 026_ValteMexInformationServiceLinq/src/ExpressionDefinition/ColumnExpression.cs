@@ -31,7 +31,7 @@ namespace ValteMex.InformationService.Linq.ExpressionDefinition
         /// <summary>
         /// Uses a custom node type value so SWQL visitors can recognize columns by NodeType.
         /// </summary>
-        public override ExpressionType NodeType => (ExpressionType)SwqlExpressionType.COLUMN;
+        public override ExpressionType NodeType => (ExpressionType)ExtendedExpressionType.Column;
 
         public override Type Type => this.type;
 

@@ -21,7 +21,7 @@ namespace ValteMex.InformationService.Linq.ExpressionDefinition
             this.type = selectClause.ResultType;
         }
 
-        public override ExpressionType NodeType => (ExpressionType)SwqlExpressionType.QUERY;
+        public override ExpressionType NodeType => (ExpressionType)ExtendedExpressionType.Query;
 
         public override Type Type => this.type;
 

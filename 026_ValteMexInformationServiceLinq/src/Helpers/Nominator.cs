@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using ValteMex.InformationService.Linq.ExpressionDefinition;
-using ValteMex.InformationService.Linq.Support;
 using ValteMex.InformationService.Linq.Helpers;
 using ValteMex.InformationService.Linq.SWQL;
 

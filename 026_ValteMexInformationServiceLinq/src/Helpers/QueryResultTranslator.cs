@@ -4,7 +4,6 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
-using ValteMex.InformationService.Linq.Linq;
 
 namespace ValteMex.InformationService.Linq.Helpers
 {

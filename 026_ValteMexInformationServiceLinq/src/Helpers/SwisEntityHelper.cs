@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using ValteMex.InformationService.Linq.Linq;
 
 namespace ValteMex.InformationService.Linq.Helpers
 {

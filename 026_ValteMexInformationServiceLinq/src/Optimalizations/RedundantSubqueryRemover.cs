@@ -139,7 +139,7 @@ internal class RedundantSubqueryRemover : SwqlTreeVisitor
 		}
 		foreach (ColumnsClause column in select.Columns)
 		{
-			if (!(column.Expression is ColumnExpression columnExpression) || column.Name != columnExpression.Name || (!string.IsNullOrEmpty(columnExpression.ColumnAlias) && !columnExpression.Name.Equals(columnExpression.ColumnAlias, StringComparison.OrdinalIgnoreCase)) || columnExpression.Aggregate != Aggregate.None)
+			if (!(column.Expression is ColumnExpression columnExpression) || column.Name != columnExpression.Name || (!string.IsNullOrEmpty(columnExpression.ColumnAlias) && !columnExpression.Name.Equals(columnExpression.ColumnAlias, StringComparison.OrdinalIgnoreCase)) || columnExpression.Aggregate != AggregateTypes.None)
 			{
 				return false;
 			}

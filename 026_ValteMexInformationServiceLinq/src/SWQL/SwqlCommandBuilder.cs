@@ -208,7 +208,7 @@ namespace ValteMex.InformationService.Linq.SWQL
 
             switch (type)
             {
-                case ClauseType.SourceQuery:
+                case ClauseType.Select:
                     swqlCommand.Append(Environment.NewLine);
                     swqlCommand.Append(indent);
                     swqlCommand.Append("(");
@@ -326,7 +326,7 @@ namespace ValteMex.InformationService.Linq.SWQL
                         swqlCommand.Append(", ");
                     }
                     order.Expr.Accept(this);
-                    if (order.OrderType == OrderTypes.DESC)
+                    if (order.OrderType == OrderType.Descending)
                     {
                         swqlCommand.Append(" DESC");
                     }
@@ -368,7 +368,7 @@ namespace ValteMex.InformationService.Linq.SWQL
 
             //append alias with AS only in select part of query
             if ((currentQueryScope == SwqlQueryScope.SelectColumns) &&
-                (column.Aggregate != AggregateTypes.NONE || (!string.IsNullOrEmpty(column.ColumnAlias) && column.ColumnAlias != column.Name)))
+                (column.Aggregate != AggregateTypes.None || (!string.IsNullOrEmpty(column.ColumnAlias) && column.ColumnAlias != column.Name)))
             {
                 swqlCommand.Append(" AS ");
                 swqlCommand.Append(column.ColumnAlias ?? column.Name);
@@ -379,7 +379,7 @@ namespace ValteMex.InformationService.Linq.SWQL
 
         private string GetColumnNameWithAggregateFunc(AggregateTypes aggrType, string column)
         {
-            if (aggrType == AggregateTypes.NONE)
+            if (aggrType == AggregateTypes.None)
             {
                 return column;
             }

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValteMex.InformationService.Linq.Plugins.Core.System;
-using PropertyAttribute = ValteMex.InformationService.Linq.Plugins.Core.PropertyAttribute;
+using PropertyAttribute = ValteMex.InformationService.Linq.PropertyAttribute;
 
 namespace ValteMex.InformationService.Linq.Plugins.Core.Metadata
 {

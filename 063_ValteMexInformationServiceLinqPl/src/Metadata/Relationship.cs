@@ -427,7 +427,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Metadata
         /// </summary>
         /// <param name="ctx">SwisContext</param>
         /// <returns>Collection of the associated object</returns>
-        public List<RelationshipMetadata> GetMetadata(ValteMex.InformationService.Linq.Plugins.Core.System.SwisContext ctx)
+        public List<RelationshipMetadata> GetMetadata(ValteMex.InformationService.Linq.SwisContext ctx)
         {
             // Both checks run before any query is built, so a missing context or an unsaved entity
             // with no Uri fails fast without a round trip.
@@ -474,7 +474,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Metadata
         /// </summary>
         /// <param name="ctx">SwisContext</param>
         /// <returns>Collection of the associated object</returns>
-        public List<Entity> GetSource(ValteMex.InformationService.Linq.Plugins.Core.System.SwisContext ctx)
+        public List<Entity> GetSource(ValteMex.InformationService.Linq.SwisContext ctx)
         {
             if (ctx == null) throw new ArgumentNullException("ctx");
             if (String.IsNullOrEmpty(this.Uri)) throw new ArgumentNullException("Uri");
@@ -516,7 +516,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Metadata
         /// </summary>
         /// <param name="ctx">SwisContext</param>
         /// <returns>Collection of the associated object</returns>
-        public List<Entity> GetTarget(ValteMex.InformationService.Linq.Plugins.Core.System.SwisContext ctx)
+        public List<Entity> GetTarget(ValteMex.InformationService.Linq.SwisContext ctx)
         {
             if (ctx == null) throw new ArgumentNullException("ctx");
             if (String.IsNullOrEmpty(this.Uri)) throw new ArgumentNullException("Uri");

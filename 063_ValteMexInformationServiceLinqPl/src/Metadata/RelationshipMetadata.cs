@@ -140,7 +140,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Metadata
         /// </summary>
         /// <param name="ctx">SwisContext</param>
         /// <returns>Collection of the associated object</returns>
-        public List<Relationship> GetRelationship(ValteMex.InformationService.Linq.Plugins.Core.System.SwisContext ctx)
+        public List<Relationship> GetRelationship(ValteMex.InformationService.Linq.SwisContext ctx)
         {
             // Fails before querying when there is no context or this entity has no Uri yet, for
             // example before Create.

@@ -216,7 +216,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Metadata
         /// </summary>
         /// <param name="ctx">SwisContext</param>
         /// <returns>Collection of the associated object</returns>
-        public List<VerbArgument> GetArguments(ValteMex.InformationService.Linq.Plugins.Core.System.SwisContext ctx)
+        public List<VerbArgument> GetArguments(ValteMex.InformationService.Linq.SwisContext ctx)
         {
             // Guards run before the query. An entity without a Uri cannot be matched against its
             // arguments.
@@ -258,7 +258,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Metadata
         /// </summary>
         /// <param name="ctx">SwisContext</param>
         /// <returns>Collection of the associated object</returns>
-        public List<Entity> GetEntity(ValteMex.InformationService.Linq.Plugins.Core.System.SwisContext ctx)
+        public List<Entity> GetEntity(ValteMex.InformationService.Linq.SwisContext ctx)
         {
             if (ctx == null) throw new ArgumentNullException("ctx");
             if (String.IsNullOrEmpty(this.Uri)) throw new ArgumentNullException("Uri");

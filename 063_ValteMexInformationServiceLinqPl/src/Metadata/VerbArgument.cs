@@ -230,7 +230,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Metadata
         /// </summary>
         /// <param name="ctx">SwisContext</param>
         /// <returns>Collection of the associated object</returns>
-        public List<Verb> GetVerb(ValteMex.InformationService.Linq.Plugins.Core.System.SwisContext ctx)
+        public List<Verb> GetVerb(ValteMex.InformationService.Linq.SwisContext ctx)
         {
             // Fails fast when there is no context or no Uri, before anything is sent to the
             // service.

@@ -1,3 +1,4 @@
+using AuditingEvents = ValteMex.InformationService.Linq.Plugins.OLM.Orion.AuditingEvents;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -686,18 +687,18 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion {
     /// </summary>
     private List<object> _FavoriteResources;
     [PropertyAttribute("FavoriteResources", NavigationProperty = true)]
-    public ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.FavoriteResource FavoriteResources {get;set;}
+    public ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.FavoriteResource FavoriteResources {get;set;}
 
     /// <summary>
     /// This returns a new list built from the cache on each read. It is null if
     /// GetFavoriteResources has not been called.
     /// </summary>
     [PropertyAttribute("AssociatedFavoriteResources", NavigationPropertyCollection = true)]
-    public List<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.FavoriteResource> AssociatedFavoriteResources
+    public List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.FavoriteResource> AssociatedFavoriteResources
     {
         get
         {
-            var associated = this.CastCollection<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.FavoriteResource>(_FavoriteResources);
+            var associated = this.CastCollection<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.FavoriteResource>(_FavoriteResources);
             return associated == null ? null : associated.ToList();
         }
     }
@@ -706,7 +707,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion {
     /// The checks and caching follow GetAuditingEvents. Note that this filter uses the Accounts
     /// navigation on FavoriteResource, not Account.
     /// </summary>
-    public List<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.FavoriteResource> GetFavoriteResources(SwisContext ctx)
+    public List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.FavoriteResource> GetFavoriteResources(SwisContext ctx)
     {
         if (ctx == null)
         {
@@ -717,7 +718,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion {
         {
             throw new ArgumentNullException("Uri");
         }
-        List<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.FavoriteResource> associated = ctx.Entity<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.FavoriteResource>().Where(p => p.Accounts.Uri == Uri).ToList();
+        List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.FavoriteResource> associated = ctx.Entity<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.FavoriteResource>().Where(p => p.Accounts.Uri == Uri).ToList();
         // This replaces the previous favourites cache in full.
         _FavoriteResources = this.CastCollection<object>(associated);
         return associated;
@@ -729,17 +730,17 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion {
     /// </summary>
     private List<object> _WebResourceSettings;
     [PropertyAttribute("WebResourceSettings", NavigationProperty = true)]
-    public ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.ResourceUserSetting WebResourceSettings {get;set;}
+    public ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ResourceUserSetting WebResourceSettings {get;set;}
 
     /// <summary>
     /// This returns a new list from the cache, or null before the first load.
     /// </summary>
     [PropertyAttribute("AssociatedWebResourceSettings", NavigationPropertyCollection = true)]
-    public List<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.ResourceUserSetting> AssociatedWebResourceSettings
+    public List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ResourceUserSetting> AssociatedWebResourceSettings
     {
         get
         {
-            var associated = this.CastCollection<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.ResourceUserSetting>(_WebResourceSettings);
+            var associated = this.CastCollection<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ResourceUserSetting>(_WebResourceSettings);
             return associated == null ? null : associated.ToList();
         }
     }
@@ -748,7 +749,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion {
     /// Same pattern: it needs a non-null context and a non-empty Uri, and it matches settings by
     /// Account.Uri.
     /// </summary>
-    public List<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.ResourceUserSetting> GetWebResourceSettings(SwisContext ctx)
+    public List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ResourceUserSetting> GetWebResourceSettings(SwisContext ctx)
     {
         if (ctx == null)
         {
@@ -758,7 +759,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion {
         {
             throw new ArgumentNullException("Uri");
         }
-        List<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.ResourceUserSetting> associated = ctx.Entity<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.ResourceUserSetting>().Where(p => p.Account.Uri == Uri).ToList();
+        List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ResourceUserSetting> associated = ctx.Entity<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ResourceUserSetting>().Where(p => p.Account.Uri == Uri).ToList();
         // This overwrites the settings cache with the latest result.
         _WebResourceSettings = this.CastCollection<object>(associated);
         return associated;
@@ -770,17 +771,17 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion {
     /// </summary>
     private List<object> _WebViews;
     [PropertyAttribute("WebViews", NavigationProperty = true)]
-    public ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.View WebViews {get;set;}
+    public ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.View WebViews {get;set;}
 
     /// <summary>
     /// This returns a new list from the cache, or null before the first load.
     /// </summary>
     [PropertyAttribute("AssociatedWebViews", NavigationPropertyCollection = true)]
-    public List<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.View> AssociatedWebViews
+    public List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.View> AssociatedWebViews
     {
         get
         {
-            var associated = this.CastCollection<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.View>(_WebViews);
+            var associated = this.CastCollection<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.View>(_WebViews);
             return associated == null ? null : associated.ToList();
         }
     }
@@ -788,7 +789,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion {
     /// <summary>
     /// Same pattern: it matches views by Account.Uri, and each call runs the query again.
     /// </summary>
-    public List<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.View> GetWebViews(SwisContext ctx)
+    public List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.View> GetWebViews(SwisContext ctx)
     {
         if (ctx == null)
         {
@@ -798,7 +799,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion {
         {
             throw new ArgumentNullException("Uri");
         }
-        List<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.View> associated = ctx.Entity<ValteMex.InformationService.Linq.Plugins.Core.Orion.Web.View>().Where(p => p.Account.Uri == Uri).ToList();
+        List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.View> associated = ctx.Entity<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.View>().Where(p => p.Account.Uri == Uri).ToList();
         // This replaces the views cache with the result.
         _WebViews = this.CastCollection<object>(associated);
         return associated;

@@ -1,3 +1,5 @@
+using Report = ValteMex.InformationService.Linq.Plugins.OLM.Orion.Report;
+using EventTypes = ValteMex.InformationService.Linq.Plugins.OLM.Orion.EventTypes;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -99,26 +101,26 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion
             return results;
         }
         [Property("ViewGroup", NavigationProperty = true)]
-        public Orion.Web.ViewGroup ViewGroup { get; set; }
+        public ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ViewGroup ViewGroup { get; set; }
         [Property("AssociatedViewGroup", NavigationPropertyCollection=true)]
-        public List<Orion.Web.ViewGroup> AssociatedViewGroup
+        public List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ViewGroup> AssociatedViewGroup
         {
             get
             {
                 // Null until GetViewGroup fills the cache.
-                var events = this.CastCollection<Orion.Web.ViewGroup>(_ViewGroup);
+                var events = this.CastCollection<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ViewGroup>(_ViewGroup);
                 return events == null ? null : events.ToList();
             }
         }
 
-        public List<Orion.Web.ViewGroup> GetViewGroup(SwisContext ctx)
+        public List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ViewGroup> GetViewGroup(SwisContext ctx)
         {
             if (ctx == null) { throw new ArgumentNullException("ctx"); }
 
             if (string.IsNullOrEmpty(this.Uri)) { throw new ArgumentNullException("Uri"); }
 
             // Loads the view groups linked to this feature and replaces the cached list.
-            List<Orion.Web.ViewGroup> results = ctx.Entity<Orion.Web.ViewGroup>().Where(p => p.OrionFeature.Uri == Uri).ToList();
+            List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ViewGroup> results = ctx.Entity<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.ViewGroup>().Where(p => p.OrionFeature.Uri == Uri).ToList();
             this._ViewGroup = this.CastCollection<object>(results);
             return results;
         }

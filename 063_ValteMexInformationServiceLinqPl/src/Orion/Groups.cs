@@ -74,7 +74,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion
         }
 
         [PropertyAttribute("WorldMapPoint", NavigationProperty = true)]
-        public Orion.WorldMap.Point WorldMapPoint
+        public ValteMex.InformationService.Linq.Plugins.OLM.Orion.WorldMap.Point WorldMapPoint
         {
             get;
             set;
@@ -86,23 +86,23 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion
         private List<object> _WorldMapPoint;
 
         [PropertyAttribute("AssociatedWorldMapPoint", NavigationPropertyCollection = true)]
-        public List<Orion.WorldMap.Point> AssociatedWorldMapPoint
+        public List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.WorldMap.Point> AssociatedWorldMapPoint
         {
             get
             {
-                List<Orion.WorldMap.Point> ret = CastCollection<Orion.WorldMap.Point>(_WorldMapPoint);
+                List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.WorldMap.Point> ret = CastCollection<ValteMex.InformationService.Linq.Plugins.OLM.Orion.WorldMap.Point>(_WorldMapPoint);
 
                 if (ret != null)
-                    return ret.ToList<Orion.WorldMap.Point>();
+                    return ret.ToList<ValteMex.InformationService.Linq.Plugins.OLM.Orion.WorldMap.Point>();
                 else
                     return null;
             }
         }
 
         /// <summary>
-        /// Same lookup pattern, matching Orion.WorldMap.Point records on their Group link.
+        /// Same lookup pattern, matching ValteMex.InformationService.Linq.Plugins.OLM.Orion.WorldMap.Point records on their Group link.
         /// </summary>
-        public List<Orion.WorldMap.Point> GetWorldMapPoint(SwisContext ctx)
+        public List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.WorldMap.Point> GetWorldMapPoint(SwisContext ctx)
         {
             if (ctx == null)
             {
@@ -113,7 +113,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion
                 throw new ArgumentNullException("Uri");
             }
 
-            List<Orion.WorldMap.Point> x = ctx.Entity<Orion.WorldMap.Point>().Where(p => p.Group.Uri == Uri).ToList<Orion.WorldMap.Point>();
+            List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.WorldMap.Point> x = ctx.Entity<ValteMex.InformationService.Linq.Plugins.OLM.Orion.WorldMap.Point>().Where(p => p.Group.Uri == Uri).ToList<ValteMex.InformationService.Linq.Plugins.OLM.Orion.WorldMap.Point>();
 
             _WorldMapPoint = CastCollection<object>(x);
 

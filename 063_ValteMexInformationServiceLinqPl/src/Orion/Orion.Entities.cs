@@ -1,3 +1,5 @@
+using UsageByDays = ValteMex.InformationService.Linq.Plugins.OLM.Orion.UsageByDays;
+using Nodes = ValteMex.InformationService.Linq.Plugins.OLM.Orion.Nodes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

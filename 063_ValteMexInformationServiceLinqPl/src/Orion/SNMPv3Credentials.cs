@@ -1,3 +1,4 @@
+using Nodes = ValteMex.InformationService.Linq.Plugins.OLM.Orion.Nodes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

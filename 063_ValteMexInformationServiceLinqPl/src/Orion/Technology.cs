@@ -1,3 +1,4 @@
+using TechnologyPolling = ValteMex.InformationService.Linq.Plugins.OLM.Orion.TechnologyPolling;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -12,7 +12,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.SWISf
     /// create call name different entities.
     /// </summary>
     [Entity("SWISf.EntitySubscriptions")]
-    public class EntitySubscriptions: ValteMex.InformationService.Linq.Plugins.Core.System.Entity,SWIS.ISwisEntity
+    public class EntitySubscriptions: ValteMex.InformationService.Linq.Plugins.Core.System.Entity,ISwisEntity
     {
         private global::System.String _EntityTypeName;
 
@@ -104,64 +104,64 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.SWISf
         }
 
         // Database level create of an entity
-        public static EntitySubscriptions Create(ValteMex.InformationService.Linq.SWIS.SwisContext db, EntitySubscriptions entityToCreate)
+        public static EntitySubscriptions Create(ValteMex.InformationService.Linq.SwisContext db, EntitySubscriptions entityToCreate)
         {
             // The entity name is passed as a literal rather than read from the Entity attribute,
             // so it has to be kept in step with the attribute by hand.
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Create<EntitySubscriptions>(db, "SWISf.EntitySubscriptions", entityToCreate);
+            return ValteMex.InformationService.Linq.SwisEntity.Create<EntitySubscriptions>(db, "SWISf.EntitySubscriptions", entityToCreate);
         }
         // Instance level create of an entity
-        public EntitySubscriptions Create(ValteMex.InformationService.Linq.SWIS.SwisContext db)
+        public EntitySubscriptions Create(ValteMex.InformationService.Linq.SwisContext db)
         {
             // The created record is returned, and nothing here assigns it back to this instance.
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Create<EntitySubscriptions>(db, "SWISf.EntitySubscriptions", this);
+            return ValteMex.InformationService.Linq.SwisEntity.Create<EntitySubscriptions>(db, "SWISf.EntitySubscriptions", this);
         }
         // Database level read of an entity
 
-        public static EntitySubscriptions Read(ValteMex.InformationService.Linq.SWIS.SwisContext db, string Uri)
+        public static EntitySubscriptions Read(ValteMex.InformationService.Linq.SwisContext db, string Uri)
         {
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Read<EntitySubscriptions>(db, Uri);
+            return ValteMex.InformationService.Linq.SwisEntity.Read<EntitySubscriptions>(db, Uri);
         }
 
         // Instance level read of an entity
-        public EntitySubscriptions Read(ValteMex.InformationService.Linq.SWIS.SwisContext db)
+        public EntitySubscriptions Read(ValteMex.InformationService.Linq.SwisContext db)
         {
             // Uri is inherited from the Entity base class. The record that is read is returned,
             // and this instance is not changed by this method.
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Read<EntitySubscriptions>(db, Uri);
+            return ValteMex.InformationService.Linq.SwisEntity.Read<EntitySubscriptions>(db, Uri);
         }
 
         // Database level update of an entity
-        public static void Update(ValteMex.InformationService.Linq.SWIS.SwisContext db, EntitySubscriptions entityToUpdate, string[] propertySet = null)
+        public static void Update(ValteMex.InformationService.Linq.SwisContext db, EntitySubscriptions entityToUpdate, string[] propertySet = null)
         {
             // propertySet is passed on unchanged, including when it is left at its default of
             // null.
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Update(db, entityToUpdate, propertySet);
+            ValteMex.InformationService.Linq.SwisEntity.Update(db, entityToUpdate, propertySet);
         }
 
         // Instance level update of an entity
-        public void Update(ValteMex.InformationService.Linq.SWIS.SwisContext db, string[] propertySet = null)
+        public void Update(ValteMex.InformationService.Linq.SwisContext db, string[] propertySet = null)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Update(db, this, propertySet);
+            ValteMex.InformationService.Linq.SwisEntity.Update(db, this, propertySet);
         }
 
         // Database level delete of an entity
-        public static void Delete(ValteMex.InformationService.Linq.SWIS.SwisContext db, EntitySubscriptions entityToDelete)
+        public static void Delete(ValteMex.InformationService.Linq.SwisContext db, EntitySubscriptions entityToDelete)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Delete(db, entityToDelete);
+            ValteMex.InformationService.Linq.SwisEntity.Delete(db, entityToDelete);
         }
 
         // Database level delete of an entity
-        public static void BulkDelete(ValteMex.InformationService.Linq.SWIS.SwisContext db, EntitySubscriptions[] entitiesToDelete)
+        public static void BulkDelete(ValteMex.InformationService.Linq.SwisContext db, EntitySubscriptions[] entitiesToDelete)
         {
             // The whole array goes to SwisEntity.BulkDelete in one call rather than through Delete
             // once per element.
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.BulkDelete(db, entitiesToDelete);
+            ValteMex.InformationService.Linq.SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         // Instance level delete of an entity
-        public void Delete(ValteMex.InformationService.Linq.SWIS.SwisContext db)
+        public void Delete(ValteMex.InformationService.Linq.SwisContext db)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Delete(db, this);
+            ValteMex.InformationService.Linq.SwisEntity.Delete(db, this);
         }
     }
 
@@ -170,7 +170,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.SWISf
     /// class.
     /// </summary>
     [Entity("SWISf.ProviderSubscriptions")]
-    public class ProviderSubscriptions: ValteMex.InformationService.Linq.Plugins.Core.System.Entity,SWIS.ISwisEntity
+    public class ProviderSubscriptions: ValteMex.InformationService.Linq.Plugins.Core.System.Entity,ISwisEntity
     {
         private global::System.String _Description;
 
@@ -265,57 +265,57 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.SWISf
         }
 
         // Database level create of an entity
-        public static ProviderSubscriptions Create(ValteMex.InformationService.Linq.SWIS.SwisContext db, ProviderSubscriptions entityToCreate)
+        public static ProviderSubscriptions Create(ValteMex.InformationService.Linq.SwisContext db, ProviderSubscriptions entityToCreate)
         {
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Create<ProviderSubscriptions>(db, "SWISf.ProviderSubscriptions", entityToCreate);
+            return ValteMex.InformationService.Linq.SwisEntity.Create<ProviderSubscriptions>(db, "SWISf.ProviderSubscriptions", entityToCreate);
         }
         // Instance level create of an entity
-        public ProviderSubscriptions Create(ValteMex.InformationService.Linq.SWIS.SwisContext db)
+        public ProviderSubscriptions Create(ValteMex.InformationService.Linq.SwisContext db)
         {
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Create<ProviderSubscriptions>(db, "SWISf.ProviderSubscriptions", this);
+            return ValteMex.InformationService.Linq.SwisEntity.Create<ProviderSubscriptions>(db, "SWISf.ProviderSubscriptions", this);
         }
         // Database level read of an entity
 
-        public static ProviderSubscriptions Read(ValteMex.InformationService.Linq.SWIS.SwisContext db, string Uri)
+        public static ProviderSubscriptions Read(ValteMex.InformationService.Linq.SwisContext db, string Uri)
         {
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Read<ProviderSubscriptions>(db, Uri);
+            return ValteMex.InformationService.Linq.SwisEntity.Read<ProviderSubscriptions>(db, Uri);
         }
 
         // Instance level read of an entity
-        public ProviderSubscriptions Read(ValteMex.InformationService.Linq.SWIS.SwisContext db)
+        public ProviderSubscriptions Read(ValteMex.InformationService.Linq.SwisContext db)
         {
             // Uri is the inherited base property, and the record that is read is returned rather
             // than copied into this instance.
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Read<ProviderSubscriptions>(db, Uri);
+            return ValteMex.InformationService.Linq.SwisEntity.Read<ProviderSubscriptions>(db, Uri);
         }
 
         // Database level update of an entity
-        public static void Update(ValteMex.InformationService.Linq.SWIS.SwisContext db, ProviderSubscriptions entityToUpdate, string[] propertySet = null)
+        public static void Update(ValteMex.InformationService.Linq.SwisContext db, ProviderSubscriptions entityToUpdate, string[] propertySet = null)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Update(db, entityToUpdate, propertySet);
+            ValteMex.InformationService.Linq.SwisEntity.Update(db, entityToUpdate, propertySet);
         }
 
         // Instance level update of an entity
-        public void Update(ValteMex.InformationService.Linq.SWIS.SwisContext db, string[] propertySet = null)
+        public void Update(ValteMex.InformationService.Linq.SwisContext db, string[] propertySet = null)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Update(db, this, propertySet);
+            ValteMex.InformationService.Linq.SwisEntity.Update(db, this, propertySet);
         }
 
         // Database level delete of an entity
-        public static void Delete(ValteMex.InformationService.Linq.SWIS.SwisContext db, ProviderSubscriptions entityToDelete)
+        public static void Delete(ValteMex.InformationService.Linq.SwisContext db, ProviderSubscriptions entityToDelete)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Delete(db, entityToDelete);
+            ValteMex.InformationService.Linq.SwisEntity.Delete(db, entityToDelete);
         }
 
         // Database level delete of an entity
-        public static void BulkDelete(ValteMex.InformationService.Linq.SWIS.SwisContext db, ProviderSubscriptions[] entitiesToDelete)
+        public static void BulkDelete(ValteMex.InformationService.Linq.SwisContext db, ProviderSubscriptions[] entitiesToDelete)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.BulkDelete(db, entitiesToDelete);
+            ValteMex.InformationService.Linq.SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         // Instance level delete of an entity
-        public void Delete(ValteMex.InformationService.Linq.SWIS.SwisContext db)
+        public void Delete(ValteMex.InformationService.Linq.SwisContext db)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Delete(db, this);
+            ValteMex.InformationService.Linq.SwisEntity.Delete(db, this);
         }
     }
 
@@ -324,7 +324,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.SWISf
     /// class.
     /// </summary>
     [Entity("SWISf.RemoteSWIS")]
-    public class RemoteSWIS: ValteMex.InformationService.Linq.Plugins.Core.System.Entity,SWIS.ISwisEntity
+    public class RemoteSWIS: ValteMex.InformationService.Linq.Plugins.Core.System.Entity,ISwisEntity
     {
         private global::System.Nullable<global::System.Boolean> _AlwaysIncludeEntities;
 
@@ -442,57 +442,57 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.SWISf
         }
 
         // Database level create of an entity
-        public static RemoteSWIS Create(ValteMex.InformationService.Linq.SWIS.SwisContext db, RemoteSWIS entityToCreate)
+        public static RemoteSWIS Create(ValteMex.InformationService.Linq.SwisContext db, RemoteSWIS entityToCreate)
         {
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Create<RemoteSWIS>(db, "SWISf.RemoteSWIS", entityToCreate);
+            return ValteMex.InformationService.Linq.SwisEntity.Create<RemoteSWIS>(db, "SWISf.RemoteSWIS", entityToCreate);
         }
         // Instance level create of an entity
-        public RemoteSWIS Create(ValteMex.InformationService.Linq.SWIS.SwisContext db)
+        public RemoteSWIS Create(ValteMex.InformationService.Linq.SwisContext db)
         {
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Create<RemoteSWIS>(db, "SWISf.RemoteSWIS", this);
+            return ValteMex.InformationService.Linq.SwisEntity.Create<RemoteSWIS>(db, "SWISf.RemoteSWIS", this);
         }
         // Database level read of an entity
 
-        public static RemoteSWIS Read(ValteMex.InformationService.Linq.SWIS.SwisContext db, string Uri)
+        public static RemoteSWIS Read(ValteMex.InformationService.Linq.SwisContext db, string Uri)
         {
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Read<RemoteSWIS>(db, Uri);
+            return ValteMex.InformationService.Linq.SwisEntity.Read<RemoteSWIS>(db, Uri);
         }
 
         // Instance level read of an entity
-        public RemoteSWIS Read(ValteMex.InformationService.Linq.SWIS.SwisContext db)
+        public RemoteSWIS Read(ValteMex.InformationService.Linq.SwisContext db)
         {
             // Uri is the inherited base property, not SwisUri. The record that is read is returned
             // and this instance is left as it was.
-            return ValteMex.InformationService.Linq.SWIS.SwisEntity.Read<RemoteSWIS>(db, Uri);
+            return ValteMex.InformationService.Linq.SwisEntity.Read<RemoteSWIS>(db, Uri);
         }
 
         // Database level update of an entity
-        public static void Update(ValteMex.InformationService.Linq.SWIS.SwisContext db, RemoteSWIS entityToUpdate, string[] propertySet = null)
+        public static void Update(ValteMex.InformationService.Linq.SwisContext db, RemoteSWIS entityToUpdate, string[] propertySet = null)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Update(db, entityToUpdate, propertySet);
+            ValteMex.InformationService.Linq.SwisEntity.Update(db, entityToUpdate, propertySet);
         }
 
         // Instance level update of an entity
-        public void Update(ValteMex.InformationService.Linq.SWIS.SwisContext db, string[] propertySet = null)
+        public void Update(ValteMex.InformationService.Linq.SwisContext db, string[] propertySet = null)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Update(db, this, propertySet);
+            ValteMex.InformationService.Linq.SwisEntity.Update(db, this, propertySet);
         }
 
         // Database level delete of an entity
-        public static void Delete(ValteMex.InformationService.Linq.SWIS.SwisContext db, RemoteSWIS entityToDelete)
+        public static void Delete(ValteMex.InformationService.Linq.SwisContext db, RemoteSWIS entityToDelete)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Delete(db, entityToDelete);
+            ValteMex.InformationService.Linq.SwisEntity.Delete(db, entityToDelete);
         }
 
         // Database level delete of an entity
-        public static void BulkDelete(ValteMex.InformationService.Linq.SWIS.SwisContext db, RemoteSWIS[] entitiesToDelete)
+        public static void BulkDelete(ValteMex.InformationService.Linq.SwisContext db, RemoteSWIS[] entitiesToDelete)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.BulkDelete(db, entitiesToDelete);
+            ValteMex.InformationService.Linq.SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         // Instance level delete of an entity
-        public void Delete(ValteMex.InformationService.Linq.SWIS.SwisContext db)
+        public void Delete(ValteMex.InformationService.Linq.SwisContext db)
         {
-            ValteMex.InformationService.Linq.SWIS.SwisEntity.Delete(db, this);
+            ValteMex.InformationService.Linq.SwisEntity.Delete(db, this);
         }
     }
 }

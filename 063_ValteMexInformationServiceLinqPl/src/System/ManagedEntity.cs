@@ -111,14 +111,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         #region Static CRUD operations
         public static ManagedEntity Create(SwisContext db, ManagedEntity entityToCreate)
         {
-            return db.Create<ManagedEntity>("System.ManagedEntity", entityToCreate);
+            return Create<ManagedEntity>(db, "System.ManagedEntity", entityToCreate);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public ManagedEntity Create(SwisContext db)
         {
-            return db.Create<ManagedEntity>("System.ManagedEntity", this);
+            return Create<ManagedEntity>(db, "System.ManagedEntity", this);
         }
         #endregion
 
@@ -129,7 +129,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static ManagedEntity Read(SwisContext db, string Uri)
         {
-            return db.Read<ManagedEntity>(Uri);
+            return Read<ManagedEntity>(db, Uri);
         }
         #endregion
 
@@ -140,7 +140,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public ManagedEntity Read(SwisContext db)
         {
-            return db.Read<ManagedEntity>(Uri);
+            return Read<ManagedEntity>(db, Uri);
         }
         #endregion
 
@@ -150,33 +150,33 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void Update(SwisContext db, ManagedEntity entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Delete(SwisContext db, ManagedEntity entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
 
         public static void BulkDelete(SwisContext db, ManagedEntity[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
         #endregion
     }

@@ -36,49 +36,49 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         #region Static CRUD operations
         public static NativeFeature Create(SwisContext db, NativeFeature entityToCreate)
         {
-            return db.Create<NativeFeature>("System.NativeFeature", entityToCreate);
+            return Create<NativeFeature>(db, "System.NativeFeature", entityToCreate);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public NativeFeature Create(SwisContext db)
         {
-            return db.Create<NativeFeature>("System.NativeFeature", this);
+            return Create<NativeFeature>(db, "System.NativeFeature", this);
         }
         #endregion
 
         #region Static CRUD operations
         public static NativeFeature Read(SwisContext db, string Uri)
         {
-            return db.Read<NativeFeature>(Uri);
+            return Read<NativeFeature>(db, Uri);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public NativeFeature Read(SwisContext db)
         {
-            return db.Read<NativeFeature>(Uri);
+            return Read<NativeFeature>(db, Uri);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Update(SwisContext db, NativeFeature entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Delete(SwisContext db, NativeFeature entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
 
         /// <summary>
@@ -87,14 +87,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void BulkDelete(SwisContext db, NativeFeature[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
         #endregion
     }

@@ -20,21 +20,21 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         #region Static CRUD operations
         public static NullEntity Create(SwisContext db, NullEntity entityToCreate)
         {
-            return db.Create<NullEntity>("System.NullEntity", entityToCreate);
+            return Create<NullEntity>(db, "System.NullEntity", entityToCreate);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public NullEntity Create(SwisContext db)
         {
-            return db.Create<NullEntity>("System.NullEntity", this);
+            return Create<NullEntity>(db, "System.NullEntity", this);
         }
         #endregion
 
         #region Static CRUD operations
         public static NullEntity Read(SwisContext db, string Uri)
         {
-            return db.Read<NullEntity>(Uri);
+            return Read<NullEntity>(db, Uri);
         }
         #endregion
 
@@ -45,28 +45,28 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public NullEntity Read(SwisContext db)
         {
-            return db.Read<NullEntity>(Uri);
+            return Read<NullEntity>(db, Uri);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Update(SwisContext db, NullEntity entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Delete(SwisContext db, NullEntity entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
 
         /// <summary>
@@ -74,14 +74,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void BulkDelete(SwisContext db, NullEntity[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
         #endregion
     }

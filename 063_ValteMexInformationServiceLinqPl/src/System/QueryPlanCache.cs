@@ -57,7 +57,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static T Clear<T>(SwisContext db, params object[] parameters)
         {
-            return db.Invoke<T>("System.QueryPlanCache", "Clear", parameters);
+            return Invoke<T>(db, "System.QueryPlanCache", "Clear", parameters);
         }
 
         /// <summary>
@@ -66,68 +66,68 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void Clear(SwisContext db, params object[] parameters)
         {
-            db.Invoke<object>("System.QueryPlanCache", "Clear", parameters);
+            Invoke<object>(db, "System.QueryPlanCache", "Clear", parameters);
         }
         #endregion
 
         #region Static CRUD operations
         public static QueryPlanCache Create(SwisContext db, QueryPlanCache entityToCreate)
         {
-            return db.Create<QueryPlanCache>("System.QueryPlanCache", entityToCreate);
+            return Create<QueryPlanCache>(db, "System.QueryPlanCache", entityToCreate);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public QueryPlanCache Create(SwisContext db)
         {
-            return db.Create<QueryPlanCache>("System.QueryPlanCache", this);
+            return Create<QueryPlanCache>(db, "System.QueryPlanCache", this);
         }
         #endregion
 
         #region Static CRUD operations
         public static QueryPlanCache Read(SwisContext db, string Uri)
         {
-            return db.Read<QueryPlanCache>(Uri);
+            return Read<QueryPlanCache>(db, Uri);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public QueryPlanCache Read(SwisContext db)
         {
-            return db.Read<QueryPlanCache>(Uri);
+            return Read<QueryPlanCache>(db, Uri);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Update(SwisContext db, QueryPlanCache entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Delete(SwisContext db, QueryPlanCache entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
 
         public static void BulkDelete(SwisContext db, QueryPlanCache[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
         #endregion
     }

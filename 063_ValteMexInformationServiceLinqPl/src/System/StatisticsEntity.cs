@@ -53,14 +53,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         #region Static CRUD operations
         public static StatisticsEntity Create(SwisContext db, StatisticsEntity entityToCreate)
         {
-            return db.Create<StatisticsEntity>("System.StatisticsEntity", entityToCreate);
+            return Create<StatisticsEntity>(db, "System.StatisticsEntity", entityToCreate);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public StatisticsEntity Create(SwisContext db)
         {
-            return db.Create<StatisticsEntity>("System.StatisticsEntity", this);
+            return Create<StatisticsEntity>(db, "System.StatisticsEntity", this);
         }
         #endregion
 
@@ -70,35 +70,35 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static StatisticsEntity Read(SwisContext db, string Uri)
         {
-            return db.Read<StatisticsEntity>(Uri);
+            return Read<StatisticsEntity>(db, Uri);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public StatisticsEntity Read(SwisContext db)
         {
-            return db.Read<StatisticsEntity>(Uri);
+            return Read<StatisticsEntity>(db, Uri);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Update(SwisContext db, StatisticsEntity entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Delete(SwisContext db, StatisticsEntity entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
 
         /// <summary>
@@ -106,14 +106,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void BulkDelete(SwisContext db, StatisticsEntity[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
         #endregion
     }

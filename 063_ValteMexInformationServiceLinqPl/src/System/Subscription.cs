@@ -143,7 +143,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         #region Static CRUD operations
         public static Subscription Create(SwisContext db, Subscription entityToCreate)
         {
-            return db.Create<Subscription>("System.Subscription", entityToCreate);
+            return Create<Subscription>(db, "System.Subscription", entityToCreate);
         }
         #endregion
 
@@ -154,7 +154,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public Subscription Create(SwisContext db)
         {
-            return db.Create<Subscription>("System.Subscription", this);
+            return Create<Subscription>(db, "System.Subscription", this);
         }
         #endregion
 
@@ -164,14 +164,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static Subscription Read(SwisContext db, string Uri)
         {
-            return db.Read<Subscription>(Uri);
+            return Read<Subscription>(db, Uri);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public Subscription Read(SwisContext db)
         {
-            return db.Read<Subscription>(Uri);
+            return Read<Subscription>(db, Uri);
         }
         #endregion
 
@@ -181,21 +181,21 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void Update(SwisContext db, Subscription entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Delete(SwisContext db, Subscription entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
 
         /// <summary>
@@ -203,14 +203,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void BulkDelete(SwisContext db, Subscription[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
         #endregion
     }

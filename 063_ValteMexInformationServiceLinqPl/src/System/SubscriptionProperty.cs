@@ -54,14 +54,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         #region Static CRUD operations
         public static SubscriptionProperty Create(SwisContext db, SubscriptionProperty entityToCreate)
         {
-            return db.Create<SubscriptionProperty>("System.SubscriptionProperty", entityToCreate);
+            return Create<SubscriptionProperty>(db, "System.SubscriptionProperty", entityToCreate);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public SubscriptionProperty Create(SwisContext db)
         {
-            return db.Create<SubscriptionProperty>("System.SubscriptionProperty", this);
+            return Create<SubscriptionProperty>(db, "System.SubscriptionProperty", this);
         }
         #endregion
 
@@ -71,14 +71,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static SubscriptionProperty Read(SwisContext db, string Uri)
         {
-            return db.Read<SubscriptionProperty>(Uri);
+            return Read<SubscriptionProperty>(db, Uri);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public SubscriptionProperty Read(SwisContext db)
         {
-            return db.Read<SubscriptionProperty>(Uri);
+            return Read<SubscriptionProperty>(db, Uri);
         }
         #endregion
 
@@ -88,21 +88,21 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void Update(SwisContext db, SubscriptionProperty entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Delete(SwisContext db, SubscriptionProperty entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
 
         /// <summary>
@@ -110,14 +110,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void BulkDelete(SwisContext db, SubscriptionProperty[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
         #endregion
     }

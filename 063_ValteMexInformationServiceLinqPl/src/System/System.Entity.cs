@@ -124,16 +124,16 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
 		/// it.
 		/// </summary>
 		[PropertyAttribute("OrionSite", NavigationProperty=true)]
-		public ValteMex.InformationService.Linq.Plugins.Core.Orion.Sites OrionSite { get; set; }
+		public ValteMex.InformationService.Linq.Plugins.OLM.Orion.Sites OrionSite { get; set; }
 
 		[PropertyAttribute("AssociatedOrionSite", NavigationPropertyCollection=true)]
-		public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.Core.Orion.Sites> AssociatedOrionSite
+		public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Sites> AssociatedOrionSite
 		{ 
 			get
             {
 				// Each read builds a fresh list from the cache, so edits to the returned list
 				// never reach _OrionSite.
-				var _CastCollection = CastCollection<ValteMex.InformationService.Linq.Plugins.Core.Orion.Sites>(_OrionSite);
+				var _CastCollection = CastCollection<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Sites>(_OrionSite);
 				if (_CastCollection != null)
                 {
 					return _CastCollection.ToList();
@@ -144,7 +144,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
             } 
 		}
 
-        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.Core.Orion.Sites> GetOrionSite(SwisContext ctx)
+        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Sites> GetOrionSite(SwisContext ctx)
         {
             if (ctx == null)
             {
@@ -160,7 +160,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
 
 			// ToList runs the query now, so the result is a snapshot. Later calls query again and
 			// overwrite the cache.
-			var _Collection = ctx.Entity<ValteMex.InformationService.Linq.Plugins.Core.Orion.Sites>().Where(p => p.Entity.Uri == Uri).ToList();
+			var _Collection = ctx.Entity<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Sites>().Where(p => p.Entity.Uri == Uri).ToList();
 			// The cache keeps the same items as the returned list, upcast to object for the
 			// untyped field.
 			_OrionSite = CastCollection<object>(_Collection);

@@ -45,21 +45,21 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         #region Static CRUD operations
         public static SystemIdentifier Create(SwisContext db, SystemIdentifier entityToCreate)
         {
-            return db.Create<SystemIdentifier>("System.SystemIdentifier", entityToCreate);
+            return Create<SystemIdentifier>(db, "System.SystemIdentifier", entityToCreate);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public SystemIdentifier Create(SwisContext db)
         {
-            return db.Create<SystemIdentifier>("System.SystemIdentifier", this);
+            return Create<SystemIdentifier>(db, "System.SystemIdentifier", this);
         }
         #endregion
 
         #region Static CRUD operations
         public static SystemIdentifier Read(SwisContext db, string Uri)
         {
-            return db.Read<SystemIdentifier>(Uri);
+            return Read<SystemIdentifier>(db, Uri);
         }
         #endregion
 
@@ -70,28 +70,28 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public SystemIdentifier Read(SwisContext db)
         {
-            return db.Read<SystemIdentifier>(Uri);
+            return Read<SystemIdentifier>(db, Uri);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Update(SwisContext db, SystemIdentifier entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Delete(SwisContext db, SystemIdentifier entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
 
         /// <summary>
@@ -99,14 +99,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void BulkDelete(SwisContext db, SystemIdentifier[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
         #endregion
     }

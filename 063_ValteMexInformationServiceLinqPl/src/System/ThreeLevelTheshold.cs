@@ -75,7 +75,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         #region Static CRUD operations
         public static ThreeLevelTheshold Create(SwisContext db, ThreeLevelTheshold entityToCreate)
         {
-            return db.Create<ThreeLevelTheshold>("System.ThreeLevelTheshold", entityToCreate);
+            return Create<ThreeLevelTheshold>(db, "System.ThreeLevelTheshold", entityToCreate);
         }
         #endregion
 
@@ -86,42 +86,42 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public ThreeLevelTheshold Create(SwisContext db)
         {
-            return db.Create<ThreeLevelTheshold>("System.ThreeLevelTheshold", this);
+            return Create<ThreeLevelTheshold>(db, "System.ThreeLevelTheshold", this);
         }
         #endregion
 
         #region Static CRUD operations
         public static ThreeLevelTheshold Read(SwisContext db, string Uri)
         {
-            return db.Read<ThreeLevelTheshold>(Uri);
+            return Read<ThreeLevelTheshold>(db, Uri);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public ThreeLevelTheshold Read(SwisContext db)
         {
-            return db.Read<ThreeLevelTheshold>(Uri);
+            return Read<ThreeLevelTheshold>(db, Uri);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Update(SwisContext db, ThreeLevelTheshold entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Delete(SwisContext db, ThreeLevelTheshold entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
 
         /// <summary>
@@ -130,14 +130,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void BulkDelete(SwisContext db, ThreeLevelTheshold[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
         #endregion
     }

@@ -33,14 +33,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         #region Static CRUD operations
         public static Threshold Create(SwisContext db, Threshold entityToCreate)
         {
-            return db.Create<Threshold>("System.Threshold", entityToCreate);
+            return Create<Threshold>(db, "System.Threshold", entityToCreate);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public Threshold Create(SwisContext db)
         {
-            return db.Create<Threshold>("System.Threshold", this);
+            return Create<Threshold>(db, "System.Threshold", this);
         }
         #endregion
 
@@ -51,7 +51,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static Threshold Read(SwisContext db, string Uri)
         {
-            return db.Read<Threshold>(Uri);
+            return Read<Threshold>(db, Uri);
         }
         #endregion
 
@@ -60,40 +60,40 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         {
             // This reads using the instance's own Uri member and returns the result without
             // changing this instance.
-            return db.Read<Threshold>(Uri);
+            return Read<Threshold>(db, Uri);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Update(SwisContext db, Threshold entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Delete(SwisContext db, Threshold entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
 
         public static void BulkDelete(SwisContext db, Threshold[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
         #endregion
     }

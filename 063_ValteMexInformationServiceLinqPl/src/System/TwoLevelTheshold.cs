@@ -56,7 +56,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         #region Static CRUD operations
         public static TwoLevelTheshold Create(SwisContext db, TwoLevelTheshold entityToCreate)
         {
-            return db.Create<TwoLevelTheshold>("System.TwoLevelTheshold", entityToCreate);
+            return Create<TwoLevelTheshold>(db, "System.TwoLevelTheshold", entityToCreate);
         }
         #endregion
 
@@ -67,14 +67,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public TwoLevelTheshold Create(SwisContext db)
         {
-            return db.Create<TwoLevelTheshold>("System.TwoLevelTheshold", this);
+            return Create<TwoLevelTheshold>(db, "System.TwoLevelTheshold", this);
         }
         #endregion
 
         #region Static CRUD operations
         public static TwoLevelTheshold Read(SwisContext db, string Uri)
         {
-            return db.Read<TwoLevelTheshold>(Uri);
+            return Read<TwoLevelTheshold>(db, Uri);
         }
         #endregion
 
@@ -84,28 +84,28 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public TwoLevelTheshold Read(SwisContext db)
         {
-            return db.Read<TwoLevelTheshold>(Uri);
+            return Read<TwoLevelTheshold>(db, Uri);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Update(SwisContext db, TwoLevelTheshold entityToUpdate, string[] propertySet = null)
         {
-            db.Update(entityToUpdate, propertySet);
+            Update(db, entityToUpdate, propertySet);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Update(SwisContext db, string[] propertySet = null)
         {
-            db.Update(this, propertySet);
+            Update(db, this, propertySet);
         }
         #endregion
 
         #region Static CRUD operations
         public static void Delete(SwisContext db, TwoLevelTheshold entityToDelete)
         {
-            db.Delete(entityToDelete);
+            Delete(db, entityToDelete);
         }
 
         /// <summary>
@@ -113,14 +113,14 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.System
         /// </summary>
         public static void BulkDelete(SwisContext db, TwoLevelTheshold[] entitiesToDelete)
         {
-            db.BulkDelete(entitiesToDelete);
+            BulkDelete(db, entitiesToDelete);
         }
         #endregion
 
         #region Non-Static CRUD operations
         public void Delete(SwisContext db)
         {
-            db.Delete(this);
+            Delete(db, this);
         }
         #endregion
     }

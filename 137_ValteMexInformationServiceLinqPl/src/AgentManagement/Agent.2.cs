@@ -1,6 +1,5 @@
 namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.AgentManagement
 {
-    using ValteMex.InformationService.Linq.Plugins.OLM.Orion.OLM;
     using ValteMex.InformationService.Linq.Plugins.OLM.System;
     using global::System;
     using global::System.Collections;

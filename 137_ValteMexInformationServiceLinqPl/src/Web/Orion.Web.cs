@@ -134,7 +134,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
         /// Navigation property to the <see cref="Orion.Web.Accounts" /> entity.  NULL or a related record.
         /// </summary>
         [PropertyAttribute("Account", NavigationProperty = true)]
-        public ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.Accounts Account   {get;set;}
+        public ValteMex.InformationService.Linq.Plugins.OLM.Orion.Accounts Account   {get;set;}
 
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
         /// This is a collection, unlike Account, and it is only filled by GetAccount.
         /// </summary>
         [PropertyAttribute("AssociatedAccount", NavigationPropertyCollection = true)]
-        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.Accounts> AssociatedAccount
+        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Accounts> AssociatedAccount
         {
             get
             {
@@ -161,7 +161,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
         /// </summary>
         /// <param name="ctx">The context for the data retrieval</param>
         /// <returns>The retrieved data.</returns>
-        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.Accounts> GetAccount(SwisContext ctx)
+        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Accounts> GetAccount(SwisContext ctx)
         {
             // Fails before any query is built when no context is given.
             if (ctx == null) { throw new ArgumentNullException("ctx"); }
@@ -647,12 +647,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
         /// Navigation property to the <see cref="Orion.Web.Accounts" /> entity.  NULL or a related record.
         /// </summary>
         [PropertyAttribute("Account", NavigationProperty = true)]
-        public ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.Accounts Account   {get;set;}
+        public ValteMex.InformationService.Linq.Plugins.OLM.Orion.Accounts Account   {get;set;}
 
 
         private global::System.Collections.Generic.List<object> _Account;
         [PropertyAttribute("AssociatedAccount", NavigationPropertyCollection = true)]
-        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.Accounts> AssociatedAccount
+        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Accounts> AssociatedAccount
         {
             get
             {
@@ -665,7 +665,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
         /// </summary>
         /// <param name="ctx">The context for the data retrieval</param>
         /// <returns>The retrieved data.</returns>
-        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.Accounts> GetAccount(SwisContext ctx)
+        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Accounts> GetAccount(SwisContext ctx)
         {
             if (ctx == null) { throw new ArgumentNullException("ctx"); }
             if (String.IsNullOrEmpty(this.Uri)) { throw new ArgumentNullException("Uri"); }            
@@ -922,12 +922,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
         /// Navigation property to the <see cref="Orion.Web.Features" /> entity.  NULL or a related record.
         /// </summary>
         [PropertyAttribute("OrionFeature", NavigationProperty = true)]
-        public ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.Features OrionFeature   {get;set;}
+        public ValteMex.InformationService.Linq.Plugins.OLM.Orion.Features OrionFeature   {get;set;}
 
 
         private global::System.Collections.Generic.List<object> _OrionFeature;
         [PropertyAttribute("AssociatedOrionFeature", NavigationPropertyCollection = true)]
-        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.Features> AssociatedOrionFeature
+        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Features> AssociatedOrionFeature
         {
             get
             {
@@ -940,7 +940,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
         /// </summary>
         /// <param name="ctx">The context for the data retrieval</param>
         /// <returns>The retrieved data.</returns>
-        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web.Features> GetOrionFeature(SwisContext ctx)
+        public global::System.Collections.Generic.List<ValteMex.InformationService.Linq.Plugins.OLM.Orion.Features> GetOrionFeature(SwisContext ctx)
         {
             if (ctx == null) { throw new ArgumentNullException("ctx"); }
             if (String.IsNullOrEmpty(this.Uri)) { throw new ArgumentNullException("Uri"); }            

@@ -8,7 +8,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.System
     /// SwisEntityMapper<Entity> Map
     /// </summary>
     [EntityAttribute("System.Entity")]
-    public class Entity : SwisEntity
+    public class Entity : SwisEntity, ISwisEntity
     {
         /// <summary>
         /// SwisEntityMapper<Entity> Map.ctor
