@@ -5,7 +5,7 @@ namespace ValteMex.HighAvailability.Contract
 {
     public static class StringExtensions
     {
-        public static string SafeFormat(string str, params Object[] paramList)
+        public static string SafeFormat(this string str, params Object[] paramList)
         {
             return string.Format(str, paramList
                 .Select(o =>

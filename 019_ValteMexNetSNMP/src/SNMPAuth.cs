@@ -10,6 +10,8 @@ namespace ValteMex.Net.SNMP
         /// </summary>
         None = 0,
 
+        NoAuth = None,
+
         /// <summary>
         /// Use the MD5 algorithm for authentication.
         /// </summary>
@@ -19,6 +21,8 @@ namespace ValteMex.Net.SNMP
         /// Use the SHA1 algorithm for authentication.
         /// </summary>
         SHA1 = 2,
+
+        SHA = SHA1,
 
         /// <summary>
         /// Use the SHA256 algorithm for authentication.

@@ -10,15 +10,21 @@ namespace ValteMex.Net.SNMP
         /// </summary>
         None = 0,
 
+        NoPriv = None,
+
         /// <summary>
         /// Use the DES encryption algorithm for privacy.
         /// </summary>
         DES = 1,
 
+        DES56 = DES,
+
         /// <summary>
         /// Use the AES128 encryption algorithm for privacy.
         /// </summary>
         AES = 2,
+
+        AES128 = AES,
 
         /// <summary>
         /// Use the AES192 encryption algorithm for privacy.

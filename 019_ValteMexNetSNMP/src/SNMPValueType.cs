@@ -28,5 +28,13 @@ namespace ValteMex.Net.SNMP
         OID_TYPE_NOSUCHOBJECT		= 0x80,
         OID_TYPE_NOSUCHINSTANCE		= 0x81,
         OID_TYPE_ENDOFMIBVIEW		= 0x82,
+
+        // Other names the code uses for the same BER tags.
+        Int = 0x02, Integer = 0x02, SNMPInt = 0x02, SNMPInteger = 0x02, ASN_INTEGER = 0x02,
+        Octet = 0x04, OctetString = 0x04, SNMPOctetString = 0x04, STRING = 0x04, ASN_OCTETSTRING = 0x04,
+        Null = 0x05, SNMPNull = 0x05,
+        Oid = 0x06, OID = 0x06, ObjectIdentifier = 0x06,
+        Constructed = 0x20,
+        Sequence = 0x30, SNMPSequence = 0x30,
     };
 }

@@ -12,6 +12,8 @@ namespace ValteMex.Net.SNMP
         /// </summary>
         Init = 0,
 
+        Uninitialized = Init,
+
         /// <summary>
         /// V3 Discovery message sent, waiting on first response.
         /// </summary>

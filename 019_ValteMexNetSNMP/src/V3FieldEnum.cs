@@ -25,6 +25,12 @@ namespace ValteMex.Net.SNMP
         feUsername,
         feAuthParams,
         fePrivacyParams,
-        feScopedPDUSeq
+        feScopedPDUSeq,
+
+        // Other names the code uses for the same fields.
+        feVersion = feSNMPVersion,
+        feHeaderSeq = feGlobalHeaderSeq,
+        feSecParmOctets = feSecParamsStringSeq,
+        feSecParmSeq = feSecParamsSeq
     }
 }

@@ -23,4 +23,11 @@ namespace ValteMex.Database.TimeSeries.Contracts
         /// <param name="message">Message in String.</param>
         void LogError(string message);
     }
+
+    /// <summary>
+    /// Logger whose category is the type it is created for, see <see cref="ILoggerFactory.CreateLogger{T}"/>.
+    /// </summary>
+    public interface ILogger<out TCategoryName> : ILogger
+    {
+    }
 }

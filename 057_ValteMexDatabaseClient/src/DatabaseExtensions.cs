@@ -237,7 +237,7 @@ namespace ValteMex.Database.Client
 			// rethrown, so ownership is never leaked.
 			try
 			{
-				return new EnumerableOnce<IDataRecord>(new RecordEnumerator(dataReader, isNeedCloseReader: true));
+				return new EnumerableOnce<IDataRecord>(new RecordEnumerator(dataReader, owned: true));
 			}
 			catch
 			{

@@ -15,4 +15,12 @@ namespace ValteMex.Database.Client
 		/// </summary>
 		System.Data.IDbTransaction NativeTransaction { get; }
 	}
+
+	/// <summary>
+	/// A transaction on a connection of a known provider type.
+	/// </summary>
+	public interface ITransaction<out TDbConnection> : ITransaction, IConnection<TDbConnection>
+		where TDbConnection : class, System.Data.IDbConnection
+	{
+	}
 }

@@ -132,6 +132,10 @@ namespace ValteMex.Net.SNMP
     /// </summary>
     public bool IsTimeout;
     /// <summary>
+    /// Internal flag representing if the request was canceled
+    /// </summary>
+    public bool IsCanceled;
+    /// <summary>
     /// Internal ID represetting original request ID
     /// </summary>
     public uint RequestID;

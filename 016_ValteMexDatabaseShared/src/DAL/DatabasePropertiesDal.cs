@@ -3,7 +3,7 @@ using System.Data;
 using System.Threading;
 using System.Threading.Tasks;
 using ValteMex.Database.Shared.Helpers;
-using ValteMex.Database.Shared.Sql.SqlCommands;
+using ValteMex.Database.Shared.Sql;
 using ValteMex.Logging;
 
 namespace ValteMex.Database.Shared.DAL

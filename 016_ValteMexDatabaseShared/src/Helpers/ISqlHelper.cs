@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Threading;
 using System.Threading.Tasks;
 using ValteMex.Database.Shared.Models;
-using ValteMex.Database.Shared.Sql.SqlCommands;
+using ValteMex.Database.Shared.Sql;
 using ValteMex.Logging;
 
 namespace ValteMex.Database.Shared.Helpers

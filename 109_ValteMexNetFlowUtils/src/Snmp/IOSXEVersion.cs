@@ -76,7 +76,7 @@ namespace ValteMex.Netflow.Utils.Snmp
         /// <param name="numberedVersion">
         /// The numbered version.
         /// </param>
-        public IOSXEVersion(int majorRelease, int releaseVersion, int rebuild, string train, int? numberedVersion)
+        public IOSXEVersion(int majorRelease, int releaseVersion, int rebuild, string train, int? numberedVersion = null)
         {
             this.MajorRelease = majorRelease;
             this.ReleaseVersion = releaseVersion;

@@ -95,6 +95,14 @@ namespace ValteMex.Data.SQL
             }
         }
 
+        /// <summary>
+        /// Clears the cached string, so the next use reads it from the provider again.
+        /// </summary>
+        public static void ResetConnectionString()
+        {
+            connectionString = string.Empty;
+        }
+
         public static void CheckDatabaseConnection()
         {
             CheckDataBaseConnection(null);
@@ -237,6 +245,15 @@ namespace ValteMex.Data.SQL
         }
 
         /// <summary>
+        /// The connection comes back open, from the same provider and cache as
+        /// OpenNewDatabaseConnection.
+        /// </summary>
+        public static SqlConnection CreateConnection()
+        {
+            return OpenNewDatabaseConnection();
+        }
+
+        /// <summary>
         /// Replaces only the first "Password=" value up to the next ';' or the end of the string.
         /// "Server=x;Password=abc;" gives "Server=x;Password=*******;". The key "Pwd=" is not
         /// matched.
@@ -317,7 +334,16 @@ namespace ValteMex.Data.SQL
             return DateTime.MinValue;
         }
 
-        public static bool GetBoolean(IDataReader reader, string fieldName)
+        /// <summary>
+        /// NULL reads as DateTime.MinValue; the stored value is marked with the given kind, not
+        /// converted.
+        /// </summary>
+        public static DateTime GetDateTime(this IDataReader reader, string fieldName, DateTimeKind kind)
+        {
+            return DateTime.SpecifyKind(GetDateTime(reader, fieldName), kind);
+        }
+
+        public static bool GetBoolean(this IDataReader reader, string fieldName)
         {
             int fieldOrdinal = reader.GetOrdinal(fieldName);
 
@@ -334,7 +360,7 @@ namespace ValteMex.Data.SQL
             return false;
         }
 
-        public static string GetString(IDataReader reader, string fieldName)
+        public static string GetString(this IDataReader reader, string fieldName)
         {
             int fieldOrdinal = reader.GetOrdinal(fieldName);
 
@@ -354,6 +380,15 @@ namespace ValteMex.Data.SQL
             return string.Empty;
         }
 
+        /// <summary>
+        /// NULL reads as defaultValue.
+        /// </summary>
+        public static string GetString(this IDataReader reader, string fieldName, string defaultValue)
+        {
+            int fieldOrdinal = reader.GetOrdinal(fieldName);
+            return reader.IsDBNull(fieldOrdinal) ? defaultValue : reader.GetString(fieldOrdinal);
+        }
+
         public static Int16 GetInt16(IDataReader reader, string fieldName)
         {
             int fieldOrdinal = reader.GetOrdinal(fieldName);
@@ -369,7 +404,7 @@ namespace ValteMex.Data.SQL
             return 0;
         }
 
-        public static Int32 GetInt32(IDataReader reader, string fieldName)
+        public static Int32 GetInt32(this IDataReader reader, string fieldName)
         {
             int fieldOrdinal = reader.GetOrdinal(fieldName);
             return GetInt32(reader, fieldOrdinal);
@@ -382,6 +417,52 @@ namespace ValteMex.Data.SQL
                 return reader.GetInt32(index);
             }
             return 0;
+        }
+
+        public static int? GetNullableInt32(this IDataReader reader, string fieldName)
+        {
+            return GetNullableInt32(reader, reader.GetOrdinal(fieldName));
+        }
+
+        /// <summary>
+        /// Unlike GetInt32, NULL reads as null.
+        /// </summary>
+        public static int? GetNullableInt32(IDataReader reader, int index)
+        {
+            return reader.IsDBNull(index) ? (int?)null : reader.GetInt32(index);
+        }
+
+        public static short? GetNullableInt16(this IDataReader reader, string fieldName)
+        {
+            return GetNullableInt16(reader, reader.GetOrdinal(fieldName));
+        }
+
+        public static short? GetNullableInt16(IDataReader reader, int index)
+        {
+            return reader.IsDBNull(index) ? (short?)null : reader.GetInt16(index);
+        }
+
+        public static DateTime? GetNullableDateTime(this IDataReader reader, string fieldName)
+        {
+            return GetNullableDateTime(reader, reader.GetOrdinal(fieldName));
+        }
+
+        /// <summary>
+        /// Unlike GetDateTime, NULL reads as null; the value is not converted.
+        /// </summary>
+        public static DateTime? GetNullableDateTime(IDataReader reader, int index)
+        {
+            return reader.IsDBNull(index) ? (DateTime?)null : reader.GetDateTime(index);
+        }
+
+        public static long? GetNullableLong(this IDataReader reader, string fieldName)
+        {
+            return GetNullableLong(reader, reader.GetOrdinal(fieldName));
+        }
+
+        public static long? GetNullableLong(IDataReader reader, int index)
+        {
+            return reader.IsDBNull(index) ? (long?)null : reader.GetInt64(index);
         }
 
         public static Int64 GetLong(IDataReader reader, string fieldName)

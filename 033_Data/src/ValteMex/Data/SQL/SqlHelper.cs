@@ -223,6 +223,11 @@ namespace ValteMex.Data.SQL
             }
         }
 
+        public static DataTable ExecuteDataTable(SqlCommand command)
+        {
+            return ExecuteDataTable(command, new DataTable());
+        }
+
         public static DataTable ExecuteDataTable(SqlCommand command, DataTable dataTable)
         {
             Stopwatch stopwatch = Stopwatch.StartNew();

@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Net;
 using ValteMex.HighAvailability.Contract.Model;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.HighAvailability.Api.Model;
 
 namespace ValteMex.Orion.HighAvailability.Api.DataAccess

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using ValteMex.HighAvailability.Contract.Model;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.HighAvailability.Api.DataAccess
 {

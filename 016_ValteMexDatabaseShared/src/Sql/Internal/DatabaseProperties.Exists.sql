@@ -1,0 +1,1 @@
+SELECT CAST(CASE WHEN EXISTS (SELECT 1 FROM [dbo].[dbm_DatabaseProperties] WHERE [Key] = @key) THEN 1 ELSE 0 END AS BIT)
