@@ -5,6 +5,7 @@ namespace ValteMex.Data
     /// </summary>
     public enum ErrorCode
     {
+        Unknown = 0,
         AccessDenied = 20,
         InvalidArguments = 30,
         InternalError = 50,

@@ -30,13 +30,5 @@ namespace ValteMex.Data
         int Count { get; }
     }
 
-    /// <summary>
-    /// This enum defines the kinds of segments in an xml path.
-    /// </summary>
-    public enum XmlPathSegmentType
-    {
-        Entity,
-        NavigationProperty,
-        Property
-    }
+    // XmlPathSegmentType is declared once, beside XmlPath in XmlPath.cs.
 }

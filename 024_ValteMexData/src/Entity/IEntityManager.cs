@@ -7,7 +7,7 @@ namespace ValteMex.Data.Entity {
 	/// Looks up entity types and their mappings by name. The Get methods return false when the name
 	/// is not found.
 	/// </summary>
-	public interface IEntityManager {
+	internal interface IEntityManager {
 		bool GetEntity(string entity, out EntityType type);
 
 		bool GetEntityMapping(string entity, out EntityTypeMapping mapping);

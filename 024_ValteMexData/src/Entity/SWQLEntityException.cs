@@ -1,4 +1,3 @@
-using ValteMex.Data.DataModel.MetaData;
 using System;
 using System.Runtime.Serialization;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.Utility;
 using ValteMex.Data.Entity.SchemaModel;
+using IPropertyReference = ValteMex.Data.SWQL.IPropertyReference;
 
 namespace ValteMex.Data.Query
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValteMex.Data.IXROTRA.Validation;
 using ValteMex.Data.Utility;
 
 namespace ValteMex.Data.Query

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using ValteMex.Data.SWQL;
 using System.Diagnostics.CodeAnalysis;
 using ValteMex.Data.Entity.SchemaModel;
+using IPropertyReference = ValteMex.Data.SWQL.IPropertyReference;
 
 namespace ValteMex.Data.Query
 {

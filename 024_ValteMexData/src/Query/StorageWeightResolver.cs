@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValteMex.Data.Entity.SchemaModel;
+using IPropertyReference = ValteMex.Data.SWQL.IPropertyReference;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
 
@@ -242,8 +243,8 @@ namespace ValteMex.Data.Query
                 case Cardinality.ZeroOrOne:
                 case Cardinality.One:
                     return 0;
-                case Cardinality.Many:
-                case Cardinality.OneOrMany:
+                case Cardinality.ZeroToMany:
+                case Cardinality.OneToMany:
                     return 1;
                 default:
                     throw new InvalidOperationException($"Cardinality '{relationshipEnd.Cardinality}' not known for weight calculator.");

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 
 using ValteMex.Data.SWQL.AST;
-using ValteMex.Data.SWQL.Validation;
 using ValteMex.Data.Entity.SchemaModel;
 using ValteMex.Data.Utility;
 

@@ -6,6 +6,7 @@ using System.Text;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Entity.SchemaModel;
+using IPropertyReference = ValteMex.Data.SWQL.IPropertyReference;
 using ValteMex.Data.Utility;
 
 namespace ValteMex.Data.Query

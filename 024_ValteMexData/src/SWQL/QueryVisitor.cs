@@ -10,7 +10,7 @@ namespace ValteMex.Data.SWQL
     /// needing to dive into the type structure.
     /// </summary>
     [Obsolete("Use ValteMex.Data.SWQL.SwqlExpressionVisitor")]
-    public class QueryVisitor
+    internal class QueryVisitor
     {
         private SwqlExpression _query;
         public SwqlExpression Expression

@@ -157,8 +157,8 @@ namespace ValteMex.Data.SubscriptionSWQL
                 return PropertyNotFound.Empty;
             }
 
-            TypeInformation leftType = leftOperand == null ? TypeInformation.NullType : TypeHelper.GetTypeInformation(leftOperand.GetType());
-            TypeInformation rightType = rightOperand == null ? TypeInformation.NullType : TypeHelper.GetTypeInformation(rightOperand.GetType());
+            TypeInformation leftType = leftOperand == null ? TypeInformation.NullType : Utility.TypeHelper.GetTypeInformation(leftOperand.GetType());
+            TypeInformation rightType = rightOperand == null ? TypeInformation.NullType : Utility.TypeHelper.GetTypeInformation(rightOperand.GetType());
 
             var compatibleType = leftType;
             if (leftType != rightType)
@@ -167,13 +167,13 @@ namespace ValteMex.Data.SubscriptionSWQL
                 // converting one to the other.
                 compatibleType = (leftType == TypeInformation.NullType || rightType == TypeInformation.NullType)
                     ? TypeInformation.NullType
-                    : TypeHelper.GetCompatibleType(leftType, rightType);
+                    : Utility.TypeHelper.GetCompatibleType(leftType, rightType);
             }
 
-            leftOperand = leftType == compatibleType ? leftOperand : TypeHelper.ChangeType(leftOperand, compatibleType);
-            rightOperand = rightType == compatibleType ? rightOperand : TypeHelper.ChangeType(rightOperand, compatibleType);
+            leftOperand = leftType == compatibleType ? leftOperand : Utility.TypeHelper.ChangeType(leftOperand, compatibleType);
+            rightOperand = rightType == compatibleType ? rightOperand : Utility.TypeHelper.ChangeType(rightOperand, compatibleType);
 
-            var compareResult = TypeHelper.GetTypeComparer(compatibleType).Compare(leftOperand, rightOperand);
+            var compareResult = Utility.TypeHelper.GetTypeComparer(compatibleType).Compare(leftOperand, rightOperand);
 
             switch (binaryExpression.Operator)
             {
@@ -264,7 +264,7 @@ namespace ValteMex.Data.SubscriptionSWQL
         /// </summary>
         public override IComparable Visit(EventExpression eventExpression)
         {
-            if (eventExpression.Event == Event.Modified &&
+            if (eventExpression.Event == Event.Changed &&
                 IsSubclassOf(schema, indicationType, "System.InstanceModified") == false)
             {
                 return false;

@@ -14,11 +14,11 @@ namespace ValteMex.Data.SubscriptionSWQL
         { }
 
         public InvalidSubscriptionQueryException(string message)
-            : base(message, message, ErrorCode.InvalidArguments)
+            : base(message, message, ValteMex.Data.ErrorCode.InvalidArguments)
         { }
 
         public InvalidSubscriptionQueryException(string message, Exception inner)
-            : base(message, message, ErrorCode.InvalidArguments, inner)
+            : base(message, message, ValteMex.Data.ErrorCode.InvalidArguments, inner)
         { }
 
         /// <summary>

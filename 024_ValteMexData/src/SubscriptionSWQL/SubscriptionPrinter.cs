@@ -6,6 +6,7 @@ using System.Text;
 using ValteMex.Data.SQL;
 using ValteMex.Data.SubscriptionSWQL.AST;
 using ValteMex.Data.Utility;
+using QualifiedName = ValteMex.Data.SubscriptionSWQL.AST.QualifiedName;
 
 namespace ValteMex.Data.SubscriptionSWQL
 {

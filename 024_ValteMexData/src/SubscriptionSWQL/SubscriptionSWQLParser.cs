@@ -1,5 +1,4 @@
 using ValteMex.Data.SubscriptionSWQL.AST;
-using ValteMex.Data.SubscriptionSWQL.Lexer;
 using ValteMex.Data.SubscriptionSWQL.Parser;
 using ValteMex.Data.SWQL.AntlrSupport;
 

@@ -36,7 +36,7 @@ namespace ValteMex.Data.SubscriptionSWQL
             if (!_schema.GetEntity(entityTypeName, out _entityType) ||
                 _entityType == null)
             {
-                // In DoNotValidate mode a missing entity is ignored and _entityType may stay null.
+                // In None mode a missing entity is ignored and _entityType may stay null.
                 ReportError(string.Format(@"Entity {0} does not exists.", entityTypeName));
             }
         }
@@ -51,7 +51,7 @@ namespace ValteMex.Data.SubscriptionSWQL
         {
             // When isStrictMode is true, problems are only logged. When it is false, properties
             // are not checked at all. Condition subscriptions override both cases below.
-            StrictMode strictModeToUse = isStrictMode ? StrictMode.LogOnly : StrictMode.DoNotValidate;
+            StrictMode strictModeToUse = isStrictMode ? StrictMode.LogOnly : StrictMode.None;
             QualifiedName typeName;
             switch (subcription.SubscriptionType)
             {
@@ -113,8 +113,8 @@ namespace ValteMex.Data.SubscriptionSWQL
         
         private void ValidateProperty(QualifiedName propertyName)
         {
-            // This keeps DoNotValidate free of lookups against a type that may be null.
-            if (_strictMode == StrictMode.DoNotValidate)
+            // This keeps None free of lookups against a type that may be null.
+            if (_strictMode == StrictMode.None)
             {
                 return;
             }
@@ -165,13 +165,13 @@ namespace ValteMex.Data.SubscriptionSWQL
 
         /// <summary>
         /// LogOnly logs a warning and continues. ThrowException logs the same warning and then
-        /// throws. DoNotValidate does nothing.
+        /// throws. None does nothing.
         /// </summary>
         private void ReportError(string message)
         {
             switch (_strictMode)
             {
-                case StrictMode.DoNotValidate:
+                case StrictMode.None:
                     return;
                 case StrictMode.LogOnly:
                 case StrictMode.ThrowException:

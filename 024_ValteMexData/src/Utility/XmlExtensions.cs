@@ -10,7 +10,7 @@ namespace ValteMex.Data.Utility
         /// Unlike Attribute, this also falls back to the default when the attribute is present but
         /// empty or whitespace.
         /// </summary>
-        public static string ExplicitAttribute(this XElement element, string attributeName, string defaultValue)
+        public static string ExplicitAttribute(this XElement element, string attributeName, string defaultValue = null)
         {
             string attrValue = Attribute(element, attributeName, defaultValue);
             if (string.IsNullOrWhiteSpace(attrValue))
@@ -18,13 +18,13 @@ namespace ValteMex.Data.Utility
             return attrValue;
         }
 
-        public static string Attribute(this XElement element, string attributeName, string defaultValue)
+        public static string Attribute(this XElement element, string attributeName, string defaultValue = null)
         {
             var attr = element.Attribute(attributeName);
             return attr == null ? defaultValue : attr.Value;
         }
 
-        public static bool GetBool(this XElement element, string attributeName, bool defaultValue)
+        public static bool GetBool(this XElement element, string attributeName, bool defaultValue = false)
         {
             var attr = element.Attribute(attributeName);
             if (attr == null || string.IsNullOrWhiteSpace(attr.Value))

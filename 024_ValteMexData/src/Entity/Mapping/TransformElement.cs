@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 
-using ValteMex.Data.Entity.Internal;
 using ValteMex.Data.Entity.SchemaModel;
 using ValteMex.Data.Utility;
 

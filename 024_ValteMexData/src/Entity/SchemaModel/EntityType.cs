@@ -14,6 +14,7 @@ namespace ValteMex.Data.Entity.SchemaModel
     using ValteMex.Data.SWQL;
     using ValteMex.Data.SWQL.AST;
     using Utility;
+    using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
     
     internal class EntityType : SchemaType, IEntityType, IEntityWithFeatures
     {

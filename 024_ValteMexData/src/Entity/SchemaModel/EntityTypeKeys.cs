@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using ValteMex.Data.Entity.SchemaModel.LookUps;
 using ValteMex.Data.Utility;
 
 namespace ValteMex.Data.Entity.SchemaModel

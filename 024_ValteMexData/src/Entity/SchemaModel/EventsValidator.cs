@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using ValteMex.Data.Utility;
 using ValteMex.Data.Entity.Resources;
 
 namespace ValteMex.Data.Entity.SchemaModel

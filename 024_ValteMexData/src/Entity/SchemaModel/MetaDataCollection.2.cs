@@ -9,7 +9,7 @@ namespace ValteMex.Data.Entity.SchemaModel
     /// <summary>
     /// Collection of Metadata, mapped by key.
     /// </summary>
-    public class MetaDataCollection : KeyedCollection<string, MetaData>
+    public class MetaDataCollection : KeyedCollection<string, IMetadata>
     {
         #region Constructor(s)
 
@@ -21,7 +21,7 @@ namespace ValteMex.Data.Entity.SchemaModel
 
         #region Retrieval
 
-        protected override string GetKeyForItem(MetaData item)
+        protected override string GetKeyForItem(IMetadata item)
         {
             return item.Key;
         }

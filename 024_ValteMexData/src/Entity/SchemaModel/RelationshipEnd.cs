@@ -141,7 +141,7 @@ namespace ValteMex.Data.Entity.SchemaModel
             {
                 _cardinality = InternalRelationshipEnd.EndType == EndType.Source
                                    ? Cardinality.One
-                                   : Cardinality.Many;
+                                   : Cardinality.ZeroToMany;
             }
             else if (baseType.Equals(RelationshipNames.Reference, StringComparison.OrdinalIgnoreCase))
             {
@@ -151,19 +151,19 @@ namespace ValteMex.Data.Entity.SchemaModel
                     InternalRelationshipEnd.EndType == EndType.Source &&
                     !relationship.Target.PrimaryKeyMappings.Any()
                         ? Cardinality.ZeroOrOne
-                        : Cardinality.Many;
+                        : Cardinality.ZeroToMany;
             }
             else if (baseType.Equals(RelationshipNames.Containment, StringComparison.OrdinalIgnoreCase))
             {
                 _cardinality = InternalRelationshipEnd.EndType == EndType.Source
                                    ? Cardinality.One
-                                   : Cardinality.Many;
+                                   : Cardinality.ZeroToMany;
             }
             else if (baseType.Equals(RelationshipNames.Reliance, StringComparison.OrdinalIgnoreCase))
             {
                 _cardinality = InternalRelationshipEnd.EndType == EndType.Source
                                    ? Cardinality.One
-                                   : Cardinality.Many;
+                                   : Cardinality.ZeroToMany;
             }
             else
             {

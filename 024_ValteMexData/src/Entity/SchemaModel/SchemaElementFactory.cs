@@ -6,10 +6,8 @@ using System.Data.Common;
 using System.Security.Principal;
 using System.Xml.Schema;
 using ValteMex.Data.Entity.Mapping;
-using ValteMex.Data.Exceptions;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.Utility;
-using ValteMex.Data.Utility.Xml;
 using ValteMex.Logging;
 
 namespace ValteMex.Data.Entity.SchemaModel

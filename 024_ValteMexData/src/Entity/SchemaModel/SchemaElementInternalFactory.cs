@@ -8,6 +8,7 @@ namespace ValteMex.Data.Entity.SchemaModel
     using System;
     using ValteMex.Data.Entity.Mapping;
     using ValteMex.Data.SWQL;
+    using JoinType = ValteMex.Data.Entity.Mapping.JoinType;
 
     
     /// <summary>

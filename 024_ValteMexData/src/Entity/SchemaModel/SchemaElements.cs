@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.Utility;
-using ValteMex.Data.Utility.Xml;
 using ValteMex.Logging;
 
 namespace ValteMex.Data.Entity.SchemaModel

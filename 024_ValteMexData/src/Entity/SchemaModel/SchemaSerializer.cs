@@ -98,7 +98,7 @@ namespace ValteMex.Data.Entity.SchemaModel
             writer.WriteAttributeString("storage",
                                         element.StorageEntityName);
             // Inner join is the implied default, so joinType is written only for other join kinds.
-            if (element.JoinType != JoinType.InnerJoin)
+            if (element.JoinType != JoinType.Inner)
             {
                 writer.WriteAttributeString("joinType", element.JoinType.ToString());
             }

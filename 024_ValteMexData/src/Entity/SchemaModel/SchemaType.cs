@@ -19,7 +19,7 @@ namespace ValteMex.Data.Entity.SchemaModel
 
             return typeName;
         }
-        internal abstract class InternalSchemaType<T> : Internal<T>
+        internal abstract class InternalSchemaType<T> : Internal<T> where T : SchemaType
         {
             private readonly string _fqName;
             internal InternalSchemaType(string fullName)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using ValteMex.Data.Utility;
+using ExpressionKind = ValteMex.Data.SWQL.ExpressionKind;
 namespace ValteMex.Data.Entity.SchemaModel
 {
     /// <summary>

@@ -94,7 +94,7 @@ namespace ValteMex.Data.Query.Engine
 			if (logicalPlan.ShouldBeOptimized)
 				QueryPlanOptimizer.Optimize(logicalPlan);
 			
-			PhysicalQueryPlan queryPlanGt = QueryCompiler.Compile(logicalPlan, context.DataProviderCatalog, _queryStatisticsService);
+			PhysicalQueryPlan.PhysicalQueryPlan queryPlanGt = QueryCompiler.Compile(logicalPlan, context.DataProviderCatalog, _queryStatisticsService);
 
 			DumpQuery(queryPlanGt.Root);
 
@@ -137,10 +137,10 @@ namespace ValteMex.Data.Query.Engine
 
 		private class QueryExecutionPlan : IQueryExecutionPlan
 		{
-            private readonly PhysicalQueryPlan _physicalQueryPlan;
+            private readonly PhysicalQueryPlan.PhysicalQueryPlan _physicalQueryPlan;
             private readonly IQueryStatisticsService _queryStatisticsService;
 
-		    public QueryExecutionPlan(PhysicalQueryPlan physicalQueryPlan, XmlReturnFormat returnFormat, bool returnQueryPlan, bool returnQueryStats, bool returnLogs, ISelectStatement selectStatement, IQueryStatisticsService queryStatisticsService, bool cacheable)
+		    public QueryExecutionPlan(PhysicalQueryPlan.PhysicalQueryPlan physicalQueryPlan, XmlReturnFormat returnFormat, bool returnQueryPlan, bool returnQueryStats, bool returnLogs, ISelectStatement selectStatement, IQueryStatisticsService queryStatisticsService, bool cacheable)
 			{
 			    this._physicalQueryPlan = physicalQueryPlan;
 				ReturnFormat = returnFormat;

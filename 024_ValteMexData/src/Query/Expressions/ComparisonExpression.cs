@@ -31,6 +31,29 @@ namespace ValteMex.Data.Query.Expressions
         }
 
 
+        public ComparisonExpression(ComparisonKind comparison, Expression lhs, Expression rhs)
+            : base(ExpressionType.Comparison, lhs, rhs, TypeInformation.Boolean)
+        {
+            this.comparison = comparison;
+            // An IN list carries the common type of its items, so both sides meet on one type.
+            this.compatibleType = TypeHelper.GetCompatibleType(lhs.Type, rhs.Type);
+            this.comparer = TypeHelper.GetTypeComparer(this.compatibleType);
+
+            // A list of constants is converted once here instead of on every row.
+            var list = rhs as ExpressionListExpression;
+            if (list != null && AreAllExpressionsScalar(list))
+            {
+                this.cachedValues = new HashSet<object>(TypeHelper.GetTypeEqualityComparer(this.compatibleType));
+                foreach (var value in GetValues(list, null))
+                {
+                    if (value == DBNull.Value)
+                        this.cachedValuesHasDBNull = true;
+                    else
+                        this.cachedValues.Add(TypeHelper.ChangeType(value, this.compatibleType));
+                }
+            }
+        }
+
         public ComparisonKind Operator
         {
             get { return this.comparison; }

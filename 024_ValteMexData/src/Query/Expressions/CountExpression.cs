@@ -1,4 +1,3 @@
-using ValteMex.Data.Query.Visitors;
 using ValteMex.Data.Utility;
 
 namespace ValteMex.Data.Query.Expressions

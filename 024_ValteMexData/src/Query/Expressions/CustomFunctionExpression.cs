@@ -1,4 +1,4 @@
-using ValteMex.Data.Query.Visitors;
+using System.Linq;
 using ValteMex.Data.Utility;
 
 namespace ValteMex.Data.Query.Expressions
@@ -9,6 +9,12 @@ namespace ValteMex.Data.Query.Expressions
     internal class CustomFunctionExpression: BaseFunctionExpression
     {
         private readonly IFunctionExpression _expr;
+
+        public CustomFunctionExpression(IFunctionExpression expr)
+            : base(FunctionExpressionType.Custom, expr.Type, expr.ArgumentExpressions.ToArray())
+        {
+            _expr = expr;
+        }
 
         public override object Evaluate(IToople tuple)
         {

@@ -1,5 +1,4 @@
 using System;
-using ValteMex.Data.Query.Visitors;
 using ValteMex.Data.Utility;
 
 namespace ValteMex.Data.Query.Expressions

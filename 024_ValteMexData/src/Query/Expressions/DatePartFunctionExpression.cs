@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using ValteMex.Data.Query.Visitors;
 using ValteMex.Data.Utility;
 
 namespace ValteMex.Data.Query.Expressions

@@ -1,5 +1,4 @@
 using System;
-using ValteMex.Data.Query.Visitors;
 
 namespace ValteMex.Data.Query.Expressions
 {

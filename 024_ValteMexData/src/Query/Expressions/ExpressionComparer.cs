@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValteMex.Data.Query.Visitors;
 using ValteMex.Data.SWQL;
 
 namespace ValteMex.Data.Query.Expressions

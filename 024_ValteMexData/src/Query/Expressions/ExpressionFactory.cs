@@ -4,12 +4,12 @@ namespace ValteMex.Data.Query.Expressions
 	using System.Collections.Generic;
 	using System.Globalization;
 	using System.Linq;
-	using ValteMex.Data.Query.Expressions.LogicalExpressions;
 	using ValteMex.Data.SWQL;
 	using ValteMex.Data.SWQL.AST;
 	using ValteMex.Data.Utility;
 	using ExpressionKind = ValteMex.Data.SWQL.ExpressionKind;
 	using SwqlExpression = ValteMex.Data.SWQL.AST.SwqlExpression;
+	using TypeHelper = ValteMex.Data.Utility.TypeHelper;
 
 	/// <summary>
 	/// Turns the parsed query syntax tree into evaluable expressions. Function calls are resolved

@@ -25,12 +25,12 @@ namespace ValteMex.Data.Query.Expressions
 			{
 				return false;
 			}
-			SchemaModel.IEntityType entity;
+			Entity.SchemaModel.IEntityType entity;
 			if (!QueryExecutionContext.Current.Schema.GetEntity(lhsValue.ToString(), out entity))
 			{
 				throw new InvalidOperationException(string.Format("Failed to find entity type {0}", lhsValue));
 			}
-			SchemaModel.IEntityType parentEntity;
+			Entity.SchemaModel.IEntityType parentEntity;
 			if (!QueryExecutionContext.Current.Schema.GetEntity(rhsValue.ToString(), out parentEntity))
 			{
 				throw new InvalidOperationException(string.Format("Failed to find entity type {0}", rhsValue));

@@ -1,5 +1,7 @@
 using System;
 
+using ValteMex.Data.Utility;
+
 namespace ValteMex.Data.Query.Expressions
 {
 	/// <summary>

@@ -6,6 +6,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
     using ValteMex.Data.Query.Expressions;
     using ValteMex.Data.SWQL.AST;
     using ValteMex.Data.SWQL;
+    using BinaryExpression = ValteMex.Data.SWQL.AST.BinaryExpression;
 
     /// <summary>
     /// Collects the names of functions in a query that the provider cannot run directly; an empty

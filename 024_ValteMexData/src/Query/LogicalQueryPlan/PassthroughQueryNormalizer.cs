@@ -8,6 +8,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
     using ValteMex.Data.Query.Swql;
     using ValteMex.Data.SWQL;
     using ValteMex.Data.SWQL.AST;
+    using ColumnExpression = ValteMex.Data.SWQL.AST.ColumnExpression;
 
     /// <summary>
     /// Copies a query into the form sent to the provider and records, for each column, how its

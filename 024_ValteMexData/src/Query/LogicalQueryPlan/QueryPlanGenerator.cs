@@ -6,10 +6,9 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
   using System.Linq;
   using SWQL;
   using SWQL.AST;
-  using Query.Model;
   using Query.Processor;
   using Query.Swql;
-  using Schema;
+
   using ValteMex.Data.Entity.SchemaModel;
     using ValteMex.Data.Utility;
     using SwqlExpression = SWQL.AST.SwqlExpression;
@@ -102,7 +101,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
 
       // If the whole statement, unions included, can run on the provider, it becomes a single
       // pass-through plan and none of the local operators below are built.
-      if (PassThroughEvaluator.CanExecuteUsingPassThrough(this.catalog, state, statement, isRootQuery: true))
+      if (PassThroughEvaluator.CanExecuteUsingPassThrough(this.catalog, state, statement, true))
       {
         SelectStatement transformedStatement = PassthroughQueryNormalizer.Normalize(statement, state, this.catalog);
         node = PassThroughQueryPlanGenerator.GenerateQueryPlan(statement, transformedStatement, state.Providers[0], state).Root;
@@ -111,7 +110,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
       {
         // Second chance: the statement without its unions may still go to the provider; the unions
         // are then planned locally below and joined onto that node.
-        if (PassThroughEvaluator.CanExecuteUsingPassThrough(this.catalog, state.CloneQueryStateWithoutUnions(), statement, isRootQuery: false))
+        if (PassThroughEvaluator.CanExecuteUsingPassThrough(this.catalog, state.CloneQueryStateWithoutUnions(), statement, false))
         {
           // when individual query in the union can be sent to passthrough then avoid processing those individual queries at local engine
           // and send the query without its unions to passthrough/database

@@ -10,7 +10,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
     /// Moves a selection below the join beneath it when the condition uses a single entity that one
     /// side scans directly.
     /// </summary>
-    class SelectionPushdown : OpVisitor<Node>
+    class SelectionPushdown : OpVisitorOfT<Node>
     {
         private static Log log = new Log();
 
@@ -18,7 +18,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
         {
             public List<EntityRef> entities = new List<EntityRef>();
 
-        	public override void Visit(EntityExpression entityExpression)
+        	internal override void Visit(EntityExpression entityExpression)
         	{
         		// The condition's entity references must be resolved, since a null PropertyRef
         		// throws here.
@@ -65,7 +65,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
         /// <param name="op"></param>
         /// <param name="node"></param>
         /// <returns></returns>
-        public override Node Visit(SelectionOp op, Node node)
+        internal override Node Visit(SelectionOp op, Node node)
         {
             JoinOp subop = node.Children[0].Op as JoinOp;
             if (subop != null)

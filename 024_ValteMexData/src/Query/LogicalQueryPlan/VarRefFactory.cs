@@ -2,6 +2,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
 {
   using ValteMex.Data.SWQL.AST;
   using ValteMex.Data.Utility;
+  using QualifiedName = ValteMex.Data.Utility.QualifiedName;
 
   internal static class VarRefFactory
   {

@@ -6,7 +6,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
     /// <summary>
     /// Logical operator that asks for results to be returned as XML in the given format.
     /// </summary>
-    public class XmlReturnOp : Op
+    internal class XmlReturnOp : Op
     {
         private XmlReturnFormat format;
 
@@ -25,7 +25,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
         /// Both the visitor and the node are required. A null for either throws before any dispatch
         /// happens.
         /// </summary>
-        public override void Accept(OpVisitor visitor, Node node)
+        internal override void Accept(OpVisitor visitor, Node node)
         {
             if (visitor == null)
             {
@@ -40,7 +40,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
             visitor.Visit(this, node);
         }
 
-        public override T Accept<T>(OpVisitorOfT<T> visitor, Node node)
+        internal override T Accept<T>(OpVisitorOfT<T> visitor, Node node)
         {
             if (visitor == null)
             {

@@ -1,3 +1,4 @@
+using ValteMex.Data.Query.Swql;
 using System;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;

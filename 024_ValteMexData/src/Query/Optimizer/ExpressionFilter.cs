@@ -5,6 +5,7 @@ using System.Linq;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;
+using ValueType = ValteMex.Data.SWQL.ValueType;
 
 namespace ValteMex.Data.Query.Optimizer
 {
@@ -12,7 +13,7 @@ namespace ValteMex.Data.Query.Optimizer
     /// This keeps only the parts of an expression that refer to the given aliases (include) or to
     /// aliases outside them (exclude), and returns null when nothing is left.
     /// </summary>
-    internal class ExpressionFilter : DefaultSwqlExpressionVisitor<SwqlExpression>
+    internal class ExpressionFilter : DefaultSwqlExpressionVisitorOfT<SwqlExpression>
     {
         readonly HashSet<string> _targetRefs;
         readonly bool _include;

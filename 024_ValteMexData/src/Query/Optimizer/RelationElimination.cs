@@ -15,7 +15,7 @@ namespace ValteMex.Data.Query.Optimizer
     /// Scans and joins are grouped by entity alias; when one alias appears more than once, the
     /// duplicate is removed or the joins are merged, one rewrite per pass.
     /// </summary>
-    internal class RelationElimination : OpVisitor<Node>
+    internal class RelationElimination : OpVisitorOfT<Node>
     {
         private static readonly Log log = new Log();
 

@@ -5,7 +5,7 @@ using System.Linq;
 using ValteMex.Data.Query.Expressions;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;
-using ValueType = ValteMex.Data.SWQL.AST.ValueType;
+using ValueType = ValteMex.Data.SWQL.ValueType;
 using BinaryExpression = ValteMex.Data.SWQL.AST.BinaryExpression;
 using ConstantExpression = ValteMex.Data.SWQL.AST.ConstantExpression;
 using ExpressionListExpression = ValteMex.Data.SWQL.AST.ExpressionListExpression;
@@ -13,7 +13,9 @@ using ParameterExpression = ValteMex.Data.SWQL.AST.ParameterExpression;
 using SearchedCaseExpression = ValteMex.Data.SWQL.AST.SearchedCaseExpression;
 using SimpleCaseExpression = ValteMex.Data.SWQL.AST.SimpleCaseExpression;
 using UnaryExpression = ValteMex.Data.SWQL.AST.UnaryExpression;
-using UnaryOperator = ValteMex.Data.SWQL.AST.UnaryOperator;
+using UnaryOperator = ValteMex.Data.SWQL.UnaryOperator;
+using AggregateExpression = ValteMex.Data.SWQL.AST.AggregateExpression;
+using ExpressionKind = ValteMex.Data.SWQL.ExpressionKind;
 
 namespace ValteMex.Data.Query.PhysicalQueryPlan
 {
@@ -21,7 +23,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
     /// Visitor that turns each parse-tree node into an executable expression. Unknown node kinds
     /// fall back to the base visitor's behaviour.
     /// </summary>
-    public class ExpressionFactory : DefaultSwqlExpressionVisitor<Expression>
+    internal class ExpressionFactory : DefaultSwqlExpressionVisitorOfT<Expression>
     {
         private readonly IDataProviderCatalog catalog;
 
@@ -60,7 +62,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
             throw new NotImplementedException("Inverse transforms not implemented.");
         }
 
-        public override Expression Visit(FunctionCallExpression function)
+        internal override Expression Visit(FunctionCallExpression function)
         {
             // Parameters are passed as a deferred Select. The "isnull", "round" and "uriequals"
             // cases enumerate it once with Take(2) and the rest with First(), so arguments past
@@ -80,7 +82,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
             return provider.MakeFunctionExpression(function.FunctionName, arguments);
         }
 
-        public override Expression Visit(AggregateExpression aggregateExpression)
+        internal override Expression Visit(AggregateExpression aggregateExpression)
         {
             Expression argumentExpression = aggregateExpression.Arguments.Accept(this);
 
@@ -105,12 +107,12 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
             throw new InvalidOperationException(string.Format("Aggregate function {0} is not supported.", aggregateExpression.FunctionName));
         }
 
-        public override Expression Visit(EntityExpression entity)
+        internal override Expression Visit(EntityExpression entity)
         {
-            return new ColumnExpression(entity.PropertyRef, entity.ResultType);
+            return new Expressions.ColumnExpression(entity.PropertyRef, entity.ResultType);
         }
 
-        public override Expression Visit(ExpressionListExpression expressionList)
+        internal override Expression Visit(ExpressionListExpression expressionList)
         {
             List<Expression> expressions = new List<Expression>(expressionList.Expressions.Count);
 
@@ -132,7 +134,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
             return new Data.Query.Expressions.ExpressionListExpression(expressions, elementType);
         }
 
-        public override Expression Visit(BinaryExpression binary)
+        internal override Expression Visit(BinaryExpression binary)
         {
             switch (binary.ExpressionKind)
             {
@@ -177,7 +179,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
             throw new ParserException(string.Format("Unsupported binary operation type {0}", binary.ExpressionKind));
         }
 
-		public override Expression Visit(ConstantExpression constant)
+		internal override Expression Visit(ConstantExpression constant)
 		{
 		    switch (constant.Type)
 			{
@@ -205,7 +207,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 			}
 		}
 
-		public override Expression Visit(UnaryExpression unary)
+		internal override Expression Visit(UnaryExpression unary)
 		{
 			switch(unary.Operator)
 			{
@@ -228,12 +230,12 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 			throw new ParserException(string.Format("Unsupported unary operation type {0}", unary.Operator));
 		}
 
-		public override Expression Visit(ParameterExpression parameterExpression)
+		internal override Expression Visit(ParameterExpression parameterExpression)
 		{
 			return new Data.Query.Expressions.ParameterExpression(parameterExpression.Name, parameterExpression.ResultType);
 		}
 
-        public override Expression Visit(SearchedCaseExpression searchedCaseExpression)
+        internal override Expression Visit(SearchedCaseExpression searchedCaseExpression)
         {
             return new Data.Query.Expressions.SearchedCaseExpression(
                 searchedCaseExpression
@@ -244,7 +246,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
                 );
         }
 
-        public override Expression Visit(SimpleCaseExpression simpleCaseExpression)
+        internal override Expression Visit(SimpleCaseExpression simpleCaseExpression)
         {
             return new Data.Query.Expressions.SimpleCaseExpression(
                 simpleCaseExpression.InputExpression.Accept(this),

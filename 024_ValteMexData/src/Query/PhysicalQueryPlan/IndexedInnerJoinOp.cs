@@ -129,7 +129,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 			finally
 			{
 				watch.Stop();
-				var queryStatisticsType = (outerSource == 0 ? QueryStatisticsType.FirstIndexedInnerJoinOp : QueryStatisticsType.SecondIndexedInnerJoinOp);
+				var queryStatisticsType = (outerSource == 0 ? QueryStatisticsType.LeftIndexedInnerJoinOp : QueryStatisticsType.RightIndexedInnerJoinOp);
 				StatisticsService.LogToStatistics(string.Empty, watch.Elapsed, rows, queryStatisticsType);
 			}
 		}

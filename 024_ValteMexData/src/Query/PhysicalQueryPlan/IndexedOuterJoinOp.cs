@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using ValteMex.Data.Query.Expressions;
-using ValteMex.Data.Resources;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.Utility;
 

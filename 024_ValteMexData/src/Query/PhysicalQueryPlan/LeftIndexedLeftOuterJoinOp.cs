@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 
 using ValteMex.Data.Query.Expressions;
-using ValteMex.Data.Resources;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.Utility;
 

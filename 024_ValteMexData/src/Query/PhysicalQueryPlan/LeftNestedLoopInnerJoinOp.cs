@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using ValteMex.Data.Query.Expressions;
-using ValteMex.Data.Resources;
 
 namespace ValteMex.Data.Query.PhysicalQueryPlan
 {

@@ -5,7 +5,6 @@ using System.Linq;
 
 using ValteMex.Data.Query.Expressions;
 using ValteMex.Data.SWQL;
-using ValteMex.Data.Resources;
 using ValteMex.Data.Utility;
 
 namespace ValteMex.Data.Query.PhysicalQueryPlan

@@ -4,7 +4,6 @@ using System.Diagnostics;
 
 using ValteMex.Data.Query.Expressions;
 using ValteMex.Data.SWQL;
-using ValteMex.Data.Resources;
 using ValteMex.Data.Utility;
 
 namespace ValteMex.Data.Query.PhysicalQueryPlan

@@ -13,6 +13,8 @@ using ExpressionListExpression = ValteMex.Data.SWQL.AST.ExpressionListExpression
 using SelectStatement = ValteMex.Data.SWQL.AST.SelectStatement;
 using ComparisonExpression = ValteMex.Data.Query.Expressions.ComparisonExpression;
 using InvalidOperationException = System.InvalidOperationException;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
+using TypeHelper = ValteMex.Data.Utility.TypeHelper;
 
 namespace ValteMex.Data.Query.PhysicalQueryPlan
 {

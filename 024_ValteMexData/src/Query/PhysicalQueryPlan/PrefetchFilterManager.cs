@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ValteMex.Data.Query.Expressions;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
+using BinaryExpression = ValteMex.Data.SWQL.AST.BinaryExpression;
 
 namespace ValteMex.Data.Query.PhysicalQueryPlan
 {

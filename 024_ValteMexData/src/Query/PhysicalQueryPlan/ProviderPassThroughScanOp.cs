@@ -7,6 +7,7 @@ using ValteMex.Data.Query.Swql;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
 
 [assembly: InternalsVisibleTo("Orion.Data.Core.UnitTests")]
 [assembly: InternalsVisibleTo("ValteMex.SWIS.Data.Query.Tests.Manual")]
@@ -225,8 +226,8 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
                     {
                         case ExpressionKind.Plus:
                         case ExpressionKind.Minus:
-                        case ExpressionKind.Mult:
-                        case ExpressionKind.Div:
+                        case ExpressionKind.Multiply:
+                        case ExpressionKind.Divide:
                             {
                                 // Arithmetic is UTC if either operand is, e.g. a UTC column plus
                                 // an interval.

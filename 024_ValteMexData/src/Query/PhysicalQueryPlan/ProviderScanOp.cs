@@ -71,7 +71,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 
 			// A filter object without a QueryExpression counts as no filter and falls back to a
 			// plain relation.
-			scanOpType = prefetchFilter?.QueryExpression != null ? QueryStatisticsType.FilteredScan : QueryStatisticsType.SQL;
+			scanOpType = prefetchFilter?.QueryExpression != null ? QueryStatisticsType.FilterScanOp : QueryStatisticsType.SQL;
 
 			return prefetchFilter?.QueryExpression != null
 				? dataProvider.CreateFilteredRelation(this.EntityRef, properties, prefetchFilter.QueryExpression)

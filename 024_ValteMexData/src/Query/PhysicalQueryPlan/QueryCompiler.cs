@@ -8,6 +8,9 @@ using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;
 using ValteMex.Logging;
+using BinaryExpression = ValteMex.Data.SWQL.AST.BinaryExpression;
+using TypeHelper = ValteMex.Data.Utility.TypeHelper;
+using FunctionProviderFinder = ValteMex.Data.Query.LogicalQueryPlan.FunctionProviderFinder;
 
 namespace ValteMex.Data.Query.PhysicalQueryPlan
 {
@@ -52,7 +55,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 		{
 			selectionOpCondition = op.Condition;
 			Expression condition = expressionFactory.MakeExpression(op.Condition);
-			if (node.Children[0].Op is ScanOp scanOp)
+			if (node.Children[0].Op is LogicalQueryPlan.ScanOp scanOp)
 			{
 				EntityRef entityRef = scanOp.EntityRef;
 				if (providerCatalog.TryGetDataProvider(entityRef.Table.ProviderName, out var provider) && provider.EntitySupportsFilters(entityRef) && IsPassthrough(provider, op.Condition))
@@ -161,7 +164,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 			return VisitNode(node.Children[0]);
 		}
 
-		internal override OpBase Visit(ScanOp rel, Node node)
+		internal override OpBase Visit(LogicalQueryPlan.ScanOp rel, Node node)
 		{
 			if (!providerCatalog.TryGetDataProvider(rel.EntityRef.Table.ProviderName, out var provider))
 			{

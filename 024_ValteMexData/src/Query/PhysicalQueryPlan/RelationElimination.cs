@@ -5,6 +5,7 @@ using ValteMex.Data.SWQL.AST;
 using ValteMex.Logging;
 using System.Xml;
 using System.IO;
+using ExpressionKind = ValteMex.Data.SWQL.ExpressionKind;
 
 
 namespace ValteMex.Data.Query.PhysicalQueryPlan
@@ -12,7 +13,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
     /// <summary>
     /// Further optimize the logical query plan.
     /// </summary>
-    public class RelationElimination : OpVisitorOfT<Node>
+    internal class RelationElimination : OpVisitorOfT<Node>
     {
         enum State
         {
@@ -92,7 +93,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
                                     lastJoin = node;
                                     state = State.InJoin;
                                 }
-                                else if (node.Op is ScanOp)
+                                else if (node.Op is LogicalQueryPlan.ScanOp)
                                 {
                                     standAloneRelation = node;
                                     state = State.StandAlone;
@@ -107,7 +108,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
                                     MergeJoins(lastJoin, node);
                                     return true;
                                 }
-                                else if (node.Op is ScanOp)
+                                else if (node.Op is LogicalQueryPlan.ScanOp)
                                 {
                                     // The alias is already supplied by a join, so a later bare
                                     // scan of it is redundant.
@@ -124,7 +125,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
                                     RemoveStandAloneRelation(standAloneRelation);
                                     return true;
                                 }
-                                else if (node.Op is ScanOp)
+                                else if (node.Op is LogicalQueryPlan.ScanOp)
                                 {
                                     // When two bare scans share an alias, the later one is removed
                                     // and the first is kept.
@@ -158,7 +159,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
                 int index = 0;
                 // case 1:
                 //   leftouterjoin(A,B) join leftouterjoin(B,C)
-                if (((ScanOp)node.Children[0].Op).EntityRef.Entity.FullName.Equals(((ScanOp)lastJoin.Children[0].Op).EntityRef.Entity.FullName, StringComparison.Ordinal))
+                if (((LogicalQueryPlan.ScanOp)node.Children[0].Op).EntityRef.Entity.FullName.Equals(((LogicalQueryPlan.ScanOp)lastJoin.Children[0].Op).EntityRef.Entity.FullName, StringComparison.Ordinal))
                 {
                     // Both joins share their left entity, so the new join takes the place of child
                     // 0 of lastJoin.
@@ -166,7 +167,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
                 }
                 // case 2:
                 //   leftouterjoin(A,B) join leftouterjoin(C,B)
-                else if (((ScanOp)node.Children[1].Op).EntityRef.Entity.FullName.Equals(((ScanOp)lastJoin.Children[1].Op).EntityRef.Entity.FullName, StringComparison.Ordinal))
+                else if (((LogicalQueryPlan.ScanOp)node.Children[1].Op).EntityRef.Entity.FullName.Equals(((LogicalQueryPlan.ScanOp)lastJoin.Children[1].Op).EntityRef.Entity.FullName, StringComparison.Ordinal))
                 {
                     // Both joins share their right entity, so child 1 of lastJoin is replaced.
                     index = 1;
@@ -234,7 +235,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
         }
 
 
-        public override Node Visit(ProductOp op, Node node)
+        internal override Node Visit(ProductOp op, Node node)
         {
             return base.Visit(op, node);
         }
@@ -247,9 +248,9 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
         /// </summary>
         protected override Node VisitJoinOp(JoinOp joinOp, Node node)
         {
-            if (node.Children[0].Op is ScanOp)
+            if (node.Children[0].Op is LogicalQueryPlan.ScanOp)
             {
-                ScanOp scanop = (ScanOp)node.Children[0].Op;
+                LogicalQueryPlan.ScanOp scanop = (LogicalQueryPlan.ScanOp)node.Children[0].Op;
                 if (!entities.ContainsKey(scanop.EntityRef.Alias))
                 {
                     entities.Add(scanop.EntityRef.Alias, new List<Node>());
@@ -261,9 +262,9 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
                 VisitNode(node.Children[0]);
             }
 
-            if (node.Children[1].Op is ScanOp)
+            if (node.Children[1].Op is LogicalQueryPlan.ScanOp)
             {
-                ScanOp scanop = (ScanOp)node.Children[1].Op;
+                LogicalQueryPlan.ScanOp scanop = (LogicalQueryPlan.ScanOp)node.Children[1].Op;
                 if (!entities.ContainsKey(scanop.EntityRef.Alias))
                 {
                     entities.Add(scanop.EntityRef.Alias, new List<Node>());
@@ -283,7 +284,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
         /// Reached only for scans that are not direct join children, so these entries count as
         /// stand-alone relations.
         /// </summary>
-        public override Node Visit(ScanOp rel, Node node)
+        internal override Node Visit(LogicalQueryPlan.ScanOp rel, Node node)
         {
             if (!entities.ContainsKey(rel.EntityRef.Alias))
             {

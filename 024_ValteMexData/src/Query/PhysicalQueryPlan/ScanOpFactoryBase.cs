@@ -2,7 +2,7 @@ using ValteMex.Data.SWQL.AST;
 
 namespace ValteMex.Data.Query.PhysicalQueryPlan
 {
-	public abstract class ScanOpFactoryBase
+	internal abstract class ScanOpFactoryBase
 	{
 		/// <summary>
 		/// Builds a scan limited to the given property references.

@@ -6,7 +6,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 
     using ValteMex.Data.SWQL.AST;
 
-    public class ScanOpFactoryCache
+    internal class ScanOpFactoryCache
     {
         /// <summary>
         /// Dictionary of scan operators, keyed on the entity name defined by the table for the CLR underlying this operator

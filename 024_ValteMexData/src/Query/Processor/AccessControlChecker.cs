@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValteMex.Data.Entity.ModelTraits;
 using ValteMex.Data.Entity.SchemaModel;
 using ValteMex.Data.SWQL.AST;
 

@@ -9,6 +9,13 @@ using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;
 using AST = ValteMex.Data.SWQL.AST;
 using ValueType = ValteMex.Data.SWQL.ValueType;
+using ColumnExpression = ValteMex.Data.SWQL.AST.ColumnExpression;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
+using BinaryExpression = ValteMex.Data.SWQL.AST.BinaryExpression;
+using UnaryExpression = ValteMex.Data.SWQL.AST.UnaryExpression;
+using SimpleCaseExpression = ValteMex.Data.SWQL.AST.SimpleCaseExpression;
+using SearchedCaseExpression = ValteMex.Data.SWQL.AST.SearchedCaseExpression;
+using UnaryOperator = ValteMex.Data.SWQL.UnaryOperator;
 
 namespace ValteMex.Data.Query.Processor
 {
@@ -338,7 +345,7 @@ namespace ValteMex.Data.Query.Processor
                                     // COUNT over a comma argument list is replaced by the
                                     // multiplier itself, so summing it yields the original row
                                     // count. A plain COUNT argument goes to the SUM path instead.
-                                    if (aggregateInfo.Aggregate.Arguments.ExpressionKind == ExpressionKind.AggregateWithComma)
+                                    if (aggregateInfo.Aggregate.Arguments.ExpressionKind == ExpressionKind.List)
                                     {
                                         aggregateInfo.NewArguments = new AST.SwqlExpression[] { multiplier };
                                     }
@@ -747,7 +754,7 @@ namespace ValteMex.Data.Query.Processor
         {
             if (column.Expression.ExpressionKind == ExpressionKind.Entity
                 || ((column.Expression.ExpressionKind != ExpressionKind.Aggregate)
-                     && (column.Expression.ExpressionKind != ExpressionKind.AggregateWithComma)
+                     && (column.Expression.ExpressionKind != ExpressionKind.List)
                      && EntityRefFinder.FindEntityRefs(column.Expression).Count > 0))
             {
                 if (!groupByExpressions.Contains(column.Expression))

@@ -1,9 +1,10 @@
+using ValteMex.Data.Query.Swql;
 using System;
 using System.Collections.Generic;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Entity.SchemaModel;
 using ValteMex.Data.Query.Expressions;
-using ValueType = ValteMex.Data.SWQL.AST.ValueType;
+using ValueType = ValteMex.Data.SWQL.ValueType;
 
 namespace ValteMex.Data.Query.Processor
 {
@@ -53,7 +54,7 @@ namespace ValteMex.Data.Query.Processor
       return result;
     }
 
-    public override SwqlExpression Visit(SelectStatement statement)
+    internal override SwqlExpression Visit(SelectStatement statement)
     {
       // A nested SELECT is handled by its own expander bound to that subquery's state, looked up
       // by the statement's tag; its replacement flag is passed up so the outer Process still
@@ -79,7 +80,7 @@ namespace ValteMex.Data.Query.Processor
       }
     }
 
-    public override SwqlExpression Visit(SourceExpression sourceExpression)
+    internal override SwqlExpression Visit(SourceExpression sourceExpression)
     {
       try
       {
@@ -92,7 +93,7 @@ namespace ValteMex.Data.Query.Processor
       }
     }
 
-    public override SwqlExpression Visit(FunctionCallExpression function)
+    internal override SwqlExpression Visit(FunctionCallExpression function)
     {
       try
       {
@@ -107,7 +108,7 @@ namespace ValteMex.Data.Query.Processor
       }
     }
 
-    public override SwqlExpression Visit(EntityExpression entityExpression)
+    internal override SwqlExpression Visit(EntityExpression entityExpression)
     {
       var entityExp = base.Visit(entityExpression) as EntityExpression;
       // Names in FROM sources are never rewritten; only resolved property references are.

@@ -1,9 +1,10 @@
+using ValteMex.Data.Query.Swql;
 using System;
 using System.Collections.Generic;
 using ValteMex.Data.Entity.SchemaModel;
 using ValteMex.Data.Query.Expressions;
 using ValteMex.Data.SWQL.AST;
-using ValueType = ValteMex.Data.SWQL.AST.ValueType;
+using ValueType = ValteMex.Data.SWQL.ValueType;
 
 namespace ValteMex.Data.Query.Processor
 {
@@ -57,7 +58,7 @@ namespace ValteMex.Data.Query.Processor
 			return ret;
 		}
 
-		public override SwqlExpression Visit(SelectStatement statement)
+		internal override SwqlExpression Visit(SelectStatement statement)
 		{
 			if (processingSelect)
 			{
@@ -88,7 +89,7 @@ namespace ValteMex.Data.Query.Processor
 			}
 		}
 
-		public override SwqlExpression Visit(SourceExpression sourceExpression)
+		internal override SwqlExpression Visit(SourceExpression sourceExpression)
 		{
 			try
 			{
@@ -103,7 +104,7 @@ namespace ValteMex.Data.Query.Processor
 			}
 		}
 
-		public override SwqlExpression Visit(FunctionCallExpression function)
+		internal override SwqlExpression Visit(FunctionCallExpression function)
 		{
 			try
 			{
@@ -119,7 +120,7 @@ namespace ValteMex.Data.Query.Processor
 
 		}
 
-		public override SwqlExpression Visit(EntityExpression entityExpression)
+		internal override SwqlExpression Visit(EntityExpression entityExpression)
 		{
 			var expr = base.Visit(entityExpression) as EntityExpression;
 			// Expansion applies only to property references outside the source clause whose

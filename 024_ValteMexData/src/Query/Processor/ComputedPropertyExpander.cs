@@ -13,6 +13,7 @@ using SelectClause = ValteMex.Data.SWQL.AST.SelectClause;
 using SelectStatement = ValteMex.Data.SWQL.AST.SelectStatement;
 using WhereClause = ValteMex.Data.SWQL.AST.WhereClause;
 using ValueType = ValteMex.Data.SWQL.ValueType;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
 
 namespace ValteMex.Data.Query.Processor
 {

@@ -36,7 +36,7 @@ namespace ValteMex.Data.Query.Processor
 			var propertyRef = ((EntityExpression)expression.Parameters[0]).PropertyRef;
 			// Only sibling refs whose entity has derived types qualify, since those are expanded
 			// per derived type later.
-			if (propertyRef.Kind == PropertyRefKind.Sibling && propertyRef.Parent.Entity.GetDerivedTypes().Length>0)
+			if (propertyRef.Kind == PropertyRefKind.ConceptualProperty && propertyRef.Parent.Entity.GetDerivedTypes().Length>0)
 			{
 				return true;
 			}

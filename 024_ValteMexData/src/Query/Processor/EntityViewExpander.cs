@@ -1,4 +1,3 @@
-using ValteMex.Data.Entity.Schema;
 using ValteMex.Data.Entity.SchemaModel;
 using ValteMex.Data.Query.Swql;
 using ValteMex.Data.SWQL;
@@ -8,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValueType = ValteMex.Data.SWQL.ValueType;
+using TypeHelper = ValteMex.Data.Utility.TypeHelper;
 
 namespace ValteMex.Data.Query.Processor
 {

@@ -1,3 +1,4 @@
+using ValteMex.Data.Query.Swql;
 using System;
 using System.Collections.Generic;
 using ValteMex.Data.SWQL.AST;

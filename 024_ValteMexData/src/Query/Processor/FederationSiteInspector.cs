@@ -204,7 +204,7 @@ namespace ValteMex.Data.Query.Processor
             foreach (JoinClause join in currentStatement.FromClause.Joins)
             {
                 SwqlExpression filterExpression = join.OnFragment;
-                if (join.Type != JoinType.InnerJoin)
+                if (join.Type != JoinType.Inner)
                 {
                     // Only inner joins are commutative and therefore
                     // we don't reduce the expression for such cases as it may result
@@ -473,7 +473,7 @@ namespace ValteMex.Data.Query.Processor
                             PropertyRef targetPropertyRef = targetStatement.SelectClause.Columns[index].PropertyRef;
                             switch (targetPropertyRef.Kind)
                             {
-                                case PropertyRefKind.SymbolicName:
+                                case PropertyRefKind.ConceptualProperty:
                                     if (targetPropertyRef.Property.Name.Equals("InstanceSiteId",
                                                                                StringComparison.OrdinalIgnoreCase))
                                     {

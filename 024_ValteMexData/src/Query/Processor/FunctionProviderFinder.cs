@@ -49,7 +49,7 @@ namespace ValteMex.Data.Query.Processor
             return finder.functionNames;
         }
 
-        public override void Visit(FunctionCallExpression function)
+        internal override void Visit(FunctionCallExpression function)
         {
             functionNames.Add(function.FunctionName);
             string provider;

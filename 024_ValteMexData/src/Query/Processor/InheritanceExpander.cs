@@ -4,12 +4,14 @@ using System.Linq;
 using ValteMex.Data.Entity.Mapping;
 using ValteMex.Data.Entity.SchemaModel;
 using ValteMex.Data.Federation;
-using ValteMex.Data.Metadata;
 using ValteMex.Data.Query.Processor.PrePostConditions;
 using ValteMex.Data.Query.Swql;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
+using TypeHelper = ValteMex.Data.Utility.TypeHelper;
+using ValueType = ValteMex.Data.SWQL.ValueType;
 
 namespace ValteMex.Data.Query.Processor
 {

@@ -8,6 +8,7 @@ using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;
 using ValteMex.Logging;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
 
 namespace ValteMex.Data.Query.Processor
 {

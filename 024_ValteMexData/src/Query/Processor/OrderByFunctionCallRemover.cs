@@ -6,6 +6,7 @@ using ValteMex.Data.Query.Swql;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;
+using ColumnExpression = ValteMex.Data.SWQL.AST.ColumnExpression;
 
 namespace ValteMex.Data.Query.Processor;
 

@@ -9,7 +9,7 @@ namespace ValteMex.Data.Query.Processor
     /// The visitor keeps no fields, so one instance can be reused, and the order in which child
     /// nodes are visited never changes the result.
     /// </summary>
-    internal class ParseTreeDuplicatorNoState : DefaultSwqlExpressionVisitor<SwqlExpression>
+    internal class ParseTreeDuplicatorNoState : DefaultSwqlExpressionVisitorOfT<SwqlExpression>
     {
         public override SwqlExpression Visit(QueryExpr query)
         {

@@ -12,7 +12,6 @@ using ValteMex.Data.Query.PhysicalQueryPlan;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Logging;
-using ValteMex.Data.SWQL.Functions;
 
 namespace ValteMex.Data.Query.Processor
 {

@@ -136,7 +136,7 @@ namespace ValteMex.Data.Query.Processor {
 		}
 
 		private bool IsTargetExpressionKind(ExpressionKind expressionKind) {
-			var kinds = new[] {ExpressionKind.Equal, ExpressionKind.NotEqual, ExpressionKind.GreaterThan, ExpressionKind.LessThan, ExpressionKind.GreaterThanOrEqual, ExpressionKind.LessThanOrEqual, ExpressionKind.In, ExpressionKind.NotIn};
+			var kinds = new[] {ExpressionKind.Equal, ExpressionKind.NotEqual, ExpressionKind.GreaterThan, ExpressionKind.LessThan, ExpressionKind.GreaterThanEqual, ExpressionKind.LessThanEqual, ExpressionKind.In, ExpressionKind.NotIn};
 			if (Array.IndexOf(kinds, expressionKind) < 0) {
 				return false;
 			}

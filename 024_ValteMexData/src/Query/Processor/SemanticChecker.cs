@@ -7,9 +7,9 @@ using ValteMex.Data.Query.Processor.PrePostConditions;
 using ValteMex.Data.Query.Swql;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
-using ValteMex.Data.SWQL.Metadata;
 using ValteMex.Data.Utility;
 using ValteMex.Logging;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
 
 namespace ValteMex.Data.Query.Processor
 {
@@ -95,7 +95,7 @@ namespace ValteMex.Data.Query.Processor
             //check if the withs contain the metadata one
             addPropertyMetadata = statement.Withs.Any(with => with.ExpressionKind == ExpressionKind.WithPragma && ((WithPragmaClause)with).Type.Equals("METADATA"));
 
-            return (SelectStatement)statement.Accept((ISwqlExpressionVisitor<SwqlExpression>)this);
+            return (SelectStatement)statement.Accept((ISwqlExpressionVisitorOfT<SwqlExpression>)this);
         }
 
         [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "0", Justification = "False Positive")]

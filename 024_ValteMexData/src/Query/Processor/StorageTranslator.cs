@@ -10,6 +10,10 @@ using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;
 using ValteMex.Logging;
 using ValueType = ValteMex.Data.SWQL.ValueType;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
+using TypeHelper = ValteMex.Data.Utility.TypeHelper;
+using JoinType = ValteMex.Data.SWQL.JoinType;
+using MappingJoinType = ValteMex.Data.Entity.Mapping.JoinType;
 
 namespace ValteMex.Data.Query.Processor
 {
@@ -1355,7 +1359,7 @@ namespace ValteMex.Data.Query.Processor
                         // decides between inner and left outer.
                         var joinType = this.currentJoin != null && this.currentJoin.Source.Equals(sourceExpression)
                             ? this.currentJoin.Type
-                            : frag.JoinType == MappingJoinType.Join ? JoinType.Inner : JoinType.LeftOuter;
+                            : frag.JoinType == MappingJoinType.Inner ? JoinType.Inner : JoinType.Left;
                         join = new JoinClause(table, joinType, joinBin);
                     }
 

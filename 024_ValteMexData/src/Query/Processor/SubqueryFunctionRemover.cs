@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ValteMex.Data.Query.Swql;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
-using ValteMex.Data.SWQL.SchemaInfo.ObjectModel;
 
 namespace ValteMex.Data.Query.Processor
 {

@@ -6,6 +6,7 @@ using System.Linq;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;
+using TypeHelper = ValteMex.Data.Utility.TypeHelper;
 
 namespace ValteMex.Data.Query.Processor
 {
@@ -13,7 +14,7 @@ namespace ValteMex.Data.Query.Processor
     /// Visitor that reduces a filter expression to a value; every node kind shown here returns a
     /// plain CLR object, and the root is expected to yield a bool.
     /// </summary>
-    internal class SwqlExpressionEvaluator : DefaultSwqlExpressionVisitor<object>
+    internal class SwqlExpressionEvaluator : DefaultSwqlExpressionVisitorOfT<object>
     {
 
         private readonly Func<EntityExpression, object> valueGetter;

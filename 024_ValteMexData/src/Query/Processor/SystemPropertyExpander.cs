@@ -14,6 +14,12 @@ using ValueType = ValteMex.Data.SWQL.ValueType;
 namespace ValteMex.Data.Query.Processor
 {
     using Utility;
+    using BinaryExpression = ValteMex.Data.SWQL.AST.BinaryExpression;
+    using ExpressionListExpression = ValteMex.Data.SWQL.AST.ExpressionListExpression;
+    using UnaryExpression = ValteMex.Data.SWQL.AST.UnaryExpression;
+    using SearchedCaseExpression = ValteMex.Data.SWQL.AST.SearchedCaseExpression;
+    using UnaryOperator = ValteMex.Data.SWQL.UnaryOperator;
+    using Constants = ValteMex.Data.Query.Expressions.Constants;
 
     /// <summary>
     /// Rewrites system properties (Uri, InstanceType, AncestorDisplayNames, AncestorDetailsUrls)

@@ -10,6 +10,7 @@ using ValteMex.Data.Query.Swql;
 using ValteMex.Data.Utility;
 using ValteMex.Data.Query.Processor.PrePostConditions;
 using ValteMex.Logging;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
 
 namespace ValteMex.Data.Query.Processor
 {
@@ -271,7 +272,7 @@ namespace ValteMex.Data.Query.Processor
 					});
 
 				// in the case of INNER JOIN, there has to be at least on record on the joined side for each record on the subquery, otherwise TOP must be applied after join
-				if (join.Type == JoinType.InnerJoin && !alwaysMatchingJoin)
+				if (join.Type == JoinType.Inner && !alwaysMatchingJoin)
 				{
 					Log.TraceFormat("No relationship found which cardinality data eliminates INNER JOIN ({0}) reduction effect, cannot push down the TOP clause.",
 						joinSourceAlias);

@@ -11,6 +11,15 @@ namespace ValteMex.Data.Query.Processor
     using System.Globalization;
     using ValteMex.Data.Query.Expressions;
     using ValueType = SWQL.ValueType;
+    using AggregateExpression = ValteMex.Data.SWQL.AST.AggregateExpression;
+    using BinaryExpression = ValteMex.Data.SWQL.AST.BinaryExpression;
+    using ColumnExpression = ValteMex.Data.SWQL.AST.ColumnExpression;
+    using ParameterExpression = ValteMex.Data.SWQL.AST.ParameterExpression;
+    using SearchedCaseExpression = ValteMex.Data.SWQL.AST.SearchedCaseExpression;
+    using SimpleCaseExpression = ValteMex.Data.SWQL.AST.SimpleCaseExpression;
+    using UnaryExpression = ValteMex.Data.SWQL.AST.UnaryExpression;
+    using TypeHelper = ValteMex.Data.Utility.TypeHelper;
+    using UnaryOperator = ValteMex.Data.SWQL.UnaryOperator;
 
     /// <summary>
     /// Performs the necessary data and type verification of the statement

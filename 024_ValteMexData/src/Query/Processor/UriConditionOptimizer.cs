@@ -11,6 +11,8 @@ using ValteMex.Data.Utility;
 using ValteMex.Logging;
 using ValueType = ValteMex.Data.SWQL.ValueType;
 using System.Diagnostics.CodeAnalysis;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
+using TypeHelper = ValteMex.Data.Utility.TypeHelper;
 
 namespace ValteMex.Data.Query.Processor
 {

@@ -1,3 +1,4 @@
+using ValteMex.Data.Query.Swql;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,7 +48,7 @@ namespace ValteMex.Data.Query.Processor
             return result;
         }
 
-        public override SwqlExpression Visit(SelectStatement statement)
+        internal override SwqlExpression Visit(SelectStatement statement)
         {
             // A nested select gets its own expander over its own substate, so the flags of the
             // outer query do not leak into it; only the replacement flag is carried back up.
@@ -76,7 +77,7 @@ namespace ValteMex.Data.Query.Processor
             }
         }
 
-        public override SwqlExpression Visit(SourceExpression sourceExpression)
+        internal override SwqlExpression Visit(SourceExpression sourceExpression)
         {
             // Entity references in a source are left unexpanded, because a source names what to
             // scan rather than a value to compute.
@@ -91,7 +92,7 @@ namespace ValteMex.Data.Query.Processor
             }
         }
 
-        public override SwqlExpression Visit(BinaryExpression binary)
+        internal override SwqlExpression Visit(BinaryExpression binary)
         {
             // An equality with a Uri on either side becomes UriEquals(a, b) = 1, so both operands
             // are visited first and their Uri references expand into strings.
@@ -146,7 +147,7 @@ namespace ValteMex.Data.Query.Processor
                    (TypeHelper.GetDataType(propertyRef.Property.TypeName) == TypeInformation.Uri);
         }
 
-        public override SwqlExpression Visit(EntityExpression entityExpression)
+        internal override SwqlExpression Visit(EntityExpression entityExpression)
         {
             EntityExpression newExpression = base.Visit(entityExpression) as EntityExpression;
             // Only a resolved property named Uri, compared without regard to case, outside a
@@ -215,7 +216,7 @@ namespace ValteMex.Data.Query.Processor
         /// Keys are gathered from the root base type down; Union drops duplicates and keeps the
         /// first order it meets.
         /// </summary>
-        private static IEnumerable<string> GetAllKeys(SchemaModel.EntityType type)
+        private static IEnumerable<string> GetAllKeys(ValteMex.Data.Entity.SchemaModel.EntityType type)
         {
             if (type == null) return new string[0];
 

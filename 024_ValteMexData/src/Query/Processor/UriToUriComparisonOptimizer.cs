@@ -8,6 +8,7 @@ using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Entity.SchemaModel;
 using ValteMex.Data.Utility;
 using ValueType = ValteMex.Data.SWQL.ValueType;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
 
 namespace ValteMex.Data.Query.Processor
 {
@@ -441,9 +442,9 @@ namespace ValteMex.Data.Query.Processor
 			switch (binary.ExpressionKind)
 			{
 				case ExpressionKind.LessThan:
-				case ExpressionKind.LessThanOrEqual:
+				case ExpressionKind.LessThanEqual:
 				case ExpressionKind.Equal:
-				case ExpressionKind.GreaterThanOrEqual:
+				case ExpressionKind.GreaterThanEqual:
 				case ExpressionKind.GreaterThan:
 				case ExpressionKind.NotEqual:
 				case ExpressionKind.Like:

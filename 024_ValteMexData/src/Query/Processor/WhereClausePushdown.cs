@@ -7,7 +7,6 @@ using ValteMex.Data.Query.Processor.PrePostConditions;
 using ValteMex.Data.Query.Swql;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
-using ValteMex.Data.SWQL.Passes;
 using ValteMex.Data.Utility;
 
 using System;
@@ -91,7 +90,7 @@ namespace ValteMex.Data.Query.Processor
 		
 		#endregion
 
-		#region ISwqlExpressionVisitor<SwqlExpression> Members
+		#region ISwqlExpressionVisitorOfT<SwqlExpression> Members
 
 		internal override SwqlExpression Visit(SelectStatement statement)
 		{
@@ -153,7 +152,7 @@ namespace ValteMex.Data.Query.Processor
 					// If we have an outer join, we cannot push the left-hand side of any where statement down.
 					// The following condition determines whether this rule must be followed while
 					//	processing this statement.
-					bool statementIsOuterJoin = (currentJoinClause != null && currentJoinClause.Type != JoinType.None);
+					bool statementIsOuterJoin = (currentJoinClause != null && currentJoinClause.Type != JoinType.Inner);
 
 					// With an outer join, the last argument is false, so the pushed part is only
 					// copied. The remaining expression below keeps the full condition, because the
@@ -354,7 +353,7 @@ namespace ValteMex.Data.Query.Processor
 
 		#endregion
 		
-		#region ISwqlExpressionVisitor<SwqlExpression> Members
+		#region ISwqlExpressionVisitorOfT<SwqlExpression> Members
 
 		internal override SwqlExpression Visit(WhereClause where)
 		{

@@ -5,6 +5,7 @@ using ValteMex.Data.SWQL.AST;
 
 using System;
 using System.Collections.Generic;
+using ExpressionKind = ValteMex.Data.SWQL.ExpressionKind;
 
 #endregion
 

@@ -7,6 +7,7 @@ using ValteMex.Data.Query.Swql;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
 using ValteMex.Data.Utility;
+using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
 
 namespace ValteMex.Data.Query.Processor
 {

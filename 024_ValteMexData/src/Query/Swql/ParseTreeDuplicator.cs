@@ -16,7 +16,7 @@ namespace ValteMex.Data.Query.Swql
         {
         }
 
-        public ParseTreeDuplicator(ISwqlExpressionVisitor<SwqlExpression> innerVisitor)
+        public ParseTreeDuplicator(ISwqlExpressionVisitorOfT<SwqlExpression> innerVisitor)
             : base(innerVisitor)
         {
         }

@@ -12,7 +12,7 @@ namespace ValteMex.Data.Query.Swql
     /// types and entity, property and navigation references, so a rebuilt tree can be resolved
     /// again.
     /// </summary>
-    internal class ParseTreeDuplicatorNoState : DefaultSwqlExpressionVisitor<SwqlExpression>
+    internal class ParseTreeDuplicatorNoState : DefaultSwqlExpressionVisitorOfT<SwqlExpression>
     {
         protected enum StatementPiece
         {
@@ -26,7 +26,7 @@ namespace ValteMex.Data.Query.Swql
             With
         }
 
-        protected ISwqlExpressionVisitor<SwqlExpression> InnerVisitor { get; }
+        protected ISwqlExpressionVisitorOfT<SwqlExpression> InnerVisitor { get; }
 
         public ParseTreeDuplicatorNoState()
         {
@@ -37,7 +37,7 @@ namespace ValteMex.Data.Query.Swql
         /// Subclasses can pass another visitor so that child nodes are sent to it rather than to
         /// this instance; the parameterless constructor sends them back to this instance.
         /// </summary>
-        public ParseTreeDuplicatorNoState(ISwqlExpressionVisitor<SwqlExpression> innerVisitor)
+        public ParseTreeDuplicatorNoState(ISwqlExpressionVisitorOfT<SwqlExpression> innerVisitor)
         {
             InnerVisitor = innerVisitor ?? throw new ArgumentNullException("innerVisitor");
         }

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using ValteMex.Data.Entity.Query.SqlGen;
 using ValteMex.Data.Entity.SchemaModel;
 using ValteMex.Data.SWQL.ParseTree;
 using ValteMex.Data.Utility;

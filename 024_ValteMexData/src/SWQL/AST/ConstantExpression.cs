@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO;
-using ValteMex.Data.Entity.Base.Utility;
-using ValteMex.Data.Entity.Metamodel;
 using ValteMex.Data.SWQL.ParseTree;
 using ValteMex.Data.Utility;
 
@@ -90,7 +88,7 @@ namespace ValteMex.Data.SWQL.AST
                         break;
                 }
             }
-            return TypeHelper.GetTypeInformation(type);
+            return Utility.TypeHelper.GetTypeInformation(type);
         }
 
         public ConstantExpression(ConstantExpression expression)

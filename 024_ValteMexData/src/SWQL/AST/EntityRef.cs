@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValteMex.Data.Entity.SchemaModel;
-using ValteMex.Data.Entity.Services;
 
 namespace ValteMex.Data.SWQL.AST
 {

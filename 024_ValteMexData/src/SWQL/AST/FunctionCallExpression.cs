@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using ValteMex.Data.SWQL.Validation;
 using ValteMex.Data.Utility;
 
 namespace ValteMex.Data.SWQL.AST
@@ -50,7 +49,7 @@ namespace ValteMex.Data.SWQL.AST
             get { return this.Parameters; }
         }
 
-        public FunctionCallExpression(String functionName, IEnumerable<SwqlExpression> parameters, TypeInformation type = null)
+        public FunctionCallExpression(String functionName, IEnumerable<SwqlExpression> parameters, TypeInformation type = default(TypeInformation))
             : base(ExpressionKind.FunctionCall, type)
         {
             this._functionName = functionName;

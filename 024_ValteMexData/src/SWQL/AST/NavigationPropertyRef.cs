@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValteMex.Data.Entity.Query.FromProcessing;
 using ValteMex.Data.Entity.SchemaModel;
-using ValteMex.Data.SWQL.Schema;
 using ValteMex.Data.Utility;
 
 namespace ValteMex.Data.SWQL.AST

@@ -221,7 +221,7 @@ namespace ValteMex.Data.SWQL.AST
                 // on each read.
                 if (type == TypeInformation.Void && property != null)
                 {
-                    type = TypeHelper.GetDataType(property.TypeName);
+                    type = Utility.TypeHelper.GetDataType(property.TypeName);
                 }
                 return type;
             }

@@ -6,6 +6,8 @@ namespace ValteMex.Data.SWQL.AST
     using ValteMex.Data.Entity.SchemaModel;
     using ValteMex.Data.Query;
     using ValteMex.Data.Utility;
+    using IPropertyReference = ValteMex.Data.SWQL.IPropertyReference;
+    using ValueType = ValteMex.Data.SWQL.ValueType;
 
     /// <summary>
     /// Factory implementation for constructing SWQL AST objects.
@@ -447,8 +449,8 @@ namespace ValteMex.Data.SWQL.AST
                     TypeInformation type;
                     // Known type names are resolved directly. Only other names go through the data
                     // provider named by the table.
-                    if (TypeHelper.IsKnownType(column.TypeName)) {
-                        type = TypeHelper.GetDataType(column.TypeName);
+                    if (Utility.TypeHelper.IsKnownType(column.TypeName)) {
+                        type = Utility.TypeHelper.GetDataType(column.TypeName);
                     } else {
                         IDataProvider provider;
                         // The result of TryGetDataProvider is ignored. If no provider is

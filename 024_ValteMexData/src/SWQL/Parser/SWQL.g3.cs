@@ -3,39 +3,9 @@ namespace ValteMex.Data.SWQL.Parser
     #pragma warning disable 168, 219
     #pragma warning disable 162
 
-    [System.CodeDom.Compiler.GeneratedCode("ANTLR", "3.4")]
-    [System.CLSCompliant(false)]
+    // Token constants, fields and attributes of this partial class are declared once, in SWQLParser.cs and SWQLParser.7.cs.
     internal partial class SWQLParser : Antlr.Runtime.Parser
     {
-        public const int T__122 = 122;
-		public const int T__124 = 124;
-		public const int T__125 = 125;
-		public const int CLOSE = 19;
-		public const int COLON = 21;
-		public const int COMMA = 22;
-		public const int FULL = 42;
-		public const int FUNC = 43;
-		public const int GROUPBY = 45;
-		public const int HAVING = 48;
-		public const int IDENT = 49;
-		public const int INNER = 55;
-		public const int JOIN = 62;
-		public const int LEFT = 64;
-		public const int LT = 67;
-		public const int ON = 84;
-		public const int OPEN = 85;
-		public const int RANGE = 95;
-		public const int RETURN = 97;
-		public const int RIGHT = 98;
-		public const int UNION = 114;
-		public const int WHERE = 117;
-		public const int WITH = 118;
-
-        private Antlr.Runtime.Tree.ITreeAdaptor adaptor;
-
-		private readonly System.Collections.Generic.Stack<string> _paraphrases;
-
-        internal static readonly string[] tokenNames;
 
 
 

@@ -1,6 +1,4 @@
 using System;
-using ValteMex.Data.SWQL.Internal;
-using ValteMex.Data.SWQL.Model.Internal;
 using Antlr.Runtime;
 using Antlr.Runtime.Tree;
 using ANTLR = Antlr.Runtime;
@@ -9,8 +7,6 @@ namespace ValteMex.Data.SWQL.Parser {
 using System.Linq;
 using Enumerable = global::System.Linq.Enumerable;
 
-using ValteMex.Data.SWQL.Model.Internal;
-using ValteMex.Data.SWQL.Internal;
 
 
 #pragma warning disable 168, 219

@@ -9,7 +9,7 @@ namespace ValteMex.Data.SWQL.Parser
 {
 [System.CodeDom.Compiler.GeneratedCode("ANTLR", "3.4")]
 [System.CLSCompliant(false)]
-internal partial class SWQLParser : Parser
+internal partial class SWQLParser : Antlr.Runtime.Parser
 {
     public const int EOF = -1;
     public const int T__121 = 121;

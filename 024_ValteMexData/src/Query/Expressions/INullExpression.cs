@@ -1,0 +1,6 @@
+namespace ValteMex.Data.Query.Expressions
+{
+    public interface INullExpression : IExpression
+    {
+    }
+}

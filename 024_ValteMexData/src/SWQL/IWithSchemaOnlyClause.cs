@@ -1,0 +1,6 @@
+namespace ValteMex.Data.SWQL
+{
+    public interface IWithSchemaOnlyClause : IWithClause
+    {
+    }
+}
