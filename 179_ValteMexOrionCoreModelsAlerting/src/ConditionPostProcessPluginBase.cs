@@ -1,4 +1,5 @@
 using ValteMex.Orion.Common;
+using ValteMex.Reporting.Models.Selection;
 
 namespace ValteMex.Orion.Core.Models.Alerting
 {

@@ -8,9 +8,7 @@ using ValteMex.Reporting.Extensions;
 using ValteMex.Reporting.Models;
 using ValteMex.Reporting.Models.Data;
 using ValteMex.Reporting.Models.Layout;
-using ValteMex.Reporting.Models.Separate;
 using ValteMex.Reporting.Models.Styles;
-using ValteMex.Reporting.Util;
 
 namespace ValteMex.Reporting.Impl.Rendering
 {
@@ -283,7 +281,7 @@ namespace ValteMex.Reporting.Impl.Rendering
 		/// Styles apply in order and later non-null values win, so the most specific style should
 		/// come last. Null entries are skipped.
 		/// </summary>
-		public void ApplyStyles(IEnumerable<CellStyling> styles)
+		public void ApplyStyles(params CellStyling[] styles)
 		{
 			foreach (var item in styles.Where(s => s != null))
 			{
@@ -304,7 +302,7 @@ namespace ValteMex.Reporting.Impl.Rendering
 		/// Each call adds rules again, but names already present are replaced, so repeating it does
 		/// not duplicate them.
 		/// </summary>
-		public void Finish(Models.Data.DataDeclaration dataType)
+		public void Finish(Models.Data.DataDeclaration dataType = null)
 		{
 			StylingToRules(dataType);
 		}

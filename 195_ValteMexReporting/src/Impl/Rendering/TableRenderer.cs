@@ -9,7 +9,6 @@ using System.Web.UI;
 using ValteMex.Logging;
 using ValteMex.Reporting.Extensions;
 using ValteMex.Reporting.Impl.Presentation;
-using ValteMex.Reporting.Impl.Styling;
 using ValteMex.Reporting.Impl.Tables;
 using ValteMex.Reporting.Impl.Util;
 using ValteMex.Reporting.Models.Data;
@@ -130,7 +129,7 @@ namespace ValteMex.Reporting.Impl.Rendering
 		/// </summary>
 		TableConfiguration InitilaizeForSummaryMode(TableConfiguration config)
 		{
-			if (_config.SummarizeMode == DataSummarizeMode.None)
+			if (_config.SummarizeMode == DataSummarizeMode.NoDataSummarization)
 			{
 				return config;
 			}

@@ -2,8 +2,6 @@ namespace ValteMex.Reporting.Impl.Tables;
 
 using System;
 using System.Linq;
-using ValteMex.Reporting.Impl.Diagnostics;
-using ValteMex.Reporting.Models.Diagnostics;
 using ValteMex.Reporting.Models.Tables;
 using System.Data;
 using ValteMex.Reporting.Models.Selection;

@@ -4,11 +4,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValteMex.Reporting.Impl.Data;
-using ValteMex.Reporting.Impl.Diagnostics;
 using ValteMex.Reporting.Impl.Presentation;
 using ValteMex.Reporting.Impl.Selection;
 using ValteMex.Reporting.Models.Data;
-using ValteMex.Reporting.Models.Diagnostics;
 using ValteMex.Reporting.Models.Selection;
 using ValteMex.Reporting.Models.Tables;
 

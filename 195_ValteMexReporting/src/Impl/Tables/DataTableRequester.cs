@@ -56,7 +56,8 @@ namespace ValteMex.Reporting.Impl.Tables
             {
                 case DataDeclarationType.CustomTransform:
                     break;
-                case DataDeclarationType.Number:
+                case DataDeclarationType.Integer:
+                case DataDeclarationType.Float:
                     break;
                 case DataDeclarationType.DateTime:
                     if(mode == Aggregate.Average)

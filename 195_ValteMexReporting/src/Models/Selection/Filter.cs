@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using BK = ValteMex.Reporting.Models.Browsing;
 
 namespace ValteMex.Reporting.Models.Selection
 {

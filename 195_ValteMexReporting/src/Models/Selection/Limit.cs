@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using BK = ValteMex.Reporting.Models.Browsing;
 
 namespace ValteMex.Reporting.Models.Selection
 {

@@ -7,7 +7,7 @@ namespace ValteMex.Reporting.Models.Selection
 {
     // Public API Reporting (Restricted)Rev001
     [DataContract]
-    [LocalizedByResource(typeof(Resources), nameof(Resources.Ordering))]
+    [LocalizedByResource(typeof(Resources), nameof(Ordering))]
     public enum Ordering
     {
         [EnumMember]
@@ -51,7 +51,7 @@ namespace ValteMex.Reporting.Models.Selection
     }
 
     [DataContract]
-    [LocalizedByResource(typeof(Resources), nameof(Resources.Aggregate))]
+    [LocalizedByResource(typeof(Resources), nameof(Aggregate))]
     public enum Aggregate
     {
         /// <summary>
@@ -80,7 +80,7 @@ namespace ValteMex.Reporting.Models.Selection
     /// Entity Datatables.
     /// </summary>
     [DataContract]
-    [LocalizedByResource(typeof(Resources), nameof(Resources.DataSummarizeMode))]
+    [LocalizedByResource(typeof(Resources), nameof(DataSummarizeMode))]
     public enum DataSummarizeMode
     {
         /// <summary>

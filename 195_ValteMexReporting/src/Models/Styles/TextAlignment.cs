@@ -9,7 +9,7 @@ namespace ValteMex.Reporting.Models.Styles
     /// and Right.
     /// </summary>
     [DataContract]
-    [LocalizedByResource(typeof(Resources), nameof(Resources.TextAlignment))]
+    [LocalizedByResource(typeof(Resources), nameof(TextAlignment))]
     public enum TextAlignment
     {
         [EnumMember]

@@ -1,4 +1,3 @@
-using BK = ValteMex.Reporting.Models.Browsing;
 using S = ValteMex.Reporting.Models.Selection;
 using Styles = ValteMex.Reporting.Models.Styles;
 using P = ValteMex.Reporting.Models.Presentation;

@@ -8,7 +8,7 @@ namespace ValteMex.Reporting.Models.Tables
     /// Limits which values are valid; ZeroAndAbove includes zero, OnlyPositiveValues leaves it out.
     /// </summary>
     [DataContract]
-    [LocalizedByResource(typeof(Resources), nameof(Resources.ValidRange))]
+    [LocalizedByResource(typeof(Resources), nameof(ValidRange))]
     public enum ValidRange
     {
         [EnumMember]

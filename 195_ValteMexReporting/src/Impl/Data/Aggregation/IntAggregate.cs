@@ -26,7 +26,7 @@ namespace ValteMex.Reporting.Impl.Data.Aggregation
         }
 
         /// <summary>
-        /// Null stands for no mode; the constructor throws on Aggregate.None, so it is always set
+        /// Null stands for no mode; the constructor throws on Aggregate.NotSpecified, so it is always set
         /// afterwards.
         /// </summary>
         private readonly Aggregate mode;
@@ -50,7 +50,7 @@ namespace ValteMex.Reporting.Impl.Data.Aggregation
             valueOrdinal = (ordinals == null) ? 0 : ordinals[0];
             current = new AggState();
             mode = aggregateMode;
-            if (aggregateMode == Aggregate.None) throw new InvalidOperationException("mode must be specified.");
+            if (aggregateMode == Aggregate.NotSpecified) throw new InvalidOperationException("mode must be specified.");
         }
 
         /// <summary>
