@@ -5,6 +5,8 @@ using System.Runtime.InteropServices;
 
 using ValteMex.SyslogServer.Engine.VB6_DTOs;
 using ValteMex.SyslogServer.Engine.Models;
+// The COM contract hands the front end the VB6 DTO, not the XML manifest model.
+using UpdateVersion = ValteMex.SyslogServer.Engine.VB6_DTOs.UpdateVersion;
 
 using ValteMex.SyslogServer.SyslogAction;
 

@@ -13,6 +13,7 @@ namespace ValteMex.SyslogServer.ForwardToLoggly
         private const string EnvironmentName = "PelvaRen Server";
         private TimedBatcher<LogglySyslogMessage> _batcher;
         private string _customerToken;
+        private string _baseUrl = LogglyBulkHttpRequest.BaseUrl;
 
         #region IPerformAction
 
@@ -23,6 +24,7 @@ namespace ValteMex.SyslogServer.ForwardToLoggly
             //   0 = customer token
             //   1 = maximum batch size
             //   2 = maximum ms before sending batch
+            //   3 = bulk endpoint base address (optional, the Loggly address when absent)
             if (actionInfo.Length < 3)
             {
                 throw new ArgumentOutOfRangeException(nameof(actionInfo), "Expecting at least 3 elements in this string array");
@@ -32,11 +34,12 @@ namespace ValteMex.SyslogServer.ForwardToLoggly
             string token = actionInfo[0];
             int maxBatchSize = Convert.ToInt32(actionInfo[1]);
             int maxMillisecondsBeforeFlush = Convert.ToInt32(actionInfo[2]);
-            return Initialize(token, maxBatchSize, maxMillisecondsBeforeFlush);
+            string baseUrl = actionInfo.Length > 3 && !string.IsNullOrEmpty(actionInfo[3]) ? actionInfo[3] : LogglyBulkHttpRequest.BaseUrl;
+            return Initialize(token, maxBatchSize, maxMillisecondsBeforeFlush, baseUrl);
         }
 
         //Overload of Initialize using token, batch size, and millisecond limits
-        public bool Initialize(string customerToken, int maxBatchSize, int maxMillisecondsBeforeFlush)
+        public bool Initialize(string customerToken, int maxBatchSize, int maxMillisecondsBeforeFlush, string baseUrl = LogglyBulkHttpRequest.BaseUrl)
         {
             // The token is stored before the already-initialized guard. A later valid call
             // replaces the token but keeps the first batch settings.
@@ -56,6 +59,7 @@ namespace ValteMex.SyslogServer.ForwardToLoggly
             // Validation runs before this guard, so a repeated call with bad arguments still
             // throws instead of returning false.
             if (_batcher != null) return false; //already initialized, don't recreate.
+            _baseUrl = baseUrl;
 
             _batcher = new TimedBatcher<LogglySyslogMessage>(maxBatchSize,
                 maxMillisecondsBeforeFlush,
@@ -95,7 +99,7 @@ namespace ValteMex.SyslogServer.ForwardToLoggly
         {
             try
             {
-                RestClient client = new RestClient(LogglyBulkHttpRequest.BaseUrl);
+                RestClient client = new RestClient(_baseUrl);
                 LogglyBulkHttpRequest request = new LogglyBulkHttpRequest(_customerToken, items);
                 var response = client.Post(request);
                 // A non-success response is treated as a failure and goes through the same logging

@@ -16,12 +16,12 @@ namespace ValteMex.SyslogServer.Engine.Implementation.SQLite
         /// Explicit implementation, so the native connection is reachable only through the
         /// interface. The interface hides it from COM.
         /// </summary>
-        System.Data.SQLite.SQLiteConnection SQLiteConnection.SQLiteConnection { get; }
+        System.Data.SQLite.SQLiteConnection SQLiteConnection.SQLiteConnection { get; } = new System.Data.SQLite.SQLiteConnection();
         public string ConnectionString { get; set; }
         public int CommandTimeout { get; set; }
         public int ConnectionTimeout { get; set; }
         public SQLiteObjectStateEnum State { get; set; }
-        public SQLiteErrors Errors { get; }
+        public SQLiteErrors Errors { get; } = new SQLiteErrorsImpl();
 
         /// <summary>
         /// Opens the native connection. Only a missing connection string throws; open failures land
