@@ -30,8 +30,8 @@ namespace ValteMex.Orion.FluentSqlClientProxy
         {
 			// Lazy, so a proxy and its client are made only when first used, and Dispose releases
 			// only the ones that were actually created.
-			sqlClientProxyLazy = new Lazy<IApiProxy<ISqlClient>>(() => ApiProxyFactoryNoTransaction.Create(sqlClientFactoryMethod, retryStrategy));
-			sqlClientWrapperProxyLazy = new Lazy<IApiProxy<ISqlClientWrapper>>(() => ApiProxyFactoryTransaction.Create(sqlClientWrapperFactoryMethod, retryStrategy));
+			sqlClientProxyLazy = new Lazy<IApiProxy<ISqlClient>>(() => ApiProxyFactoryNoTransaction.Create<ISqlClient>(sqlClientFactoryMethod, retryStrategy));
+			sqlClientWrapperProxyLazy = new Lazy<IApiProxy<ISqlClientWrapper>>(() => ApiProxyFactoryTransaction.Create<ISqlClientWrapper>(sqlClientWrapperFactoryMethod, retryStrategy));
         }
 
 		/// <summary>

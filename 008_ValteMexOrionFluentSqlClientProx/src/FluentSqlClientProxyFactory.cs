@@ -3,7 +3,7 @@ namespace ValteMex.Orion.FluentSqlClientProxy
 	using System;
 	using System.Data.SqlClient;
     using Microsoft.Practices.TransientFaultHandling;
-    using ValteMex.Orion.Common;
+    using ValteMex.Data.SQL;
 
 	public class FluentSqlClientProxyFactory : IFluentSqlClientProxyFactory
     {

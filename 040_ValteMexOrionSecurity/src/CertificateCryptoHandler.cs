@@ -36,7 +36,7 @@ namespace ValteMex.Orion.Security
         public string EncryptRsa(SecureString secret)
         {
             // The secret becomes a managed string for the rest of this call.
-            return EncryptXml(secret.CreateString());
+            return EncryptXml(CryptoHelper.CreateString(secret));
         }
 
         public string DecryptRsa(string encryptedText)
@@ -44,7 +44,7 @@ namespace ValteMex.Orion.Security
             if (encryptedText == null)
                 throw new ArgumentNullException(nameof(encryptedText));
 
-            return encryptedText.DecryptXml();
+            return CryptoHelper.DecryptXml(encryptedText);
         }
 
         /// <summary>

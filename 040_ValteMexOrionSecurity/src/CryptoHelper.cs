@@ -818,6 +818,10 @@ namespace ValteMex.Orion.Security
 
     internal abstract class NativeMethods
     {
+        internal const uint CERT_KEY_PROV_INFO_PROP_ID = 2;
+        internal const int CRYPT_E_NOT_FOUND = unchecked((int)0x80092004);
+        internal const uint CRYPT_MACHINE_KEYSET = 0x20;
+
         [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Auto)]
         internal static extern SafeLocalAllocHandle LocalAlloc([In] uint uFlags, [In] IntPtr sizetdwBytes);
 

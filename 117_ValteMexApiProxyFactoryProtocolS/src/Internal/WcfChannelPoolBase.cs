@@ -109,7 +109,7 @@ namespace ValteMex.ApiProxyFactory.ProtocolSupport.Wcf.Internal
                     if (WcfTransientErrorDetectionStrategy.Instance.IsTransient(ex))
                     {
                         RecycleChannelFactory();
-                        throw new TransientApiProxyException(cause: ex);
+                        throw new TransientApiProxyException(ex.Message, ex);
                     }
                     throw;
                 }
@@ -120,8 +120,8 @@ namespace ValteMex.ApiProxyFactory.ProtocolSupport.Wcf.Internal
         {
             Log.DebugFormat("Shutting down an API channel '{0}', reason: {1}.", ApiName, reason);
             ((IClientChannel)apiChannel.Api).SafeShutdown();
-            // Only a fault release recycles the factory; a normal release closes just the channel.
-            if (reason == ApiChannelReleaseReason.Fault)
+            // Only a transient-error release recycles the factory; other releases close just the channel.
+            if (reason == ApiChannelReleaseReason.TransientErrorDetected)
             {
                 RecycleChannelFactory();
             }

@@ -120,7 +120,7 @@ namespace ValteMex.ServiceDirectory
         /// </summary>
         private void OnServerUpdateReceived(object sender, DirectoryUpdateEventArgs eventArgs)
         {
-            if (eventArgs.UpdateType == DirectoryUpdateType.Delete)
+            if (eventArgs.UpdateType == DirectoryUpdateType.ServiceUnRegister)
             {
                 // Sync cache now, because this is simple task.
                 this.localCache.Unregister(eventArgs.ServiceId, eventArgs.ServiceLogicalInstanceId, eventArgs.ServerId);

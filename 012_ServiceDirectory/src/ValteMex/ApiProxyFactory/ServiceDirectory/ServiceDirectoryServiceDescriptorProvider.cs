@@ -26,9 +26,9 @@ namespace ValteMex.ApiProxyFactory.ServiceDirectory
                 // each channel factory when it is created, not here.
                 var endpointDescriptor = new NetTcpEndpointDescriptor
                 {
-                    ClientAuthenticationMode = ClientAuthenticationMode.MutualCertificateAuth,
+                    ClientAuthenticationMode = ClientAuthenticationMode.OverTransport,
                     ClientCredentialType = ClientCredentialType.Certificate,
-                    TransportSecurity = TransportSecurity.Transport,
+                    TransportSecurity = TransportSecurity.SslStream,
                     Hostname = "localhost",
                     Port = portNumber,
                     DynamicPort = dynamicPort,

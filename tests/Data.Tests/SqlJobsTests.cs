@@ -1,0 +1,134 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using Microsoft.Practices.TransientFaultHandling;
+using ValteMex.ApiProxyFactory;
+using ValteMex.Data;
+using ValteMex.Data.SQL;
+using ValteMex.Database.Client;
+using ValteMex.Database.Client.Common;
+using ValteMex.Database.Shared;
+using ValteMex.HighAvailability.Contract.Model;
+using ValteMex.Orion.FluentSqlClientProxy;
+using ValteMex.Orion.HighAvailability.Api.DataAccess;
+using Xunit;
+
+namespace Data.Tests
+{
+    /// <summary>
+    /// Named by the SWConnectionStringProvider setting in App.config: a SQL Server address on this
+    /// machine where nothing listens, so every job ends in SqlClient's own connection failure.
+    /// </summary>
+    public class UnreachableSqlServer : IConnectionStringProvider
+    {
+        public const string Value = "Data Source=127.0.0.1,1;Initial Catalog=ValteMex;User ID=sa;Password=secret;Connect Timeout=1";
+
+        public string ConnectionString { get; set; } = Value;
+    }
+
+    public class SqlJobsTests
+    {
+        [Fact]
+        public void SqlHelper_RunsItsParameterizedCommandThroughSqlClientWithTheConfiguredConnectionString()
+        {
+            var command = SqlHelper.GetTextCommand("SELECT CurrentValue FROM Settings WHERE SettingID = @id");
+            command.Parameters.AddWithValue("@id", "SWNetPerfMon-Settings-Test");
+
+            Assert.Throws<SqlException>(() => SqlHelper.ExecuteScalar(command));
+            Assert.Equal(UnreachableSqlServer.Value, DatabaseFunctions.ConnectionString);
+            Assert.Equal("@id", command.Parameters[0].ParameterName);
+        }
+
+        [Fact]
+        public void PoolReadOperationsDal_ReadsThroughSqlHelper()
+        {
+            Assert.Throws<SqlException>(() => new PoolReadOperationsDal().GetPoolInfo(1));
+        }
+
+        [Fact]
+        public void FluentSqlClientProxy_TakesItsConnectionFromDatabaseFunctions()
+        {
+            using (var proxy = new FluentSqlClientProxyFactory().Create(RetryStrategy.NoRetry))
+            {
+                var command = proxy.PrepareTextCommand("SELECT @value").WithParameter("@value", 1);
+                var failure = Assert.Throws<ApiProxyException>(() => command.ExecuteScalar());
+                Assert.IsType<SqlException>(failure.InnerException);
+            }
+        }
+
+        [Fact]
+        public void DatabaseManager_ChecksDatabaseThroughSqlClient()
+        {
+            Assert.Throws<SqlException>(() => new DatabaseManager(UnreachableSqlServer.Value).DatabaseExists("ValteMex"));
+        }
+
+        [Fact]
+        public void GenericDatabase_OpensSqlConnectionFromItsConnectionString()
+        {
+            var database = new GenericDatabase<SqlConnection>(UnreachableSqlServer.Value);
+            Assert.Throws<SqlException>(() => database.OpenConnection());
+        }
+
+        private sealed class TableStorage : ISqlDataStorage
+        {
+            private readonly DataTable interfaces;
+            private readonly DataTable members;
+
+            public TableStorage(DataTable interfaces, DataTable members)
+            {
+                this.interfaces = interfaces;
+                this.members = members;
+            }
+
+            public SqlCommand GetTextCommand(string commandText) => new SqlCommand(commandText);
+            public IDataReader ExecuteReader(SqlCommand command) =>
+                (command.CommandText.Contains("HA_PoolMemberInterfacesInfo ii") ? interfaces : members).CreateDataReader();
+            public int ExecuteNonQuery(SqlCommand command) => throw new NotSupportedException();
+            public object ExecuteScalar(SqlCommand command) => throw new NotSupportedException();
+            public DataTable ExecuteDataTable(SqlCommand command) => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public void PoolMemberReadOperationsDal_NullColumnsFollowTheirRules()
+        {
+            var interfaces = new DataTable();
+            interfaces.Columns.Add("PoolMemberId", typeof(int));
+            interfaces.Columns.Add("InterfaceType", typeof(int));
+            interfaces.Columns.Add("IPAddress", typeof(string));
+            interfaces.Columns.Add("SubnetPrefixLength", typeof(int));
+            interfaces.Columns.Add("IsDynamic", typeof(bool));
+            interfaces.Rows.Add(5, 0, "10.0.0.5", 24, false);
+
+            var members = new DataTable();
+            foreach (var name in new[] { "PoolMemberId", "PoolId", "ElectionPriority", "Priority", "PreferredStatus", "Status", "ReasonOfFail" })
+                members.Columns.Add(name, typeof(int));
+            foreach (var name in new[] { "PreferredStatusRevision", "ReasonOfFailRevision", "HeartBeat", "PoolIdRevision" })
+                members.Columns.Add(name, typeof(long));
+            foreach (var name in new[] { "PoolMemberType", "HostName", "StatusMessage" })
+                members.Columns.Add(name, typeof(string));
+            members.Columns.Add("PreferredStatusTimestamp", typeof(DateTime));
+            members.Columns.Add("LastHeartBeatTimestamp", typeof(DateTime));
+            var row = members.NewRow();
+            row["PoolMemberId"] = 5;
+            row["ElectionPriority"] = 2;
+            row["Priority"] = 3;
+            row["PoolMemberType"] = "MainPoller";
+            row["HostName"] = "orion1";
+            row["LastHeartBeatTimestamp"] = new DateTime(2024, 1, 2, 3, 4, 5);
+            members.Rows.Add(row);
+
+            var member = new PoolMemberReadOperationsDal(new TableStorage(interfaces, members)).GetPoolMember(5);
+
+            Assert.Equal("orion1", member.MemberInfo.HostName);
+            Assert.Equal("10.0.0.5", member.MemberInfo.InterfacesInfo.Single().IPAddress.ToString());
+            Assert.Equal(0UL, member.HeartBeat);
+            Assert.Equal((PoolMemberStatusEnum)0, member.Status);
+            Assert.Null(member.StatusMessage);
+            Assert.Null(member.PreferredStatus);
+            Assert.Null(member.PoolId);
+            Assert.Equal(DateTimeKind.Utc, member.LastHeartBeatTimestamp.Kind);
+            Assert.Equal(DateTime.MinValue, member.PreferredStatusTimestamp);
+        }
+    }
+}
