@@ -439,7 +439,7 @@ namespace ValteMex.Data.Utility
 			}
 		}
 
-		public static ValueType GetValueType(TypeInformation type)
+		public static ValueType GetValueType(this TypeInformation type)
 		{
 			// Types without a literal mapping, such as Guid or Uri, fall back to String.
 			if (!valueTypes.TryGetValue(type, out ValueType result))

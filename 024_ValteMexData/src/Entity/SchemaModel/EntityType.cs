@@ -776,7 +776,7 @@ namespace ValteMex.Data.Entity.SchemaModel
 
             var updatedEntity = SchemaElementFactory.EntityType(Identity, BaseTypeName, ProviderName,
                 InternalEntityElement.Attributes, properties, verbs, DisplayName, Description, Arguments, AccessControl,
-                DisplayNamePlural, ObsolescenceReason, IsInternal, events: null, definingQuery: DefiningQuery, features: Features);
+                DisplayNamePlural, ObsolescenceReason, IsInternal, definingQuery: DefiningQuery, features: Features);
 
             updatedEntity.BaseType = BaseType;
             updatedEntity._hostRelationship = HostRelationship;

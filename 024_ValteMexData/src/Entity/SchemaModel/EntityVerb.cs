@@ -145,7 +145,7 @@ namespace ValteMex.Data.Entity.SchemaModel
                 var preserverefsBool = (String.IsNullOrEmpty(preserverefs) || preserverefs.Equals("False", StringComparison.OrdinalIgnoreCase));
                 // Access control is always read, even when the element is absent. How a missing
                 // element is handled depends on AccessControl.Internal.Read.
-                var accesscontrol = AccessControl.Internal.Read(context, element.GetElement("accessControl"));
+                var accesscontrol = SchemaModel.AccessControl.Internal.Read(context, element.GetElement("accessControl"));
                 var argsElement = element.GetElement("arguments");
                 // Leaving this null makes the constructor substitute an empty argument list.
                 var args = argsElement != null ? DynamicVerbArguments.Internal.Read(context, argsElement) : null;

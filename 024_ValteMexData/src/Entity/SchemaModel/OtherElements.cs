@@ -635,7 +635,7 @@ namespace ValteMex.Data.Entity.SchemaModel
 					}
 				}
 
-		        var accessControl = AccessControl.Internal.Read(context, element.GetElement("accessControl"));
+		        var accessControl = SchemaModel.AccessControl.Internal.Read(context, element.GetElement("accessControl"));
 
                 return new Internal(
 					name: name,

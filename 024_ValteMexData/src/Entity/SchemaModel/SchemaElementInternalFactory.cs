@@ -52,7 +52,7 @@ namespace ValteMex.Data.Entity.SchemaModel
         /// </summary>
         internal static Property.Internal PropertyElement(string name, string typeName, PropertyAttributes attributes, string units, string defaultValue, string minValue, string maxValue, string[] values, string displayName, string description, AccessControl.Internal accessControl, MetadataCollection metaData, ISwqlExpression computedExpression = null)
         {
-            return new Property.Internal(name, typeName, attributes, accessControl, displayName, description, units, defaultValue, minValue, maxValue, values, metaData, computedExpression: computedExpression);
+            return new Property.Internal(name, typeName, attributes, accessControl, displayName, description, units, defaultValue, minValue, maxValue, values, metaData, expression: computedExpression);
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace ValteMex.Data.Entity.SchemaModel
         /// </summary>
         internal static EntityType.Internal EntityType(string typeName, string baseTypeName, string providerName, EntityAttributes attributes, string displayName, string description, string obsolescenceReason, IEnumerable<Property.Internal> properties, IEnumerable<EntityVerb.Internal> verbs, EntityArguments.Internal arguments, AccessControl.Internal accessControl, String displayNamePlural, IEnumerable<EntityTypeAlias.Internal> aliases, MetadataCollection metaData = null, string events = "", ISelectStatement definingQuery= null, IEnumerable<string> features = null)
         {
-            return new EntityType.Internal(typeName, providerName, properties, verbs, arguments, accessControl, baseTypeName, displayName, description, displayNamePlural, obsoleteReason: obsolescenceReason, attributes: attributes, aliases: aliases, metaData: metaData, events: events, definingQuery: definingQuery, features: features);
+            return new EntityType.Internal(typeName, providerName, properties, verbs, arguments, accessControl, baseTypeName, displayName, description, displayNamePlural, obsolescenceReason: obsolescenceReason, attributes: attributes, aliases: aliases, metaData: metaData, events: events, definingQuery: definingQuery, features: features);
         }
         
         /// <summary>
@@ -170,7 +170,7 @@ namespace ValteMex.Data.Entity.SchemaModel
 
         internal static AccessControl.Internal AccessControl()
         {
-            return new AccessControl.Internal();
+            return new AccessControl.Internal(enabled: false);
         }
 
         /// <summary>

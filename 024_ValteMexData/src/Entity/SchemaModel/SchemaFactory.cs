@@ -1420,7 +1420,7 @@ namespace ValteMex.Data.Entity.SchemaModel
             // The partition must be a RelationshipPartition; any other implementation yields null
             // from the as cast.
             return new RelationshipMapping( null, SchemaElementInternalFactory.RelationshipMapping( entityTypeName,
-                (partition as RelationshipPartition).InternalRelationshipPartitionElement));
+                new[] { (partition as RelationshipPartition).InternalRelationshipPartitionElement }));
         }
 
         /// <summary>
@@ -1459,7 +1459,7 @@ namespace ValteMex.Data.Entity.SchemaModel
         public IRelationshipPartition CreateRelationshipPartition( IRelationshipMappingFragment fragment )
         {
             // The fragment must be a RelationshipMappingFragment, for the same as-cast reason.
-            return new RelationshipPartition( null, SchemaElementInternalFactory.RelationshipPartition( (fragment as RelationshipMappingFragment).InternalRelationshipMappingElement));
+            return new RelationshipPartition( null, SchemaElementInternalFactory.RelationshipPartition( new[] { (fragment as RelationshipMappingFragment).InternalRelationshipMappingElement }));
         }
         /// <summary>
         /// Factory constructor for an <see cref="IRelationshipPartition"/> instance.

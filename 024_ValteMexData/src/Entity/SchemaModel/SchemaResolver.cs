@@ -450,7 +450,7 @@ namespace ValteMex.Data.Entity.SchemaModel
             {
                 throw new InvalidOperationException(string.Format("Error creating an instance of provider [{0}]", providerElement.TypeName));
             }
-            schemaProvider.Initialize(schemaFactory, providerElement.Settings.ToDictionary(), providerElement.Functions.ToDictionary());
+            schemaProvider.Initialize(schemaFactory, providerElement.Settings.ToDictionary(null), providerElement.Functions.ToDictionary(null));
             return schemaProvider;
         }
 

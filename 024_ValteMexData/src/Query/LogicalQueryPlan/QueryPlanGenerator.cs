@@ -195,7 +195,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
 
             //remove
             var outputOp = new ProjectionOp(selectionOp.Outputs.GetRange(0, selectionOp.Outputs.Count - 1)
-                                            .ConvertAll(varRef => VarRefFactory.MakeSetOpVarRef(varRef)));
+                                            .ConvertAll<VarRef>(varRef => VarRefFactory.MakeSetOpVarRef(varRef)));
 
             Node outputNode = new Node(outputOp);
             outputNode.AddChild(node);

@@ -42,7 +42,7 @@ namespace ValteMex.Data.Query.Optimizer
             VisitNode(node);
 
             // return filter that has not been applied
-            return ExpressionFilter.Filter(_condition, false, appliedExpressions);
+            return ExpressionFilter.Filter<SwqlExpression>(_condition, false, appliedExpressions);
         }
 
         internal override Node Visit(UnionOp op, Node node)
@@ -140,7 +140,7 @@ namespace ValteMex.Data.Query.Optimizer
             Op mappingOp = _unionProjection ?? op;
             // Keep only the condition parts on relations named by the outputs; null means nothing
             // applies here.
-            SwqlExpression expression = ExpressionFilter.Filter(_condition, true, mappingOp.Outputs.Select(p => p.RelationName));
+            SwqlExpression expression = ExpressionFilter.Filter<SwqlExpression>(_condition, true, mappingOp.Outputs.Select(p => p.RelationName));
             if (expression == null)
                 return null;
 

@@ -21,7 +21,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 
             var fieldsMetadata = new FieldMetadata[selectors.Length];
             for (int i = 0; i < selectors.Length; ++i)
-                fieldsMetadata[i] = new FieldMetadata(index: i, outputName: selectors[i].Name, type: selectors[i].Expression.Type, xmlPath: selectors[i].XmlPath);
+                fieldsMetadata[i] = new FieldMetadata(i, selectors[i].Name, selectors[i].Expression.Type, selectors[i].XmlPath);
             this.toopleMetadata = new ToopleMetadata(fieldsMetadata);
         }
 

@@ -11,6 +11,7 @@ using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
 
 [assembly: InternalsVisibleTo("Orion.Data.Core.UnitTests")]
 [assembly: InternalsVisibleTo("ValteMex.SWIS.Data.Query.Tests.Manual")]
+[assembly: InternalsVisibleTo("InformationService.Tests")]
 
 namespace ValteMex.Data.Query.PhysicalQueryPlan
 {
@@ -50,12 +51,12 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
             // output without altering its own clauses.
             if (filter != null)
             {
-                var innerSelect = new SelectClause(subQuery.SelectClause.Columns.Select(c => new ColumnExpression(new EntityExpression(new QualifiedName("_PT"), c.Alias, c.ResultType, processingState: null, propertyRef: c.PropertyRef), alias: c.Alias)));
+                var innerSelect = new SelectClause(subQuery.SelectClause.Columns.Select(c => new ColumnExpression(new EntityExpression(new QualifiedName("_PT"), c.Alias, c.ResultType, state: null, propertyRef: c.PropertyRef), alias: c.Alias)));
                 var innerSource = new SourceExpression(subQuery, "_PT");
                 // Filter entities still name the inner aliases; they are rewritten to the outer
                 // "_PT" columns matched by property identity.
                 var where = new WhereClause(filter.Accept(new AliasRemapper(innerSelect)));
-                subQuery = new SelectStatement(innerSelect, new FromClause(innerSource), where);
+                subQuery = new SelectStatement(innerSelect, new FromClause(new[] { innerSource }), where);
             }
 
             var dateTimeKindChecker = new DateTimeKindChecker();

@@ -19,7 +19,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
         public StaticDataOp(IEnumerable<IPropertyReference> properties, object[][] data, IQueryStatisticsService statisticsService) : base(statisticsService)
         {
             var fields = properties.Select((p, i) => new FieldMetadata(i, p.Alias, p.Type,
-                new XmlPath(new XmlPathEntity(p.Parent.Alias, "static"), new XmlPathProperty(p.Alias)))).ToArray();
+                new XmlPath(new XmlPathSegment[] { new XmlPathEntity(p.Parent.Alias, "static"), new XmlPathProperty(p.Alias) }))).ToArray();
 
             this.toopleMetadata = new ToopleMetadata(fields);
             this.data = data;

@@ -448,7 +448,7 @@ namespace ValteMex.Data.Query.Processor
 
             var projectedSubQuery = new SelectStatement(new SelectClause(columns), new FromClause(newSources, newJoinClauses), null, null, null, null, null, null, storageAlias);
 
-            return new SourceExpression(projectedSubQuery, subQueryAlias, null, isDerivedTable: true);
+            return new SourceExpression(projectedSubQuery, subQueryAlias, null);
         }
 
         protected virtual string MakeNewSubQueryAlias()

@@ -214,8 +214,8 @@ namespace ValteMex.Data.Query.Processor
 							new ColumnExpression(
 								new EntityExpression(
 									new QualifiedName(p.Property.Name)))))
-					, new FromClause(new SourceExpression(joinSourceEntityExpression, usedInJoin: true))),
-					joinClause.Source.Alias, usedInJoin: true);
+					, new FromClause(new[] { new SourceExpression(joinSourceEntityExpression, null) })),
+					joinClause.Source.Alias);
 
 				leftJoinSourceExpanded = true;
 				return new JoinClause(sourceExpression, joinClause.Type, joinClause.OnFragment, joinClause.Tag);

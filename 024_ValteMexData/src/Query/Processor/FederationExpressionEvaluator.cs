@@ -49,7 +49,7 @@ namespace ValteMex.Data.Query.Processor
             // The reducer reports each property the site-id filter targets. Only Int32 subquery
             // properties are collected here, with a null placeholder that is filled in below.
             // Without a comparer, nothing is collected and SubQueryPropertyProviders stays null.
-            var reducedExpression = InstanceSiteIdExpressionReducer.Reduce(expression, onTargetPropertyReached: propertyRefComparer != null ? targetPropertyRef =>
+            var reducedExpression = InstanceSiteIdExpressionReducer.Reduce(expression, null, propertyCollector: propertyRefComparer != null ? targetPropertyRef =>
             {
                 if (targetPropertyRef is SubQueryPropertyRef && targetPropertyRef.Type == TypeInformation.Int32)
                 {

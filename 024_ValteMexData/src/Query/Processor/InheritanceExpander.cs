@@ -346,7 +346,7 @@ namespace ValteMex.Data.Query.Processor
 				List<SelectStatement> list2 = dictionary.Select((KeyValuePair<string, ProviderInfo> p) => MakeSelectForProviderGroup(source, p.Value.Entities.Values)).ToList();
 				SelectStatement subquery;
 				IEnumerable<UnionClause> unions = from s in list2.Skip(1)
-					select new UnionClause(s, all: false);
+					select new UnionClause(s, distinct: true);
 				// A per-provider select that already holds unions cannot take more directly, so it
 				// is wrapped in an outer select over an internal alias and the other groups are
 				// unioned onto that.
@@ -369,7 +369,7 @@ namespace ValteMex.Data.Query.Processor
 			foreach (IEntityType item in targetEntityTypes.Skip(1))
 			{
 				SelectStatement statement = MakeSelectForDerivedEntity(item, source.EntityRef);
-				selectStatement = selectStatement.AddUnion(new UnionClause(statement, all: false));
+				selectStatement = selectStatement.AddUnion(new UnionClause(statement, distinct: true));
 			}
 			return selectStatement;
 		}
@@ -429,7 +429,7 @@ namespace ValteMex.Data.Query.Processor
 				};
 			}
 			SelectClause selectClause = new SelectClause(array);
-			SourceExpression item = new SourceExpression(new EntityExpression(QualifiedName.ParseName(targetEntityType.FullName)));
+			SourceExpression item = new SourceExpression(new EntityExpression(QualifiedName.ParseName(targetEntityType.FullName)), null);
 			FromClause fromClause = new FromClause(new SourceExpression[1] { item });
 			return new SelectStatement(selectClause, fromClause);
 		}

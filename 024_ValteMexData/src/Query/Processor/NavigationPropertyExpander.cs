@@ -589,7 +589,7 @@ namespace ValteMex.Data.Query.Processor
             {
                 var sourceEntity = new SourceExpression(
                     new EntityExpression(QualifiedName.ParseName(targetEntityRef.Entity.FullName)), 
-                    targetEntityRef.Alias,EntityRef:targetEntityRef);
+                    targetEntityRef.Alias, entity: targetEntityRef);
                 SwqlExpression on;
                 // The key mappings come from whichever end is the Source end, and that end's
                 // entity holds the foreign key. The argument order is swapped so the ON clause
@@ -680,7 +680,7 @@ namespace ValteMex.Data.Query.Processor
             JoinClause existingSrcRelJoin = additionalJoins.Find(expr => expr.Source.EntityRef.Entity.FullName.Equals(relationEntityRef.Entity.FullName, StringComparison.Ordinal));
             if (existingSrcRelJoin == null)
             {
-                var relationshipSource = new SourceExpression(new EntityExpression(new QualifiedName(relationEntityRef.Entity.FullName)), relationEntityRef.Entity.Name,EntityRef:relationEntityRef);
+                var relationshipSource = new SourceExpression(new EntityExpression(new QualifiedName(relationEntityRef.Entity.FullName)), relationEntityRef.Entity.Name, entity: relationEntityRef);
                 BinaryExpression onExpr = null;
                 foreach (PrimaryKeyMappingElement propertyMapping in sourceEnd.PrimaryKeyMappings)
                 {
@@ -734,7 +734,7 @@ namespace ValteMex.Data.Query.Processor
             JoinClause existingTargetJoin = additionalJoins.Find(expr => expr.Source.EntityRef.Alias.Equals(targetEntityRef.Alias, StringComparison.Ordinal));
             if (existingTargetJoin == null)
             {
-                var relationshipSource = new SourceExpression(new EntityExpression(new QualifiedName(targetEntityRef.Entity.FullName)), targetEntityRef.Alias,EntityRef:targetEntityRef);
+                var relationshipSource = new SourceExpression(new EntityExpression(new QualifiedName(targetEntityRef.Entity.FullName)), targetEntityRef.Alias, entity: targetEntityRef);
                 BinaryExpression onExpr = null;
                 foreach (PrimaryKeyMappingElement propertyMapping in targetEnd.PrimaryKeyMappings)
                 {

@@ -108,8 +108,8 @@ namespace ValteMex.Data.Query.Processor
             // For a table source, the provider decides from the table identity and the names of
             // the columns referenced.
             return dataSourceId.TableSupportPassThrough(
-                source: sourceExpression.EntityRef.Table.Identity,
-                columnNames: sourceExpression.EntityRef.Columns.Select(pr => pr.Property.Name));
+                tableName: sourceExpression.EntityRef.Table.Identity,
+                columns: sourceExpression.EntityRef.Columns.Select(pr => pr.Property.Name));
         }
 
         protected override bool AllowSubQueryFromSingleSource(IDataProvider dataProvider)

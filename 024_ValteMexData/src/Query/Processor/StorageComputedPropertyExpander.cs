@@ -119,7 +119,7 @@ namespace ValteMex.Data.Query.Processor
                 // was rewired earlier in the visit.
                 if (propertyRefRemap.TryGetValue(propertyRef, out newRef))
                 {
-                    entityExpression = new EntityExpression(entityExpression, propertyRef: newRef);
+                    entityExpression = new EntityExpression(entityExpression, newPropertyRef: newRef);
                 }
             }
 

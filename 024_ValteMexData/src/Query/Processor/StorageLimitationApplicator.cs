@@ -68,7 +68,7 @@ namespace ValteMex.Data.Query.Processor
                 // Limitations are applied to a single-statement query and the first result is
                 // taken. Subquery storage state is then built on the limited tree, not on the
                 // input.
-                return (SelectStatement)_limitationProvider.ApplyLimitations(_schema, new QueryExpr(new[] { statement }), _identity).SelectStatements[0].Accept<SwqlExpression>(new SubqueryStateCreator(_state));
+                return (SelectStatement)((QueryExpr)_limitationProvider.ApplyLimitations(_schema, new QueryExpr(new[] { statement }), _identity)).SelectStatements[0].Accept<SwqlExpression>(new SubqueryStateCreator(_state));
             }
             return statement;
         }
@@ -135,7 +135,7 @@ namespace ValteMex.Data.Query.Processor
                 // non-primary statements.
                 if (!_state.SubQueries.TryGetValue(statement.Tag, out subQueryState))
                 {
-                    subQueryState = _state.MakeSubQueryState(statement.Tag, isPrimaryStatement: !isUnion);
+                    subQueryState = _state.MakeSubQueryState(statement.Tag, linkOuterQuery: !isUnion);
                 }
                 return (SelectStatement)statement.Accept<SwqlExpression>(new SubqueryStateCreator(subQueryState));
             }

@@ -446,9 +446,7 @@ namespace ValteMex.Data.Query.Processor
 
             var expr = new EntityExpression(
                 qualifiedName: new QualifiedName(source.Alias, actualKey.Name),
-                conceptualAlias: null,
-                resultType: null,
-                processingState: null,
+                state: null,
                 propertyRef: new PropertyRef(source, actualKey, actualKey.FullName) { OutputName = actualKey.Name },
                 navigationPropertyRef: null);
             return this.HandleProperty(expr);
@@ -899,9 +897,8 @@ namespace ValteMex.Data.Query.Processor
                 {
                     var tempEntityExpression = new EntityExpression(
                         qualifiedName: new QualifiedName(columnExpression.Alias),
-                        conceptualAlias: null,
-                        resultType: columnExpression.ResultType,
-                        processingState: null,
+                        type: columnExpression.ResultType,
+                        state: null,
                         propertyRef: columnExpression.PropertyRef);
                     if (columnExpression.PropertyRef == null || this.entityExpressionsToPatch.Remove(processedColumn.Expression as EntityExpression))
                     {
@@ -1008,7 +1005,7 @@ namespace ValteMex.Data.Query.Processor
             return new BinaryExpression(
                 expr.ExpressionKind,
                 functionAppliedOnLeft ? property : otherSideWithFunction, functionAppliedOnLeft ? otherSideWithFunction : property,
-                negate: expr.Negate, resultType: expr.ResultType);
+                negate: expr.Negate, type: expr.ResultType);
         }
 
         private SwqlExpression FixDateTimeKind(FunctionCallExpression functionCallExpression, ConstantExpression constantExpression)
@@ -1385,7 +1382,7 @@ namespace ValteMex.Data.Query.Processor
                     var valueType = provider.TranslateType(columnRef.Property.TypeName);
                     var column = new EntityExpression(((IQualifiedName)new QualifiedName(
                             new[] { alias, typeCondition.ColumnName }))
-                        , null, valueType, processingState: null, propertyRef: columnRef);
+                        , null, valueType, state: null, propertyRef: columnRef);
 
                     EnsurePropertyIsReferenced(table.EntityRef, column);
 
@@ -1450,9 +1447,8 @@ namespace ValteMex.Data.Query.Processor
 
             var left = new EntityExpression(
                 propertyRef: leftPropRef,
-                conceptualAlias: null,
-                resultType: provider.TranslateType(leftType.TypeName),
-                processingState: null,
+                type: provider.TranslateType(leftType.TypeName),
+                state: null,
                 qualifiedName: (IQualifiedName)new QualifiedName(new[] { alias, leftPropertyName }));
             EnsurePropertyIsReferenced(source.EntityRef, left);
 
@@ -1466,11 +1462,11 @@ namespace ValteMex.Data.Query.Processor
             if (!mappedPartition.FirstFragmentSource.EntityRef.TryGetColumnRef(rightProp.Alias, out rightPropRef))
             {
                 rightPropRef = mappedPartition.FirstFragmentSource.EntityRef.MakeColumnRef(rightProp, rightType,
-                    rightStorage, propertyName: rightProp.Alias);
+                    rightStorage, alias: rightProp.Alias);
             }
 
-            var right = new EntityExpression(propertyRef: rightPropRef, conceptualAlias: null,
-                resultType: provider.TranslateType(rightType.TypeName), processingState: null,
+            var right = new EntityExpression(propertyRef: rightPropRef,
+                type: provider.TranslateType(rightType.TypeName), state: null,
                 qualifiedName:
                     (IQualifiedName)
                     new QualifiedName(
@@ -1714,9 +1710,8 @@ namespace ValteMex.Data.Query.Processor
             {
                 return new EntityExpression(
                         qualifiedName: new QualifiedName(entityExpression.PropertyRef.Storage.Alias),
-                        conceptualAlias: null,
-                        resultType: entityExpression.ResultType,
-                        processingState: null,
+                        type: entityExpression.ResultType,
+                        state: null,
                         propertyRef: entityExpression.PropertyRef);
             }
             // get the entity mapping and replace conceptual entity name with storage expression
@@ -1850,7 +1845,7 @@ namespace ValteMex.Data.Query.Processor
             }
 
             EntityExpression left = new EntityExpression(((IQualifiedName)new QualifiedName(new[] { fragmentAlias, mappedProperty.Column })),
-            null, conceptualEntityExpression.ResultType, processingState: null, propertyRef: columnProperty);
+            null, conceptualEntityExpression.ResultType, state: null, propertyRef: columnProperty);
 
             if (mappedProperty.Transform == null)
             {

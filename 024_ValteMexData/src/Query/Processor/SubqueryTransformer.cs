@@ -25,7 +25,7 @@ namespace ValteMex.Data.Query.Processor
             // The new subquery and its state share this internal alias, so the state can be found
             // by the statement's tag.
             var alias = State.GenerateInternalAlias(string.Empty);
-            var newState = State.MakeSubQueryState(alias, isInternal: true);
+            var newState = State.MakeSubQueryState(alias, linkOuterQuery: true);
 
             // we set the root entity, because ast builder will get confused when there are subqueries.
             subqueryState = newState;
@@ -81,7 +81,7 @@ namespace ValteMex.Data.Query.Processor
 
                     return columnExpression;
                 })),
-                new FromClause(originalSource), null, null, null, null, null, null, alias);
+                new FromClause(new[] { originalSource }), null, null, null, null, null, null, alias);
 
             newSubqueryEntityRef = subqueryEntityRef;
 

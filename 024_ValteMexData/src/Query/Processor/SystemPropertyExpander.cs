@@ -14,6 +14,7 @@ using ValueType = ValteMex.Data.SWQL.ValueType;
 namespace ValteMex.Data.Query.Processor
 {
     using Utility;
+    using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
     using BinaryExpression = ValteMex.Data.SWQL.AST.BinaryExpression;
     using ExpressionListExpression = ValteMex.Data.SWQL.AST.ExpressionListExpression;
     using UnaryExpression = ValteMex.Data.SWQL.AST.UnaryExpression;
@@ -258,7 +259,7 @@ namespace ValteMex.Data.Query.Processor
 
             // Only a mapped field is replaced, and only on entities that autogenerate
             // InstanceType. The value is the entity's full name.
-            if (!processingSource && clone.PropertyRef != null && clone.PropertyRef.Kind == ProcessingPropertyKind.Field && clone.PropertyRef.Parent.Entity.AutogenerateInstanceType && clone.PropertyRef.Property.Name.Equals("InstanceType", StringComparison.OrdinalIgnoreCase))
+            if (!processingSource && clone.PropertyRef != null && clone.PropertyRef.Kind == PropertyRefKind.ConceptualProperty && clone.PropertyRef.Parent.Entity.AutogenerateInstanceType && clone.PropertyRef.Property.Name.Equals("InstanceType", StringComparison.OrdinalIgnoreCase))
             {
                 return HandleInstanceTypeProperty(entityExpression);
             }

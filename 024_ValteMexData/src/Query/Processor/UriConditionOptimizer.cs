@@ -694,7 +694,7 @@ namespace ValteMex.Data.Query.Processor
                                 // Narrowing a base-type FROM to the Uri's derived type keeps the
                                 // original alias so the rest of the query still binds. The Uri
                                 // host is attached as the partition name.
-                                var newEntity = new EntityExpression(QualifiedName.ParseName(uriTarget.EntityType.FullName), processingState: ProcessingState.Empty.SetPartitionName(uriTarget.PartitionName));
+                                var newEntity = new EntityExpression(QualifiedName.ParseName(uriTarget.EntityType.FullName), state: ProcessingState.Empty.SetPartitionName(uriTarget.PartitionName));
                                 return new FromClause(new[] { new SourceExpression(newEntity, source.Alias) }, from.Joins);
                             }
                         }

@@ -93,7 +93,7 @@ namespace ValteMex.Data.Query.Processor
                 // If the select statement was processed and property refs were created that
                 // need replacing, we process the whole statement and replace the references.
                 if (!ReferenceEquals(processedStmt, statement) && _propertyRefsRewriteMap.Count > 0) {
-                    processedStmt = EntityExpressionRewriter.RewriteExpression(processedStmt, EntityExpressionReplace, recurseIntoReplacement: false);
+                    processedStmt = EntityExpressionRewriter.RewriteExpression(processedStmt, EntityExpressionReplace);
                 }
 
                 return processedStmt;
@@ -320,9 +320,9 @@ namespace ValteMex.Data.Query.Processor
                 var selCol = query.SelectClause.Columns[0];
                 var entExpr = new EntityExpression(new QualifiedName(subqAlias), selCol.Alias, selCol.ResultType, null, selCol.PropertyRef);
                 var selectCol = new ColumnExpression(entExpr, selCol.Alias, selCol.PropertyRef, null, selCol.ResultType);
-                var selectClause = new SelectClause(true, selectCol);
+                var selectClause = new SelectClause(true, new[] { selectCol });
                 var source = new SourceExpression(query, subqAlias, null);
-                var fromClause = new FromClause(source);
+                var fromClause = new FromClause(new[] { source });
                 return new SelectStatement(selectClause, fromClause, tag: subqAlias);
             }
             return new SelectStatement(query, new SelectClause(true, query.SelectClause.Columns));

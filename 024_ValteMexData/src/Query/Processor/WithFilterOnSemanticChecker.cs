@@ -53,7 +53,7 @@ namespace ValteMex.Data.Query.Processor
             }
 
             //Check that the property exists on the defining entity
-            if (_definingEntity.GetProperty(entity.Member, inherited: true) == null)
+            if (_definingEntity.GetProperty(entity.Member, includeInherited: true) == null)
             {
                 throw new ParserException($"Only existing properties of filter entity [{_definingEntity.FullName}] can be used, property [{entity.FullName}] does not exist in schema");
             }

@@ -207,7 +207,7 @@ namespace ValteMex.Data.Query.Processor
                 var unionState = state.SubQueries[union.Select.Tag];
                 var unionClone = PadColumns(unionState.RootEntity, union.Select.SelectClause, max, unionState);
                 unions.Add(new UnionClause(
-                    new SelectStatement(union.Select, clause: unionClone),
+                    new SelectStatement(union.Select, newSelectClause: unionClone),
                     union.IsDistinct));
             }
 

@@ -2686,7 +2686,7 @@ internal class SWQLLexer : Lexer {
             int alt33 = 2;
             try 
             {
-            alt33 = dfa16.Predict(input);
+            alt33 = PredictNumFloat();
             }
             catch (NoViableAltException nvae) 
             {
@@ -2930,7 +2930,7 @@ internal class SWQLLexer : Lexer {
         int alt34 = 88;
         try 
     	{
-    	alt34 = dfa19.Predict(input);
+    	alt34 = PredictTokens();
     	}
     	catch (NoViableAltException nvae) 
     	{
@@ -3563,8 +3563,103 @@ internal class SWQLLexer : Lexer {
     override protected void InitDFAs()
     {
         base.InitDFAs();
-        dfa16 = new DFA16(this);
-        dfa19 = new DFA19(this, new SpecialStateTransitionHandler(SpecialStateTransition19));
+    }
+
+    // The encoded tables of DFA16 and DFA19 do not unpack (their type initializers throw), so the
+    // two decisions are predicted from the input here instead: the longest token wins, and a word
+    // that is exactly a keyword literal is that keyword, as ANTLR resolves literals against IDENT.
+    private static readonly int[] TokensAlts = {
+        ALL, AND, ANY, AS, ASCENDING, AUTO, AVG, BETWEEN, CASE, CLASS, COUNT, DESCENDING, DISTINCT, DOT, ELSE,
+        END, EXISTS, FALSE, FROM, FULL, HAVING, IN, INNER, INTO, IS, ISA, JOIN, LEFT, LIKE, LIMITATION, MAX, MIN,
+        NOT, NULL, ON, OR, OUTER, RAW, RETURN, RIGHT, ROWS, SELECT, SET, SOME, SUM, THEN, TO, TOP, TRUE, UNION,
+        WHEN, WHERE, WITH, XML, T__121, T__122, T__123, T__124, T__125, T__126, EQ, LT, GT, NE, LE, GE, COMMA,
+        OPEN, CLOSE, OPEN_BRACKET, CLOSE_BRACKET, CONCAT, PLUS, MINUS, STAR, DIV, MODULO, COLON, PARAM,
+        BITWISENOT, BITWISEAND, BITWISEOR, IDENT, QUOTED_STRING, WS, COMMENT, NUM_INT, NUM_FLOAT };
+
+    private static readonly System.Collections.Generic.Dictionary<string, int> Keywords =
+        new System.Collections.Generic.Dictionary<string, int> {
+        { "all", ALL }, { "and", AND }, { "any", ANY }, { "as", AS }, { "asc", ASCENDING }, { "auto", AUTO },
+        { "avg", AVG }, { "between", BETWEEN }, { "case", CASE }, { "class", CLASS }, { "count", COUNT },
+        { "desc", DESCENDING }, { "distinct", DISTINCT }, { "else", ELSE }, { "end", END }, { "exists", EXISTS },
+        { "false", FALSE }, { "from", FROM }, { "full", FULL }, { "having", HAVING }, { "in", IN },
+        { "inner", INNER }, { "into", INTO }, { "is", IS }, { "isa", ISA }, { "join", JOIN }, { "left", LEFT },
+        { "like", LIKE }, { "limitation", LIMITATION }, { "max", MAX }, { "min", MIN }, { "not", NOT },
+        { "null", NULL }, { "on", ON }, { "or", OR }, { "outer", OUTER }, { "raw", RAW }, { "return", RETURN },
+        { "right", RIGHT }, { "rows", ROWS }, { "select", SELECT }, { "set", SET }, { "some", SOME },
+        { "sum", SUM }, { "then", THEN }, { "to", TO }, { "top", TOP }, { "true", TRUE }, { "union", UNION },
+        { "when", WHEN }, { "where", WHERE }, { "with", WITH }, { "xml", XML }, { "ascending", T__121 },
+        { "by", T__122 }, { "descending", T__123 }, { "group", T__124 }, { "order", T__125 }, { "percent", T__126 } };
+
+    private static bool IsIdLetter(int c)
+    {
+        return (c >= '0' && c <= '9') || (c >= 'A' && c <= 'Z') || c == '_' || (c >= 'a' && c <= 'z') || (c >= '\u0080' && c <= '\uFFFE');
+    }
+
+    private int PredictTokens()
+    {
+        int c = input.LA(1);
+        int c2 = input.LA(2);
+        int type;
+        if (IsIdLetter(c) && !(c >= '0' && c <= '9'))
+        {
+            var word = new System.Text.StringBuilder();
+            for (int i = 1; IsIdLetter(input.LA(i)); i++)
+                word.Append((char)input.LA(i));
+            if (!Keywords.TryGetValue(word.ToString(), out type))
+                type = IDENT;
+        }
+        else if (c >= '0' && c <= '9')
+        {
+            int i = 1;
+            while (input.LA(i) >= '0' && input.LA(i) <= '9') i++;
+            bool fraction = input.LA(i) == '.' && input.LA(i + 1) >= '0' && input.LA(i + 1) <= '9';
+            bool exponent = (input.LA(i) == 'e' || input.LA(i) == 'E') && ((input.LA(i + 1) >= '0' && input.LA(i + 1) <= '9')
+                || ((input.LA(i + 1) == '+' || input.LA(i + 1) == '-') && input.LA(i + 2) >= '0' && input.LA(i + 2) <= '9'));
+            type = fraction || exponent ? NUM_FLOAT : NUM_INT;
+        }
+        else
+        {
+            switch (c)
+            {
+            case '.': type = DOT; break;
+            case '=': type = EQ; break;
+            case '<': type = c2 == '=' ? LE : c2 == '>' ? NE : LT; break;
+            case '>': type = c2 == '=' ? GE : GT; break;
+            case '!': case '^': type = NE; break;
+            case ',': type = COMMA; break;
+            case '(': type = OPEN; break;
+            case ')': type = CLOSE; break;
+            case '[':
+                type = OPEN_BRACKET;
+                for (int i = 2; input.LA(i) != EOF; i++)
+                    if (input.LA(i) == ']') { type = IDENT; break; }
+                break;
+            case ']': type = CLOSE_BRACKET; break;
+            case '|': type = c2 == '|' ? CONCAT : BITWISEOR; break;
+            case '+': type = PLUS; break;
+            case '-': type = c2 == '-' ? COMMENT : MINUS; break;
+            case '*': type = STAR; break;
+            case '/': type = DIV; break;
+            case '%': type = MODULO; break;
+            case ':': type = COLON; break;
+            case '@': type = PARAM; break;
+            case '~': type = BITWISENOT; break;
+            case '&': type = BITWISEAND; break;
+            case '\'': type = QUOTED_STRING; break;
+            case ' ': case '\t': case '\r': case '\n': type = WS; break;
+            default:
+                throw new NoViableAltException("", 19, 0, input);
+            }
+        }
+        return System.Array.IndexOf(TokensAlts, type) + 1;
+    }
+
+    // NUM_FLOAT : NUM_INT '.' NUM_INT ( Exponent )? | NUM_INT Exponent ;
+    private int PredictNumFloat()
+    {
+        int i = 1;
+        while (input.LA(i) >= '0' && input.LA(i) <= '9') i++;
+        return input.LA(i) == '.' ? 1 : 2;
     }
 
     private int SpecialStateTransition19(DFA dfa, int s, IIntStream _input)

@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Principal;
+using System.Xml;
+using ValteMex.Data;
+using ValteMex.Data.Entity.SchemaModel;
+using ValteMex.Data.Federation;
+using ValteMex.Data.Query;
+using ValteMex.Data.Query.Engine;
+using ValteMex.Data.Query.Expressions;
+using ValteMex.Data.SWQL;
+using ValteMex.Data.Utility;
+using Xunit;
+
+namespace InformationService.Tests
+{
+    // The host's part: a schema, an in-memory data provider and the catalog that hands it to the
+    // engine; the query runs through QueryProcessor and its rows come back through TupleResultReader.
+    public class QueryProcessorTests
+    {
+        private const string SchemaXml = @"<schema>
+  <providers><provider name='Memory' type='InformationService.Tests.MemoryDataProvider, InformationService.Tests' /></providers>
+  <informationModel>
+    <entity name='System.Entity' abstract='true' />
+    <entity name='System.NullEntity' />
+    <entity name='Test.Item'>
+      <property name='ItemID' type='System.Int32' key='true' />
+      <property name='Name' type='System.String' />
+    </entity>
+  </informationModel>
+  <storageModel>
+    <storage name='Items' type='Table' provider='Memory' tableName='Items'>
+      <keys><propertyRef name='ItemID' /></keys>
+      <property name='ItemID' type='System.Int32' />
+      <property name='Name' type='System.String' />
+    </storage>
+  </storageModel>
+  <modelsMapping>
+    <entityMapping entity='Test.Item'>
+      <mappingFragment storage='Items'>
+        <propertyMapping source='ItemID' destination='ItemID' />
+        <propertyMapping source='Name' destination='Name' />
+      </mappingFragment>
+    </entityMapping>
+  </modelsMapping>
+</schema>";
+
+        private static List<object[]> Run(string query)
+        {
+            Schema schema;
+            using (var reader = XmlReader.Create(new System.IO.StringReader(SchemaXml)))
+                schema = SchemaFile.Parse(reader);
+            ISchema resolved = schema.Resolve().Schema;
+            var provider = new MemoryDataProvider();
+            var context = new QueryExecutionContext(resolved, new MemoryCatalog(provider), new NoLimitations(),
+                new GenericIdentity("admin"), "test");
+            var host = new NoFederation();
+            var processor = new QueryProcessor(host, host, host, host);
+
+            var rows = new List<object[]>();
+            using (IQueryResultReader reader = processor.CompileQueryExecutionPlan(query, context).GetReader())
+            {
+                while (reader.MoveNext())
+                    rows.Add(Enumerable.Range(0, reader.FieldCount).Select(reader.GetValue).ToArray());
+            }
+            return rows;
+        }
+
+        [Fact]
+        public void QueryPlanReturnsProviderRowsThroughTupleResultReader()
+        {
+            var rows = Run("SELECT ItemID, Name FROM Test.Item WHERE ItemID > 1 ORDER BY ItemID DESC");
+
+            Assert.Equal(new[] { "3:Gamma", "2:Beta" }, rows.Select(r => r[0] + ":" + r[1]));
+        }
+
+        [Fact]
+        public void UnknownEntityIsRejected()
+        {
+            var error = Assert.ThrowsAny<Exception>(() => Run("SELECT Name FROM Test.Missing"));
+
+            Assert.Contains("Test.Missing", error.Message);
+        }
+    }
+
+    public class MemoryDataProvider : IDataProvider
+    {
+        private static readonly Dictionary<string, object[][]> Tables = new Dictionary<string, object[][]>
+        {
+            { "Items", new[] { new object[] { 1, "Alpha" }, new object[] { 2, "Beta" }, new object[] { 3, "Gamma" } } }
+        };
+        private static readonly string[] Columns = { "ItemID", "Name" };
+
+        public DataProviderInfo ProviderInfo => new DataProviderInfo();
+        public bool SupportPassThrough => false;
+        public event EventHandler SchemaChanged { add { } remove { } }
+
+        public void Initialize(ISchemaFactory schemafactory, ISchemaElementLookup<ISettingElement> settings, ISchemaElementLookup<IFunctionElement> functions) { }
+        public IEnumerable<IProperty> GetEntityColumns(string entityName) => Enumerable.Empty<IProperty>();
+        public void Start(IServiceHost serviceHost) { }
+        public bool EntitySupportsFilters(IStorageEntityReference entityRef) => false;
+        public bool TableSupportPassThrough(string tableName, IEnumerable<string> columns) => false;
+        public TypeInformation TranslateType(string type) => TypeHelper.GetDataType(type);
+
+        public IEnumerable<IToople> CreateRelation(IStorageEntityReference entityRef, IEnumerable<IProperty> properties)
+        {
+            var factory = (IToopleFactory)new ToopleFactory();
+            foreach (var row in Tables[entityRef.Table.TableName])
+            {
+                var toople = factory.MakeToople(this, properties);
+                int i = 0;
+                foreach (var property in properties)
+                    toople[i++] = row[Array.IndexOf(Columns, property.Name)];
+                yield return toople;
+            }
+        }
+
+        public IEnumerable<IToople> CreateFilteredRelation(IStorageEntityReference entityRef, IEnumerable<IProperty> properties, IExpression filter) => throw new NotSupportedException();
+        public IEnumerable<IToople> CreateRelation(ISelectStatement selectStatement, IEnumerable<FieldMetadata> fieldsMetadata) => throw new NotSupportedException();
+        public bool StorageSupportsCreate(IStorageElement storage) => false;
+        public bool StorageSupportsUpdate(IStorageElement storage) => false;
+        public bool StorageSupportsDelete(IStorageElement storage) => false;
+        public IDictionary<string, object> Create(IStorageElement storage, IDictionary<string, object> columns) => throw new NotSupportedException();
+        public void Create(IStorageElement storage, IDictionary<string, object> keyColumns, IDictionary<string, object> columns) => throw new NotSupportedException();
+        public void Update(IStorageElement storage, IDictionary<string, object>[] keyColumnsList, IDictionary<string, object> columnsToUpdate) => throw new NotSupportedException();
+        public void Delete(IStorageElement storage, IDictionary<string, object>[] keyColumnsList) => throw new NotSupportedException();
+        public void Dispose() { }
+    }
+
+    internal class MemoryCatalog : IDataProviderCatalog
+    {
+        private readonly IDataProvider provider;
+
+        public MemoryCatalog(IDataProvider provider) { this.provider = provider; }
+
+        public IEnumerable<IDataProvider> DataProviders => new[] { provider };
+        public bool TryGetDataProviderForEntity(string key, out IDataProvider foundDataProvider) { foundDataProvider = provider; return true; }
+        public bool TryGetDataProvider(string providerName, out IDataProvider dataProvider) { dataProvider = provider; return providerName == "Memory"; }
+        public IDataProvider GetDataProviderForEntity(IStorageElement entityType) => provider;
+
+        // No functions are registered with this catalog.
+        public void RegisterFunctions(IDataProvider provider, IEnumerable<FunctionInfo> functions) => throw new NotSupportedException();
+        public void RegisterFunction(IDataProvider provider, FunctionInfo function) => throw new NotSupportedException();
+        public void RegisterFunctionResolver(IDataProvider provider, Func<string, FunctionInfo> functionResolver) => throw new NotSupportedException();
+        public FunctionInfo GetFunction(string functionName) => null;
+        public bool GetFunction(IDataProvider provider, string functionName, out FunctionInfo funcInfo) { funcInfo = null; return false; }
+        public TypeInformation GetFunctionReturnType(string functionName, IEnumerable<TypeInformation> paramTypes) => throw new ParserException("Function " + functionName + " not found");
+        public IFunctionExpression MakeFunction(string functionName, IEnumerable<IExpression> arguments) => throw new ParserException("Function " + functionName + " not found");
+        public IFunctionExpression MakeFunction(string functionName, IEnumerable<IExpression> arguments, TypeInformation returnType) => throw new ParserException("Function " + functionName + " not found");
+    }
+
+    internal class NoLimitations : ILimitationProvider
+    {
+        public IQueryExpr ApplyLimitations(ISchema schema, IQueryExpr query, IIdentity identity) => query;
+        public ISelectStatement ApplyLimitationsToEntities(ISchema schema, ISelectStatement select, IIdentity identity) => select;
+        public bool SupportEntityLimitation => false;
+        public bool SupportStorageLimitation => false;
+    }
+
+    // A single, unfederated site with no statistics collection.
+    internal class NoFederation : IFederatedSiteRegistry, IFederationSettingsProvider, ISiteEntityLookup, IQueryStatisticsService
+    {
+        public IEnumerable<IFederatedSiteInfo> Sites => Enumerable.Empty<IFederatedSiteInfo>();
+        public IFederatedSiteInfo GetSiteForProvider(string providerName) => null;
+        public bool FederationEnabled => false;
+        public int LocalSiteId => 0;
+        public string GetProviderForEntity(IEntityType entityType) => entityType.ProviderName;
+        public ILookup<int, IEntityType> MapEntitiesToSites(IEnumerable<IEntityType> entityTypes) => entityTypes.ToLookup(e => 0);
+        public int GetSiteId(IEntityType entityType) => 0;
+        public bool IsUriForRemoteHost(string uriString) => false;
+        public bool IsRemoteHost(string host) => false;
+        public IFederatedSiteInfo GetSiteForHost(string swisHost) => null;
+        public IFederatedSiteInfo GetSiteInfoForUri(string uriString) => null;
+        public int GetSiteIdForUri(string uriString) => 0;
+        public void LogToStatistics(string query, TimeSpan executionTime, int? rows, QueryStatisticsType type) { }
+        public void LogToStatistics(string query, TimeSpan executionTime, int? rows, QueryStatisticsType type, IQueryExecutionContext executionContext) { }
+        public bool IsEnabled => false;
+        public void EnableForActiveQuery() { }
+        public IQueryExecutionContextStatistics GetStatisticsContext() => null;
+        public IQueryExecutionContextStatistics GetStatisticsContext(IQueryExecutionContext context) => null;
+    }
+}

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Linq;
+using ValteMex.Data.SubscriptionSWQL;
+using ValteMex.Data.SubscriptionSWQL.AST;
+using ValteMex.Data.SWQL;
+using ValteMex.Data.SWQL.AST;
+using Xunit;
+using SwqlBinary = ValteMex.Data.SWQL.AST.BinaryExpression;
+
+namespace InformationService.Tests
+{
+    public class SwqlParserTests
+    {
+        private static SelectStatement ParseSingle(string swql)
+        {
+            var query = (QueryExpr)ValteMex.Data.SWQL.ParseTree.ParseTreeFacade.MakeSwqlParser().Parse(swql);
+            return query.SelectStatements.Single();
+        }
+
+        [Fact]
+        public void QueryWithJoinWhereOrderByAndFunction_ParsesIntoAst()
+        {
+            var select = ParseSingle(
+                "SELECT TOP 10 n.Caption AS Name, ToUpper(i.Name) FROM Orion.Nodes n " +
+                "LEFT OUTER JOIN Orion.NPM.Interfaces AS i ON i.NodeID = n.NodeID " +
+                "WHERE n.Status <> 1 AND n.Caption LIKE 'a%' ORDER BY n.Caption DESC");
+
+            Assert.Equal(new[] { "n" }, select.FromClause.Sources.Select(s => s.Alias));
+            var join = select.FromClause.Joins.Single();
+            Assert.Equal(JoinType.Left, join.Type);
+            Assert.Equal("i", join.Source.Alias);
+            Assert.Equal(ExpressionKind.Equal, join.OnFragment.ExpressionKind);
+            Assert.Equal(2, select.SelectClause.Columns.Count);
+            Assert.Equal("Name", select.SelectClause.Columns[0].Alias);
+            var function = Assert.IsType<FunctionCallExpression>(select.SelectClause.Columns[1].Expression);
+            Assert.Equal("ToUpper", function.FunctionName);
+            var where = Assert.IsType<SwqlBinary>(select.WhereClause.Expression);
+            Assert.Equal(ExpressionKind.And, where.ExpressionKind);
+            Assert.Equal(ExpressionKind.Like, where.Right.ExpressionKind);
+            Assert.Equal(SortDirection.Descending, select.OrderBy.Columns.Single().SortDirection);
+        }
+
+        [Fact]
+        public void InListBetweenIsNullAndSubQuery_ParseIntoTheirExpressions()
+        {
+            var select = ParseSingle(
+                "SELECT COUNT(*) FROM Orion.Nodes n WHERE n.NodeID IN (1, 2) OR n.IP IS NULL " +
+                "OR n.CPULoad BETWEEN 10 AND 20 OR n.NodeID IN (SELECT NodeID FROM Orion.Volumes) WITH NOLOCK");
+
+            // The AST orders the operands of OR by itself, so each part is looked for on its own.
+            string where = select.WhereClause.Expression.ToString();
+            Assert.Contains("([n].[NodeID] IN (1, 2))", where);
+            Assert.Contains("([n].[IP] IS NULL)", where);
+            Assert.Contains("((10 <= [n].[CPULoad]) AND ([n].[CPULoad] <= 20))", where);
+            Assert.Contains("([n].[NodeID] IN (SELECT [NodeID]", where);
+            Assert.Equal(4, where.Split(new[] { " OR " }, System.StringSplitOptions.None).Length);
+        }
+
+        [Theory]
+        [InlineData("SELECT NodeID Orion.Nodes")]
+        [InlineData("SELECT NodeID FROM Orion.Nodes WHERE")]
+        [InlineData("SELECT NodeID FROM Orion.Nodes WHERE NodeID = = 1")]
+        public void MalformedQuery_IsRefusedWithSyntaxError(string swql)
+        {
+            Assert.Throws<SWQLSyntaxException>(() => ParseSingle(swql));
+        }
+
+        [Fact]
+        public void SwqlEmittedByLinq_Parses()
+        {
+            // The text LinqToSwqlTests.WhereOrderBySelect_TranslatesToSwql gets from the LINQ provider.
+            var select = ParseSingle("SELECT t0.EventType,t0.Name\nFROM Orion.EventTypes AS t0\nWHERE (t0.EventType > @p0)\nORDER BY t0.Name DESC");
+
+            Assert.Equal("t0", select.FromClause.Sources.Single().Alias);
+            Assert.Equal(ExpressionKind.GreaterThan, select.WhereClause.Expression.ExpressionKind);
+            Assert.Equal(SortDirection.Descending, select.OrderBy.Columns.Single().SortDirection);
+        }
+
+        [Theory]
+        [InlineData(2, true)]
+        [InlineData(1, false)]
+        public void SubscriptionCondition_EvaluatesAgainstProperties(int status, bool expected)
+        {
+            var query = (ConditionSubscriptionQuery)SubscriptionSWQLParser.Parse(
+                "SUBSCRIBE ON Orion.Nodes N WHERE N.Status = 2 AND N.Caption LIKE 'core%'");
+            var properties = new Dictionary<string, object> { { "N.Status", status }, { "N.Caption", "core-1" } };
+
+            Assert.Equal(expected, ConditionEvaluator.Evaluate(query.ConditionClause.Filter, properties, null, null));
+        }
+
+        [Fact]
+        public void MalformedSubscription_IsRefused()
+        {
+            Assert.ThrowsAny<System.Exception>(() => SubscriptionSWQLParser.Parse("SUBSCRIBE ON WHERE"));
+        }
+    }
+}
