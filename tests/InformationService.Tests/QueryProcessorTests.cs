@@ -46,12 +46,15 @@ namespace InformationService.Tests
   </modelsMapping>
 </schema>";
 
+        internal static ISchema LoadSchema()
+        {
+            using (var reader = XmlReader.Create(new System.IO.StringReader(SchemaXml)))
+                return SchemaFile.Parse(reader).Resolve().Schema;
+        }
+
         private static List<object[]> Run(string query)
         {
-            Schema schema;
-            using (var reader = XmlReader.Create(new System.IO.StringReader(SchemaXml)))
-                schema = SchemaFile.Parse(reader);
-            ISchema resolved = schema.Resolve().Schema;
+            ISchema resolved = LoadSchema();
             var provider = new MemoryDataProvider();
             var context = new QueryExecutionContext(resolved, new MemoryCatalog(provider), new NoLimitations(),
                 new GenericIdentity("admin"), "test");

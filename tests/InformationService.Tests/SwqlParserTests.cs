@@ -88,6 +88,21 @@ namespace InformationService.Tests
             Assert.Equal(expected, ConditionEvaluator.Evaluate(query.ConditionClause.Filter, properties, null, null));
         }
 
+        [Theory]
+        [InlineData("SUBSCRIBE ON Test.Item I WHERE Name = 'a'", null)]
+        [InlineData("SUBSCRIBE ON Test.Item I WHERE Missing = 'a'", "Entity Test.Item does not have property Missing.")]
+        [InlineData("SUBSCRIBE ON Test.Missing M WHERE Name = 'a'", "Entity Test.Missing does not exists.")]
+        public void SubscriptionValidator_ChecksQueryAgainstSchema(string subscription, string error)
+        {
+            var query = SubscriptionSWQLParser.Parse(subscription);
+            var schema = QueryProcessorTests.LoadSchema();
+
+            if (error == null)
+                SubscriptionValidator.Validate(query, schema);
+            else
+                Assert.Equal(error, Assert.Throws<InvalidSubscriptionQueryException>(() => SubscriptionValidator.Validate(query, schema)).Message);
+        }
+
         [Fact]
         public void MalformedSubscription_IsRefused()
         {
