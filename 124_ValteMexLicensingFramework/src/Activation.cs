@@ -172,7 +172,7 @@ namespace ValteMex.Licensing.Framework
                 catch (Exception ex)
                 {
                     string briefErrorMessage;
-                    var explanation = ExceptionHelper.ExplainLicenseInstallationException(ex, out briefErrorMessage, isOnlineActivation: true);
+                    var explanation = ExceptionHelper.ExplainLicenseInstallationException(ex, out briefErrorMessage, IsOnlineActivation: true);
                     Logger.Log.Error(briefErrorMessage, ex);
                     installResult = LicenseInstallationResult.Failure;
                     installationExceptionMessage = explanation;
@@ -264,7 +264,7 @@ namespace ValteMex.Licensing.Framework
             if (Utility.IsDeactivationRequest(l))
             {
                 Logger.Log.Debug("Removing license (deactivation request)");
-                Utility.RemoveLicense(l, sync: true);
+                Utility.RemoveLicense(l, exact: true);
                 Logger.Log.Debug("Removing success (deactivation request)");
             }
             else
@@ -294,7 +294,7 @@ namespace ValteMex.Licensing.Framework
                     if (Utility.IsDeactivationRequest(l))
                     {
                         Logger.Log.Debug("Removing license (deactivation request)");
-                        Utility.RemoveLicense(l, sync: true);
+                        Utility.RemoveLicense(l, exact: true);
                         Logger.Log.Debug("Removing success (deactivation request)");
                     }
                     else

@@ -46,7 +46,7 @@ namespace ValteMex.Licensing.Framework
             if (Utility.IsDeactivationRequest(l))
             {
                 Logger.Log.Debug("Removing license (deactivation request)");
-                Utility.RemoveLicense(l, sync: true);
+                Utility.RemoveLicense(l, exact: true);
                 Logger.Log.Debug("Removing success (deactivation request)");
             }
             else
@@ -108,7 +108,7 @@ namespace ValteMex.Licensing.Framework
                     shouldCommercialFileBeRemoved = true;
                 }
                 Logger.Log.Debug("Removing license (deactivation request)");
-                Utility.RemoveLicense(l, sync: true);
+                Utility.RemoveLicense(l, exact: true);
                 Logger.Log.Debug("Removing success (deactivation request)");
             }
             return shouldCommercialFileBeRemoved;

@@ -2,11 +2,9 @@ using System;
 using System.Text;
 using System.Globalization;
 using ValteMex.Licensing.Framework.Diagnostic;
-using ValteMex.Licensing.Framework.Interface;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
 using ValteMex.Licensing.Framework.Interfaces;
-using ValteMex.Licensing.Framework.LARW.Immutable;
 using ValteMex.Licensing.Framework.LARW;
 using ValteMex.Licensing.Framework.Store;
 

@@ -114,7 +114,7 @@ namespace ValteMex.Licensing.Framework
         /// Validity message and whether FormatException and EndOfStreamException count as a bad
         /// license file.
         /// </summary>
-        public static string ExplainLicenseInstallationException(Exception ex, out string logMessage, bool IsOnlineActivation)
+        public static string ExplainLicenseInstallationException(Exception ex, out string logMessage, bool IsOnlineActivation = false)
         {
 			CultureInfo ci = LocaleConfiguration.SuggestUiThreadLocale();
 

@@ -76,7 +76,7 @@ namespace ValteMex.Licensing.Framework
                     // agree with the number of features written next.
                     bw.Write(license.NumberOfFeatures);
 
-                    foreach (var sf in license.Features)
+                    foreach (IFeature sf in license.Features)
                     {
                         bw.Write(sf.Name);
                         bw.Write(sf.FeatureValue);

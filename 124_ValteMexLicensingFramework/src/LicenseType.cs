@@ -41,6 +41,9 @@ namespace ValteMex.Licensing.Framework
         /// <summary>
         /// MSP license
         /// </summary>
-        [EnumMember] MSP = 8
+        [EnumMember] MSP = 8,
+
+        // Read by LicenseHelper; no licence carries this type.
+        Unknown = 0xFF
     }
 }

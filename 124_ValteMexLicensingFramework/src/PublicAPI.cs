@@ -30,7 +30,10 @@ namespace ValteMex.Licensing.Framework
     internal enum ExpirationDateType : byte
     {
         Relative = 0x00,
-        Explicit = 0x01
+        Explicit = 0x01,
+        // Names the store and the formatter read: Timed is the relative (days from install) kind; Never has no date.
+        Timed = Relative,
+        Never = 0x02
     }
     internal interface IFeature
     {
@@ -158,7 +161,7 @@ namespace ValteMex.Licensing.Framework
         /// <param name="productVersion">Product version</param>
         /// <param name="requiredLincenseVersion">Required license version</param>
         /// <param name="rtmDate">RTM date</param>
-        void TryToGetNewLicense(string productName, ProductVersionData productVersion, int requiredLincenseVersion, DateTime rtmDate, bool bypassScheduling);
+        void TryToGetNewLicense(string productName, ProductVersionData productVersion, int requiredLincenseVersion, DateTime rtmDate, bool bypassScheduling = false);
 
         /// <summary>
         /// Resets licenses online.

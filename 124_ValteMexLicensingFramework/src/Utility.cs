@@ -27,7 +27,6 @@ using Microsoft.Win32;
 using ValteMex.Licensing.Framework.Diagnostic;
 using ValteMex.Licensing.Framework.LARW;
 using ValteMex.Licensing.Framework.OfflineActivation;
-using ValteMex.Licensing.Framework.Statistics;
 using ValteMex.Licensing.Framework.Store;
 
 #endregion
@@ -466,7 +465,7 @@ namespace ValteMex.Licensing.Framework
             if (license == null)
                 throw new ArgumentNullException("license");
             var licenseFeatures = new List<LicenseFeature>();
-            foreach (var feature in license.Features)
+            foreach (IFeature feature in license.Features)
             {
                 licenseFeatures.Add(new LicenseFeature(feature.Name, feature.FeatureValue));
             }

@@ -40,7 +40,7 @@ namespace ValteMex.Licensing.ipMonitor.COMWrapper
         /// <param name="licenseBytes"></param>
         public void StoreLicense(string appName, string appVersion, LicenseTypeWrapper type, byte[] licenseBytes)
         {
-            licenseManager.StoreLicense(appName, appVersion, type, licenseBytes);
+            licenseManager.StoreLicense(appName, appVersion, (LicenseType)type, licenseBytes);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace ValteMex.Licensing.ipMonitor.COMWrapper
         /// <returns></returns>
         public bool RemoveLicense(string appName, string appVersion)
         {
-            return licenseManager.RemoveLicense(appName, appVersion);
+            return licenseManager.RemoveLicense(appName, appVersion, 0u);
         }
 
         /// <summary>

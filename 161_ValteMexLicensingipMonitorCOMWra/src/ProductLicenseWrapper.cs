@@ -41,7 +41,7 @@ namespace ValteMex.Licensing.ipMonitor.COMWrapper
         /// </summary>
         public LicenseTypeWrapper LicenseType
         {
-            get { return license.LicenseType; }
+            get { return (LicenseTypeWrapper)license.LicenseType; }
         }
 
 

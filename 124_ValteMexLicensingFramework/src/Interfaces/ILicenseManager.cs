@@ -1,7 +1,7 @@
 using System;
 using ValteMex.Licensing.Framework.OnlineOperations;
 
-namespace ValteMex.Licensing.Framework.Interfaces
+namespace ValteMex.Licensing.Framework
 {
     /// <summary>
     /// Interface for handling licensing tasks

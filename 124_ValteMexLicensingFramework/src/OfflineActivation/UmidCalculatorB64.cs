@@ -24,7 +24,7 @@ namespace ValteMex.Licensing.Framework.OfflineActivation
 
       var result = ActivationValidator.CheckMachineInfo(mId);
 
-      if (result != LicenseActivationResult.Success)
+      if (result != ActivationValidator.CheckResult.VALID)
         return false;
 
       try

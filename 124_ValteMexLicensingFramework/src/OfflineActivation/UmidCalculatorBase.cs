@@ -1,6 +1,5 @@
 using System;
 using ValteMex.Licensing.Framework.Interfaces;
-using ValteMex.Licensing.Framework.Win32;
 using ErrorCode = ValteMex.Licensing.Framework.ErrorCode;
 
 namespace ValteMex.Licensing.Framework.OfflineActivation

@@ -77,7 +77,7 @@ namespace ValteMex.Licensing.Framework.OfflineActivation
       RandomBytes[14] = byte2;
       RandomBytes[15] = byte1;
 
-      TemplateId = (uint)(decoded[22] | (decoded[23] << 8));
+      TemplateId = (int)(decoded[22] | (decoded[23] << 8));
 
       // Rtm Datum x 2
       RtmDate = DateTime.FromOADate(decoded[24] | (decoded[25] << 8));

@@ -47,6 +47,11 @@ namespace ValteMex.Licensing.Framework.UI
         {
         }
 
+        public virtual T GetNextScene()
+        {
+            throw new NotImplementedException();
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)

@@ -11,6 +11,11 @@ namespace ValteMex.Licensing.Framework.UI.ActivationWizardScenes
 
         public ActivationUserParameters ActivationUserParams { get; set; }
 
+        /// <summary>
+        /// The wizard that shows this scene; set by wizardForm.DisplayScene.
+        /// </summary>
+        internal wizardForm wizardForm { get; set; }
+
         protected ActivationSceneBase()
             : base()
         {

@@ -147,12 +147,12 @@ namespace ValteMex.Licensing.Framework.UI.DeactivationWizardScenes
         /// <param name="licensesToDeactivate">The licenses to deactivate.</param>
         /// <param name="proxySettings">Proxy settings</param>
         /// <returns>The results of online deactivation</returns>
-        [ExcludeFromCodeCoverage( Justification = "Not testable using mstest framework")]
+        [ExcludeFromCodeCoverage]
         private IEnumerable<OnlineLicenseResetResult> DeactivateLicensesOnlineInternal(IProductLicense[] licensesToDeactivate, HttpProxyDetails proxySettings)
         {
-            var licenseManager = LicenseManager.GetInstanceInternal();
+            var licenseManager = Framework.LicenseManager.GetInstanceInternal();
 
-            return licenseManager.ResetLicensesInternal(licensesToDeactivate, proxySettings);
+            return licenseManager.ResetLicenses(licensesToDeactivate, proxySettings);
         }
 
         private void ShowDeactivationResults(IEnumerable<OnlineLicenseResetResult> resetResults)

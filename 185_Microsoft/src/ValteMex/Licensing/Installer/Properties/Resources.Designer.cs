@@ -1,5 +1,6 @@
 namespace ValteMex.Licensing.Installer.Properties {
     using System;
+    using ValteMex.Licensing.Framework;
     
     
     /// <summary>
