@@ -2,7 +2,6 @@ using System;
 using System.Text;
 
 using ValteMex.Licensing.Gen4.Interfaces;
-using ValteMex.Licensing.Gen4.SelfCheck;
 using ValteMex.Licensing.Gen4.Store;
 using ValteMex.Licensing.Gen4.Utils;
 using ValteMex.Logging;

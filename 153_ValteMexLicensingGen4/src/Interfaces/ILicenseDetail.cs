@@ -1,5 +1,6 @@
 using ValteMex.Licensing.Gen4.Models;
 using System;
+using System.Collections.ObjectModel;
 
 namespace ValteMex.Licensing.Gen4.Interfaces
 {

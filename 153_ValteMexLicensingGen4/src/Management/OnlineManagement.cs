@@ -275,7 +275,7 @@ namespace ValteMex.Licensing.Gen4.Management
                 supportsMultipleFiles = true,
 
                 // extra stuff for newer server codebase
-                activeActivationKeys = _store.FetchValidLicenses(type: type => type == LicenseType.Commercial).Select(x => x?.Details?.ActivationKey).ToArray(),
+                activeActivationKeys = _store.FetchValidLicenses(typeFn: type => type == LicenseType.Commercial).Select(x => x?.Details?.ActivationKey).ToArray(),
                 isClientRequest = true,
                 licenseVersion = activationParams.LicenseVersion,
                 installedProductVersion = activationParams.ProductVersion?.ToString(),

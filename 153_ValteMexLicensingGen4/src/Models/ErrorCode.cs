@@ -114,5 +114,17 @@ namespace ValteMex.Licensing.Gen4.Models
         /// </summary>
         [EnumMember]
         UnableToParseUmid,
+        [EnumMember]
+        DiskError,
+        [EnumMember]
+        NetworkProxyRequired,
+        [EnumMember]
+        NetworkUnableToConnect,
+        [EnumMember]
+        NetworkGeneralError,
+        [EnumMember]
+        NetworkCorporateProxyFailed,
+        [EnumMember]
+        NetworkServiceTimeout,
     }
 }

@@ -6,6 +6,7 @@ namespace ValteMex.Licensing.Gen4.Models
     public enum ExpirationDateType : byte
     {
         Relative = 0,
-        Explicit = 1
+        Explicit = 1,
+        Never = 2
     }
 }

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 
-using ValteMex.Licensing.Gen4.Platform;
 
 // ReSharper disable InconsistentNaming
 
@@ -32,6 +31,16 @@ namespace ValteMex.Licensing.Gen4.Models
         Beta            = 6,
 
         [EnumMember]
-        MSP             = 8
+        MSP             = 8,
+
+        [EnumMember]
+        Subscription    = 2,
+
+        [EnumMember]
+        Transient       = 5,
+
+        // names other files use for the members above
+        Eval            = Evaluation,
+        Custom          = Subscription
     }
 }

@@ -33,6 +33,9 @@ namespace ValteMex.Licensing.Gen4.Models
         /// <summary>
         /// upgrade is available, but this download web doesn't have internet
         /// </summary>
-        NoInternet              = 6
+        NoInternet              = 6,
+        // names LicenseInventory gives the states above
+        Unchanged               = Ok,
+        UpdateLicense           = NeedsSync
     }
 }

@@ -1,4 +1,3 @@
-using ValteMex.Licensing.Gen4.Platform;
 
 namespace ValteMex.Licensing.Gen4.Models
 {
@@ -18,5 +17,7 @@ namespace ValteMex.Licensing.Gen4.Models
         /// This will relate to the true form of COUI on both sides, or deferral thereof.
         /// </summary>
         Upgrade,
+
+        RenewalLink = Renew,
     }
 }

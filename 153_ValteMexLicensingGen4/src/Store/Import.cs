@@ -178,7 +178,7 @@ namespace ValteMex.Licensing.Gen4.Store
                 return null;
             }
 
-            LicenseContainerContainer lcc = _store.ContainerRoot.ImportContainer(lic.ProductName, lic.LicenseVersion, sn).Ensure(lic.LicenseType);
+            LicenseContainerTyped lcc = _store.ContainerRoot.ImportContainer(lic.ProductName, lic.LicenseVersion, sn).Ensure(lic.LicenseType);
             LicenseContainerEntry lce = lcc.Add(lic.LicenseFamilyId, data);
             // After a successful import the thumbprint is blacklisted, so the same license is
             // refused by later imports that honor the list.

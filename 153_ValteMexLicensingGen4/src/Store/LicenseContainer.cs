@@ -8,7 +8,6 @@ using ValteMex.Licensing.Gen4.Extensions;
 using ValteMex.Licensing.Gen4.Management;
 using ValteMex.Licensing.Gen4.Models;
 using ValteMex.Licensing.Gen4.Utils;
-using ValteMex.Licensing.Gen4.Utils.UniqueId;
 using ValteMex.Logging;
 
 namespace ValteMex.Licensing.Gen4.Store

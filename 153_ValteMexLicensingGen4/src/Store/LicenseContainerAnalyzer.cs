@@ -5,7 +5,6 @@ using System.Linq;
 using ValteMex.Licensing.Gen4.Management;
 using ValteMex.Licensing.Gen4.Models;
 using ValteMex.Licensing.Gen4.Utils;
-using ValteMex.Licensing.Gen4.Utils.UniqueId;
 
 namespace ValteMex.Licensing.Gen4.Store
 {

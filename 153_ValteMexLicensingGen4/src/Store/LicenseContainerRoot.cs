@@ -7,7 +7,6 @@ using System.Xml;
 using ValteMex.Licensing.Gen4.Extensions;
 using ValteMex.Licensing.Gen4.Interfaces;
 using ValteMex.Licensing.Gen4.Models;
-using ValteMex.Licensing.Gen4.Utility;
 using ValteMex.Logging;
 
 

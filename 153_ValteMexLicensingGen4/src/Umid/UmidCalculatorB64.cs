@@ -33,7 +33,7 @@ namespace ValteMex.Licensing.Gen4.Umid
             var normalized = UmidToolkit.TrimAndRemoveBrackets(machineId);
             // Rejects anything the activation validator does not accept before any decoding is
             // attempted.
-            if (ActivationValidator.CheckMachineInfo(normalized) != ActivationValidator.MachineInfoResult.Correct)
+            if (ActivationValidator.CheckMachineInfo(normalized) != ActivationValidator.CheckResult.VALID)
             {
                 elements = null;
                 return false;

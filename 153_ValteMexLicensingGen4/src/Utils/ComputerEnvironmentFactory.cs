@@ -9,6 +9,8 @@ namespace ValteMex.Licensing.Gen4.Utils
         /// </summary>
         public static IComputerEnvironment Create()
         {
+            if (System.Environment.OSVersion.Platform != System.PlatformID.Win32NT)
+                return new ComputerEnvironmentLinux();
             return new ComputerEnvironmentWindows();
         }
     }

@@ -30,7 +30,7 @@ namespace ValteMex.Licensing.Gen4.Utils
         {
             get
             {
-                var dnf = new DriveInfo(Path.GetPathRoot(Environment.SystemDirectory));
+                var dnf = new DriveInfo("/");
                 return dnf.VolumeLabel;
             }
         }

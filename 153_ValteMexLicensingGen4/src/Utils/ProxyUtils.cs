@@ -51,7 +51,7 @@ namespace ValteMex.Licensing.Gen4.Utils
         /// <param name="onlineService">Online service to be configured</param>
         /// <param name="details">Proxy details</param>
         /// <param name="canBeSaved">tells wheter proxy details should be saved to registry</param>
-        public static void SetProxyDetails([NotNull]IOnlineManagement onlineService, [NotNull]ProxyDetails details, bool canBeSaved = true)
+        public static void SetProxyDetails([NotNull]this IOnlineManagement onlineService, [NotNull]ProxyDetails details, bool canBeSaved = true)
         {
             if (onlineService == null) throw new ArgumentNullException(nameof(onlineService));
             if (details == null) throw new ArgumentNullException(nameof(details));

@@ -70,7 +70,7 @@ namespace ValteMex.Licensing.Gen4.Utils
             }
         }
 
-        public RegistryKey GetKey(Region region, bool writable)
+        public RegistryKey GetKey(Region region, bool writable = false)
         {
             var subKey = GetPrefix(region) + GetSuffix(region);
             var key = Registry.LocalMachine.OpenSubKey(subKey, writable);
@@ -140,6 +140,12 @@ namespace ValteMex.Licensing.Gen4.Utils
             catch (PrivilegeNotHeldException ex)
             {
                 _log.Info("Caught expected PrivilegeNotHeldException:", ex);
+            }
+            catch (PlatformNotSupportedException ex)
+            {
+                // Registry key access rules are not available on this platform (Mono).
+                _log.Info("Registry key permissions are not supported on this platform.", ex);
+                return false;
             }
             catch (System.Security.SecurityException ex)
             {

@@ -128,7 +128,7 @@ namespace ValteMex.Licensing.Gen4.Management
         /// <summary>
         /// Render one of many possible splash form, one for each scenario in which a user sees this form.
         /// Currently, it is time to show the following types of splash form:
-        ///    -Trial
+        ///    -Commercial
         ///    -Expired
         ///    -No License Installed
         /// </summary>
@@ -142,7 +142,7 @@ namespace ValteMex.Licensing.Gen4.Management
             string productName = license.ProductName;
             int licenseVersion = license.LicenseVersion;
 
-            LicenseInfo additionalData = _wrapper.GetService<ILicenseStore>().GetAdditionalLicenseData(productName, licenseVersion);
+            AdditionalLicenseData additionalData = _wrapper.GetService<ILicenseStore>().GetAdditionalLicenseData(productName, licenseVersion);
             // Without additional data the template id is 0, and that 0 is what a virtual license
             // below carries.
             int templateId = additionalData?.LicenseTemplateId ?? 0;
@@ -153,14 +153,14 @@ namespace ValteMex.Licensing.Gen4.Management
                                  .Where(x => !x.IsTempKey).ToArray();
             var effective = service.ApplyEffectiveFilter(history).ToArray();
 
-            // && binds tighter than ||, so the temp-key test applies only to Trial. Any effective
-            // Press or Lab license also counts.
-            bool licenseWasUsedWhenInstalled = effective.Any(x => x.LicenseType == LicenseType.Trial && !x.IsTempKey
-                                                                  || x.LicenseType == LicenseType.Press
-                                                                  || x.LicenseType == LicenseType.Lab
+            // && binds tighter than ||, so the temp-key test applies only to Commercial. Any effective
+            // VolumeCommercial or FreeTool license also counts.
+            bool licenseWasUsedWhenInstalled = effective.Any(x => x.LicenseType == LicenseType.Commercial && !x.IsTempKey
+                                                                  || x.LicenseType == LicenseType.VolumeCommercial
+                                                                  || x.LicenseType == LicenseType.FreeTool
                                                              );
 
-            // Unless forced, an effective Trial, Press or Lab license means no splash and a result
+            // Unless forced, an effective Commercial, VolumeCommercial or FreeTool license means no splash and a result
             // of true.
             if (!force && licenseWasUsedWhenInstalled)
                 return true;
@@ -196,21 +196,21 @@ namespace ValteMex.Licensing.Gen4.Management
 
             Version version = details.Version;
             // The first effective license decides the trial splash. Evaluation is treated as a
-            // trial in the flag passed below, and Lab has its own flag.
+            // trial in the flag passed below, and FreeTool has its own flag.
             ILicenseDetail activeLicense = effective.FirstOrDefault();
             if (activeLicense != null)
             {
-                // With force set, Press and non-temp Trial licenses still reach the splash instead
+                // With force set, VolumeCommercial and non-temp Commercial licenses still reach the splash instead
                 // of returning early.
                 if (!force)
                 {
-                    if (activeLicense.LicenseType == LicenseType.Press || activeLicense.LicenseType == LicenseType.Trial && !activeLicense.IsTempKey)
+                    if (activeLicense.LicenseType == LicenseType.VolumeCommercial || activeLicense.LicenseType == LicenseType.Commercial && !activeLicense.IsTempKey)
                         return true;
                 }
                 SplashDriver.RunTrialSplash(_wrapper, activeLicense.ProductName, version, first.LicenseVersion,
                                             activeLicense.ExpirationDaysLeft,
-                                            activeLicense.LicenseType == LicenseType.Trial || activeLicense.LicenseType == LicenseType.Evaluation,
-                                            activeLicense.LicenseType == LicenseType.Lab,
+                                            activeLicense.LicenseType == LicenseType.Commercial || activeLicense.LicenseType == LicenseType.Evaluation,
+                                            activeLicense.LicenseType == LicenseType.FreeTool,
                                             details.Rtm.Value);
                 return true;
             }
@@ -227,14 +227,14 @@ namespace ValteMex.Licensing.Gen4.Management
             // Any other history shows the no-license splash.
             IEnumerable<ILicenseDetail> blacklisted = history.Where(x => x.LicenseType == LicenseType.Subscription
                                                                          || x.LicenseType == LicenseType.Evaluation
-                                                                         || x.LicenseType == LicenseType.Trial && x.IsTempKey
+                                                                         || x.LicenseType == LicenseType.Commercial && x.IsTempKey
                                                            );
             if (blacklisted.Any())
             {
                 bool evalExtendable = blacklisted.Any(x => x.IsEvalExtendable());
-                // The flag is true when any listed license is Evaluation or Trial. It is passed to
+                // The flag is true when any listed license is Evaluation or Commercial. It is passed to
                 // the expired splash as is.
-                bool includesNonEvalComponents = blacklisted.Any(x => x.LicenseType == LicenseType.Evaluation || x.LicenseType == LicenseType.Trial);
+                bool includesNonEvalComponents = blacklisted.Any(x => x.LicenseType == LicenseType.Evaluation || x.LicenseType == LicenseType.Commercial);
                 SplashDriver.RunExpiredSplash(_wrapper, first.ProductName, version, licenseVersion, includesNonEvalComponents, false, evalExtendable, details.Rtm.Value);
             }
             else
@@ -270,9 +270,9 @@ namespace ValteMex.Licensing.Gen4.Management
                     results.AddRange(inventory.ExamineMaintenance(each.ProductName, each.TargetLicenseVersion, each.ProductVersion, each.TargetRtm));
                 }
 
-                // Results in OutOfCompliance are not prompted for. Every other status keeps the
+                // Results in Ok are not prompted for. Every other status keeps the
                 // loop going.
-                MaintCheckResult[] actionable = results.Where(x => x.Status != MaintCheckState.OutOfCompliance).ToArray();
+                MaintCheckResult[] actionable = results.Where(x => x.Status != MaintCheckState.Ok).ToArray();
 
                 if (!actionable.Any())
                     return true;
@@ -304,9 +304,9 @@ namespace ValteMex.Licensing.Gen4.Management
         /// <returns>true unless the dialog returns DialogResult.Cancel</returns>
         public bool ShowDeactivationWizard(IEnumerable<ILicenseDetail> licenses)
         {
-            // A null sequence is treated as empty, and only Trial licenses are passed to the
+            // A null sequence is treated as empty, and only Commercial licenses are passed to the
             // wizard. The wizard is still shown when none remain.
-            ILicenseDetail[] active = (licenses ?? Enumerable.Empty<ILicenseDetail>()).Where(x => x.LicenseType == LicenseType.Trial).ToArray();
+            ILicenseDetail[] active = (licenses ?? Enumerable.Empty<ILicenseDetail>()).Where(x => x.LicenseType == LicenseType.Commercial).ToArray();
 
             DeactivationWizardForm form = new DeactivationWizardForm(_wrapper, active);
             // Any dialog result other than Cancel, such as OK or Abort, counts as success.

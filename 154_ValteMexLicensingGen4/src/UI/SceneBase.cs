@@ -29,7 +29,7 @@ namespace ValteMex.Licensing.Gen4.UI
         /// <summary>
         /// Returns the page to show after this one.
         /// </summary>
-        public abstract T GetNextScene();
+        public virtual T GetNextScene() => null;
 
         /// <summary>
         /// The empty virtual members are optional hooks that subclasses override as needed.

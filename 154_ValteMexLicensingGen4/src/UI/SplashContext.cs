@@ -11,7 +11,7 @@ namespace ValteMex.Licensing.Gen4.UI
         private readonly Form splashForm;
         public wizardForm appForm;
 
-        public SplashContext(Form splashForm, wizardForm appForm)
+        public SplashContext(Form splashForm, wizardForm appForm = null)
         {
             this.splashForm = splashForm ?? throw new ArgumentNullException(nameof(splashForm));
             // The handler is attached before Run, so every way of closing the splash (Escape, the

@@ -109,13 +109,13 @@ namespace ValteMex.Licensing.Gen4.UI
             // Validates again on click, so saving proceeds only when all four fields are valid.
             if (!continueButton.Enabled) return;
 
-            // Stored for every license type, including SUBS, which skips the online send.
+            // Stored for every license type, including Evaluation, which skips the online send.
             _licServices.GetService<IOnlineManagement>().ContactInfo = userDetailsControl.Data;
 
             waitImageBox.Visible = true;
             pleaseWaitLabel.Visible = true;
 
-            if (_license.LicenseType != LicenseType.SUBS)
+            if (_license.LicenseType != LicenseType.Evaluation)
             {
                 // Pumps UI messages every 50 ms until the send finishes. The continuation runs
                 // whether the task succeeds, faults or is cancelled, so the dialog reports success

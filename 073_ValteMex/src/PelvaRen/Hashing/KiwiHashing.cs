@@ -6,7 +6,7 @@ namespace ValteMex.PelvaRen.Hashing
 {
     [ComVisible(true)]
     [Guid("7422DF1A-F576-4e2b-92F1-E7EBE322A29A")]
-    public class KiwiHashing
+    public class KiwiHashing : IKiwiHashing
     {
         /// <summary>
         /// Returns the file's digest as lowercase hex: 0 selects MD5, 1 SHA-1, 2 SHA-256, giving

@@ -75,7 +75,7 @@ namespace ValteMex.Licensing.Gen4.UI.ActivationWizardScenes
             if (this.connectedYesButton.Checked)
             {
                 // Proxy settings are saved only on the online path.
-                this.wizardForm.SaveProxySettings(this.Services);
+                wizardForm.SaveProxySettings(this.Services);
                 return new UserRegistration(this.Services, this.activationParameters);
             }
 
@@ -113,7 +113,7 @@ namespace ValteMex.Licensing.Gen4.UI.ActivationWizardScenes
         {
             // Read a clone before GetState runs, because GetState replaces
             // wizardForm.ProxySettings with a fresh object.
-            var proxySettings = this.wizardForm.ProxySettings.Clone();
+            var proxySettings = wizardForm.ProxySettings.Clone();
             this.proxyHostTextbox.Text = proxySettings.GetHost();
             this.proxyPortTextbox.Text = proxySettings.GetPort()?.ToString(CultureInfo.InvariantCulture) ?? string.Empty;
             // Tick the proxy box only when proxy use is allowed and a host is stored. A stored
@@ -139,7 +139,7 @@ namespace ValteMex.Licensing.Gen4.UI.ActivationWizardScenes
         {
             // Each pass starts from an empty ProxyDetails and fills it only when the proxy host
             // and port are usable. Any other path leaves the wizard with default proxy settings.
-            this.wizardForm.ProxySettings = new ProxyDetails();
+            wizardForm.ProxySettings = new ProxyDetails();
             // Offline needs no key or proxy, so the step counts as complete with every input
             // disabled.
             if (this.connectedNoButton.Checked)
@@ -184,17 +184,17 @@ namespace ValteMex.Licensing.Gen4.UI.ActivationWizardScenes
 
                     if (port > 0)
                     {
-                        this.wizardForm.ProxySettings.DisallowProxyUse = false;
-                        this.wizardForm.ProxySettings.ProxyUri = $"http://{this.proxyHostTextbox.Text}:{port}";
-                        this.wizardForm.ProxySettings.Username = proxyAuthNeeded ? this.proxyUsernameTextBox.Text : null;
-                        this.wizardForm.ProxySettings.Password = proxyAuthNeeded ? this.proxyPasswordTextBox.Text : null;
+                        wizardForm.ProxySettings.DisallowProxyUse = false;
+                        wizardForm.ProxySettings.ProxyUri = $"http://{this.proxyHostTextbox.Text}:{port}";
+                        wizardForm.ProxySettings.Username = proxyAuthNeeded ? this.proxyUsernameTextBox.Text : null;
+                        wizardForm.ProxySettings.Password = proxyAuthNeeded ? this.proxyPasswordTextBox.Text : null;
                         if (this.connectedYesButton.Checked && Utility.IsValidKeyFormat(this.activationKeyBox.Text))
                         {
                             this.activationParameters.ActivationKey = this.activationKeyBox.Text;
                             // With authentication ticked, a blank or whitespace username keeps
                             // Next disabled. An empty password is accepted.
                             this.RaiseStateChanged(
-                                proxyAuthNeeded && string.IsNullOrWhiteSpace(this.wizardForm.ProxySettings.Username) ?
+                                proxyAuthNeeded && string.IsNullOrWhiteSpace(wizardForm.ProxySettings.Username) ?
                                 new SceneStateChangeEventArgs(false, false, false) :
                                 new SceneStateChangeEventArgs(false, true, false)
                                 );

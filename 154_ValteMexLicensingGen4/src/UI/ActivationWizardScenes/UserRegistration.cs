@@ -10,7 +10,7 @@ using ValteMex.Licensing.Gen4.Management;
 using ValteMex.Licensing.Gen4.Models;
 using ValteMex.Licensing.Gen4.UI.Properties;
 
-using static ValteMex.Licensing.Gen4.UI.ActivationWizardScenes.SceneBase<ValteMex.Licensing.Gen4.UI.ActivationWizardScenes.ActivationSceneBase>;
+using static ValteMex.Licensing.Gen4.UI.SceneBase<ValteMex.Licensing.Gen4.UI.ActivationWizardScenes.ActivationSceneBase>;
 
 namespace ValteMex.Licensing.Gen4.UI.ActivationWizardScenes
 {

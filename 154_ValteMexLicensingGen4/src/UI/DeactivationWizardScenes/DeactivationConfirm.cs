@@ -58,9 +58,9 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
         public override DeactivationSceneBase GetNextScene()
         {
             this.RaiseStateChanged(new SceneStateChangeEventArgs(
-                    gotBackButton: false,
-                    gotNextButton: false,
-                    gotCancelButton: false,
+                    backEnabled: false,
+                    nextEnabled: false,
+                    isFinal: false,
                     nextButtonLabel: SceneResourceManager.GetString("DeactivationWizard_DeactivateButtonLabel")));
 
             return new DeactivationOnline(this.Wizard);
@@ -78,9 +78,9 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
             this.ShowBulletedLicenseList();
 
             this.RaiseStateChanged(new SceneStateChangeEventArgs(
-                    gotBackButton: true,
-                    gotNextButton: false,
-                    gotCancelButton: false,
+                    backEnabled: true,
+                    nextEnabled: false,
+                    isFinal: false,
                     nextButtonLabel: SceneResourceManager.GetString("DeactivationWizard_DeactivateButtonLabel")));
         }
 
@@ -96,9 +96,9 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
         public override void GetState()
         {
             this.RaiseStateChanged(new SceneStateChangeEventArgs(
-                    gotBackButton: true,
-                    gotNextButton: this.confirmCheckBox.Checked,
-                    gotCancelButton: false,
+                    backEnabled: true,
+                    nextEnabled: this.confirmCheckBox.Checked,
+                    isFinal: false,
                     nextButtonLabel: SceneResourceManager.GetString("DeactivationWizard_DeactivateButtonLabel")));
         }
 

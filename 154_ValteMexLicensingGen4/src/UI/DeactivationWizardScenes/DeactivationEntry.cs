@@ -57,9 +57,9 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
         public override DeactivationSceneBase GetNextScene()
         {
             this.RaiseStateChanged(new SceneStateChangeEventArgs(
-                    gotBackButton: false,
-                    gotNextButton: false,
-                    gotCancelButton: false));
+                    backEnabled: false,
+                    nextEnabled: false,
+                    isFinal: false));
 
             return new DeactivationMethod(this.Wizard);
         }
@@ -77,9 +77,9 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
             this.ShowBulletedLicenseList();
 
             this.RaiseStateChanged(new SceneStateChangeEventArgs(
-                    gotBackButton: false,
-                    gotNextButton: true,
-                    gotCancelButton: false));
+                    backEnabled: false,
+                    nextEnabled: true,
+                    isFinal: false));
         }
 
         #region System generated code

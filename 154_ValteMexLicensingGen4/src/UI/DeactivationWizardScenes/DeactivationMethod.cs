@@ -47,9 +47,9 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
         public override DeactivationSceneBase GetNextScene()
         {
             this.RaiseStateChanged(new SceneStateChangeEventArgs(
-                    gotBackButton: true,
-                    gotNextButton: true,
-                    gotCancelButton: false));
+                    backEnabled: true,
+                    nextEnabled: true,
+                    isFinal: false));
 
             if (this.connectedYesButton.Checked)
             {
@@ -83,9 +83,9 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
             FillInProxySettings();
 
             this.RaiseStateChanged(new SceneStateChangeEventArgs(
-                    gotBackButton: true,
-                    gotNextButton: true,
-                    gotCancelButton: false));
+                    backEnabled: true,
+                    nextEnabled: true,
+                    isFinal: false));
         }
 
         /// <summary>
@@ -135,9 +135,9 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
                 useProxyAuthenticationChkBox.Enabled = false;
 
                 this.RaiseStateChanged(new SceneStateChangeEventArgs(
-                    gotBackButton: true,
-                    gotNextButton: true,
-                    gotCancelButton: false));
+                    backEnabled: true,
+                    nextEnabled: true,
+                    isFinal: false));
             }
             else
             {
@@ -181,14 +181,14 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
                             {
                                 this.RaiseStateChanged(new SceneStateChangeEventArgs(
                                 true,
-                                gotNextButton: false,
+                                nextEnabled: false,
                                 false));
                             }
                             else
                             {
                                 this.RaiseStateChanged(new SceneStateChangeEventArgs(
                                 true,
-                                gotNextButton: true,
+                                nextEnabled: true,
                                 false));
                             }
                         }
@@ -196,7 +196,7 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
                         {
                             this.RaiseStateChanged(new SceneStateChangeEventArgs(
                                 true,
-                                gotNextButton: false,
+                                nextEnabled: false,
                                 false));
                         }
                     }
@@ -204,7 +204,7 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
                     {
                         this.RaiseStateChanged(new SceneStateChangeEventArgs(
                             true,
-                            gotNextButton: false,
+                            nextEnabled: false,
                             false));
                     }
                 }
@@ -220,8 +220,8 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
 
                     this.RaiseStateChanged(new SceneStateChangeEventArgs(
                 true,
-                gotNextButton: true,
-                gotCancelButton: false));
+                nextEnabled: true,
+                isFinal: false));
                 }
             }
         }

@@ -68,9 +68,9 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
                                          });
 
             // Update wizard buttons and navigation state.
-            RaiseStateChanged(new SceneStateChangeEventArgs(backButtonEnabled: false,
-                                                            nextButtonEnabled: false,
-                                                            cancelButtonEnabled: true));
+            RaiseStateChanged(new SceneStateChangeEventArgs(backEnabled: false,
+                                                            nextEnabled: false,
+                                                            isFinal: true));
         }
 
         private void BeginOnlineDeactivation() { ShowWaitMessage(); }
