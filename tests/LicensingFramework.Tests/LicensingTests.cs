@@ -13,10 +13,12 @@ namespace LicensingFramework.Tests
 {
     public class LicensingTests
     {
-        // Nothing listens on the discard port: the licensing server "refuses" every call made through this proxy.
+        // The licensing server stand-in on this machine, reached through the proxy setting: it refuses every call.
+        private static readonly Stubs.LicensingServer Server = new Stubs.LicensingServer(0).Start();
+
         private static HttpProxyDetails RefusingProxy()
         {
-            return new HttpProxyDetails { UseProxy = true, Hostname = "127.0.0.1", Port = 9 };
+            return new HttpProxyDetails { UseProxy = true, Hostname = "127.0.0.1", Port = Server.Port };
         }
 
         [Fact]
@@ -66,7 +68,8 @@ namespace LicensingFramework.Tests
             Assert.True(ar.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(60)));
             var response = activation.EndActivateLicense(ar);
             Assert.Equal(ActivationResultValues.Failure, response.activationResult);
-            Assert.False(string.IsNullOrEmpty(response.message));
+            // The stand-in refuses the HTTPS tunnel of the certificate fetch (HTTP 400): the code's ProtocolError path.
+            Assert.Contains("A firewall may block the connection", response.message);
         }
 
         private static ProductLicense TestLicense()
@@ -120,7 +123,7 @@ namespace LicensingFramework.Tests
                     ((RadioButton)Field(entry, "connectedYesButton")).Checked = true;
                     ((CheckBox)Field(entry, "useProxyChkBox")).Checked = true;
                     ((TextBox)Field(entry, "proxyHostTextbox")).Text = "127.0.0.1";
-                    ((TextBox)Field(entry, "proxyPortTextbox")).Text = "9";
+                    ((TextBox)Field(entry, "proxyPortTextbox")).Text = Server.Port.ToString();
                     ((TextBox)Field(entry, "activationKeyBox")).Text = "TESTKEY0TESTKEY0TESTKEY0TESTKEY0";
                 },
                 () => next.PerformClick(),

@@ -14,10 +14,12 @@ namespace LicensingGen4.Tests
 {
     public class LicensingGen4Tests
     {
+        // The licensing web service: the stand-in on this machine, which refuses every request.
+        private static readonly Stubs.LicensingServer Server = new Stubs.LicensingServer(0).Start();
+
         static LicensingGen4Tests()
         {
-            // The licensing web service: a port on this machine where nothing answers.
-            Environment.SetEnvironmentVariable("SW_LICENSING_ENDPOINT", "http://127.0.0.1:9/larw");
+            Environment.SetEnvironmentVariable("SW_LICENSING_ENDPOINT", Server.Url);
         }
 
         [Fact]
@@ -61,7 +63,8 @@ namespace LicensingGen4.Tests
             }
 
             Assert.False(parameters.Success);
-            Assert.Contains("refused", parameters.ActivationResultErrorMessage);
+            // The stand-in's SOAP fault, as the code reports a fault of the service.
+            Assert.Equal("Unable to connect to the ValteMex licensing server.", parameters.ActivationResultErrorMessage);
         }
 
         [Theory]
