@@ -1,3 +1,5 @@
+extern alias NTULicensor;
+using MainForm = NTULicensor::ValteMex.NTUtilities.Licensor.MainForm; // the status window is the NT utilities licensor's
 using TelneLor;
 using MRC.Licensing.Common;
 using System;

@@ -39,8 +39,19 @@ namespace ValteMex.Licensing.Gen4.Models
         [EnumMember]
         Transient       = 5,
 
-        // names other files use for the members above
+        // types the licensor programs (093, 164) read; no licence in this tree carries them
+        [EnumMember]
+        ExpiredTrial    = 9,
+
+        [EnumMember]
+        Entitlement     = 10,
+
+        [EnumMember]
+        Conditional     = 11,
+
+        // names other files use for the members above (164 filters on Trial where 093 and 163 filter on Evaluation)
         Eval            = Evaluation,
+        Trial           = Evaluation,
         Custom          = Subscription
     }
 }
