@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 namespace ValteMex.Licensing.Gen4.Models
 {
     /// <summary>
-    /// Values are explicit and not contiguous. 2 and 5 are unused, and Beta (6) is declared after
+    /// Values are explicit and not in order: Beta (6) is declared after
     /// VolumeCommercial (7). Keep existing numbers fixed when adding members.
     /// </summary>
     [DataContract(Namespace = "http://www.valtemex.com/2016/licensing")]
