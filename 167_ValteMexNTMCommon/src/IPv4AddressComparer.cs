@@ -18,8 +18,8 @@ namespace ValteMex.NTM.Common
 		/// </summary>
 		public int Compare(IPAddress x, IPAddress y)
 		{
-			uint addressX = BitConverter.ToUInt32(x.GetAddressBytes().Reverse().ToArray(), 0);
-			uint addressY = BitConverter.ToUInt32(y.GetAddressBytes().Reverse().ToArray(), 0);
+			uint addressX = BitConverter.ToUInt32(Enumerable.Reverse(x.GetAddressBytes()).ToArray(), 0);
+			uint addressY = BitConverter.ToUInt32(Enumerable.Reverse(y.GetAddressBytes()).ToArray(), 0);
 			if (addressX != addressY)
 				return (addressX > addressY) ? 1 : -1;
 			return 0;

@@ -4,7 +4,7 @@ using System;
 using System.Resources;
 using System.Collections.Generic;
 using System.Threading;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Linq;

@@ -1,7 +1,7 @@
 #region Using
 
 using System;
-using ValteMex.Orion.Topology.Common.CodeStructures.ObjectTypeFactory;
+using ValteMex.NTM.Common.CodeStructures.ObjectTypeFactory;
 
 #endregion
 
@@ -18,7 +18,7 @@ namespace ValteMex.NTM.Common.UpdateScheme
 		{ }
 		static public IXmlUpdateComplexActionFactory GetInstance()
 		{
-			return _GetInstance();
+			return (IXmlUpdateComplexActionFactory)_GetInstance();
 		}
 		public IXmlUpdateAction CreateAction(string description)
 		{
