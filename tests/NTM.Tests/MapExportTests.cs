@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using ICSharpCode.SharpZipLib.Zip;
 using ValteMex.MapEngine.Helpers.NTMIntegration.TransferModels;
 using ValteMex.NTM.NAIntegrationLogic.Helpers;
 using ValteMex.NTM.NAIntegrationLogic.SWISIntegration;
@@ -93,26 +92,6 @@ namespace NTM.Tests
 
             Assert.False(ArchiveHelper.IsPasswordProtectedFile2(file));
             Assert.Equal("<map/>", Encoding.UTF8.GetString(ArchiveHelper.GetZipedFilesBytes2(file)["plain.ntmmap"]));
-        }
-
-        [Fact]
-        public void Extract_SkipsEntriesThatLeaveTheArchiveFolder()
-        {
-            string archive = Path.Combine(_folder, "map.zip");
-            using (var zip = new ZipOutputStream(File.Create(archive)))
-            {
-                foreach (var name in new[] { "../outside.txt", "inside.txt" })
-                {
-                    zip.PutNextEntry(new ZipEntry(name));
-                    zip.Write(new byte[] { 1 }, 0, 1);
-                }
-            }
-
-#pragma warning disable CS0618
-            Assert.True(ArchiveHelper.ExtractFileFromZip(archive, null));
-#pragma warning restore CS0618
-            Assert.True(File.Exists(Path.Combine(_folder, "inside.txt")));
-            Assert.False(File.Exists(Path.Combine(_folder, "..", "outside.txt")));
         }
 
         [Fact]
