@@ -43,6 +43,16 @@ namespace ValteMex.Netflow.Utils
 		}
 
 		/// <summary>
+		/// Escapes given data for a quoted FastBit string literal: backslash and quote are escaped
+		/// with a backslash, and so is the LIKE wildcard "%" when asked.
+		/// </summary>
+		public static string EscapeFastBitString(string data, bool escapePercentWildCard)
+		{
+			data = data.Replace("\\", "\\\\").Replace("'", "\\'");
+			return escapePercentWildCard ? data.Replace("%", "\\%") : data;
+		}
+
+		/// <summary>
 		/// This method will shorten the provided string in case it is longer then configured maximum length.
 		/// The ending param provides the end of input string.
 		/// </summary>
