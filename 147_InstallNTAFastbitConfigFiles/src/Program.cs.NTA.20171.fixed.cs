@@ -30,7 +30,7 @@ namespace InstallNTAFastbitConfigFiles
             FastBitServerConfig.Instance.SqlConnectionString = connection;
             FastBitServerConfig.Instance.SaveToFile();
 
-            FastBitClientConfig.GetClientConfigOrCreateDefault();
+            FastBitClientConfig clientConfig = FastBitClientConfig.Instance;
             // Stop then start so the service rereads the server and client configuration saved
             // above; the client config must exist before it starts.
             StopNetflowFastBit();
