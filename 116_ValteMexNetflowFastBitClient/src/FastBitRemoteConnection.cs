@@ -86,7 +86,7 @@ namespace ValteMex.Netflow.FastBit.Client
                         foreach (var op in channelFactory.Endpoint.Contract.Operations)
                         {
                             var dataContractBehavior =
-                                op.Behaviors[typeof(DataContractSerializerOperationBehavior)] as DataContractSerializerOperationBehavior;
+                                op.Behaviors.Find<DataContractSerializerOperationBehavior>();
                             if (dataContractBehavior != null)
                             {
                                 dataContractBehavior.MaxItemsInObjectGraph = int.MaxValue;
