@@ -1,0 +1,179 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading.Tasks;
+using ValteMex.Netflow.FastBit.Client;
+using ValteMex.Netflow.FastBit.Client.Querying;
+using Xunit;
+
+namespace Netflow.Tests
+{
+    public class FastBitClientTests
+    {
+        private static FastBitQuery TopSourcesQuery()
+        {
+            var query = new FastBitQuery { FromClause = new FastBitFromClause(FastBitTables.Flows.TableName) };
+            query.SelectClause.Add(FastBitTables.Flows.SourceIP);
+            query.SelectClause.Add(new FastBitSelectElement("SUM(Bytes)", "Bytes", typeof(long)));
+            query.WhereClause.AddCondition(QueryHelper.BuildIPRangeWhereCondition(FastBitTables.Flows.SourceIP, "10.0.0.9 - 10.0.0.1"));
+            query.OrderByClause.Add(new FastBitOrderByElement("Bytes", FastBitOrderByElement.OrderBy.Desc));
+            query.Limit = 10;
+            return query;
+        }
+
+        [Fact]
+        public async Task FlowQuery_TravelsAsQueryRequestOverNetTcpTo127001()
+        {
+            var query = TopSourcesQuery();
+            Assert.Equal("SELECT SourceIP, SUM(Bytes) AS Bytes\r\nFROM Flows \r\nWHERE ((SourceIP BETWEEN 167772161 AND 167772169))\r\n\r\nORDER BY Bytes DESC\r\nWITH LIMIT 10",
+                query.ToString());
+
+            // The flow-storage server is not in the tree: this listener takes the net.tcp preamble,
+            // acknowledges it and keeps the request that follows.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string address = "net.tcp://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/orion/nta/FlowStorageService";
+            var server = Task.Run(() =>
+            {
+                var received = new MemoryStream();
+                using (var client = listener.AcceptTcpClient())
+                {
+                    var stream = client.GetStream();
+                    var buffer = new byte[8192];
+                    received.Write(buffer, 0, stream.Read(buffer, 0, buffer.Length));
+                    stream.WriteByte(0x0B);
+                    int n;
+                    while (!Encoding.UTF8.GetString(received.ToArray()).Contains("FBQueryRequest") && (n = stream.Read(buffer, 0, buffer.Length)) > 0)
+                        received.Write(buffer, 0, n);
+                }
+                listener.Stop();
+                return Encoding.UTF8.GetString(received.ToArray());
+            });
+
+            using (OrionCertificate())
+            using (var connection = new FastBitRemoteConnection(address))
+            {
+                connection.Open();
+                var command = new FastBitCommand(connection);
+                // The listener hangs up instead of answering; the command reports it as a plain Exception.
+                Assert.Throws<Exception>(() => command.ExecuteDataTable(query));
+            }
+
+            string request = await server;
+            Assert.Contains(address, request);
+            Assert.Contains("INTAFastBitServerService/QueryDataExt", request);
+            Assert.Contains("SourceIP, SUM(Bytes) AS Bytes", request);
+            Assert.Contains("((SourceIP BETWEEN 167772161 AND 167772169))", request);
+            Assert.Contains("Bytes DESC", request);
+        }
+
+        [Fact]
+        public void HavingClause_WrapsTheQuery_AndMovesOrderAndLimitOut()
+        {
+            var query = TopSourcesQuery();
+            query.HavingClause.AddCondition("Bytes", ConditionOperator.Greater, 1000);
+
+            var request = query.GetSerializableQuery();
+
+            Assert.Equal("SourceIP, Bytes", request.SelectClause);
+            Assert.Equal("(Bytes > 1000)", request.WhereClause);
+            Assert.Equal("Bytes DESC", request.OrderByClause);
+            Assert.Equal(10, request.Limit);
+            Assert.Equal("Flows", request.FromQueryClause.FromTableClause);
+            Assert.Equal(string.Empty, request.FromQueryClause.OrderByClause);
+            Assert.Equal(-1, request.FromQueryClause.Limit);
+        }
+
+        [Fact]
+        public void InnerQuery_RefusesColumnWithoutOuterAggregation()
+        {
+            var query = new FastBitQuery { FromClause = new FastBitFromClause(TopSourcesQuery()) };
+            query.SelectClause.Add(FastBitTables.Flows.SourceIP.ForOuterAggregation(OuterAggregation.None));
+            query.SelectClause.Add(FastBitTables.Flows.Bytes);
+
+            var ex = Assert.Throws<InvalidOperationException>(() => query.GetSerializableQuery());
+            Assert.Equal("Cannot use column 'Bytes' in outer query without OuterAggregation.", ex.Message);
+        }
+
+        [Fact]
+        public void IPPrefix_BecomesRangeOfItsAddresses()
+        {
+            Assert.Equal("(SourceIP BETWEEN 167772160 AND 167837695)",
+                QueryHelper.BuildIPAddressWhereCondition(FastBitTables.Flows.SourceIP, "10.0").ToString());
+            Assert.Throws<ArgumentOutOfRangeException>(() => QueryHelper.BuildIPAddressWhereCondition(FastBitTables.Flows.SourceIP, "10.300"));
+        }
+
+        [Fact]
+        public void StringCondition_IsQuotedAndEscaped()
+        {
+            var where = new FastBitWhereClause().AddCondition("ApplicationName", ConditionOperator.Like, @"O'Neil\%");
+            Assert.Equal(@"(ApplicationName LIKE 'O\'Neil\\%')", where.ToString());
+            Assert.Throws<InvalidOperationException>(() => where.AddCondition("Port = 80"));
+        }
+
+        [Fact]
+        public void Connection_RefusesAddressOtherThanNetTcpOrNetPipe()
+        {
+            var connection = new FastBitRemoteConnection("http://127.0.0.1/orion/nta/FlowStorageService");
+            var ex = Assert.Throws<ArgumentOutOfRangeException>(() => connection.Open());
+            Assert.Equal("serverAddress", ex.ParamName);
+        }
+
+        /// <summary>
+        /// The installation's certificate (CN=ValteMex-Orion in the machine's personal store), which
+        /// the client loads before it opens a channel; added for the test unless the machine has one.
+        /// </summary>
+        private static IDisposable OrionCertificate()
+        {
+            var store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
+            store.Open(OpenFlags.ReadWrite);
+            if (store.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, "CN=ValteMex-Orion", false).Count > 0)
+            {
+                store.Close();
+                return store;
+            }
+
+            string dir = Path.Combine(Path.GetTempPath(), "netflow-cert-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string pfx = Path.Combine(dir, "orion.pfx");
+            var psi = new ProcessStartInfo("makecert", "-r -n \"CN=ValteMex-Orion\" -p12 \"" + pfx + "\" test \"" + Path.Combine(dir, "orion.cer") + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            using (var p = Process.Start(psi))
+            {
+                p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+            }
+            var certificate = new X509Certificate2(pfx, "test", X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet);
+            store.Add(certificate);
+            store.Close();
+            Directory.Delete(dir, true);
+            return new Removal(certificate);
+        }
+
+        private sealed class Removal : IDisposable
+        {
+            private readonly X509Certificate2 certificate;
+
+            public Removal(X509Certificate2 certificate)
+            {
+                this.certificate = certificate;
+            }
+
+            public void Dispose()
+            {
+                var store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
+                store.Open(OpenFlags.ReadWrite);
+                store.Remove(certificate);
+                store.Close();
+            }
+        }
+    }
+}
