@@ -1,5 +1,17 @@
 namespace ValteMex.Packaging.Core.Build
 {
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.IO.Packaging;
+    using System.Linq;
+    using System.Security.Cryptography.X509Certificates;
+    using System.Xml.Serialization;
+    using ValteMex.Logging;
+    using ValteMex.Packaging.Contract;
+    using ValteMex.Packaging.Contract.Build;
+    using ValteMex.Packaging.Core.ManifestSections.Metadata;
+
     /// <summary>
     /// Represents builder of the package.
     /// </summary>

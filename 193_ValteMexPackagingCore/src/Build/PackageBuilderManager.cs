@@ -1,5 +1,15 @@
 namespace ValteMex.Packaging.Core.Build
 {
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Reflection;
+    using System.Security.Cryptography.X509Certificates;
+    using System.Xml.Linq;
+    using ValteMex.Packaging.Contract;
+    using ValteMex.Packaging.Contract.Build;
+    using ValteMex.Packaging.Contract.Plugins;
+
     using Core.Plugins;
 
     /// <summary>

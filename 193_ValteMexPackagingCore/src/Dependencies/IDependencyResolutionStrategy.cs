@@ -1,5 +1,8 @@
 namespace ValteMex.Packaging.Core.Dependencies
 {
+    using System.Collections.Generic;
+    using ValteMex.Packaging.Contract;
+
     using Core.Dependencies.ORToolsResolution;
 
     /// <summary>

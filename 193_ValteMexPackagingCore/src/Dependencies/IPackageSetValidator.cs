@@ -1,5 +1,8 @@
 namespace ValteMex.Packaging.Core.Dependencies
 {
+    using System.Collections.Generic;
+    using ValteMex.Packaging.Contract;
+
     /// <summary>
     /// Checks a change set against the available and installed packages, the roots and the
     /// conflicts.

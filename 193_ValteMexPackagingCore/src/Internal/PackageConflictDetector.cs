@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using ValteMex.Packaging.Contract;
-using ValteMex.Packaging.Contract.Dependency;
 
 namespace ValteMex.Packaging.Core.Internal
 {

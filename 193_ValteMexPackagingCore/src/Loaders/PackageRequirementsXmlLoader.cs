@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Resources;
 using ValteMex.Packaging.Contract;
-using ValteMex.Packaging.Contract.RepositorySource;
 
 namespace ValteMex.Packaging.Core.Loaders
 {

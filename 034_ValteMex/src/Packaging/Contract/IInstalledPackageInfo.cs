@@ -5,7 +5,7 @@ namespace ValteMex.Packaging.Contract
     /// <summary>
     /// Represents a package installed by the previous version of this product
     /// </summary>
-    public interface IInstalledPackageInfo
+    public interface IInstalledPackageInfo : IPackageInfo
     {
         /// <summary>
         /// Full names of datapacks deployed by this package.

@@ -2,6 +2,8 @@ namespace ValteMex.Packaging.Contract
 {
     using System.Collections.Generic;
 
+    using ValteMex.Packaging.Contract.State;
+
     /// <summary>
     /// A procider of <see cref="IInstalledPackageInfo"/> and information about all installed packages.
     /// </summary>
@@ -11,5 +13,10 @@ namespace ValteMex.Packaging.Contract
         /// Return all packages known by provider.
         /// </summary>
         IEnumerable<IInstalledPackageInfo> GetAllInstalled();
+
+        /// <summary>
+        /// Groups of installed packages that depend on each other, in their operation order.
+        /// </summary>
+        IEnumerable<IPackageDependencyGroup> GetDependencyGroups();
     }
 }

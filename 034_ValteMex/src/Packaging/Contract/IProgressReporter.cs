@@ -32,6 +32,17 @@ namespace ValteMex.Packaging.Contract
         Installed,
         Committing,
         Committed,
+        /// <summary>
+        /// One package's files removed, replaced or deployed (step reports of a data pack deployment).
+        /// </summary>
+        Uninstall,
+        Modify,
+        Install,
+        /// <summary>
+        /// Website files of one committed or prepared task removed or copied.
+        /// </summary>
+        WebsiteCommittedTask,
+        WebsitePreparedTask,
     };
 
     /// <summary>

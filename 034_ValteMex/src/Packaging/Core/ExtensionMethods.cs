@@ -13,5 +13,21 @@ namespace ValteMex.Packaging.Core
         {
             return new HashSet<TValue>(source.Select(selector));
         }
+
+        /// <summary>
+        /// True when the sequence holds no element.
+        /// </summary>
+        public static bool IsEmpty<T>(this IEnumerable<T> source)
+        {
+            return !source.Any();
+        }
+
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var item in source)
+            {
+                action(item);
+            }
+        }
     }
 }

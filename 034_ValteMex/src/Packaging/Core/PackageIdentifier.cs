@@ -7,8 +7,14 @@ namespace ValteMex.Packaging.Core
     /// <summary>
     /// Package ID and version parsed from text.
     /// </summary>
-    internal class PackageIdentifier : IPackageIdentifier
+    internal class PackageIdentifier : IPackageIdentifier, IEquatable<PackageIdentifier>
     {
+        internal PackageIdentifier(PackageID packageId, Version version)
+        {
+            this.PackageId = packageId;
+            this.Version = version;
+        }
+
         internal PackageIdentifier(string packageId, string version)
         {
             this.PackageId = new PackageID(packageId);
@@ -24,5 +30,20 @@ namespace ValteMex.Packaging.Core
         public Version Version { get; private set; }
 
         #endregion
+
+        public bool Equals(PackageIdentifier other)
+        {
+            return other != null && this.PackageId == other.PackageId && this.Version == other.Version;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return this.Equals(obj as PackageIdentifier);
+        }
+
+        public override int GetHashCode()
+        {
+            return (this.PackageId.GetHashCode() * 397) ^ this.Version.GetHashCode();
+        }
     }
 }

@@ -9,7 +9,6 @@ namespace ValteMex.Packaging.Core
     using ValteMex.Packaging.Contract;
     using ValteMex.Packaging.Contract.PostActions.AssemblyResolverRegistration;
     using ValteMex.Packaging.Contract.PostActions.Database;
-    using ValteMex.Packaging.Contract.Repository;
     using ValteMex.Logging;
     using System.Collections.Generic;
     using System.Xml.Linq;

@@ -1,5 +1,8 @@
 namespace ValteMex.Packaging.Core.Dependencies.ORToolsResolution
 {
+    using System.Collections.Generic;
+    using ValteMex.Packaging.Contract;
+
     /// <summary>
     /// Solves a dependency problem and returns the packages in the solution.
     /// </summary>

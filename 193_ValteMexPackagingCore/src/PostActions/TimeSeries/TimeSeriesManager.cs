@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using ValteMex.Database.TimeSeries.Contracts;
 using ValteMex.Database.TimeSeries.Contracts.Models;
+using ValteMex.Database.Shared.Models;
 using ValteMex.Logging;
 using ValteMex.Packaging.Contract;
 using ValteMex.Packaging.Contract.PostActions.TimeSeries;
@@ -82,14 +83,14 @@ namespace ValteMex.Packaging.Core.PostActions.TimeSeries
 
         private static KeyDefinition GetKeyDefinition(TimeSeriesKey key)
         {
-            // An unknown column type name is resolved by ColumnType.LookupByName; whatever it does
+            // An unknown column type name is resolved by ColumnType.FromIdentifier; whatever it does
             // on a miss decides whether the whole update stops.
-            return new KeyDefinition(key.Name, ColumnType.LookupByName(key.ColumnType));
+            return new KeyDefinition(key.Name, ColumnType.FromIdentifier(key.ColumnType));
         }
 
         private static MetricDefinition GetMetricDefinition(TimeSeriesMetric metric)
         {
-            return new MetricDefinition(metric.Name, ColumnType.LookupByName(metric.ColumnType),
+            return new MetricDefinition(metric.Name, ColumnType.FromIdentifier(metric.ColumnType),
                 AggregationMethod.LookupByName(metric.AggregationMethod));
         }
     }

@@ -1,5 +1,7 @@
 namespace ValteMex.Packaging.Core.PostActions.Website
 {
+    using System.Collections.Generic;
+
     /// <summary>
     /// Orders file paths according to the versions they carry.
     /// </summary>

@@ -10,6 +10,8 @@ using ValteMex.Packaging.Contract.PostActions.Website;
 
 namespace ValteMex.Packaging.Core.PostActions.Website
 {
+    using Package = System.IO.Packaging.Package;
+
     public class PreparedTaskManager : IPreparedTaskManager
     {
         private static readonly string FileRelationshipTypeName = "/rels/file";
