@@ -5,10 +5,15 @@ namespace ValteMex.Packaging.Contract
 {
 	/// <summary>
 	/// What a resolved package set changes against the installed one; upgrades and downgrades pair
-	/// the installed package (Item1) with the one replacing it (Item2).
+	/// the package replacing (Item1) with the installed one (Item2).
 	/// </summary>
 	public interface IPackageSetChanges
 	{
+		/// <summary>
+		/// The resolved package set the changes lead to.
+		/// </summary>
+		IPackageSet PackageSet { get; }
+
 		IEnumerable<IPackageIdentifier> WithoutChange { get; }
 
 		IEnumerable<IPackageIdentifier> ToInstall { get; }

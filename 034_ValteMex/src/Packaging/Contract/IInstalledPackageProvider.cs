@@ -7,7 +7,7 @@ namespace ValteMex.Packaging.Contract
     /// <summary>
     /// A procider of <see cref="IInstalledPackageInfo"/> and information about all installed packages.
     /// </summary>
-    public interface IInstalledPackageProvider
+    public interface IInstalledPackageProvider : IPackageInfoProvider
     {
         /// <summary>
         /// Return all packages known by provider.

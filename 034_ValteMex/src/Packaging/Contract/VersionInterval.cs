@@ -18,9 +18,26 @@ namespace ValteMex.Packaging.Contract
 
         public Version EndVersion { get; private set; }
 
+        /// <summary>
+        /// Reads the form ToText writes: "[" or "(", the start version or nothing, a comma, the end
+        /// version or nothing, "]" or ")". Example: "[1.0,2.0)". Other text throws FormatException.
+        /// </summary>
         public static VersionInterval Parse(string interval)
         {
-            return null;
+            var text = interval == null ? string.Empty : interval.Trim();
+            var comma = text.IndexOf(',');
+            if (text.Length < 3 || comma < 0 || "[(".IndexOf(text[0]) < 0 || "])".IndexOf(text[text.Length - 1]) < 0)
+            {
+                throw new FormatException("Invalid version interval: " + interval);
+            }
+
+            var start = text.Substring(1, comma - 1).Trim();
+            var end = text.Substring(comma + 1, text.Length - comma - 2).Trim();
+            return new VersionInterval(
+                start.Length == 0 ? null : Version.Parse(start),
+                end.Length == 0 ? null : Version.Parse(end),
+                text[0] == '[',
+                text[text.Length - 1] == ']');
         }
 
         /// <summary>
