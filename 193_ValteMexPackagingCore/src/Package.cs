@@ -52,13 +52,42 @@ namespace ValteMex.Packaging.Core
         }
 
         /// <summary>
-        /// Opens the package again; the data packs read from it while they are used.
+        /// Opens the package again and reads the data packs out of it before closing it.
         /// </summary>
         public IEnumerable<IPackageDataPack> GetDataPacks()
         {
-            var package = System.IO.Packaging.Package.Open(streamFactory(), FileMode.Open, FileAccess.Read);
-            var medium = new PackageMedium(package, PackageBuilder.ReadManifestPart(package));
-            return context.DataPackProviders.SelectMany(provider => provider.GetDataPacks(medium, context.VariableReplacement)).ToArray();
+            using (Stream stream = streamFactory())
+            using (System.IO.Packaging.Package package = System.IO.Packaging.Package.Open(stream, FileMode.Open, FileAccess.Read))
+            {
+                var medium = new PackageMedium(package, PackageBuilder.ReadManifestPart(package));
+                return context.DataPackProviders
+                    .SelectMany(provider => provider.GetDataPacks(medium, context.VariableReplacement))
+                    .Select(dataPack => (IPackageDataPack)new LoadedDataPack(dataPack))
+                    .ToArray();
+            }
+        }
+
+        private class LoadedDataPack : IPackageDataPack
+        {
+            private readonly byte[] data;
+
+            public LoadedDataPack(IPackageDataPack dataPack)
+            {
+                TargetPath = dataPack.TargetPath;
+                using (var source = dataPack.GetDataStream())
+                using (var copy = new MemoryStream())
+                {
+                    source.CopyTo(copy);
+                    data = copy.ToArray();
+                }
+            }
+
+            public string TargetPath { get; }
+
+            public Stream GetDataStream()
+            {
+                return new MemoryStream(data, false);
+            }
         }
 
         public override string ToString()

@@ -4,12 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using ValteMex.Packaging.Contract;
-using ValteMex.Packaging.Contract.Build;
 using ValteMex.Packaging.Contract.State;
 using ValteMex.Packaging.Core;
 using ValteMex.Packaging.Core.Build;
 using ValteMex.Packaging.Core.Dependencies;
-using ValteMex.Packaging.Core.ManifestSections.Metadata;
 using ValteMex.Packaging.Core.State;
 using ValteMex.Packaging.Core.State.Artifacts;
 using Xunit;
@@ -18,7 +16,7 @@ namespace Packaging.Tests
 {
     /// <summary>
     /// Does the update engine's part, which is not in the tree: builds a package repository folder
-    /// with the package builder, then resolves and plans an install over it.
+    /// from manifests with the package builder, then resolves and plans an install over it.
     /// </summary>
     public class PackageInstallPlanTests : IDisposable
     {
@@ -45,30 +43,18 @@ namespace Packaging.Tests
             Directory.Delete(root, true);
         }
 
-        private class Manifest : IManifest
-        {
-            public IPackageInfo PackageInfo { get; set; }
-
-            public IEnumerable<IManifestSection> ManifestSections { get; set; }
-        }
-
+        /// <summary>
+        /// Writes the package's manifest and builds it into the repository with the package builder.
+        /// </summary>
         private void AddPackage(string id, string version, string requiredId = null, string requiredVersions = null, string fileName = null)
         {
-            var metadata = new MetadataSection { Id = id, Version = version, Dependencies = new List<MetadataDependencies>() };
-            if (requiredId != null)
-            {
-                metadata.Dependencies.Add(new MetadataDependencies
-                {
-                    Requires = new List<MetadataPackageSpec> { new MetadataPackageSpec { Id = requiredId, Version = requiredVersions } },
-                    Conflicts = new List<MetadataPackageSpec>()
-                });
-            }
+            var dependencies = requiredId == null ? "" : $"<dependencies><requires id=\"{requiredId}\" version=\"{requiredVersions}\" /></dependencies>";
+            var manifestFile = Path.Combine(root, id + "." + version + ".manifest.xml");
+            File.WriteAllText(manifestFile, $"<manifest xmlns=\"{Namespaces.OrionPackagesNamespace}\"><metadata><id>{id}</id><version>{version}</version>{dependencies}</metadata></manifest>");
 
-            var manifest = new Manifest { PackageInfo = metadata.ToPackageInfo(), ManifestSections = new IManifestSection[] { metadata } };
-            using (var stream = File.Create(Path.Combine(repository, fileName ?? id + "." + version + Constants.PackageExtension)))
-            {
-                new PackageBuilder(Enumerable.Empty<IPackagePartBuilder>(), Maybe.None<X509Certificate>()).Build(manifest, repository, stream);
-            }
+            new PackageBuilderManager(() => new[] { typeof(PackageBuilder).Assembly }).BuildPackages(repository, root,
+                () => new[] { Tuple.Create(manifestFile, fileName == null ? Maybe.None<string>() : Maybe.Some(fileName)) },
+                Maybe.None<X509Certificate>(), new Dictionary<string, string>());
         }
 
         private static IPackageSpec Spec(string id, string versions)
