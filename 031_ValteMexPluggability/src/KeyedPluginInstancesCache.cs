@@ -71,7 +71,7 @@ namespace ValteMex.Pluggability
                 return loadResults;
             }
             plugins = new Dictionary<TPluginKey, TPlugin>(equalityComparer);
-            var pluginInstances = pluginManager.GetPluginInstances<TPlugin>(ctorArguments: ctorArguments);
+            var pluginInstances = pluginManager.GetPluginInstances<TPlugin>(null, ctorArguments);
             foreach (var plugin in pluginInstances)
             {
                 var keys = plugin.PluginKeys;

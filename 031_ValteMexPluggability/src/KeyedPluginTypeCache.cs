@@ -69,7 +69,7 @@ namespace ValteMex.Pluggability
             // No custom comparer here, so keys use their own equality.
             pluginTypes = new Dictionary<TPluginKey, Type>();
             // Instances are created only to read their keys and types; they are not kept.
-            var pluginInstances = pluginManager.GetPluginInstances<TPlugin>(ctorArguments: ctorArguments);
+            var pluginInstances = pluginManager.GetPluginInstances<TPlugin>(null, ctorArguments);
             foreach (var plugin in pluginInstances)
             {
                 var keys = plugin.PluginKeys;
