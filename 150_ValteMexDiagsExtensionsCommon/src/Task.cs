@@ -167,7 +167,7 @@ namespace ValteMex.Diags.Extensions.Common
 		/// <param name="defaultValue">The default value to be used when requested attribute is optional, but not specified.</param>
 		/// <returns>Value of the XML attribute queried.</returns>
 		/// <exception cref="System.ArgumentException">Requested attribute is not define in <paramref name="configuration"/>.</exception>
-		protected bool GetAttributeAsBool(XmlNode configuration, string attributeName, bool optional, bool defaultValue)
+		protected bool GetAttributeAsBool(XmlNode configuration, string attributeName, bool optional, bool defaultValue = false)
 		{
 			string result = GetAttribute(configuration, attributeName, optional);
 			// An empty value is treated as absent, so Attr="" yields defaultValue and not false.
