@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ValteMex.DepInjectedClassWalker.Interfaces;
+using ValteMex.Pluggability.Interfaces;
 
 namespace ValteMex.DepInjectedClassWalker
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ValteMex.DepInjectedClassWalker.Interfaces;
+using ValteMex.Pluggability.DependencyProviders;
 
 namespace ValteMex.DepInjectedClassWalker.DirectedAcyclicGraphs
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using ValteMex.DepInjectedClassWalker.Interfaces;
+using ValteMex.Pluggability;
 
 namespace ValteMex.DepInjectedClassWalker.DirectedAcyclicGraphs
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ValteMex.Pluggability;
 
 namespace ValteMex.DepInjectedClassWalker.DirectedAcyclicGraphs
 {
