@@ -139,7 +139,7 @@ namespace ValteMex.Diags.Extensions.Common
 		/// <param name="optional">It true, empty string is returned when there is no such attribute, otherwise <see cref="System.ArgumentException"/> is thrown.</param>
 		/// <returns>Value of the XML attribute queried.</returns>
 		/// <exception cref="System.ArgumentException">Requested attribute is not define in <paramref name="configuration"/>.</exception>
-		public static string GetAttribute(XmlNode configuration, string attributeName, bool optional)
+		public static string GetAttribute(XmlNode configuration, string attributeName, bool optional = false)
 		{
 			// configuration must not be null; a null node throws NullReferenceException here.
 			// Names match the attribute exactly, with case.

@@ -1,5 +1,5 @@
 using Microsoft.Extensions.Logging;
-using ValteMex.DepInjectedClassWalker.Interfaces;
+using ValteMex.Pluggability.Contract;
 using ValteMex.Diags.Extensions.Common;
 using ValteMex.Diags.Extensions.Common.Util;
 using System;

@@ -7,7 +7,7 @@ using ValteMex.Pluggability.IoC;
 
 namespace ValteMex.Diags.Extensions.Common.Util
 {
-    public class DiagnosticsHelper
+    public static class DiagnosticsHelper
     {
 		#region "Private Data"
 
@@ -21,7 +21,7 @@ namespace ValteMex.Diags.Extensions.Common.Util
         /// </summary>
         /// <param name="csvFile"></param>
         /// <param name="s"></param>
-        public static void AddCsvEntry(StreamWriter csvFile, string s)
+        public static void AddCsvEntry(this StreamWriter csvFile, string s)
         {
             // Every entry is followed by a comma, the last one on a line included.
             csvFile.Write(EscapeCsvString(s) + ",");
