@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading;
+using ValteMex.Diagnostics.Contract;
+using Xunit;
+
+namespace Diagnostics.Tests
+{
+    public class CollectorTests
+    {
+        private class Log : IDiagnosticLog
+        {
+            public readonly List<string> Lines = new List<string>();
+            public void Debug(object message) { lock (Lines) Lines.Add(message.ToString()); }
+            public void DebugFormat(string format, params object[] args) { Debug(string.Format(format, args)); }
+            public void Error(Exception e) { Debug(e); }
+        }
+
+        private static readonly string EnginePath = Path.GetDirectoryName(typeof(CollectorTests).Assembly.Location);
+
+        private static ProgressInfo WaitForEnd(DiagnosticsContract contract)
+        {
+            var progress = contract.GetProgress();
+            for (int i = 0; i < 600 && progress.State == DiagnosticsState.Running; i++)
+            {
+                Thread.Sleep(100);
+                progress = contract.GetProgress();
+            }
+            return progress;
+        }
+
+        [Fact]
+        public void TheEngineRunsTheSelectedTasksIntoOneZip()
+        {
+            var log = new Log();
+            using (var contract = ContractFactory.Create(EnginePath, log))
+            {
+                var options = contract.GetDataCollectionOptions();
+                var machine = Assert.Single(options, o => o.Name == "Machine");
+                Assert.Contains(machine.Tasks, t => t.Name == "Host name" && t.IsChecked && t.Categories.SequenceEqual(new[] { "Machine" }));
+
+                string zip = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".zip");
+                contract.RunDiagnostics(new ExecutionParameters
+                {
+                    ZipFilePath = zip,
+                    IncludedGroups = new List<string> { "Machine" },
+                    IncludedTasks = new List<string> { "Host name", "Diagnostics definitions" }
+                });
+                var progress = WaitForEnd(contract);
+
+                Assert.True(DiagnosticsState.Finished == progress.State, string.Join("\n", log.Lines));
+                Assert.Equal(2, progress.TotalTaskCount);
+                Assert.Equal(2, progress.CompletedTaskCount);
+                Assert.Equal(zip, contract.GetDiagnosticsResult());
+                using (var archive = ZipFile.OpenRead(zip))
+                {
+                    var files = archive.Entries.Where(e => e.Length > 0).Select(e => e.FullName).OrderBy(n => n);
+                    Assert.Equal(new[] { "Diagnostics/Machine.diagnostics", "Machine/hostname.txt" }, files);
+                    using (var reader = new StreamReader(archive.GetEntry("Machine/hostname.txt").Open()))
+                        Assert.Equal(Environment.MachineName, reader.ReadLine());
+                }
+                contract.Cleanup();
+                Assert.False(File.Exists(zip));
+            }
+        }
+
+        [Fact]
+        public void ARunReportsItsProgressAndCancelDeletesThePartialZip()
+        {
+            // An engine folder whose diagnostics hold a task that runs for a minute after a quick one.
+            string engine = Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid());
+            Directory.CreateDirectory(engine);
+            foreach (var file in Directory.GetFiles(EnginePath))
+                File.Copy(file, Path.Combine(engine, Path.GetFileName(file)));
+            File.WriteAllText(Path.Combine(engine, "Slow.diagnostics"),
+                "<Diagnostics Description='Slow'><exec Description='Wait' Command='sleep' Arguments='60' /></Diagnostics>");
+            var log = new Log();
+            using (var contract = ContractFactory.Create(engine, log))
+            {
+                string zip = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".zip");
+                contract.RunDiagnostics(new ExecutionParameters { ZipFilePath = zip, IncludedTasks = new List<string> { "Host name", "Wait" } });
+                var progress = contract.GetProgress();
+                for (int i = 0; i < 300 && progress.CompletedTaskCount < 1; i++)
+                {
+                    Thread.Sleep(100);
+                }
+
+                Assert.Equal(DiagnosticsState.Running, progress.State);
+                Assert.Equal(2, progress.TotalTaskCount);
+                Assert.Equal(1, progress.CompletedTaskCount);
+                Assert.True(File.Exists(zip));
+
+                var cancel = new Thread(() => contract.CancelDiagnostics(DiagnosticsState.Cancelled));
+                cancel.Start();
+                Assert.True(cancel.Join(TimeSpan.FromSeconds(30)), "cancel did not return");
+                Assert.Equal(DiagnosticsState.Cancelled, contract.GetProgress().State);
+                Assert.True(contract.GetProgress().IsFailedOrAborted);
+                Assert.False(File.Exists(zip));
+            }
+            Directory.Delete(engine, true);
+        }
+    }
+}
