@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using Microsoft.Win32;
 using Microsoft.Extensions.Logging;
-using ValteMex.Diagnostics.Collectors;
 using ValteMex.Diagnostics.Extensions;
 using Task = System.Threading.Tasks.Task;
 using System.Windows.Input;
