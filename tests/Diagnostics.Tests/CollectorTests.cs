@@ -67,16 +67,45 @@ namespace Diagnostics.Tests
             }
         }
 
-        [Fact]
-        public void ARunReportsItsProgressAndCancelDeletesThePartialZip()
+        /// <summary>
+        /// A copy of the engine's folder with one more diagnostics file.
+        /// </summary>
+        private static string EngineFolder(string diagnostics)
         {
-            // An engine folder whose diagnostics hold a task that runs for a minute after a quick one.
             string engine = Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid());
             Directory.CreateDirectory(engine);
             foreach (var file in Directory.GetFiles(EnginePath))
                 File.Copy(file, Path.Combine(engine, Path.GetFileName(file)));
-            File.WriteAllText(Path.Combine(engine, "Slow.diagnostics"),
-                "<Diagnostics Description='Slow'><exec Description='Wait' Command='sleep' Arguments='60' /></Diagnostics>");
+            File.WriteAllText(Path.Combine(engine, "Test.diagnostics"), diagnostics);
+            return engine;
+        }
+
+        [Fact]
+        public void AGroupKeepsItsKnownWellFormedTasksAndTheirSelection()
+        {
+            string engine = EngineFolder("<Diagnostics Description='Test'>" +
+                "<exec Description='Unselected' Command='true' IsUnselected='true' Categories='One,Two' />" +
+                "<exec Description='No command' />" +
+                "<nosuchtask Description='Unknown' />" +
+                "<exec Description='Off' Command='true' ShouldExecute='false' />" +
+                "<exec Command='true' />" +
+                "</Diagnostics>");
+            using (var contract = ContractFactory.Create(engine, new Log()))
+            {
+                var test = Assert.Single(contract.GetDataCollectionOptions(), o => o.Name == "Test");
+
+                Assert.Equal(new[] { "Unselected", "Off" }, test.Tasks.Select(t => t.Name));
+                Assert.All(test.Tasks, t => Assert.False(t.IsChecked));
+                Assert.Equal(new[] { "One", "Two" }, test.Tasks[0].Categories);
+            }
+            Directory.Delete(engine, true);
+        }
+
+        [Fact]
+        public void ARunReportsItsProgressAndCancelDeletesThePartialZip()
+        {
+            // A task that runs for a minute after a quick one.
+            string engine = EngineFolder("<Diagnostics Description='Slow'><exec Description='Wait' Command='sleep' Arguments='60' /></Diagnostics>");
             var log = new Log();
             using (var contract = ContractFactory.Create(engine, log))
             {
