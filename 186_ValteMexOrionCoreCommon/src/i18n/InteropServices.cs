@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using ValteMex.Logging;
 
-using ValteMex.Orion.Core.Common.i18n.Finders;
 using System.Globalization;
 using System.Threading;
 
@@ -28,7 +27,7 @@ namespace ValteMex.Orion.Core.Common.i18n
                 {
                     // AllowDeferals maps onto the deferral-enabled substitution sequence;
                     // otherwise Normal is used.
-                    TokenSubstitution.Parse(tr, outStr, allowDeferals ? ValteMex.Internationalization.Tokens.TokenSubstitutionSequence.AllowDeferals : ValteMex.Internationalization.Tokens.TokenSubstitutionSequence.Normal);                    
+                    TokenSubstitution.Parse(tr, outStr, allowDeferals ? ValteMex.Internationalization.Tokens.TokenSubstitutionSequence.AllowDeferrals : ValteMex.Internationalization.Tokens.TokenSubstitutionSequence.DisallowDeferrals);                    
                     return outStr.ToString();
                 }
             }

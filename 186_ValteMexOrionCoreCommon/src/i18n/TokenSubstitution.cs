@@ -26,32 +26,32 @@ namespace ValteMex.Orion.Core.Common.i18n
         /// </summary>
         public static string Parse(string textIn)
         {
-            return Parse(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.Normal, textIn);
+            return Parse(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.DisallowDeferrals, textIn);
         }
 
         public static string ParseWithDeferrals(string textIn)
         {
-            return Parse(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.AllowDeferals, textIn);
+            return Parse(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.AllowDeferrals, textIn);
         }
 
         public static void LoadXml(System.Xml.XmlDocument xDoc, String path)
         {
-            LoadXml(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.AllowDeferals, xDoc, path);
+            LoadXml(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.AllowDeferrals, xDoc, path);
         }
 
         public static XDocument LoadXDoc(string path)
         {
-            return LoadXDoc(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.AllowDeferals, path);
+            return LoadXDoc(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.AllowDeferrals, path);
         }
 
         public static XDocument LoadXDoc(string path, LoadOptions options)
         {
-            return LoadXDoc(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.AllowDeferals, path, options);
+            return LoadXDoc(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.AllowDeferrals, path, options);
         }
 
         public static void LoadXml(System.Xml.XmlDocument xDoc, String path, System.Xml.XmlReaderSettings settings)
         {
-            LoadXml(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.AllowDeferals, xDoc, path, settings);
+            LoadXml(ResourceManagerRegistrar.Instance, TokenSubstitutionSequence.AllowDeferrals, xDoc, path, settings);
         }
     }
 }

@@ -404,7 +404,7 @@ namespace ValteMex.Orion.Core.Common.i18n.Registrar
             }
             catch (TokenSubstException ex)
             {
-                if (ex.Cause != TokenSubstException.Reason.ResourceFileNotFoundException)
+                if (ex.Cause != TokenSubstException.Reason.ResourceFileNotFound)
                 {
                     throw;
                 }
@@ -421,6 +421,11 @@ namespace ValteMex.Orion.Core.Common.i18n.Registrar
         private string GetResourceStringInternal(string ResourceManagerId, string ResourceKey)
         {
             return this.RootRegistrar.GetResourceString(ResourceManagerId, ResourceKey);
+        }
+
+        public bool ContainsId(string ResourceManagerId)
+        {
+            return this.RootRegistrar.ContainsId(ResourceManagerId);
         }
 
         public string[] GetAllResourceManagerIds()

@@ -19,5 +19,14 @@ namespace ValteMex.Orion.Core.Common
             var path = OrionConfiguration.InstallPath;
             return path.EndsWith(Path.DirectorySeparatorChar.ToString()) ? path : path + Path.DirectorySeparatorChar;
         }
+
+        /// <summary>
+        /// True when the installed product family (core setting "ProductFamily") is the Unified IT
+        /// Manager; absent, it is not.
+        /// </summary>
+        public static bool IsUnifiedITManager()
+        {
+            return string.Equals(OrionConfiguration.GetCoreSetting("ProductFamily") as string, "UnifiedITManager", System.StringComparison.OrdinalIgnoreCase);
+        }
     }
 }
