@@ -1,6 +1,6 @@
 using ValteMex.InformationService.Contract2;
 using ValteMex.Dravonix.Common;
-using ValteMex.Dravonix.Core.Common.Indications;
+using ValteMex.Orion.Core.Common.Indications;
 using ValteMex.Dravonix.Core.Common.Notification;
 using ValteMex.Dravonix.Core.Common.Models;
 using ValteMex.Dravonix.PubSub;

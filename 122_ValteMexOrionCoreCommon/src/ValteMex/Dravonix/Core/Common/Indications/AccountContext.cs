@@ -1,9 +1,9 @@
 using System;
 using System.ServiceModel;
 
-using ValteMex.Dravonix.Core.Common.Proxy.Audit;
+using ValteMex.Orion.Core.Common.Proxy.Audit;
 
-namespace ValteMex.Dravonix.Core.Common.Indications
+namespace ValteMex.Orion.Core.Common.Indications
 {
 	public static class AccountContext
 	{
