@@ -32,5 +32,22 @@ namespace ValteMex.Orion.Channels.Security
 			authentication.CustomCertificateValidator = new X509CertificateEqualityValidator(certificateProvider);
 			authentication.RevocationMode = X509RevocationMode.NoCheck;
 		}
+	
+
+		/// <summary>
+		/// The service side: the host presents the Orion certificate and accepts only clients presenting that same certificate.
+		/// </summary>
+		public static void ConfigureCertificateAuthentication(this ServiceCredentials credentials)
+		{
+			if (credentials == null)
+				throw new ArgumentNullException(nameof(credentials));
+
+			var certificateProvider = new OrionCertificateProvider();
+			credentials.ServiceCertificate.Certificate = certificateProvider.GetCertificate();
+			var authentication = credentials.ClientCertificate.Authentication;
+			authentication.CertificateValidationMode = X509CertificateValidationMode.Custom;
+			authentication.CustomCertificateValidator = new X509CertificateEqualityValidator(certificateProvider);
+			authentication.RevocationMode = X509RevocationMode.NoCheck;
+		}
 	}
 }

@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 using ValteMex.Logging;
 
-namespace ValteMex.Dravonix.Core.Common
+namespace ValteMex.Orion.Core.Common
 {
 	public class MessageUtilities
 	{

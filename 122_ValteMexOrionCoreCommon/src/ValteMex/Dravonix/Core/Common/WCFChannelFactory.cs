@@ -2,7 +2,7 @@ using System;
 using System.ServiceModel;
 using ValteMex.Logging;
 
-namespace ValteMex.Dravonix.Core.Common
+namespace ValteMex.Orion.Core.Common
 {
 	public class WCFChannelFactory<T> : IChannelProxyFactory<T>
 	{
