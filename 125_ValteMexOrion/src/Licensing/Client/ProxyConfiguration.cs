@@ -3,7 +3,7 @@ using System.Data.SqlClient;
 using System.ServiceModel;
 using ValteMex.Logging;
 using ValteMex.Orion.Channels.Security;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Licensing.Contract;
 
