@@ -4,7 +4,6 @@ using JetBrains.Annotations;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ValteMex.ReleaseManagement.Model.Util.Validation;
 
 namespace ValteMex.ReleaseManagement.Model.JsonConverters
 {

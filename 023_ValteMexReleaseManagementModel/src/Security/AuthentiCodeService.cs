@@ -693,7 +693,7 @@ namespace ValteMex.ReleaseManagement.Model.Security {
                 var json = powerShell.Invoke<JToken>("ConvertTo-Json", new Hashtable {
                     { "Compress", true },
                     { "Depth", 2 }
-                }, value);
+                }, new[] { value });
 
                 // A single result is returned unwrapped. Several results are joined into a compact
                 // JSON array.
