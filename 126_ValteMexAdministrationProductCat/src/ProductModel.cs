@@ -124,9 +124,9 @@ namespace ValteMex.Administration.ProductCatalog.Model
 		{
 			return !this.Installers.Any(resource =>
 				   {
-					   return resource.InstallType == ResourceType.MsiPackage
-						   || resource.InstallType == ResourceType.ExePackage
-						   || resource.InstallType == ResourceType.MspPackage;
+					   return resource.InstallType == ResourceType.Msi
+						   || resource.InstallType == ResourceType.Exe
+						   || resource.InstallType == ResourceType.Msp;
 				   });
 		}
 
