@@ -1,5 +1,3 @@
-using ValteMex.Administration.Contract.Models.Capabilities;
-using ValteMex.Administration.Contract.Models.Capabilities.Installation;
 using ValteMex.Administration.ProductCatalog.Model;
 
 namespace ValteMex.Administration.Contract.AdminService.Session

@@ -25,7 +25,7 @@ namespace ValteMex.Administration.Contract.Utils.Extensions
         public static bool IsComponentOrOpkg(this PackageType packageType)
         {
             // Opkg is grouped with components here.
-            return packageType == PackageType.Component || packageType == PackageType.Opkg;
+            return packageType == PackageType.Component || packageType == PackageType.OrionPackage;
         }
 
         public static bool IsProductOrBundle(this PackageType packageType)

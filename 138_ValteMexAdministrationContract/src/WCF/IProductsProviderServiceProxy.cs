@@ -1,0 +1,12 @@
+using System;
+using ValteMex.Administration.Contract.AdminService.WCF;
+
+namespace ValteMex.Administration.Contract.WCF
+{
+    /// <summary>
+    /// Client channel to IProductsProviderService; dispose it to close the connection.
+    /// </summary>
+    public interface IProductsProviderServiceProxy : IProductsProviderService, IDisposable
+    {
+    }
+}
