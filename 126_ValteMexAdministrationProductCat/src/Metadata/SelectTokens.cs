@@ -30,11 +30,11 @@ namespace ValteMex.Administration.ProductCatalog.Model.Metadata
 		}
 
 		/// <summary>
-		/// Resources is a template whose {0} takes the resource type, here with no placeholder, so
-		/// every installer is returned.
+		/// Resources is a template whose {0} takes the resource type, so only installers of that
+		/// type are returned.
 		/// </summary>
 		[DataMember(Name = "Resources", IsRequired = true, Order = 2)]
-		public string Resources { get; private set; } = "Installers[*]";
+		public string Resources { get; private set; } = "Installers[?(@.InstallType=='{0}')]";
 
 		/// <summary>
 		/// The remaining values name the JSON properties read from each package or installer.
