@@ -31,7 +31,7 @@ namespace ValteMex.Administration.Utils
         /// </summary>
         public string GetValteMexDir()
         {
-            var info = new System.IO.DirectoryInfo(currentOrionConfiguration.InstallPath);
+            var info = new global::System.IO.DirectoryInfo(currentOrionConfiguration.InstallPath);
             return Constants.OrionDirectoryName.EqualsIgnoreCase(info.Name)
                    && Constants.ValteMexDirectoryName.EqualsIgnoreCase(info.Parent?.Name)
                        ? info.Parent.FullName
@@ -45,7 +45,7 @@ namespace ValteMex.Administration.Utils
         public void CopyDirectory(string sourceDirName, string destDirName)
         {
             // Get the subdirectories for the specified directory.
-            var sourceDirInfo = new System.IO.DirectoryInfo(sourceDirName);
+            var sourceDirInfo = new global::System.IO.DirectoryInfo(sourceDirName);
             if (!sourceDirInfo.Exists)
             {
                 return;
@@ -215,7 +215,7 @@ namespace ValteMex.Administration.Utils
                 {
                     if (file.Exists(path))
                     {
-                        file.SetAttributes(path, System.IO.FileAttributes.Normal);
+                        file.SetAttributes(path, global::System.IO.FileAttributes.Normal);
                         file.Delete(path);
                     }
                 }

@@ -33,7 +33,7 @@ namespace ValteMex.Administration.Utils
         public static bool IsPreStagingActive(this InstallationSession session)
         {
             return session != null 
-                   && session.Type == InstallationSessionType.Prestaging 
+                   && session.Type == InstallationSessionType.PreStage 
                    && session.Stage == InstallationSessionStage.Restarting;
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Text;
-using ValteMex.Administration.Common.Options.Logging;
 using SystemInterface.Microsoft.Win32;
 using ValteMex.Administration.Utils.Logger;
 using ValteMex.Administration.Utils.Registry;

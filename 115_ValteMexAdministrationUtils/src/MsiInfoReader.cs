@@ -29,7 +29,7 @@ namespace ValteMex.Administration.Utils
                 // Silent UI keeps Windows Installer from showing dialogs. The setting applies to
                 // the whole process.
                 Microsoft.Deployment.WindowsInstaller.Installer.SetInternalUI(InstallUIOptions.Silent); 
-                using (var session = Microsoft.Deployment.WindowsInstaller.Installer.OpenPackage(msiFileName, readOnly: true))
+                using (var session = Microsoft.Deployment.WindowsInstaller.Installer.OpenPackage(msiFileName, ignoreMachineState: true))
                 {
                     return LoadFromSession(session);
                 }

@@ -2,6 +2,7 @@
 // wrappers in SystemWrapper.IO): each wrapper hands its calls to the System.IO class it wraps.
 using System;
 using System.IO;
+using System.Linq;
 
 namespace SystemInterface.IO
 {
@@ -13,6 +14,100 @@ namespace SystemInterface.IO
     public interface IStreamWriter : IDisposable
     {
         StreamWriter StreamWriterInstance { get; }
+    }
+
+    public interface IStream : IDisposable
+    {
+        Stream StreamInstance { get; }
+
+        void Write(byte[] buffer, int offset, int count);
+    }
+
+    public interface IFileStream : IStream
+    {
+    }
+
+    public interface IFileStreamFactory
+    {
+        IFileStream Create(string path, FileMode mode);
+    }
+
+    public interface IMemoryStreamFactory
+    {
+    }
+
+    public interface IFile
+    {
+        bool Exists(string path);
+
+        void Delete(string path);
+
+        void Copy(string sourceFileName, string destFileName);
+
+        FileAttributes GetAttributes(string path);
+
+        void SetAttributes(string path, FileAttributes fileAttributes);
+    }
+
+    public interface IDirectory
+    {
+        bool Exists(string path);
+
+        IDirectoryInfo CreateDirectory(string path);
+
+        void Delete(string path, bool recursive);
+
+        string[] GetFiles(string path, string searchPattern);
+
+        string[] GetFiles(string path, string searchPattern, SearchOption searchOption);
+
+        string[] GetDirectories(string path, string searchPattern);
+
+        string[] GetDirectories(string path, string searchPattern, SearchOption searchOption);
+    }
+
+    public interface IPath
+    {
+    }
+
+    public interface IFileInfo
+    {
+        bool Exists { get; }
+
+        string FullName { get; }
+
+        string Name { get; }
+
+        string Extension { get; }
+
+        string DirectoryName { get; }
+
+        IDirectoryInfo Directory { get; }
+
+        IFileInfo CopyTo(string destFileName, bool overwrite);
+    }
+
+    public interface IFileInfoFactory
+    {
+        IFileInfo Create(string fileName);
+    }
+
+    public interface IDirectoryInfo
+    {
+        bool Exists { get; }
+
+        string FullName { get; }
+
+        IDirectoryInfo Parent { get; }
+
+        void Delete(bool recursive);
+
+        IFileInfo[] GetFiles(string searchPattern, SearchOption searchOption);
+    }
+
+    public interface IDirectoryInfoFactory
+    {
+        IDirectoryInfo Create(string path);
     }
 }
 
@@ -33,5 +128,133 @@ namespace SystemWrapper.IO
         {
             StreamReaderInstance.Dispose();
         }
+    }
+
+    public class StreamWrap : IStream
+    {
+        public StreamWrap(Stream stream)
+        {
+            StreamInstance = stream;
+        }
+
+        public Stream StreamInstance { get; }
+
+        public void Write(byte[] buffer, int offset, int count)
+        {
+            StreamInstance.Write(buffer, offset, count);
+        }
+
+        public void Dispose()
+        {
+            StreamInstance.Dispose();
+        }
+    }
+
+    public class FileStreamWrap : StreamWrap, IFileStream
+    {
+        public FileStreamWrap(FileStream fileStream) : base(fileStream)
+        {
+        }
+    }
+
+    public class FileStreamWrapFactory : IFileStreamFactory
+    {
+        public IFileStream Create(string path, FileMode mode)
+        {
+            return new FileStreamWrap(new FileStream(path, mode));
+        }
+    }
+
+    public class MemoryStreamFactory : IMemoryStreamFactory
+    {
+    }
+
+    public class FileWrap : IFile
+    {
+        public bool Exists(string path) => File.Exists(path);
+
+        public void Delete(string path) => File.Delete(path);
+
+        public void Copy(string sourceFileName, string destFileName) => File.Copy(sourceFileName, destFileName);
+
+        public FileAttributes GetAttributes(string path) => File.GetAttributes(path);
+
+        public void SetAttributes(string path, FileAttributes fileAttributes) => File.SetAttributes(path, fileAttributes);
+    }
+
+    public class DirectoryWrap : IDirectory
+    {
+        public bool Exists(string path) => Directory.Exists(path);
+
+        public IDirectoryInfo CreateDirectory(string path) => new DirectoryInfoWrap(Directory.CreateDirectory(path));
+
+        public void Delete(string path, bool recursive) => Directory.Delete(path, recursive);
+
+        public string[] GetFiles(string path, string searchPattern) => Directory.GetFiles(path, searchPattern);
+
+        public string[] GetFiles(string path, string searchPattern, SearchOption searchOption) => Directory.GetFiles(path, searchPattern, searchOption);
+
+        public string[] GetDirectories(string path, string searchPattern) => Directory.GetDirectories(path, searchPattern);
+
+        public string[] GetDirectories(string path, string searchPattern, SearchOption searchOption) => Directory.GetDirectories(path, searchPattern, searchOption);
+    }
+
+    public class PathWrap : IPath
+    {
+    }
+
+    public class FileInfoWrap : IFileInfo
+    {
+        private readonly FileInfo fileInfo;
+
+        public FileInfoWrap(FileInfo fileInfo)
+        {
+            this.fileInfo = fileInfo;
+        }
+
+        public bool Exists => fileInfo.Exists;
+
+        public string FullName => fileInfo.FullName;
+
+        public string Name => fileInfo.Name;
+
+        public string Extension => fileInfo.Extension;
+
+        public string DirectoryName => fileInfo.DirectoryName;
+
+        public IDirectoryInfo Directory => new DirectoryInfoWrap(fileInfo.Directory);
+
+        public IFileInfo CopyTo(string destFileName, bool overwrite) => new FileInfoWrap(fileInfo.CopyTo(destFileName, overwrite));
+    }
+
+    public class FileInfoFactory : IFileInfoFactory
+    {
+        public IFileInfo Create(string fileName) => new FileInfoWrap(new FileInfo(fileName));
+    }
+
+    public class DirectoryInfoWrap : IDirectoryInfo
+    {
+        private readonly DirectoryInfo directoryInfo;
+
+        public DirectoryInfoWrap(DirectoryInfo directoryInfo)
+        {
+            this.directoryInfo = directoryInfo;
+        }
+
+        public bool Exists => directoryInfo.Exists;
+
+        public string FullName => directoryInfo.FullName;
+
+        public IDirectoryInfo Parent => directoryInfo.Parent == null ? null : new DirectoryInfoWrap(directoryInfo.Parent);
+
+        public void Delete(bool recursive) => directoryInfo.Delete(recursive);
+
+        public IFileInfo[] GetFiles(string searchPattern, SearchOption searchOption) =>
+            directoryInfo.GetFiles(searchPattern, searchOption).Select(f => (IFileInfo)new FileInfoWrap(f)).ToArray();
+    }
+
+    public class DirectoryInfoFactory : IDirectoryInfoFactory
+    {
+        public IDirectoryInfo Create(string path) => new DirectoryInfoWrap(new DirectoryInfo(path));
     }
 }

@@ -22,12 +22,12 @@ namespace ValteMex.Administration.Utils.Extensions
         /// </summary>
         public static bool IsServerUpdated(this InstallationSessionOrionServer server,
             InstallationSessionType sessionType)
-            => server.PreInstallState == OrionServerPreInstallState.AlreadyInstalled ||
-               (server.Stage == OrionServerStage.CleanupAfterInstallation &&
-                server.StageProgress == OrionServerStageProgress.Completed) ||
+            => server.PreInstallState == OrionServerPreInstallState.UpToDate ||
+               (server.Stage == OrionServerStage.Configuration &&
+                server.StageProgress == OrionServerStageProgress.Finished) ||
                (server.PreInstallState == OrionServerPreInstallState.Updatable &&
-                sessionType == InstallationSessionType.Update &&
-                server.Stage == OrionServerStage.ExecutingTasks &&
-                server.StageProgress == OrionServerStageProgress.Completed);
+                sessionType == InstallationSessionType.Upgrade &&
+                server.Stage == OrionServerStage.Installation &&
+                server.StageProgress == OrionServerStageProgress.Finished);
     }
 }

@@ -6,10 +6,10 @@ namespace ValteMex.Administration.Utils.Extensions
     public static class OrionServiceExtensions
     {
         public static bool IsWindowsService(this OrionService service)
-            => service.Type == ServiceType.Windows;
+            => service.Type == ServiceType.WindowsService;
 
         public static bool IsDependency(this OrionService service)
-            => service.Type == ServiceType.WindowsDependency;
+            => service.Type == ServiceType.Dependency;
 
         public static bool IsIISWebSite(this OrionService service)
             => service.Type == ServiceType.IISWebSite;

@@ -18,7 +18,7 @@ namespace ValteMex.Administration.Utils.Extensions
                 Id = productModel.Id,
                 Version = version,
                 DisplayVersion = version.Build > 0 ? $"{version.Major}.{version.Minor}.{version.Build.ToString().ToCharArray()[0]}" : $"{version.Major}.{version.Minor}",
-                Stage = stage?.Stage ?? ProductStage.Void,
+                Stage = stage?.Stage ?? ProductStage.Build,
                 StageNumber = stage?.StageNumber ?? 1,
                 InstallerVersion = version,
                 Name = productModel.Name,

@@ -6,7 +6,7 @@ namespace ValteMex.Administration.Utils.Helpers
     /// Dispose pattern base: subclasses implement Dispose(bool) and release managed resources only
     /// when disposing is true.
     /// </summary>
-    public abstract class DisposableBase : System.IDisposable
+    public abstract class DisposableBase : global::System.IDisposable
     {
         protected abstract void Dispose(bool disposing);
 
@@ -14,7 +14,7 @@ namespace ValteMex.Administration.Utils.Helpers
         {
             Dispose(true);
             // Stops the finalizer from running once disposed explicitly.
-            System.GC.SuppressFinalize(this);
+            global::System.GC.SuppressFinalize(this);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
-using Castle.Core.Internal;
+using ValteMex.Administration.Contract.Utils.Extensions;
 using log4net.Core;
 using ValteMex.Administration.Contract.Logger;
+using ILogger = ValteMex.Administration.Contract.Logger.ILogger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Utils.Wrappers;
 

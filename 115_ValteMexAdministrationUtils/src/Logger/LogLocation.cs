@@ -61,7 +61,7 @@ namespace ValteMex.Administration.Utils.Logger
                 return;
             }
 
-            var newLogDirectory = System.IO.Path.GetDirectoryName(logPath);
+            var newLogDirectory = global::System.IO.Path.GetDirectoryName(logPath);
 
             this.logger.Info("New log directory: " + newLogDirectory);
 

@@ -18,7 +18,7 @@ namespace ValteMex.Administration.Utils.Logger
             this.log = new Log(this.GetType().Namespace);
         }
 
-        public LoggerAdapter(System.Type type)
+        public LoggerAdapter(global::System.Type type)
         {
             this.log = new Log(type);
         }

@@ -12,6 +12,7 @@ namespace ValteMex.Administration.Contract.ObjectModel
         Commercial,
         VolumeCommercial,
         Beta,
-        MSP
+        MSP,
+        CommercialWithoutQotd
     }
 }

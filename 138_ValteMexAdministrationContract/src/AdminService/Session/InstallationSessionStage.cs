@@ -33,5 +33,8 @@ namespace ValteMex.Administration.Contract.AdminService.Session
 
         [EnumMember(Value = "Finished")]
         Finished = 5,
+
+        [EnumMember(Value = "Restarting")]
+        Restarting = 6,
     }
 }

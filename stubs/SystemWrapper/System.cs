@@ -1,0 +1,254 @@
+// Stands in for the SystemWrapper/SystemInterface library's wrappers of System.Environment,
+// System.DateTime, System.Console, System.Threading.Thread, System.Configuration,
+// System.Reflection, System.Diagnostics and System.Xml: each call goes to the wrapped class.
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Xml;
+
+namespace SystemInterface
+{
+    public interface IEnvironment
+    {
+        bool Is64BitOperatingSystem { get; }
+
+        string GetFolderPath(Environment.SpecialFolder folder);
+    }
+
+    public interface IDateTime
+    {
+        DateTime Now { get; }
+    }
+
+    public interface IConsole
+    {
+    }
+}
+
+namespace SystemWrapper
+{
+    using SystemInterface;
+
+    public class EnvironmentWrap : IEnvironment
+    {
+        public bool Is64BitOperatingSystem => Environment.Is64BitOperatingSystem;
+
+        public string GetFolderPath(Environment.SpecialFolder folder) => Environment.GetFolderPath(folder);
+    }
+
+    public class DateTimeWrap : IDateTime
+    {
+        public DateTime Now => DateTime.Now;
+    }
+
+    public class ConsoleWrap : IConsole
+    {
+    }
+}
+
+namespace SystemInterface.Threading
+{
+    public interface IThread
+    {
+    }
+}
+
+namespace SystemWrapper.Threading
+{
+    public class ThreadWrap : SystemInterface.Threading.IThread
+    {
+    }
+}
+
+namespace SystemInterface.Configuration
+{
+    public interface IConfigurationManager
+    {
+    }
+}
+
+namespace SystemWrapper.Configuration
+{
+    public class ConfigurationManagerWrap : SystemInterface.Configuration.IConfigurationManager
+    {
+    }
+}
+
+namespace SystemInterface.Reflection
+{
+    public interface IAssembly
+    {
+        string Location { get; }
+
+        IAssembly GetEntryAssembly();
+
+        IAssemblyName[] GetReferencedAssemblies();
+    }
+
+    public interface IAssemblyName
+    {
+        string Name { get; }
+    }
+
+    public interface IAssemblyFactory
+    {
+        IAssembly LoadFile(string path);
+    }
+}
+
+namespace SystemWrapper.Reflection
+{
+    using SystemInterface.Reflection;
+
+    public class AssemblyWrap : IAssembly
+    {
+        private readonly Assembly assembly;
+
+        public AssemblyWrap()
+        {
+        }
+
+        public AssemblyWrap(Assembly assembly)
+        {
+            this.assembly = assembly;
+        }
+
+        public string Location => assembly.Location;
+
+        public IAssembly GetEntryAssembly() => new AssemblyWrap(Assembly.GetEntryAssembly());
+
+        public IAssemblyName[] GetReferencedAssemblies() =>
+            assembly.GetReferencedAssemblies().Select(n => (IAssemblyName)new AssemblyNameWrap(n)).ToArray();
+    }
+
+    public class AssemblyNameWrap : IAssemblyName
+    {
+        private readonly AssemblyName assemblyName;
+
+        public AssemblyNameWrap(AssemblyName assemblyName)
+        {
+            this.assemblyName = assemblyName;
+        }
+
+        public string Name => assemblyName.Name;
+    }
+
+    public class AssemblyFactory : IAssemblyFactory
+    {
+        public IAssembly LoadFile(string path) => new AssemblyWrap(Assembly.LoadFile(path));
+    }
+}
+
+namespace SystemInterface.Diagnostics
+{
+    public interface IProcessStartInfo
+    {
+        ProcessStartInfo ProcessStartInfoInstance { get; }
+    }
+
+    public interface IProcess
+    {
+        Process ProcessInstance { get; }
+
+        IProcessStartInfo StartInfo { get; set; }
+
+        bool Start();
+    }
+
+    public interface IFileVersionInfo
+    {
+        int FileMajorPart { get; }
+
+        int FileMinorPart { get; }
+
+        int FileBuildPart { get; }
+
+        int FilePrivatePart { get; }
+    }
+
+    public interface IFileVersionInfoFactory
+    {
+        IFileVersionInfo GetVersionInfo(string fileName);
+    }
+}
+
+namespace SystemWrapper.Diagnostics
+{
+    using SystemInterface.Diagnostics;
+
+    public class ProcessStartInfoWrap : IProcessStartInfo
+    {
+        public ProcessStartInfoWrap(ProcessStartInfo startInfo)
+        {
+            ProcessStartInfoInstance = startInfo;
+        }
+
+        public ProcessStartInfo ProcessStartInfoInstance { get; }
+    }
+
+    public class FileVersionInfoWrap : IFileVersionInfo
+    {
+        private readonly FileVersionInfo info;
+
+        public FileVersionInfoWrap(FileVersionInfo info)
+        {
+            this.info = info;
+        }
+
+        public int FileMajorPart => info.FileMajorPart;
+
+        public int FileMinorPart => info.FileMinorPart;
+
+        public int FileBuildPart => info.FileBuildPart;
+
+        public int FilePrivatePart => info.FilePrivatePart;
+    }
+
+    public class FileVersionInfoFactory : IFileVersionInfoFactory
+    {
+        public IFileVersionInfo GetVersionInfo(string fileName) => new FileVersionInfoWrap(FileVersionInfo.GetVersionInfo(fileName));
+    }
+}
+
+namespace SystemInterface.Xml
+{
+    public interface IXmlDocument
+    {
+        void Load(string filename);
+
+        void Save(string filename);
+
+        XmlNode SelectSingleNode(string xpath);
+
+        XmlElement CreateElement(string name);
+    }
+
+    public interface IXmlDocumentFactory
+    {
+        IXmlDocument Create();
+    }
+}
+
+namespace SystemWrapper.Xml
+{
+    using SystemInterface.Xml;
+
+    public class XmlDocumentWrap : IXmlDocument
+    {
+        private readonly XmlDocument document = new XmlDocument();
+
+        public void Load(string filename) => document.Load(filename);
+
+        public void Save(string filename) => document.Save(filename);
+
+        public XmlNode SelectSingleNode(string xpath) => document.SelectSingleNode(xpath);
+
+        public XmlElement CreateElement(string name) => document.CreateElement(name);
+    }
+
+    public class XmlDocumentFactory : IXmlDocumentFactory
+    {
+        public IXmlDocument Create() => new XmlDocumentWrap();
+    }
+}
