@@ -136,7 +136,7 @@ namespace ValteMex.Administration.WindowsServices
             }
             catch (Exception ex)
             {
-                return Task.FromResult(new ServiceOperationResult(ServiceOperationResult.ResultType.Error, ex.ToString()));
+                return Task.FromResult(new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, ex.ToString()));
             }
         }
     }

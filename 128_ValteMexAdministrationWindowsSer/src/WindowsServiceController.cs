@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using ValteMex.Administration.Utils.System;
 using ValteMex.Administration.Utils.System.Management;
-using ValteMex.Administration.Utils.System.ServiceProcess;
 using TimeoutException = System.ServiceProcess.TimeoutException;
 
 namespace ValteMex.Administration.WindowsServices
@@ -88,7 +87,7 @@ namespace ValteMex.Administration.WindowsServices
 				{
 					stop = this.Stop(serviceController, stopDeviceTimeout);
 
-					if (stop.Result == ServiceOperationResult.ResultType.OK)
+					if (stop.Result == ServiceOperationResult.ResultType.Success)
 						logger.Info("Stopped " + serviceName + " Successfully, Host process may still run");
 					else
 						logger.Warn($"Failed to Stop {serviceName}: {stop.Result}: {stop.Message}");
@@ -97,12 +96,12 @@ namespace ValteMex.Administration.WindowsServices
 				{
 					// https://github.com/dotnet/corefx/issues/20713
 					logger.Warn($"Failed to Stop {serviceName}, trying to Kill ({e.GetType()}: {e.Message})");
-					stop = new ServiceOperationResult(ServiceOperationResult.ResultType.Failed, e.Message);
+					stop = new ServiceOperationResult(ServiceOperationResult.ResultType.Timeout, e.Message);
 				}
 				catch (Exception e)
 				{
 					logger.Warn("Failed to Stop " + serviceName + ", trying to Kill", e);
-					stop = new ServiceOperationResult(ServiceOperationResult.ResultType.Error, e.ToString());
+					stop = new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, e.ToString());
 				}
 
 				// The kill phase gets whatever budget is left, but never less than the stop share.
@@ -118,19 +117,19 @@ namespace ValteMex.Administration.WindowsServices
 
 				// The kill result is returned only when stop did not report Error and kill
 				// succeeded. Otherwise both messages are joined into an Error.
-				if (stop.Result != ServiceOperationResult.ResultType.Error && kill.Result == ServiceOperationResult.ResultType.OK)
+				if (stop.Result != ServiceOperationResult.ResultType.Failure && kill.Result == ServiceOperationResult.ResultType.Success)
 					return kill;
-				else if (stop.Result == ServiceOperationResult.ResultType.Error || kill.Result != ServiceOperationResult.ResultType.OK)
-					return new ServiceOperationResult(ServiceOperationResult.ResultType.Error, stop.Message + Environment.NewLine + kill.Message);
+				else if (stop.Result == ServiceOperationResult.ResultType.Failure || kill.Result != ServiceOperationResult.ResultType.Success)
+					return new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, stop.Message + Environment.NewLine + kill.Message);
 				else
-					return new ServiceOperationResult(ServiceOperationResult.ResultType.Failed, stop.Message + Environment.NewLine + kill.Message);
+					return new ServiceOperationResult(ServiceOperationResult.ResultType.Timeout, stop.Message + Environment.NewLine + kill.Message);
 			}
 			catch (Exception e)
 			{
 				// Any unexpected failure becomes an Error result. The finally block still restores
 				// restart-on-failure.
 				logger.Warn("Failed to Stop or Kill " + serviceName + " service", e);
-				return new ServiceOperationResult(ServiceOperationResult.ResultType.Error, e.Message);
+				return new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, e.Message);
 			}
 			finally
 			{
@@ -273,7 +272,7 @@ namespace ValteMex.Administration.WindowsServices
 			if (errors.Count > 0)
 				return CreateTimeoutOrFailure(errors.Select(i => i.SourceException).ToArray());
 
-			return new ServiceOperationResult(ServiceOperationResult.ResultType.OK, null);
+			return new ServiceOperationResult(ServiceOperationResult.ResultType.Success, null);
 		}
 
 		private static ServiceOperationResult CreateTimeoutOrFailure(Exception[] failures)
@@ -291,12 +290,12 @@ namespace ValteMex.Administration.WindowsServices
 			if (hasErrors)
 			{
 				var aggregate = new AggregateException(failures).ToString();
-				return new ServiceOperationResult(ServiceOperationResult.ResultType.Error, aggregate);
+				return new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, aggregate);
 			}
 			else
 			{
 				var aggregate = new AggregateException(failures).ToString();
-				return new ServiceOperationResult(ServiceOperationResult.ResultType.Failed, aggregate);
+				return new ServiceOperationResult(ServiceOperationResult.ResultType.Timeout, aggregate);
 			}
 		}
 
@@ -562,7 +561,7 @@ namespace ValteMex.Administration.WindowsServices
 			{
 				if (serviceController.Status == ServiceControllerStatus.Stopped)
 				{
-					const ServiceOperationResult.ResultType type = ServiceOperationResult.ResultType.OK;
+					const ServiceOperationResult.ResultType type = ServiceOperationResult.ResultType.Success;
 					var message = serviceController.ServiceName + " service was already stopped";
 
 					this.logger.Debug(message);
@@ -570,7 +569,7 @@ namespace ValteMex.Administration.WindowsServices
 				}
 				else
 				{
-					const ServiceOperationResult.ResultType type = ServiceOperationResult.ResultType.Error;
+					const ServiceOperationResult.ResultType type = ServiceOperationResult.ResultType.Failure;
 					var message = serviceController.ServiceName + " service cannot be stopped";
 
 					this.logger.Warn(message);
@@ -587,7 +586,7 @@ namespace ValteMex.Administration.WindowsServices
 				serviceController.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
 
 				this.logger.Debug(serviceController.ServiceName + " service stopped");
-				return new ServiceOperationResult(ServiceOperationResult.ResultType.OK, null);
+				return new ServiceOperationResult(ServiceOperationResult.ResultType.Success, null);
 			}
 			catch (TimeoutException e)
 			{
@@ -597,7 +596,7 @@ namespace ValteMex.Administration.WindowsServices
 
 				this.logger.Warn(message, e);
 
-				const ServiceOperationResult.ResultType type = ServiceOperationResult.ResultType.Failed;
+				const ServiceOperationResult.ResultType type = ServiceOperationResult.ResultType.Timeout;
 				return new ServiceOperationResult(type, message);
 			}
 		}
@@ -609,7 +608,7 @@ namespace ValteMex.Administration.WindowsServices
 			// Only Running short-circuits. Pending states still call Start, which may throw.
 			if (serviceController.Status == ServiceControllerStatus.Running)
 			{
-				const ServiceOperationResult.ResultType type = ServiceOperationResult.ResultType.OK;
+				const ServiceOperationResult.ResultType type = ServiceOperationResult.ResultType.Success;
 				var message = serviceController.ServiceName + " service was already running";
 				this.logger.Debug(message);
 				return new ServiceOperationResult(type, message);
@@ -622,7 +621,7 @@ namespace ValteMex.Administration.WindowsServices
 				serviceController.WaitForStatus(ServiceControllerStatus.Running, timeout);
 
 				this.logger.Debug(serviceController.ServiceName + " service started");
-				return new ServiceOperationResult(ServiceOperationResult.ResultType.OK, null);
+				return new ServiceOperationResult(ServiceOperationResult.ResultType.Success, null);
 			}
 			catch (TimeoutException e)
 			{
@@ -632,7 +631,7 @@ namespace ValteMex.Administration.WindowsServices
 
 				this.logger.Warn(message, e);
 
-				const ServiceOperationResult.ResultType type = ServiceOperationResult.ResultType.Failed;
+				const ServiceOperationResult.ResultType type = ServiceOperationResult.ResultType.Timeout;
 				return new ServiceOperationResult(type, message);
 			}
 		}
@@ -648,12 +647,12 @@ namespace ValteMex.Administration.WindowsServices
 					// OK means only that the call did not throw. The WMI return code is passed
 					// through as the message.
 					var result = managementObject.InvokeMethod("ChangeStartMode", new object[] { "Disabled" });
-					return new ServiceOperationResult(ServiceOperationResult.ResultType.OK, Convert.ToString(result));
+					return new ServiceOperationResult(ServiceOperationResult.ResultType.Success, Convert.ToString(result));
 				}
 			}
 			catch (Exception e)
 			{
-				return new ServiceOperationResult(ServiceOperationResult.ResultType.Error, e.ToString());
+				return new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, e.ToString());
 			}
 		}
 
@@ -667,12 +666,12 @@ namespace ValteMex.Administration.WindowsServices
 				{
 					// Enabling sets the start mode to delayed automatic, not plain automatic.
 					var result = managementObject.InvokeMethod("ChangeStartMode", new object[] { "Automatic (Delayed Start)" });
-					return new ServiceOperationResult(ServiceOperationResult.ResultType.OK, Convert.ToString(result));
+					return new ServiceOperationResult(ServiceOperationResult.ResultType.Success, Convert.ToString(result));
 				}
 			}
 			catch (Exception e)
 			{
-				return new ServiceOperationResult(ServiceOperationResult.ResultType.Error, e.ToString());
+				return new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, e.ToString());
 			}
 		}
 

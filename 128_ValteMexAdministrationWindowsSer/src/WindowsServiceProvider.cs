@@ -11,6 +11,7 @@ using ValteMex.Administration.Contract.Installer.Session;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.ServiceManager;
 using ValteMex.Administration.WindowsServices.Models;
+using ServiceType = ValteMex.Administration.Contract.ServiceManager.ServiceType;
 
 namespace ValteMex.Administration.WindowsServices
 {
@@ -68,7 +69,7 @@ namespace ValteMex.Administration.WindowsServices
             // Services whose controller cannot be created are logged and dropped, so the result
             // may be shorter than the registry list.
             return GetWindowsServicesFromRegistry()
-                .Select(service => CreateOrionService(service.Key, ServiceType.OrionService))
+                .Select(service => CreateOrionService(service.Key, ServiceType.WindowsService))
                 .Where(orionService => orionService != null);
         }
 

@@ -62,6 +62,8 @@ namespace Microsoft.Web.Administration
     {
         public string Name { get; set; }
 
+        public bool AutoStart { get; set; }
+
         public ObjectState State { get; private set; } = ObjectState.Stopped;
 
         public ObjectState Start()

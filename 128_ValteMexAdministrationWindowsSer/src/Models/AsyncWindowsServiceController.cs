@@ -77,7 +77,7 @@ namespace ValteMex.Administration.WindowsServices.Models
                         }
 
                         log.WarnFormat("Cannot call '{0}' on service '{1}'. Current state: '{2}'", operationName, serviceName, serviceController.Status);
-                        return new ServiceOperationResult(ServiceOperationResult.ResultType.Error, "Operation cannot be performed");
+                        return new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, "Operation cannot be performed");
                     }
 
                     log.DebugFormat("Calling '{0}' on service '{1}'", operationName, serviceName);
@@ -86,7 +86,7 @@ namespace ValteMex.Administration.WindowsServices.Models
                 catch (Exception e)
                 {
                     log.ErrorFormat("Error when trying to call '{0}' on service '{1}', Error:{2}", operationName, serviceName, e);
-                    return new ServiceOperationResult(ServiceOperationResult.ResultType.Error, e.ToString());
+                    return new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, e.ToString());
                 }
             });
         }
@@ -110,7 +110,7 @@ namespace ValteMex.Administration.WindowsServices.Models
 
             // Timeouts only come from the wait step, so a failure before it is always reported as
             // Error.
-            return new ServiceOperationResult(ServiceOperationResult.ResultType.Error, result.Message);
+            return new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, result.Message);
         }
 
         private Task<ServiceOperationResult> TryStartAsync(TimeSpan timeout, bool disposeController)

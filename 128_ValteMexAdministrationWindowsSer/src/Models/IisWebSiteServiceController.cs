@@ -28,7 +28,7 @@ namespace ValteMex.Administration.WindowsServices.Models
             // A null site gives an error result, but a null pool is not checked and throws.
             if (site == null)
             {
-                return new ServiceOperationResult(ServiceOperationResult.ResultType.Error, "WebSite not found");
+                return new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, "WebSite not found");
             }
 
             log.DebugFormat("Calling '{0}' on service '{1}'", actionName, site.Name);

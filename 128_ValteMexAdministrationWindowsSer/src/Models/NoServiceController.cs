@@ -9,7 +9,7 @@ namespace ValteMex.Administration.WindowsServices.Models
     {
         private Task<ServiceOperationResult> DummyOperation()
         {
-            return Task.FromResult(new ServiceOperationResult(ServiceOperationResult.ResultType.Error, nameof(NoServiceController)));
+            return Task.FromResult(new ServiceOperationResult(ServiceOperationResult.ResultType.Failure, nameof(NoServiceController)));
         }
 
         public Task<ServiceOperationResult> TryRestartAsync(TimeSpan timeout)
