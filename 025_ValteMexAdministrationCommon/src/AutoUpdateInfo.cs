@@ -21,11 +21,11 @@ namespace ValteMex.Administration.Common
 		public InstallerMetadata Metadata { get; private set; } = new InstallerMetadata();
 
 		/// <summary>
-		/// Starts as NoProgress, so readers never see a null progress value.
+		/// Starts as Stopped, so readers never see a null progress value.
 		/// </summary>
 		public Progress LastKnownProgress { get; set; } = new Progress
 		{
-			Status = ProgressStatus.NoProgress
+			Status = ProgressStatus.Stopped
 		};
 
 		public ProcessStartInfo UpdateProcessInfo { get; set; }

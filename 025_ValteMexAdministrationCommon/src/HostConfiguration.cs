@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Newtonsoft.Json;
 using ValteMex.Administration.Contract;
-using ValteMex.Administration.Contract.Management.MultipleServerSupport;
 
 namespace ValteMex.Administration.Common
 {

@@ -44,6 +44,8 @@ namespace SystemInterface.IO
 
         void Copy(string sourceFileName, string destFileName);
 
+        void WriteAllLines(string path, string[] contents);
+
         FileAttributes GetAttributes(string path);
 
         void SetAttributes(string path, FileAttributes fileAttributes);
@@ -68,6 +70,17 @@ namespace SystemInterface.IO
 
     public interface IPath
     {
+        string Combine(string path1, string path2);
+
+        string GetDirectoryName(string path);
+
+        string GetFileName(string path);
+
+        string GetFullPath(string path);
+
+        char[] GetInvalidPathChars();
+
+        char[] GetInvalidFileNameChars();
     }
 
     public interface IFileInfo
@@ -79,6 +92,8 @@ namespace SystemInterface.IO
         string Name { get; }
 
         string Extension { get; }
+
+        long Length { get; }
 
         string DirectoryName { get; }
 
@@ -102,7 +117,11 @@ namespace SystemInterface.IO
 
         void Delete(bool recursive);
 
+        DateTime CreationTime { get; }
+
         IFileInfo[] GetFiles(string searchPattern, SearchOption searchOption);
+
+        IDirectoryInfo[] GetDirectories();
     }
 
     public interface IDirectoryInfoFactory
@@ -177,6 +196,8 @@ namespace SystemWrapper.IO
 
         public void Copy(string sourceFileName, string destFileName) => File.Copy(sourceFileName, destFileName);
 
+        public void WriteAllLines(string path, string[] contents) => File.WriteAllLines(path, contents);
+
         public FileAttributes GetAttributes(string path) => File.GetAttributes(path);
 
         public void SetAttributes(string path, FileAttributes fileAttributes) => File.SetAttributes(path, fileAttributes);
@@ -201,6 +222,17 @@ namespace SystemWrapper.IO
 
     public class PathWrap : IPath
     {
+        public string Combine(string path1, string path2) => Path.Combine(path1, path2);
+
+        public string GetDirectoryName(string path) => Path.GetDirectoryName(path);
+
+        public string GetFileName(string path) => Path.GetFileName(path);
+
+        public string GetFullPath(string path) => Path.GetFullPath(path);
+
+        public char[] GetInvalidPathChars() => Path.GetInvalidPathChars();
+
+        public char[] GetInvalidFileNameChars() => Path.GetInvalidFileNameChars();
     }
 
     public class FileInfoWrap : IFileInfo
@@ -219,6 +251,8 @@ namespace SystemWrapper.IO
         public string Name => fileInfo.Name;
 
         public string Extension => fileInfo.Extension;
+
+        public long Length => fileInfo.Length;
 
         public string DirectoryName => fileInfo.DirectoryName;
 
@@ -247,7 +281,12 @@ namespace SystemWrapper.IO
 
         public IDirectoryInfo Parent => directoryInfo.Parent == null ? null : new DirectoryInfoWrap(directoryInfo.Parent);
 
+        public DateTime CreationTime => directoryInfo.CreationTime;
+
         public void Delete(bool recursive) => directoryInfo.Delete(recursive);
+
+        public IDirectoryInfo[] GetDirectories() =>
+            directoryInfo.GetDirectories().Select(d => (IDirectoryInfo)new DirectoryInfoWrap(d)).ToArray();
 
         public IFileInfo[] GetFiles(string searchPattern, SearchOption searchOption) =>
             directoryInfo.GetFiles(searchPattern, searchOption).Select(f => (IFileInfo)new FileInfoWrap(f)).ToArray();

@@ -63,15 +63,22 @@ namespace SystemWrapper.Threading
 
 namespace SystemInterface.Configuration
 {
+    using System.Collections.Specialized;
+
     public interface IConfigurationManager
     {
+        NameValueCollection AppSettings { get; }
     }
 }
 
 namespace SystemWrapper.Configuration
 {
+    using System.Collections.Specialized;
+    using System.Configuration;
+
     public class ConfigurationManagerWrap : SystemInterface.Configuration.IConfigurationManager
     {
+        public NameValueCollection AppSettings => ConfigurationManager.AppSettings;
     }
 }
 

@@ -10,8 +10,8 @@ namespace ValteMex.Administration.Common.Fakes
         }
 
         /// <summary>
-        /// Defaults to a Falcon role with the flag off; settable for tests.
+        /// Defaults to a main poller role with the flag off; settable for tests.
         /// </summary>
-        public ServerRole InstallationRole { get; set; } = new ServerRole(OrionServerType.Falcon, false);
+        public ServerRole InstallationRole { get; set; } = new ServerRole(OrionServerType.MainPoller, false);
     }
 }

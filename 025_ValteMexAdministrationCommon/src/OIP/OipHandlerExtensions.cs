@@ -12,13 +12,13 @@ namespace ValteMex.Administration.Common.OIP
         {
             switch (session.Type)
             {
-                case InstallationSessionType.MakePlan:
+                case InstallationSessionType.Plan:
                     oipHandler.SendEvent(OipStrings.MakePlanStarted, $"SessionId = {session.SessionId}", true, true);
                     break;
-                case InstallationSessionType.PreStaging:
+                case InstallationSessionType.PreStage:
                     oipHandler.SendEvent(OipStrings.PreStagingStarted, $"SessionId = {session.SessionId}", true, true);
                     break;
-                case InstallationSessionType.Installation:
+                case InstallationSessionType.Upgrade:
                     oipHandler.SendEvent(OipStrings.UpgradeOrEvalStarted, $"SessionId = {session.SessionId}", true, true);
                     break;
             }
@@ -34,10 +34,10 @@ namespace ValteMex.Administration.Common.OIP
             {
                 switch (session.Type)
                 {
-                    case InstallationSessionType.MakePlan:
+                    case InstallationSessionType.Plan:
                         oipHandler.SendEvent(OipStrings.MakePlanCanceled, $"SessionId = {session.SessionId}", false, true);
                         break;
-                    case InstallationSessionType.PreStaging:
+                    case InstallationSessionType.PreStage:
                         oipHandler.SendEvent(OipStrings.PreStagingCanceled, $"SessionId = {session.SessionId}", false, true);
                         break;
                     default:
@@ -55,13 +55,13 @@ namespace ValteMex.Administration.Common.OIP
             {
                 switch (session.Type)
                 {
-                    case InstallationSessionType.MakePlan:
+                    case InstallationSessionType.Plan:
                         oipHandler.SendEvent(OipStrings.MakePlanCompleted, $"SessionId = {session.SessionId}", true, true);
                         break;
-                    case InstallationSessionType.PreStaging:
+                    case InstallationSessionType.PreStage:
                         oipHandler.SendEvent(OipStrings.PreStagingCompleted, $"SessionId = {session.SessionId}", true, true);
                         break;
-                    case InstallationSessionType.Installation:
+                    case InstallationSessionType.Upgrade:
                         oipHandler.SendEvent(OipStrings.UpgradeOrEvalCompleted, $"SessionId = {session.SessionId}", true, true);
                         break;
                 }

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Linq.Expressions;
 using System.ServiceModel;
-using ValteMex.Administration.Contract.Installer.Installation.Commands;
 using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.ReleaseManagement.Model;
 

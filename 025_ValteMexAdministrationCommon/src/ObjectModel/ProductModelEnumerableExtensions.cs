@@ -66,7 +66,7 @@ namespace ValteMex.Administration.Common.ObjectModel
 		/// </summary>
 		public static Version GetLatestVersionOfRtmOrHotfix(this IEnumerable<ProductModel> elements)
 		{
-			return elements.Where(x => x.Stage == ProductStage.Rtm || x.Stage == ProductStage.Hotfix).Select(update => update.Version).Max();
+			return elements.Where(x => x.Stage == ProductStage.Rtm || x.Stage == ProductStage.Hf).Select(update => update.Version).Max();
 		}
 
 		/// <summary>

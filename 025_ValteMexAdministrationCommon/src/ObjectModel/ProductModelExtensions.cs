@@ -21,12 +21,12 @@ namespace ValteMex.Administration.Common.ObjectModel
 
         public static string GetProductInfo(this ProductModel product)
         {
-            return GetResourceUriString(product, ResourceType.RelatedInfo);
+            return GetResourceUriString(product, ResourceType.ProductInfo);
         }
 
         public static string GetMinimalRequirementsLink(this ProductModel product)
         {
-            return GetResourceUriString(product, ResourceType.Requirement);
+            return GetResourceUriString(product, ResourceType.MinimalRequirements);
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace ValteMex.Administration.Common.ObjectModel
 
         public static bool IsHotfix(this ProductModel product)
         {
-            return product.Stage == ProductStage.HotfixRelease;
+            return product.Stage == ProductStage.Hf;
         }
 
         public static bool IsProduct(this ProductModel product)

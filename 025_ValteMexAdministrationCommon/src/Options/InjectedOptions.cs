@@ -12,7 +12,7 @@ namespace ValteMex.Administration.Common.Options
     public class InjectedOptions : OptionsProviderBase
     {
         
-        private readonly Utils.Logger.ValteMexLogAdapter log = new Utils.Logger.ValteMexLogAdapter(typeof(InjectedOptions));
+        private readonly Administration.Utils.Logger.ValteMexLogAdapter log = new Administration.Utils.Logger.ValteMexLogAdapter(typeof(InjectedOptions));
 
         public InjectedOptions(string nsisInstallerPath)
             : this(nsisInstallerPath, new InstallerPayloadReader())

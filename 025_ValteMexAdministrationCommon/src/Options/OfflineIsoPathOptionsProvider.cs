@@ -125,7 +125,7 @@ namespace ValteMex.Administration.Common.Options
                 // Any parsing failure falls back to RTM with stage number 1 rather than aborting
                 // the load.
                 log.Error("Exception while parsing product stage from filename (" + filePath + "), RTM will be used:", ex);
-                options.Values["ProductStage"] =  ProductStage.RTM.ToString();
+                options.Values["ProductStage"] =  ProductStage.Rtm.ToString();
                 options.Values["ProductStageNumberOverride"] = "1";
             }
         }
@@ -149,7 +149,7 @@ namespace ValteMex.Administration.Common.Options
                 return;
             }
             
-            productStage = ProductStage.RTM.ToString();
+            productStage = ProductStage.Rtm.ToString();
             stageNumber = "1";
             log.Info("Can`t read product stage from filename (" + imagePath + "), setting RTM");
         }

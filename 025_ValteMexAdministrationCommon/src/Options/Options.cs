@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
-using ValteMex.Administration.Common.Logging;
 using ValteMex.Administration.Common.Options.ValueResolvers;
 using ValteMex.Administration.Common.Options.Validation;
-using ValteMex.Administration.Common.OrionStorage;
-using ValteMex.Administration.Common.Utility;
 using ValteMex.Administration.Contract.Host;
 using ValteMex.Administration.Contract.Host.Options;
 using ValteMex.Administration.Contract.ObjectModel;
-using ValteMex.Administration.Contract.Repository;
 using ValteMex.Administration.ProductCatalog.Model;
-using ValteMex.Administration.ProductCatalog.Model.Packages;
 using ValteMex.Administration.Utils;
 using ValteMex.ReleaseManagement.Model;
 using DevFlags = ValteMex.Administration.Contract.ObjectModel.DevFlags;

@@ -37,9 +37,9 @@ namespace ValteMex.Administration.Common.Options
 
             if (registryProvider.TryGetValueAsString(RegistryKeys.SubKey(RegistryKeys.OrionReg64Path,"Installer"), "ProductStage", out var productStage, true, RegistryHive.LocalMachine, RegistryView.Default))
             {
-                // Only the EAP stage is passed on, and any other registry value leaves
+                // Only the Beta (early access) stage is passed on, and any other registry value leaves
                 // ProductStage unset.
-                if (ProductStage.EAP.ToString().Equals(productStage, StringComparison.OrdinalIgnoreCase))
+                if (ProductStage.Beta.ToString().Equals(productStage, StringComparison.OrdinalIgnoreCase))
                 {
                     Values["ProductStage"] = productStage;
                 }

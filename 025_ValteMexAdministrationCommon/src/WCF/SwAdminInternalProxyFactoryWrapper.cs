@@ -1,12 +1,4 @@
 using ValteMex.Administration.Common.AdminService.WCF;
-using ValteMex.Administration.Common.DownloadControl.WCF;
-using ValteMex.Administration.Common.DownloadStatusReport.WCF;
-using ValteMex.Administration.Common.Evaluation.WCF;
-using ValteMex.Administration.Common.Installer.WCF;
-using ValteMex.Administration.Common.InstallerFileTransfer.WCF;
-using ValteMex.Administration.Common.ProductCatalog.WCF;
-using ValteMex.Administration.Common.PreflightChecks.WCF;
-using ValteMex.Administration.Common.OrionImprovement;
 using ValteMex.Administration.Contract.Installer;
 using ValteMex.Administration.Contract.Utils;
 

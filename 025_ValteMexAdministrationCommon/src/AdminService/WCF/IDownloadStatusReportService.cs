@@ -1,5 +1,4 @@
 using System.ServiceModel;
-using ValteMex.Administration.Contract.AdminService.Download;
 using ValteMex.Administration.Contract.AdminService.Session;
 
 namespace ValteMex.Administration.Common.AdminService.WCF

@@ -1,0 +1,12 @@
+using System;
+using ValteMex.Administration.Common.AdminService.WCF;
+
+namespace ValteMex.Administration.Common.WCF
+{
+    /// <summary>
+    /// Client channel to IInstallationStatusReportService; dispose it to close the connection.
+    /// </summary>
+    public interface IInstallationStatusReportServiceProxy : IInstallationStatusReportService, IDisposable
+    {
+    }
+}
