@@ -115,5 +115,18 @@ namespace ValteMex.ReleaseManagement.Model
         /// </summary>
         [EnumMember(Value = "Script")]
         Script,
+
+        /// <summary>
+        /// The reason shown when a product cannot be installed on Windows XP; there is no file to
+        /// download for it.
+        /// </summary>
+        [EnumMember(Value = "XpDowngradeReason")]
+        XpDowngradeReason,
+
+        /// <summary>
+        /// A source file kept under its original file name.
+        /// </summary>
+        [EnumMember(Value = "Source")]
+        Source,
     }
 }

@@ -46,6 +46,12 @@ namespace SystemInterface.IO
 
         void WriteAllLines(string path, string[] contents);
 
+        void Move(string sourceFileName, string destFileName);
+
+        IFileStream Open(string path, FileMode mode);
+
+        IFileStream OpenRead(string path);
+
         FileAttributes GetAttributes(string path);
 
         void SetAttributes(string path, FileAttributes fileAttributes);
@@ -197,6 +203,12 @@ namespace SystemWrapper.IO
         public void Copy(string sourceFileName, string destFileName) => File.Copy(sourceFileName, destFileName);
 
         public void WriteAllLines(string path, string[] contents) => File.WriteAllLines(path, contents);
+
+        public void Move(string sourceFileName, string destFileName) => File.Move(sourceFileName, destFileName);
+
+        public IFileStream Open(string path, FileMode mode) => new FileStreamWrap(File.Open(path, mode));
+
+        public IFileStream OpenRead(string path) => new FileStreamWrap(File.OpenRead(path));
 
         public FileAttributes GetAttributes(string path) => File.GetAttributes(path);
 

@@ -28,6 +28,7 @@ namespace ValteMex.Administration.Common.ObjectModel
             ProductDisplayVersion = displayVersion;
             Type = product.Type;
             LicenseName = product.LicenseName;
+            IsAutomaticUpdateAvailable = product.IsAutomaticUpdateAvailable;
             OsVersions = product.SystemRequirements?.SupportedOS ?? Enumerable.Empty<OsVersions>();
             DbVersions = product.SystemRequirements?.SupportedDatabases ?? Enumerable.Empty<DbVersions>();
         }
@@ -69,6 +70,8 @@ namespace ValteMex.Administration.Common.ObjectModel
         public bool IsInstalled { get; set; }
 
         public bool IsVirtual { get; set; }
+
+        public bool IsAutomaticUpdateAvailable { get; set; }
 
         public bool IsRequiredByProductDependencies { get; set; }
 

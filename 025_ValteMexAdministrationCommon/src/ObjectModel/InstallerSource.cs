@@ -9,6 +9,7 @@ namespace ValteMex.Administration.Common.ObjectModel
         Cached,
         Bundled,
         Internet,
-        Local
+        Local,
+        NoInstaller
     }
 }

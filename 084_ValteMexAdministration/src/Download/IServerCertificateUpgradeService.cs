@@ -47,7 +47,7 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
     /// </summary>
     public void UpgradeServerCertificates()
     {
-        this.log.Debug((object) "Server certificate upgrade...");
+        this.log.Debug("Server certificate upgrade...");
         try
         {
             // The role is tried from three sources in turn: installation role, options, then

@@ -49,7 +49,7 @@ public class CachedDownloadTask : IDownloadTask, IDisposable
         // The checksum value "IgnoreChecksumVerification", compared case-insensitively, means any
         // existing file is accepted.
         this.ignoringChecksumVerification = DownloaderParameters.IgnoreChecksumVerificationValue.Equals(downloadResource.Checksum, StringComparison.InvariantCultureIgnoreCase);
-        this.downloadStatus = ProgressStatus.NotStarted;
+        this.downloadStatus = ProgressStatus.Stopped;
         this.downloadingFromWeb = true;
     }
 
@@ -72,7 +72,7 @@ public class CachedDownloadTask : IDownloadTask, IDisposable
 
     public Task Start()
     {
-        this.downloadStatus = ProgressStatus.Started;
+        this.downloadStatus = ProgressStatus.Running;
         return this.DownloadFile();
     }
 
@@ -82,13 +82,13 @@ public class CachedDownloadTask : IDownloadTask, IDisposable
     {
         if (this.FileWithChecksumAlreadyExists(this.downloadResource.Checksum))
         {
-            this.downloadStatus = ProgressStatus.Completed;
+            this.downloadStatus = ProgressStatus.Succeeded;
             this.downloadingFromWeb = false;
-            this.logger.Info((object) ("Correct destination file " + this.fileLocation + " already exists, skipping download"));
+            this.logger.Info(("Correct destination file " + this.fileLocation + " already exists, skipping download"));
             return Task.FromResult<bool>(true);
         }
         this.downloadingFromWeb = true;
-        this.logger.Debug((object) ("Destination file " + this.fileLocation + " does not exist or checksum is invalid and it will be downloaded again."));
+        this.logger.Debug(("Destination file " + this.fileLocation + " does not exist or checksum is invalid and it will be downloaded again."));
         // Status is copied after the web task ends. A fault is rethrown so the returned task also
         // faults.
         return this.webDownloadTask.Start().ContinueWith((Action<Task>) (prevTask =>
@@ -107,12 +107,12 @@ public class CachedDownloadTask : IDownloadTask, IDisposable
     {
         if (this.downloadOptions.ForceDownload)
         {
-            this.logger.Info((object) ("Forcing download file: " + this.fileLocation));
+            this.logger.Info(("Forcing download file: " + this.fileLocation));
             return false;
         }
         if (!this.ignoringChecksumVerification)
             return this.checksumVerifier.IsChecksumCorrect(this.fileLocation, expectedChecksum);
-        this.logger.Info((object) ("Ignoring checksum verification for file: " + this.fileLocation));
+        this.logger.Info(("Ignoring checksum verification for file: " + this.fileLocation));
         return this.file.Exists(this.fileLocation);
     }
 }

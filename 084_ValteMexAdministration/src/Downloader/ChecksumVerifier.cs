@@ -31,8 +31,8 @@ public class ChecksumVerifier : IChecksumVerifier
         if (!this.file.Exists(path))
         {
             string msg = "can't compute checksum for file " + path + " because file does not exist";
-            this.logger.Debug((object) msg);
-            return new ChecksumVerifierModel(ChecksumVerificationStatus.NoFile, msg);
+            this.logger.Debug(msg);
+            return new ChecksumVerifierModel(ChecksumVerificationStatus.MissingFile, msg);
         }
         try
         {
@@ -41,19 +41,19 @@ public class ChecksumVerifier : IChecksumVerifier
         catch (Exception ex)
         {
             string msg = "can't compute checksum for file " + path;
-            this.logger.Error((object) msg, ex);
-            return new ChecksumVerifierModel(ChecksumVerificationStatus.Failed, msg);
+            this.logger.Error(msg, ex);
+            return new ChecksumVerifierModel(ChecksumVerificationStatus.CannotComputeChecksum, msg);
         }
-        this.logger.Debug((object) ("Computed SHA256 hash for " + path + " is: " + fileHashAsString + ", comparing to " + checksum));
+        this.logger.Debug(("Computed SHA256 hash for " + path + " is: " + fileHashAsString + ", comparing to " + checksum));
         // The comparison is case-insensitive, so a lowercase expected hex value matches the
         // uppercase computed one.
         if (!string.Equals(fileHashAsString, checksum, StringComparison.OrdinalIgnoreCase))
         {
             string msg = "the invalid checksum: " + checksum + " for file " + path;
-            this.logger.Info((object) msg);
+            this.logger.Info(msg);
             return new ChecksumVerifierModel(ChecksumVerificationStatus.InvalidChecksum, msg);
         }
-        return new ChecksumVerifierModel(ChecksumVerificationStatus.Success, (string) null);
+        return new ChecksumVerifierModel(ChecksumVerificationStatus.CorrectChecksum, (string) null);
     }
 
     /// <summary>
@@ -68,7 +68,7 @@ public class ChecksumVerifier : IChecksumVerifier
         return stringBuilder.ToString();
     }
 
-    public bool IsChecksumCorrect(string path, string checksum) => this.VerifyChecksum(path, checksum).Status == ChecksumVerificationStatus.Success;
+    public bool IsChecksumCorrect(string path, string checksum) => this.VerifyChecksum(path, checksum).Status == ChecksumVerificationStatus.CorrectChecksum;
 
     private byte[] ComputeHash(string path)
     {

@@ -105,12 +105,12 @@ namespace ValteMex.Administration.Downloader
 		{
 			return new Dictionary<ProgressStatus, int>
 			{
-				{ProgressStatus.Canceling, 0},
-				{ProgressStatus.Working, 0},
-				{ProgressStatus.Fail, 0},
-				{ProgressStatus.Idle, 0},
-				{ProgressStatus.Completed, 0},
-				{ProgressStatus.Warning, 0}
+				{ProgressStatus.Aborted, 0},
+				{ProgressStatus.Running, 0},
+				{ProgressStatus.Failed, 0},
+				{ProgressStatus.Stopped, 0},
+				{ProgressStatus.Succeeded, 0},
+				{ProgressStatus.Invalid, 0}
 			};
 		}
 
@@ -120,22 +120,22 @@ namespace ValteMex.Administration.Downloader
 		/// </summary>
 		private ProgressStatus GetDownloadStatusFromCounters(IReadOnlyDictionary<ProgressStatus, int> counters)
 		{
-			if (counters[ProgressStatus.Idle] == downloadTasks.Length)
-				return ProgressStatus.Idle;
+			if (counters[ProgressStatus.Stopped] == downloadTasks.Length)
+				return ProgressStatus.Stopped;
 
-			if (counters[ProgressStatus.Completed] == downloadTasks.Length)
-				return ProgressStatus.Completed;
+			if (counters[ProgressStatus.Succeeded] == downloadTasks.Length)
+				return ProgressStatus.Succeeded;
 
-			if (counters[ProgressStatus.Warning] > 0)
-				return ProgressStatus.Warning;
+			if (counters[ProgressStatus.Invalid] > 0)
+				return ProgressStatus.Invalid;
 
-			if (counters[ProgressStatus.Canceling] > 0)
-				return ProgressStatus.Canceling;
+			if (counters[ProgressStatus.Aborted] > 0)
+				return ProgressStatus.Aborted;
 
-			if (counters[ProgressStatus.Fail] > 0)
-				return ProgressStatus.Fail;
+			if (counters[ProgressStatus.Failed] > 0)
+				return ProgressStatus.Failed;
 
-			return ProgressStatus.Working;
+			return ProgressStatus.Running;
 		}
 
 		private IEnumerable<string> GetInstallerLocations()
@@ -146,7 +146,7 @@ namespace ValteMex.Administration.Downloader
 
 		private IDownloadTask[] GetAllStoppedTasks()
 		{
-			return downloadTasks.Where(x => x.DownloadStatus == ProgressStatus.Idle).ToArray();
+			return downloadTasks.Where(x => x.DownloadStatus == ProgressStatus.Stopped).ToArray();
 		}
 	}
 }

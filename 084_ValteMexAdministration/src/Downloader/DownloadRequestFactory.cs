@@ -110,7 +110,7 @@ namespace ValteMex.Administration.Downloader
             {
                 DownloadProgress = new Progress
                 {
-                    Status = ProgressStatus.Warning,
+                    Status = ProgressStatus.Invalid,
                     Percent = 0,
                     Message = reason
                 };

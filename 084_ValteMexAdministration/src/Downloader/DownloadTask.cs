@@ -34,7 +34,7 @@ namespace ValteMex.Administration.Downloader
 
 		public int Progress { get; private set; }
 
-		public ProgressStatus DownloadStatus { get; private set; } = ProgressStatus.Idle;
+		public ProgressStatus DownloadStatus { get; private set; } = ProgressStatus.Stopped;
 
 		public long DownloadedSize { get; private set; }
 
@@ -77,13 +77,13 @@ namespace ValteMex.Administration.Downloader
 
 		public Task Start()
 		{
-			if (DownloadStatus != ProgressStatus.Idle)
+			if (DownloadStatus != ProgressStatus.Stopped)
 			{
 				throw new InvalidOperationException("DownloadTask has already been started");
 			}
 			// Set before the downloader is created so a second Start throws even if creation
 			// fails.
-			DownloadStatus = ProgressStatus.Working;
+			DownloadStatus = ProgressStatus.Running;
 
 			downloader = downloaderFactory.Create(downloaderControl) ?? throw new InvalidOperationException("IDownloaderFactory.Create returned null");
 			downloader.ProgressChanged += ReportProgress;
@@ -112,7 +112,7 @@ namespace ValteMex.Administration.Downloader
 		public void Cancel()
 		{
 			// Only a running download is cancelled; in any other state this is a no-op.
-			if (DownloadStatus != ProgressStatus.Working)
+			if (DownloadStatus != ProgressStatus.Running)
 				return;
 
 			if (downloader != null)
@@ -129,7 +129,7 @@ namespace ValteMex.Administration.Downloader
 				logger.WarnFormat(e.Message);
 			}
 
-            DownloadStatus = ProgressStatus.Canceling;
+            DownloadStatus = ProgressStatus.Aborted;
 		}
 
 		public void Dispose()
@@ -148,21 +148,21 @@ namespace ValteMex.Administration.Downloader
 		private Task<ProgressStatus> DownloadVerify(Task<ProgressStatus> downloaderTask)
 		{
             if (downloaderTask.IsCanceled)
-				return Task.FromResult(ProgressStatus.Canceling);
+				return Task.FromResult(ProgressStatus.Aborted);
 			if (!downloaderTask.IsCompleted || downloaderTask.IsFaulted)
 				return downloaderTask;
 
             var result = downloaderTask.GetAwaiter().GetResult();
-            if (result != ProgressStatus.Completed)
+            if (result != ProgressStatus.Succeeded)
 				return Task.FromResult(result);
 
             var model = checksumVerifier.VerifyChecksum(DownloadLocation, checksum);
 			switch (model.Status)
 			{
-				case ChecksumVerificationStatus.Match: return downloaderTask;
-				case ChecksumVerificationStatus.FileNotFound: throw new System.IO.FileNotFoundException(model.Message, DownloadLocation);
-				case ChecksumVerificationStatus.ChecksumNotComputed: throw new CannotComputeChecksumException(model.Message);
-				case ChecksumVerificationStatus.ChecksumMissmatch: throw new InvalidChecksumException(model.Message);
+				case ChecksumVerificationStatus.CorrectChecksum: return downloaderTask;
+				case ChecksumVerificationStatus.MissingFile: throw new System.IO.FileNotFoundException(model.Message, DownloadLocation);
+				case ChecksumVerificationStatus.CannotComputeChecksum: throw new CannotComputeChecksumException(model.Message);
+				case ChecksumVerificationStatus.InvalidChecksum: throw new InvalidChecksumException(model.Message);
 				default: throw new InvalidOperationException(model.Status.ToString());
 			}
 		}
@@ -172,7 +172,7 @@ namespace ValteMex.Administration.Downloader
 			if (downloaderTask.IsFaulted)
 			{
 				LogExceptionFromFaultedTask(downloaderTask);
-				HandleUnfinishedTransfer(ProgressStatus.Fail);
+				HandleUnfinishedTransfer(ProgressStatus.Failed);
 				// Awaiting the faulted task rethrows its exception so the caller's wait sees the
 				// failure.
 				if (downloaderTask.Exception != null)
@@ -182,7 +182,7 @@ namespace ValteMex.Administration.Downloader
 
 			if (downloaderTask.IsCanceled)
 			{
-				HandleUnfinishedTransfer(ProgressStatus.Canceling);
+				HandleUnfinishedTransfer(ProgressStatus.Aborted);
 				return;
 			}
 
@@ -191,7 +191,7 @@ namespace ValteMex.Administration.Downloader
 
 		private void HandleDownloadFinished(ProgressStatus downloaderResult)
 		{
-			if (downloaderResult != ProgressStatus.Completed)
+			if (downloaderResult != ProgressStatus.Succeeded)
 			{
                 logger.Warn(downloaderResult.ToString());
 				HandleUnfinishedTransfer(downloaderResult);
@@ -225,11 +225,11 @@ namespace ValteMex.Administration.Downloader
 				}
 				// Forces progress to 100 percent even if the last progress event came earlier.
 				DownloadedSize = TotalSize;
-				DownloadStatus = ProgressStatus.Completed;
+				DownloadStatus = ProgressStatus.Succeeded;
 			}
 			catch (Exception ex)
 			{
-				DownloadStatus = ProgressStatus.Fail;
+				DownloadStatus = ProgressStatus.Failed;
 				logger.Error($"Transfer failed Unable to move file {DownloadLocation} to {FinalDestination}.", ex);
 				RemoveFile(DownloadLocation);
 			}

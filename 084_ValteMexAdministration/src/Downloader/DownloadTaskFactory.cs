@@ -127,7 +127,7 @@ namespace ValteMex.Administration.Downloader
 
 			public string DownloadLocation { get; }
 
-			public ProgressStatus DownloadStatus { get; } = ProgressStatus.Completed;
+			public ProgressStatus DownloadStatus { get; } = ProgressStatus.Succeeded;
 
 			public long DownloadedSize { get; } = FileSizeForProgressReportWhenFileAlreadyExists;
 
@@ -140,7 +140,7 @@ namespace ValteMex.Administration.Downloader
 				// Start fails on any checksum result other than Match, so a damaged local file is
 				// reported instead of being used.
 				var result = verifier.VerifyChecksum(FinalDestination, checksum);
-				if (result.Status != ChecksumVerificationStatus.Match)
+				if (result.Status != ChecksumVerificationStatus.CorrectChecksum)
 				{
 					throw new InvalidChecksumException($@"""{FinalDestination}"": {result.Status}");
 				}

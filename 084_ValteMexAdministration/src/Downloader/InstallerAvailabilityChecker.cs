@@ -87,7 +87,7 @@ namespace ValteMex.Administration.Downloader
             // Any file in the cache with a wrong checksum is treated as not downloaded.
             installChainItem.InstallerSource = FileWithChecksumAlreadyExistsInInstallersDirectory(installChainItem)
                 ? InstallerSource.Cached
-                : InstallerSource.NotDownloaded;
+                : InstallerSource.Internet;
         }
 
         private bool FileWithChecksumAlreadyExistsInInstallersDirectory(InstallChainItem installItem)
@@ -108,7 +108,7 @@ namespace ValteMex.Administration.Downloader
                 case InstallerSource.Cached:
                     message += "cached. It will be used during installation.";
                     break;
-                case InstallerSource.NotDownloaded:
+                case InstallerSource.Internet:
                     message += "not downloaded. During installation step we will download it.";
                     break;
                 case InstallerSource.Bundled:

@@ -161,7 +161,7 @@ namespace ValteMex.Administration.Downloader
                     {
                         downloadState.Retries = 0;
                         logger.Debug("Download cancelled: " + e.Message + ".");
-                        return ProgressStatus.Cancelled;
+                        return ProgressStatus.Aborted;
                     }
                     catch (System.ServiceModel.CommunicationObjectAbortedException) when (downloadState.LastRetryBytes > 0)
                     {
@@ -187,7 +187,7 @@ namespace ValteMex.Administration.Downloader
                         var duration = UtcNow - downloadState.DownloadStarted;
                         logger.DebugFormat("Wcf download finished for file: '{0}', duration: {1}, error {2}: {3}", downloadState.Destination,
                                            duration, e.GetType().FullName, e.Message);
-                        return ProgressStatus.Complete;
+                        return ProgressStatus.Succeeded;
                     }
                     catch (Exception e)
                     {
@@ -234,7 +234,7 @@ namespace ValteMex.Administration.Downloader
             {
                 downloadState.Retries = 0;
                 logger.Info("Download was cancelled by user.");
-                return ProgressStatus.Cancelled;
+                return ProgressStatus.Aborted;
             }
 
             var filename = path.GetFileName(downloadState.Destination);
@@ -278,7 +278,7 @@ namespace ValteMex.Administration.Downloader
 
             var duration = UtcNow - downloadState.DownloadStarted;
             logger.Debug($"Wcf download finished for file: '{downloadState.Destination}', duration: {duration}");
-            return ProgressStatus.Complete;
+            return ProgressStatus.Succeeded;
         }
 
         private async Task FetchFile(string filename, Stream destination, WcfDownloadState downloadState)

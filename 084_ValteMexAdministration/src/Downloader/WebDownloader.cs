@@ -286,7 +286,7 @@ namespace ValteMex.Administration.Downloader
 		{
 			try
 			{
-				var status = ProgressStatus.Downloading;
+				var status = ProgressStatus.Running;
 				using (var response = await requestState.WebRequest.GetResponseAsync().ConfigureAwait(false))
 				{
 					// Only the first response sets the total length, so resumed range responses do
@@ -302,7 +302,7 @@ namespace ValteMex.Administration.Downloader
 						if (responseStream == null)
 							throw new InvalidOperationException("Response Stream is null or empty.");
 
-						while (status == ProgressStatus.Downloading)
+						while (status == ProgressStatus.Running)
 						{
 							//use a new object as parameter to async function, not a shared or disposable object
 							status = await this.ReadCallbackAsync(new WebDownloadAsync
@@ -368,7 +368,7 @@ namespace ValteMex.Administration.Downloader
 				{
 					requestState.Retries = 0; // force break retries
 					logger.Debug("Download was cancelled by user.");
-					return ProgressStatus.Cancelled;
+					return ProgressStatus.Aborted;
 				}
 
 				// Set by a failed write; it stops further reads and skips all retries.
@@ -405,7 +405,7 @@ namespace ValteMex.Administration.Downloader
 					ProgressChanged(null, new ProgressChangedEventArgs(requestState.Progress, 
 						requestState.ContentLength, requestState.TotalBytesRead));
 
-					return ProgressStatus.Downloading;
+					return ProgressStatus.Running;
 				}
 				else
 				{
@@ -418,7 +418,7 @@ namespace ValteMex.Administration.Downloader
 					}
 
 					logger.Debug("Download Succeeded.");
-					return ProgressStatus.Completed;
+					return ProgressStatus.Succeeded;
 				}
 			}
 			catch (Exception ex)
@@ -551,7 +551,7 @@ namespace ValteMex.Administration.Downloader
 					}
 				}
 				// Running out of retries reports Cancelled when Cancel was set, otherwise Failed.
-				return requestState.Cancel ? ProgressStatus.Cancelled : ProgressStatus.Failed;
+				return requestState.Cancel ? ProgressStatus.Aborted : ProgressStatus.Failed;
 			}
 			catch (Exception postFailure)
 			{

@@ -19,6 +19,8 @@ namespace ValteMex.Administration.Contract.ObjectModel
 
         [EnumMember(Value = "FreePoller")] FreePoller = 2,
 
-        [EnumMember(Value = "MainPoller")] MainPoller = 3
+        [EnumMember(Value = "MainPoller")] MainPoller = 3,
+
+        [EnumMember(Value = "All")] All = 4
     }
 }
