@@ -9,7 +9,6 @@ using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Common.Refresh;
 using ValteMex.Administration.Common.Utils;
-using ValteMex.Administration.Common.WebApi;
 using ValteMex.Administration.Contract;
 using ValteMex.Administration.Contract.Exceptions;
 using ValteMex.Administration.Contract.Logger;
@@ -22,7 +21,6 @@ using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.ProductCatalog.Model.Metadata;
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Administration.Utils.Registry;
-using ValteMex.Administration.WebApi.Contract;
 using SystemInterface.IO;
 
 namespace ValteMex.Administration.DataProviders

@@ -46,6 +46,36 @@ namespace ValteMex.Administration.DataProviders
 
 
         /// <summary>
+        /// The version of the cached catalog that GetProductCatalogModel returns, read from the
+        /// cache files without loading them whole; null when no cache file holds a version.
+        /// </summary>
+        public ProductCatalogVersion GetProductCatalogVersion()
+        {
+            List<int> versions;
+            lock (productCatalogPersistenceLock)
+            {
+                versions = persistenceProvider.GetPossibleCachePaths<ProductCatalogModel>()
+                    .Where(file.Exists)
+                    .Select(GetProductCatalogVersion)
+                    .Where(version => version.HasValue)
+                    .Select(version => version.Value)
+                    .ToList();
+            }
+
+            if (!versions.Any())
+            {
+                return null;
+            }
+
+            return new ProductCatalogVersion
+            {
+                DataVersion = productCatalogProviderSettings.DownloadCatalogType == DownloadCatalogType.NoDownload
+                    ? versions.First()
+                    : versions.Max()
+            };
+        }
+
+        /// <summary>
         /// Returns the first "Version" property value found outside the "Catalog" and
         /// "FalconMetadata" subtrees. Returns null when no such property is present.
         /// </summary>

@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 
 namespace SystemInterface.IO
 {
@@ -51,6 +52,8 @@ namespace SystemInterface.IO
         IFileStream Open(string path, FileMode mode);
 
         IFileStream OpenRead(string path);
+
+        IStreamReader OpenText(string path);
 
         FileAttributes GetAttributes(string path);
 
@@ -155,6 +158,49 @@ namespace SystemWrapper.IO
         }
     }
 
+    public class StreamWriterWrap : IStreamWriter
+    {
+        public StreamWriterWrap(StreamWriter streamWriter)
+        {
+            StreamWriterInstance = streamWriter;
+        }
+
+        public StreamWriterWrap(Stream stream) : this(new StreamWriter(stream))
+        {
+        }
+
+        public StreamWriterWrap(string path) : this(new StreamWriter(path))
+        {
+        }
+
+        public StreamWriterWrap(Stream stream, Encoding encoding) : this(new StreamWriter(stream, encoding))
+        {
+        }
+
+        public StreamWriterWrap(string path, bool append) : this(new StreamWriter(path, append))
+        {
+        }
+
+        public StreamWriterWrap(Stream stream, Encoding encoding, int bufferSize) : this(new StreamWriter(stream, encoding, bufferSize))
+        {
+        }
+
+        public StreamWriterWrap(string path, bool append, Encoding encoding) : this(new StreamWriter(path, append, encoding))
+        {
+        }
+
+        public StreamWriterWrap(string path, bool append, Encoding encoding, int bufferSize) : this(new StreamWriter(path, append, encoding, bufferSize))
+        {
+        }
+
+        public StreamWriter StreamWriterInstance { get; }
+
+        public void Dispose()
+        {
+            StreamWriterInstance.Dispose();
+        }
+    }
+
     public class StreamWrap : IStream
     {
         public StreamWrap(Stream stream)
@@ -209,6 +255,8 @@ namespace SystemWrapper.IO
         public IFileStream Open(string path, FileMode mode) => new FileStreamWrap(File.Open(path, mode));
 
         public IFileStream OpenRead(string path) => new FileStreamWrap(File.OpenRead(path));
+
+        public IStreamReader OpenText(string path) => new StreamReaderWrap(File.OpenText(path));
 
         public FileAttributes GetAttributes(string path) => File.GetAttributes(path);
 

@@ -5,8 +5,8 @@ using ValteMex.Administration.Contract.Utils;
 
 namespace ValteMex.Administration.DataProviders.WebApi
 {
-    using Common.Options;
-    using Common.Installer.Session;
+    using ValteMex.Administration.Common.Options;
+    using ValteMex.Administration.Common.Installer.Session;
     using Extensions;
     using Utils.Extensions;
 
