@@ -1,0 +1,9 @@
+namespace ValteMex.Compatibility.Framework
+{
+    public enum CallerType
+    {
+        LocalMachine,
+        RemoteMachine,
+        AppMain
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Compatibility.Framework
+{
+    public enum EvaluatorStatus
+    {
+        Successful,
+        Failed,
+        FailedWithWarning,
+        RequirementsNotMet
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.Compatibility.Framework.Interfaces
+{
+    public interface IConfigurationLoader
+    {
+        string GetContent(string configId);
+    }
+}

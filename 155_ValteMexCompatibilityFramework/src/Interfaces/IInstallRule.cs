@@ -1,0 +1,7 @@
+namespace ValteMex.Compatibility.Framework.Interfaces
+{
+    public interface IInstallRule
+    {
+        EvaluatorResult CanInstall(ProductDescription productDescription);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValteMex.Compatibility.Framework.Interfaces
+{
+    public interface IProductCompareRule
+    {
+        EvaluatorResult AreProductsCompatible(ProductDescription productDescription, ProductDescription productDescriptionToCompare);
+    }
+}

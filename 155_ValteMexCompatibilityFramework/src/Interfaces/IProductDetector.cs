@@ -1,0 +1,7 @@
+namespace ValteMex.Compatibility.Framework.Interfaces
+{
+    public interface IProductDetector
+    {
+        bool TryGetInstalledProductInfo(out ProductDescription productDescription);
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Compatibility.Framework
+{
+    public enum MessageCodes
+    {
+        Success,
+        ProductRequiresHigherVersionOfAnotherProduct,
+        ProductIsNotInstalledOnMain,
+        ProductTypeIsNotCompatibleWithAnother
+    }
+}

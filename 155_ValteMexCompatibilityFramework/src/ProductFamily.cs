@@ -1,0 +1,10 @@
+namespace ValteMex.Compatibility.Framework
+{
+    public enum ProductFamily
+    {
+        Unspecified,
+        Orion,
+        OrionOrSam,
+        UnifiedITManager
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValteMex.Compatibility.Framework
+{
+    public enum ServerRole
+    {
+        Unspecified,
+        Main,
+        MainPoller,
+        Primary
+    }
+}
