@@ -1,5 +1,6 @@
 using System;
 using System.Management;
+using ValteMex.Orion.Common;
 
 namespace ValteMex.OrionImprovement.Client
 {

@@ -17,7 +17,7 @@ namespace ValteMex.OrionImprovement.Client
         /// milliseconds.
         /// </summary>
         void Event(string type, string name, string message, bool success, TimeSpan duration);
-        void Event(string type, string name, string message, bool success, long durationms);
+        void Event(string type, string name, string message, bool success = true, long durationms = 0);
         void FinishEventsTransmission();
         bool Upload(string file);
     }

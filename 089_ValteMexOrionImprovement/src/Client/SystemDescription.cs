@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using ValteMex.Orion.Common;
 using ValteMex.Logging;
 
 namespace ValteMex.OrionImprovement.Client
