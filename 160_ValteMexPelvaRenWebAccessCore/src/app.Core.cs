@@ -9,11 +9,6 @@ using System.DirectoryServices;
 using System.Net.NetworkInformation;
 using System.Runtime.CompilerServices;
 using System.Web;
-using ValteMex.PelvaRen.WebAccess.Core.Abstractions;
-using ValteMex.PelvaRen.WebAccess.Core.Logging;
-using ValteMex.PelvaRen.WebAccess.Data.Abstractions;
-using ValteMex.PelvaRen.WebAccess.Data.Abstractions.Models;
-using ValteMex.PelvaRen.WebAccess.Data.Extensions;
 
 namespace ValteMex.PelvaRen.WebAccess.Core
 {

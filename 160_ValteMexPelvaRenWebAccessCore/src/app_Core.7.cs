@@ -307,6 +307,9 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             NewPageIndex = CurrentPageIndex - 1;
             return 0;
         }
+
+        private object SafeCast(object item, bool item_null, ref string to_type) => SafeCast(item, item_null, to_type);
+
         private object SafeCast(object item, bool item_null, string to_type)
         {
             if (item_null)
@@ -376,7 +379,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     {
                         try
                         {
-                            c = (DateTime)item;
+                            var c = (DateTime)item;
                             return c.ToString("yyyy-MM-dd");
                         }
                         catch (Exception ex)
@@ -388,7 +391,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     {
                         try
                         {
-                            d = (DateTime)item;
+                            var d = (DateTime)item;
                             return d.ToString("HH:mm:ss");
                         }
                         catch (Exception ex)
