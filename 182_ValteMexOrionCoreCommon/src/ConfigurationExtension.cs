@@ -5,7 +5,7 @@ namespace ValteMex.Orion.Core.Common
 {
     public static class ConfigurationExtension
     {
-        public static bool GetBool(this Configuration configuration, string key, bool defaultValue)
+        public static bool GetBool(this System.Configuration.Configuration configuration, string key, bool defaultValue)
         {
             var appSettings = configuration.AppSettings;
             if (appSettings == null)
@@ -34,7 +34,7 @@ namespace ValteMex.Orion.Core.Common
             return result;
         }
 
-        public static string GetString(this Configuration configuration, string key, string defaultValue)
+        public static string GetString(this System.Configuration.Configuration configuration, string key, string defaultValue)
         {
             var appSettings = configuration.AppSettings;
             if (appSettings == null)
@@ -50,7 +50,7 @@ namespace ValteMex.Orion.Core.Common
             return string.IsNullOrEmpty(result) ? defaultValue : result;
         }
 
-        public static int GetInt(this Configuration configuration, string key, int defaultValue)
+        public static int GetInt(this System.Configuration.Configuration configuration, string key, int defaultValue)
         {
             var appSettings = configuration.AppSettings;
             if (appSettings == null)
@@ -68,12 +68,12 @@ namespace ValteMex.Orion.Core.Common
         /// <summary>
         /// Missing or unparsable values give TimeSpan.Zero.
         /// </summary>
-        public static TimeSpan GetTimeSpan(this Configuration configuration, string key)
+        public static TimeSpan GetTimeSpan(this System.Configuration.Configuration configuration, string key)
         {
             return configuration.GetTimeSpan(key, TimeSpan.Zero);
         }
 
-        public static TimeSpan GetTimeSpan(this Configuration configuration, string key, TimeSpan defaultValue)
+        public static TimeSpan GetTimeSpan(this System.Configuration.Configuration configuration, string key, TimeSpan defaultValue)
         {
             var appSettings = configuration.AppSettings;
             if (appSettings == null)

@@ -106,7 +106,7 @@ namespace ValteMex.Orion.Core.Common
         /// caller's caller would be reported.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Configuration GetCallingAssemblyConfiguration()
+        public static System.Configuration.Configuration GetCallingAssemblyConfiguration()
         {
             try
             {
@@ -124,7 +124,7 @@ namespace ValteMex.Orion.Core.Common
             }
         }
 
-        public static Configuration GetAppDomainConfiguration()
+        public static System.Configuration.Configuration GetAppDomainConfiguration()
         {
             return ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
         }

@@ -1,8 +1,21 @@
+using System.Collections.Generic;
 using System.ServiceModel.Configuration;
 using ValteMex.Internationalization.Annotations;
 
 namespace ValteMex.Orion.Core.Common.Configuration
 {
+    /// <summary>
+    /// A source of application settings and WCF bindings (a .config file, the override file, or
+    /// a chain of them); a missing setting gives null.
+    /// </summary>
+    public interface IAppSettingProvider
+    {
+        string GetSetting(string name);
+        AppSettingAndLocation GetSettingAndLocation(string name);
+        string GetRecommendedUserModificationPath();
+        IEnumerable<AppBindingAndLocation> GetBindings(string typeName);
+    }
+
     /// <summary>
     /// A setting value paired with the file path where a user should edit it.
     /// </summary>

@@ -275,6 +275,11 @@ namespace ValteMex.Data.SQL
             return ExecuteNonQuery(command, null, null);
         }
 
+        public static int ExecuteNonQuery(SqlCommand command, SqlConnection connection)
+        {
+            return ExecuteNonQuery(command, connection, null);
+        }
+
         /// <summary>
         /// Rows reported are the ExecuteNonQuery result, which is -1 for statements that affect no
         /// row count, such as many stored procedures.

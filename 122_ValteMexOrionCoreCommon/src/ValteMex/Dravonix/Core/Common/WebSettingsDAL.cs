@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using ValteMex.Dravonix.Common;
+using ValteMex.Data.SQL;
 
-namespace ValteMex.Dravonix.Core.Common
+namespace ValteMex.Orion.Core.Common
 {
 	public class WebSettingsDAL
     {
