@@ -30,6 +30,19 @@ namespace ValteMex.Orion.Core.Common.Indications
         /// </summary>
         Orion_AlertTriggered,
         Orion_AlertUpdated,
-        Orion_AlertReset
+        Orion_AlertReset,
+
+        /// <summary>
+        /// Indication types that IndicationHelper maps and that were missing here, added at the
+        /// end so the values above keep their numbers.
+        /// </summary>
+        Orion_AccessDeniedLoadingView,
+        Orion_AlertCleared,
+        System_SchemaChanged,
+        Orion_AlertConfigurationsChangeCompleted,
+        Orion_ServiceStarted,
+        Orion_ServiceRestarted,
+        Orion_ServiceStopped,
+        Orion_SessionEnd
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using ValteMex.Orion.Core.Common.Interfaces;
-using ValteMex.Orion.Valdavo.Contract.InformationService;
+using ValteMex.Orion.Swis.Contract.InformationService;
 using ValteMex.InformationService.Contract2.PubSub;
 
 namespace ValteMex.Orion.Core.Common.InformationService
