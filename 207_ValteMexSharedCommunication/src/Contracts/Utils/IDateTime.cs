@@ -1,0 +1,9 @@
+using System;
+
+namespace ValteMex.SharedCommunication.Contracts.Utils
+{
+    public interface IDateTime
+    {
+        DateTime UtcNow { get; }
+    }
+}
