@@ -50,7 +50,7 @@ namespace ValteMex.Orion.Orchestrators.Common.Diagnostics
             performanceCounters = counters.ToArray();
 
             // Both counter sets share the disabled flag looked up by orchestrator type.
-            var disable = PerformanceCounters.IsDisabled(OrchestratorType);
+            var disable = PerformanceCounters.IsDisabled(OrchestratorType, false);
             var multi = new PerformanceCountersMultiProcess(PerfCounterCategoryAggregate, CreateCounterCollection())
             {
                 Disabled = disable

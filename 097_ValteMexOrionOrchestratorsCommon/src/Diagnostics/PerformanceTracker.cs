@@ -17,6 +17,10 @@ namespace ValteMex.Orion.Orchestrators.Common.Diagnostics
             stopWatch = Stopwatch.StartNew();
         }
 
+        public PerformanceTracker() : this(null) { }
+
+        public TimeSpan Elapsed => stopWatch.Elapsed;
+
         public void Dispose()
         {
             stopWatch.Stop();
