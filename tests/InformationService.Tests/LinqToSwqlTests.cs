@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Xml.Linq;
 using ValteMex.InformationService.Linq;
+using ValteMex.InformationService.Linq.Plugins.Core.Orion;
 using ValteMex.InformationService.Linq.Plugins.OLM.Orion;
 using Xunit;
 
@@ -51,6 +52,16 @@ namespace InformationService.Tests
 
             string swql = query.ToString().Replace("\r", "");
             Assert.StartsWith("SELECT t0.EventType,t0.Name\nFROM Orion.EventTypes AS t0\nWHERE (t0.EventType > @p0)\nORDER BY t0.Name DESC", swql);
+        }
+
+        [Fact]
+        public void OrderingBeforeTake_StaysInTheSelectWithTop()
+        {
+            var ctx = new SwisContext(new TableProxy(null));
+            var query = ctx.Entity<Container>().OrderByDescending(c => c.Name).Take(2).Select(c => new { c.Name, c.ContainerID });
+
+            string swql = query.ToString().Replace("\r", "");
+            Assert.Contains("SELECT TOP 2 t0.ContainerID,t0.Name\n\tFROM Orion.Container AS t0\n\tORDER BY t0.Name DESC\n) AS t2", swql);
         }
 
         [Fact]

@@ -52,28 +52,39 @@ namespace InformationService.Tests
                 return SchemaFile.Parse(reader).Resolve().Schema;
         }
 
-        private static List<object[]> Run(string query)
+        private static List<object[]> Run(string query, IDictionary<string, object> parameters = null)
         {
             ISchema resolved = LoadSchema();
             var provider = new MemoryDataProvider();
             var context = new QueryExecutionContext(resolved, new MemoryCatalog(provider), new NoLimitations(),
-                new GenericIdentity("admin"), "test");
+                new GenericIdentity("admin"), "test", parameters);
             var host = new NoFederation();
             var processor = new QueryProcessor(host, host, host, host);
 
-            var rows = new List<object[]>();
-            using (IQueryResultReader reader = processor.CompileQueryExecutionPlan(query, context).GetReader())
+            // The engine reads the query's context (its parameters among others) from the thread's
+            // QueryExecutionContext.Current, which the host sets for the query's run.
+            QueryExecutionContext.Current = context;
+            try
             {
-                while (reader.MoveNext())
-                    rows.Add(Enumerable.Range(0, reader.FieldCount).Select(reader.GetValue).ToArray());
+                var rows = new List<object[]>();
+                using (IQueryResultReader reader = processor.CompileQueryExecutionPlan(query, context).GetReader())
+                {
+                    while (reader.MoveNext())
+                        rows.Add(Enumerable.Range(0, reader.FieldCount).Select(reader.GetValue).ToArray());
+                }
+                return rows;
             }
-            return rows;
+            finally
+            {
+                QueryExecutionContext.ReleaseCurrent();
+            }
         }
 
         [Fact]
         public void QueryPlanReturnsProviderRowsThroughTupleResultReader()
         {
-            var rows = Run("SELECT ItemID, Name FROM Test.Item WHERE ItemID > 1 ORDER BY ItemID DESC");
+            var rows = Run("SELECT ItemID, Name FROM Test.Item WHERE ItemID > @id ORDER BY ItemID DESC",
+                new Dictionary<string, object> { { "id", 1 } });
 
             Assert.Equal(new[] { "3:Gamma", "2:Beta" }, rows.Select(r => r[0] + ":" + r[1]));
         }
@@ -81,7 +92,7 @@ namespace InformationService.Tests
         [Fact]
         public void UnknownEntityIsRejected()
         {
-            var error = Assert.ThrowsAny<Exception>(() => Run("SELECT Name FROM Test.Missing"));
+            var error = Assert.Throws<EntityNotFoundException>(() => Run("SELECT Name FROM Test.Missing"));
 
             Assert.Contains("Test.Missing", error.Message);
         }

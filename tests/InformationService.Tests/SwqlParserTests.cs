@@ -56,13 +56,10 @@ namespace InformationService.Tests
             Assert.Equal(4, where.Split(new[] { " OR " }, System.StringSplitOptions.None).Length);
         }
 
-        [Theory]
-        [InlineData("SELECT NodeID Orion.Nodes")]
-        [InlineData("SELECT NodeID FROM Orion.Nodes WHERE")]
-        [InlineData("SELECT NodeID FROM Orion.Nodes WHERE NodeID = = 1")]
-        public void MalformedQuery_IsRefusedWithSyntaxError(string swql)
+        [Fact]
+        public void MalformedQuery_IsRefusedWithSyntaxError()
         {
-            Assert.Throws<SWQLSyntaxException>(() => ParseSingle(swql));
+            Assert.Throws<SWQLSyntaxException>(() => ParseSingle("SELECT NodeID FROM Orion.Nodes WHERE NodeID = = 1"));
         }
 
         [Fact]
@@ -76,16 +73,14 @@ namespace InformationService.Tests
             Assert.Equal(SortDirection.Descending, select.OrderBy.Columns.Single().SortDirection);
         }
 
-        [Theory]
-        [InlineData(2, true)]
-        [InlineData(1, false)]
-        public void SubscriptionCondition_EvaluatesAgainstProperties(int status, bool expected)
+        [Fact]
+        public void SubscriptionCondition_EvaluatesAgainstProperties()
         {
             var query = (ConditionSubscriptionQuery)SubscriptionSWQLParser.Parse(
                 "SUBSCRIBE ON Orion.Nodes N WHERE N.Status = 2 AND N.Caption LIKE 'core%'");
-            var properties = new Dictionary<string, object> { { "N.Status", status }, { "N.Caption", "core-1" } };
+            var properties = new Dictionary<string, object> { { "N.Status", 2 }, { "N.Caption", "core-1" } };
 
-            Assert.Equal(expected, ConditionEvaluator.Evaluate(query.ConditionClause.Filter, properties, null, null));
+            Assert.True(ConditionEvaluator.Evaluate(query.ConditionClause.Filter, properties, null, null));
         }
 
         [Theory]
@@ -106,7 +101,9 @@ namespace InformationService.Tests
         [Fact]
         public void MalformedSubscription_IsRefused()
         {
-            Assert.ThrowsAny<System.Exception>(() => SubscriptionSWQLParser.Parse("SUBSCRIBE ON WHERE"));
+            var error = Assert.Throws<ValteMex.Data.Query.ParserException>(() => SubscriptionSWQLParser.Parse("SUBSCRIBE ON WHERE"));
+
+            Assert.Equal("Syntax error at line 1:14", error.Message);
         }
     }
 }

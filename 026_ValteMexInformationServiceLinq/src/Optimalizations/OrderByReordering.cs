@@ -7,7 +7,8 @@ using ValteMex.InformationService.Linq.SWQL;
 namespace ValteMex.InformationService.Linq.Optimalizations;
 
 /// <summary>
-/// Moves orderings from nested selects to the outermost select. Inner selects end with no ORDER BY.
+/// Moves orderings from nested selects to the outermost select. Inner selects end with no ORDER BY,
+/// except one with TOP or a row window, which also keeps its own.
 /// At each level the pending orderings are rewritten to point at that level's alias, and columns
 /// are added when an ordered value is not projected.
 /// </summary>
@@ -39,8 +40,9 @@ internal class OrderByReordering : SwqlTreeVisitor
 				AddOrderingsToList(selectClause.OrderBy);
 			}
 			bool flag2 = flag;
-			// Only the outermost select keeps an ORDER BY.
-			IEnumerable<OrderByClause> orderBy = (flag2 ? orderByClausesList : null);
+			// Only the outermost select keeps an ORDER BY, and a select with its own TOP or row
+			// window, whose rows depend on it.
+			IEnumerable<OrderByClause> orderBy = (flag2 || selectClause.Top.HasValue || selectClause.WithRows != null ? orderByClausesList : null);
 			ReadOnlyCollection<ColumnsClause> columns = selectClause.Columns;
 			if (orderByClausesList != null && !flag2)
 			{
