@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using ValteMex.Licensing.Gen4;
 using ValteMex.Licensing.Gen4.Interfaces;
@@ -28,6 +29,41 @@ namespace LicensingGen4.Tests
             var services = new LicenseServiceSource().Services();
             Assert.False(services.GetService<ILicenseStore>().PrimaryStore.IsCorrupt);
             Assert.Empty(services.GetService<ILicenseInventory>().GetLicenses());
+        }
+
+        [Fact]
+        public void StoreFileWithNoRecordedHashIsCorrupt()
+        {
+            var ancillary = new FileAncillaryStore(new MemoryAncillaryPersistence());
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cfg");
+            try
+            {
+                using (var store = new FilePrimaryStore(null, ancillary, null, path, null))
+                    Assert.True(store.Initialize() && store.Save());
+                using (var store = new FilePrimaryStore(null, ancillary, null, path, null))
+                    Assert.True(store.Initialize());
+
+                ancillary.StoreHash = null;
+                using (var store = new FilePrimaryStore(null, ancillary, null, path, null))
+                {
+                    Assert.False(store.Initialize());
+                    Assert.True(store.IsCorrupt);
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        // The ancillary store's settings kept in memory, in place of its file under CommonApplicationData.
+        private class MemoryAncillaryPersistence : IFileAncillaryStorePersistence
+        {
+            private FileAncillaryStoreSettings settings = new FileAncillaryStoreSettings();
+            public void Delete() => settings = new FileAncillaryStoreSettings();
+            public bool Exists() => true;
+            public FileAncillaryStoreSettings LoadSettings() => settings;
+            public void SaveSettings(FileAncillaryStoreSettings value) => settings = value;
         }
 
         [Fact]

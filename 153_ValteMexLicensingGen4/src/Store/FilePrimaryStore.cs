@@ -14,8 +14,8 @@ namespace ValteMex.Licensing.Gen4.Store
 {
     /// <summary>
     /// The primary store kept in one machine-wide file: the store XML, protected by the license data
-    /// protector. The ancillary store keeps a SHA-1 of the file; a file that does not match it, or
-    /// that cannot be decrypted or read, leaves the store corrupt and unused.
+    /// protector. The ancillary store keeps a SHA-1 of the file; a file that has no recorded hash or
+    /// does not match it, or that cannot be decrypted or read, leaves the store corrupt and unused.
     /// </summary>
     public class FilePrimaryStore : IPrimaryStore
     {
@@ -124,9 +124,9 @@ namespace ValteMex.Licensing.Gen4.Store
                 return null;
 
             var expected = AncillaryStore.StoreHash;
-            if (expected != null && !expected.SequenceEqual(Hash(content)))
+            if (expected == null || !expected.SequenceEqual(Hash(content)))
             {
-                _log.Warn("The license store does not match its recorded hash.");
+                _log.Warn("The license store has no recorded hash or does not match it.");
                 return null;
             }
 
