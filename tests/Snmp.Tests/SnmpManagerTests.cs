@@ -106,6 +106,30 @@ namespace Snmp.Tests
         }
 
         [Fact]
+        public void Get_v3_of_an_unknown_user_is_reported_with_its_text()
+        {
+            using (var manager = new SNMPManager())
+            {
+                SNMPRequest request = Request(3, SNMPQueryType.Get, SysDescr);
+                request.SessionHandle = new CV3SessionHandle
+                {
+                    Username = "nobody",
+                    AuthType = SNMPAuth.SHA1,
+                    AuthPassword = SnmpdFixture.AuthPassword,
+                    PrivacyType = SNMPPriv.AES,
+                    PrivacyPassword = SnmpdFixture.PrivacyPassword,
+                };
+
+                SNMPResponse response = manager.Query(request);
+
+                // The agent's usmStatsUnknownUserNames report; the text is SNMPStrings' entry for its number.
+                Assert.Equal(31216u, response.ErrorNumber);
+                Assert.Equal("Internal error: Can't stream GetBulkRequest encoded using BufferSegment without assuming that it comes in a sequence",
+                    response.ErrorDescription.Trim());
+            }
+        }
+
+        [Fact]
         public void Get_of_many_varbinds_uses_long_form_lengths_and_keeps_order()
         {
             // Twelve varbinds make request and response longer than 127 bytes.
