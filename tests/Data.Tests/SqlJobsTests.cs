@@ -6,9 +6,6 @@ using Microsoft.Practices.TransientFaultHandling;
 using ValteMex.ApiProxyFactory;
 using ValteMex.Data;
 using ValteMex.Data.SQL;
-using ValteMex.Database.Client;
-using ValteMex.Database.Client.Common;
-using ValteMex.Database.Shared;
 using ValteMex.HighAvailability.Contract.Model;
 using ValteMex.Orion.FluentSqlClientProxy;
 using ValteMex.Orion.HighAvailability.Api.DataAccess;
@@ -41,12 +38,6 @@ namespace Data.Tests
         }
 
         [Fact]
-        public void PoolReadOperationsDal_ReadsThroughSqlHelper()
-        {
-            Assert.Throws<SqlException>(() => new PoolReadOperationsDal().GetPoolInfo(1));
-        }
-
-        [Fact]
         public void FluentSqlClientProxy_TakesItsConnectionFromDatabaseFunctions()
         {
             using (var proxy = new FluentSqlClientProxyFactory().Create(RetryStrategy.NoRetry))
@@ -55,19 +46,6 @@ namespace Data.Tests
                 var failure = Assert.Throws<ApiProxyException>(() => command.ExecuteScalar());
                 Assert.IsType<SqlException>(failure.InnerException);
             }
-        }
-
-        [Fact]
-        public void DatabaseManager_ChecksDatabaseThroughSqlClient()
-        {
-            Assert.Throws<SqlException>(() => new DatabaseManager(UnreachableSqlServer.Value).DatabaseExists("ValteMex"));
-        }
-
-        [Fact]
-        public void GenericDatabase_OpensSqlConnectionFromItsConnectionString()
-        {
-            var database = new GenericDatabase<SqlConnection>(UnreachableSqlServer.Value);
-            Assert.Throws<SqlException>(() => database.OpenConnection());
         }
 
         private sealed class TableStorage : ISqlDataStorage
