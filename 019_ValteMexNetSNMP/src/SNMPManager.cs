@@ -155,8 +155,9 @@ namespace ValteMex.Net.SNMP
 				lock (mgr._eventQueue)
 				{
 					// An empty queue makes the thread wait without taking an item. It loops back
-					// after a Pulse from AddRequest or from DoDispose at shutdown.
-					if (mgr._eventQueue.Count == 0)
+					// after a Pulse from AddRequest or from DoDispose at shutdown; once Dispose has
+					// asked it to quit it does not wait, since that Pulse may already have passed.
+					if (mgr._eventQueue.Count == 0 && !mgr._quitCancelationTokenSource.IsCancellationRequested)
 					{
 						Monitor.Wait(mgr._eventQueue);
 					}
