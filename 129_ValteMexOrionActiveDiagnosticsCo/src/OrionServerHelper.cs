@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using DatabaseFunctions = ValteMex.Orion.Common.DatabaseFunctions;
+using DatabaseFunctions = ValteMex.Data.SQL.DatabaseFunctions;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Common
 {

@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Net;
 using System.Text;
-using DatabaseFunctions = ValteMex.Orion.Common.DatabaseFunctions;
+using DatabaseFunctions = ValteMex.Data.SQL.DatabaseFunctions;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Common
 {
