@@ -1,3 +1,5 @@
+[assembly: ValteMex.Orion.ActiveDiagnostics.Common.DiagnosticPlugin("VIM")]
+
 namespace ValteMex.Orion.ActiveDiagnostics.VMAN
 {
     using System;
@@ -19,7 +21,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.VMAN
         /// </summary>
         /// <returns>VMAN suite test outputs.</returns>
         [Diagnostic(typeof(Resources), "Vman_vCenterOnVm_TestName", KnowledgeBaseId = "SF8012")]
-        [Messages(typeof(Resources), null, "Vman_vCenterOnVm_Message", "Vman_vCenterOnVm_Success")]
+        [Messages(typeof(Resources), null, new[] { "Vman_vCenterOnVm_Message" }, new[] { "Vman_vCenterOnVm_Success" })]
         public IDiagnosticResult VCenterOnVm()
         {
             // Each row pairs a vCenter with the monitored VM sharing its node, so any row at all
@@ -33,8 +35,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.VMAN
 
             // The reader is disposed before the result is built, so the connection is released
             // even when formatting fails.
-            using (var cmd = ValteMex.Orion.Common.SqlHelper.GetTextCommand(query))
-            using (var reader = ValteMex.Orion.Common.SqlHelper.ExecuteReader(cmd))
+            using (var cmd = ValteMex.Data.SQL.SqlHelper.GetTextCommand(query))
+            using (var reader = ValteMex.Data.SQL.SqlHelper.ExecuteReader(cmd))
             {
                 // Ordinals are looked up once before the loop rather than by name per row.
                 int vCenterNameIndex = reader.GetOrdinal("vCenterName");

@@ -30,8 +30,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.VMAN.Service
         public List<VmanSuiteNode> GetOrionServerAndNodeInformation()
         {
             List<VmanSuiteNode> results = new List<VmanSuiteNode>();
-            using (var cmd = ValteMex.Orion.Common.SqlHelper.GetTextCommand(OrionServerAndNodeQuery))
-            using (var reader = ValteMex.Orion.Common.SqlHelper.ExecuteReader(cmd))
+            using (var cmd = ValteMex.Data.SQL.SqlHelper.GetTextCommand(OrionServerAndNodeQuery))
+            using (var reader = ValteMex.Data.SQL.SqlHelper.ExecuteReader(cmd))
             {
                 while (reader.Read())
                 {
@@ -55,10 +55,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.VMAN.Service
         public List<VmanSuiteHost> GetHostsCPUMemInformation(string hostIds)
         {
             List<VmanSuiteHost> results = new List<VmanSuiteHost>();
-            using (var cmd = ValteMex.Orion.Common.SqlHelper.GetTextCommand(VimHostsQuery))
+            using (var cmd = ValteMex.Data.SQL.SqlHelper.GetTextCommand(VimHostsQuery))
             {
                 cmd.Parameters.AddWithValue("HostIds", hostIds);
-                using (var reader = ValteMex.Orion.Common.SqlHelper.ExecuteReader(cmd))
+                using (var reader = ValteMex.Data.SQL.SqlHelper.ExecuteReader(cmd))
                 {
                     while (reader.Read())
                     {
