@@ -59,7 +59,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Update.Helpers
 				                      | InstallLogModes.CommonData
 				                      | InstallLogModes.RMFilesInUse;
 
-				Installer.EnableLog(installLogModes, logFilePath, append: true, flush: true);
+				Installer.EnableLog(installLogModes, logFilePath, append: true, flushEveryLine: true);
 
 				return logFilePath;
 			}
