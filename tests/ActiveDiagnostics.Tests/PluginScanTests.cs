@@ -15,13 +15,15 @@ namespace ActiveDiagnostics.Tests
             Path.GetDirectoryName(typeof(PluginScanTests).Assembly.Location), "..", "..", "..", "bin"));
 
         [Fact]
-        public void SuitePartInBinIsFoundUnderItsModuleWithItsTests()
+        public void SuitePartsInBinAreFoundUnderTheirModulesWithTheirTests()
         {
             var plugins = Directory.GetFiles(BinPath, "ValteMex.Orion.ActiveDiagnostics.*.dll")
                 .Select(f => Assembly.Load(AssemblyName.GetAssemblyName(f)))
                 .Select(a => new { Assembly = a, Plugin = (DiagnosticPluginAttribute)a.GetCustomAttributes(typeof(DiagnosticPluginAttribute), false).FirstOrDefault() })
                 .Where(p => p.Plugin != null)
                 .ToList();
+
+            Assert.Equal(new[] { "Core", "DPA", "NCM", "ToolsetWeb", "VIM", "WPM" }, plugins.Select(p => p.Plugin.ModuleName).OrderBy(n => n, StringComparer.Ordinal));
 
             var vman = Assert.Single(plugins, p => p.Plugin.ModuleName == "VIM");
             var suiteType = Assert.Single(vman.Assembly.GetTypes(), t => t.IsPublic && t.IsClass && t.GetCustomAttributes(typeof(DiagnosticSuiteAttribute), true).Length > 0);

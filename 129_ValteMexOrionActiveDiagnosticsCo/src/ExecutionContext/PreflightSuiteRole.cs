@@ -27,6 +27,12 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// Prompts user's confirmation and run no matter the results.
 		/// All gathered data is made available for upgrade phases.
 		/// </summary>
-		Confirmation
+		Confirmation,
+
+		// Roles that the suite parts name (DPA, ToolsetWeb, WPM).
+		UIInstallerPreRequisite,
+		WPM_VerifyWcfActivation,
+		WPM_VerifyNetFx35,
+		DefinitionsTest
 	}
 }

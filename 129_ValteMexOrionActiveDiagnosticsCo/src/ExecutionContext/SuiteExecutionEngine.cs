@@ -64,6 +64,15 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// AnyPoller is 38, AnyWebSite is 10 and AnyEngine is 126. NonOrion (1) lies outside
 		/// AnyEngine.
 		/// </summary>
-		AnyEngine = AnyPoller | AnyWebSite | HotStandby | Basic
+		AnyEngine = AnyPoller | AnyWebSite | HotStandby | Basic,
+
+		// Options that the suite parts name (NCM, Alerts, DPA, ToolsetWeb, WPM).
+		RunOnOrion = 1 << 7,
+		RunOnAdditionalOrion = 1 << 8,
+		RunOnAPE = 1 << 9,
+		RunAllOnWebServer = 1 << 10,
+		Latin1 = 1 << 11,
+		KeyValue = 1 << 12,
+		XmlFile = 1 << 13
 	}
 }

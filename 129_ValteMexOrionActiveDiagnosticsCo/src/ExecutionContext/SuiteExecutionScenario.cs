@@ -74,6 +74,18 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		All = Common | Upgrade | Fresh | Maintenance | OrionHealthPage,
 		OrionTopologyDiagnosticsPage = 1 << 5,
 
-		None = 33
+		None = 33,
+
+		// Options that the suite parts name (NCM, Alerts, DPA, ToolsetWeb, WPM).
+		RunOnAllNodes = 1 << 6,
+		RunOnConfigWizard = 1 << 7,
+		RunOnPrimaryNode = 1 << 8,
+		RunOnAdditionalPollingEngine = 1 << 9,
+		RunOnPollers = 1 << 10,
+		RunViaAlWaysOn = 1 << 11,
+		Scheduled = 1 << 12,
+		Demand = 1 << 13,
+		Install = 1 << 14,
+		Manual = 1 << 15
 	}
 }

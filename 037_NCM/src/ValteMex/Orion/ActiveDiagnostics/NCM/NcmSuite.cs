@@ -7,7 +7,9 @@ using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
 using System.Diagnostics.CodeAnalysis;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
+
+[assembly: ValteMex.Orion.ActiveDiagnostics.Common.DiagnosticPlugin("NCM")]
 
 namespace ValteMex.Orion.ActiveDiagnostics.NCM
 {

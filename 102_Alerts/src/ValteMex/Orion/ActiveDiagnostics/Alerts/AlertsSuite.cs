@@ -5,8 +5,11 @@ using System.Data.SqlClient;
 using System.Linq;
 using ValteMex.Logging;
 using ValteMex.Orion.ActiveDiagnostics.Common;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
+using ExecutionContext = ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
+
+[assembly: ValteMex.Orion.ActiveDiagnostics.Common.DiagnosticPlugin("Core")]
 
 namespace ValteMex.Orion.ActiveDiagnostics.Alerts
 {

@@ -5,7 +5,9 @@ using System.Data.SqlClient;
 using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
+
+[assembly: ValteMex.Orion.ActiveDiagnostics.Common.DiagnosticPlugin("DPA")]
 
 
 namespace ValteMex.Orion.ActiveDiagnostics.DPA

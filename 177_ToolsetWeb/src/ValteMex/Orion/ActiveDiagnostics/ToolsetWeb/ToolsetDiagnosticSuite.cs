@@ -6,6 +6,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+[assembly: ValteMex.Orion.ActiveDiagnostics.Common.DiagnosticPlugin("ToolsetWeb")]
+
 namespace ValteMex.Orion.ActiveDiagnostics.ToolsetWeb
 {
     [DiagnosticSuite(typeof(ValteMex.Orion.ActiveDiagnostics.Strings.Resources), "Toolset_SuiteName")]

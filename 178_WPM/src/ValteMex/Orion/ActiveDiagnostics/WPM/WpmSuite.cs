@@ -7,6 +7,8 @@ using System;
 using System.Linq;
 using System.IO;
 
+[assembly: ValteMex.Orion.ActiveDiagnostics.Common.DiagnosticPlugin("WPM")]
+
 namespace ValteMex.Orion.ActiveDiagnostics.WPM
 {
     /// <summary>
