@@ -99,15 +99,21 @@ namespace LicensingFramework.Tests
         // Shows the wizard and runs one step per timer tick; the last step closes it.
         private static void RunWizard(Form wizard, params Action[] steps)
         {
-            int step = 0;
+            // A step that finds the wizard not ready yet (a slow machine) is tried again on the next
+            // tick; an exception must not escape into the dialog's message loop, where it would hang.
+            int step = 0, failures = 0;
+            Exception error = null;
             var timer = new Timer { Interval = 1000 };
             timer.Tick += (s, e) =>
             {
-                try { steps[step++](); }
-                finally { if (step >= steps.Length) { timer.Stop(); wizard.Close(); } }
+                try { steps[step](); step++; }
+                catch (Exception ex) { if (++failures >= 30) error = ex; }
+                if (step >= steps.Length || error != null) { timer.Stop(); wizard.Close(); }
             };
             timer.Start();
             wizard.ShowDialog();
+            if (error != null)
+                throw error;
         }
 
         [Fact]
