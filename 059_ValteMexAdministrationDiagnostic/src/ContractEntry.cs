@@ -1,4 +1,4 @@
-using Valtemex.Diagnostics.Contract;
+using ValteMex.Diagnostics.Contract;
 using System;
 
 namespace ValteMex.Administration.DiagnosticsService

@@ -29,7 +29,7 @@ namespace ValteMex.Administration.DiagnosticsService
             this.storage = new Dictionary<Guid, ContractEntry>();
         }
 
-        public Guid Add(Valtemex.Diagnostics.Contract.IDiagnosticsContract contract)
+        public Guid Add(ValteMex.Diagnostics.Contract.IDiagnosticsContract contract)
         {
             Require.NotNull(contract, "contract");
 

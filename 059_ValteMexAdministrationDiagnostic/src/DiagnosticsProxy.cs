@@ -7,11 +7,11 @@ using System.Linq;
 
 using Logger = ValteMex.Administration.Contract.Logger;
 
-using Valtemex.Diagnostics.Contract;
+using ValteMex.Diagnostics.Contract;
 using DataCollectionOption = ValteMex.Administration.DiagnosticsService.Contract.DataCollectionOption;
 using DataCollectionOptionTask = ValteMex.Administration.DiagnosticsService.Contract.DataCollectionOptionTask;
 using ExecutionParameters = ValteMex.Administration.DiagnosticsService.Contract.ExecutionParameters;
-using DiagnosticsState = Valtemex.Diagnostics.Contract.DiagnosticsState;
+using DiagnosticsState = ValteMex.Diagnostics.Contract.DiagnosticsState;
 using ValteMex.Administration.Common.Utils;
 
 namespace ValteMex.Administration.DiagnosticsService
@@ -43,7 +43,7 @@ namespace ValteMex.Administration.DiagnosticsService
                 return ExecutionToken.Error;
             }
 
-            var methodParameters = new Valtemex.Diagnostics.Contract.ExecutionParameters
+            var methodParameters = new ValteMex.Diagnostics.Contract.ExecutionParameters
             {
                 IgnoreFilesOlderThanDays = executionParameters.IgnoreFilesOlderThanDays,
                 ZipFilePath = executionParameters.ZipFilePath,
@@ -58,11 +58,11 @@ namespace ValteMex.Administration.DiagnosticsService
             // caller can query.
             Guid key = this.contractStorage.Add(contract);
             // A run that failed or aborted right away is cleaned up at once and reported as
-            // Failed.
+            // Error.
             if (contract.GetProgress().IsFailedOrAborted)
             {
                 contract.Cleanup();
-                return new ExecutionToken(key, ValteMex.Administration.DiagnosticsService.Contract.DiagnosticsState.Failed);
+                return new ExecutionToken(key, ValteMex.Administration.DiagnosticsService.Contract.DiagnosticsState.Error);
             }
 
             return new ExecutionToken(key, ValteMex.Administration.DiagnosticsService.Contract.DiagnosticsState.Running);
@@ -92,7 +92,7 @@ namespace ValteMex.Administration.DiagnosticsService
 
                 return new DiagnosticsProgress
                 {
-                    State = progress.State,
+                    State = (ValteMex.Administration.DiagnosticsService.Contract.DiagnosticsState)progress.State,
                     CompletedTaskCount = progress.CompletedTaskCount,
                     TotalTaskCount = progress.TotalTaskCount,
                 };
@@ -129,7 +129,7 @@ namespace ValteMex.Administration.DiagnosticsService
 
             lock (entry.Lock)
             {
-                if (entry.Contract.GetProgress().State == DiagnosticsState.Done)
+                if (entry.Contract.GetProgress().State == DiagnosticsState.Finished)
                 {
                     var fileName = entry.Contract.GetDiagnosticsResult();
                     if (File.Exists(fileName))
@@ -161,7 +161,7 @@ namespace ValteMex.Administration.DiagnosticsService
 
             lock (entry.Lock)
             {
-                if (entry.Contract.GetProgress().State == DiagnosticsState.Done)
+                if (entry.Contract.GetProgress().State == DiagnosticsState.Finished)
                 {
                     // FileShare.ReadWrite lets the file be opened while other handles are open on
                     // it.
@@ -236,10 +236,10 @@ namespace ValteMex.Administration.DiagnosticsService
         /// Copies one library option with its tasks into the service contract type; Categories is
         /// passed on as the same value.
         /// </summary>
-        private static DataCollectionOption CreateDataCollectionOptions(Valtemex.Diagnostics.Contract.DataCollectionOption option)
+        private static DataCollectionOption CreateDataCollectionOptions(ValteMex.Diagnostics.Contract.DataCollectionOption option)
         {
             var result = new DataCollectionOption { Name = option.Name, Tasks = new List<DataCollectionOptionTask>() };
-            foreach (Valtemex.Diagnostics.Contract.DataCollectionOptionTask task in option.Tasks)
+            foreach (ValteMex.Diagnostics.Contract.DataCollectionOptionTask task in option.Tasks)
             {
                 var dataCollectionTask = new DataCollectionOptionTask
                 {

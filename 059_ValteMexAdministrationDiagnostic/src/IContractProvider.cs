@@ -1,4 +1,4 @@
-using Valtemex.Diagnostics.Contract;
+using ValteMex.Diagnostics.Contract;
 using Logger = ValteMex.Administration.Contract.Logger;
 
 namespace ValteMex.Administration.DiagnosticsService

@@ -1,5 +1,5 @@
 using System;
-using Valtemex.Diagnostics.Contract;
+using ValteMex.Diagnostics.Contract;
 
 namespace ValteMex.Administration.DiagnosticsService
 {
