@@ -80,9 +80,9 @@ namespace ValteMex.Orion.TopologyDiagnostics.WebApi.Controllers
 		{
 			using (var proxy = _proxyFactory.CreateForServer(Environment.MachineName))
 			{
-				// Only tests for the AlertResolution scenario are listed, each with empty status
+				// Only tests for the TopologyDiagnosticsPage scenario are listed, each with empty status
 				// and a default date because none has run yet.
-				var adResults = await proxy.List(ExecutionScenario.AlertResolution).ConfigureAwait(false);
+				var adResults = await proxy.List(ExecutionScenario.TopologyDiagnosticsPage).ConfigureAwait(false);
 
 				var testResults = adResults.Select(t => new ActiveDiagnosticResult
 				{
@@ -191,7 +191,7 @@ namespace ValteMex.Orion.TopologyDiagnostics.WebApi.Controllers
 				{
 					// A fresh Guid tags each run request.
 					proxy.Run(
-						ExecutionScenario.AlertResolution,
+						ExecutionScenario.TopologyDiagnosticsPage,
 						Guid.NewGuid(),
 						runInfos.Select(r => r.ToTestRunInfo()).ToArray());
 

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
 using ValteMex.Logging;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.TopologyDiagnostics.WebApi.Models;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using ValteMex.Logging;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.TopologyDiagnostics.WebApi.Models;
 using System;
 using System.Collections.Generic;

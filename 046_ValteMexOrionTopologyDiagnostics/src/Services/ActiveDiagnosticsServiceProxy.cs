@@ -51,8 +51,8 @@ namespace ValteMex.Orion.TopologyDiagnostics.WebApi.Services
 
         public void Run(ExecutionScenario executionScenario, Guid jobId, TestRunInfo[] runInfos)
         {
-            // The executionScenario argument is ignored; every run is sent as ManualFromOrion.
-            Channel.Run(ExecutionScenario.ManualFromOrion, jobId, runInfos);
+            // The executionScenario argument is ignored; every run is sent as TopologyDiagnosticsPage.
+            Channel.Run(ExecutionScenario.TopologyDiagnosticsPage, jobId, runInfos);
         }
 
         /// <summary>
