@@ -2,7 +2,7 @@ namespace ValteMex.Orion.HealthPage.WebApi.DataAccess
 {
     using Newtonsoft.Json;
     using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
-    using ValteMex.Orion.Common;
+    using ValteMex.Data.SQL;
     using ValteMex.Orion.HealthPage.WebApi.Models;
     using System;
     using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.HealthPage.WebApi.Models;
 using System.Data.SqlClient;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.HealthPage.WebApi.Models;
 
 namespace ValteMex.Orion.HealthPage.WebApi.DataAccess

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.HealthPage.WebApi.Models;
 
 namespace ValteMex.Orion.HealthPage.WebApi.DataAccess

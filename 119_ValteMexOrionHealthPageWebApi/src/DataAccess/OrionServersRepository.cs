@@ -4,7 +4,7 @@ namespace ValteMex.Orion.HealthPage.WebApi.DataAccess
     using System.Data;
     using System.Linq;
     using System.Net;
-    using ValteMex.Orion.Common;
+    using ValteMex.Data.SQL;
     using ValteMex.Orion.HealthPage.WebApi.Models;
 
     using ValteMex.Logging;

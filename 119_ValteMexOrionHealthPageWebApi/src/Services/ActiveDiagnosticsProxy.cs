@@ -54,7 +54,7 @@ namespace ValteMex.Orion.HealthPage.WebApi.Services
             var channel = CreateChannel();
             try
             {
-                return await channel.List(ExecutionScenario.OnDemand);
+                return await channel.List(ExecutionScenario.OrionHealthPage);
             }
             finally
             {
@@ -71,7 +71,7 @@ namespace ValteMex.Orion.HealthPage.WebApi.Services
                 // to this run.
                 var jobId = Guid.NewGuid();
    #pragma warning disable 618
-                channel.Run(ExecutionScenario.OnDemand, jobId,
+                channel.Run(ExecutionScenario.OrionHealthPage, jobId,
                     testIds.Select(id => new TestRunInfo(id)).ToArray());
    #pragma warning restore 618
    return jobId;
@@ -87,7 +87,7 @@ namespace ValteMex.Orion.HealthPage.WebApi.Services
             var channel = CreateChannel();
             try
             {
-                return await channel.ListRunning(ExecutionScenario.OnDemand);
+                return await channel.ListRunning(ExecutionScenario.OrionHealthPage);
             }
             finally
             {
