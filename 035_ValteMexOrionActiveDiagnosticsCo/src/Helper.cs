@@ -35,6 +35,19 @@ namespace ValteMex.Orion.ActiveDiagnostics.Contract
 			return value == null ? default(T) : (T)value;
 		}
 
+		/// <summary>
+		/// Calls a public instance method by name; a missing method throws.
+		/// </summary>
+		public static object Invoke(object source, string name, params object[] args)
+		{
+			var method = source.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.Instance);
+			if (method == null)
+			{
+				throw new MissingMethodException(source.GetType().FullName, name);
+			}
+			return method.Invoke(source, args);
+		}
+
 		private static PropertyInfo GetInfo(object source, string name, bool required)
 		{
 			var info = source.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
