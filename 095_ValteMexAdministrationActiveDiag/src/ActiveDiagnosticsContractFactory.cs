@@ -24,13 +24,10 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
         public IActiveDiagnosticsContract Create(string enginePath, KeyValuePair<string, Version>[] updateModules, KeyValuePair<string, Version>[] installModules, IDiagnosticLog diagnosticsLogger)
         {
             Func<ContractFactory, ActiveDiagnosticsContract> func;
-            // High availability upgrade is routed to the fresh-install checks, not the upgrade
-            // checks.
             switch (installationSession.InstallationWorkflowType)
             {
-                case InstallationWorkflow.QuickInstall:
-                case InstallationWorkflow.CustomInstall:
-                case InstallationWorkflow.HighAvailabilityUpgrade:
+                case InstallationWorkflow.ExpressInstall:
+                case InstallationWorkflow.AdvancedInstall:
                     diagnosticsLogger.Debug("Creating ActiveDiags contract for Fresh Installation.");
                     diagnosticsLogger.Debug("ActiveDiagnostics input: " + string.Join(", ", installModules));
                     // The lambda defers the work until the ContractFactory instance is created in

@@ -55,7 +55,7 @@ namespace ValteMex.Administration.ActiveDiagnosticsManager
             }
 
             var installerCacheResult = installersCacheActiveDiagnosticsFileProvider.GetFile();
-            if (!options.DevFlags.HasFlag(DevFlags.SkipAdAutoUpdate))
+            if (!options.DevFlags.HasFlag(DevFlags.SkipActiveDiagnosticsUpdate))
             {
                 var updatedFilePath = UpdateActiveDiagnostics(installChainModel, installerCacheResult.FileVersion);
                 if (updatedFilePath != null)

@@ -2,7 +2,6 @@ using Castle.MicroKernel.Registration;
 using ValteMex.Administration.ActiveDiagnosticsManager;
 using ValteMex.Administration.ActiveDiagnosticsManager.ActiveDiagnosticsFileProviders;
 using Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites;
-using ValteMex.Administration.Contract.Installer.ObjectModel;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.Utils;

@@ -46,8 +46,8 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
             var workflowType = installationSession.InstallationWorkflowType;
             // Any workflow other than Upgrade counts as installation.
             var expectedScenario = workflowType == InstallationWorkflow.Upgrade
-                ? ExecutionScenario.Upgrade
-                : ExecutionScenario.Installation;
+                ? ExecutionScenario.Update
+                : ExecutionScenario.Install;
 
             return auxiliarySuites.Where(suite => suite.ExecutionScenario == ExecutionScenario.All
                                                   || suite.ExecutionScenario == expectedScenario);

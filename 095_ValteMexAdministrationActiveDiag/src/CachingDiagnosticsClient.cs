@@ -126,7 +126,7 @@ namespace ValteMex.Administration.ActiveDiagnosticsManager
             }
 
             string progressMessage = translator.Translate("Preflight check did not return any issues");
-            return CreateFinalProgress(ProgressStatus.Succeded, progressMessage);
+            return CreateFinalProgress(ProgressStatus.Succeeded, progressMessage);
         }
 
         private void HandleError(Exception exception)

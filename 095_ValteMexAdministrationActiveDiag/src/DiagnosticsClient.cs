@@ -19,6 +19,7 @@ using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Contract.Utils.Extensions;
 using Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace Valtemex.Administration.ActiveDiagnosticsManager
 {
@@ -331,7 +332,7 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 					return;
 				}
 
-				oipHandler.SendEvent("PreFlight info", message);
+				oipHandler.SendEvent("PreFlight info", message, true);
 				logger.Info(message);
 			});
 		}

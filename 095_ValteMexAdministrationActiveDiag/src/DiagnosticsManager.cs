@@ -51,7 +51,7 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 					return progressObservable;
 				}
 
-				diagnosticsReporter.PublishPreflightProgress(GetStatus(ProgressStatus.CompletedError, translator.Translate("Preflight check already running"), 100));
+				diagnosticsReporter.PublishPreflightProgress(GetStatus(ProgressStatus.Failed, translator.Translate("Preflight check already running"), 100));
 				// DefaultIfEmpty gives the caller one null item instead of an empty sequence.
 				return Observable.Empty<DiagnosticsProgress>()
 					.DefaultIfEmpty();
@@ -66,7 +66,7 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 				{
 					client.Cancel();
 					subscription.Dispose();
-					diagnosticsReporter.PublishPreflightProgress(GetStatus(ProgressStatus.Canceled, "Preflight checks canceled", 100));
+					diagnosticsReporter.PublishPreflightProgress(GetStatus(ProgressStatus.Aborted, "Preflight checks canceled", 100));
 					isPreflightCheckRunning = false;
 				}
 			}
@@ -88,7 +88,7 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 		{
 			lock (syncRoot)
 			{
-				diagnosticsReporter.PublishPreflightProgress(GetStatus(ProgressStatus.CompletedError, err.Message, 100));
+				diagnosticsReporter.PublishPreflightProgress(GetStatus(ProgressStatus.Failed, err.Message, 100));
 				isPreflightCheckRunning = false;
 			}
 
@@ -101,7 +101,7 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 		{
 			// Published outside the lock, so the completion status is not gated on
 			// isPreflightCheckRunning.
-			diagnosticsReporter.PublishPreflightProgress(GetStatus(ProgressStatus.Completed, translator.Translate("Preflight check completed"), 100));
+			diagnosticsReporter.PublishPreflightProgress(GetStatus(ProgressStatus.Succeeded, translator.Translate("Preflight check completed"), 100));
 			
 			lock (syncRoot)
 			{

@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites;
 using ValteMex.Administration.Contract;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.ActiveDiagnosticsManager
 {

@@ -47,6 +47,8 @@ namespace SystemInterface.IO
 
         void WriteAllLines(string path, string[] contents);
 
+        void WriteAllBytes(string path, byte[] bytes);
+
         void Move(string sourceFileName, string destFileName);
 
         IFileStream Open(string path, FileMode mode);
@@ -81,6 +83,14 @@ namespace SystemInterface.IO
     {
         string Combine(string path1, string path2);
 
+        string Combine(string path1, string path2, string path3);
+
+        char DirectorySeparatorChar { get; }
+
+        string GetTempPath();
+
+        bool HasExtension(string path);
+
         string GetDirectoryName(string path);
 
         string GetFileName(string path);
@@ -109,6 +119,8 @@ namespace SystemInterface.IO
         IDirectoryInfo Directory { get; }
 
         IFileInfo CopyTo(string destFileName, bool overwrite);
+
+        void Delete();
     }
 
     public interface IFileInfoFactory
@@ -121,6 +133,8 @@ namespace SystemInterface.IO
         bool Exists { get; }
 
         string FullName { get; }
+
+        string Name { get; }
 
         IDirectoryInfo Parent { get; }
 
@@ -250,6 +264,8 @@ namespace SystemWrapper.IO
 
         public void WriteAllLines(string path, string[] contents) => File.WriteAllLines(path, contents);
 
+        public void WriteAllBytes(string path, byte[] bytes) => File.WriteAllBytes(path, bytes);
+
         public void Move(string sourceFileName, string destFileName) => File.Move(sourceFileName, destFileName);
 
         public IFileStream Open(string path, FileMode mode) => new FileStreamWrap(File.Open(path, mode));
@@ -283,6 +299,14 @@ namespace SystemWrapper.IO
     public class PathWrap : IPath
     {
         public string Combine(string path1, string path2) => Path.Combine(path1, path2);
+
+        public string Combine(string path1, string path2, string path3) => Path.Combine(path1, path2, path3);
+
+        public char DirectorySeparatorChar => Path.DirectorySeparatorChar;
+
+        public string GetTempPath() => Path.GetTempPath();
+
+        public bool HasExtension(string path) => Path.HasExtension(path);
 
         public string GetDirectoryName(string path) => Path.GetDirectoryName(path);
 
@@ -319,6 +343,8 @@ namespace SystemWrapper.IO
         public IDirectoryInfo Directory => new DirectoryInfoWrap(fileInfo.Directory);
 
         public IFileInfo CopyTo(string destFileName, bool overwrite) => new FileInfoWrap(fileInfo.CopyTo(destFileName, overwrite));
+
+        public void Delete() => fileInfo.Delete();
     }
 
     public class FileInfoFactory : IFileInfoFactory
@@ -338,6 +364,8 @@ namespace SystemWrapper.IO
         public bool Exists => directoryInfo.Exists;
 
         public string FullName => directoryInfo.FullName;
+
+        public string Name => directoryInfo.Name;
 
         public IDirectoryInfo Parent => directoryInfo.Parent == null ? null : new DirectoryInfoWrap(directoryInfo.Parent);
 
