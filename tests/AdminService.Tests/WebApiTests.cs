@@ -1,15 +1,11 @@
+using System;
+using System.Globalization;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using Castle.DynamicProxy;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
-using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.WCF;
-using ValteMex.Orion.HealthPage.WebApi.Controllers;
-using ValteMex.Orion.HealthPage.WebApi.DataAccess;
-using ValteMex.Orion.HealthPage.WebApi.Hubs;
-using ValteMex.Orion.HealthPage.WebApi.Services;
 using ValteMex.Orion.TopologyDiagnostics.WebApi;
 using Xunit;
 using HealthPage = ValteMex.Orion.HealthPage.WebApi;
@@ -42,21 +38,14 @@ namespace AdminService.Tests
         [Fact]
         public void HealthPageRoutesAnswerOnTheWebHost()
         {
-            // The components of 119's installer (left out until 067 builds) that its
-            // ActiveDiagnosticsController takes; the translator is only read for category names.
+            // As the administration service installs it (AdministrationInstaller, DiContainer).
             var container = new WindsorContainer();
             container.Register(
-                Component.For<ITranslator>().Instance(new ProxyGenerator().CreateInterfaceProxyWithoutTarget<ITranslator>()),
                 Component.For<IWcfEndpointHelper>().ImplementedBy<WcfEndpointHelper>(),
                 Component.For<IProxyFactory>().ImplementedBy<ProxyFactory>(),
-                Classes.FromAssemblyContaining<ActiveDiagnosticsController>().IncludeNonPublicTypes()
-                    .InSameNamespaceAs<ICategoryRepository>().WithServiceDefaultInterfaces(),
-                Component.For<ActiveDiagnosticsProxyFactory>(),
-                Component.For<HealthPage.IUpdateBroker>().ImplementedBy<HealthPage.UpdateBroker>(),
-                Component.For<TestListPoller>(),
-                Component.For<DbPoller>(),
-                Component.For<System.Web.Http.Filters.IFilter>().ImplementedBy<NotifyDbPollerFilter>(),
-                Component.For<ActiveDiagnosticsController>().LifestyleScoped());
+                Component.For<ValteMex.Administration.Contract.IHostConfiguration>().Instance(
+                    new ValteMex.Administration.Common.HostConfiguration { HostName = Environment.MachineName, CurrentCultureInfo = CultureInfo.CurrentCulture }));
+            container.Install(new HealthPage.HealthPageApiInstaller());
 
             using (var host = new WebHost(container))
             {
