@@ -1,6 +1,6 @@
 namespace ValteMex.Orion.Feature.Client
 {
-    using Common.Timers;
+    using ValteMex.Common.Timers;
     using Logging;
     using Notifier;
     using System;

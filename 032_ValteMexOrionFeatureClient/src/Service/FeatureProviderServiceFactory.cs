@@ -2,7 +2,7 @@ namespace ValteMex.Orion.Feature.Client.Service
 {
     using System;
     using Caching;
-    using Licensing.Client;
+    using ValteMex.Orion.Licensing.Client;
     using Microsoft.Extensions.Caching.Memory;
 
     public sealed class FeatureProviderServiceFactory : IFeatureProviderServiceFactory
