@@ -4,9 +4,9 @@ using System.Linq;
 using ValteMex.Licensing.Gen4.Extensions;
 using ValteMex.Licensing.Gen4.Interfaces;
 using ValteMex.Licensing.Gen4.Models;
-using ValteMex.Dravonix.Licensing.Equivalence;
+using ValteMex.Orion.Licensing.Equivalence;
 
-namespace ValteMex.Dravonix.Licensing
+namespace ValteMex.Orion.Licensing
 {
 	/// <summary>
 	/// Collection of extensions for the ValteMex license entities.

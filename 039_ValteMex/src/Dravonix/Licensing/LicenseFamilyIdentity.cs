@@ -1,6 +1,6 @@
 using System;
 
-namespace ValteMex.Dravonix.Licensing
+namespace ValteMex.Orion.Licensing
 {
 	/// <summary>
 	/// Represents license data distinguishing keys.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using ValteMex.Dravonix.Licensing.Equivalence;
+using ValteMex.Orion.Licensing.Equivalence;
 
-namespace ValteMex.Dravonix.Licensing
+namespace ValteMex.Orion.Licensing
 {
 	/// <summary>
 	/// Orders family identities by version and product name, delegating both to the shared base

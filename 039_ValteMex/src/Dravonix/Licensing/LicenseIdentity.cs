@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace ValteMex.Dravonix.Licensing
+namespace ValteMex.Orion.Licensing
 {
 	/// <summary>
 	/// Represents license data distinguishing keys.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace ValteMex.Dravonix.Licensing
+namespace ValteMex.Orion.Licensing
 {
 	/// <summary>
 	/// Comparer to have stable order on ILicenseIdentity.

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using ValteMex.Licensing.Gen4.Extensions;
 using ValteMex.Licensing.Gen4.Interfaces;
 using ValteMex.Licensing.Gen4.Models;
-using ValteMex.Dravonix.Licensing.Equivalence;
+using ValteMex.Orion.Licensing.Equivalence;
 
-namespace ValteMex.Dravonix.Licensing
+namespace ValteMex.Orion.Licensing
 {
 	/// <summary>
 	/// Comparer to have deterministic order on ILicenseDetail.
@@ -87,7 +87,7 @@ namespace ValteMex.Dravonix.Licensing
 		{
 			int orderByContent = GetOrderByContent(license);
 			int orderByTemporality = license.LicenseOrder();
-			return new LicensePriority(position: orderByContent, temporality: orderByTemporality);
+			return new LicensePriority(masterPriority: orderByContent, additionalPriority: orderByTemporality);
 		}
 
 		internal static int GetOrderByContent(ILicenseDetail license)

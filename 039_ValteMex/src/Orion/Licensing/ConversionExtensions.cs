@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
 using ValteMex.Licensing.Gen4;
@@ -375,7 +376,7 @@ namespace ValteMex.Orion.Licensing
             {
                 Id = FormatId(pool),
                 DisplayName = pool.DisplayName,
-                ConsumerType = ConsumerType.Pool,
+                ConsumerType = ConsumerType.OrionPool,
                 ServerType = pool.ServerType.ToContract()
             };
         }
@@ -389,7 +390,7 @@ namespace ValteMex.Orion.Licensing
             {
                 Id = FormatId(server),
                 DisplayName = server.HostName,
-                ConsumerType = ConsumerType.Server,
+                ConsumerType = ConsumerType.OrionServer,
                 ServerType = server.ServerType.ToContract()
             };
         }

@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.IO;
 
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.Licensing
 {

@@ -27,7 +27,7 @@ namespace ValteMex.Orion.Licensing
         public bool Preflight()
         {
             var status = _licenseServices.GetStatus();
-            if (status != LocalLicenseServicesStatus.Available)
+            if (status != LicenseServicesStatus.Valid)
             {
                 return false;
             }

@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.Licensing
 {

@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using ValteMex.Licensing.Gen4.Interfaces;
 using ValteMex.Licensing.Gen4.Models;
 using ValteMex.Logging;
 using ValteMex.Orion.Licensing.Contract;
-using ValteMex.Orion.Licensing.Contract.Logging;
 using ValteMex.Orion.Licensing.Equivalence;
 using ValteMex.Orion.Licensing.Filters;
+using LicenseFeature = ValteMex.Licensing.Gen4.Models.LicenseFeature;
+using LicenseType = ValteMex.Licensing.Gen4.Models.LicenseType;
 
 namespace ValteMex.Orion.Licensing
 {
@@ -128,9 +130,9 @@ namespace ValteMex.Orion.Licensing
             var filters = _filters.LoadAll().GroupBy(f => f.ApplicationMode).ToDictionary(g => g.Key, g => g.ToArray());
 
             var all = _licenses.GetLicenses().Select(_virtualLicenseFactory.GetOrcLicense).ToArray();
-            if (filters.ContainsKey(LicenseFilterApplicationMode.AfterVirtualLicensesRefreshing))
+            if (filters.ContainsKey(LicenseFilterApplicationMode.Early))
             {
-                if (RevertHcoCommercialFilterIfEvalExpired(all, filters[LicenseFilterApplicationMode.AfterVirtualLicensesRefreshing]))
+                if (RevertHcoCommercialFilterIfEvalExpired(all, filters[LicenseFilterApplicationMode.Early]))
                 {
                     // The repository changed during the previous call, so the filters are
                     // regrouped from a fresh load rather than reusing the old dictionary.
@@ -139,7 +141,7 @@ namespace ValteMex.Orion.Licensing
             }
             // These filters run before bundle stripping and bundle generation. A licence filtered
             // here cannot strip features from others or produce virtual bundles.
-            if (filters.TryGetValue(LicenseFilterApplicationMode.AfterVirtualLicensesRefreshing, out ILicenseFilter[] afterVirtualFilters))
+            if (filters.TryGetValue(LicenseFilterApplicationMode.Early, out ILicenseFilter[] afterVirtualFilters))
             {
                 all = FilterLicenses(all, afterVirtualFilters.GroupBy(x => x.LicenseFamilyIdentity).ToDictionary(x => x.Key, x => x.ToArray()));
             }
@@ -164,7 +166,7 @@ namespace ValteMex.Orion.Licensing
             
             // This second filter set runs over both the real and the generated bundle licences, so
             // it can hide virtual licences as well.
-            if (filters.TryGetValue(LicenseFilterApplicationMode.AfterRawLicensesLoading, out ILicenseFilter[] afterBundleFilters))
+            if (filters.TryGetValue(LicenseFilterApplicationMode.Late, out ILicenseFilter[] afterBundleFilters))
             {
                 allIntermediate = FilterLicenses(allIntermediate, afterBundleFilters.GroupBy(x => x.LicenseFamilyIdentity).ToDictionary(x => x.Key, x => x.ToArray()));
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValteMex.Orion.Licensing.Contract;
-using ValteMex.Orion.Licensing.Contract.Abstract;
 using ValteMex.Logging;
 
 namespace ValteMex.Orion.Licensing

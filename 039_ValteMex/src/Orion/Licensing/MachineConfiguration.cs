@@ -3,6 +3,7 @@ using System.Data.SqlClient;
 using Microsoft.Win32;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.Licensing
 {

@@ -6,6 +6,7 @@ using ValteMex.Licensing.Gen4.Models;
 using ValteMex.Orion.Licensing.LocalLeases;
 using ValteMex.Orion.Licensing.ObjectsCreation;
 using ValteMex.Orion.Licensing.Store;
+using ValteMex.Licensing.Gen4.Store;
 using ValteMex.Logging;
 using System.Reflection;
 using ValteMex.Orion.Licensing.Emulation;

@@ -2,6 +2,7 @@ namespace ValteMex.Orion.Licensing
 {
     using System;
     using System.Collections.Generic;
+    using System.Collections.ObjectModel;
     using System.Linq;
 
     using ValteMex.Licensing.Gen4.Interfaces;

@@ -942,7 +942,7 @@ namespace ValteMex.Orion.Licensing.Filters
         /// <param name="licenseType">Optional filter license type.</param>
         /// <param name="applicationMode">The filter application mode.</param>
         /// <returns><c>true</c> when added, otherwise <c>false</c>.</returns>
-        bool AddLicenseFilter(ILicenseFamilyIdentity licenseFamilyIdentity, string tag = null, LicenseType? licenseType = null, LicenseFilterApplicationMode applicationMode = LicenseFilterApplicationMode.DEFAULT);
+        bool AddLicenseFilter(ILicenseFamilyIdentity licenseFamilyIdentity, string tag = null, LicenseType? licenseType = null, LicenseFilterApplicationMode applicationMode = LicenseFilterApplicationMode.Late);
         /// <summary>
         /// Removes a license filter that matches a license installed.
         /// </summary>

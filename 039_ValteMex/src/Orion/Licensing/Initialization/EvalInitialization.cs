@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using ValteMex.Orion.Common;
 
 namespace ValteMex.Orion.Licensing.Initialization
 {
@@ -80,7 +81,7 @@ namespace ValteMex.Orion.Licensing.Initialization
         /// Defaults to the "Licensing" folder under the install path; the internal constructor can
         /// point it elsewhere.
         /// </summary>
-        public string BasePath { get; internal set; } = Path.Combine(OrionCommonConfigurationDuped.InstallPath, "Licensing");
+        public string BasePath { get; internal set; } = Path.Combine(OrionConfiguration.InstallPath, "Licensing");
 
         /// <summary>
         /// Keys are matched case-insensitively, so "OOA" and "ooa" resolve to the same license

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using ValteMex.Licensing.Gen4.Exceptions;
 using ValteMex.Licensing.Gen4.Extensions;
 using ValteMex.Licensing.Gen4.Interfaces;
 using ValteMex.Licensing.Gen4.Models;

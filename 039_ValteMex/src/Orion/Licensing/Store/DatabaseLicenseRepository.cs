@@ -5,6 +5,7 @@ namespace ValteMex.Orion.Licensing.Store
     using System.Data.SqlClient;
 
     using ValteMex.Orion.Common;
+    using ValteMex.Data.SQL;
 
     /// <summary>
     /// Licence repository backed by the Licensing_LicenseStore table, where the row with the
