@@ -1,0 +1,11 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace ValteMex.Orion.Core.Models.Discovery
+{
+	[DataContract(Name = "OrganizationalUnit", Namespace = "http://schemas.valtemex.com/2008/Orion")]
+	[Serializable]
+	public class OrganizationalUnit
+	{
+	}
+}
