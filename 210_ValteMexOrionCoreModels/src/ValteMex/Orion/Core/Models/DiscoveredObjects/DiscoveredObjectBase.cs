@@ -16,11 +16,6 @@ namespace ValteMex.Orion.Core.Models.DiscoveredObjects
 		/// <summary> Copies the state held by the base (the selection). </summary>
 		protected DiscoveredObjectBase(DiscoveredObjectBase obj)
 		{
-			if (obj == null)
-			{
-				throw new ArgumentNullException(nameof(obj));
-			}
-
 			IsSelected = obj.IsSelected;
 		}
 

@@ -16,10 +16,6 @@ namespace ValteMex.Orion.Core.Models.Discovery
 
 		protected DiscoveryPluginResultBase(DiscoveryPluginResultBase result)
 		{
-			if (result == null)
-			{
-				throw new ArgumentNullException(nameof(result));
-			}
 		}
 
 		public abstract string PluginShortName { get; }

@@ -26,6 +26,10 @@ namespace ValteMex.Orion.Core.Models.Discovery
 		[DataMember]
 		public string SubnetMask { get; set; }
 
+		/// <summary> Whether the subnet is to be scanned. </summary>
+		[DataMember]
+		public bool Selected { get; set; }
+
 		/// <summary>
 		/// The address class ("A", "B" or "C") of an IPv4 unicast address, with its classful mask
 		/// (255.0.0.0 is 0xFF000000); null, with mask 0, for anything else (loopback, 0.x, class D
