@@ -107,7 +107,19 @@ namespace ValteMex.Orion.Core.SharedCredentials
 			return GetCredentialInner<TCredential>(owner, id, ignoreDecryptErrors, includeDerivedTypes);
 		}
 
-		private TCredential GetCredentialInner<TCredential>(string owner, int id, bool ignoreDecryptErrors, bool includeDerivedTypes)
+		/// <summary>
+		/// With decrypt false the encrypted properties are left unset.
+		/// </summary>
+		public TCredential GetCredential<TCredential>(string owner, int id, bool ignoreDecryptErrors, bool includeDerivedTypes, bool decrypt)
+			where TCredential : Credential
+		{
+			if (string.IsNullOrEmpty(owner))
+				throw new ArgumentNullException(nameof(owner));
+
+			return GetCredentialInner<TCredential>(owner, id, ignoreDecryptErrors, includeDerivedTypes, decrypt);
+		}
+
+		private TCredential GetCredentialInner<TCredential>(string owner, int id, bool ignoreDecryptErrors, bool includeDerivedTypes, bool decrypt = true)
 			where TCredential : Credential
 		{
 			// When derived types are allowed, the lookup ignores the requested type and the type
@@ -126,7 +138,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 
 			var converter = new ReflectionHelper(_credentialMetaDataCache, _cryptoHelper);
 			var result = converter.ConstructCredentials<TCredential>
-				(owner, new[] {credential}, _serializerCache, ignoreDecryptErrors, includeDerivedTypes)
+				(owner, new[] {credential}, _serializerCache, ignoreDecryptErrors, includeDerivedTypes, decrypt)
 				.FirstOrDefault();
 
 			// A row that exists but cannot be built, or cannot be cast to the requested type, is
@@ -212,12 +224,23 @@ namespace ValteMex.Orion.Core.SharedCredentials
 			return GetCredentialsByOwner<TCredential>(owner, ignoreDecryptErrors, includeDerivedTypes);
 		}
 
+		/// <summary>
+		/// With decrypt false the encrypted properties are left unset.
+		/// </summary>
+		public IEnumerable<TCredential> GetCredentials<TCredential>(string owner, bool ignoreDecryptErrors, bool includeDerivedTypes, bool decrypt) where TCredential : Credential
+		{
+			if (string.IsNullOrEmpty(owner))
+				throw new ArgumentNullException(nameof(owner));
+
+			return GetCredentialsByOwner<TCredential>(owner, ignoreDecryptErrors, includeDerivedTypes, decrypt);
+		}
+
 		private IEnumerable<TCredential> GetCredentialsByOwner<TCredential>(string owner, bool ignoreDecryptErrors,
-			bool includeDerivedTypes) where TCredential : Credential
+			bool includeDerivedTypes, bool decrypt = true) where TCredential : Credential
 		{
 			var entities = includeDerivedTypes ? _databaseProxy.GetCredentials(owner) : _databaseProxy.GetCredentials(typeof (TCredential), owner);
 			var converter = new ReflectionHelper(_credentialMetaDataCache, _cryptoHelper);
-			return converter.ConstructCredentials<TCredential>(owner, entities, _serializerCache, ignoreDecryptErrors, includeDerivedTypes);
+			return converter.ConstructCredentials<TCredential>(owner, entities, _serializerCache, ignoreDecryptErrors, includeDerivedTypes, decrypt);
 		}
 
 		/// <summary>
@@ -292,7 +315,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 			{
 			    // Reads the stored row back so the notification reflects what was saved.
 			    var credentialEntity = _databaseProxy.GetCredential(owner, credential.ID.Value);
-				IndicationPublisher.CreateV3().ReportIndication(new CredentialIndication(IndicationType.Create, credentialEntity));
+				IndicationPublisher.CreateV3().ReportIndication(new CredentialIndication(IndicationType.System_InstanceCreated, credentialEntity));
 			}
 		}
 
@@ -322,7 +345,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 			credential.IsBroken = false;
 			// Reads the row back after the save, giving the new side of the comparison.
 			var credentialEntity = _databaseProxy.GetCredential(owner, credential.ID.Value);
-			IndicationPublisher.CreateV3().ReportIndication(new CredentialIndication(IndicationType.Update, credentialEntity, previousCredentialEntity));
+			IndicationPublisher.CreateV3().ReportIndication(new CredentialIndication(IndicationType.System_InstanceModified, credentialEntity, previousCredentialEntity));
 		}
 
 		/// <summary>
@@ -340,7 +363,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 			// notification needs it.
 			var credentialEntity = _databaseProxy.GetCredential(owner, credentialId);
 			DatabaseProxy.DeleteCredential(owner, credentialId);
-			IndicationPublisher.CreateV3().ReportIndication(new CredentialIndication(IndicationType.Delete, credentialEntity));
+			IndicationPublisher.CreateV3().ReportIndication(new CredentialIndication(IndicationType.System_InstanceDeleted, credentialEntity));
 		}
 
 		

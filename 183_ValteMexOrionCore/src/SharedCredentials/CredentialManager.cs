@@ -9,10 +9,10 @@ using ValteMex.Orion.Security;
 namespace ValteMex.Orion.Core.SharedCredentials
 {
 	/// <summary>
-	/// Thin facade over CredentialDAL. Every read and write goes through the single DAL built in
+	/// Thin facade over CredentialDAL. Every read and write goes through a CredentialDAL built in
 	/// the constructor, and the instance holds no other state.
 	/// </summary>
-	public class CredentialManager : ISharedCredentialManager
+	public class CredentialManager : CredentialProvider, ISharedCredentialManager
     {
 		#region Constructors
 
@@ -34,6 +34,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 		/// Both dependencies are required. A null one fails here rather than on first use.
 		/// </summary>
 		internal CredentialManager(IDatabaseProxy databaseProxy, ICryptoHelper cryptoHelper)
+			: base(new CredentialDAL(databaseProxy, cryptoHelper))
 		{
 			if (databaseProxy == null)
 			{

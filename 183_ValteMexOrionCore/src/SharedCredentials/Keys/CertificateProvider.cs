@@ -2,6 +2,7 @@ using System;
 using System.Security.Cryptography.X509Certificates;
 using ValteMex.Orion.Core.SharedCredentials.Exceptions;
 using ValteMex.Orion.Security;
+using CertificateNotFoundException = ValteMex.Orion.Core.SharedCredentials.Exceptions.CertificateNotFoundException;
 
 namespace ValteMex.Orion.Core.SharedCredentials.Keys
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using ValteMex.Logging;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Serialization.Json;
 
 namespace ValteMex.Orion.Core.SharedCredentials.Keys

@@ -7,11 +7,11 @@ using System.Data.SqlTypes;
 using System.Linq;
 using System.Text;
 using ValteMex.Logging;
-using ValteMex.Dravonix.Common;
-using ValteMex.Dravonix.Core.SharedCredentials.Linq;
-using ValteMex.Dravonix.Security;
+using ValteMex.Data.SQL;
+using ValteMex.Orion.Core.SharedCredentials.Linq;
+using ValteMex.Orion.Security;
 
-namespace ValteMex.Dravonix.Core.SharedCredentials.Utility
+namespace ValteMex.Orion.Core.SharedCredentials.Utility
 {
     /// <summary>
     /// Reads credentials with their properties and writes them with parameterized SQL. Every write
@@ -41,7 +41,7 @@ namespace ValteMex.Dravonix.Core.SharedCredentials.Utility
             }
             
             using (var connection = DatabaseFunctions.CreateConnection())
-			using (var db = new ValteMexDravonixDb(connection))
+			using (var db = new ValteMexOrionDb(connection))
 			{
 				// A null id list returns every credential of this type and owner instead of
 				// filtering by ids.
@@ -73,7 +73,7 @@ namespace ValteMex.Dravonix.Core.SharedCredentials.Utility
             }
             
             using (var connection = DatabaseFunctions.CreateConnection())
-			using (var db = new ValteMexDravonixDb(connection))
+			using (var db = new ValteMexOrionDb(connection))
 			{
 				if (credentialIds == null)
 				{
@@ -111,7 +111,7 @@ namespace ValteMex.Dravonix.Core.SharedCredentials.Utility
             }
             
             using (var connection = DatabaseFunctions.CreateConnection())
-			using (var db = new ValteMexDravonixDb(connection))
+			using (var db = new ValteMexOrionDb(connection))
 			{
 				return (from cred in db.Credential
 						join props in db.CredentialProperty on cred.ID equals props.CredentialID into credentials
@@ -130,7 +130,7 @@ namespace ValteMex.Dravonix.Core.SharedCredentials.Utility
         public IEnumerable<CredentialEntity> GetAllCredentials()
         {
             using (var connection = DatabaseFunctions.CreateConnection())
-            using (var db = new ValteMexDravonixDb(connection))
+            using (var db = new ValteMexOrionDb(connection))
             {
                 return (from cred in db.Credential
                         join props in db.CredentialProperty on cred.ID equals props.CredentialID into credentials
@@ -145,7 +145,7 @@ namespace ValteMex.Dravonix.Core.SharedCredentials.Utility
 		public IEnumerable<CredentialEntity> GetCredentialNames(Type credentialType, string owner)
 		{
 			using (var connection = DatabaseFunctions.CreateConnection())
-			using (var db = new ValteMexDravonixDb(connection))
+			using (var db = new ValteMexOrionDb(connection))
 			{
 				return (from cred in db.Credential
 						where cred.CredentialType == credentialType.FullName && cred.CredentialOwner == owner
