@@ -51,7 +51,7 @@ namespace ValteMex.InformationService.Contract2
         private SwisProxyBase(ChannelFactory<TChannel> factory, ServiceCredentials credentials)
         {
             this.factory = factory;
-            credentials?.ApplyTo(factory.Credentials);
+            credentials?.ApplyTo(factory);
         }
 
         /// <summary>
@@ -59,9 +59,21 @@ namespace ValteMex.InformationService.Contract2
         /// </summary>
         protected TChannel InfoService { get; private set; }
 
+        /// <summary>
+        /// The open channel, for callers that watch its state; null until Open is called.
+        /// </summary>
+        public IClientChannel ClientChannel => InfoService;
+
+        /// <summary>
+        /// Time-out of each call; applied to the channel when it is opened.
+        /// </summary>
+        public TimeSpan? OperationTimeout { get; set; }
+
         public void Open()
         {
             TChannel channel = factory.CreateChannel();
+            if (OperationTimeout.HasValue)
+                channel.OperationTimeout = OperationTimeout.Value;
             channel.Open();
             InfoService = channel;
         }
@@ -84,9 +96,11 @@ namespace ValteMex.InformationService.Contract2
             ((IDisposable)factory).Dispose();
         }
 
-        private static Binding CreateBinding(Uri address)
+        protected static Binding CreateBinding(Uri address)
         {
-            return address.Scheme == Uri.UriSchemeNetTcp ? new NetTcpBinding() : (Binding)new BasicHttpBinding();
+            if (address.Scheme == Uri.UriSchemeNetTcp)
+                return new NetTcpBinding();
+            return address.Scheme == "net.msmq" ? new NetMsmqBinding() : (Binding)new BasicHttpBinding();
         }
     }
 }
