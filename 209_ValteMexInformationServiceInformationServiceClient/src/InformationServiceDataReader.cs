@@ -50,7 +50,10 @@ namespace ValteMex.InformationService.InformationServiceClient
                     throw new FaultException(fault);
                 }
                 using (XmlDictionaryReader body = reply.GetReaderAtBodyContents())
-                    return XElement.Load(body);
+                {
+                    body.MoveToContent();
+                    return (XElement)XNode.ReadFrom(body);
+                }
             }
         }
 

@@ -46,7 +46,7 @@ namespace InformationService.Tests
   </modelsMapping>
 </schema>";
 
-        internal static ISchema LoadSchema()
+        public static ISchema LoadSchema()
         {
             using (var reader = XmlReader.Create(new System.IO.StringReader(SchemaXml)))
                 return SchemaFile.Parse(reader).Resolve().Schema;
@@ -142,7 +142,7 @@ namespace InformationService.Tests
         public void Dispose() { }
     }
 
-    internal class MemoryCatalog : IDataProviderCatalog
+    public class MemoryCatalog : IDataProviderCatalog
     {
         private readonly IDataProvider provider;
 
@@ -164,7 +164,7 @@ namespace InformationService.Tests
         public IFunctionExpression MakeFunction(string functionName, IEnumerable<IExpression> arguments, TypeInformation returnType) => throw new ParserException("Function " + functionName + " not found");
     }
 
-    internal class NoLimitations : ILimitationProvider
+    public class NoLimitations : ILimitationProvider
     {
         public IQueryExpr ApplyLimitations(ISchema schema, IQueryExpr query, IIdentity identity) => query;
         public ISelectStatement ApplyLimitationsToEntities(ISchema schema, ISelectStatement select, IIdentity identity) => select;
@@ -173,7 +173,7 @@ namespace InformationService.Tests
     }
 
     // A single, unfederated site with no statistics collection.
-    internal class NoFederation : IFederatedSiteRegistry, IFederationSettingsProvider, ISiteEntityLookup, IQueryStatisticsService
+    public class NoFederation : IFederatedSiteRegistry, IFederationSettingsProvider, ISiteEntityLookup, IQueryStatisticsService
     {
         public IEnumerable<IFederatedSiteInfo> Sites => Enumerable.Empty<IFederatedSiteInfo>();
         public IFederatedSiteInfo GetSiteForProvider(string providerName) => null;

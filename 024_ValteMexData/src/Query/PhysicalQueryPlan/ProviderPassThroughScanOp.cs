@@ -12,6 +12,7 @@ using QualifiedName = ValteMex.Data.SWQL.AST.QualifiedName;
 [assembly: InternalsVisibleTo("Orion.Data.Core.UnitTests")]
 [assembly: InternalsVisibleTo("ValteMex.SWIS.Data.Query.Tests.Manual")]
 [assembly: InternalsVisibleTo("InformationService.Tests")]
+[assembly: InternalsVisibleTo("Swis.Tests")]
 
 namespace ValteMex.Data.Query.PhysicalQueryPlan
 {

@@ -20,15 +20,17 @@ namespace ValteMex.Orion.Core.Common
         private readonly IChannelProxyFactory<T> factory;
         private readonly Stack<T> idle = new Stack<T>();
         private readonly SemaphoreSlim slots;
-        private readonly int retryCount;
+        private int retryCount;
         private bool disposed;
 
         public ChannelProxy(IChannelProxyFactory<T> factory, int poolSize = 1, int retryCount = 1)
         {
             if (factory == null)
                 throw new ArgumentNullException("factory");
-            if (poolSize < 1)
+            if (poolSize < 0)
                 throw new ArgumentOutOfRangeException("poolSize");
+            if (poolSize == 0)
+                poolSize = 1; // callers that give no size pass 0: the default pool size
 
             this.factory = factory;
             this.retryCount = Math.Max(0, retryCount);
@@ -38,6 +40,13 @@ namespace ValteMex.Orion.Core.Common
         public IChannelProxyFactory<T> Factory => factory;
 
         public ChannelProxyBehavior DefaultBehavior { get; set; }
+
+        /// <summary>How many times a failed call is retried on a new channel.</summary>
+        public int RetryCount
+        {
+            get { return retryCount; }
+            set { retryCount = Math.Max(0, value); }
+        }
 
         /// <summary>How long to wait before a failed call is retried on a new channel.</summary>
         public int RetryDelayMilliseconds { get; set; }

@@ -13,6 +13,7 @@ using ValteMex.InformationService.Contract2;
 using ValteMex.InformationService.InformationServiceClient;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Swis.Client.Configuration;
 
 namespace ValteMex.Orion.Core.Common

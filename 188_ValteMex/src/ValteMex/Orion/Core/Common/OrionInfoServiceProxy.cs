@@ -8,6 +8,7 @@ namespace ValteMex.Orion.Core.Common
   using System.Xml;
   using ValteMex.InformationService.Contract2;
   using ValteMex.Orion.Common;
+  using ValteMex.Data.SQL;
   using ValteMex.Orion.Core.Common.Indications;
 
   /// <summary>

@@ -5,6 +5,7 @@ namespace ValteMex.Orion.Core.Common.Swis
 
   using ValteMex.Logging;
   using ValteMex.Orion.Common;
+  using ValteMex.Data.SQL;
   using ValteMex.Orion.Core.Common.Indications;
 
   /// <summary>

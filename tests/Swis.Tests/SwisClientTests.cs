@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.ServiceModel;
+using ValteMex.InformationService.Contract2;
+using ValteMex.Orion.Core.Common.Swis;
+using Xunit;
+
+namespace Swis.Tests
+{
+    public class SwisClientTests
+    {
+        [Fact]
+        public void QueryThroughPooledProxyReturnsEngineRows()
+        {
+            using (var host = new SwisHost())
+            using (var factory = new SwisConnectionProxyFactory(host.Address, SwisHost.Binding(), null, 1, 2))
+            using (SwisConnectionProxy swis = factory.CreateConnection())
+            {
+                DataTable table = swis.Query("SELECT ItemID, Name FROM Test.Item WHERE ItemID > @id ORDER BY ItemID",
+                    new Dictionary<string, object> { { "id", 1 } });
+
+                Assert.Equal(typeof(int), table.Columns["ItemID"].DataType);
+                Assert.Equal(new[] { "2:Beta", "3:Gamma" }, table.Rows.Cast<DataRow>().Select(r => r["ItemID"] + ":" + r["Name"]));
+                Assert.Equal("SYSTEM", host.LastUser);
+            }
+        }
+
+        [Fact]
+        public void ConnectionForUserRunsQueryAsThatUser()
+        {
+            using (var host = new SwisHost())
+            using (var factory = new SwisConnectionProxyFactory(host.Address, SwisHost.Binding(), null, 1, 1))
+            using (SwisConnectionProxy swis = factory.CreateConnection("alice"))
+            {
+                DataTable table = swis.Query("SELECT Name FROM Test.Item WHERE ItemID = 1");
+
+                Assert.Equal("Alpha", table.Rows[0]["Name"]);
+                Assert.Equal("alice", host.LastUser);
+            }
+        }
+
+        [Fact]
+        public void ServiceFaultReachesCallerWithItsDetail()
+        {
+            using (var host = new SwisHost())
+            using (var factory = new SwisConnectionProxyFactory(host.Address, SwisHost.Binding(), null, 1, 1))
+            using (SwisConnectionProxy swis = factory.CreateConnection())
+            {
+                var fault = Assert.Throws<FaultException<InfoServiceFaultContract>>(() => swis.Query("SELECT Name FROM Test.Missing"));
+
+                Assert.Contains("Test.Missing", fault.Detail.Message);
+            }
+        }
+    }
+}
