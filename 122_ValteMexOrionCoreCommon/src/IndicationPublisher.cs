@@ -30,7 +30,7 @@ namespace ValteMex.Orion.Core.Common
         /// </summary>
         private static bool disablePublishMessage = false;
 
-        public IndicationPublisher() : this(InformationServiceConnectionProvider.CreateReporterToMainHost)
+        public IndicationPublisher() : this(InformationServiceConnectionProvider.CreateReporterToMainHostV3)
         {
         }
 
@@ -39,7 +39,8 @@ namespace ValteMex.Orion.Core.Common
             this.proxyFactory = proxyFactory;
         }
         /// <summary>
-        /// Same as the default constructor, but proxies are created through the V3 factory.
+        /// Same as the default constructor: proxies are created through the V3 factory, the only
+        /// reporter factory the SWIS client has.
         /// </summary>
         public static IndicationPublisher CreateV3()
         {

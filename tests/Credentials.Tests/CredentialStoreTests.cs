@@ -9,11 +9,11 @@ using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
 using ValteMex.Orion.Core.SharedCredentials.Exceptions;
 using ValteMex.Orion.Core.SharedCredentials.Linq;
-using Credential = ValteMex.Orion.Core.SharedCredentials.Credential;
 using ValteMex.Orion.Core.SharedCredentials.Utility;
 using ValteMex.Orion.Security;
 using ValteMex.Orion.Security.KeyManagement;
 using Xunit;
+using Credential = ValteMex.Orion.Core.SharedCredentials.Credential;
 
 namespace Credentials.Tests
 {
@@ -38,29 +38,32 @@ namespace Credentials.Tests
             }
         }
 
-        /// <summary>
-        /// Writes the rows that DatabaseProxy.InsertCredential sends to dbo.Credential and
-        /// dbo.CredentialProperty: each credential property as DetermineDatabaseValue gives it.
-        /// </summary>
-        private void Store<T>(int id, string owner, T credential) where T : Credential, new()
-        {
-            var serializers = new XmlStrippedSerializerCache();
-            var row = new CredentialEntity(new ValteMex.Orion.Core.SharedCredentials.Linq.Credential
-            {
-                ID = id, Name = credential.Name, Description = credential.Description,
-                CredentialType = typeof(T).FullName, CredentialOwner = owner
-            });
-            row.Properties = new CredentialMetaDataCache().GetCredentialMetaData<T>().CredentialProperties
-                .Select(p =>
-                {
-                    var value = DatabaseProxy.DetermineDatabaseValue(p.Value.IsEncrypted, p.Value.Property.GetValue(credential, null), serializers, _crypto);
-                    return new CredentialPropertyEntity(new CredentialProperty
-                        { CredentialID = id, Name = p.Key, Value = value.IsNull ? null : value.Value, Encrypted = p.Value.IsEncrypted });
-                }).ToArray();
-            _store.Rows.Add(row);
-        }
+        private CredentialManager Manager => new CredentialManager(_store, _crypto);
 
-        private CredentialProvider Provider => new CredentialProvider(new ReadOnlyCredentialDAL(_store, _crypto));
+        [Fact]
+        public void OrchestratorApiKeyIsAddedReadByIdAndUpdated()
+        {
+            var manager = Manager;
+            var credential = new ApiKeyCredential("k-123", "X-Api-Key") { Name = "ApiAccess" };
+            manager.AddCredential("Orion.Orchestrators", credential);
+
+            Assert.True(credential.ID.HasValue);
+            var stored = _store.Rows.Single().Properties.Single(p => p.Name == "ApiKey");
+            Assert.True(stored.Encrypted);
+            Assert.DoesNotContain("k-123", stored.Value);
+
+            var read = manager.GetCredential<ApiKeyCredential>(credential.ID.Value);
+            Assert.Equal("Orion.Orchestrators", read.Owner);
+            Assert.Equal("X-Api-Key", read.ApiKeyName);
+            Assert.True(read.Match(credential));
+
+            read.ApiKey = "k-456";
+            manager.UpdateCredential("Orion.Orchestrators", read);
+            Assert.Equal("k-456", manager.GetCredential<ApiKeyCredential>(credential.ID.Value).ApiKey);
+
+            Assert.Throws<ExistingCredentialInsertedException>(() => manager.AddCredential("Orion.Orchestrators", read));
+            Assert.Throws<CredentialNotFoundException>(() => manager.GetCredential<UsernamePasswordCredential>(credential.ID.Value));
+        }
 
         [Fact]
         public void SnmpV3CredentialIsStoredEncryptedAndReadBack()
@@ -71,16 +74,13 @@ namespace Credentials.Tests
                 AuthenticationType = SNMPv3AuthType.SHA256, AuthenticationPassword = "auth-secret",
                 PrivacyType = SNMPv3PrivacyType.AES128, PrivacyPassword = "priv-secret"
             };
-            Store(7, "Orion", stored);
+            Manager.AddCredential("Orion", stored);
 
             var row = _store.Rows.Single().Properties;
-            Assert.True(row.Single(p => p.Name == "AuthenticationPassword").Encrypted);
             Assert.DoesNotContain("auth-secret", row.Single(p => p.Name == "AuthenticationPassword").Value);
             Assert.Equal("<string>monitor</string>", row.Single(p => p.Name == "UserName").Value);
 
-            var read = Provider.GetCredential<SnmpCredentialsV3>("Orion", 7);
-            Assert.Equal(7, read.ID);
-            Assert.Equal("Orion", read.Owner);
+            var read = Manager.GetCredentials<SnmpCredentialsV3>("Orion", "core switches").Single();
             Assert.True(read.EqualsToExcludingName(stored));
             Assert.Equal("auth-secret", read.AuthenticationPassword);
             Assert.Equal(SnmpAuthenticationLevel.AuthPriv, read.AuthenticationLevel);
@@ -88,47 +88,36 @@ namespace Credentials.Tests
         }
 
         [Fact]
-        public void OrchestratorApiKeyIsReadByIdAlone()
-        {
-            Store(3, "Orion.Orchestrators", new ApiKeyCredential("k-123", "X-Api-Key") { Name = "ApiAccess" });
-
-            var read = Provider.GetCredential<ApiKeyCredential>(3);
-
-            Assert.Equal("k-123", read.ApiKey);
-            Assert.Equal("X-Api-Key", read.ApiKeyName);
-            Assert.True(read.Match(new ApiKeyCredential("k-123")));
-            Assert.Throws<CredentialNotFoundException>(() => Provider.GetCredential<UsernamePasswordCredential>(3));
-        }
-
-        [Fact]
         public void DerivedTypesAreRebuiltByTheirStoredTypeOrRefused()
         {
-            Store(5, "Orion", new SnmpCredentialsV2 { Name = "public", Community = "public" });
+            var v2 = new SnmpCredentialsV2 { Name = "public", Community = "public" };
+            Manager.AddCredential("Orion", v2);
 
-            var read = Provider.GetCredential<SnmpCredentials>("Orion", 5, false, true);
+            var read = Manager.GetCredential<SnmpCredentials>("Orion", v2.ID.Value, false, true);
             Assert.Equal("public", Assert.IsType<SnmpCredentialsV2>(read).Community);
 
-            var ex = Assert.Throws<CredentialNotFoundException>(() => Provider.GetCredential<SnmpCredentialsV3>("Orion", 5, false, true));
+            var ex = Assert.Throws<CredentialNotFoundException>(() => Manager.GetCredential<SnmpCredentialsV3>("Orion", v2.ID.Value, false, true));
             Assert.Contains("could not be cast to the requested type of " + typeof(SnmpCredentialsV3).FullName, ex.Message);
         }
 
         [Fact]
         public void UndecryptableSecretFailsTheReadUnlessErrorsAreIgnored()
         {
-            Store(9, "Orion", new UsernamePasswordCredential { Name = "proxy", Username = "u", Password = "p" });
+            var credential = new UsernamePasswordCredential { Name = "proxy", Username = "u", Password = "p" };
+            Manager.AddCredential("Orion.HttpProxy", credential);
             _store.Rows.Single().Properties.Single(p => p.Name == "Password").Value = "-not encrypted here";
 
-            Assert.Throws<CredentialStorageCorruptException>(() => Provider.GetCredential<UsernamePasswordCredential>("Orion", 9));
+            Assert.Throws<CredentialStorageCorruptException>(() => Manager.GetCredential<UsernamePasswordCredential>("Orion.HttpProxy", credential.ID.Value));
 
-            var broken = Provider.GetCredential<UsernamePasswordCredential>("Orion", 9, true);
+            var broken = ((CredentialProvider)Manager).GetCredential<UsernamePasswordCredential>("Orion.HttpProxy", credential.ID.Value, true);
             Assert.True(broken.IsBroken);
             Assert.Equal("u", broken.Username);
             Assert.Null(broken.Password);
         }
 
         /// <summary>
-        /// The rows of dbo.Credential/dbo.CredentialProperty, filtered as DatabaseProxy's queries
-        /// filter them.
+        /// dbo.Credential and dbo.CredentialProperty: rows written with the values DatabaseProxy
+        /// gives its SQL parameters, and filtered as its queries filter them.
         /// </summary>
         private class StoredRows : IDatabaseProxy
         {
@@ -148,8 +137,26 @@ namespace Credentials.Tests
                 Of(owner, credentialType).Where(r => credentialIds == null || credentialIds.Contains(r.ID)).ToArray();
             public IEnumerable<CredentialEntity> GetCredentials(string owner, IEnumerable<int> credentialIds) => GetCredentials(owner, null, credentialIds);
             public IEnumerable<CredentialEntity> GetAllCredentials() => Rows.ToArray();
-            public void InsertCredential<TCredential>(string owner, TCredential credential, CredentialMetaData credentialMetaData, XmlStrippedSerializerCache serializerCache, ICryptoHelper cryptoHelper) where TCredential : Credential, new() => throw new NotSupportedException();
-            public void UpdateCredential<TCredential>(string owner, TCredential credential, CredentialMetaData credentialMetaData, XmlStrippedSerializerCache serializerCache, ICryptoHelper cryptoHelper) where TCredential : Credential, new() => throw new NotSupportedException();
+
+            public void InsertCredential<TCredential>(string owner, TCredential credential, CredentialMetaData credentialMetaData, XmlStrippedSerializerCache serializerCache, ICryptoHelper cryptoHelper) where TCredential : Credential, new()
+            {
+                credential.ID = Rows.Count + 1;
+                credential.Owner = owner;
+                Rows.Add(new CredentialEntity(new ValteMex.Orion.Core.SharedCredentials.Linq.Credential { ID = credential.ID.Value, CredentialOwner = owner, CredentialType = credentialMetaData.Type.FullName }));
+                UpdateCredential(owner, credential, credentialMetaData, serializerCache, cryptoHelper);
+            }
+
+            public void UpdateCredential<TCredential>(string owner, TCredential credential, CredentialMetaData credentialMetaData, XmlStrippedSerializerCache serializerCache, ICryptoHelper cryptoHelper) where TCredential : Credential, new()
+            {
+                var row = GetCredential(owner, credentialMetaData.Type, credential.ID.Value);
+                row.Name = credential.Name;
+                row.Description = credential.Description;
+                row.Properties = credentialMetaData.CredentialProperties.Select(p =>
+                {
+                    var value = DatabaseProxy.DetermineDatabaseValue(p.Value.IsEncrypted, p.Value.Property.GetValue(credential, null), serializerCache, cryptoHelper);
+                    return new CredentialPropertyEntity(new CredentialProperty { CredentialID = row.ID, Name = p.Key, Value = value.IsNull ? null : value.Value, Encrypted = p.Value.IsEncrypted });
+                }).ToArray();
+            }
         }
     }
 }

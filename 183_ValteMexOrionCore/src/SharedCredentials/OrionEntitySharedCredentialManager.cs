@@ -51,7 +51,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 			}
 
 			// Each call opens its own proxy and disposes it on return.
-			using (var proxy = _swisConnectionProxyCreator.Create())
+			using (var proxy = _swisConnectionProxyCreator.CreateSwisConnection())
 			{
 				const string query =
 					"SELECT CredentialID, ConnectionProfile " +
@@ -93,7 +93,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 				throw new ArgumentNullException("Parameter entityType is null or empty.");
 			}
 
-			using (var proxy = _swisConnectionProxyCreator.Create())
+			using (var proxy = _swisConnectionProxyCreator.CreateSwisConnection())
 			{
 				const string query =
 					"SELECT CredentialID, ConnectionProfile " +
@@ -146,7 +146,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 				foundCredential = orionEntityCredential.Credential;
 			}
 
-			using (var proxy = _swisConnectionProxyCreator.Create())
+			using (var proxy = _swisConnectionProxyCreator.CreateSwisConnection())
 			{
 				// The profile is stored as JSON text. The readers turn it back into a
 				// string-to-string dictionary.
@@ -189,7 +189,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 				return;
 			}
 
-			using (var proxy = _swisConnectionProxyCreator.Create())
+			using (var proxy = _swisConnectionProxyCreator.CreateSwisConnection())
 			{
 				proxy.Delete(credentialRelation);
 			}
@@ -272,7 +272,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 
 		private string GetCredentialRelationUri(string use, string entityUri)
 		{
-			using (var proxy = _swisConnectionProxyCreator.Create())
+			using (var proxy = _swisConnectionProxyCreator.CreateSwisConnection())
 			{
 				const string query =
 					"SELECT Uri " +
@@ -308,7 +308,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 
 		private bool ExistsAnyOtherCredentialRelations(int credentialID)
 		{
-			using (var proxy = _swisConnectionProxyCreator.Create())
+			using (var proxy = _swisConnectionProxyCreator.CreateSwisConnection())
 			{
 				const string query =
 					"SELECT Uri " +
