@@ -3,7 +3,6 @@ using Nevron.Diagram;
 using Nevron.Diagram.Filters;
 using Nevron.Diagram.WinForm;
 using Nevron.GraphicsCore;
-using Nevron.Svg;
 using ValteMex.JobEngine.Contract2;
 using ValteMex.Licensing.Gen4;
 using ValteMex.Logging;

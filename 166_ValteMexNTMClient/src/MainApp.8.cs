@@ -1,6 +1,4 @@
-using Infragistics.Shared;
 using Infragistics.Win;
-using Infragistics.Win.IGControls;
 using Infragistics.Win.UltraWinTabbedMdi;
 using ValteMex.Logging;
 using ValteMex.NTM.BusinessLayer.Controllers;
@@ -47,7 +45,6 @@ using System.Linq;
 using System.ServiceModel;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using Infragistics.Win.UltraWinTabControl;
 
 namespace ValteMex.NTM.Client
 {

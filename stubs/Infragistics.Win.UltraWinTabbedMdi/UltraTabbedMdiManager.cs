@@ -196,7 +196,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 
     public delegate void MdiTabContextMenuEventHandler(object sender, MdiTabContextMenuEventArgs e);
 
-    public class UltraTabbedMdiManager : Component
+    public class UltraTabbedMdiManager : Component, ISupportInitialize
     {
         private readonly TabControl _strip = new TabControl { Dock = DockStyle.Top, Height = 24 };
         private readonly List<MdiTabGroup> _groups = new List<MdiTabGroup>();
@@ -294,6 +294,14 @@ namespace Infragistics.Win.UltraWinTabbedMdi
         }
 
         internal List<MdiTab> TabList { get; private set; }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
 
         internal MdiTabGroup Group { get; private set; }
 

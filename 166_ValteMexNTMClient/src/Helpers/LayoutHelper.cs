@@ -6,7 +6,6 @@ using Nevron.Diagram.Filters;
 using Nevron.Diagram.Layout;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
-using Nevron.Filters;
 using Nevron.GraphicsCore;
 using ValteMex.NTM.Client.NevronForm;
 using ValteMex.NTM.Client.NevronLayout;

@@ -10,18 +10,9 @@ using Nevron.Collections;
 using Nevron.Diagram;
 using Nevron.Diagram.Filters;
 using Nevron.Diagram.Layout;
-using Nevron.Diagram.Serialization;
 using Nevron.Diagram.WinForm;
-using Nevron.Diagram.WinForm.Controls;
-using Nevron.Drawing.Serialization;
-using Nevron.Duf;
 using Nevron.Dom;
-using Nevron.EventArguments;
-using Nevron.Filters;
 using Nevron.GraphicsCore;
-using Nevron.IO;
-using Nevron.Serialization;
-using Nevron.Zip;
 using ValteMex.Logging;
 using ValteMex.NTM.Client.Controller;
 using ValteMex.NTM.Client.Helpers;
@@ -70,26 +61,6 @@ namespace ValteMex.NTM.Client.NevronForm
     /// </summary>
     public partial class UserControlNevron : UserControl, IMapLayout, IUndoRedo
     {
-        private const int AutoSummarizeEndpointsThreshold = 50;
-        public readonly UndoRedoManager UndoRedoManager = new UndoRedoManager();
-
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [Browsable(false)]
-        private MapData _mapData;
-
-        private MapEntityManager mapEntityManager;
-        public NDrawingDocument NDrawDocument;
-        public NDrawingView nDrawingView;
-        private readonly Log _log;
-
-        /// <summary>
-        /// Gets the Nodes' drap drop manager.
-        /// </summary>
-        public NodesDrapDropManager NodesDrapDropManager { get; }
-
-        internal Dictionary<int, NRectangleShape> RectangleShapes { get; set; }
-
         /// <summary>
         /// Handles the DragDrop event of the controlDestination control.
         /// </summary>

@@ -9,7 +9,6 @@ using Nevron.Diagram.Shapes;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
-using Nevron.Presentation;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.IconsLayout;
 using ValteMex.NTM.Client.NevronForm.DragAndDrop;

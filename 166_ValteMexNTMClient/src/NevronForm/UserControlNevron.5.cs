@@ -18,13 +18,7 @@ namespace ValteMex.NTM.Client.NevronForm
     using Nevron.Diagram.Shapes;
     using Nevron.Diagram.WinForm;
     using Nevron.Dom;
-    using Nevron.Filters;
-    using Nevron.Graphics;
     using Nevron.GraphicsCore;
-    using Nevron.Math;
-    using Nevron.Presentation.WinForms;
-    using Nevron.Presentation.WinForms.Styles;
-    using Nevron.Presentation.WinForms.Styles.TextStyleElements;
 
     using ValteMex.Logging;
     using ValteMex.Net.ApplicationImprovementProgramLibrary;

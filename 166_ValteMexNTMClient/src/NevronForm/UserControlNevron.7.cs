@@ -12,8 +12,6 @@ namespace ValteMex.NTM.Client.NevronForm
     using Nevron.Diagram;
     using Nevron.Diagram.WinForm;
     using Nevron.GraphicsCore;
-    using Nevron.GraphicsCore.Effects;
-    using Nevron.System;
 
     using ValteMex.Logging;
     using ValteMex.NTM.Backup;

@@ -11,8 +11,6 @@ namespace ValteMex.NTM.Client.NevronForm
     using Nevron.Diagram;
     using Nevron.Diagram.Filters;
     using Nevron.Diagram.Shapes;
-    using Nevron.Diagram.Tools;
-    using Nevron.Diagram.Toolsets;
     using Nevron.Diagram.WinForm;
     using Nevron.Dom;
     using Nevron.GraphicsCore;

@@ -127,8 +127,6 @@ namespace ValteMex.NTM.Client.NevronForm
         private bool _suppressNodeBoundsChanged = false;
         private bool _isBitmapChanging = false;
         private NodesDrapDropManager _nodesDrapDropManager;
-        // method that adds manual edge between two nodes
-        public delegate EdgeData OnManualConnectionAddingDelegate(EdgeData edgeData);
         private OnManualConnectionAddingDelegate OnManualConnectionAdding;
 
         private bool isFirstMoveElements = true;

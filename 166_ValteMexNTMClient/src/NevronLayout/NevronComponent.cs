@@ -1,5 +1,4 @@
 using Nevron.Diagram;
-using Nevron.Diagram.DataStructures;
 using Nevron.Diagram.Layout;
 using Nevron.Diagram.WinForm;
 using ValteMex.NTM.Client.NevronForm;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Infragistics.Shared;
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using ValteMex.NTM.Client.Helpers;

@@ -1,4 +1,4 @@
-namespace Acme.NTM.Client.Properties {
+namespace ValteMex.NTM.Client.Properties {
     using System;
     
     
