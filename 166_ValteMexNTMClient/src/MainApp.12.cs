@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using ValteMex.NTM.Client.MapDetails;
+using ValteMex.NTM.Client.NevronForm;
+using ValteMex.NTM.Client.NevronForm.DragAndDrop;
+using ValteMex.NTM.Client.NevronForm.DragAndDrop.Interfaces;
+using ValteMex.NTM.Client.UserControls;
+using ValteMex.NTM.Client.UserControls.SidebarControls;
+using ValteMex.NTM.Data.Models.Discovery;
+using ValteMex.NTM.MapModel.Interface;
+
+namespace ValteMex.NTM.Client
+{
+    /// <summary>
+    /// The main window's state: the map of the active tab, the sidebar sections, the drag and drop
+    /// of discovered nodes, the copy buffer and the flags the slices share.
+    /// </summary>
+    public partial class MainApp : Form
+    {
+        private readonly object syncRootForDiscovery = new object();
+        private readonly List<IInitDataForScene> DiscoverySettingsList = new List<IInitDataForScene>();
+        private readonly DiscoveredNodesSidebarControl discoveredNodesSidebarView;
+        private readonly NodesShortcutsSidebarControl nodesShortcutsSidebarView;
+        private readonly NodeDisplayOptionsControl nodeDisplayOptionsSidebarView;
+        private readonly EdgeDisplayOptionsControl edgeDisplayOptionsSidebarView;
+        private readonly MapLayoutsUserControl mapLayoutsSidebarView;
+        private readonly NodesDrapDropManager _nodesDrapDropManager = new NodesDrapDropManager();
+        private readonly Timer scheduleRefreshTimer;
+        private IMapNavigator mapNavigator;
+        private GetStartedWindow getStartedWindow;
+        private CopyPasteEventArgs _copyPasteEventArgs;
+        private List<DiscoveredNodeEntry> _sharedDiscoveryNodes;
+        private string initialMapPath;
+        private bool openningMap;
+        private bool drawingMap;
+        private bool forceClose;
+        private bool skipFillTree;
+        private bool skipFillShortcutsTree;
+        private bool _newScanDB;
+        private bool _tabWasDeletedOrCreated;
+        private bool _disableTabSwitching;
+        private bool isNewNetworkScanClick;
+        private bool isScanResultDialogActive;
+        private bool isSingleNodeUpdating;
+
+        public MainApp()
+        {
+            InitializeComponent();
+
+            discoveredNodesSidebarView = new DiscoveredNodesSidebarControl { Dock = DockStyle.Top };
+            discoveredNodesSidebarView.NetworkTreeAfterSelect += NetworkTreeSidebarControlNetworkTreeAfterSelect;
+            discoveredNodesSidebarView.NetworkTreeAfterGroupSelect += NetworkTreeSidebarControlNetworkTreeAfterGroupSelect;
+            discoveredNodesSidebarView.NetworkTreeAfterNodeDoubleClick += NetworkTreeSidebarControlNetworkTreeAfterNodeDoubleClick;
+            discoveredNodesSidebarView.AfterAddToSummaryClick += NetworkTreeSidebarControlNetworkTreeAfterAddToSummaryClick;
+
+            nodesShortcutsSidebarView = new NodesShortcutsSidebarControl { Dock = DockStyle.Top };
+            nodesShortcutsSidebarView.NetworkTreeAfterSelect += NetworkTreeSidebarControlNetworkTreeAfterSelect;
+            nodesShortcutsSidebarView.NetworkTreeAfterGroupSelect += NetworkTreeSidebarControlNetworkTreeAfterGroupSelect;
+            nodesShortcutsSidebarView.NetworkTreeAfterNodeDoubleClick += NetworkTreeSidebarControlNetworkTreeAfterNodeDoubleClick;
+            nodesShortcutsSidebarView.AfterAddToSummaryClick += NetworkTreeSidebarControlNetworkTreeAfterAddToSummaryClick;
+
+            nodeDisplayOptionsSidebarView = new NodeDisplayOptionsControl { Dock = DockStyle.Top };
+            nodeDisplayOptionsSidebarView.NodeDisplayOptionsSelectionChanged += NodeDisplayOptionsSelectionChanged;
+
+            edgeDisplayOptionsSidebarView = new EdgeDisplayOptionsControl { Dock = DockStyle.Top };
+            edgeDisplayOptionsSidebarView.EdgeDisplayOptionsSelectionChanged += EdgeDisplayOptionsSelectionChanged;
+
+            mapLayoutsSidebarView = new MapLayoutsUserControl { Dock = DockStyle.Top };
+            mapLayoutsSidebarView.MapLayoutSelectionChanged += MapLayoutChangeRaised;
+            mapLayoutsSidebarView.AlignButtonClick += AlignButtonsClick;
+            mapLayoutsSidebarView.SummarizeAllButtonClick += SummarizeAllButtonClicked;
+            mapLayoutsSidebarView.UnsummarizeAllButtonClick += UnsummarizeAllButtonClicked;
+
+            // Docked controls stack from the top in reverse order of adding.
+            SideBarPanel.Controls.AddRange(new Control[]
+            {
+                mapLayoutsSidebarView, edgeDisplayOptionsSidebarView, nodeDisplayOptionsSidebarView,
+                nodesShortcutsSidebarView, discoveredNodesSidebarView
+            });
+            mapNavigator = SideBarPanel;
+
+            _nodesDrapDropManager.SetDragAndDropSourceControls(new List<INodeDragAndDropControl>
+            {
+                discoveredNodesSidebarView, nodesShortcutsSidebarView
+            });
+
+            scheduleRefreshTimer = new Timer(components);
+        }
+
+        /// <summary>The command line: the first argument is a map file to open.</summary>
+        public string[] Args { get; set; }
+
+        /// <summary>The map control of the active tab.</summary>
+        internal UserControlNevron UserControlNevron { get; set; }
+
+        /// <summary>The file of the active tab's map; empty when no map is open.</summary>
+        public string CurrentMapPath
+        {
+            get { return UserControlNevron == null || UserControlNevron.MapEntity == null ? null : UserControlNevron.MapEntity.MapPath; }
+        }
+
+        /// <summary>Whether nodes were copied and can be pasted.</summary>
+        private bool BufferIsNotEmpty
+        {
+            get { return _copyPasteEventArgs != null; }
+        }
+    }
+}
