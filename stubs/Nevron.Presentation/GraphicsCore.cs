@@ -128,17 +128,18 @@ namespace Nevron.GraphicsCore
         }
     }
 
+    /// <summary>A point whose coordinates are lengths.</summary>
     public struct NPointL
     {
-        public NPointL(int x, int y)
+        public NPointL(float x, float y)
         {
-            X = x;
-            Y = y;
+            X = new NLength(x);
+            Y = new NLength(y);
         }
 
-        public int X { get; set; }
+        public NLength X { get; set; }
 
-        public int Y { get; set; }
+        public NLength Y { get; set; }
     }
 
     public struct NSizeL

@@ -14,7 +14,6 @@ using ValteMex.NTM.Client.NevronForm;
 using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Client.UserControls.MapEndPoint;
 using ValteMex.NTM.Client.Visio;
-using ValteMex.NTM.Client.Visio.Extensions;
 using ValteMex.NTM.Common.Enums;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Configuration;
@@ -30,6 +29,7 @@ using ValteMex.NTM.Strings;
 using ValteMex.Net.ApplicationImprovementProgramLibrary;
 using ValteMex.Logging;
 using Infragistics.Win.UltraWinTree;
+using Point = ValteMex.NTM.Client.Visio.Point;
 
 namespace ValteMex.NTM.Client.Helpers
 {
