@@ -308,7 +308,7 @@ namespace ValteMex.NTM.Client
             // 
             this.openRecentLstView.Activation = ItemActivation.OneClick;
             this.openRecentLstView.BackColor = Color.FromArgb(242, 242, 242);
-            this.openRecentLstView.BorderStyle = TelneLor.None;
+            this.openRecentLstView.BorderStyle = BorderStyle.None;
             resources.ApplyResources(this.openRecentLstView, "openRecentLstView");
             this.openRecentLstView.MultiSelect = false;
             this.openRecentLstView.Name = "openRecentLstView";
@@ -566,7 +566,7 @@ namespace ValteMex.NTM.Client
             // 
             this.sampleMapsListView.Activation = ItemActivation.OneClick;
             this.sampleMapsListView.BackColor = Color.FromArgb(242, 242, 242);
-            this.sampleMapsListView.BorderStyle = TelneLor.None;
+            this.sampleMapsListView.BorderStyle = BorderStyle.None;
             resources.ApplyResources(this.sampleMapsListView, "sampleMapsListView");
             this.sampleMapsListView.MultiSelect = false;
             this.sampleMapsListView.Name = "sampleMapsListView";

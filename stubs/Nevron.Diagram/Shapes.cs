@@ -364,6 +364,16 @@ namespace Nevron.Diagram
     {
     }
 
+    /// <summary>A rectangle primitive of a shape's drawing.</summary>
+    public class NRectanglePath : NDiagramElement
+    {
+    }
+
+    /// <summary>A line primitive of a shape's drawing.</summary>
+    public class NLinePath : NDiagramElement
+    {
+    }
+
     public class NStep2Connector : NPathShape
     {
         public NStep2Connector(bool firstHorizontal)

@@ -1083,7 +1083,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             // 
             resources.ApplyResources(this.Panel1, "Panel1");
             this.Panel1.BackColor = SystemColors.Control;
-            this.Panel1.BorderStyle = TelneLor.FixedSingle;
+            this.Panel1.BorderStyle = BorderStyle.FixedSingle;
             this.Panel1.Controls.Add(this.panDiscoverySteps);
             this.Panel1.Name = "Panel1";
             // 
@@ -1096,7 +1096,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             // 
             resources.ApplyResources(this.Panel2, "Panel2");
             this.Panel2.BackColor = SystemColors.Control;
-            this.Panel2.BorderStyle = TelneLor.FixedSingle;
+            this.Panel2.BorderStyle = BorderStyle.FixedSingle;
             this.Panel2.Name = "Panel2";
             // 
             // NetworkDiscoveryScanForm

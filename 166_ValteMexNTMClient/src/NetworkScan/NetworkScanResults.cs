@@ -716,14 +716,14 @@ namespace ValteMex.NTM.Client.NetworkScan
             lblDescription.Name = "lblDescription";
 
             pnlData.BackColor = SystemColors.Control;
-            pnlData.BorderStyle = TelneLor.FixedSingle;
+            pnlData.BorderStyle = BorderStyle.FixedSingle;
             pnlData.Controls.Add(lbGroupBy);
             pnlData.Controls.Add(gridResults);
             resources.ApplyResources(pnlData, "pnlData");
             pnlData.Name = "pnlData";
 
             resources.ApplyResources(lbGroupBy, "lbGroupBy");
-            lbGroupBy.BorderStyle = TelneLor.None;
+            lbGroupBy.BorderStyle = BorderStyle.None;
             lbGroupBy.FormattingEnabled = true;
             lbGroupBy.Name = "lbGroupBy";
             lbGroupBy.SelectedIndexChanged += LbGroupBySelectedIndexChanged;
@@ -734,7 +734,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             gridResults.AllowUserToResizeRows = false;
             resources.ApplyResources(gridResults, "gridResults");
             gridResults.BackgroundColor = SystemColors.Window;
-            gridResults.BorderStyle = TelneLor.None;
+            gridResults.BorderStyle = BorderStyle.None;
             gridResults.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             gridResults.Columns.AddRange(colSelect, colName, colAddress, colStatus);
             gridResults.Cursor = Cursors.Hand;
@@ -847,7 +847,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             txtSearch.ActiveForeColor = Color.Black;
             txtSearch.ActiveImage = Resources.close_inactive_icon;
             txtSearch.BackColor = SystemColors.Window;
-            txtSearch.BorderStyle = TelneLor.FixedSingle;
+            txtSearch.BorderStyle = BorderStyle.FixedSingle;
             txtSearch.InActiveFont = new Font("Microsoft Sans Serif", 9F, FontStyle.Italic);
             txtSearch.InActiveForeColor = Color.Gray;
             txtSearch.InActiveImage = Resources.Search_16x16;

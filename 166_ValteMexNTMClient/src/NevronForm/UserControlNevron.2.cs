@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Nevron.Diagram;
+using Nevron.Diagram.Filters;
 using Nevron.Diagram.Shapes;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Nevron.Diagram;
+using Nevron.Diagram.Filters;
 using Nevron.Diagram.WinForm;
 using Nevron.Diagram.Shapes;
 using Nevron.Dom;

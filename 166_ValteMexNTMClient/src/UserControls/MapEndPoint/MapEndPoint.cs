@@ -953,7 +953,7 @@ namespace ValteMex.NTM.Client.UserControls.MapEndPoint
 
             this.AutoScaleDimensions = new SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.BorderStyle = TelneLor.FixedSingle;
+            this.BorderStyle = BorderStyle.FixedSingle;
             this.Controls.Add(this.ultraTree);
             this.Controls.Add(this.toolStrip);
             this.Name = "MapEndPoint";

@@ -69,7 +69,7 @@ namespace ValteMex.NTM.Client.UserControls.MapNotificationBar.MapHistory
                     this.lblDescription.Font = this.btnView.Font = new Font("Microsoft Sans Serif", 7, FontStyle.Regular);
                     this.lblTitle.ForeColor = this.lblDescription.ForeColor = Color.FromArgb(100, 101, 99);
 
-                    this.BorderStyle = TelneLor.None;
+                    this.BorderStyle = BorderStyle.None;
                     this.BackColor = Color.FromArgb(250, 249, 249);
 
                     break;
@@ -82,7 +82,7 @@ namespace ValteMex.NTM.Client.UserControls.MapNotificationBar.MapHistory
                     this.lblDescription.Font = new Font("Microsoft Sans Serif", 7, FontStyle.Regular);
                     this.lblTitle.ForeColor = this.lblDescription.ForeColor = Color.Black;
 
-                    this.BorderStyle = TelneLor.None;
+                    this.BorderStyle = BorderStyle.None;
                     this.BackColor = Color.FromArgb(255, 255, 225);
 
                     // The constructor is the only caller, so this border handler is added once. It
