@@ -19,6 +19,11 @@ namespace Nevron.Diagram.WinForm
         public const string ToolSelector = "Selector";
     }
 
+    public enum ConnectorType
+    {
+        Line
+    }
+
     public interface INView
     {
         float ScaleX { get; }
@@ -66,6 +71,9 @@ namespace Nevron.Diagram.WinForm
             : base(NDWFR.ToolCreateConnector)
         {
         }
+
+        /// <summary>The kind of connector the tool draws; the stand-in draws lines.</summary>
+        public ConnectorType ConnectorType { get; set; }
 
         /// <summary>When false, a connector is only made between two shapes.</summary>
         public bool AllowCreateDisconnected { get; set; }
