@@ -6,20 +6,13 @@ using Nevron.GraphicsCore;
 using ValteMex.JobEngine.Contract2;
 using ValteMex.Licensing.Gen4;
 using ValteMex.Logging;
-using ValteMex.NTM.Client.AdditionalWindows;
-using ValteMex.NTM.Client.AdditionalWindows.NettDetect;
-using ValteMex.NTM.Client.AdditionalWindows.NotificationDialog;
 using ValteMex.NTM.Client.Controller;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.NevronForm;
 using ValteMex.NTM.Client.Properties;
-using ValteMex.NTM.Client.Undo;
 using ValteMex.NTM.Client.UserControls;
-using ValteMex.NTM.Client.UserControls.CredentialLibrary;
 using ValteMex.NTM.Client.UserControls.MapEndPoint;
-using ValteMex.NTM.Client.UserControls.MapTreeManager;
 using ValteMex.NTM.Client.UserControls.SidebarControls;
-using ValteMex.NTM.Client.UserControls.TabContol;
 using ValteMex.NTM.Common.Enums;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.Data;
@@ -39,7 +32,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
-using UndoManager = ValteMex.NTM.Client.Undo.UndoManager;
 
 namespace ValteMex.NTM.Client
 {

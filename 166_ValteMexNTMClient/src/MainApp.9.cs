@@ -16,16 +16,12 @@ using ValteMex.Logging;
 using ValteMex.Net.ApplicationImprovementProgram;
 using ValteMex.NTM.BusinessLayer;
 using ValteMex.NTM.BusinessLayer.Models;
-using ValteMex.NTM.Client.FileOperations;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.MapDetails;
-using ValteMex.NTM.Client.MapDetails.NodeDetails;
 using ValteMex.NTM.Client.MapFilesMapper;
 using ValteMex.NTM.Client.NetworkScan;
 using ValteMex.NTM.Client.Properties;
-using ValteMex.NTM.Client.Report;
 using ValteMex.NTM.Client.ServiceReferences;
-using ValteMex.NTM.Client.Settings;
 using ValteMex.NTM.Client.UserControls;
 using ValteMex.NTM.Client.Controller;
 using ValteMex.NTM.Common;
@@ -51,7 +47,6 @@ using ValteMex.NTM.Client.NevronForm;
 using IVimProbeDataAccessor = ValteMex.VIM.Common.Abstractions.ReadAccess.IVimProbeDataAccessor;
 using lc = ValteMex.Licensing.Shared.License.V1;
 using ValteMex.NTM.MapModel.Interface;
-using ValteMex.NTM.Client.ReuseWindowsForms;
 using ValteMex.NTM.Client.NetworkScan;
 
 namespace ValteMex.NTM.Client

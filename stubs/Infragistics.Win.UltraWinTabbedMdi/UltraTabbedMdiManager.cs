@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
+using Infragistics.Win.IGControls;
 using Infragistics.Win.UltraWinTabs;
 
 namespace Infragistics.Win.UltraWinTabbedMdi
@@ -179,7 +180,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 
     public class MdiTabContextMenuEventArgs : EventArgs
     {
-        public MdiTabContextMenuEventArgs(MdiTab tab, ContextMenu contextMenu)
+        public MdiTabContextMenuEventArgs(MdiTab tab, IGContextMenu contextMenu)
         {
             Tab = tab;
             ContextMenu = contextMenu;
@@ -187,7 +188,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 
         public MdiTab Tab { get; private set; }
 
-        public ContextMenu ContextMenu { get; private set; }
+        public IGContextMenu ContextMenu { get; private set; }
     }
 
     public delegate void MdiTabEventHandler(object sender, MdiTabEventArgs e);
@@ -407,7 +408,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
             {
                 if (_strip.GetTabRect(i).Contains(e.Location))
                 {
-                    var menu = new ContextMenu();
+                    var menu = new IGContextMenu();
                     if (InitializeContextMenu != null)
                     {
                         InitializeContextMenu(this, new MdiTabContextMenuEventArgs(TabList[i], menu));

@@ -1,5 +1,5 @@
-// Stands in for Infragistics WinForms (Infragistics.Win, Misc, UltraWinScrollBar, UltraWinTabs): the
-// appearance settings and enums the program sets, UltraPanel on a Panel, and the tooltip on a
+// Stands in for Infragistics WinForms (Infragistics.Win, IGControls, Misc, UltraWinScrollBar, UltraWinTabs): the
+// appearance settings and enums the program sets, the styled context menu, UltraPanel on a Panel, and the tooltip on a
 // borderless top-most form that shows a hosted control.
 using System;
 using System.Drawing;
@@ -112,6 +112,22 @@ namespace Infragistics.Win
         {
             _window.Dispose();
         }
+    }
+}
+
+namespace Infragistics.Win.IGControls
+{
+    public enum MenuStyle
+    {
+        Default,
+        Office2000,
+        OfficeXP
+    }
+
+    /// <summary>A context menu with a drawing style; the stand-in draws it as Windows Forms does.</summary>
+    public class IGContextMenu : ContextMenu
+    {
+        public MenuStyle Style { get; set; }
     }
 }
 

@@ -13,7 +13,6 @@ using ValteMex.NTM.MapModel.DAL;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using System.Net;
 using ValteMex.Common.Models;
-using ValteMex.NTM.Client.Common;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.MapModel.DiscoveryNetwork;
 using ValteMex.NTM.Discovery.Models;

@@ -12,7 +12,6 @@ using Nevron.Diagram.Shapes;
 using Nevron.Diagram.WinForm;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
-using ValteMex.NTM.Client.Common;
 using ValteMex.NTM.Client.Controller;
 using ValteMex.NTM.Client.IconsLayout;
 using ValteMex.NTM.Client.NevronForm;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Design;
-using ValteMex.NTM.Client.MapDetails.MapDetailsForm;
 using ValteMex.NTM.Strings;
 
 namespace ValteMex.NTM.Client.MapDetails

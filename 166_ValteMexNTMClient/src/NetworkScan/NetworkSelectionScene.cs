@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using ValteMex.Logging;
 using ValteMex.NTM.BusinessLayer;
 using ValteMex.NTM.Client.Helpers;
-using ValteMex.NTM.Client.NetworkRescan;
 using ValteMex.NTM.Client.UserControls.IpAddress;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.MapModel.DiscoveryNetwork;

@@ -1,6 +1,5 @@
 using System;
 using Nevron.Diagram;
-using ValteMex.NTM.Client.Common.DataWrappers;
 using ValteMex.NTM.Client.UserControls.MapEndPoint;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 

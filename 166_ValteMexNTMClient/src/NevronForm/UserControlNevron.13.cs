@@ -6,14 +6,10 @@ using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using Nevron.Diagram.Shapes;
 using System.Collections.Generic;
 using ValteMex.NTM.MapModel.Adapter;
-using ValteMex.NTM.Client.NevronForm.Tools;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.UserControls;
 using ValteMex.NTM.MapModel.Interface;
 using ValteMex.NTM.Client.UndoRedo;
-using ValteMex.NTM.Client.Controls.ObjectAlignment;
-using ValteMex.NTM.Client.NevronForm.ObjectStyles;
-using ValteMex.NTM.Client.NevronForm.Adapter;
 using ValteMex.NTM.Client.Controller;
 using System.Linq;
 using System.Drawing;
@@ -30,15 +26,11 @@ using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Common;
 using ValteMex.NTM.Client.UserControls.MapEndPoint;
 using ValteMex.NTM.Discovery.Models;
-using ValteMex.NTM.Client.Forms;
-using ValteMex.NTM.Client.NevronForm.EventHandlers.Undo;
 using Profile = ValteMex.NTM.MapModel.DataAbstractionLayer.Profile;
 using Infragistics.Win.UltraWinTree;
 using ValteMex.Logging;
 using Nevron.Diagram.Layout;
 using ValteMex.NTM.Common.Extensions;
-using ValteMex.NTM.Client.NevronForm.Controls;
-using ValteMex.NTM.Client.NevronForm.Printer;
 
 namespace ValteMex.NTM.Client.NevronForm
 {
@@ -112,7 +104,7 @@ namespace ValteMex.NTM.Client.NevronForm
 
                                     var endPointShape = node.MapEndPoint();
                                     
-                                    UndoRedoCommand unsummarizingCommand = null;
+                                    IUndoRedoCommand unsummarizingCommand = null;
 
                                     MapEndPointHelper.RemoveSummaryControl(node, this, NodesDrapDropManager, MapEntity.EndPointShapes, false);
                                     // The command keeps the created nodes, edges and the endpoint

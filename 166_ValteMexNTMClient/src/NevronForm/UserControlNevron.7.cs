@@ -15,9 +15,7 @@ namespace ValteMex.NTM.Client.NevronForm
 
     using ValteMex.Logging;
     using ValteMex.NTM.Backup;
-    using ValteMex.NTM.Client.Configuration;
     using ValteMex.NTM.Client.Helpers;
-    using ValteMex.NTM.Client.Helpers.MapSelection;
     using ValteMex.NTM.Client.Properties;
     using ValteMex.NTM.Common.Enums;
     using ValteMex.NTM.MapModel.DataAbstractionLayer;

@@ -16,13 +16,11 @@ namespace ValteMex.NTM.Client.NevronForm
     using Nevron.GraphicsCore;
 
     using ValteMex.Logging;
-    using ValteMex.NTM.Client.DeviceImportV2;
     using ValteMex.NTM.Client.Helpers;
     using ValteMex.NTM.Client.MapDetails;
     using ValteMex.NTM.Client.NevronLayout;
     using ValteMex.NTM.Client.Properties;
     using ValteMex.NTM.Client.UndoRedo;
-    using ValteMex.NTM.Client.UndoRedo.Actions;
     using ValteMex.NTM.Client.UserControls.MapEndPoint;
     using ValteMex.NTM.Common.ApolloImport;
     using ValteMex.NTM.Data;

@@ -6,7 +6,6 @@ namespace ValteMex.NTM.Client.UndoRedo
   using System.Linq;
   using Nevron.Diagram;
   using Nevron.Dom;
-  using ValteMex.NTM.Client.Models;
   using ValteMex.NTM.Client.NevronForm;
   using Helpers;
   using ValteMex.NTM.Client.UserControls;

@@ -15,7 +15,6 @@ using ValteMex.NTM.Data.Extensions;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
-using ValteMex.NTM.Client.Visio.Extensions;
 using ValteMex.NTM.Client.Helpers;
 using ConfigurationManager = System.Configuration.ConfigurationManager;
 
@@ -305,7 +304,7 @@ namespace ValteMex.NTM.Client.NetworkScan.SchedulingFilters
         /// Merges the VLANs of all entries, keeping the first occurrence of each ID and name pair
         /// in encounter order.
         /// </summary>
-        private List<Orion.Core.Pollers.Topology.Results.VlanItem> GetUniqueVlanItems(List<Data.Models.Topology.VlanEntry> vlanEntryList)
+        private List<Orion.Core.Pollers.Topology.Results.VlanItem> GetUniqueVlanItems(List<NTM.Data.Models.Topology.VlanEntry> vlanEntryList)
         {
             List<Orion.Core.Pollers.Topology.Results.VlanItem> vlanList = new List<Orion.Core.Pollers.Topology.Results.VlanItem>();
 

@@ -14,7 +14,6 @@ using ValteMex.NTM.Client.IconsLayout;
 using ValteMex.NTM.Client.NevronForm;
 using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Client.Tools;
-using ValteMex.NTM.Client.Visio.Extensions;
 using ValteMex.NTM.Common.Enums;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.Data;
