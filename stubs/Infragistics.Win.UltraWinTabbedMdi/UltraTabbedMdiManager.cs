@@ -64,6 +64,11 @@ namespace Infragistics.Win.UltraWinTabbedMdi
             Form.Close();
         }
 
+        public void Activate()
+        {
+            Form.Activate();
+        }
+
         /// <summary>The tab after this one, or the first tab when wrap is set and this is the last.</summary>
         public MdiTab GetNextTab(bool wrap)
         {

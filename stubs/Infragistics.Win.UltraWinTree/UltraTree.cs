@@ -65,6 +65,11 @@ namespace Infragistics.Win.UltraWinTree
             get { return (UltraTreeNode)_nodes[index]; }
         }
 
+        public UltraTreeNode GetItem(int index)
+        {
+            return this[index];
+        }
+
         public UltraTreeNode this[string key]
         {
             get { return this.FirstOrDefault(n => n.Key == key); }

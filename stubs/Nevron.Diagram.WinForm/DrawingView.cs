@@ -24,13 +24,6 @@ namespace Nevron.Diagram.WinForm
         Line
     }
 
-    public interface INView
-    {
-        float ScaleX { get; }
-
-        float ScaleY { get; }
-    }
-
     public class NTool
     {
         public NTool(string name)
@@ -214,10 +207,10 @@ namespace Nevron.Diagram.WinForm
 
     public class NSelection
     {
-        private readonly NDrawingView _view;
+        private readonly NView _view;
         private readonly List<INNode> _nodes = new List<INNode>();
 
-        internal NSelection(NDrawingView view)
+        internal NSelection(NView view)
         {
             _view = view;
         }
@@ -319,6 +312,8 @@ namespace Nevron.Diagram.WinForm
             DoubleBuffered = true;
             InteractiveAppearance = new NInteractiveAppearance();
             Viewport = new NViewport(this);
+            Selection = new NSelection(this);
+            Style = new NStyle();
         }
 
         public event NodePropertyEventHandler PropertyChanged;
@@ -327,16 +322,24 @@ namespace Nevron.Diagram.WinForm
 
         public NInteractiveAppearance InteractiveAppearance { get; private set; }
 
+        public NSelection Selection { get; private set; }
+
+        /// <summary>The view's own style, e.g. the stroke of its selection marks.</summary>
+        public NStyle Style { get; private set; }
+
         public NViewport Viewport { get; private set; }
 
         public float ScaleX
         {
             get { return _scale; }
+            set { Zoom(value, Viewport.Bounds.Center); }
         }
 
+        /// <summary>The view keeps one scale for both axes.</summary>
         public float ScaleY
         {
             get { return _scale; }
+            set { Zoom(value, Viewport.Bounds.Center); }
         }
 
         public NPointF ViewportOrigin
@@ -434,7 +437,6 @@ namespace Nevron.Diagram.WinForm
 
         public NDrawingView()
         {
-            Selection = new NSelection(this);
             Controller = new NController();
             SmartPaintService = new NSmartPaintService();
             foreach (var tool in Controller.Tools)
@@ -446,8 +448,6 @@ namespace Nevron.Diagram.WinForm
         public event EventHandler ToolActivated;
 
         public event EventHandler ToolDeactivated;
-
-        public NSelection Selection { get; private set; }
 
         public NController Controller { get; private set; }
 

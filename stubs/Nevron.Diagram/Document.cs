@@ -36,6 +36,14 @@ namespace Nevron.Diagram
     {
     }
 
+    /// <summary>A view that shows a document.</summary>
+    public interface INView
+    {
+        float ScaleX { get; }
+
+        float ScaleY { get; }
+    }
+
     public class NMeasurementUnitConverter
     {
         private const float PixelsPerInch = 96f;
@@ -182,6 +190,20 @@ namespace Nevron.Diagram
         public void Redo()
         {
             Move(RedoStack, UndoStack);
+        }
+
+        public bool CanUndo()
+        {
+            return UndoStack.Count > 0;
+        }
+
+        /// <summary>Drops every transaction, open or kept.</summary>
+        public void Restart()
+        {
+            _open.Clear();
+            UndoStack.Clear();
+            RedoStack.Clear();
+            _paused = 0;
         }
 
         public void Pause()
@@ -352,7 +374,7 @@ namespace Nevron.Diagram
     /// <summary>The drawing: one layer of shapes and connectors, style sheets and a background.</summary>
     public class NDrawingDocument : NDocument
     {
-        private readonly List<object> _views = new List<object>();
+        private readonly List<INView> _views = new List<INView>();
         private NRectangleF _bounds = new NRectangleF(0, 0, 800, 600);
 
         public NDrawingDocument()
@@ -415,9 +437,9 @@ namespace Nevron.Diagram
             set { _bounds = new NRectangleF(value.X - _bounds.Width / 2, value.Y - _bounds.Height / 2, _bounds.Width, _bounds.Height); }
         }
 
-        public IList<object> Views
+        public INView[] Views
         {
-            get { return _views; }
+            get { return _views.ToArray(); }
         }
 
         public void BeginInit()
@@ -428,7 +450,7 @@ namespace Nevron.Diagram
         {
         }
 
-        public void AddView(object view)
+        public void AddView(INView view)
         {
             if (!_views.Contains(view))
             {
@@ -436,7 +458,7 @@ namespace Nevron.Diagram
             }
         }
 
-        public void RemoveView(object view)
+        public void RemoveView(INView view)
         {
             _views.Remove(view);
         }

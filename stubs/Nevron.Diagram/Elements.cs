@@ -87,9 +87,21 @@ namespace Nevron.Diagram
         public bool ShapePlugs { get; set; }
     }
 
+    public class NFrameStyle : NStyleBase
+    {
+        public bool Visible { get; set; }
+    }
+
     public class NBackgroundStyle : NStyleBase
     {
+        public NBackgroundStyle()
+        {
+            FrameStyle = new NFrameStyle();
+        }
+
         public NFillStyle FillStyle { get; set; }
+
+        public NFrameStyle FrameStyle { get; set; }
 
         public override object Clone()
         {
@@ -201,6 +213,11 @@ namespace Nevron.Diagram
         public bool CanRemoveChild(INNode child)
         {
             return _children.Contains(child);
+        }
+
+        public bool IsChild(INNode node)
+        {
+            return _children.Contains(node);
         }
 
         public void RemoveChild(INNode child)

@@ -36,8 +36,8 @@ namespace Nevron.Dom
         {
         }
 
-        public NNodeList(IEnumerable<INNode> nodes)
-            : base(nodes)
+        public NNodeList(System.Collections.IEnumerable nodes)
+            : base(nodes.Cast<INNode>())
         {
         }
 

@@ -430,7 +430,7 @@ namespace ValteMex.NTM.Client.NevronForm
 		    {
 		        shape.Style.StrokeStyle = _selectedStyle;
                 shape.Style.ShadowStyle = _selectedShadowStyle;
-                TriggerNeighboursMoveOptions(shape);
+                TriggerNeighboursMoveOptions(shape, true);
 
                 if (shape.LabelConnector() != null)
                 {

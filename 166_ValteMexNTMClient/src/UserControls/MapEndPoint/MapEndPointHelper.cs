@@ -175,7 +175,7 @@ namespace ValteMex.NTM.Client.UserControls.MapEndPoint
         /// <param name="manager"></param>
         /// <param name="existingControl"></param>
         /// <param name="endPointData"></param>
-        public static NWinFormControlHostShape AddSummaryControlWithEndPoints(NRectangleShape sourceShape, List<NodeData> endPoints, UserControlNevron nevron, NodesDrapDropManager manager, MapEndPoint existingControl, EndPointData endPointData = null)
+        public static NWinFormControlHostShape AddSummaryControlWithEndPoints(NRectangleShape sourceShape, List<NodeData> endPoints, UserControlNevron nevron, NodesDrapDropManager manager, MapEndPoint existingControl = null, EndPointData endPointData = null)
         {
             // Changes are batched between BeginInit and EndInit, so the document redraws once
             // after the panel, its connector and the tag link are all in place.
