@@ -88,6 +88,24 @@ namespace ValteMex.NTM.Client
             scheduleRefreshTimer = new Timer(components);
         }
 
+        /// <summary>
+        /// Docks the map navigator back into the sidebar: the floating navigator window, if it was
+        /// the one in use, is hidden and the sidebar previews the active map.
+        /// </summary>
+        private void MapNavigatorWindowOnSnap(object sender, EventArgs e)
+        {
+            if (mapNavigator != SideBarPanel)
+            {
+                mapNavigator.HideNavigator();
+                mapNavigator = SideBarPanel;
+            }
+
+            if (UserControlNevron != null)
+            {
+                mapNavigator.DrawingView = UserControlNevron.nDrawingView;
+            }
+        }
+
         /// <summary>The command line: the first argument is a map file to open.</summary>
         public string[] Args { get; set; }
 
