@@ -264,7 +264,7 @@ namespace ValteMex.NTM.Client.NetworkScan
         private void TestInitialization()
         {
             ShowInTaskbar = false;
-            var testDevicesList = Settings.Default.TestDevicesList;
+            var testDevicesList = Properties.Settings.Default.TestDevicesList;
             if (testDevicesList != null && testDevicesList.Count > 0)
             {
                 string[] devices = new string[testDevicesList.Count];
@@ -275,8 +275,8 @@ namespace ValteMex.NTM.Client.NetworkScan
             {
                 // A missing list is replaced by an empty saved collection so later Add and
                 // RemoveAt calls have a target.
-                Settings.Default.TestDevicesList = new StringCollection();
-                Settings.Default.Save();
+                Properties.Settings.Default.TestDevicesList = new StringCollection();
+                Properties.Settings.Default.Save();
             }
             messageLabel.Text = string.Empty;
             _prevDescriptionLabelSize = new Size(0, 0);
@@ -346,11 +346,11 @@ namespace ValteMex.NTM.Client.NetworkScan
                     if (deviceComboBox.Items.Count == 10)
                     {
                         deviceComboBox.Items.RemoveAt(0);
-                        Settings.Default.TestDevicesList.RemoveAt(0);
+                        Properties.Settings.Default.TestDevicesList.RemoveAt(0);
                     }
 
-                    Settings.Default.TestDevicesList.Add(deviceComboBox.Text);
-                    Settings.Default.Save();
+                    Properties.Settings.Default.TestDevicesList.Add(deviceComboBox.Text);
+                    Properties.Settings.Default.Save();
 
                     deviceComboBox.Items.Add(deviceComboBox.Text);
                 }

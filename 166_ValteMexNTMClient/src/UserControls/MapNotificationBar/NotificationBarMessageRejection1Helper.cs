@@ -20,8 +20,8 @@ namespace ValteMex.NTM.Client.UserControls.MapNotificationBar
                 return;
             }
 
-            Settings.Default.NotificationBarMessageRejection_1.Remove(profileId);
-            Settings.Default.Save();
+            Properties.Settings.Default.NotificationBarMessageRejection_1.Remove(profileId);
+            Properties.Settings.Default.Save();
         }
 
         internal static void AddProfileId(string profileId)
@@ -38,8 +38,8 @@ namespace ValteMex.NTM.Client.UserControls.MapNotificationBar
                 return;
             }
 
-            Settings.Default.NotificationBarMessageRejection_1.Add(profileId);
-            Settings.Default.Save();
+            Properties.Settings.Default.NotificationBarMessageRejection_1.Add(profileId);
+            Properties.Settings.Default.Save();
         }
 
         internal static bool IsProfileIdExists(string profileId)
@@ -51,12 +51,12 @@ namespace ValteMex.NTM.Client.UserControls.MapNotificationBar
 
             // A setting that was never saved can be null. It is replaced with an empty collection
             // that stays in memory until the next Save.
-            if (Settings.Default.NotificationBarMessageRejection_1 == null)
+            if (Properties.Settings.Default.NotificationBarMessageRejection_1 == null)
             {
-                Settings.Default.NotificationBarMessageRejection_1 = new StringCollection();
+                Properties.Settings.Default.NotificationBarMessageRejection_1 = new StringCollection();
             }
 
-            return Settings.Default.NotificationBarMessageRejection_1.Contains(profileId);
+            return Properties.Settings.Default.NotificationBarMessageRejection_1.Contains(profileId);
         }
     }
 }
