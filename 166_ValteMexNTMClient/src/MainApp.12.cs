@@ -1,14 +1,21 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinTabbedMdi;
+using Nevron.Diagram;
+using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.MapDetails;
 using ValteMex.NTM.Client.NevronForm;
 using ValteMex.NTM.Client.NevronForm.DragAndDrop;
 using ValteMex.NTM.Client.NevronForm.DragAndDrop.Interfaces;
 using ValteMex.NTM.Client.UserControls;
 using ValteMex.NTM.Client.UserControls.SidebarControls;
+using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Models.Discovery;
+using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.MapModel.Interface;
+using Resources = ValteMex.NTM.Client.Properties.Resources;
 
 namespace ValteMex.NTM.Client
 {
@@ -86,6 +93,65 @@ namespace ValteMex.NTM.Client
             });
 
             scheduleRefreshTimer = new Timer(components);
+        }
+
+        /// <summary>
+        /// Shows a map: in a new tab, or, when isNewWindow is false, in the given tab or else the
+        /// active one. The map file is drawn as DrawExistingMap draws it; merge status is not
+        /// highlighted.
+        /// </summary>
+        private void DrawMap(MapData mapData, bool isNewWindow = true, bool highLightMergeStatus = false, MdiTab tab = null)
+        {
+            var target = tab ?? (isNewWindow ? null : tabbedMdiManager.ActiveTab);
+            DrawExistingMap(mapData, target == null ? null : target.Form as NTMTab, false);
+        }
+
+        /// <summary>
+        /// Draws the map's nodes, then the edges the sidebar filters leave shown (their labels are
+        /// read from the map file), the summarized end points and the VLAN labels. The node
+        /// shapes drawn are added to addedNodes for the layout that follows.
+        /// </summary>
+        private void DrawData(UserControlNevron nevron, MapData mapData, List<NRectangleShape> addedNodes)
+        {
+            addedNodes.AddRange(nevron.AddNodes(mapData.Nodes));
+            if (mapData.Edges.Count > 0 && !string.IsNullOrEmpty(mapData.MapPath))
+            {
+                using (var provider = new SQLiteConnectionProvider(mapData.MapPath, null, () => CredentialsCache.Instance.GetMapPassword(mapData.MapPath)))
+                {
+                    var factory = new DirectDataAccessorsFactory();
+                    factory.Initialize(new DefaultStorage(provider));
+                    nevron.AddEdges(FilterShownEdges(mapData), factory);
+                }
+            }
+
+            nevron.AddMapEndPointShapes();
+            nevron.AddMissingVlanLabels();
+        }
+
+        /// <summary>
+        /// Lays out the selected nodes with the named layout behind the wait screen, the way the
+        /// align buttons align them; the layout runs on the UI thread.
+        /// </summary>
+        private void PerformLayoutForSelectedNodes(string layoutName)
+        {
+            var waitingDialog = new ProgressDialogVisualizer
+            {
+                ProgressDialogText = Resources.LSGUICODE_VK0_1,
+                ProgressDialogLabelText = Resources.LSGUICODE_VK0_2,
+                StartPosition = FormStartPosition.CenterScreen,
+                Center = new Point(Location.X + (Width / 2), Location.Y + (Height / 2))
+            };
+
+            waitingDialog.ShowWaitScreen(() => Invoke(new MethodInvoker(() => UserControlNevron.AcceptLayoutForSelectedNodes(layoutName))));
+        }
+
+        /// <summary>After a scan, VLAN labels missing from the active map's edges are added.</summary>
+        private void AddMissingVlanLabels()
+        {
+            if (UserControlNevron != null)
+            {
+                UserControlNevron.AddMissingVlanLabels();
+            }
         }
 
         /// <summary>
