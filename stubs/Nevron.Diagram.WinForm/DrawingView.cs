@@ -36,7 +36,18 @@ namespace Nevron.Diagram.WinForm
 
         public bool Enabled { get; set; }
 
+        /// <summary>Whether the tool is in the middle of its work (a drag it started).</summary>
+        public virtual bool IsActive
+        {
+            get { return false; }
+        }
+
         public NDrawingView View { get; internal set; }
+
+        /// <summary>Ends the tool's work in progress.</summary>
+        public virtual void Deactivate()
+        {
+        }
 
         public virtual bool ProcessMouseMove(MouseEventArgs e)
         {
@@ -100,6 +111,17 @@ namespace Nevron.Diagram.WinForm
             }
 
             return Preview != null;
+        }
+
+        public override bool IsActive
+        {
+            get { return Preview != null; }
+        }
+
+        public override void Deactivate()
+        {
+            Preview = null;
+            _from = _to = null;
         }
 
         internal void Begin(NShape from)

@@ -528,5 +528,35 @@ namespace ValteMex.NTM.Client.Properties {
                 return (System.Drawing.Bitmap)ResourceManager.GetObject("zoomOut", resourceCulture);
             }
         }
+
+        internal static string LSGUICODE_AC0_10 {
+            get {
+                return ResourceManager.GetString("LSGUICODE_AC0_10", resourceCulture);
+            }
+        }
+
+        internal static string LSGUICODE_AK0_100 {
+            get {
+                return ResourceManager.GetString("LSGUICODE_AK0_100", resourceCulture);
+            }
+        }
+
+        internal static string LSGUICODE_AK0_101 {
+            get {
+                return ResourceManager.GetString("LSGUICODE_AK0_101", resourceCulture);
+            }
+        }
+
+        internal static string LSGUICODE_AK0_102 {
+            get {
+                return ResourceManager.GetString("LSGUICODE_AK0_102", resourceCulture);
+            }
+        }
+
+        internal static string LSGUICODE_AK0_103 {
+            get {
+                return ResourceManager.GetString("LSGUICODE_AK0_103", resourceCulture);
+            }
+        }
     }
 }

@@ -21,8 +21,9 @@ namespace ValteMex.NTM.Client.NetworkScan.Data
         public bool IsChecked { get; set; }
     }
 
-    /// <summary>A credential chosen for this discovery.</summary>
+    /// <summary>A credential chosen for this discovery; Order is its one-based place in the list.</summary>
     public class UiDiscoveryCredentialItem : UiCredentialItem
     {
+        public int Order { get; set; }
     }
 }
