@@ -496,14 +496,6 @@ namespace Nevron.Diagram
                 KeyDown(new NNodeKeyEventArgs(this, key));
             }
         }
-
-        public void OnAttributePropertyChanged(INNode node, string propertyName)
-        {
-            if (AttributePropertyChanged != null)
-            {
-                AttributePropertyChanged(new NNodeAttributePropertyEventArgs(node, propertyName));
-            }
-        }
     }
 }
 

@@ -199,11 +199,6 @@ namespace Nevron.Diagram
     {
         private List<INNode> _children = new List<INNode>();
 
-        public int ChildrenCount
-        {
-            get { return _children.Count; }
-        }
-
         public virtual void AddChild(INNode child)
         {
             _children.Add(child);
@@ -324,10 +319,6 @@ namespace Nevron.Diagram
 
     public class NStyleSheetCollection : NNodeCollection
     {
-        public NStyleSheet GetStyleSheet(string name)
-        {
-            return GetChildByName(name) as NStyleSheet;
-        }
     }
 
     public class NPortCollection : NNodeCollection

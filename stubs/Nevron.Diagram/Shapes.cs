@@ -431,16 +431,6 @@ namespace Nevron.Diagram.Shapes
 
         public bool ShowGrid { get; set; }
 
-        public int ColumnCount
-        {
-            get { return _cells.GetLength(0); }
-        }
-
-        public int RowCount
-        {
-            get { return _cells.GetLength(1); }
-        }
-
         public NTableCell this[int column, int row]
         {
             get { return _cells[column, row]; }
