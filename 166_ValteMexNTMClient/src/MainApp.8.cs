@@ -1,4 +1,3 @@
-using Infragistics.Shared;
 using Infragistics.Win;
 using Infragistics.Win.IGControls;
 using Infragistics.Win.UltraWinTabbedMdi;
@@ -8,20 +7,13 @@ using ValteMex.NTM.BusinessLayer.ExternalDataSources;
 using ValteMex.NTM.BusinessLayer.Json.DataMigration;
 using ValteMex.NTM.BusinessLayer.Models;
 using ValteMex.NTM.Client.Controller;
-using ValteMex.NTM.Client.Filtering;
 using ValteMex.NTM.Client.Helpers;
-using ValteMex.NTM.Client.Interfaces;
 using ValteMex.NTM.Client.MapDetails;
 using ValteMex.NTM.Client.NevronForm;
 using ValteMex.NTM.Client.NevronForm.DragAndDrop;
-using ValteMex.NTM.Client.Notification.Controllers;
 using ValteMex.NTM.Client.Properties;
-using ValteMex.NTM.Client.ReportsView;
-using ValteMex.NTM.Client.Settings;
 using ValteMex.NTM.Client.UserControls;
 using ValteMex.NTM.Client.UserControls.SidebarControls;
-using ValteMex.NTM.Client.VisualToolTip;
-using ValteMex.NTM.Client.VLAN;
 using ValteMex.NTM.Common;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.Data;
@@ -47,7 +39,6 @@ using System.Linq;
 using System.ServiceModel;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using Infragistics.Win.UltraWinTabControl;
 
 namespace ValteMex.NTM.Client
 {

@@ -10,30 +10,16 @@ using Nevron.Collections;
 using Nevron.Diagram;
 using Nevron.Diagram.Filters;
 using Nevron.Diagram.Layout;
-using Nevron.Diagram.Serialization;
 using Nevron.Diagram.WinForm;
-using Nevron.Diagram.WinForm.Controls;
-using Nevron.Drawing.Serialization;
-using Nevron.Duf;
 using Nevron.Dom;
-using Nevron.EventArguments;
-using Nevron.Filters;
 using Nevron.GraphicsCore;
-using Nevron.IO;
-using Nevron.Serialization;
-using Nevron.Zip;
 using ValteMex.Logging;
 using ValteMex.NTM.Client.Controller;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.NevronForm.DragAndDrop;
 using ValteMex.NTM.Client.Properties;
-using ValteMex.NTM.Client.Renderers.Nevron;
-using ValteMex.NTM.Client.Renderers.Nevron.AdvancedMapLayout;
-using ValteMex.NTM.Client.Serializers;
 using ValteMex.NTM.Client.UndoRedo;
-using ValteMex.NTM.Client.UndoRedo.Abstract;
 using ValteMex.NTM.Client.UserControls.MapEndPoint;
-using ValteMex.NTM.Client.Views;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Common;
 using ValteMex.NTM.Data.Models.Discovery;
@@ -70,26 +56,6 @@ namespace ValteMex.NTM.Client.NevronForm
     /// </summary>
     public partial class UserControlNevron : UserControl, IMapLayout, IUndoRedo
     {
-        private const int AutoSummarizeEndpointsThreshold = 50;
-        public readonly UndoRedoManager UndoRedoManager = new UndoRedoManager();
-
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [Browsable(false)]
-        private MapData _mapData;
-
-        private MapEntityManager mapEntityManager;
-        public NDrawingDocument NDrawDocument;
-        public NDrawingView nDrawingView;
-        private readonly Log _log;
-
-        /// <summary>
-        /// Gets the Nodes' drap drop manager.
-        /// </summary>
-        public NodesDrapDropManager NodesDrapDropManager { get; }
-
-        internal Dictionary<int, NRectangleShape> RectangleShapes { get; set; }
-
         /// <summary>
         /// Handles the DragDrop event of the controlDestination control.
         /// </summary>

@@ -14,13 +14,9 @@ using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Nevron.UI.WinForm.Controls;
 using ValteMex.Logging;
-using ValteMex.NTM.Client.AlertLayout;
-using ValteMex.NTM.Client.Diagram;
-using ValteMex.NTM.Client.Diagram.Shapes.CloudShape;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.IconsLayout;
 using ValteMex.NTM.Client.NevronLayout;
-using ValteMex.NTM.Client.NTMModels;
 using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Client.UndoRedo;
 using ValteMex.NTM.Common;
@@ -434,7 +430,7 @@ namespace ValteMex.NTM.Client.NevronForm
 		    {
 		        shape.Style.StrokeStyle = _selectedStyle;
                 shape.Style.ShadowStyle = _selectedShadowStyle;
-                TriggerNeighboursMoveOptions(shape);
+                TriggerNeighboursMoveOptions(shape, true);
 
                 if (shape.LabelConnector() != null)
                 {

@@ -12,14 +12,10 @@ namespace ValteMex.NTM.Client.NevronForm
     using Nevron.Diagram;
     using Nevron.Diagram.WinForm;
     using Nevron.GraphicsCore;
-    using Nevron.GraphicsCore.Effects;
-    using Nevron.System;
 
     using ValteMex.Logging;
     using ValteMex.NTM.Backup;
-    using ValteMex.NTM.Client.Configuration;
     using ValteMex.NTM.Client.Helpers;
-    using ValteMex.NTM.Client.Helpers.MapSelection;
     using ValteMex.NTM.Client.Properties;
     using ValteMex.NTM.Common.Enums;
     using ValteMex.NTM.MapModel.DataAbstractionLayer;

@@ -11,20 +11,16 @@ namespace ValteMex.NTM.Client.NevronForm
     using Nevron.Diagram;
     using Nevron.Diagram.Filters;
     using Nevron.Diagram.Shapes;
-    using Nevron.Diagram.Tools;
-    using Nevron.Diagram.Toolsets;
     using Nevron.Diagram.WinForm;
     using Nevron.Dom;
     using Nevron.GraphicsCore;
 
     using ValteMex.Logging;
-    using ValteMex.NTM.Client.DeviceImportV2;
     using ValteMex.NTM.Client.Helpers;
     using ValteMex.NTM.Client.MapDetails;
     using ValteMex.NTM.Client.NevronLayout;
     using ValteMex.NTM.Client.Properties;
     using ValteMex.NTM.Client.UndoRedo;
-    using ValteMex.NTM.Client.UndoRedo.Actions;
     using ValteMex.NTM.Client.UserControls.MapEndPoint;
     using ValteMex.NTM.Common.ApolloImport;
     using ValteMex.NTM.Data;

@@ -6,22 +6,17 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Nevron.Diagram;
+using Nevron.Diagram.Filters;
 using Nevron.Diagram.WinForm;
 using Nevron.Diagram.Shapes;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
 using ValteMex.Logging;
-using ValteMex.NTM.Client.GroupLayout;
 using ValteMex.NTM.Client.Helpers;
-using ValteMex.NTM.Client.IconLayout;
 using ValteMex.NTM.Client.IconsLayout;
 using ValteMex.NTM.Client.MapDetails;
-using ValteMex.NTM.Client.NevronForm.CreateNodesWizard;
 using ValteMex.NTM.Client.NevronForm.DragAndDrop;
-using ValteMex.NTM.Client.NevronForm.Helpers;
-using ValteMex.NTM.Client.Nodes;
 using ValteMex.NTM.Client.Properties;
-using ValteMex.NTM.Client.Subnets;
 using ValteMex.NTM.Client.Tools;
 using ValteMex.NTM.Client.UndoRedo;
 using ValteMex.NTM.Common;
@@ -127,8 +122,6 @@ namespace ValteMex.NTM.Client.NevronForm
         private bool _suppressNodeBoundsChanged = false;
         private bool _isBitmapChanging = false;
         private NodesDrapDropManager _nodesDrapDropManager;
-        // method that adds manual edge between two nodes
-        public delegate EdgeData OnManualConnectionAddingDelegate(EdgeData edgeData);
         private OnManualConnectionAddingDelegate OnManualConnectionAdding;
 
         private bool isFirstMoveElements = true;
