@@ -12,7 +12,11 @@ namespace ValteMex.Orion.Core.Common.Swis
     SwisConnectionProxy CreateConnection(string userName);
   }
 
-  public interface ISwisConnectionProxyCreator
+  /// <summary>
+  /// Makes information service connections; Create gives the same connection as its older
+  /// proxy interface.
+  /// </summary>
+  public interface ISwisConnectionProxyCreator : InformationService.IInformationServiceProxyCreator
   {
     SwisConnectionProxy CreateSwisConnection();
   }
