@@ -51,11 +51,11 @@ namespace ValteMex.Orion.PubSub.Implementation
                     resultAddress = string.Format(addressEngineScopeCache, subscriptionId);
                     break;
 
-                case Scope.AppServer:
+                case Scope.Server:
                     if (string.IsNullOrEmpty(addressServerScopeCache))
                     {
                         var advancedEndpointAddressPart = GetAdvancedEndpointAddressPart();
-                        var scopeEndpointAddressPart = GetScopeEndpointAddressPart(Scope.AppServer);
+                        var scopeEndpointAddressPart = GetScopeEndpointAddressPart(Scope.Server);
                         addressServerScopeCache = "{0}@" + scopeEndpointAddressPart + "/" + advancedEndpointAddressPart;
                     }
                     resultAddress = string.Format(addressServerScopeCache, subscriptionId);
@@ -106,7 +106,7 @@ namespace ValteMex.Orion.PubSub.Implementation
                     }
                     break;
 
-                case Scope.AppServer:
+                case Scope.Server:
                     int orionServerID = GetScopeID("Orion.OrionServers", "OrionServerID", "HostName");
                     if (orionServerID != 0)
                     {

@@ -69,16 +69,16 @@ namespace ValteMex.Orion.PubSub.Implementation
 			{
 				MessageTimeToLive = subscriberConfiguration.MessageTimeToLive
 			});
-			// Automatic mode blocks the consumer callback until the subscriber finishes, while
-			// Manual mode hands back the subscriber's task. Any other value makes construction
+			// BeforeProcessing blocks the consumer callback until the subscriber finishes, while
+			// AfterProcessing hands back the subscriber's task. Any other value makes construction
 			// fail.
 			switch (subscriberConfiguration.AcknowledgeMode)
 			{
-				case AcknowledgeMode.Automatic:
+				case AcknowledgeMode.BeforeProcessing:
 					subscriberQueue.BeginConsume<Indication>(this.EndpointAddress,
 						indication => subscriber.OnNotificationAsync(new Notification(Id, indication.IndicationType, indication.IndicationProperties, indication.SourceInstanceProperties)).Wait());
 					break;
-				case AcknowledgeMode.Manual:
+				case AcknowledgeMode.AfterProcessing:
 					subscriberQueue.BeginConsume<Indication>(this.EndpointAddress,
 						async indication => await subscriber.OnNotificationAsync(new Notification(Id, indication.IndicationType, indication.IndicationProperties, indication.SourceInstanceProperties)).ConfigureAwait(false));
 					break;

@@ -110,7 +110,7 @@ namespace ValteMex.Orion.PubSub.Implementation.Publisher
 		public virtual void Publish(INotification indication)
 		{
 			var queue = _messageQueue.Value;
-			queue.Publish(ConvertIndication(indication));
+			queue.PublishAsync(ConvertIndication(indication), CancellationToken.None).GetAwaiter().GetResult();
 		}
 
 		public virtual void Publish(IReadOnlyCollection<INotification> indications)
