@@ -27,7 +27,7 @@ public class MessageBusPublisher : IIndicationPublisher, IIndicationReporter, II
 		// PublisherClient configuration, so both publishers retry alike.
 		IPublisherServiceProvider publisherServiceProvider = new OrionPublisherProvider(new OrionPublisherConfiguration
 		{
-			MessagingApproach = MessagingApproach.UseMessageBus,
+			MessagingApproach = MessagingApproach.MessageBus,
 			MessageBusProvider = messageBusConnectionProvider,
 			PublishRetries = PublisherClient.Static.Configuration.PublishRetries,
 			PublishRetryDelay = PublisherClient.Static.Configuration.PublishRetryDelay

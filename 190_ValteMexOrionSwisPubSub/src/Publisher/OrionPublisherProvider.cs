@@ -111,10 +111,10 @@ namespace ValteMex.Orion.Swis.PubSub.Publisher
             {
                 switch (Configuration.MessagingApproach)
                 {
-                    case MessagingApproach.PubSubService:
+                    case MessagingApproach.Wcf:
                         return new InformationServicePublisher(Configuration.IndicationPublisherCreator);
-                    case MessagingApproach.DirectRpc:
-                    // Unknown approaches fall back to the base publisher, the same as DirectRpc.
+                    case MessagingApproach.MessageBus:
+                    // Unknown approaches fall back to the base publisher, the same as MessageBus.
                     default:
                         return base.CreatePublisherService();
                 }

@@ -43,7 +43,7 @@ namespace ValteMex.Orion.Swis.PubSub.Publisher
 
             switch (PublisherClient.Static.Configuration.MessagingApproach)
             {
-                case MessagingApproach.InformationService:
+                case MessagingApproach.Wcf:
                     return SwisContractNotification.Convert(indication);
                 default:
                     return MessageBusNotification.Convert(indication);
@@ -57,7 +57,7 @@ namespace ValteMex.Orion.Swis.PubSub.Publisher
         /// Collections are wrapped without being copied, and conversion runs on every enumeration.
         /// Any other sequence is converted once, eagerly, into a list.
         /// </summary>
-        public static IReadOnlyCollection<T> Collect<T, S>(IEnumerable<S> enumerable, Func<S, T> convert)
+        public static IReadOnlyCollection<T> Collect<T, S>(this IEnumerable<S> enumerable, Func<S, T> convert)
         {
             // ICollection is tested first, because types such as List implement both interfaces.
             if (enumerable is ICollection<S> collection)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reactive.Linq;
+using ValteMex.InformationService.Contract2;
 using ValteMex.InformationService.Contract2.PubSub;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.Interfaces;
