@@ -84,7 +84,7 @@ namespace Swis.Tests
         public void Delete(string uri) => throw new NotSupportedException();
         public void BulkDelete(string[] uris) => throw new NotSupportedException();
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -7,7 +7,7 @@ namespace ValteMex.InformationService.Contract2.PubSub
     /// indication type (e.g. "System.InstanceCreated"), the indication's own properties and the
     /// properties of the instance it is about.
     /// </summary>
-    [DataContract(Namespace = "http://schemas.valtemex.com/2007/08/informationservice/pubsub")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2007/08/informationservice")]
     public class Indication
     {
         [DataMember]

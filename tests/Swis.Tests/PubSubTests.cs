@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.ServiceModel;
+using System.Threading;
+using ValteMex.InformationService.Contract2;
+using ValteMex.InformationService.Contract2.PubSub;
+using ValteMex.Orion.Core.Common;
+using ValteMex.Orion.PubSub;
+using ValteMex.Orion.PubSub.Implementation;
+using ValteMex.Orion.Swis.PubSub.Publisher;
+using Xunit;
+
+namespace Swis.Tests
+{
+    public class PubSubTests
+    {
+        /// <summary>
+        /// The information service's indication publisher, hosted on 127.0.0.1 over net.tcp.
+        /// </summary>
+        [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+        private sealed class PublisherHost : IIndicationPublisher
+        {
+            public readonly List<Indication> Received = new List<Indication>();
+            public readonly ManualResetEventSlim Arrived = new ManualResetEventSlim();
+
+            public void Publish(IList<Indication> indications)
+            {
+                lock (Received)
+                    Received.AddRange(indications);
+                Arrived.Set();
+            }
+        }
+
+        [Fact]
+        public void NotificationPublishedOverWcfReachesInformationServicePublisher()
+        {
+            var service = new PublisherHost();
+            string address = "net.tcp://127.0.0.1:" + SwisHost.FreePort() + "/ValteMex/InformationService/Orion/IndicationPublisher";
+            var host = new ServiceHost(service);
+            host.AddServiceEndpoint(typeof(IIndicationPublisher), new NetTcpBinding(), address);
+            host.Open();
+            InformationServiceConnectionProvider.PublisherToMainHostV3Url = address;
+            try
+            {
+                // As the PubSubClient setting OverWcf configures it.
+                PublisherClient.Static.Configuration.MessagingApproach = MessagingApproach.Wcf;
+
+                PublisherClient.Instance.Publish(new Notification("System.InstanceCreated",
+                    new Dictionary<string, object> { { "InstanceType", "Orion.Nodes" } },
+                    new Dictionary<string, object> { { "NodeID", 7 } }));
+
+                Assert.True(service.Arrived.Wait(TimeSpan.FromSeconds(20)));
+                Indication indication = service.Received.Single();
+                Assert.Equal("System.InstanceCreated", indication.IndicationType);
+                Assert.Equal("Orion.Nodes", indication.IndicationProperties["InstanceType"]);
+                Assert.Equal(7, indication.SourceInstanceProperties["NodeID"]);
+            }
+            finally
+            {
+                InformationServiceConnectionProvider.PublisherToMainHostV3Url = null;
+                host.Close();
+            }
+        }
+    }
+}
