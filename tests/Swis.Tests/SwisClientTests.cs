@@ -41,6 +41,26 @@ namespace Swis.Tests
         }
 
         [Fact]
+        public void PooledConnectionReconnectsAfterServiceRestart()
+        {
+            int port = SwisHost.FreePort();
+            var first = new SwisHost(port);
+            using (var factory = new SwisConnectionProxyFactory(first.Address, SwisHost.Binding(), null, 1, 1))
+            using (SwisConnectionProxy swis = factory.CreateConnection())
+            {
+                swis.Query("SELECT Name FROM Test.Item");
+                first.Dispose();
+
+                using (new SwisHost(port))
+                {
+                    DataTable table = swis.Query("SELECT Name FROM Test.Item WHERE ItemID = 2");
+
+                    Assert.Equal("Beta", table.Rows[0]["Name"]);
+                }
+            }
+        }
+
+        [Fact]
         public void ServiceFaultReachesCallerWithItsDetail()
         {
             using (var host = new SwisHost())

@@ -26,9 +26,13 @@ namespace Swis.Tests
     {
         private readonly ServiceHost host;
 
-        public SwisHost()
+        public SwisHost() : this(FreePort())
         {
-            Address = "net.tcp://127.0.0.1:" + FreePort() + "/ValteMex/InformationService/v3/Orion";
+        }
+
+        public SwisHost(int port)
+        {
+            Address = "net.tcp://127.0.0.1:" + port + "/ValteMex/InformationService/v3/Orion";
             host = new ServiceHost(this);
             host.AddServiceEndpoint(typeof(IInformationService), Binding(), Address);
             host.Open();
