@@ -26,9 +26,13 @@ namespace Swis.Tests
     {
         private readonly ServiceHost host;
 
-        public SwisHost()
+        public SwisHost() : this(FreePort())
         {
-            Address = "net.tcp://127.0.0.1:" + FreePort() + "/ValteMex/InformationService/v3/Orion";
+        }
+
+        public SwisHost(int port)
+        {
+            Address = "net.tcp://127.0.0.1:" + port + "/ValteMex/InformationService/v3/Orion";
             host = new ServiceHost(this);
             host.AddServiceEndpoint(typeof(IInformationService), Binding(), Address);
             host.Open();
@@ -84,7 +88,7 @@ namespace Swis.Tests
         public void Delete(string uri) => throw new NotSupportedException();
         public void BulkDelete(string[] uris) => throw new NotSupportedException();
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
