@@ -12,7 +12,7 @@ namespace ValteMex.Administration.Common.OIP
         /// <summary>
         /// Stop timer and send the event
         /// </summary>
-        void Stop(string name, string message, bool success);
+        void Stop(string name, string message, bool success = true);
 
         /// <summary>
         /// Gives the time elapsed since Start.

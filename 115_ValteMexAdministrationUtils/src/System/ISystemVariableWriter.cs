@@ -4,6 +4,6 @@ namespace ValteMex.Administration.Utils.System
 {
     public interface ISystemVariableWriter
     {
-        void SetSystemVariable(string variable, string value, EnvironmentVariableTarget target);
+        void SetSystemVariable(string variable, string value, EnvironmentVariableTarget target = EnvironmentVariableTarget.Process);
     }
 }

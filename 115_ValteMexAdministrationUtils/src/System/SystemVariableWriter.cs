@@ -5,7 +5,7 @@ namespace ValteMex.Administration.Utils.System
 {
 	public class SystemVariableWriter : ISystemVariableWriter
 	{
-		public void SetSystemVariable(string variable, string value, EnvironmentVariableTarget target)
+		public void SetSystemVariable(string variable, string value, EnvironmentVariableTarget target = EnvironmentVariableTarget.Process)
 		{
 			Require.NotNull(variable, "variable");
 			Require.NotNull(value, "value");
