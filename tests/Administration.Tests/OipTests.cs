@@ -117,6 +117,10 @@ namespace Administration.Tests
         {
             listener.Close();
             Environment.SetEnvironmentVariable(OipClient.UploadServerRootVariable, null);
+            using (var key = Registry.LocalMachine.OpenSubKey(@"Software\ValteMex\Orion\Improvement", true))
+            {
+                key?.DeleteValue("IsExternal", false);
+            }
         }
     }
 }
