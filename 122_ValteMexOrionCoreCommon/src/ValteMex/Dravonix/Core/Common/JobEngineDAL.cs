@@ -1,17 +1,17 @@
 using ValteMex.InformationService.Contract2;
-using ValteMex.Dravonix.Common;
+using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common.Indications;
-using ValteMex.Dravonix.Core.Common.Notification;
-using ValteMex.Dravonix.Core.Common.Models;
-using ValteMex.Dravonix.PubSub;
-using ValteMex.Dravonix.Swis.PubSub;
+using ValteMex.Orion.Core.Common.Notification;
+using ValteMex.Orion.Core.Common.Models;
+using ValteMex.Orion.PubSub;
+using ValteMex.Orion.Swis.PubSub;
 using ValteMex.Logging;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 
-namespace ValteMex.Dravonix.Core.Common
+namespace ValteMex.Orion.Core.Common
 {
     public class JobEngineDAL
     {

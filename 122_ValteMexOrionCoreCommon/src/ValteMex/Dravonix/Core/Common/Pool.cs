@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace ValteMex.Dravonix.Core.Common
+namespace ValteMex.Orion.Core.Common
 {
 	internal class Pool<T> where T: class
 	{

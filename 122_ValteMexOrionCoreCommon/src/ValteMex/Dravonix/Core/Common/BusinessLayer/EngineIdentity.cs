@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace ValteMex.Dravonix.Core.Common.BusinessLayer
+namespace ValteMex.Orion.Core.Common.BusinessLayer
 {
     /// <summary>
     /// Header body type; only EngineId is serialized.

@@ -1,4 +1,4 @@
-namespace ValteMex.Dravonix.Core.Common.BusinessLayer
+namespace ValteMex.Orion.Core.Common.BusinessLayer
 {
     /// <summary>
     /// Name and namespace must match on sender and receiver or the header is not found.

@@ -1,6 +1,6 @@
 using System.ServiceModel;
 
-namespace ValteMex.Dravonix.Core.Common.BusinessLayer
+namespace ValteMex.Orion.Core.Common.BusinessLayer
 {
     /// <summary>
     /// Server side reader of the engine id header set by EngineIdentityMessageInspector.

@@ -1,4 +1,4 @@
-namespace ValteMex.Dravonix.Core.Common.BusinessLayer
+namespace ValteMex.Orion.Core.Common.BusinessLayer
 {
     /// <summary>Dravonix engine identification</summary>
     public interface IEngineIdentity

@@ -1,4 +1,4 @@
-namespace ValteMex.Dravonix.Core.Common.BusinessLayer
+namespace ValteMex.Orion.Core.Common.BusinessLayer
 {
     /// <summary>
     /// Provides ability to retrieve engine identifier passed over messages.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-namespace ValteMex.Dravonix.Core.Common.Catalogs
+namespace ValteMex.Orion.Core.Common.Catalogs
 {
 	internal class XmlFilePluginsProvider : IPluginsInfoProvider
 	{

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValteMex.Dravonix.Core.Common.Models
+namespace ValteMex.Orion.Core.Common.Models
 {
     /// <summary>
     /// Notification about migrating advanced alerts; the type Guid is fixed so stored items keep

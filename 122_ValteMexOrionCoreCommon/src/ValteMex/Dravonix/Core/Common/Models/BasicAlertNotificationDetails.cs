@@ -1,6 +1,6 @@
 using System;
 
-namespace ValteMex.Dravonix.Core.Common.Models
+namespace ValteMex.Orion.Core.Common.Models
 {
     /// <summary>
     /// Plain data about one triggered basic alert and its notification settings.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-namespace ValteMex.Dravonix.Core.Common.Models
+namespace ValteMex.Orion.Core.Common.Models
 {
 	[Serializable]
 	[DataContract(Namespace = "http://schemas.valtemex.com/2008/Core", Name = "CustomPropertyUsage")]

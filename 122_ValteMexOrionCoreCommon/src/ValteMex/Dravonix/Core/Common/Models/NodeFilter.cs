@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 
-namespace ValteMex.Dravonix.Core.Common.Models
+namespace ValteMex.Orion.Core.Common.Models
 {
 	/// <summary>
 	///  Filter Container class for the Node filter JSON Object

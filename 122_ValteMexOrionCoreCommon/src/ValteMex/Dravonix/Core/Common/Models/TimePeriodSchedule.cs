@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using ValteMex.Dravonix.Core.Common.Interfaces;
+using ValteMex.Orion.Core.Common.Interfaces;
 
-namespace ValteMex.Dravonix.Core.Common.Models
+namespace ValteMex.Orion.Core.Common.Models
 {
 	[Serializable]
 	[DataContract(Namespace = "http://schemas.valtemex.com/2008/Core", Name = "TimePeriodSchedule")]

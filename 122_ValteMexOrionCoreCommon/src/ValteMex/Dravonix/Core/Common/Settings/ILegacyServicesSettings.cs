@@ -1,4 +1,4 @@
-namespace ValteMex.Dravonix.Core.Common.Settings
+namespace ValteMex.Orion.Core.Common.Settings
 {
     /// <summary>
     /// Read-only view of the legacy service switches.

@@ -1,7 +1,7 @@
 using System;
 using ValteMex.Settings;
 
-namespace ValteMex.Dravonix.Core.Common.Settings
+namespace ValteMex.Orion.Core.Common.Settings
 {
     /// <summary>
     /// Singleton switches for turning off the legacy syslog and trap services; changing one

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValteMex.Dravonix.Core.Common.Synchronization
+namespace ValteMex.Orion.Core.Common.Synchronization
 {
     public interface ILocalSynchronizationPublisher<T> : IDisposable
     {

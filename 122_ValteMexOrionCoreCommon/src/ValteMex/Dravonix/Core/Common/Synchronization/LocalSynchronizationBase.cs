@@ -4,7 +4,7 @@ using System.Security.Principal;
 using System.Threading;
 using ValteMex.Logging;
 
-namespace ValteMex.Dravonix.Core.Common.Synchronization
+namespace ValteMex.Orion.Core.Common.Synchronization
 {
     /// <summary>
     /// Base for a named, machine-wide manual-reset event shared by publishers and subscribers of

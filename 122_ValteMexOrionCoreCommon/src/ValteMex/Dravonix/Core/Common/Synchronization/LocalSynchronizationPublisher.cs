@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-namespace ValteMex.Dravonix.Core.Common.Synchronization
+namespace ValteMex.Orion.Core.Common.Synchronization
 {
     /// <summary>
     /// Signals all subscribers of T by holding the shared event set for a short window and then

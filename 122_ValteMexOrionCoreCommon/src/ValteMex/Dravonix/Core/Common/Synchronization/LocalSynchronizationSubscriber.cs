@@ -5,7 +5,7 @@ using System.Reactive.Subjects;
 using System.Security.AccessControl;
 using System.Threading;
 
-namespace ValteMex.Dravonix.Core.Common.Synchronization
+namespace ValteMex.Orion.Core.Common.Synchronization
 {
     /// <summary>
     /// Runs a callback in this process whenever a publisher of T signals the shared event.

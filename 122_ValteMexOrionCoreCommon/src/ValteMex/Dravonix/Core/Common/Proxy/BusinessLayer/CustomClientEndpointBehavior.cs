@@ -2,7 +2,7 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 
-namespace ValteMex.Dravonix.Core.Common.Proxy.BusinessLayer
+namespace ValteMex.Orion.Core.Common.Proxy.BusinessLayer
 {
     /// <summary>
     /// Adds the given message inspector to every client runtime this behavior is applied to; other

@@ -1,7 +1,7 @@
-using ValteMex.Dravonix.Core.Common.BusinessLayer;
+using ValteMex.Orion.Core.Common.BusinessLayer;
 using System.ServiceModel;
 
-namespace ValteMex.Dravonix.Core.Common.Proxy.BusinessLayer
+namespace ValteMex.Orion.Core.Common.Proxy.BusinessLayer
 {
     /// <summary>
     /// Channel extension carrying the engine id; the inspector finds it per channel to write the

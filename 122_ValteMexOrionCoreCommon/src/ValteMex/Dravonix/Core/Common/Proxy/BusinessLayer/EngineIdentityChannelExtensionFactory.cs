@@ -1,6 +1,6 @@
 using System.ServiceModel;
 
-namespace ValteMex.Dravonix.Core.Common.Proxy.BusinessLayer
+namespace ValteMex.Orion.Core.Common.Proxy.BusinessLayer
 {
     /// <summary>
     /// Creates the extension to add to a channel's Extensions before calls are made.

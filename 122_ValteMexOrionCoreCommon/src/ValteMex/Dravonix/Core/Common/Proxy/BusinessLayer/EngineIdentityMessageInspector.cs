@@ -1,9 +1,9 @@
-using ValteMex.Dravonix.Core.Common.BusinessLayer;
+using ValteMex.Orion.Core.Common.BusinessLayer;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Dispatcher;
 
-namespace ValteMex.Dravonix.Core.Common.Proxy.BusinessLayer
+namespace ValteMex.Orion.Core.Common.Proxy.BusinessLayer
 {
     /// <summary>
     /// Client inspector that writes the engine id header on each request from a channel carrying
