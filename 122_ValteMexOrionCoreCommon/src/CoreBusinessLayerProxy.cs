@@ -1,3 +1,4 @@
+using ValteMex.Data.SQL;
 using ValteMex.ApiProxyFactory;
 using ValteMex.Orion.Core.Common.Agent;
 using ValteMex.Orion.Core.Common.Alerting;
@@ -1899,8 +1900,8 @@ namespace ValteMex.Orion.Core.Common
             // The query returns only primary servers, ordered by KeepAlive descending so the most
             // recently alive engine comes first. NOLOCK allows reads without waiting on writers,
             // at the cost of possibly seeing uncommitted rows.
-            using (SqlCommand command = ValteMex.Orion.Common.SqlHelper.GetTextCommand("SELECT ServerName, BusinessLayerPort FROM dbo.Engines WITH (NOLOCK) WHERE ServerType = 'Primary' ORDER BY KeepAlive DESC"))
-            using (IDataReader reader = ValteMex.Orion.Common.SqlHelper.ExecuteReader(command))
+            using (SqlCommand command = ValteMex.Data.SQL.SqlHelper.GetTextCommand("SELECT ServerName, BusinessLayerPort FROM dbo.Engines WITH (NOLOCK) WHERE ServerType = 'Primary' ORDER BY KeepAlive DESC"))
+            using (IDataReader reader = ValteMex.Data.SQL.SqlHelper.ExecuteReader(command))
             {
                 // When no primary engine row exists, the loop never runs and both collections are
                 // left unchanged.

@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using ValteMex.Common.Threading;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Shared;
 
 namespace ValteMex.Orion.Core.Common

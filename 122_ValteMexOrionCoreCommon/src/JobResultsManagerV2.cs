@@ -39,7 +39,7 @@ namespace ValteMex.Orion.Core.Common
         }
 
         /// <summary>
-        /// Complete jobs are always queued. Cancelled jobs are queued only when
+        /// Finished jobs are always queued. Cancelled jobs are queued only when
         /// HandleResultsOfCancelledJobs is set. Any other state raises JobFailure while the lock is
         /// still held.
         /// </summary>
@@ -49,7 +49,7 @@ namespace ValteMex.Orion.Core.Common
             {
                 foreach (var info in finishedJobs)
                 {
-                    if (info.Result.State == JobState.Complete)
+                    if (info.Result.State == JobState.Finished)
                     {
                         jobResults.Enqueue(info);
                         log.DebugFormat("Job {0} finished.", info.ScheduledJobId);

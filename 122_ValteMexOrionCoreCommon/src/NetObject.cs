@@ -1,4 +1,5 @@
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Interfaces;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.Swis;

@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.DALs;
 using ValteMex.Orion.Core.Common.Enums;
 using ValteMex.Orion.Core.Common.Models;

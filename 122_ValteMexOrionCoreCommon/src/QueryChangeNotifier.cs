@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.Core.Common
 {

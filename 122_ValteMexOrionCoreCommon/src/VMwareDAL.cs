@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using ValteMex.Common.Utility;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Strings;
 
 namespace ValteMex.Orion.Core.Common

@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.InformationService;
 using ValteMex.Orion.Core.Common.Models.Alerts;
 using ValteMex.Orion.Core.Common.Swis;

@@ -1,6 +1,7 @@
 using System.Data.SqlClient;
 
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.Core.Common.DALs
 {

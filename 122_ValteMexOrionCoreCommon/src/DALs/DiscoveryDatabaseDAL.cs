@@ -6,6 +6,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using ValteMex.Common.Threading;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Data;
 using ValteMex.Orion.Core.Common.Enums;
 using ValteMex.Logging;

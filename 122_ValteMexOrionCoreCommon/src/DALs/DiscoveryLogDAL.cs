@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using ValteMex.Orion.Core.Common.Data;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.Core.Common.DALs
 {

@@ -7,6 +7,7 @@ using System.Net;
 using System.Text;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Logging;
 
 namespace ValteMex.Orion.Core.Common.DALs

@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Upgrade;
 
 namespace ValteMex.Orion.Core.Common.DALs

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Data;
 using ValteMex.Orion.Core.Common.Models;
 

@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Net;
 using System.Collections.Generic;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Logging;
 

@@ -9,6 +9,7 @@ using System.Net;
 using System.Xml.Serialization;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Data;
 using ValteMex.Orion.Core.Common.Models;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using System.Data;
 using System.Data.SqlClient;
 using System.Net;

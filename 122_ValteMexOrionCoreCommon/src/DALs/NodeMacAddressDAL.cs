@@ -9,6 +9,7 @@ namespace ValteMex.Orion.Core.Common.DALs
     using System.Net;
     using ValteMex.Logging;
     using ValteMex.Orion.Common;
+    using ValteMex.Data.SQL;
     using ValteMex.Orion.Core.Common.Data;
     using ValteMex.Orion.Core.Common.Models;
 

@@ -1,5 +1,6 @@
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using System;
 using ValteMex.Orion.Core.Common.Swis;
 using System.Collections.Generic;

@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Net;
 
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Data;
 using ValteMex.Orion.Core.Common.Models;
 

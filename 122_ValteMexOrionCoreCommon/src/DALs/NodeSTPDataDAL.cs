@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Microsoft.SqlServer.Server;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using System.Data.SqlClient;
 using ValteMex.Orion.Core.Common.Models;
 

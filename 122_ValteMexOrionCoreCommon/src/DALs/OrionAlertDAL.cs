@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Models.Alerting;
 
 namespace ValteMex.Orion.Core.Common.DALs

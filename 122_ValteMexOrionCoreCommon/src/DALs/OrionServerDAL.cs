@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.DALs.Query;
 using ValteMex.Orion.Core.Common.DALs.Util;
 using ValteMex.Orion.Core.Common.Enums;

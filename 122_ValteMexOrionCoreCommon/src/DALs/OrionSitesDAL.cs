@@ -1,4 +1,5 @@
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Models;
 using System.Collections.Generic;
 using System.Data.SqlClient;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Models;
 
 namespace ValteMex.Orion.Core.Common.DALs

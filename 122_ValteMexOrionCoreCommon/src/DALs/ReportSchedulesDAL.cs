@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using System.Data;
 using System.Data.SqlClient;
 using ValteMex.Orion.Core.Common.Data;

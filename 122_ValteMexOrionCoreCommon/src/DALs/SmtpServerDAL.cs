@@ -6,6 +6,7 @@ using System.Linq;
 using ValteMex.InformationService.Contract2;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Indications;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.SharedCredentials;

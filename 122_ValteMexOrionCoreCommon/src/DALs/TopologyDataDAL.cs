@@ -6,6 +6,7 @@ using System.Data.SqlClient;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.Data;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Logging;
 
 namespace ValteMex.Orion.Core.Common.DALs

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ValteMex.InformationService.Contract2;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Models;
 
 namespace ValteMex.Orion.Core.Common.Indications

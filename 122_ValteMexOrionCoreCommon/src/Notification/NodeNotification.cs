@@ -7,6 +7,7 @@ namespace ValteMex.Orion.Core.Common.Notification
 
     using ValteMex.Logging;
     using ValteMex.Orion.Common;
+    using ValteMex.Data.SQL;
     using ValteMex.Orion.Core.Common.Indications;
     using ValteMex.Orion.Core.Common.Models;
     using ValteMex.InformationService.Contract2;

@@ -8,6 +8,7 @@ using ValteMex.Common.Extensions;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.Interfaces;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using static ValteMex.Database.Client.DatabaseExtensions;
 
 namespace ValteMex.Orion.Core.Common.Upgrade

@@ -4,6 +4,7 @@ using System.Xml.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Interfaces;
 using ValteMex.Logging;
 using System.Security.Principal;

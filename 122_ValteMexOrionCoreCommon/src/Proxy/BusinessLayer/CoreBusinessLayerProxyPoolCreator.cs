@@ -6,6 +6,7 @@ using Castle.DynamicProxy;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.Enums;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using System.Data.SqlClient;
 using System.Data;
 

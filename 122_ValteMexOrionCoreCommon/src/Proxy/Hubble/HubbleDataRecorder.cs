@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ServiceModel;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.Core.Common.Proxy.Hubble
 {

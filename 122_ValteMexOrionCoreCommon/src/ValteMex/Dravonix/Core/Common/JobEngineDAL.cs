@@ -1,5 +1,6 @@
 using ValteMex.InformationService.Contract2;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Indications;
 using ValteMex.Orion.Core.Common.Notification;
 using ValteMex.Orion.Core.Common.Models;
