@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using ValteMex.Logging;
 using ValteMex.Net.SNMP;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Common.Models;
 using ValteMex.Orion.Core.Common.i18n;
 using ValteMex.Orion.Core.Common.ModuleQueries;

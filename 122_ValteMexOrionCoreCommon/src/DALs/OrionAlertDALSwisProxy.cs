@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using ValteMex.InformationService.Contract2;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Indications;
 using ValteMex.Orion.Core.Common.InformationService;
 using ValteMex.Orion.Core.Common.Models;

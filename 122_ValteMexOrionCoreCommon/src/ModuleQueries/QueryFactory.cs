@@ -3,6 +3,7 @@ namespace ValteMex.Orion.Core.Common.ModuleQueries
     using System.Collections.Generic;
 
     using Orion.Common;
+    using ValteMex.Data.SQL;
     using Orion.Core.Common.Models;
 
     /// <summary>

@@ -534,6 +534,18 @@ namespace ValteMex.Data.SQL
 
         #endregion
 
+        /// <summary>
+        /// SQL text read from a module's XML: line breaks and tabs become spaces and the ends are
+        /// trimmed, so the statement runs as one line. Null stays null.
+        /// </summary>
+        public static string CleanSQLParam(string sql)
+        {
+            if (sql == null)
+                return null;
+
+            return sql.Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' ').Replace('\t', ' ').Trim();
+        }
+
         #region Date Functions
         /// <summary>
         /// Subtracting 2 moves from the OLE Automation epoch to the SQL Server float-datetime

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
 using ValteMex.Logging;
 
 namespace ValteMex.Data.SQL
@@ -111,7 +114,7 @@ namespace ValteMex.Data.SQL
                     SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
 
                     // The row count passed on is always 1, whatever the result.
-                    LogToStatistics(command.CommandText, stopwatch.Elapsed, 1);
+                    LogToStatistics(command.CommandText, stopwatch.Elapsed, 1, command);
 
                     return result;
                 }
@@ -166,7 +169,7 @@ namespace ValteMex.Data.SQL
 
             // Time and row count are recorded when the reader is returned, before any rows are
             // read; rows are reported as 0.
-            LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), 0);
+            LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), 0, command);
 
             return result;
         }
@@ -215,7 +218,7 @@ namespace ValteMex.Data.SQL
                         adapter.Fill(dataSet);
 
                         SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
-                        LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), 0);
+                        LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), 0, command);
 
                         return dataSet;
                     }
@@ -254,7 +257,7 @@ namespace ValteMex.Data.SQL
                         adapter.Fill(dataTable);
 
                         SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
-                        LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), dataTable.Rows.Count);
+                        LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), dataTable.Rows.Count, command);
 
                         return dataTable;
                     }
@@ -313,7 +316,7 @@ namespace ValteMex.Data.SQL
                     int result = command.ExecuteNonQuery();
 
                     SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
-                    LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), result);
+                    LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), result, command);
 
                     return result;
                 }
@@ -356,7 +359,106 @@ namespace ValteMex.Data.SQL
             }
         }
 
+        public static void ExecuteBulkCopy(string destinationTable, IDataReader reader, SqlBulkCopyOptions options)
+        {
+            ExecuteBulkCopy(destinationTable, reader, null, null, options, null);
+        }
+
+        /// <summary>
+        /// Each pair maps a reader column (key) to a column of the destination table (value).
+        /// </summary>
+        public static void ExecuteBulkCopy(string destinationTable, IDataReader reader, SqlBulkCopyOptions options, IDictionary<string, string> columnMappings)
+        {
+            ExecuteBulkCopy(destinationTable, reader, null, null, options, columnMappings);
+        }
+
+        public static void ExecuteBulkCopy(string destinationTable, IDataReader reader, SqlConnection connection, SqlTransaction transaction, SqlBulkCopyOptions options)
+        {
+            ExecuteBulkCopy(destinationTable, reader, connection, transaction, options, null);
+        }
+
+        /// <summary>
+        /// A connection opened here is disposed on return; a connection from the caller is left
+        /// open, so a temp table made on it can be filled.
+        /// </summary>
+        public static void ExecuteBulkCopy(string destinationTable, IDataReader reader, SqlConnection connection, SqlTransaction transaction, SqlBulkCopyOptions options, IDictionary<string, string> columnMappings)
+        {
+            if (reader == null)
+                throw new ArgumentNullException("reader");
+
+            Stopwatch stopwatch = Stopwatch.StartNew();
+            bool connectionOpenedInternally = (connection == null);
+            if (connectionOpenedInternally)
+                connection = DatabaseFunctions.OpenNewDatabaseConnection();
+            try
+            {
+                using (SqlBulkCopy bc = new SqlBulkCopy(connection, options, transaction))
+                {
+                    var message = string.Format("SQL: Bulk loading {0} from a data reader.", destinationTable);
+                    log.Debug(message);
+
+                    bc.DestinationTableName = destinationTable;
+                    bc.BulkCopyTimeout = 0;
+                    if (columnMappings != null)
+                    {
+                        foreach (var mapping in columnMappings)
+                            bc.ColumnMappings.Add(mapping.Key, mapping.Value);
+                    }
+
+                    DateTime timeStarted = DateTime.Now;
+
+                    bc.WriteToServer(reader);
+
+                    SqlLogging.LogLongRunningQuery(timeStarted, message);
+                    LogToStatistics("BulkCopy: " + destinationTable, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), 0);
+                }
+            }
+            finally
+            {
+                if (connectionOpenedInternally)
+                    connection.Dispose();
+            }
+        }
+
         #endregion
+
+        #region Readers
+
+        /// <summary>
+        /// True when the text command, run with the given parameters, returns at least one row.
+        /// </summary>
+        public static bool ExecuteExistsParams(string sqlText, params SqlParameter[] parameters)
+        {
+            using (SqlCommand command = GetTextCommand(sqlText))
+            {
+                if (parameters != null)
+                    command.Parameters.AddRange(parameters);
+
+                using (IDataReader reader = ExecuteReader(command))
+                {
+                    return reader.Read();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The field of the current row as T, or null where the database holds NULL.
+        /// </summary>
+        public static T? GetFieldOrNull<T>(IDataRecord record, int index) where T : struct
+        {
+            if (record.IsDBNull(index))
+                return null;
+
+            return (T)Convert.ChangeType(record.GetValue(index), typeof(T), CultureInfo.InvariantCulture);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Raised after each run with the query text, its parameters, the time taken and the
+        /// caller's stack (the Hubble recorder collects these).
+        /// </summary>
+        public static event EventHandler<SqlExecutedEventArgs> SqlExecuted;
 
         /// <summary>
         /// Optional hook called after each run with query text, elapsed time and rows; exceptions
@@ -364,11 +466,23 @@ namespace ValteMex.Data.SQL
         /// </summary>
         public static Action<string, TimeSpan, int?> OnQueryExecuted { get; set; }
 
-        private static void LogToStatistics(string query, TimeSpan elapsedTime, int? rows)
+        private static void LogToStatistics(string query, TimeSpan elapsedTime, int? rows, SqlCommand command = null)
         {
             if (OnQueryExecuted != null)
             {
                 OnQueryExecuted(query, elapsedTime, rows);
+            }
+
+            var handler = SqlExecuted;
+            if (handler != null)
+            {
+                handler(null, new SqlExecutedEventArgs
+                {
+                    Sql = query,
+                    SqlParameters = command == null ? string.Empty : string.Join(", ", command.Parameters.Cast<SqlParameter>().Select(p => p.ParameterName + "=" + p.Value)),
+                    QueryTime = elapsedTime,
+                    StackTrace = Environment.StackTrace
+                });
             }
         }
     }
