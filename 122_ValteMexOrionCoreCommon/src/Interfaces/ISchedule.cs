@@ -1,6 +1,6 @@
 using System;
 
-namespace ValteMex.Orion.Core.Common.Interfaces
+namespace ValteMex.Orion.Core.Models.Interfaces
 {
     /// <summary>
     /// Represents a schedule for executing an operation at predefined times.

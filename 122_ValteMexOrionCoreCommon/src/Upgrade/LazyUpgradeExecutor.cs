@@ -529,7 +529,7 @@ namespace ValteMex.Orion.Core.Common.Upgrade
 
 			public void InsertMessage(string msg, int eventType)
 			{
-				ValteMex.Orion.Core.Common.DALs.EventsDAL.InsertEvent(0, 0, String.Empty, eventType, msg);
+				ValteMex.Orion.Core.Common.EventsDAL.InsertEvent(0, 0, String.Empty, eventType, msg);
 			}
 
 			internal static int ComputeLastStep(int percent, int step)

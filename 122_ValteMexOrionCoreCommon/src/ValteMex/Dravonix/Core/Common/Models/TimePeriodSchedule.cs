@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using ValteMex.Orion.Core.Common.Interfaces;
+using ValteMex.Orion.Core.Models.Interfaces;
 
-namespace ValteMex.Orion.Core.Common.Models
+namespace ValteMex.Orion.Core.Models.Schedules
 {
 	[Serializable]
 	[DataContract(Namespace = "http://schemas.valtemex.com/2008/Core", Name = "TimePeriodSchedule")]
