@@ -66,7 +66,7 @@ namespace ValteMex.Orion.Core.Common
                 throw new ArgumentNullException("filename");
             ExeConfigurationFileMap configFileMap = new ExeConfigurationFileMap();
             configFileMap.ExeConfigFilename = filename;
-            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(configFileMap, ConfigurationUserLevel.None);
+            System.Configuration.Configuration config = ConfigurationManager.OpenMappedExeConfiguration(configFileMap, ConfigurationUserLevel.None);
 
             T section = config.GetSection(sectionname) as T;
             if (section == null)
@@ -102,7 +102,7 @@ namespace ValteMex.Orion.Core.Common
         /// caller and not the caller's caller.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static Configuration GetCallingAssemblyConfiguration()
+        public static System.Configuration.Configuration GetCallingAssemblyConfiguration()
         {
             try
             {
@@ -122,7 +122,7 @@ namespace ValteMex.Orion.Core.Common
             }
         }
 
-        public static Configuration GetAppDomainConfiguration()
+        public static System.Configuration.Configuration GetAppDomainConfiguration()
         {
             return ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
         }

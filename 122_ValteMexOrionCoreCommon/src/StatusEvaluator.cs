@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using ValteMex.Logging;
+using ObjectStatus = ValteMex.Orion.Core.Common.OrionObjectStatus;
 
 namespace ValteMex.Orion.Core.Common
 {

@@ -46,7 +46,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         /// Returns the indication properties
         /// </summary>
         /// <returns>returns the indication properties</returns>
-        public InformationService.Contract2.PropertyBag GetIndicationProperties()
+        public ValteMex.InformationService.Contract2.PropertyBag GetIndicationProperties()
         {
             return IndicationHelper.GetIndicationProperties();
         }
@@ -55,9 +55,9 @@ namespace ValteMex.Orion.Core.Common.Indications
         /// Returns the source instance (primary) properties
         /// </summary>
         /// <returns>Returns the source instance (primary) properties</returns>
-        public InformationService.Contract2.PropertyBag GetSourceInstanceProperties()
+        public ValteMex.InformationService.Contract2.PropertyBag GetSourceInstanceProperties()
         {
-            InformationService.Contract2.PropertyBag properties = new InformationService.Contract2.PropertyBag();
+            ValteMex.InformationService.Contract2.PropertyBag properties = new ValteMex.InformationService.Contract2.PropertyBag();
 
             // The host node list is written as DataContract XML, read back as text and then
             // Base64-encoded, so it travels as a single string property under "HostNodes".

@@ -168,7 +168,7 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
             }
         }
 
-        public Task OnNotificationAsync(Notification notification)
+        public Task OnNotificationAsync(ValteMex.Orion.PubSub.Notification notification)
         {
             log.Debug("SwisEntityMacroParserСache: Detected changes in Custom Properties scheme.");
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using ValteMex.Data;
 using ValteMex.InformationService.Contract2;
 
 namespace ValteMex.Orion.Core.Common.Swis

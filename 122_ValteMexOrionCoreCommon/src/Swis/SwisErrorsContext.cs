@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Messaging;
 
+using ValteMex.Data;
 using ValteMex.InformationService.Contract2;
 
 namespace ValteMex.Orion.Core.Common.Swis
