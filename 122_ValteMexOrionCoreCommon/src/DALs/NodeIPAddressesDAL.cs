@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.IDataRecordExtensions;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using System.Linq;

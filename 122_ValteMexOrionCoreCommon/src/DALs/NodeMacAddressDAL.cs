@@ -3,7 +3,6 @@ namespace ValteMex.Orion.Core.Common.DALs
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using System.Data.IDataRecordExtensions;
     using System.Data.SqlClient;
     using System.Linq;
     using System.Net;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ValteMex.Orion.Core.Common.Models.Adv;
 
 namespace ValteMex.Orion.Core.Common.Models
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using ValteMex.Common.Collections;
 using ValteMex.Orion.Core.Common.DALs;
 using ValteMex.Orion.Core.Common.Interfaces;
 
@@ -376,8 +375,8 @@ namespace ValteMex.Orion.Core.Common.Upgrade
 			{
 				log.DebugFormat("Next cycle for remaining tasks - actual count is {0}.", upgradeTasks.Count());
 
-				var stillActive = new List<SWTuple<ILazyUpgrade, ProgressInfo>>();
-				var remaining = new List<SWTuple<ILazyUpgrade, ProgressInfo>>();
+				var stillActive = new List<Tuple<ILazyUpgrade, ProgressInfo>>();
+				var remaining = new List<Tuple<ILazyUpgrade, ProgressInfo>>();
 
 				foreach (var item in upgradeTasks)
 				{
@@ -440,9 +439,9 @@ namespace ValteMex.Orion.Core.Common.Upgrade
 			return !errorOccurredDuringProcessing;
 		}
 
-		private static List<SWTuple<ILazyUpgrade, ProgressInfo>> GetSubgroupTasks(ILazyUpgrade[] subgroupUpgrades, int oneStepInPercent)
+		private static List<Tuple<ILazyUpgrade, ProgressInfo>> GetSubgroupTasks(ILazyUpgrade[] subgroupUpgrades, int oneStepInPercent)
 		{
-			var upgradeTasks = new List<SWTuple<ILazyUpgrade, ProgressInfo>>();
+			var upgradeTasks = new List<Tuple<ILazyUpgrade, ProgressInfo>>();
 
 			foreach (var upgradeItem in subgroupUpgrades)
 			{
@@ -451,7 +450,7 @@ namespace ValteMex.Orion.Core.Common.Upgrade
 					string formatString = Strings.Resources.COMMONLIBCODE_IB0_3 + upgradeItem.Info.Description + Strings.Resources.COMMONLIBCODE_IB0_4;
 					int percents = SaturateToPercentRange(upgradeItem.GetProgress());
 					var prInfo = new ProgressInfo(oneStepInPercent, percents, formatString);
-					var task = SWTuple.Create(upgradeItem, prInfo);
+					var task = Tuple.Create(upgradeItem, prInfo);
 					upgradeTasks.Add(task);
 				}
 				catch (Exception exc)
