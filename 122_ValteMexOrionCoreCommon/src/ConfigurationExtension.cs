@@ -11,7 +11,7 @@ namespace ValteMex.Orion.Core.Common
         /// <param name="configuration">The configuration.</param>
         /// <param name="key">The setting key.</param>
         /// <param name="defaultValue">Default setting value. This value will be returned if setting is not found or could not be converted to bool.</param>
-        public static bool GetBool(this System.Configuration.Configuration configuration, string key, bool defaultValue)
+        public static bool GetBool(this Configuration configuration, string key, bool defaultValue)
         {
             // A missing key returns the default; the setting indexer gives null for an unknown
             // key.
@@ -44,7 +44,7 @@ namespace ValteMex.Orion.Core.Common
         /// <param name="configuration">The configuration.</param>
         /// <param name="key">The setting key.</param>
         /// <param name="defaultValue">Default setting value. This value will be returned if setting is not found</param>
-        public static string GetString(this System.Configuration.Configuration configuration, string key, string defaultValue)
+        public static string GetString(this Configuration configuration, string key, string defaultValue)
         {
             KeyValueConfigurationElement setting = configuration.AppSettings.Settings[key];
 
@@ -64,7 +64,7 @@ namespace ValteMex.Orion.Core.Common
         /// <param name="configuration">The configuration.</param>
         /// <param name="key">The setting key.</param>
         /// <param name="defaultValue">Default setting value. This value will be returned if setting is not found or could not be converted to integer.</param>
-        public static int GetInt(this System.Configuration.Configuration configuration, string key, int defaultValue)
+        public static int GetInt(this Configuration configuration, string key, int defaultValue)
         {
             KeyValueConfigurationElement setting = configuration.AppSettings.Settings[key];
 

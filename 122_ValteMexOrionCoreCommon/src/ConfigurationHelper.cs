@@ -66,7 +66,7 @@ namespace ValteMex.Orion.Core.Common
                 throw new ArgumentNullException("filename");
             ExeConfigurationFileMap configFileMap = new ExeConfigurationFileMap();
             configFileMap.ExeConfigFilename = filename;
-            System.Configuration.Configuration config = ConfigurationManager.OpenMappedExeConfiguration(configFileMap, ConfigurationUserLevel.None);
+            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(configFileMap, ConfigurationUserLevel.None);
 
             T section = config.GetSection(sectionname) as T;
             if (section == null)
@@ -102,7 +102,7 @@ namespace ValteMex.Orion.Core.Common
         /// caller and not the caller's caller.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static System.Configuration.Configuration GetCallingAssemblyConfiguration()
+        public static Configuration GetCallingAssemblyConfiguration()
         {
             try
             {
@@ -122,7 +122,7 @@ namespace ValteMex.Orion.Core.Common
             }
         }
 
-        public static System.Configuration.Configuration GetAppDomainConfiguration()
+        public static Configuration GetAppDomainConfiguration()
         {
             return ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
         }
