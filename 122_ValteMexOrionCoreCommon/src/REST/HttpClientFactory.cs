@@ -9,7 +9,6 @@ namespace ValteMex.Orion.Core.Common.REST
     using System.Threading.Tasks;
     using Configuration;
     using ValteMex.Orion.Security.Validation;
-    using Validation;
 
     public class DefaultHttpClientConnectionSettings : IHttpClientConnectionSettings
     {

@@ -1,3 +1,4 @@
+using ValteMex.Data;
 using ValteMex.InformationService.Contract2;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ValteMex.Orion.Core.Common.DAL;
+using ValteMex.Orion.Core.Common.DALs;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.ModuleManager;
 
