@@ -391,10 +391,10 @@ namespace ValteMex.Administration.Downloader
 					try
 					{
 						asyncState.BytesToWrite = bytesRead;
-						// The write is not awaited here, so the next read can start while earlier
-						// writes are still pending. Each write is keyed by its task number and
-						// removes itself once it succeeds.
-						requestState.Writes[asyncState.TaskNumber] = this.WriteCallbackAsync(asyncState);
+						// Each write is keyed by its task number and removes itself once it succeeds.
+						// It is awaited before the next read: a FileStream whose writes are overlapped
+						// without the OS queueing them in order (Mono) would interleave them.
+						await (requestState.Writes[asyncState.TaskNumber] = this.WriteCallbackAsync(asyncState)).ConfigureAwait(false);
 					}
 					catch
 					{

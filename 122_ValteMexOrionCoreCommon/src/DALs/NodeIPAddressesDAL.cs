@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.IDataRecordExtensions;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using System.Linq;
@@ -9,6 +8,7 @@ using System.Net;
 using System.Xml.Serialization;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Data;
 using ValteMex.Orion.Core.Common.Models;
 

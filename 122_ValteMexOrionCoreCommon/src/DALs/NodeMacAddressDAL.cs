@@ -3,12 +3,12 @@ namespace ValteMex.Orion.Core.Common.DALs
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using System.Data.IDataRecordExtensions;
     using System.Data.SqlClient;
     using System.Linq;
     using System.Net;
     using ValteMex.Logging;
     using ValteMex.Orion.Common;
+    using ValteMex.Data.SQL;
     using ValteMex.Orion.Core.Common.Data;
     using ValteMex.Orion.Core.Common.Models;
 

@@ -3,8 +3,8 @@ using System;
 namespace ValteMex.Data.SQL
 {
     /// <summary>
-    /// One executed statement as reported to listeners: its text, its parameters as text and how
-    /// long it took.
+    /// One query run through SqlHelper (or a SWIS call reported the same way): its text, its
+    /// parameters as text and how long it took.
     /// </summary>
     public class SqlExecutedEventArgs : EventArgs
     {
@@ -13,5 +13,7 @@ namespace ValteMex.Data.SQL
         public string SqlParameters { get; set; }
 
         public TimeSpan QueryTime { get; set; }
+
+        public string StackTrace { get; set; }
     }
 }
