@@ -101,17 +101,25 @@ namespace LicensingFramework.Tests
         {
             // A step that finds the wizard not ready yet (a slow machine) is tried again on the next
             // tick; an exception must not escape into the dialog's message loop, where it would hang.
-            int step = 0, failures = 0;
+            // A wizard that refuses to close while its operation runs is asked again each tick.
+            int step = 0, failures = 0, closing = 0;
             Exception error = null;
             var timer = new Timer { Interval = 1000 };
             timer.Tick += (s, e) =>
             {
-                try { steps[step](); step++; }
-                catch (Exception ex) { if (++failures >= 30) error = ex; }
-                if (step >= steps.Length || error != null) { timer.Stop(); wizard.Close(); }
+                if (step < steps.Length && error == null)
+                {
+                    try { steps[step](); step++; }
+                    catch (Exception ex) { if (++failures >= 30) error = ex; }
+                }
+                if (step >= steps.Length || error != null)
+                {
+                    if (++closing > 30) wizard.Dispose(); else wizard.Close();
+                }
             };
             timer.Start();
             wizard.ShowDialog();
+            timer.Dispose();
             if (error != null)
                 throw error;
         }
