@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Topology.Common.Models.Discovery;
 
 namespace ValteMex.Topology.Common.DAL

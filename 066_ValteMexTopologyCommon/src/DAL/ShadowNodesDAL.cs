@@ -1,5 +1,5 @@
 using System.Data.SqlClient;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Topology.Common.DAL
 {
