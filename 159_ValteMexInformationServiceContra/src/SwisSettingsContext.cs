@@ -30,6 +30,10 @@ namespace ValteMex.InformationService.Contract2
         [DataMember]
         public bool? AppendErrors { get; set; }
 
+        /// <summary>How long the service may take over the query; unset leaves it to the service.</summary>
+        [DataMember]
+        public TimeSpan? DataProviderTimeout { get; set; }
+
         public void Dispose()
         {
             if (open != null && open.Contains(this))

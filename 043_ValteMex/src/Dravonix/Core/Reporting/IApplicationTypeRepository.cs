@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ValteMex.Reporting.Models.Data;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
     public interface IApplicationTypeRepository
     {

@@ -3,7 +3,7 @@ using ValteMex.Logging;
 using ValteMex.Dravonix.Core.Reporting.DataSources.Entities;
 using ValteMex.Dravonix.Core.Reporting.DataSources.Properties;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
     public interface IDataSourceMasterEntityProvider
     {

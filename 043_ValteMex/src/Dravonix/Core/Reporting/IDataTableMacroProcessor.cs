@@ -1,14 +1,5 @@
-using ValteMex.Dravonix.Core.Reporting.DataSources.Filtering;
-using ValteMex.Dravonix.Core.Reporting.Filtering;
-using ValteMex.Dravonix.Core.Reporting.Filtering.DataFiltering;
-using ValteMex.Dravonix.Core.Reporting.Filtering.Linq;
-using ValteMex.Dravonix.Core.Reporting.Filtering.Macros;
-using ValteMex.Dravonix.Core.Reporting.Filtering.QueryFiltering;
-using ValteMex.Dravonix.Core.Reporting.Filtering.Swis;
-using ValteMex.Dravonix.Core.Reporting.Filtering.WhereClauses;
-using ValteMex.Dravonix.Core.Reporting.WhereClauses;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
 	public interface IDataTableMacroProcessor
 	{

@@ -1,4 +1,4 @@
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
     public interface IInlineOperatorNary
     {

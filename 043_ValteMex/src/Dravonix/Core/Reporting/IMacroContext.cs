@@ -1,6 +1,6 @@
 using System;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
     public interface IMacroContext
     {

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using ValteMex.Reporting.Models.Selection;
-using ValteMex.Reporting.Models.Selection.ToCodeDomHandlers;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
 	public interface IOperatorProvider
 	{

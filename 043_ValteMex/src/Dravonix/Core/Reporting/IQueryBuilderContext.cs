@@ -1,6 +1,6 @@
 using ValteMex.Reporting.Models.Selection;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
     /// <summary>
     /// Holds context for converting a collection of <see cref="Expr"/> into a SQL string.

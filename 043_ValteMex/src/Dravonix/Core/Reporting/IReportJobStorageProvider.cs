@@ -1,7 +1,7 @@
 using ValteMex.Dravonix.Core.Common.Models;
 using System;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
     public interface IReportJobStorageProvider
     {

@@ -1,7 +1,7 @@
 using ValteMex.Reporting.Models;
 using System;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
     public interface IReportStorageProvider
     {

@@ -2,7 +2,7 @@ using ValteMex.Dravonix.Core.Models.Interfaces;
 using System;
 using System.Collections.Generic;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
     public interface IScheduleStorageProvider
     {

@@ -1,7 +1,7 @@
-using ValteMex.Dravonix.Core.Reporting.DAL;
+using ValteMex.Orion.Core.Reporting.DAL;
 using System.Collections.Generic;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
     public interface ISwisPropertyProvider
     {

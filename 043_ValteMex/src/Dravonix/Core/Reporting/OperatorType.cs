@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
     /// <summary>
     /// Serialized by WCF; renaming members changes the wire values.

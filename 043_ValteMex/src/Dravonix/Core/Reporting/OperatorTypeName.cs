@@ -1,7 +1,7 @@
 using ValteMex.Internationalization;
-using ValteMex.Dravonix.Core.Strings;
+using ValteMex.Orion.Core.Strings;
 
-namespace ValteMex.Dravonix.Core.Reporting
+namespace ValteMex.Orion.Core.Reporting
 {
 	/// <summary>
 	/// Names are localized through the ReportingOperatorType resource, so each member needs a

@@ -1,6 +1,5 @@
 using System;
 using ValteMex.Reporting.Models.Data;
-using ValteMex.Reporting.Models.FunctionTable;
 using ValteMex.Reporting.Models.Selection;
 
 namespace ValteMex.Orion.Core.Reporting

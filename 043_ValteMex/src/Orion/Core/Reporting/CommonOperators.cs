@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using ValteMex.Internationalization;
 using ValteMex.Reporting.Models.Data;
-using ValteMex.Reporting.Models.FunctionTable;
+using ValteMex.Internationalization.Extensions;
 using ValteMex.Reporting.Models.Selection;
 
 namespace ValteMex.Orion.Core.Reporting
@@ -16,7 +16,7 @@ namespace ValteMex.Orion.Core.Reporting
 		private readonly bool not;
 
 		public OpContains(bool not)
-			: base(not ? OperatorTypeName.NotContains.LocalizedLabel() : OperatorTypeName.Contains.LocalizedLabel(), not ? "NOTCONTAINS" : "CONTAINS", OperatorType.Binary, DataDeclarationType.String)
+			: base(not ? OperatorTypeName.NotContains.LocalizedLabel() : OperatorTypeName.Contains.LocalizedLabel(), not ? "NOTCONTAINS" : "CONTAINS", OperatorType.Binary, DataDeclarationType.Text)
 		{
 			this.not = not;
 		}
@@ -51,7 +51,7 @@ namespace ValteMex.Orion.Core.Reporting
 		private readonly bool not;
 
 		public OpStartWith(bool not)
-			: base(not ? OperatorTypeName.NotStartWith.LocalizedLabel() : OperatorTypeName.StartWith.LocalizedLabel(), not ? "NOTSTARTWITH" : "STARTWITH", OperatorType.Binary, DataDeclarationType.String)
+			: base(not ? OperatorTypeName.NotStartWith.LocalizedLabel() : OperatorTypeName.StartWith.LocalizedLabel(), not ? "NOTSTARTWITH" : "STARTWITH", OperatorType.Binary, DataDeclarationType.Text)
 		{
 			this.not = not;
 		}
@@ -90,7 +90,7 @@ namespace ValteMex.Orion.Core.Reporting
 		private readonly bool not;
 
 		public OpEndWith(bool not)
-			: base(not ? OperatorTypeName.NotEndWith.LocalizedLabel() : OperatorTypeName.EndWith.LocalizedLabel(), not ? "NOTENDWITH" : "ENDWITH", OperatorType.Binary, DataDeclarationType.String)
+			: base(not ? OperatorTypeName.NotEndWith.LocalizedLabel() : OperatorTypeName.EndWith.LocalizedLabel(), not ? "NOTENDWITH" : "ENDWITH", OperatorType.Binary, DataDeclarationType.Text)
 		{
 			this.not = not;
 		}
@@ -244,7 +244,7 @@ namespace ValteMex.Orion.Core.Reporting
 
 		public OpIsNull(bool not)
 			: base(not ? OperatorTypeName.IsNotEmpty.LocalizedLabel() : OperatorTypeName.IsEmpty.LocalizedLabel(), not ? "ISNOTNULL" : "ISNULL", OperatorType.Unary,
-				OperatorProvider.AllDataDeclarationTypesBut(DataDeclarationType.String))
+				OperatorProvider.AllDataDeclarationTypesBut(DataDeclarationType.Text))
 		{
 			this.not = not;
 		}
@@ -269,7 +269,7 @@ namespace ValteMex.Orion.Core.Reporting
 	{
 		private readonly bool not;
 
-		public OpIsNullOrEmpty(bool not) : base(not ? OperatorTypeName.IsNotEmpty.LocalizedLabel() : OperatorTypeName.IsEmpty.LocalizedLabel(), not ? "ISNOTNULLOREMPTY" : "ISNULLOREMPTY", OperatorType.Unary, DataDeclarationType.String)
+		public OpIsNullOrEmpty(bool not) : base(not ? OperatorTypeName.IsNotEmpty.LocalizedLabel() : OperatorTypeName.IsEmpty.LocalizedLabel(), not ? "ISNOTNULLOREMPTY" : "ISNULLOREMPTY", OperatorType.Unary, DataDeclarationType.Text)
 		{
 			this.not = not;
 		}
@@ -324,7 +324,7 @@ namespace ValteMex.Orion.Core.Reporting
 	public class OperatorIn : ExprOperator, IInlineOperatorBinary
 	{
 		public OperatorIn()
-			: base(OperatorTypeName.In.LocalizedLabel(), "IN", OperatorType.Binary, DataDeclarationType.String)
+			: base(OperatorTypeName.In.LocalizedLabel(), "IN", OperatorType.Binary, DataDeclarationType.Text)
 		{
 		}
 
@@ -350,7 +350,7 @@ namespace ValteMex.Orion.Core.Reporting
 	public class OperatorNotIn : ExprOperator, IInlineOperatorBinary
 	{
 		public OperatorNotIn()
-			: base(OperatorTypeName.NotIn.LocalizedLabel(), "NOTIN", OperatorType.Binary, DataDeclarationType.String)
+			: base(OperatorTypeName.NotIn.LocalizedLabel(), "NOTIN", OperatorType.Binary, DataDeclarationType.Text)
 		{
 		}
 

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Configuration;
-using ValteMex.InformationService.Contract;
 using ValteMex.InformationService.Contract2;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.InformationService;
@@ -124,7 +123,7 @@ namespace ValteMex.Orion.Core.Reporting
 
         public virtual IQueryResult CreateQuery()
         {
-            if (this.SummarizeMode != DataSummarizeMode.None && !this.TimeFields.Any())
+            if (this.SummarizeMode != DataSummarizeMode.NoDataSummarization && !this.TimeFields.Any())
             {
                 throw new ArgumentNullException("timeField");
             }
@@ -155,8 +154,8 @@ namespace ValteMex.Orion.Core.Reporting
                 Sorting = this.Sorting,
                 TimeFields = this.TimeFields.Select(n => this.Provider.GetField(n).RefID).ToList(),
                 TimeFrame = this.TimeFrame,
-                SummarizeMode = this.Fields.Any(n => n.Aggregation != Aggregate.None) ? this.SummarizeMode : DataSummarizeMode.None,
-                CustomSampleInterval = this.Fields.Any(n => n.Aggregation != Aggregate.None) ? this.CustomSummarizePeriod : null,
+                SummarizeMode = this.Fields.Any(n => n.Aggregation != Aggregate.NotSpecified) ? this.SummarizeMode : DataSummarizeMode.NoDataSummarization,
+                CustomSampleInterval = this.Fields.Any(n => n.Aggregation != Aggregate.NotSpecified) ? this.CustomSummarizePeriod : null,
                 FromAlias = this.fromAlias,
                 FromEntity = this.FromEntity,
                 EntitiesLimit = this.EntitiesLimit,
@@ -165,7 +164,7 @@ namespace ValteMex.Orion.Core.Reporting
 
             // A limit whose mode is None would only produce an unrestricted subquery, so it is
             // dropped here.
-            if (context.EntitiesLimit != null && context.EntitiesLimit.Limit.Mode == LimitMode.None)
+            if (context.EntitiesLimit != null && context.EntitiesLimit.Limit.Mode == LimitMode.ShowAll)
             {
                 context.EntitiesLimit = null;
             }
@@ -270,7 +269,7 @@ namespace ValteMex.Orion.Core.Reporting
                         RefID = Guid.NewGuid(),
                         FieldRef = this.InstanceSiteId.RefID,
                         IsHidden = true,
-                        Aggregation = Aggregate.None,
+                        Aggregation = Aggregate.NotSpecified,
                     };
 
                     fieldsList.Add(instanceIdField);
@@ -291,7 +290,7 @@ namespace ValteMex.Orion.Core.Reporting
 
             // This applies only when no named summarization is active, or when a custom interval
             // is set.
-            if (context.SummarizeMode == DataSummarizeMode.None || context.CustomSampleInterval.HasValue)
+            if (context.SummarizeMode == DataSummarizeMode.NoDataSummarization || context.CustomSampleInterval.HasValue)
             {
                 if (context.TimeFields.Any())
                 {
@@ -534,7 +533,7 @@ namespace ValteMex.Orion.Core.Reporting
         {
             var from = context.FromEntity;
 
-            if (context.Parent.DataSource.Type == DataSourceType.Swql)
+            if (context.Parent.DataSource.Type == DataSourceType.CustomSWQL)
             {
                 // For Swql sources, macros are turned into parameters and then back into macros.
                 // This round trip normalizes the FROM text.
@@ -622,11 +621,11 @@ namespace ValteMex.Orion.Core.Reporting
 
                 switch (qlimit.Mode)
                 {
-                    case LimitMode.Count:
+                    case LimitMode.TopEntries:
                         limit = qlimit.Count;
                         break;
 
-                    case LimitMode.Percentage:
+                    case LimitMode.TopPercent:
                         limit = qlimit.Percentage;
                         type = "PERCENT";
                         break;
@@ -705,7 +704,7 @@ namespace ValteMex.Orion.Core.Reporting
                     // where this limit was not yet processed (e.g. bandwidth interfaces query)
                     var limitation = new Expr(ExprType.Operator, "NOTIN",
                         new Expr(ExprType.Field, this.InstanceSiteId.RefID),
-                        new Expr(ExprType.Value, idsToIgnore));
+                        new Expr(ExprType.Constant, idsToIgnore));
                     if (newExpression == null)
                     {
                         newExpression = limitation;
@@ -735,10 +734,10 @@ namespace ValteMex.Orion.Core.Reporting
                     var timeRange = new Expr(ExprType.Operator, "AND",
                         new Expr(ExprType.Operator, ">=",
                             new Expr(ExprType.Field, timeField.RefID),
-                            new Expr(ExprType.Value, context.TimeFrame.Start.ToString("o"))),
+                            new Expr(ExprType.Constant, context.TimeFrame.Start.ToString("o"))),
                         new Expr(ExprType.Operator, "<",
                             new Expr(ExprType.Field, timeField.RefID),
-                            new Expr(ExprType.Value, context.TimeFrame.End.ToString("o"))));
+                            new Expr(ExprType.Constant, context.TimeFrame.End.ToString("o"))));
 
                     ranges.Add(timeRange);
                 }
@@ -788,7 +787,7 @@ namespace ValteMex.Orion.Core.Reporting
 
             fullColumnName = this.HandleDateTimeKind(fullColumnName, field);
 
-            if (context.SummarizeMode != DataSummarizeMode.None || context.CustomSampleInterval.HasValue)
+            if (context.SummarizeMode != DataSummarizeMode.NoDataSummarization || context.CustomSampleInterval.HasValue)
             {
                 if (context.TimeFields.Contains(field.RefID))
                 {
@@ -810,7 +809,7 @@ namespace ValteMex.Orion.Core.Reporting
                 fullColumnName = string.Format("CASE WHEN {0} < {1} THEN NULL ELSE {0} END", fullColumnName, field.DataTypeInfo.MinValue);
             }
 
-            if (qfield.Aggregation != Aggregate.None)
+            if (qfield.Aggregation != Aggregate.NotSpecified)
             {
                 if (field.DataTypeInfo.IsStatistic == true && qfield.Aggregation == Aggregate.Average)
                 {
@@ -885,7 +884,7 @@ namespace ValteMex.Orion.Core.Reporting
 
                 context.topStackDataType = field.DataTypeInfo.DataType;
             }
-            else if (e.NodeType == ExprType.Value || e.NodeType == ExprType.NumericValue)
+            else if (e.NodeType == ExprType.Constant || e.NodeType == ExprType.ConstantInline)
             {
                 object value = e.Value;
                 // The value is parsed with the data type of the field last seen in this
@@ -915,7 +914,7 @@ namespace ValteMex.Orion.Core.Reporting
 
                 // Text values are always inlined in quotes, with embedded single quotes doubled.
                 // Numeric values become @p parameters unless InlineArguments is set.
-                var includeQuotes = e.NodeType == ExprType.Value;
+                var includeQuotes = e.NodeType == ExprType.Constant;
                 var tag = context.CreateParameter(value, includeQuotes);
                 context.Append(tag);
             }
@@ -941,39 +940,34 @@ namespace ValteMex.Orion.Core.Reporting
         {
             switch (mode)
             {
-                case DataSummarizeMode.Yearly:
+                case DataSummarizeMode.ByYear:
                     columnName = string.Format("DateTrunc('year',{0})", columnName);
                     break;
 
-                case DataSummarizeMode.Quarterly:
+                case DataSummarizeMode.ByQuarter:
                     columnName = string.Format("DateTrunc('quarter',{0})", columnName);
                     break;
 
-                case DataSummarizeMode.Weekly:
+                case DataSummarizeMode.ByWeek:
                     columnName = string.Format("DateTrunc('week',{0})", columnName);
                     break;
 
-                case DataSummarizeMode.Monthly:
+                case DataSummarizeMode.ByMonth:
                     columnName = string.Format("DateTrunc('month',{0})", columnName);
                     break;
 
-                case DataSummarizeMode.Hourly:
+                case DataSummarizeMode.ByHour:
                     columnName = string.Format("DateTrunc('hour',{0})", columnName);
                     break;
 
-                case DataSummarizeMode.Daily:
+                case DataSummarizeMode.ByDay:
                     columnName = string.Format("DateTrunc('day',{0})", columnName);
                     break;
 
-                case DataSummarizeMode.EveryDay:
-                    columnName = string.Format("DateTrunc('day',{0})", columnName);
-                    break;
-
-                case DataSummarizeMode.None:
+                case DataSummarizeMode.NoDataSummarization:
                     columnName = columnName;
                     break;
 
-                case DataSummarizeMode.All:
                 default:
                     throw new NotSupportedException("Unknown summarizatoin " + mode);
             }
@@ -985,9 +979,9 @@ namespace ValteMex.Orion.Core.Reporting
         {
             switch (item)
             {
-                case Ordering.Desc: return "DESC";
-                case Ordering.Asc: return "ASC";
-                case Ordering.None: return string.Empty;
+                case Ordering.Descending: return "DESC";
+                case Ordering.Ascending: return "ASC";
+                case Ordering.NotSpecified: return string.Empty;
                 default: throw new NotSupportedException("Unknown ordering " + item);
             }
         }
@@ -998,8 +992,8 @@ namespace ValteMex.Orion.Core.Reporting
             {
                 case Aggregate.Average: return string.Format("AVG({0})", columnName);
                 case Aggregate.Count: return string.Format("COUNT({0})", columnName);
-                case Aggregate.Maximum: return string.Format("MAX({0})", columnName);
-                case Aggregate.Minimum: return string.Format("MIN({0})", columnName);
+                case Aggregate.Max: return string.Format("MAX({0})", columnName);
+                case Aggregate.Min: return string.Format("MIN({0})", columnName);
                 case Aggregate.Sum: return string.Format("SUM({0})", columnName);
                 case Aggregate.CountDistinct: return string.Format("COUNT(DISTINCT {0})", columnName);
                 default: throw new NotSupportedException("Unknown aggregation " + item);
@@ -1108,7 +1102,7 @@ namespace ValteMex.Orion.Core.Reporting
             this.TimeFields = null;
             this.TimeFrame = null;
             this.CustomSummarizePeriod = null;
-            this.SummarizeMode = DataSummarizeMode.None;
+            this.SummarizeMode = DataSummarizeMode.NoDataSummarization;
         }
 
         protected IEnumerable<FieldRef> GetAllReferencedFields()
@@ -1143,7 +1137,7 @@ namespace ValteMex.Orion.Core.Reporting
 
             this.Filter.Limit = new Limit()
             {
-                Mode = LimitMode.Count,
+                Mode = LimitMode.TopEntries,
                 Count = 1
             };
 
@@ -1162,9 +1156,9 @@ namespace ValteMex.Orion.Core.Reporting
                 }
 
                 var fieldRef = new FieldRef(this.dataSource.MasterEntity, "InstanceSiteId");
-                if (this.provider.TryGetField(fieldRef, out var field))
+                if (this.provider.TryGetField(fieldRef, out var @field))
                 {
-                    return field;
+                    return @field;
                 }
 
                 // When the master entity has no InstanceSiteId, the first field of any entity with
@@ -1391,7 +1385,7 @@ namespace ValteMex.Orion.Core.Reporting
                         QField = qfield,
                         Name = columnName,
                         Alias = string.Format("[{0}]", columnAlias),
-                        Aggregate = qfield.Aggregation != Aggregate.None,
+                        Aggregate = qfield.Aggregation != Aggregate.NotSpecified,
                         Visible = true,
                     };
                     this.Columns.Add(column);

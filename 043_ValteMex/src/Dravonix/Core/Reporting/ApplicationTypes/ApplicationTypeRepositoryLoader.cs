@@ -4,11 +4,11 @@ using System.Linq;
 using System.Xml.Linq;
 using ValteMex.Logging;
 using ValteMex.Dravonix.Core.Common;
-using ValteMex.Dravonix.Core.Reporting.Presenters.Text;
+using ValteMex.Orion.Core.Reporting.Presenters.Text;
 using ValteMex.Reporting.Models.Data;
 using ValteMex.Reporting.Models.Presentation;
 
-namespace ValteMex.Dravonix.Core.Reporting.ApplicationTypes
+namespace ValteMex.Orion.Core.Reporting.ApplicationTypes
 {
 	/// <summary>
 	/// FileBasedApplicationTypeRepository container initializer  

@@ -8,7 +8,7 @@ using ValteMex.Dravonix.Core.Models.Interfaces;
 using ValteMex.Reporting.Models;
 using ReportJobConfiguration = ValteMex.Dravonix.Core.Common.Models.ReportJobConfiguration;
 
-namespace ValteMex.Dravonix.Core.Reporting.DAL
+namespace ValteMex.Orion.Core.Reporting.DAL
 {
 	/// <summary>
 	/// The SessionReportCache maintains an on-demand cache of report configurations. It

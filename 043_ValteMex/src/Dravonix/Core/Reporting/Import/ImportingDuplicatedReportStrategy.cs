@@ -1,4 +1,4 @@
-namespace ValteMex.Dravonix.Core.Reporting.Import
+namespace ValteMex.Orion.Core.Reporting.Import
 {
     /// <summary>
     /// Decides how an import treats a report that already exists; the numeric values are explicit.

@@ -1,4 +1,4 @@
-namespace ValteMex.Dravonix.Core.Reporting.Presenters.Cache
+namespace ValteMex.Orion.Core.Reporting.Presenters.Cache
 {
     public interface IPresentersFactoryCache
     {

@@ -1,4 +1,4 @@
-namespace ValteMex.Dravonix.Core.Reporting.Presenters.Text
+namespace ValteMex.Orion.Core.Reporting.Presenters.Text
 {
     public enum DateTimeType
     {
