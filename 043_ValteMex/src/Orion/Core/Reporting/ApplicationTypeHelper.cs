@@ -38,7 +38,7 @@ namespace ValteMex.Orion.Core.Reporting
 			// values.
 			if (displayTypeRepository.TryGetDefinition(dataType.ApplicationType, out var appTypeDef))
 			{
-				if (appTypeDef.DeclarationType != DataDeclarationType.Enum)
+				if (appTypeDef.DeclarationType != DataDeclarationType.Enumerated)
 					throw new ArgumentException($"Type mismatch for field {field} with type {appTypeDef.DeclarationType}", nameof(field));
 				var appType = displayTypeRepository.GetEnumAppType(appTypeDef.Name);
 				return appType;

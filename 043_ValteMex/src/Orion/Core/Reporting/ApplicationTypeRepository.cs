@@ -70,7 +70,7 @@ namespace ValteMex.Orion.Core.Reporting
 			if (!TryGetDefinition(applicationType, out appType))
 				throw new KeyNotFoundException("ApplicationType not found: " + applicationType);
 			//only enum type has valid transform
-			if (appType.DeclarationType != DataDeclarationType.Enum)
+			if (appType.DeclarationType != DataDeclarationType.Enumerated)
 				return null;
 
 			// Registration already checks the transformer, but it is checked again here because
@@ -118,7 +118,7 @@ namespace ValteMex.Orion.Core.Reporting
 		public bool IsValid(ApplicationType item)
 		{
 			//When declaration type is enum - we must make sure there is a transform and it supports IEnumApplicationType 
-			if (item.DeclarationType == DataDeclarationType.Enum)
+			if (item.DeclarationType == DataDeclarationType.Enumerated)
 			{
 				// Non-enum types are always valid. Enum types need a resolvable transformer whose
 				// provider implements IEnumApplicationType.

@@ -71,32 +71,32 @@ namespace ValteMex.Orion.Core.Reporting
             string column = columnName;
             switch(mode)
             {
-                case DataSummarizeMode.Year:
+                case DataSummarizeMode.ByYear:
                     // DATEDIFF from day 0 followed by DATEADD back truncates the value to the
                     // start of its unit; for example, any date in 2023 becomes 2023-01-01.
                     column = string.Format("DATEADD(year, DATEDIFF(year, 0, {0}), 0)", columnName);
                     break;
-                case DataSummarizeMode.Quarter:
+                case DataSummarizeMode.ByQuarter:
                     column = string.Format("DATEADD(quarter, DATEDIFF(quarter, 0, {0}), 0)", columnName);
                     break;
-                case DataSummarizeMode.Week:
+                case DataSummarizeMode.ByWeek:
                     column = string.Format("DATEADD(week, DATEDIFF(week, 0, {0}), 0)", columnName);
                     break;
-                case DataSummarizeMode.Month:
+                case DataSummarizeMode.ByMonth:
                     column = string.Format("DATEADD(month, DATEDIFF(month, 0, {0}), 0)", columnName);
                     break;
-                case DataSummarizeMode.Hour:
+                case DataSummarizeMode.ByHour:
                     column = string.Format("DATEADD(hour, DATEDIFF(hour, 0, {0}), 0)", columnName);
                     break;
-                case DataSummarizeMode.Day:
+                case DataSummarizeMode.ByDay:
                     column = string.Format("DATEADD(day, DATEDIFF(day, 0, {0}), 0)", columnName);
                     break;
-                case DataSummarizeMode.DayOfWeek:
+                case DataSummarizeMode.ByDayOfWeek:
                     // Day-of-week grouping only truncates to the day here; the weekday itself is
                     // not extracted in this expression.
                     column = string.Format("DATEADD(day, DATEDIFF(day, 0, {0}), 0)", columnName);
                     break;
-                case DataSummarizeMode.None:
+                case DataSummarizeMode.NoDataSummarization:
                     column = columnName;
                     break;
                 default:

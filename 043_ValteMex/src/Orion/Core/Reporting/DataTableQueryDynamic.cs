@@ -54,7 +54,7 @@ namespace ValteMex.Orion.Core.Reporting
             {
                 // Adds a "time before 1971" condition per time field so validation exercises date
                 // comparisons on those columns.
-                var values = refs.Select(f => new Expr(ExprType.Operator, "<", new Expr(ExprType.Field, f), new Expr(ExprType.Value, "1971-01-01 00:00:00 +00:00")));
+                var values = refs.Select(f => new Expr(ExprType.Operator, "<", new Expr(ExprType.Field, f), new Expr(ExprType.Constant, "1971-01-01 00:00:00 +00:00")));
                 Filter.Expression = Filter.Expression.JoinAllWithAnd(values.ToArray());
             }
             

@@ -40,7 +40,7 @@ namespace ValteMex.Orion.Core.Reporting
             var field = Provider.GetField(new FieldRef(DataSource.MasterEntity, "Uri"));
             // Builds "Uri = u1 OR Uri = u2 ...", one equality per listed URI.
             var uriOperator = new Expr(ExprType.Operator, "OR", DataSource.EntityUri.Select(n =>
-                new Expr(ExprType.Operator, "=", new Expr(ExprType.Field, field.RefID), new Expr(ExprType.Value, n))).ToArray());
+                new Expr(ExprType.Operator, "=", new Expr(ExprType.Field, field.RefID), new Expr(ExprType.Constant, n))).ToArray());
 
             if (state is null)
                 state = new Filter();
