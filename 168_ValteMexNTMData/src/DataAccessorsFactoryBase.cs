@@ -3,7 +3,6 @@ using ValteMex.NTM.Data.DAL.Discovery;
 using ValteMex.NTM.Data.DAL.Topology;
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
 using ValteMex.NTM.Data.Storages;
-using ValteMex.NTM.Data.DAL.Topology.DataObjects;
 using ValteMex.NTM.Data.DAL.Credentials;
 
 namespace ValteMex.NTM.Data

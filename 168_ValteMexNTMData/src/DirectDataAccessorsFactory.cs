@@ -5,7 +5,6 @@ using ValteMex.NTM.Data.DAL.Discovery;
 using ValteMex.NTM.Data.DAL.Topology;
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
 using System;
-using ValteMex.NTM.Data.DAL.Topology.DataObjects;
 using ValteMex.NTM.Data.DAL.Credentials.Contracts;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
 

@@ -58,6 +58,24 @@ namespace ValteMex.NTM.Common.Enums
         /// </summary>
         [Browsable(false)]
         [EnumMember]
-        NetworkSegment = 20
+        NetworkSegment = 20,
+        [EnumMember]
+        RouterDiscovered = 21,
+        [EnumMember]
+        None = 22,
+        [EnumMember]
+        L2Switch = 23,
+        [EnumMember]
+        L3Switch = 24,
+        [EnumMember]
+        KvmHost = 25,
+        [EnumMember]
+        VSANHost = 26,
+        [EnumMember]
+        VSANNode = 27,
+        [EnumMember]
+        OT_PLC = 28,
+        [EnumMember]
+        PORT = 29
     }
 }

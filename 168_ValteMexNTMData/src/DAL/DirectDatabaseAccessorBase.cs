@@ -41,7 +41,7 @@ namespace ValteMex.NTM.Data.DAL
             IsInitialized = true;
         }
 
-        protected static T ValueOrDefault<T>(DbDataReader reader, int index, T defaultValue)
+        protected static T ValueOrDefault<T>(DbDataReader reader, int index, T defaultValue = default(T))
         {
             return reader.IsDBNull(index) ? defaultValue : (T)reader.GetValue(index);
         }

@@ -6,7 +6,6 @@ using System.Linq;
 
 using ValteMex.NTM.Common.Enums;
 using ValteMex.NTM.Data.DAL.Contracts;
-using ValteMex.NTM.Data.Validator;
 
 
 namespace ValteMex.NTM.Data.DAL

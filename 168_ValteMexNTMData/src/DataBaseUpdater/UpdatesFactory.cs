@@ -4,7 +4,7 @@ using System.IO;
 using System.Xml;
 using ValteMex.NTM.Common.UpdateScheme;
 using ValteMex.NTM.Data.DataBaseUpdater.Updates;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 
 namespace ValteMex.NTM.Data.DataBaseUpdater
 {

@@ -16,6 +16,7 @@ using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.Orion.Core.Models.Credentials;
+using ValteMex.Orion.Core.Models.DiscoveredObjects;
 using ValteMex.Orion.Core.Models.Enums;
 
 namespace ValteMex.NTM.Data.DAL.Discovery
@@ -657,7 +658,7 @@ Where SourceNodeId = @nodeId or MappedNodeId = @nodeId";
                 HostName = hostname,
                 DNS = dns,
                 SubType = (DiscoveredNodeSubType)Enum.Parse(typeof(DiscoveredNodeSubType), subType),
-                SnmpVersion = (Orion.Core.Common.Models.SNMPVersion)Enum.Parse(typeof(Orion.Core.Models.Credentials.SNMPVersion), snmpVersion),
+                SnmpVersion = (Orion.Core.Models.Credentials.SNMPVersion)Enum.Parse(typeof(Orion.Core.Models.Credentials.SNMPVersion), snmpVersion),
                 Contact = contact,
                 CredentialId = credentialsId,
                 Vendor = vendor,

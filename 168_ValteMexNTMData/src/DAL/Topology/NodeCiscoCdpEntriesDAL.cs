@@ -5,7 +5,7 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
-using ValteMex.Orion.Topology.Data.Models.Topology;
+using ValteMex.NTM.Data.Models.Topology;
 
 namespace ValteMex.NTM.Data.DAL.Topology
 {

@@ -5,7 +5,7 @@ using System.Data;
 
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
 using ValteMex.Orion.Core.Pollers.Topology.Results;
-using ValteMex.Orion.Topology.Data.Models.Topology;
+using ValteMex.NTM.Data.Models.Topology;
 
 namespace ValteMex.NTM.Data.DAL.Topology
 {

@@ -1,5 +1,5 @@
 using ValteMex.NTM.Common.UpdateScheme;
-using ValteMex.Orion.Topology.Common.CodeStructures.ObjectTypeFactory;
+using ValteMex.NTM.Common.CodeStructures.ObjectTypeFactory;
 
 namespace ValteMex.NTM.Data.DataBaseUpdater.Updates
 {

@@ -16,6 +16,12 @@ namespace ValteMex.NTM.Data.Models.Topology
             this.DevicePort = devicePort;
         }
 
+        public CdpEntry(int nodeId, int ifIndex, int cacheAddressType, string ipAddress, string deviceId, string devicePort, string cacheVersion)
+            : this(nodeId, ifIndex, cacheAddressType, ipAddress, deviceId, devicePort)
+        {
+            this.CacheVersion = cacheVersion;
+        }
+
         public int NodeId { get; set; }
 
         public int IfIndex { get; set; }
@@ -30,5 +36,7 @@ namespace ValteMex.NTM.Data.Models.Topology
         public string DeviceId { get; set; }
 
         public string DevicePort { get; set; }
+
+        public string CacheVersion { get; set; }
     }
 }

@@ -13,6 +13,7 @@ using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Models;
 using ValteMex.Orion.Core.Models.DiscoveredObjects;
 using ValteMex.Orion.Core.Models.Discovery;
+using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.Models.Enums;
 using ValteMex.Orion.Topology.Common.Interfaces;
 using ValteMex.NTM.Data.Models.Topology;

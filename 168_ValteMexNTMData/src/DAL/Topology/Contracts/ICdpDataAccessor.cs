@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ValteMex.Orion.Topology.Data.Models.Topology;
+using ValteMex.NTM.Data.Models.Topology;
 
 namespace ValteMex.NTM.Data.DAL.Topology.Contracts
 {

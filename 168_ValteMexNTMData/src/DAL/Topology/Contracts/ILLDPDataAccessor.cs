@@ -1,7 +1,7 @@
 namespace ValteMex.NTM.Data.DAL.Topology.Contracts
 {
     using System.Collections.Generic;
-    using ValteMex.Orion.Topology.Data.Models.Topology;
+    using ValteMex.NTM.Data.Models.Topology;
 
     /// <summary>
     /// Contract for neighbour links, stored and fetched per node id.

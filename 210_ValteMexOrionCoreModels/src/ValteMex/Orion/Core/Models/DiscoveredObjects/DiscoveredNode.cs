@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Runtime.Serialization;
+using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.Models.Interfaces;
 
 namespace ValteMex.Orion.Core.Models.DiscoveredObjects
@@ -54,6 +55,9 @@ namespace ValteMex.Orion.Core.Models.DiscoveredObjects
 
 		[DataMember]
 		public int? CredentialId { get; set; }
+
+		[DataMember]
+		public SNMPVersion SnmpVersion { get; set; }
 
 		[DataMember]
 		public DiscoveredNodeSubType SubType { get; set; }

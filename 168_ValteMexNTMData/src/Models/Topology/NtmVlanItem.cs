@@ -1,0 +1,12 @@
+using ValteMex.Orion.Core.Pollers.Topology.Results;
+
+namespace ValteMex.NTM.Data.Models.Topology
+{
+    /// <summary>
+    /// A VLAN as stored in the map: the polled item and the node that reported it.
+    /// </summary>
+    public class NtmVlanItem : VlanItem
+    {
+        public int NodeId { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace ValteMex.NTM.Data.Storages
+{
+    /// <summary>
+    /// A store that the data accessors are initialized with.
+    /// </summary>
+    public abstract class StoreBase : IDisposable
+    {
+        public abstract void Dispose();
+    }
+}
