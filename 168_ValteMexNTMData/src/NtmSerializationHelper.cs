@@ -12,6 +12,11 @@ namespace ValteMex.NTM.Data
             return SerializationHelper.ToXmlString(graph);
         }
 
+        public static T FromXmlString<T>(this string xml)
+        {
+            return SerializationHelper.FromXmlString<T>(xml);
+        }
+
         public static T GetResultsFromXml<T>(string xml)
         {
             return SerializationHelper.FromXmlString<T>(xml);
