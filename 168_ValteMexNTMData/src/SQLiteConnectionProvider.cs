@@ -87,27 +87,35 @@ namespace ValteMex.NTM.Data
 
         public override DbParameter ProvideDbParameter(string name, object value)
         {
-            return new SQLiteParameter(name, value ?? DBNull.Value);
+            return new SQLiteParameter(Prefixed(name), value ?? DBNull.Value);
         }
 
         public override DbParameter ProvideDbParameter(string name, DbType value)
         {
-            return new SQLiteParameter(name, value);
+            return new SQLiteParameter(Prefixed(name), value);
         }
 
         public override DbParameter ProvideDbParameter(string name, DbType type, int length, object value)
         {
-            return new SQLiteParameter(name, type, length) { Value = value ?? DBNull.Value };
+            return new SQLiteParameter(Prefixed(name), type, length) { Value = value ?? DBNull.Value };
         }
 
         public override DbParameter ProvideNoValueDbParameter(string name, DbType type, int length)
         {
-            return new SQLiteParameter(name, type, length);
+            return new SQLiteParameter(Prefixed(name), type, length);
         }
 
         public override DbParameter ProvideDbParameter(string name, DbType type, object value)
         {
-            return new SQLiteParameter(name, type) { Value = value ?? DBNull.Value };
+            return new SQLiteParameter(Prefixed(name), type) { Value = value ?? DBNull.Value };
+        }
+
+        /// <summary>
+        /// The naming prefix is added where the caller left it out.
+        /// </summary>
+        private static string Prefixed(string name)
+        {
+            return name.StartsWith("@") || name.StartsWith(":") || name.StartsWith("$") ? name : "@" + name;
         }
 
         public override DbDataAdapter ProvideDbDataAdapter(DbCommand command)

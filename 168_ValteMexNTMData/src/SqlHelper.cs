@@ -113,10 +113,10 @@ namespace ValteMex.NTM.Data
         public DataTable ExecuteDataTable(string sql, IEnumerable<DbParameter> parameters = null)
         {
             using (var command = CreateCommand(null, sql, parameters))
-            using (var reader = command.ExecuteReader())
+            using (var adapter = provider.ProvideDbDataAdapter(command))
             {
                 var table = new DataTable();
-                table.Load(reader);
+                adapter.Fill(table);
                 return table;
             }
         }

@@ -68,10 +68,10 @@ namespace ValteMex.NTM.Data.DAL.Credentials
 				       	Context = reader.GetValue<string>("SNMPV3Context", String.Empty),
 				       	PrivacyType = privacyType,
 				       	PrivacyPassword = EncryptionDecryption.Decrypt_String_AES(reader.GetValue<string>("SNMPV3PrivKey", String.Empty)),
-				       	PrivacyKeyIsPassword = reader.GetValue<bool>("SNKFM4ExdyPmdOuQwn", false),
+				       	PrivacyKeyIsPassword = reader.GetValue<bool>("SNMPV3PrivKeyIsPwd", false),
 				       	AuthenticationType = authType,
 				       	AuthenticationPassword = EncryptionDecryption.Decrypt_String_AES(reader.GetValue<string>("SNMPV3AuthKey", String.Empty)),
-				       	AuthenticationKeyIsPassword = reader.GetValue<bool>("SNKWF9FksqDvgKgCms", false)
+				       	AuthenticationKeyIsPassword = reader.GetValue<bool>("SNMPV3AuthKeyIsPwd", false)
 				       };
 		}
 
