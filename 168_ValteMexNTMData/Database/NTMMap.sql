@@ -134,3 +134,206 @@ CREATE TABLE UsernamePasswordCredentails (
     IsVIMCredentials BIT NULL
 );
 GO
+CREATE TABLE ProfileData (
+    Id UNIQUEIDENTIFIER NOT NULL PRIMARY KEY,
+    Name NVARCHAR(255) NULL,
+    Description NTEXT NULL,
+    Frequency BIGINT NULL,
+    Cron NVARCHAR(255) NULL,
+    DateModified DATETIME NULL,
+    LatestJobResult NTEXT NULL,
+    DiscoverySavingMode INT NULL,
+    StartDate DATETIME NULL
+);
+GO
+CREATE TABLE DiscoveryHistory (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    DiscoveryProfileId UNIQUEIDENTIFIER NULL,
+    Name NVARCHAR(255) NULL,
+    DateCreated DATETIME NULL,
+    DiscoveryStatus INT NULL,
+    Description NTEXT NULL,
+    IsDeleted BIT NOT NULL DEFAULT 0
+);
+GO
+CREATE TABLE DiscoveredPollers (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    NetObjectId INT NOT NULL,
+    NetObjectType NVARCHAR(50) NULL,
+    PollerType NVARCHAR(255) NULL
+);
+GO
+CREATE TABLE DiscoveredVolumes (
+    DiscoveredNodeId INT NOT NULL,
+    VolumeIndex INT NOT NULL,
+    VolumeDescription NVARCHAR(255) NULL
+);
+GO
+CREATE TABLE DiscoveredNodesOriginalData (
+    NodeID INT NOT NULL PRIMARY KEY
+);
+GO
+CREATE TABLE VIMDiscoveredNodes (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    NodeID INT NOT NULL,
+    VMwareESX BIT NULL,
+    CredentialId INT NULL,
+    ServiceUriId INT NOT NULL,
+    ParentVCenterIp NVARCHAR(50) NULL,
+    ProductVersion NVARCHAR(50) NULL,
+    ProductName NVARCHAR(50) NULL,
+    PlatformId INT NOT NULL
+);
+GO
+CREATE TABLE VirtualizationGuestMap (
+    NodeId INT NOT NULL,
+    GuestIp NVARCHAR(50) NOT NULL
+);
+GO
+CREATE TABLE VimServiceUri (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Uri NVARCHAR(512) NOT NULL
+);
+GO
+CREATE TABLE NodeIPAddresses (
+    NodeID INT NOT NULL,
+    IPAddress NVARCHAR(50) NOT NULL,
+    SubnetMask NVARCHAR(50) NULL,
+    IfIndex INT NULL,
+    IPAddressN UNIQUEIDENTIFIER NULL
+);
+GO
+CREATE TABLE NodeMACAddresses (
+    NodeID INT NOT NULL,
+    MAC NVARCHAR(50) NOT NULL,
+    DateTime DATETIME NULL
+);
+GO
+CREATE TABLE NodeL2Connections (
+    NodeID INT NOT NULL,
+    PortID INT NOT NULL,
+    MACAddress NVARCHAR(50) NULL,
+    Status INT NOT NULL,
+    VlanId INT NULL
+);
+GO
+CREATE TABLE NodeL3Entries (
+    NodeID INT NOT NULL,
+    IfIndex INT NOT NULL,
+    MACAddress NVARCHAR(50) NULL,
+    IPAddress NVARCHAR(50) NULL,
+    Type INT NOT NULL
+);
+GO
+CREATE TABLE NodePortInterfaceMap (
+    NodeID INT NOT NULL,
+    PortID INT NOT NULL,
+    IfIndex INT NOT NULL,
+    VlanId INT NULL
+);
+GO
+CREATE TABLE NodeVlansMap (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    NodeID INT NOT NULL,
+    VlanId INT NOT NULL,
+    VlanName NVARCHAR(255) NULL,
+    VlanIfIndex INT NULL,
+    VlanStatus NVARCHAR(50) NULL,
+    VlanTag NVARCHAR(50) NULL
+);
+GO
+CREATE TABLE RoutingData (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    NodeId INT NOT NULL,
+    NextHopAddress NVARCHAR(50) NULL,
+    RouteDestination NVARCHAR(50) NULL,
+    RouteIfIndex INT NULL,
+    RouteType INT NULL,
+    RouteMask NVARCHAR(50) NULL
+);
+GO
+CREATE TABLE STPRecords (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    BridgeID NVARCHAR(50) NULL,
+    NodeID INT NOT NULL,
+    Unique_Id UNIQUEIDENTIFIER NULL
+);
+GO
+CREATE TABLE PortItems (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    STPRecordID INT NOT NULL,
+    PortID INT NOT NULL,
+    DesignatedBridge NVARCHAR(50) NULL,
+    DesignatedPort NVARCHAR(50) NULL,
+    DesignatedRoot NVARCHAR(50) NULL,
+    IsEnabled BIT NULL,
+    PortState INT NULL
+);
+GO
+CREATE TABLE NodeCiscoCdpEntries (
+    NodeID INT NOT NULL,
+    IfIndex INT NULL,
+    CacheAddressType INT NULL,
+    IpAddress NVARCHAR(50) NULL,
+    DeviceId NVARCHAR(255) NULL,
+    DevicePort NVARCHAR(255) NULL,
+    CacheVersion NVARCHAR(255) NULL
+);
+GO
+CREATE TABLE NodeLldpEntries (
+    NodeID INT NOT NULL,
+    LocalPortNumber INT NULL,
+    RemotePortId NVARCHAR(255) NULL,
+    RemotePortDescription NVARCHAR(255) NULL,
+    RemoteSystemName NVARCHAR(255) NULL,
+    RemoteIpAddress NVARCHAR(50) NULL,
+    RemoteIfIndex INT NULL
+);
+GO
+CREATE TABLE Etherchannels (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    EtherchannelId INT NOT NULL,
+    SourceNodeId INT NOT NULL,
+    SourceInterfaceId INT NOT NULL,
+    TargetNodeId INT NOT NULL,
+    TargetInterfaceId INT NOT NULL,
+    ChannelType INT NOT NULL
+);
+GO
+CREATE TABLE PagpProtocolConfigTable (
+    NodeId INT NOT NULL,
+    IfIndex INT NOT NULL,
+    OperationMode INT NULL,
+    PortState INT NULL,
+    PartnerDeviceId NVARCHAR(255) NULL,
+    PartnerIfIndex INT NULL,
+    PartnerGroupIfIndex INT NULL,
+    PartnerDeviceName NVARCHAR(255) NULL,
+    PartnerPortName NVARCHAR(255) NULL
+);
+GO
+CREATE TABLE PagpEtherChannelTable (
+    NodeID INT NOT NULL,
+    IfIndex INT NOT NULL,
+    GroupIfIndex INT NULL,
+    EthcOperationMode INT NULL
+);
+GO
+CREATE TABLE Dot3adAggTable (
+    NodeID INT NOT NULL,
+    IfIndex INT NOT NULL,
+    ActorAdminKey INT NULL,
+    MacAddress NVARCHAR(50) NULL,
+    PartnerSystemID NVARCHAR(50) NULL
+);
+GO
+CREATE TABLE Dot3adAggPortTable (
+    NodeID INT NOT NULL,
+    IfIndex INT NOT NULL,
+    ActorAdminKey INT NULL,
+    AggregateOrIndividual BIT NULL,
+    SelectedAggID INT NULL,
+    PortStatus BIT NULL,
+    PartnerPortStatus BIT NULL
+);
+GO
