@@ -1,6 +1,7 @@
 -- Schema of a topology mapper map file (SQLite), as the data accessors of 168 and 172 read and write it.
 -- Columns read by position (SELECT *) keep the order the readers expect. INT columns come back as Int32,
 -- INTEGER PRIMARY KEY ones (row ids) as Int64.
+-- Credential names compare without case, as the credential stores match them.
 CREATE TABLE MapDetails (
     MapVersion NVARCHAR(50) NOT NULL,
     CreationTime DATETIME NOT NULL,
@@ -109,13 +110,13 @@ CREATE TABLE CustomPropertiesMap (
 GO
 CREATE TABLE SnmpV2Credential (
     Id INTEGER PRIMARY KEY AUTOINCREMENT,
-    CredentialName NVARCHAR(255) NOT NULL,
+    CredentialName NVARCHAR(255) NOT NULL COLLATE NOCASE,
     Community NVARCHAR(255) NULL
 );
 GO
 CREATE TABLE SnmpV3Credentials (
     CredentialID INTEGER PRIMARY KEY AUTOINCREMENT,
-    CredentialName NVARCHAR(255) NOT NULL,
+    CredentialName NVARCHAR(255) NOT NULL COLLATE NOCASE,
     SNMPV3Username NVARCHAR(255) NULL,
     SNMPV3Context NVARCHAR(255) NULL,
     SNMPV3PrivMethod NVARCHAR(255) NULL,
@@ -128,7 +129,7 @@ CREATE TABLE SnmpV3Credentials (
 GO
 CREATE TABLE UsernamePasswordCredentails (
     Id INTEGER PRIMARY KEY AUTOINCREMENT,
-    CredentialName NVARCHAR(255) NOT NULL,
+    CredentialName NVARCHAR(255) NOT NULL COLLATE NOCASE,
     UserName NVARCHAR(255) NULL,
     Password NVARCHAR(255) NULL,
     IsVIMCredentials BIT NULL

@@ -107,5 +107,21 @@ namespace NTM.Tests
                 Assert.Equal(SNMPv3AuthType.SHA1, v3.AuthenticationType);
             }
         }
-    }
+    
+        [Fact]
+        public void SnmpV2CredentialWithAStoredNameIsUpdatedNotAddedTwice()
+        {
+            using (var provider = new SQLiteConnectionProvider(_mapFile, Schema, () => null))
+            {
+                provider.CreateTargetDatabase();
+                var credentials = new CredentialsManagerBuilder().Build(OpenMap(provider));
+
+                credentials.StoreCredentials(new List<Credential> { new SnmpCredentialsV2 { Name = "lab", Community = "public" } });
+                credentials.StoreCredentials(new List<Credential> { new SnmpCredentialsV2 { Name = "LAB", Community = "private" } });
+
+                var stored = credentials.GetCredentialsList<SnmpCredentialsV2>().Single();
+                Assert.Equal("private", stored.Community);
+            }
+        }
+}
 }
