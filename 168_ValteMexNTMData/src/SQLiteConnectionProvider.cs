@@ -30,6 +30,14 @@ namespace ValteMex.NTM.Data
             _getPassword = getPassword ?? (() => null);
         }
 
+        /// <summary>
+        /// For an existing map, named the way part of the client calls it.
+        /// </summary>
+        public SQLiteConnectionProvider(string databaseFilePath, Func<string> passwordResolver)
+            : this(databaseFilePath, null, passwordResolver)
+        {
+        }
+
         public override DbConnection OpenConnection
         {
             get
