@@ -25,5 +25,17 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "Production")]
         Production,
+
+        [EnumMember(Value = "Embedded")]
+        Embedded,
+
+        [EnumMember(Value = "Auto")]
+        Auto,
+
+        [EnumMember(Value = "UAT")]
+        UAT,
+
+        [EnumMember(Value = "RC")]
+        RC,
     }
 }

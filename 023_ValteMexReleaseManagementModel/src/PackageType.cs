@@ -31,5 +31,8 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "Update")]
         Update,
+
+        [EnumMember(Value = "Addon")]
+        Addon,
     }
 }

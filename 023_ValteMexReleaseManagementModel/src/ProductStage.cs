@@ -32,5 +32,17 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "Hf")]
         Hf,
+
+        [EnumMember(Value = "BetaCandidate")]
+        BetaCandidate,
+
+        [EnumMember(Value = "Internal")]
+        Internal,
+
+        [EnumMember(Value = "Preview")]
+        Preview,
+
+        [EnumMember(Value = "Development")]
+        Development,
     }
 }

@@ -128,5 +128,11 @@ namespace ValteMex.ReleaseManagement.Model
         /// </summary>
         [EnumMember(Value = "Source")]
         Source,
+
+        /// <summary>
+        /// A product's own installer (for example the SWA installer in the catalog).
+        /// </summary>
+        [EnumMember(Value = "Product")]
+        Product,
     }
 }

@@ -284,7 +284,7 @@ namespace ValteMex.Administration.DataProviders
             // The cache is compared with the remote only for the production stage with default
             // download settings. Any other setup goes straight to LoadCachedOrRemoteProductCatalog
             // without a remote version.
-            if (cachedCatalogVersion != null && !IsCatalogStageOverriden() && productCatalogProviderSettings.DownloadCatalogType == DownloadCatalogType.Default)
+            if (cachedCatalogVersion != null && !IsCatalogStageOverriden() && productCatalogProviderSettings.DownloadCatalogType == DownloadCatalogType.Download)
             {
                 remoteCatalogVersion = LoadProductCatalogVersion(cachedCatalogVersion);
 
@@ -384,7 +384,7 @@ namespace ValteMex.Administration.DataProviders
             {
                 switch (productCatalogProviderSettings.DownloadCatalogType)
                 {
-                    case DownloadCatalogType.Default:
+                    case DownloadCatalogType.Download:
                     case DownloadCatalogType.ForceDownload:
                     {
                         //we should download actual PC if CacheFile is not found (manual cache deleting)
@@ -453,7 +453,7 @@ namespace ValteMex.Administration.DataProviders
             // This picks the highest-versioned GA release on the default branch. If several
             // installers are listed, only the first one is used.
             ProductModel falconDefaultBranch = model.Catalog
-                .Where(x => x.IsEqual(ProductIds.FalconId) && x.IsDefaultBranch && x.Stage == ReleaseManagement.Model.ProductStage.Ga)
+                .Where(x => x.IsEqual(PackageIds.Falcon) && x.IsDefaultBranch && x.Stage == ReleaseManagement.Model.ProductStage.Rtm)
                 .OrderByDescending(x => x.Version)
                 .FirstOrDefault();
 

@@ -246,7 +246,7 @@ namespace ValteMex.Administration.DataProviders
 
         private ProductModel FindFirstRtmBuild(IEnumerable<ProductModel> packages)
         {
-            return packages.FirstOrDefault(p => p.Stage == ProductStage.RTM);
+            return packages.FirstOrDefault(p => p.Stage == ProductStage.Rtm);
         }
 
         private ProductModel[] FindHotfixesWithHigherVersionThan(IEnumerable<ProductModel> packages, Version version)

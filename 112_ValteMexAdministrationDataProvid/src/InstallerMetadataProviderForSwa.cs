@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Castle.Core.Internal;
+using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.Common.Installer;
 using ValteMex.Administration.Contract.Exceptions;
 using ValteMex.Administration.Contract.Logger;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Castle.Core.Internal;
+using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Contract.Logger;

@@ -142,7 +142,7 @@ namespace ValteMex.Administration.DataProviders
                             string.Join(",",packgesForAdjusting.Select(p=> string.Format(" {0}:{1}", p.Id, p.Version))));
                 // Stage is changed on the catalog entries themselves, so the caller's model is
                 // modified.
-                packgesForAdjusting.ForEach(p => p.Stage = ProductStage.Ga);
+                packgesForAdjusting.ForEach(p => p.Stage = ProductStage.Rtm);
             }
         }
     }

@@ -125,7 +125,7 @@ namespace ValteMex.Administration.DataProviders
                 return installerVersionRegistryStore.GetLatestInstallerProductStage();
             }
 
-            return ReleaseManagement.Model.ProductStage.RTW.ToString();
+            return ReleaseManagement.Model.ProductStage.Rtm.ToString();
         }
 
         private ProductCatalogModel GetInstalledProductCatalogFromMainPoller()

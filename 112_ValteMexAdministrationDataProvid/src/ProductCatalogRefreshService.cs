@@ -44,7 +44,7 @@ namespace ValteMex.Administration.DataProviders
             // If nothing is loaded yet, nothing refreshes. Otherwise the catalog refreshes when
             // the requested version differs or when the workflow is an update. Because of
             // short-circuiting, an update that finds a different version never builds a provider.
-            if (currentProductCatalogProvider.IsLoaded && (IsDifferentVersionAvailable() || session.InstallationWorkflowType == InstallationWorkflow.Update))
+            if (currentProductCatalogProvider.IsLoaded && (IsDifferentVersionAvailable() || session.InstallationWorkflowType == InstallationWorkflow.Upgrade))
             {
                 refreshService.Refresh(RefreshType.ProductCatalog);
                 logger.Debug("Refresh Product Catalog");

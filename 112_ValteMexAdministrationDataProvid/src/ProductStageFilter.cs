@@ -64,8 +64,8 @@ namespace ValteMex.Administration.DataProviders
                 allowedProductStages.Add((ProductStage) productStage!);
             }
             allowedProductStages.Add(ProductStage.BetaCandidate);
-            allowedProductStages.Add(ProductStage.ReleaseCandidate);
-            allowedProductStages.Add(ProductStage.GA);
+            allowedProductStages.Add(ProductStage.Rc);
+            allowedProductStages.Add(ProductStage.Rtm);
             // A null catalog stage compares false here and skips this branch. GetCatalogStage
             // never returns null, though.
             if (catalogStage <= CatalogStage.Embedded)

@@ -53,7 +53,7 @@ namespace ValteMex.Administration.DataProviders
             // a release on the 10th with a cutoff on the 5th.
             var packages = model.Catalog
                 .Where(p => p.Type.IsProductOrBundle())
-                .Where(p => p.Stage == ReleaseManagement.Model.ProductStage.RTM)
+                .Where(p => p.Stage == ReleaseManagement.Model.ProductStage.Rtm)
                 .Where(p => p.ReleaseDate > globalInstallDateTimeFromHostConfiguration)
                 .ToList();
 
@@ -61,7 +61,7 @@ namespace ValteMex.Administration.DataProviders
             {
                 logger.Info($"Aligning (change Product Stage from RTM to RC) packages according global date: '{globalInstallDateTimeFromHostConfiguration}' ..." +
                             string.Join(",", packages.Select(p => $" {p.Id}:{p.Version}")));
-                packages.ForEach(p => p.Stage = ReleaseManagement.Model.ProductStage.RC);
+                packages.ForEach(p => p.Stage = ReleaseManagement.Model.ProductStage.Rc);
             }
         }
 

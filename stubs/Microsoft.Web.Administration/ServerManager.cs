@@ -92,5 +92,7 @@ namespace Microsoft.Web.Administration
     public class Binding
     {
         public string Protocol { get; set; }
+
+        public byte[] CertificateHash { get; set; }
     }
 }

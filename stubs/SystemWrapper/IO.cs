@@ -45,6 +45,14 @@ namespace SystemInterface.IO
 
         void Copy(string sourceFileName, string destFileName);
 
+        void Copy(string sourceFileName, string destFileName, bool overwrite);
+
+        string ReadAllText(string path);
+
+        string[] ReadAllLines(string path);
+
+        void WriteAllText(string path, string contents);
+
         void WriteAllLines(string path, string[] contents);
 
         void WriteAllBytes(string path, byte[] bytes);
@@ -261,6 +269,14 @@ namespace SystemWrapper.IO
         public void Delete(string path) => File.Delete(path);
 
         public void Copy(string sourceFileName, string destFileName) => File.Copy(sourceFileName, destFileName);
+
+        public void Copy(string sourceFileName, string destFileName, bool overwrite) => File.Copy(sourceFileName, destFileName, overwrite);
+
+        public string ReadAllText(string path) => File.ReadAllText(path);
+
+        public string[] ReadAllLines(string path) => File.ReadAllLines(path);
+
+        public void WriteAllText(string path, string contents) => File.WriteAllText(path, contents);
 
         public void WriteAllLines(string path, string[] contents) => File.WriteAllLines(path, contents);
 

@@ -32,6 +32,8 @@ namespace SystemInterface.Microsoft.Win32
 
         void SetValue(string name, object value, RegistryValueKind valueKind);
 
+        void DeleteValue(string name);
+
         void DeleteValue(string name, bool throwOnMissingValue);
 
         void DeleteSubKeyTree(string subkey, bool throwOnMissingSubKey);
@@ -81,6 +83,8 @@ namespace SystemWrapper.Microsoft.Win32
         public object GetValue(string name) => registryKey.GetValue(name);
 
         public void SetValue(string name, object value, RegistryValueKind valueKind) => registryKey.SetValue(name, value, valueKind);
+
+        public void DeleteValue(string name) => registryKey.DeleteValue(name);
 
         public void DeleteValue(string name, bool throwOnMissingValue) => registryKey.DeleteValue(name, throwOnMissingValue);
 

@@ -172,6 +172,8 @@ namespace SystemInterface.Diagnostics
         int FileBuildPart { get; }
 
         int FilePrivatePart { get; }
+
+        string FileVersion { get; }
     }
 
     public interface IFileVersionInfoFactory
@@ -210,6 +212,8 @@ namespace SystemWrapper.Diagnostics
         public int FileBuildPart => info.FileBuildPart;
 
         public int FilePrivatePart => info.FilePrivatePart;
+
+        public string FileVersion => info.FileVersion;
     }
 
     public class FileVersionInfoFactory : IFileVersionInfoFactory

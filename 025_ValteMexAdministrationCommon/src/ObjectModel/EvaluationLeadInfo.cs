@@ -32,6 +32,6 @@ namespace ValteMex.Administration.Common.ObjectModel
 
         public string StdCode { get; set; }
 
-        public bool IsOptedIn { get; set; }
+        public bool? IsOptedIn { get; set; }
     }
 }

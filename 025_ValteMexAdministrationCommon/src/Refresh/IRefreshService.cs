@@ -4,7 +4,8 @@ namespace ValteMex.Administration.Common.Refresh
 {
     public enum RefreshType
     {
-        ProductCatalog
+        ProductCatalog,
+        Full
     }
 
     /// <summary>

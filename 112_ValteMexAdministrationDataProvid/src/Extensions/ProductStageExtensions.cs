@@ -9,7 +9,7 @@ namespace ValteMex.Administration.DataProviders.Extensions
         /// Rewrites the upper-case Development marker in the endpoint; Beta inserts "Beta" as
         /// written, ReleaseCandidate upper-cased, other stages leave it unchanged.
         /// </summary>
-        public static string AdjustEndpointBasedOnProductStage(IOptions options, string endpoint)
+        public static string AdjustEndpointBasedOnProductStage(this IOptions options, string endpoint)
         {
             if (options.ProductStage is null)
             {
@@ -21,7 +21,7 @@ namespace ValteMex.Administration.DataProviders.Extensions
             {
                 case ProductStage.Beta:
                     return endpoint.Replace(productStageInEndpoint, options.ProductStage.Value.ToString());
-                case ProductStage.ReleaseCandidate:
+                case ProductStage.Rc:
                     return endpoint.Replace(productStageInEndpoint, options.ProductStage.Value.ToString().ToUpperInvariant());
             }
 

@@ -20,11 +20,11 @@ namespace ValteMex.Administration.DataProviders.Session
         /// The server defaults are enum names as text, so the procedure receives strings, not
         /// numbers.
         /// </summary>
-        public string InitialServerStage { get; set; } = OrionServerStage.NotStarted.ToString();
+        public string InitialServerStage { get; set; } = OrionServerStage.None.ToString();
 
-        public string InitialServerStageProgress { get; set; } = OrionServerStageProgress.None.ToString();
+        public string InitialServerStageProgress { get; set; } = OrionServerStageProgress.NotStarted.ToString();
 
-        public string InitialServerPreInstallState { get; set; } = OrionServerPreInstallState.None.ToString();
+        public string InitialServerPreInstallState { get; set; } = OrionServerPreInstallState.Unknown.ToString();
 
         public int ProductCatalogVersion { get; set; }
 
@@ -39,7 +39,7 @@ namespace ValteMex.Administration.DataProviders.Session
             this.SelectedProducts = JsonConvert.SerializeObject(installationParameters.SelectedProducts);
             // The stage is stored together with the session type; SplitTypeStage in
             // GetSessionSqlQuery takes the "Type|Stage" form apart again.
-            this.InitialSessionStage = InstallationSessionStage.NotStarted.CombineWithType(installationParameters.SessionType);
+            this.InitialSessionStage = InstallationSessionStage.None.CombineWithType(installationParameters.SessionType);
         }
 
         public string GetSqlQuery()

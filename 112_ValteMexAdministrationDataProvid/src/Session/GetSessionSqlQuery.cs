@@ -123,7 +123,7 @@ namespace ValteMex.Administration.DataProviders.Session
             // A bare stage comes from rows written without a type.
             if (!combinedTypeStageProperty.Contains("|"))
             {
-                return (InstallationSessionType.Install,
+                return (InstallationSessionType.Upgrade,
                     (InstallationSessionStage) System.Enum.Parse(typeof(InstallationSessionStage),
                         combinedTypeStageProperty,
                         true));

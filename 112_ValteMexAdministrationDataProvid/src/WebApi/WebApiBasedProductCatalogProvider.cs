@@ -183,7 +183,7 @@ namespace ValteMex.Administration.DataProviders.WebApi
             // First() throws when no default-branch release "Observability" product exists, and
             // the whole catalog parse then fails; likewise an entry with no installers.
             var observability = productCatalogModel.Catalog
-                .Where(x => x.IsEqual("Observability") && x.IsDefaultBranch && x.Stage == ProductStage.Release)
+                .Where(x => x.IsEqual("Observability") && x.IsDefaultBranch && x.Stage == ProductStage.Rtm)
                 .OrderByDescending(x => x.Version).First();
 
             var installerModel = observability.Installers.First();

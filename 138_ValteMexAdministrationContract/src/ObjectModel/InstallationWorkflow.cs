@@ -9,6 +9,9 @@ namespace ValteMex.Administration.Contract.ObjectModel
         ExpressInstall = 1,
         AdvancedInstall = 2,
         Upgrade = 3,
-        Poller = 4
+        Poller = 4,
+        None = 5,
+        ServerMove = 6,
+        EngineMove = 7
     }
 }

@@ -15,6 +15,14 @@ namespace ValteMex.Administration.Contract.ObjectModel.Exceptions
         }
 
         /// <summary>
+        /// The caller's texts without a knowledge-base link.
+        /// </summary>
+        public FailedToGetProductCatalogException(string message, string description, string resolution)
+            : base(message, description, resolution, null)
+        {
+        }
+
+        /// <summary>
         /// Default texts with a knowledge-base link.
         /// </summary>
         public FailedToGetProductCatalogException() : base(
