@@ -44,5 +44,8 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "Development")]
         Development,
+
+        [EnumMember(Value = "VersionOrHotfixReleaseOnly")]
+        VersionOrHotfixReleaseOnly,
     }
 }

@@ -134,5 +134,17 @@ namespace ValteMex.ReleaseManagement.Model
         /// </summary>
         [EnumMember(Value = "Product")]
         Product,
+
+        [EnumMember(Value = "Installer")]
+        Installer,
+
+        [EnumMember(Value = "HotfixInstaller")]
+        HotfixInstaller,
+
+        [EnumMember(Value = "PatchInstaller")]
+        PatchInstaller,
+
+        [EnumMember(Value = "Deb")]
+        Deb,
     }
 }

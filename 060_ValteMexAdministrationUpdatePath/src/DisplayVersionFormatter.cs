@@ -56,7 +56,7 @@ namespace ValteMex.Administration.UpdatePathResolver
                 productBuildNumber = $"{package.StageNumber}";
             }
 
-            if (package.Stage == ProductStage.ReleaseCandidate)
+            if (package.Stage == ProductStage.Rc)
             {
                 // With no stage number this ends in "RC " with a trailing space.
                 return $"{productVersion} RC {productBuildNumber}";

@@ -12,6 +12,8 @@ namespace ValteMex.Administration.UpdatePathResolver
 
         bool IsInstallOnly { get; }
 
+        bool IsHotfixOnly { get; }
+
         void SetUpdateMode(UpdateMode mode);
     }
 }

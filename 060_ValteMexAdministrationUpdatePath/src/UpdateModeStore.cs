@@ -13,7 +13,7 @@ namespace ValteMex.Administration.UpdatePathResolver
         /// <summary>
         /// Starts allowing both install and update until a caller restricts it.
         /// </summary>
-        private UpdateMode updateMode = UpdateMode.InstallOrUpdate;
+        private UpdateMode updateMode = UpdateMode.InstallAndUpgrade;
 
         #region Constructor
 
@@ -31,6 +31,8 @@ namespace ValteMex.Administration.UpdatePathResolver
         public event EventHandler UpdateModeChanged;
 
         public bool IsInstallOnly => this.updateMode == UpdateMode.InstallOnly;
+
+        public bool IsHotfixOnly => this.updateMode == UpdateMode.HotfixOnly;
 
         /// <summary>
         /// The mode is stored before comparing, and refresh and the event fire only on an actual

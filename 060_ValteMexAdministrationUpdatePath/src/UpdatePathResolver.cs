@@ -211,7 +211,7 @@ namespace ValteMex.Administration.UpdatePathResolver
                     return new InstallChainModel { InstallChain = Enumerable.Empty<InstallChainItem>() };
                 }
                 
-                path = CalculateProductUpgradePathForSelectedProducts(selectedProductsArray, namesOfFeaturesToInstall, token);
+                path = BuildPath(selectedProductsArray, namesOfFeaturesToInstall, token);
 
                 // A path holding only items that are neither a product, a bundle nor a platform
                 // hotfix yields an empty chain, which ApplyErrorMessagesForEmptyChain marks as
@@ -279,7 +279,7 @@ namespace ValteMex.Administration.UpdatePathResolver
 
             if (productsInWrongVersion.Any())
             {
-                maintenanceState.UpdateInformation.Status = UpdateInformationStatus.Partial;
+                maintenanceState.UpdateInformation.Status = UpdateInformationStatus.Warning;
             }
 
             foreach (var pair in productsInWrongVersion)
@@ -437,7 +437,7 @@ namespace ValteMex.Administration.UpdatePathResolver
             // marked Failed.
             if (updateState.InstallChainModel == null)
             {
-                updateState.UpdateInformation.Status = UpdateInformationStatus.Failed;
+                updateState.UpdateInformation.Status = UpdateInformationStatus.Error;
                 return;
             }
 
@@ -445,7 +445,7 @@ namespace ValteMex.Administration.UpdatePathResolver
 
             if (!installChainModel.InstallChain.Any())
             {
-                updateState.UpdateInformation.Status = UpdateInformationStatus.Failed;
+                updateState.UpdateInformation.Status = UpdateInformationStatus.Error;
                 return;
             }
 

@@ -131,7 +131,7 @@ namespace ValteMex.Administration.DataProviders
             logger.Info("Product catalog cache invalidated");
             productCatalog = null;
             invalidateCache = true;
-            refreshService.Refresh(RefreshType.Full);
+            refreshService.Refresh(RefreshType.All);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ namespace ValteMex.Administration.Common.OIP
         /// <summary>
         /// forceSending defaults to false.
         /// </summary>
-        void SendEvent(string name, string message, bool success, bool forceSending = false);
+        void SendEvent(string name, string message, bool success = true, bool forceSending = false);
         void SetOipOptIn(bool canSend);
         void FlushCachedData();
         /// <summary>

@@ -103,7 +103,10 @@ namespace ValteMex.Administration.Common.ObjectModel
 
         [EnumMember(Value = "Compatibility")]
         // Message shown as consequence of downgrade that bear risk of compatibility problems between Orion or some module and its dependencies
-        Compatibility = 1
+        Compatibility = 1,
+
+        [EnumMember(Value = "Error")]
+        Error = 2
     }
 
     /// <summary>
@@ -119,7 +122,10 @@ namespace ValteMex.Administration.Common.ObjectModel
 
         [EnumMember(Value = "Warning")]
         // Message is shown as warning
-        Warning = 1
+        Warning = 1,
+
+        [EnumMember(Value = "Detailed")]
+        Detailed = 2
     }
 
 

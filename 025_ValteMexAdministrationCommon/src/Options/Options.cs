@@ -176,6 +176,9 @@ namespace ValteMex.Administration.Common.Options
         [OptionProperty(typeof(KeyExistValueResolver), "ShowBuildNumbers", typeof(SimpleSwitchValidationRule))]
         public bool ShowBuildNumbers { get; private set; }
 
+        [OptionProperty(typeof(KeyExistValueResolver), "hotfixOnly", typeof(SimpleSwitchValidationRule))]
+        public bool HfMode { get; private set; }
+
         [OptionProperty(typeof(ValueResolvers.StringValueResolver), "BitsURI", typeof(Validation.BitsUriValidationRule))]
         public string BitsURI { get; private set; }
 

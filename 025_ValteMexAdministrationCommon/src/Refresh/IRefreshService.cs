@@ -5,7 +5,7 @@ namespace ValteMex.Administration.Common.Refresh
     public enum RefreshType
     {
         ProductCatalog,
-        Full
+        All
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ namespace ValteMex.Administration.UpdatePathResolver.Conditions
             Require.NotNull(parameters.ProductsSelectedByUser, nameof(parameters.ProductsSelectedByUser));
 
             // An unknown database version cannot be checked, so every product passes.
-            if (parameters.DbVersion == DbVersions.Unknown)
+            if (parameters.DbVersion == DbVersions.Undetected)
             {
                 return;
             }

@@ -87,7 +87,7 @@ namespace ValteMex.Administration.UpdatePathResolver.Conditions
             // out through the null-conditional. ToArray before Any makes every requirement run, so
             // all missing ones get recorded, not just the first.
             if (newProduct.Requirements.Select(packageReference => this.productModelProvider.GetProductModel(packageReference.Name, packageReference.Version))
-                .Where(product => product?.Type == PackageType.Package).ToArray()
+                .Where(product => product?.Type == PackageType.OrionPackage).ToArray()
                 .Any(product => this.RequiredAndCompatibleProductIsNotInstalled(parameters, product, result)))
             {
                 result.ProductsWithErrors.Add(newProduct);

@@ -17,8 +17,8 @@ namespace ValteMex.Administration.UpdatePathResolver.WebPua
 		/// out paths.
 		/// </summary>
 		public string CatalogStage => "Production";
-		public ProductStage? ProductStage => ReleaseManagement.Model.ProductStage.Production;
-		public InstallationWorkflow? WorkflowType => InstallationWorkflow.Update;
+		public ProductStage? ProductStage => ReleaseManagement.Model.ProductStage.Rtm;
+		public InstallationWorkflow? WorkflowType => InstallationWorkflow.Upgrade;
 		public DevFlags DevFlags => DevFlags.None;
 		public string OipEmail => string.Empty;
 		public bool IsPreFlightCheckDisabled => false;
@@ -55,6 +55,8 @@ namespace ValteMex.Administration.UpdatePathResolver.WebPua
 		public bool SkipConfigurationWizardRun => false;
 		public bool SkipUpdateToMaintenance => false;
 		public bool ShowBuildNumbers => false;
+
+		public bool HfMode => false;
 		public string BitsURI => string.Empty;
 		public string SubInstallersPath => string.Empty;
 		public string OnlineExePath => string.Empty;
@@ -87,7 +89,7 @@ namespace ValteMex.Administration.UpdatePathResolver.WebPua
 		/// <summary>
 		/// Every described setup is treated as an application server.
 		/// </summary>
-		public OrionServerType? ServerType => OrionServerType.ApplicationServer;
+		public OrionServerType? ServerType => OrionServerType.MainPoller;
 		public bool IsStandby => false;
 		public bool DisableSwaAuthentication => true;
 		public bool SkipCentralizedUpgradeBlocker => false;

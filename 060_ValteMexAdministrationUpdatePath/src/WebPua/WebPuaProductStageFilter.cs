@@ -12,7 +12,7 @@ namespace ValteMex.Administration.UpdatePathResolver.WebPua
     {
         private readonly ProductStage[] allowed =
             {
-                ProductStage.Production
+                ProductStage.Rtm
             };
 
         public bool Allow(ProductStage stage)

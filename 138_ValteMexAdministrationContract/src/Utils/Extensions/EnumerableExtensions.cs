@@ -58,6 +58,14 @@ namespace ValteMex.Administration.Contract.Utils.Extensions
             return enumerable as IReadOnlyCollection<T> ?? enumerable.ToList();
         }
 
+        /// <summary>
+        /// The item as a sequence of one.
+        /// </summary>
+        public static IEnumerable<T> Yield<T>(this T item)
+        {
+            yield return item;
+        }
+
         public static bool IsNullOrEmpty<T>(this IEnumerable<T> enumerable)
         {
             // Null counts as empty. Any() starts enumerating the source, which runs the first step

@@ -40,6 +40,7 @@ namespace ValteMex.Administration.Common.Options
         bool SkipUpdateToMaintenance { get; }
         bool SkipDotNetUpgrade { get; }
         bool ShowBuildNumbers { get; }
+        bool HfMode { get; }
         string BitsURI { get; }
         string SubInstallersPath { get; }
         string OnlineExePath { get; }
