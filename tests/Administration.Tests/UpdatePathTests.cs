@@ -1,0 +1,84 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.IO;
+using System.Threading.Tasks;
+using ValteMex.Administration.UpdatePathResolver.Conditions.Exceptions;
+using ValteMex.Administration.UpdatePathResolver.WebPua;
+using ValteMex.ReleaseManagement.Model;
+using Xunit;
+
+namespace Administration.Tests
+{
+    public class UpdatePathTests : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        private readonly Uri catalogUri;
+
+        public UpdatePathTests()
+        {
+            var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
+            socket.Stop();
+
+            var prefix = $"http://127.0.0.1:{port}/";
+            catalogUri = new Uri(prefix + "catalog.json");
+            listener.Prefixes.Add(prefix);
+            listener.Start();
+            Task.Run(Serve);
+        }
+
+        // The product catalog web service: serves the test catalog.
+        private async Task Serve()
+        {
+            var catalog = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "updatepath-catalog.json"));
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await listener.GetContextAsync();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+
+                context.Response.ContentLength64 = catalog.Length;
+                context.Response.OutputStream.Write(catalog, 0, catalog.Length);
+                context.Response.Close();
+            }
+        }
+
+        private PackageReference[] Calculate(string installedVersion, string targetVersion, OsVersions os = OsVersions.WindowsServer2022) =>
+            new WebPuaUpdatePathResolver(catalogUri).Calculate(new WebPuaUpdateOptions
+            {
+                OsVersion = os,
+                InstalledProducts = new[] { new PackageReference("CORE", Version.Parse(installedVersion)) },
+                TargetProducts = new[] { new PackageReference("CORE", Version.Parse(targetVersion)) },
+                UseLogging = false
+            }).ToArray();
+
+        [Fact]
+        public void PathFromInstalledReleaseLeadsToTargetRelease()
+        {
+            var path = Calculate("2023.1.0.0", "2023.2.0.0");
+
+            var step = Assert.Single(path);
+            Assert.Equal("CORE", step.Name);
+            Assert.Equal(new Version(2023, 2, 0, 0), step.Version);
+        }
+
+        [Fact]
+        public void TargetThatDropsTheInstalledOsIsRefused()
+        {
+            var ex = Assert.Throws<OsDowngradeErrorException>(() => Calculate("2023.1.0.0", "2024.1.0.0", OsVersions.WindowsServer2019));
+
+            Assert.Equal(new Version(2024, 1, 0, 0), Assert.Single(ex.ProductsWithErrors).Version);
+        }
+
+        public void Dispose() => listener.Close();
+    }
+}
