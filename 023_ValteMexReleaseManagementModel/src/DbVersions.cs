@@ -42,5 +42,7 @@ namespace ValteMex.ReleaseManagement.Model
         Oracle112,
         Oracle111,
         Oracle121,
+        NoDb,
+        AzureSql2016,
     }
 }

@@ -34,5 +34,8 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "Addon")]
         Addon,
+
+        [EnumMember(Value = "DifferentialPackage")]
+        DifferentialPackage,
     }
 }

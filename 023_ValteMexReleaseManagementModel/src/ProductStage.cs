@@ -47,5 +47,11 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "VersionOrHotfixReleaseOnly")]
         VersionOrHotfixReleaseOnly,
+
+        [EnumMember(Value = "SP")]
+        SP,
+
+        [EnumMember(Value = "Experimental")]
+        Experimental,
     }
 }

@@ -1,5 +1,5 @@
 using ValteMex.Administration.Common.WCF;
-using ValteMex.Administration.DataProviders.Contract;
+using ValteMex.Administration.Common.WCF;
 
 namespace ValteMex.Administration.SystemInfoCollector
 {

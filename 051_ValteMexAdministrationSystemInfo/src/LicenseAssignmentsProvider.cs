@@ -7,7 +7,7 @@ using ValteMex.Administration.Common.Wrappers;
 using ValteMex.Administration.Contract.ObjectModel;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
-using Castle.Core.Internal;
+using ValteMex.Administration.Contract.Utils.Extensions;
 
 namespace ValteMex.Administration.SystemInfoCollector
 {

@@ -1,6 +1,7 @@
 // Stands in for the SystemWrapper/SystemInterface library (interfaces in SystemInterface.IO,
 // wrappers in SystemWrapper.IO): each wrapper hands its calls to the System.IO class it wraps.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -81,6 +82,8 @@ namespace SystemInterface.IO
         string[] GetFiles(string path, string searchPattern);
 
         string[] GetFiles(string path, string searchPattern, SearchOption searchOption);
+
+        IEnumerable<string> EnumerateFiles(string path, string searchPattern, SearchOption searchOption);
 
         string[] GetDirectories(string path, string searchPattern);
 
@@ -306,6 +309,8 @@ namespace SystemWrapper.IO
         public string[] GetFiles(string path, string searchPattern) => Directory.GetFiles(path, searchPattern);
 
         public string[] GetFiles(string path, string searchPattern, SearchOption searchOption) => Directory.GetFiles(path, searchPattern, searchOption);
+
+        public IEnumerable<string> EnumerateFiles(string path, string searchPattern, SearchOption searchOption) => Directory.EnumerateFiles(path, searchPattern, searchOption);
 
         public string[] GetDirectories(string path, string searchPattern) => Directory.GetDirectories(path, searchPattern);
 

@@ -13,6 +13,8 @@ namespace SystemInterface
     {
         bool Is64BitOperatingSystem { get; }
 
+        int ProcessorCount { get; }
+
         string GetFolderPath(Environment.SpecialFolder folder);
     }
 
@@ -33,6 +35,8 @@ namespace SystemWrapper
     public class EnvironmentWrap : IEnvironment
     {
         public bool Is64BitOperatingSystem => Environment.Is64BitOperatingSystem;
+
+        public int ProcessorCount => Environment.ProcessorCount;
 
         public string GetFolderPath(Environment.SpecialFolder folder) => Environment.GetFolderPath(folder);
     }

@@ -5,7 +5,8 @@ namespace ValteMex.Administration.Common.Refresh
     public enum RefreshType
     {
         ProductCatalog,
-        All
+        All,
+        Colllection
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Utils;
 using ValteMex.Administration.Utils.Wrappers;
 using ValteMex.Logging;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Administration.SystemInfoCollector.Detectors
 {

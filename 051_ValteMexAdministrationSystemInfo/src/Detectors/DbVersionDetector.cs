@@ -35,17 +35,17 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
         /// </summary>
         readonly IEnumerable<DbVersionRange> knownDbVersions = new List<DbVersionRange>
         {
-            new DbVersionRange(new Version(9, 0, 0, 0), new Version(10, 0, 0, 0), DbVersions.MsSql2005),
-            new DbVersionRange(new Version(10, 0, 0, 0), new Version(10, 50, 0, 0), DbVersions.MsSql2008),
-            new DbVersionRange(new Version(10, 50, 0, 0), new Version(11, 0, 0, 0), DbVersions.MsSql2008R2),
-            new DbVersionRange(new Version(11, 0, 0, 0), new Version(12, 0, 0, 0), DbVersions.MsSql2012),
-            new DbVersionRange(new Version(12, 0, 0, 0), new Version(13, 0, 0, 0), DbVersions.MsSql2014),
-            new DbVersionRange(new Version(13, 0, 0, 0), new Version(13, 0, 4000, 0), DbVersions.MsSql2016),
+            new DbVersionRange(new Version(9, 0, 0, 0), new Version(10, 0, 0, 0), DbVersions.SQL2005),
+            new DbVersionRange(new Version(10, 0, 0, 0), new Version(10, 50, 0, 0), DbVersions.SQL2008),
+            new DbVersionRange(new Version(10, 50, 0, 0), new Version(11, 0, 0, 0), DbVersions.SQL2008R2),
+            new DbVersionRange(new Version(11, 0, 0, 0), new Version(12, 0, 0, 0), DbVersions.SQL2012),
+            new DbVersionRange(new Version(12, 0, 0, 0), new Version(13, 0, 0, 0), DbVersions.SQL2014),
+            new DbVersionRange(new Version(13, 0, 0, 0), new Version(13, 0, 4000, 0), DbVersions.SQL2016),
             new DbVersionRange(new Version(13, 0, 4001, 0), new Version(13, 0, 5025, 0), DbVersions.AzureSql2016),
-            new DbVersionRange(new Version(13, 0, 5026, 0), new Version(14, 0, 0, 0), DbVersions.MsSql2016Sp2),
-            new DbVersionRange(new Version(14, 0, 0, 0), new Version(15, 0, 0, 0), DbVersions.MsSql2017),
-            new DbVersionRange(new Version(15, 0, 0, 0), new Version(16, 0, 0, 0), DbVersions.MsSql2019),
-            new DbVersionRange(new Version(16, 0, 0, 0), new Version(17, 0, 0, 0), DbVersions.MsSql2022)
+            new DbVersionRange(new Version(13, 0, 5026, 0), new Version(14, 0, 0, 0), DbVersions.SQL2016SP2),
+            new DbVersionRange(new Version(14, 0, 0, 0), new Version(15, 0, 0, 0), DbVersions.SQL2017),
+            new DbVersionRange(new Version(15, 0, 0, 0), new Version(16, 0, 0, 0), DbVersions.SQL2019),
+            new DbVersionRange(new Version(16, 0, 0, 0), new Version(17, 0, 0, 0), DbVersions.SQL2022)
         };
 
         /// <summary>
@@ -54,14 +54,14 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
         /// </summary>
         readonly Dictionary<int, DbVersions> compatibilityLevelMapping = new Dictionary<int, DbVersions>()
         {
-            { 90, DbVersions.MsSql2005 },
-            { 100, DbVersions.MsSql2008R2 },
-            { 110, DbVersions.MsSql2012 },
-            { 120, DbVersions.MsSql2014 },
-            { 130, DbVersions.MsSql2016 },
-            { 140, DbVersions.MsSql2017 },
-            { 150, DbVersions.MsSql2019 },
-            { 160, DbVersions.MsSql2022 },
+            { 90, DbVersions.SQL2005 },
+            { 100, DbVersions.SQL2008R2 },
+            { 110, DbVersions.SQL2012 },
+            { 120, DbVersions.SQL2014 },
+            { 130, DbVersions.SQL2016 },
+            { 140, DbVersions.SQL2017 },
+            { 150, DbVersions.SQL2019 },
+            { 160, DbVersions.SQL2022 },
         };
 
         public DbVersionDetector(IOrionDbDataProvider orionDataProvider, IDbAccessDetector dbAccessDetector, ILoggerFactory loggerFactory)
@@ -83,12 +83,12 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
         {
             if (!dbAccessDetector.IsDbConfigured())
             {
-                return DbVersions.Unknown;
+                return DbVersions.Undetected;
             }
 
             try
             {
-                if (detectedDbVersion == DbVersions.Unknown)
+                if (detectedDbVersion == DbVersions.Undetected)
                 {
                     // Azure editions are resolved through the compatibility level, everything else
                     // through the version string.
@@ -107,7 +107,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
             catch
             {
                 log.Warn("DbVersionDetector cannot detect installed database. Error during establishing connection");
-                return DbVersions.Unknown;
+                return DbVersions.Undetected;
             }
         }
 
@@ -118,13 +118,13 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
         {
             if (!dbAccessDetector.IsDbConfigured())
             {
-                return VersionSupportState.NotDefined;
+                return VersionSupportState.Unknown;
             }
 
             string dbVersion = orionDataProvider.GetDBVersion();
             if (dbVersion == null)
             {
-                return VersionSupportState.NotDefined;
+                return VersionSupportState.Unknown;
             }
 
             Version detectedDbVersion = new Version(dbVersion).EnsureTrailingZeros();
@@ -134,15 +134,15 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
 
             if (detectedDbVersion < minSupportedVersion.LowerVersionBound)
             {
-                return VersionSupportState.Downgrade;
+                return VersionSupportState.Older;
             }
 
             if (detectedDbVersion > maxSupportedVersion.UpperVersionBound)
             {
-                return VersionSupportState.CompatibilityMode;
+                return VersionSupportState.Newer;
             }
 
-            return VersionSupportState.Supported;
+            return VersionSupportState.Known;
         }
 
         static bool IsAzureEnv(string dbEdition)
@@ -157,7 +157,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
 
             return knownDbVersions
                 .FirstOrDefault(x => x.Contains(nativeVersionToCompare))
-                ?.DbVersion ?? DbVersions.Unknown;
+                ?.DbVersion ?? DbVersions.Undetected;
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
     /// </summary>
     public class OsVersionDefinition
     {
-        public OsVersionDefinition(int majorVersion, int minorVersion, short servicePack, OsProductType osProductType, OsEditionType editionType = OsEditionType.Unknown)
+        public OsVersionDefinition(int majorVersion, int minorVersion, short servicePack, OsProductType osProductType, OsEditionType editionType = OsEditionType.NotSpecified)
         {
             MajorVersion = majorVersion;
             MinorVersion = minorVersion;

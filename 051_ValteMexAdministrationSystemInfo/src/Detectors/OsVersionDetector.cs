@@ -26,33 +26,33 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
         /// version check alone cannot tell them apart; it is only returned after the caption check.
         /// </summary>
         private readonly NamedOsVersionDefinition windowsServer2019Defenition = new(
-            10, 0, 0, OsProductType.Server, OsVersions.Win2019);
+            10, 0, 0, OsProductType.Server, OsVersions.WindowsServer2019);
         /// <summary>
         /// SingleOrDefault runs over this list, so two entries that both match the same machine
         /// throw; entries that share numbers must differ by product type or by Home/Pro edition.
         /// </summary>
         private readonly List<NamedOsVersionDefinition> osDefinitions = new List<NamedOsVersionDefinition>
         {
-            new(6, 0, 0, OsProductType.Workstation, OsVersions.Vista),
-            new(6, 0, 0, OsProductType.Server, OsVersions.Win2008),
-            new(6, 1, 0, OsProductType.Workstation, OsVersions.Windows7, OsEditionType.HomeEdition),
-            new(6, 1, 0, OsProductType.Workstation, OsVersions.Windows7, OsEditionType.ProEdition),
-            new(6, 1, 0, OsProductType.Server, OsVersions.Win2008R2),
-            new(6, 1, 1, OsProductType.Server, OsVersions.Win2008R2Sp1),
-            new(6, 2, 0, OsProductType.Workstation, OsVersions.Windows8, OsEditionType.ProEdition),
-            new(6, 2, 0, OsProductType.Workstation, OsVersions.Windows8, OsEditionType.HomeEdition),
-            new(6, 2, 0, OsProductType.Server, OsVersions.Win2012),
-            new(6, 3, 0, OsProductType.Server, OsVersions.Win2012R2),
-            new(6, 3, 0, OsProductType.Workstation, OsVersions.Windows81, OsEditionType.ProEdition),
-            new(6, 3, 0, OsProductType.Workstation, OsVersions.Windows81, OsEditionType.HomeEdition),
-            new(10, 0, 0, OsProductType.Workstation, OsVersions.Windows10, OsEditionType.ProEdition),
-            new(10, 0, 0, OsProductType.Workstation, OsVersions.Windows10, OsEditionType.HomeEdition),
-            new(10, 0, 0, OsProductType.Server, OsVersions.Win2016),
-            new(6, 0, 1, OsProductType.Workstation, OsVersions.WindowsVista1),
-            new(6, 0, 2, OsProductType.Workstation, OsVersions.WindowsVista2),
-            new(6, 0, 2, OsProductType.Server, OsVersions.Win2008Sp2),
-            new(6, 1, 1, OsProductType.Workstation, OsVersions.Windows7Sp1, OsEditionType.ProEdition),
-            new(6, 1, 1, OsProductType.Workstation, OsVersions.Windows7Sp1, OsEditionType.HomeEdition)
+            new(6, 0, 0, OsProductType.Workstation, OsVersions.WindowsVista),
+            new(6, 0, 0, OsProductType.Server, OsVersions.WindowsServer2008),
+            new(6, 1, 0, OsProductType.Workstation, OsVersions.Windows7, OsEditionType.Personal),
+            new(6, 1, 0, OsProductType.Workstation, OsVersions.Windows7, OsEditionType.NotPersonal),
+            new(6, 1, 0, OsProductType.Server, OsVersions.WindowsServer2008R2),
+            new(6, 1, 1, OsProductType.Server, OsVersions.WindowsServer2008R2Sp1),
+            new(6, 2, 0, OsProductType.Workstation, OsVersions.Windows8, OsEditionType.NotPersonal),
+            new(6, 2, 0, OsProductType.Workstation, OsVersions.Windows8, OsEditionType.Personal),
+            new(6, 2, 0, OsProductType.Server, OsVersions.WindowsServer2012),
+            new(6, 3, 0, OsProductType.Server, OsVersions.WindowsServer2012R2),
+            new(6, 3, 0, OsProductType.Workstation, OsVersions.Windows81, OsEditionType.NotPersonal),
+            new(6, 3, 0, OsProductType.Workstation, OsVersions.Windows81, OsEditionType.Personal),
+            new(10, 0, 0, OsProductType.Workstation, OsVersions.Windows10, OsEditionType.NotPersonal),
+            new(10, 0, 0, OsProductType.Workstation, OsVersions.Windows10, OsEditionType.Personal),
+            new(10, 0, 0, OsProductType.Server, OsVersions.WindowsServer2016),
+            new(6, 0, 1, OsProductType.Workstation, OsVersions.WindowsVistaSp1),
+            new(6, 0, 2, OsProductType.Workstation, OsVersions.WindowsVistaSp2),
+            new(6, 0, 2, OsProductType.Server, OsVersions.WindowsServer2008Sp2),
+            new(6, 1, 1, OsProductType.Workstation, OsVersions.Windows7Sp1, OsEditionType.NotPersonal),
+            new(6, 1, 1, OsProductType.Workstation, OsVersions.Windows7Sp1, OsEditionType.Personal)
         };
 
         public OsVersionDetector(IOsVersionChecker checker, Func<Type, ILogger> loggerFactory)
@@ -64,7 +64,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
 
         public OsVersions DetectOsVersion()
         {
-            OsVersions result = OsVersions.Other;
+            OsVersions result = OsVersions.Undetected;
 
             NamedOsVersionDefinition? os = GetCurrentOsVersion();
             if (os != null)
@@ -78,7 +78,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
 
         public OsEditionType DetectOsEdition()
         {
-            OsEditionType result = OsEditionType.None;
+            OsEditionType result = OsEditionType.NotSpecified;
 
             NamedOsVersionDefinition? os = GetCurrentOsVersion();
             if (os != null)
@@ -98,7 +98,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
         {
             if (GetCurrentOsVersion() != null)
             {
-                return VersionSupportState.Supported;
+                return VersionSupportState.Known;
             }
 
             // With the current list this picks 6.0 SP0, the first Vista or 2008 entry; order in
@@ -109,7 +109,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
                 .ThenBy(os => os.ServicePack)
                 .First();
 
-            return checker.IsCurrentOsOlderThanProvided(firstVersion) ? VersionSupportState.TooOld : VersionSupportState.TooNew;
+            return checker.IsCurrentOsOlderThanProvided(firstVersion) ? VersionSupportState.Older : VersionSupportState.Newer;
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
             // A 10.0 Server match is promoted to Win2019 only when the caption says so; the
             // edition then stays None.
             return currentOS != null
-                   && currentOS.OsVersion == OsVersions.Win2016 && checker.IsWindowsServer2019()
+                   && currentOS.OsVersion == OsVersions.WindowsServer2016 && checker.IsWindowsServer2019()
                        ? windowsServer2019Defenition
                        : currentOS;
         }
@@ -135,7 +135,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
         private class NamedOsVersionDefinition : OsVersionDefinition
         {
             public NamedOsVersionDefinition(int majorVersion, int minorVersion, short servicePack, OsProductType osProductType, OsVersions osVersion,
-                OsEditionType editionType = OsEditionType.None)
+                OsEditionType editionType = OsEditionType.NotSpecified)
                 : base(majorVersion, minorVersion, servicePack, osProductType, editionType)
             {
                 OsVersion = osVersion;

@@ -183,11 +183,11 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
 		    var isHomeEdition = lazyIsHomeEdition.Value;
 			switch(osDefinition.OsEditionType)
 			{
-		        case OsEditionType.HomeEdition:
+		        case OsEditionType.Personal:
 		            return isHomeEdition && isOSValidWithProductNameCheck;
-		        case OsEditionType.ProEdition:
+		        case OsEditionType.NotPersonal:
 		            return !isHomeEdition && isOSValidWithProductNameCheck;
-		        case OsEditionType.None:
+		        case OsEditionType.NotSpecified:
 		            return isOSValidWithProductNameCheck;
 		        default:
 		            return false;

@@ -13,6 +13,8 @@ namespace ValteMex.Administration.Contract.ObjectModel
         VolumeCommercial,
         Beta,
         MSP,
-        CommercialWithoutQotd
+        CommercialWithoutQotd,
+        Trial,
+        Competitive
     }
 }
