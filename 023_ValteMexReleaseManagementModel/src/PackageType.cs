@@ -31,5 +31,11 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "Update")]
         Update,
+
+        [EnumMember(Value = "Addon")]
+        Addon,
+
+        [EnumMember(Value = "DifferentialPackage")]
+        DifferentialPackage,
     }
 }

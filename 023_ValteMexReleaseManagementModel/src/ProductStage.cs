@@ -32,5 +32,26 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "Hf")]
         Hf,
+
+        [EnumMember(Value = "BetaCandidate")]
+        BetaCandidate,
+
+        [EnumMember(Value = "Internal")]
+        Internal,
+
+        [EnumMember(Value = "Preview")]
+        Preview,
+
+        [EnumMember(Value = "Development")]
+        Development,
+
+        [EnumMember(Value = "VersionOrHotfixReleaseOnly")]
+        VersionOrHotfixReleaseOnly,
+
+        [EnumMember(Value = "SP")]
+        SP,
+
+        [EnumMember(Value = "Experimental")]
+        Experimental,
     }
 }

@@ -128,5 +128,23 @@ namespace ValteMex.ReleaseManagement.Model
         /// </summary>
         [EnumMember(Value = "Source")]
         Source,
+
+        /// <summary>
+        /// A product's own installer (for example the SWA installer in the catalog).
+        /// </summary>
+        [EnumMember(Value = "Product")]
+        Product,
+
+        [EnumMember(Value = "Installer")]
+        Installer,
+
+        [EnumMember(Value = "HotfixInstaller")]
+        HotfixInstaller,
+
+        [EnumMember(Value = "PatchInstaller")]
+        PatchInstaller,
+
+        [EnumMember(Value = "Deb")]
+        Deb,
     }
 }

@@ -1,6 +1,7 @@
 // Stands in for the SystemWrapper/SystemInterface library (interfaces in SystemInterface.IO,
 // wrappers in SystemWrapper.IO): each wrapper hands its calls to the System.IO class it wraps.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -45,6 +46,14 @@ namespace SystemInterface.IO
 
         void Copy(string sourceFileName, string destFileName);
 
+        void Copy(string sourceFileName, string destFileName, bool overwrite);
+
+        string ReadAllText(string path);
+
+        string[] ReadAllLines(string path);
+
+        void WriteAllText(string path, string contents);
+
         void WriteAllLines(string path, string[] contents);
 
         void WriteAllBytes(string path, byte[] bytes);
@@ -73,6 +82,8 @@ namespace SystemInterface.IO
         string[] GetFiles(string path, string searchPattern);
 
         string[] GetFiles(string path, string searchPattern, SearchOption searchOption);
+
+        IEnumerable<string> EnumerateFiles(string path, string searchPattern, SearchOption searchOption);
 
         string[] GetDirectories(string path, string searchPattern);
 
@@ -262,6 +273,14 @@ namespace SystemWrapper.IO
 
         public void Copy(string sourceFileName, string destFileName) => File.Copy(sourceFileName, destFileName);
 
+        public void Copy(string sourceFileName, string destFileName, bool overwrite) => File.Copy(sourceFileName, destFileName, overwrite);
+
+        public string ReadAllText(string path) => File.ReadAllText(path);
+
+        public string[] ReadAllLines(string path) => File.ReadAllLines(path);
+
+        public void WriteAllText(string path, string contents) => File.WriteAllText(path, contents);
+
         public void WriteAllLines(string path, string[] contents) => File.WriteAllLines(path, contents);
 
         public void WriteAllBytes(string path, byte[] bytes) => File.WriteAllBytes(path, bytes);
@@ -290,6 +309,8 @@ namespace SystemWrapper.IO
         public string[] GetFiles(string path, string searchPattern) => Directory.GetFiles(path, searchPattern);
 
         public string[] GetFiles(string path, string searchPattern, SearchOption searchOption) => Directory.GetFiles(path, searchPattern, searchOption);
+
+        public IEnumerable<string> EnumerateFiles(string path, string searchPattern, SearchOption searchOption) => Directory.EnumerateFiles(path, searchPattern, searchOption);
 
         public string[] GetDirectories(string path, string searchPattern) => Directory.GetDirectories(path, searchPattern);
 

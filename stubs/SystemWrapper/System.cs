@@ -13,6 +13,8 @@ namespace SystemInterface
     {
         bool Is64BitOperatingSystem { get; }
 
+        int ProcessorCount { get; }
+
         string GetFolderPath(Environment.SpecialFolder folder);
     }
 
@@ -33,6 +35,8 @@ namespace SystemWrapper
     public class EnvironmentWrap : IEnvironment
     {
         public bool Is64BitOperatingSystem => Environment.Is64BitOperatingSystem;
+
+        public int ProcessorCount => Environment.ProcessorCount;
 
         public string GetFolderPath(Environment.SpecialFolder folder) => Environment.GetFolderPath(folder);
     }
@@ -172,6 +176,8 @@ namespace SystemInterface.Diagnostics
         int FileBuildPart { get; }
 
         int FilePrivatePart { get; }
+
+        string FileVersion { get; }
     }
 
     public interface IFileVersionInfoFactory
@@ -210,6 +216,8 @@ namespace SystemWrapper.Diagnostics
         public int FileBuildPart => info.FileBuildPart;
 
         public int FilePrivatePart => info.FilePrivatePart;
+
+        public string FileVersion => info.FileVersion;
     }
 
     public class FileVersionInfoFactory : IFileVersionInfoFactory

@@ -4,7 +4,9 @@ namespace ValteMex.Administration.Common.Refresh
 {
     public enum RefreshType
     {
-        ProductCatalog
+        ProductCatalog,
+        All,
+        Colllection
     }
 
     /// <summary>
