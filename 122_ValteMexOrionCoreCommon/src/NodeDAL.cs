@@ -17,6 +17,7 @@ using ValteMex.Orion.Core.Common.Strings;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
+using SnmpCredentials = ValteMex.Orion.Core.Common.Models.SnmpCredentials;
 
 namespace ValteMex.Orion.Core.Common
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using ValteMex.InformationService.InformationServiceClient;
-using ValteMex.InformationService.InformationServiceClient.Exceptions;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.Caching;
 using ValteMex.Orion.Core.Common.DALs;

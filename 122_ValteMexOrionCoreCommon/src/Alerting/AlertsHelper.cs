@@ -9,7 +9,6 @@ using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.Swis;
 using ValteMex.Orion.Core.Models.Alerting;
 using ValteMex.Orion.Core.Common.Strings;
-using SwisException = ValteMex.InformationService.Contract2.SwisException;
 
 namespace ValteMex.Orion.Core.Common.Alerting
 {

@@ -6,7 +6,6 @@ using ValteMex.Orion.Core.Common.InformationService;
 using ValteMex.Orion.Core.Common.Swis;
 using ValteMex.Orion.Core.Common.Utility;
 using ValteMex.Orion.Core.Models.Alerting;
-using SwisInformationServiceException = ValteMex.InformationService.Contract2.SwisException;
 
 namespace ValteMex.Orion.Core.Common.Alerting
 {

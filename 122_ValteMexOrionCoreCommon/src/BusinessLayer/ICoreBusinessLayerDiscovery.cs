@@ -16,6 +16,7 @@ using ValteMex.Orion.Core.Models.DiscoveredObjects;
 using ValteMex.Orion.Core.Models.OldDiscoveryModels;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
+using SNMPVersion = ValteMex.Orion.Core.Models.Credentials.SNMPVersion;
 
 namespace ValteMex.Orion.Core.Common.BusinessLayer
 {

@@ -3,6 +3,7 @@ using ValteMex.Orion.Core.Common.Proxy.Audit;
 using ValteMex.Orion.Core.Common.Proxy.Hubble;
 using ValteMex.Orion.Core.Common.Proxy.I18N;
 using ValteMex.Orion.Core.Models.Credentials;
+using SnmpCredentials = ValteMex.Orion.Core.Common.Models.SnmpCredentials;
 using System;
 using System.Collections;
 using System.Collections.Generic;
