@@ -13,6 +13,7 @@ using ValteMex.Orion.Core.Models.Actions.Contexts;
 using ValteMex.Orion.Core.Common.Agent;
 using ValteMex.Orion.Core.Common.Models.Alerts;
 using ValteMex.Orion.Core.Models.Alerting;
+using SnmpCredentialsV2 = ValteMex.Orion.Core.Models.Credentials.SnmpCredentialsV2;
 
 namespace ValteMex.Orion.Core.Common.BusinessLayer
 {
