@@ -7,19 +7,9 @@ using System.Threading;
 using ValteMex.InformationService.Contract2;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.InformationService;
-using ValteMex.Orion.Core.Common.KnowledgebaseLinkResolvers;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.Swis;
 using ValteMex.Orion.Core.Models;
-using ValteMex.Orion.Core.Models.Collector;
-using ValteMex.Orion.Core.Models.ConfigurationManagement;
-using ValteMex.Orion.Core.Models.OrionServerCertificateManagement;
-using ValteMex.Orion.Core.Models.OrionServerCertificateManagement.PKI;
-using ValteMex.Orion.Core.Models.OrionServerCertificateManagement.SSL;
-using ValteMex.Orion.Core.Models.Virtualization;
-using ValteMex.Orion.Core.SharedCredentials.Models;
-using ValteMex.Orion.NetObjects.Models;
-using ValteMex.Orion.Swis.Contract.BusinessLayer.Dal;
 
 namespace ValteMex.Orion.Core.Common
 {

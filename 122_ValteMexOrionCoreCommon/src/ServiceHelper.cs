@@ -7,7 +7,6 @@ using System.Threading;
 using ValteMex.InformationService.Contract2;
 using ValteMex.InformationService.Linq.Plugins.Core;
 using ValteMex.Orion.Common;
-using ValteMex.Orion.Configuration;
 using ValteMex.Orion.Core.Common.Proxy.BusinessLayer;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.InformationService;

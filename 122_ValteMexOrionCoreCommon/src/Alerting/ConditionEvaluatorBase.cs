@@ -4,7 +4,6 @@ using ValteMex.Logging;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.InformationService;
 using ValteMex.Orion.Core.Common.Swis;
-using ValteMex.Orion.Core.Common.Utility;
 using ValteMex.Orion.Core.Models.Alerting;
 
 namespace ValteMex.Orion.Core.Common.Alerting

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using ValteMex.Common.Utility;
 using ValteMex.Orion.Core.Models.Discovery;
-using ValteMex.Orion.Core.Models.Discovery.Shared;
 
 namespace ValteMex.Orion.Core.Common.Models
 {

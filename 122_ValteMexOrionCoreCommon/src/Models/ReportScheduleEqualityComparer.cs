@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValteMex.Orion.Core.Models.ReportScheduleModels;
 
 namespace ValteMex.Orion.Core.Common.Models
 {
