@@ -95,9 +95,11 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string ParentHost => ResourceManager.GetString("ParentHost", Culture);
         public static string ResolutionMsg => ResourceManager.GetString("ResolutionMsg", Culture);
         public static string SWISConnectionFailureMessage => ResourceManager.GetString("SWISConnectionFailureMessage", Culture);
+        public static string SrmSuite_ArrayIsNotLicenced => ResourceManager.GetString("SrmSuite_ArrayIsNotLicenced", Culture);
         public static string SrmSuite_CheckArraysLicence => ResourceManager.GetString("SrmSuite_CheckArraysLicence", Culture);
         public static string SrmSuite_ContactSwToUpgradeLicense => ResourceManager.GetString("SrmSuite_ContactSwToUpgradeLicense", Culture);
         public static string SrmSuite_CouldNotLoadLicense => ResourceManager.GetString("SrmSuite_CouldNotLoadLicense", Culture);
+        public static string SrmSuite_DataAreNotPolled => ResourceManager.GetString("SrmSuite_DataAreNotPolled", Culture);
         public static string SrmSuite_LastPollDateCheck => ResourceManager.GetString("SrmSuite_LastPollDateCheck", Culture);
         public static string SrmSuite_LicenseIsExceeded => ResourceManager.GetString("SrmSuite_LicenseIsExceeded", Culture);
         public static string SrmSuite_Name => ResourceManager.GetString("SrmSuite_Name", Culture);

@@ -33,6 +33,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		UIInstallerPreRequisite,
 		WPM_VerifyWcfActivation,
 		WPM_VerifyNetFx35,
-		DefinitionsTest
+		DefinitionsTest,
+		Check
 	}
 }

@@ -86,6 +86,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		Scheduled = 1 << 12,
 		Demand = 1 << 13,
 		Install = 1 << 14,
-		Manual = 1 << 15
+		Manual = 1 << 15,
+
+		// Named by NPM and SRM.
+		DefaultKnowledgebaseAsset = 1 << 16,
+		Measurement = 1 << 17
 	}
 }

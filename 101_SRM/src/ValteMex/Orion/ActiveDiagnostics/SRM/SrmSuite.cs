@@ -1,3 +1,5 @@
+[assembly: ValteMex.Orion.ActiveDiagnostics.Common.DiagnosticPlugin("SRM")]
+
 namespace ValteMex.Orion.ActiveDiagnostics.SRM
 {
     using System;
@@ -11,9 +13,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.SRM
     using ActiveDiagnostics.Common;
     using ActiveDiagnostics.Strings;
 
-    using Orion.Common;
+    using ValteMex.Data.SQL;
     using Core.Common;
     using Core.Common.Swis;
+    using ExecutionContext = ActiveDiagnostics.Common.ExecutionContext;
 
     [DiagnosticSuite(typeof(Resources), "SrmSuite_Name")]
     public class SrmSuite : DiagnosticSuite

@@ -10,6 +10,9 @@ using ValteMex.InformationService.InformationServiceClient;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.ActiveDiagnostics.NPM.UnDP.Helpers;
 using ValteMex.Orion.ActiveDiagnostics.NPM.UnDP.Entities;
+using ExecutionContext = ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
+
+[assembly: DiagnosticPlugin("NPM")]
 
 namespace ValteMex.Orion.ActiveDiagnostics.NPM
 {

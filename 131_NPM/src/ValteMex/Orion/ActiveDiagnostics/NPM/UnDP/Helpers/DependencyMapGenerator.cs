@@ -1,4 +1,4 @@
-using ValteMex.Orion.ActiveDiagnostics.Common.Helpers;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.ActiveDiagnostics.NPM.UnDP.Entities;
 using ValteMex.Orion.Common;
 using System;
