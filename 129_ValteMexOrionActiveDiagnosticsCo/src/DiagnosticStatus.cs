@@ -28,6 +28,15 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common
         /// <summary>
         /// Last diagnostic was not executed.
         /// </summary>
-        Unknown = 4
+        Unknown = 4,
+
+        // Set by the engine (141): a test that threw or timed out, one skipped, one whose parent failed.
+        Error = 5,
+
+        Skipped = 6,
+
+        ParentFailed = 7,
+
+        FailedIgnorePassedState = 8
     }
 }

@@ -2,7 +2,7 @@ using Microsoft.Win32;
 using ValteMex.InformationService.InformationServiceClient;
 using ValteMex.Logging;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -6,10 +6,10 @@ using System.Linq;
 using System.ServiceModel;
 using ValteMex.Logging;
 using ValteMex.Orion.ActiveDiagnostics.Common;
-using ValteMex.Orion.ActiveDiagnostics.Common.Serialization;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
-using ValteMex.Orion.ActiveDiagnostics.Common.ValteMex;
 using ValteMex.Orion.ActiveDiagnostics.Engine.Contract;
+
+[assembly: DiagnosticPlugin("Core")]
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine
 {
@@ -124,6 +124,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
             LoadSuitesForContext(CurentContext);
         }
 
+#if TOPOLOGY_DIAGNOSTICS // TopologyDiagnosticSuiteFactory waits for 127
         public void LoadSuitesForOrionTopologyDiagnosticsPageScenario()
         {
             CurentContext = new ExecutionContextFactory().CreateOrionTopologyDiagnosticsPageContext();
@@ -132,6 +133,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
             IDiagnosticLoader loader = new DiagnosticLoader(new TopologyDiagnosticSuiteFactory(), new DiagnosticSuiteNodeFactory());
             LoadSuitesForContext(loader, CurentContext);
         }
+#endif
 
 
         /// <summary>
@@ -163,7 +165,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
 
         internal void LoadSuitesForContext(ISuiteExecutionContext context)
         {
-            LoadSuitesForContext(new DiagnosticLoader(), context);
+            LoadSuitesForContext(new DiagnosticLoader(new DiagnosticSuiteReflectionFactory(GetDefaultPluginPath()), new DiagnosticSuiteNodeFactory()), context);
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
         private readonly IDiagnosticSuiteNodeFactory nodeFactory;
 
         public DiagnosticLoader()
-            : this(new DiagnosticSuiteFactory(), new DiagnosticSuiteNodeFactory())
+            : this(new DiagnosticSuiteReflectionFactory(AppDomain.CurrentDomain.BaseDirectory), new DiagnosticSuiteNodeFactory())
         {
         }
 

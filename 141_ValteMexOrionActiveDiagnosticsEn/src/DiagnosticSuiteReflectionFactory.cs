@@ -11,8 +11,21 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
     /// <summary>
     /// Implements <see cref="IDiagnosticSuiteReflectionFactory"/>
     /// </summary>
-    internal class DiagnosticSuiteReflectionFactory : IDiagnosticSuiteReflectionFactory
+    internal class DiagnosticSuiteReflectionFactory : IDiagnosticSuiteReflectionFactory, IDiagnosticSuiteFactory
     {
+        private readonly string path;
+
+        public DiagnosticSuiteReflectionFactory(string path)
+        {
+            this.path = path;
+        }
+
+        /// <see cref="IDiagnosticSuiteFactory.GetDiagnosticSuites()"/>
+        public IList<DiagnosticSuiteInfo> GetDiagnosticSuites()
+        {
+            return GetDiagnosticSuites(path);
+        }
+
         #region IDiagnosticSuiteReflectionFactory Implementation
 
         /// <see cref="IDiagnosticSuiteReflectionFactory.GetDiagnosticSuites(String)"/>
@@ -97,8 +110,18 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
             foreach (var file in files)
             {
                 // Loads by assembly name rather than by path. A DLL that is not a managed assembly
-                // makes GetAssemblyName throw, which ends the scan.
-                yield return Assembly.Load(AssemblyName.GetAssemblyName(file.FullName));
+                // (a native library beside the plug-ins) is skipped.
+                AssemblyName name;
+                try
+                {
+                    name = AssemblyName.GetAssemblyName(file.FullName);
+                }
+                catch (BadImageFormatException)
+                {
+                    continue;
+                }
+
+                yield return Assembly.Load(name);
             }
         }
 

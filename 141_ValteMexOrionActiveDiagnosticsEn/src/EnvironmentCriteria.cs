@@ -52,7 +52,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
         /// <summary>
         /// Passed must contain all resolved dependencies as criteria
         /// </summary>
-        bool IsPassed(string[] criteria)
+        public bool CanRun(string[] criteria)
         {
             lock (passed)
             {

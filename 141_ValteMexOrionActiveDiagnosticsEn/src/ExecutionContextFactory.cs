@@ -6,6 +6,7 @@ using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine
 {
@@ -180,7 +181,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
 
         private static List<ModuleInfo> GetModuleInfo()
         {
-            return ModulesInfoProviderFactory.Create().GetModulesInfo().ToList();
+            return ModulesInfoProviderFactory.Create().GetInstalledModulesInfo().ToList();
         }
 
         /// <summary>

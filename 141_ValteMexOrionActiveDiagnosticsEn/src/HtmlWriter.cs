@@ -130,7 +130,7 @@ a {
             for (int priority = 1; priority < 4; priority++)
             {
                 foreach (var x in nodes.Where(
-                        x => (x.CurrentStatus == DiagnosticStatus.Failed ||
+                        x => (x.CurrentStatus == DiagnosticStatus.Failure ||
                         x.CurrentStatus == DiagnosticStatus.FailedIgnorePassedState)
                         && (priority < 3 ? x.Priority == priority : x.Priority == 3 || x.Priority == 0)
                         ))

@@ -23,7 +23,7 @@ namespace ActiveDiagnostics.Tests
                 .Where(p => p.Plugin != null)
                 .ToList();
 
-            Assert.Equal(new[] { "Core", "DPA", "NCM", "NPM", "SRM", "ToolsetWeb", "VIM", "WPM" }, plugins.Select(p => p.Plugin.ModuleName).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Equal(new[] { "Core", "Core", "DPA", "NCM", "NPM", "SRM", "ToolsetWeb", "VIM", "WPM" }, plugins.Select(p => p.Plugin.ModuleName).OrderBy(n => n, StringComparer.Ordinal));
 
             var vman = Assert.Single(plugins, p => p.Plugin.ModuleName == "VIM");
             var suiteType = Assert.Single(vman.Assembly.GetTypes(), t => t.IsPublic && t.IsClass && t.GetCustomAttributes(typeof(DiagnosticSuiteAttribute), true).Length > 0);

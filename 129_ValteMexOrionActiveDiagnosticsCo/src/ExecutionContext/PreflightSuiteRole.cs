@@ -34,6 +34,17 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		WPM_VerifyWcfActivation,
 		WPM_VerifyNetFx35,
 		DefinitionsTest,
-		Check
+		Check,
+
+		// Named by the engine (141) and its suites.
+		StopExecutionOnError,
+		StopExecutionOnSkip,
+		FocusServer,
+		AnyServer,
+		OrionCoreServer,
+		PrimaryTest,
+		PreflightRelevant,
+		StatusGathering,
+		Main
 	}
 }

@@ -26,7 +26,15 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// <summary>
 		/// Orion is connected to an Azure SQL Managed Instance (MI).
 		/// </summary>
-		AzureSqlMi
+		AzureSqlMi,
+
+		// Named by the engine (141) and its suites.
+		NPM,
+		DPA,
+		NTA,
+		Database,
+		AzureDb,
+		AzureManagedDb
 	}
 
 	/// <summary>
@@ -48,6 +56,12 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// </summary>
 		AnyAzureSql = AzureSql | AzureSqlMi,
 
-		AnyDb = SqlServer | AnyAzureSql
+		AnyDb = SqlServer | AnyAzureSql,
+
+		// Named by the engine (141) and its suites.
+		None = Unspecified,
+		NPM = 8,
+		DPA = 16,
+		NTA = 32
 	}
 }

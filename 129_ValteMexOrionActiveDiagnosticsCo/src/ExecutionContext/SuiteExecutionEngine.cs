@@ -40,7 +40,24 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// <summary>
 		/// The DIP is running on the basic poller.
 		/// </summary>
-		Basic
+		Basic,
+
+		// Named by the engine (141) and its suites.
+		None,
+		Core,
+		ETS,
+		AppStack,
+		NPM,
+		NTA,
+		AdditionalWebServer,
+		Unknown,
+		Standalone,
+		Database,
+		ExpansionPack,
+		ExpansionPackWithAP,
+		DatabaseAndExpansionPack,
+		DatabaseAndExpansionPackWithAP,
+		AzureSqlDatabase
 	}
 
 	/// <summary>
@@ -73,6 +90,21 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		RunAllOnWebServer = 1 << 10,
 		Latin1 = 1 << 11,
 		KeyValue = 1 << 12,
-		XmlFile = 1 << 13
+		XmlFile = 1 << 13,
+
+		// Named by the engine (141) and its suites.
+		Primary = 1 << 14,
+		MainEngineOnly = 1 << 15,
+		ExecutedByAppServersOnly = 1 << 16,
+
+		// Named by the engine (141) and its suites.
+		None = 0,
+		Core = 1 << 18,
+		ETS = 1 << 19,
+		AppStack = 1 << 20,
+		NPM = 1 << 21,
+		NTA = 1 << 22,
+		AdditionalWebServer = 1 << 23,
+		Unknown = 1 << 24
 	}
 }

@@ -35,14 +35,24 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// <summary>
 		/// The DIP was executed as part of the Orion Topology Diagnostics Page.
 		/// </summary>
-		OrionTopologyDiagnosticsPage
+		OrionTopologyDiagnosticsPage,
+
+		// Named by the engine (141) and its suites.
+		Standalone,
+		MonitoringModule,
+		Preflight,
+		Visual,
+		Rehost,
+		Migration,
+		Default,
+		FreshInstall
 	}
 
 	/// <summary>
 	/// Options of SuiteExecutionScenario entity.
 	/// </summary>
 	[Flags]
-	public enum SuiteExecutionScenarioOptions
+	public enum SuiteExecutionScenarioOptions : long
 	{
 		/// <summary>
 		/// Bit values differ from SuiteExecutionScenario (Upgrade is 1 there and 2 here), so a
@@ -74,7 +84,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		All = Common | Upgrade | Fresh | Maintenance | OrionHealthPage,
 		OrionTopologyDiagnosticsPage = 1 << 5,
 
-		None = 33,
+		None = 0,
 
 		// Options that the suite parts name (NCM, Alerts, DPA, ToolsetWeb, WPM).
 		RunOnAllNodes = 1 << 6,
@@ -90,6 +100,42 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 
 		// Named by NPM and SRM.
 		DefaultKnowledgebaseAsset = 1 << 16,
-		Measurement = 1 << 17
+		Measurement = 1 << 17,
+
+		// Named by the engine (141) and its suites.
+		Remote = 1 << 18,
+		Client = 1 << 19,
+		High_HA_Pooling_Configured_Would_Not_Solve_It_OR_Do_People_CareAboudA_SW_Services_Failing_Because_Installation_On_TOO_Slow_Storage = 1 << 20,
+		Low_HA_Pooling_Configured_Would_Solve_It = 1 << 21,
+		LocalPostInstallAndUpgrade = 1 << 22,
+		RemotePostInstallAndUpgrade = 1 << 23,
+		Windows = 1 << 24,
+		OnPolling = 1 << 25,
+		OnOrionServer = 1 << 26,
+		Preflight = 1 << 27,
+		ALL = 1 << 28,
+		Troubleshooting = 1 << 29,
+		PreUpgradeChecksStandalone = 1 << 30,
+		VersionUpgrade = 1L << 31,
+		Server = 1L << 32,
+		UI = 1L << 33,
+		Console = 1L << 34,
+		UpgradeNPM = 1L << 35,
+		OnDemandLocal = 1L << 36,
+		OnLoginLocalScanForIssues = 1L << 37,
+		OnLoginLocal = 1L << 38,
+		RunOnAppServers = 1L << 39,
+		AllNodesOrion = 1L << 40,
+		AllServerTypes = 1L << 41,
+		UpgradeInstall = 1L << 42,
+		ActiveDiagnostics = 1L << 43,
+		OnDemandClientScanForIssues = 1L << 44,
+
+		// Named by the engine (141) and its suites.
+		MonitoringModule = 1L << 45,
+		Visual = 1L << 46,
+		Rehost = 1L << 47,
+		Standalone = 1L << 48,
+		Migration = 1L << 49
 	}
 }

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using ValteMex.InformationService;
+using InformationServiceClient = ValteMex.InformationService.InformationServiceClient;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Logging;
 using ValteMex.Orion.ActiveDiagnostics.Common;

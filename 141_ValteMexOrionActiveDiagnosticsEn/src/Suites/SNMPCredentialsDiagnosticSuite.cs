@@ -5,7 +5,7 @@ using ValteMex.Logging;
 using System;
 using System.Data;
 using System.Text;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Models;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites

@@ -10,6 +10,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
 
     using ValteMex.Orion.ActiveDiagnostics.Common;
     using ValteMex.Orion.ActiveDiagnostics.Strings;
+    using ExecutionContext = ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 
     [DiagnosticSuite(typeof(Resources), "UrlScanConflictsDiagnosticTestName")]
     public class UrlScanDiagnosticSuite : DiagnosticSuite

@@ -89,9 +89,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Reports {
         {
             try
             {
-                using (var cmd = ValteMex.Orion.Common.SqlHelper.GetTextCommand(query))
+                using (var cmd = ValteMex.Data.SQL.SqlHelper.GetTextCommand(query))
                 {
-                    using (IDataReader dataReader = ValteMex.Orion.Common.SqlHelper.ExecuteReader(cmd))
+                    using (IDataReader dataReader = ValteMex.Data.SQL.SqlHelper.ExecuteReader(cmd))
                     {
                         return dataReader.GetReportJobs();
                     }

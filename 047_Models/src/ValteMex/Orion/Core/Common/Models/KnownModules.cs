@@ -19,7 +19,8 @@ namespace ValteMex.Orion.Core.Common.Models
         {
             None = 0,
             OrionDataProvider = 1,
-            ConfigWizard = 2
+            ConfigWizard = 2,
+            All = OrionDataProvider | ConfigWizard
         }
 
         /// <summary>
