@@ -265,5 +265,25 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string UrlScanNotInstalledSuccessMessage => ResourceManager.GetString("UrlScanNotInstalledSuccessMessage", Culture);
         public static string UrlScanNotInterferingSuccessMessage => ResourceManager.GetString("UrlScanNotInterferingSuccessMessage", Culture);
         public static string UrlScanRejectionToken => ResourceManager.GetString("UrlScanRejectionToken", Culture);
+        public static string GroupsSuiteName => ResourceManager.GetString("GroupsSuiteName", Culture);
+        public static string GroupsTestName => ResourceManager.GetString("GroupsTestName", Culture);
+        public static string LIBCODE_ML0_1 => ResourceManager.GetString("LIBCODE_ML0_1", Culture);
+        public static string LIBCODE_PS0_27 => ResourceManager.GetString("LIBCODE_PS0_27", Culture);
+        public static string LIBCODE_PS0_28 => ResourceManager.GetString("LIBCODE_PS0_28", Culture);
+        public static string LIBCODE_PS0_30 => ResourceManager.GetString("LIBCODE_PS0_30", Culture);
+        public static string LIBCODE_PS0_97 => ResourceManager.GetString("LIBCODE_PS0_97", Culture);
+        public static string LIBCODE_PS0_98 => ResourceManager.GetString("LIBCODE_PS0_98", Culture);
+        public static string LIBCODE_YK0_13 => ResourceManager.GetString("LIBCODE_YK0_13", Culture);
+        public static string LIBCODE_YK0_27 => ResourceManager.GetString("LIBCODE_YK0_27", Culture);
+        public static string LIBCODE_YK0_28 => ResourceManager.GetString("LIBCODE_YK0_28", Culture);
+        public static string NotificationsAndSubscriptionsDiagnosticSuiteName => ResourceManager.GetString("NotificationsAndSubscriptionsDiagnosticSuiteName", Culture);
+        public static string NotificationsSubscriptions_CheckFailedSubscriptionsTest => ResourceManager.GetString("NotificationsSubscriptions_CheckFailedSubscriptionsTest", Culture);
+        public static string NotificationsSubscriptions_CheckOutdatedSubscriptionsTest => ResourceManager.GetString("NotificationsSubscriptions_CheckOutdatedSubscriptionsTest", Culture);
+        public static string NotificationsSubscriptions_CheckPendingNotificationsTest => ResourceManager.GetString("NotificationsSubscriptions_CheckPendingNotificationsTest", Culture);
+        public static string Ogs_SuiteName => ResourceManager.GetString("Ogs_SuiteName", Culture);
+        public static string Ogs_VerifyOgsInstallation => ResourceManager.GetString("Ogs_VerifyOgsInstallation", Culture);
+        public static string PendingWindowsReboot => ResourceManager.GetString("PendingWindowsReboot", Culture);
+        public static string PendingWindowsReboot_TestName => ResourceManager.GetString("PendingWindowsReboot_TestName", Culture);
+        public static string Toolset_SuiteName => ResourceManager.GetString("Toolset_SuiteName", Culture);
     }
 }
