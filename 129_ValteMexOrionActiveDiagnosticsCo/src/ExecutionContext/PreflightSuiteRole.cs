@@ -33,6 +33,18 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		UIInstallerPreRequisite,
 		WPM_VerifyWcfActivation,
 		WPM_VerifyNetFx35,
-		DefinitionsTest
+		DefinitionsTest,
+		Check,
+
+		// Named by the engine (141) and its suites.
+		StopExecutionOnError,
+		StopExecutionOnSkip,
+		FocusServer,
+		AnyServer,
+		OrionCoreServer,
+		PrimaryTest,
+		PreflightRelevant,
+		StatusGathering,
+		Main
 	}
 }
