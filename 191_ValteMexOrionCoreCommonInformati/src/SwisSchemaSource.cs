@@ -28,6 +28,8 @@ namespace ValteMex.Orion.Core.Common.InformationService
 
         private readonly ISwisUserIdentity swisIdentity;
 
+        private readonly string queryOptions;
+
         /// <summary>
         /// This schema provider is considered as 'static' so in the 'UI' site, where the builded-in schema (objects added programatically to 'this' schema) are not used ('EntityBridge' allows access to those objects).
         /// This static schema provider is used in asp.net sites to improve performance so it fetch data from Db once and then use cached data.
@@ -179,6 +181,20 @@ namespace ValteMex.Orion.Core.Common.InformationService
         }
 
         /// <summary>
+        /// queryOptions (e.g. "WITH AllFeatures") is appended to every schema query.
+        /// </summary>
+        public SwisSchemaSource(IInformationServiceProxyCreator proxyCreator, ISwisUserIdentity swisIdentity, string queryOptions)
+            : this(proxyCreator, swisIdentity)
+        {
+            this.queryOptions = queryOptions;
+        }
+
+        private string WithQueryOptions(string query)
+        {
+            return string.IsNullOrEmpty(queryOptions) ? query : query + " " + queryOptions;
+        }
+
+        /// <summary>
         /// Returns null when there is no username. A using block over null disposes nothing, so the
         /// queries then run without an impersonation context.
         /// </summary>
@@ -224,13 +240,13 @@ namespace ValteMex.Orion.Core.Common.InformationService
                 // The LEFT JOIN can return several rows per entity, one per NetObjectType name.
                 // ORDER BY FullName keeps them adjacent, so the loop below keeps only the first.
                 entitiesTable =
-                    proxy.Query(
+                    proxy.Query(WithQueryOptions(
                         @"--nUnit:Entities
 SELECT Entity.DisplayName, Entity.DisplayNamePlural, Entity.FullName, Entity.Name, Entity.BaseType, Entity.Events, Entity.IsAbstract as IsAbstract, NetObjectTypes.Name as NetObjectType, MIN(NetObjectTypes.CanConvert) as NetObjectCanConvert
 FROM Metadata.Entity
 LEFT JOIN Orion.NetObjectTypesExt as NetObjectTypes ON NetObjectTypes.EntityType = Entity.FullName AND NetObjectTypes.KeyPropertyIndex = 0
 GROUP BY Entity.FullName, Entity.DisplayName, Entity.DisplayNamePlural, Entity.FullName, Entity.Name, Entity.BaseType, Entity.Events, Entity.IsAbstract, NetObjectTypes.Name
-ORDER BY FullName");
+ORDER BY FullName"));
             }
             int ordinalDisplayName = entitiesTable.Columns["DisplayName"].Ordinal;
             int ordinalDisplayNamePlural = entitiesTable.Columns["DisplayNamePlural"].Ordinal;
@@ -324,7 +340,7 @@ ORDER BY FullName");
             using (GetImpersonationContextForSchemaSource())
             {
                 metadataTable =
-                    proxy.Query("SELECT EntityName, Name as MetadataName, Value as MetadataValue FROM Metadata.EntityMetadata ORDER BY EntityName");
+                    proxy.Query(WithQueryOptions("SELECT EntityName, Name as MetadataName, Value as MetadataValue FROM Metadata.EntityMetadata ORDER BY EntityName"));
             }
 
             int ordinalEntityName = metadataTable.Columns["EntityName"].Ordinal;
@@ -365,7 +381,7 @@ ORDER BY FullName");
             using (GetImpersonationContextForSchemaSource())
             {
                 propertiesTable =
-                    proxy.Query(@"
+                    proxy.Query(WithQueryOptions(@"
 --nUnit:Properties
 SELECT
     p.EntityName as EntityName,
@@ -385,7 +401,7 @@ p.Description,
 p.Units,
 false as IsFavorite
 FROM Metadata.Property as p
-ORDER BY p.EntityName, p.Name");
+ORDER BY p.EntityName, p.Name"));
             }
             int ordinalEntityName = propertiesTable.Columns["EntityName"].Ordinal;
             int ordinalName = propertiesTable.Columns["Name"].Ordinal;
@@ -495,8 +511,8 @@ ORDER BY p.EntityName, p.Name");
             using (GetImpersonationContextForSchemaSource())
             {
                 metadataTable =
-                    proxy.Query(
-                        "SELECT EntityName, PropertyName, Name as MetadataName, Value as MetadataValue FROM Metadata.PropertyMetadata ORDER BY EntityName, PropertyName");
+                    proxy.Query(WithQueryOptions(
+                        "SELECT EntityName, PropertyName, Name as MetadataName, Value as MetadataValue FROM Metadata.PropertyMetadata ORDER BY EntityName, PropertyName"));
             }
             int ordinalEntityName = metadataTable.Columns["EntityName"].Ordinal;
             int ordinalPropertyName = metadataTable.Columns["PropertyName"].Ordinal;
@@ -557,7 +573,7 @@ ORDER BY p.EntityName, p.Name");
                 // Injected relationships are excluded. Each side's display name falls back to the
                 // relationship's DisplayName when the side-specific one is null.
                 relationsTable =
-                    proxy.Query("--nUnit:Relations\r\n" +
+                    proxy.Query(WithQueryOptions("--nUnit:Relations\r\n" +
                         @"                        SELECT
                             BaseType, SourceType, TargetType, SourcePropertyName, TargetPropertyName,
                             isnull( SourcePropertyDisplayName, DisplayName) as SourcePropertyDisplayName,
@@ -570,7 +586,7 @@ ORDER BY p.EntityName, p.Name");
                             SourcePrimaryKeyNames, SourceForeignKeyNames,
                             TargetPrimaryKeyNames, TargetForeignKeyNames
                         FROM Metadata.Relationship
-                        WHERE IsInjected='False'");
+                        WHERE IsInjected='False'"));
             }
 
             int ordinalBaseType = relationsTable.Columns["BaseType"].Ordinal;
@@ -684,11 +700,11 @@ ORDER BY p.EntityName, p.Name");
             using (GetImpersonationContextForSchemaSource())
             {
                 relationsMetadataTable =
-                    proxy.Query(
+                    proxy.Query(WithQueryOptions(
                         "--nUnit:RelationsMetadata\r\n" +
                         "SELECT RelationshipName, Name, Value\r\n" +
                         "FROM Metadata.RelationshipMetadata\r\n" +
-                        "ORDER BY RelationshipName");
+                        "ORDER BY RelationshipName"));
             }
 
             var relationshipNameOrdinal = relationsMetadataTable.Columns["RelationshipName"].Ordinal;

@@ -99,6 +99,11 @@ namespace ValteMex.Orion.Core.Common.InformationService
 		public bool IsPublished { get; set; }
 
 		/// <summary>
+		/// Gets or sets the events this entity raises, as the schema lists them.
+		/// </summary>
+		public string Events { get; set; }
+
+		/// <summary>
 		/// Properties that this entity is composed out of.
 		/// </summary>
 		/// <value>

@@ -75,6 +75,19 @@ namespace ValteMex.Orion.Core.Common.InformationService
 			}
 		}
 
+        /// <summary>
+        /// White-list state of this link while relations are searched.
+        /// </summary>
+        public NavPathListInfo NavPathListInfo { get; } = new NavPathListInfo();
+
+        /// <summary>
+        /// Identifies the link by its target entity and navigation path.
+        /// </summary>
+        public string GetLinkHash()
+        {
+            return (Entity == null ? string.Empty : Entity.FullName) + "|" + NavigationPath;
+        }
+
         public override string ToString()
         {
             // Throws NullReferenceException when Entity is null.
@@ -126,5 +139,30 @@ namespace ValteMex.Orion.Core.Common.InformationService
                 return obj.Entity.FullName.GetHashCode();
             }
         }
+	}
+
+	/// <summary>
+	/// Marks a link found by a white-list search: whether it matched a white-listed path and
+	/// whether the search goes on from it.
+	/// </summary>
+	public class NavPathListInfo
+	{
+		public bool IsInWhiteList { get; set; }
+
+		public bool ContinueWithThis { get; set; }
+	}
+
+	public static class SwisLinkExtensions
+	{
+		/// <summary>
+		/// The path of the links with the source entity of the first one in front, e.g.
+		/// "Orion.Nodes.Interfaces.Volumes"; empty for no links.
+		/// </summary>
+		public static string GetExtendedNavigationPath(this SwisLink[] links)
+		{
+			if (links == null || links.Length == 0)
+				return string.Empty;
+			return links[0].SourceEntityName + "." + string.Join(".", Array.ConvertAll(links, l => l.Name));
+		}
 	}
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ValteMex.Orion.Core.Common.InformationService
 {
 	/// <summary>
@@ -85,5 +87,15 @@ namespace ValteMex.Orion.Core.Common.InformationService
 		/// The target keys.
 		/// </value>
 		public string[] TargetKeyNames { get; set; }
+
+		/// <summary>
+		/// Gets or sets the base type of the SWIS relation behind this link.
+		/// </summary>
+		public SwisRelationType RelationType { get; set; }
+
+		/// <summary>
+		/// Gets or sets the metadata of the SWIS relation behind this link.
+		/// </summary>
+		public Dictionary<string, string> Metadata { get; set; }
 	}
 }

@@ -141,6 +141,31 @@ namespace ValteMex.Orion.Core.Common.InformationService
 		public string MaxValue { get; set; }
 
 		/// <summary>
+		/// Gets or sets the events of this property, as the schema lists them.
+		/// </summary>
+		public string Events { get; set; }
+
+		/// <summary>
+		/// Gets or sets a value indicating whether this property is a navigation property.
+		/// </summary>
+		public bool IsNavigable { get; set; }
+
+		/// <summary>
+		/// Gets or sets the description of this property.
+		/// </summary>
+		public string Description { get; set; }
+
+		/// <summary>
+		/// Gets or sets the units of this property's values.
+		/// </summary>
+		public string Units { get; set; }
+
+		/// <summary>
+		/// Gets or sets a value indicating whether this property is a favorite.
+		/// </summary>
+		public bool IsFavorite { get; set; }
+
+		/// <summary>
 		/// Additional data for this property.
 		/// </summary>
 		/// <value>
