@@ -32,6 +32,7 @@ namespace SystemInterface.IO
     public interface IFileStreamFactory
     {
         IFileStream Create(string path, FileMode mode);
+        IFileStream Create(string path, FileMode mode, FileAccess access);
     }
 
     public interface IMemoryStreamFactory
@@ -258,6 +259,11 @@ namespace SystemWrapper.IO
         public IFileStream Create(string path, FileMode mode)
         {
             return new FileStreamWrap(new FileStream(path, mode));
+        }
+
+        public IFileStream Create(string path, FileMode mode, FileAccess access)
+        {
+            return new FileStreamWrap(new FileStream(path, mode, access));
         }
     }
 

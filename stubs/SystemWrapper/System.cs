@@ -165,6 +165,10 @@ namespace SystemInterface.Diagnostics
         IProcessStartInfo StartInfo { get; set; }
 
         bool Start();
+
+        IProcess StartProcessWithArgs(string fileName, string arguments);
+
+        bool WaitForExit(int milliseconds);
     }
 
     public interface IFileVersionInfo
@@ -198,6 +202,33 @@ namespace SystemWrapper.Diagnostics
         }
 
         public ProcessStartInfo ProcessStartInfoInstance { get; }
+    }
+
+    public class ProcessWrap : IProcess
+    {
+        public ProcessWrap()
+            : this(new Process())
+        {
+        }
+
+        public ProcessWrap(Process process)
+        {
+            ProcessInstance = process;
+        }
+
+        public Process ProcessInstance { get; }
+
+        public IProcessStartInfo StartInfo
+        {
+            get => new ProcessStartInfoWrap(ProcessInstance.StartInfo);
+            set => ProcessInstance.StartInfo = value.ProcessStartInfoInstance;
+        }
+
+        public bool Start() => ProcessInstance.Start();
+
+        public IProcess StartProcessWithArgs(string fileName, string arguments) => new ProcessWrap(Process.Start(fileName, arguments));
+
+        public bool WaitForExit(int milliseconds) => ProcessInstance.WaitForExit(milliseconds);
     }
 
     public class FileVersionInfoWrap : IFileVersionInfo

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reactive.Concurrency;
 using ValteMex.Administration.Common.Installer;
+using ValteMex.Administration.Common.Installer.Session;
 using ValteMex.Administration.Common.Installer.Session.Executors;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Common.OIP;
@@ -27,6 +28,7 @@ using ValteMex.Administration.Utils.System;
 using ValteMex.Administration.WindowsServices;
 using SystemInterface.Diagnostics;
 using SystemInterface.IO;
+using IProcess = SystemInterface.Diagnostics.IProcess;
 
 namespace ValteMex.Administration.InstallExecutor.Executors;
 

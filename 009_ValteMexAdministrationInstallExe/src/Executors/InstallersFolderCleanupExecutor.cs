@@ -12,6 +12,7 @@ using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.DataProviders;
+using ValteMex.Administration.InstallExecutor.InstallMessages;
 using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.ReleaseManagement.Model;
 using SystemInterface.IO;

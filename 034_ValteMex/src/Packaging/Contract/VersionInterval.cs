@@ -41,6 +41,13 @@ namespace ValteMex.Packaging.Contract
         }
 
         /// <summary>
+        /// From the given version on, with no upper bound: [start,).
+        /// </summary>
+        public VersionInterval(Version start) : this(start, null, true, false)
+        {
+        }
+
+        /// <summary>
         /// A null bound skips validation. Equal bounds are allowed only when both ends are
         /// included. Example: [1.0,1.0] is valid, while (1.0,1.0] throws.
         /// </summary>
