@@ -26,7 +26,6 @@ using System.Reactive.Linq;
 using System.ServiceProcess;
 using System.Text;
 using System.Threading.Tasks;
-using ServicePack = ValteMex.ReleaseManagement.Model.ServicePack;
 using IValteMexDirectory = SystemInterface.IO.IDirectory;
 using IValteMexEnvironment = SystemInterface.IEnvironment;
 

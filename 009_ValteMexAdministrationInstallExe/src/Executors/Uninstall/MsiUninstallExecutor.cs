@@ -16,7 +16,7 @@ using ValteMex.Administration.InstallExecutor.InstallMessages;
 using ValteMex.Administration.Utils;
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Administration.Utils.System;
-using Settings = ValteMex.Administration.Common.Settings;
+using Settings = ValteMex.Administration.InstallExecutor.Settings;
 
 namespace ValteMex.Administration.InstallExecutor.Executors.Uninstall
 {
