@@ -612,7 +612,7 @@ namespace ValteMex.Administration.InstallExecutor
             log.DebugFormat($"error message received from {errorEvent.ExecutorType}");
             // Download errors carry the file name in "filename" and only they get a dedicated
             // report. In that case report stays null, so the handler receives a null report.
-            if (errorEvent.ExecutorType == ExecutorType.Download)
+            if (errorEvent.ExecutorType == InstallExecutorType.Downloader)
             {
                 errorReporter.SetActionForEach(reporters,
                     reporter =>

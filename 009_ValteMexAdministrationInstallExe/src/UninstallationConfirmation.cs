@@ -3,6 +3,7 @@ using System.Linq;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.DataProviders;
+using ValteMex.Administration.Utils;
 using SystemInterface;
 
 namespace ValteMex.Administration.InstallExecutor
@@ -40,7 +41,7 @@ namespace ValteMex.Administration.InstallExecutor
             if (!consoleQuestion.GetAnswer(finalQuestion))
             {
                 logger.Info("Uninstallation was cancelled.");
-                environment.Exit((int)ExitCode.UserCancelled);
+                environment.Exit((int)ExitCode.UninstallationCancelled);
             }
         }
 

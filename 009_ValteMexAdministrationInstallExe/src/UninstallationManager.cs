@@ -238,7 +238,7 @@ namespace ValteMex.Administration.InstallExecutor
                     // rethrows here from finally.
                     var serviceStopResult = taskStop?.Result;
                     if (serviceStopResult == null ||
-                        (serviceStopResult != null && serviceStopResult.Result != ServiceSimpleOperationResult.OperationResultType.Success))
+                        (serviceStopResult != null && serviceStopResult.Result != ServiceOperationResult.ResultType.Success))
                     {
                         logger.Warn($"Unable to stop: {ServiceNames.TFTPServerServiceName}. Trying uninstall without stop.");
                     }
