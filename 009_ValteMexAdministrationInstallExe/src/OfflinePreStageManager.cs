@@ -227,9 +227,9 @@ namespace ValteMex.Administration.InstallExecutor
             {
                 // LastExecutorErrorMessages holds one line per error: executor error messages
                 // first, then any service-update failure.
-                var errorMessage = translator.Translate("Preparing completed with the following issues: ") + Environment.NewLine + LastExecutorErrorMessages?.ToString();
-                errorMessage += translator.Translate("Check logs for details.");
-                ReportProgress(errorMessage, 0, string.Empty);
+                var issuesMessage = translator.Translate("Preparing completed with the following issues: ") + Environment.NewLine + LastExecutorErrorMessages?.ToString();
+                issuesMessage += translator.Translate("Check logs for details.");
+                ReportProgress(issuesMessage, 0, string.Empty);
             }
             else
             {

@@ -43,6 +43,8 @@ namespace SystemInterface.IO
     {
         bool Exists(string path);
 
+        IFileStream Create(string path);
+
         void Delete(string path);
 
         void Copy(string sourceFileName, string destFileName);
@@ -83,6 +85,8 @@ namespace SystemInterface.IO
         string[] GetFiles(string path, string searchPattern);
 
         string[] GetFiles(string path, string searchPattern, SearchOption searchOption);
+
+        IEnumerable<string> EnumerateFiles(string path, string searchPattern);
 
         IEnumerable<string> EnumerateFiles(string path, string searchPattern, SearchOption searchOption);
 
@@ -275,6 +279,8 @@ namespace SystemWrapper.IO
     {
         public bool Exists(string path) => File.Exists(path);
 
+        public IFileStream Create(string path) => new FileStreamWrap(File.Create(path));
+
         public void Delete(string path) => File.Delete(path);
 
         public void Copy(string sourceFileName, string destFileName) => File.Copy(sourceFileName, destFileName);
@@ -315,6 +321,8 @@ namespace SystemWrapper.IO
         public string[] GetFiles(string path, string searchPattern) => Directory.GetFiles(path, searchPattern);
 
         public string[] GetFiles(string path, string searchPattern, SearchOption searchOption) => Directory.GetFiles(path, searchPattern, searchOption);
+
+        public IEnumerable<string> EnumerateFiles(string path, string searchPattern) => Directory.EnumerateFiles(path, searchPattern);
 
         public IEnumerable<string> EnumerateFiles(string path, string searchPattern, SearchOption searchOption) => Directory.EnumerateFiles(path, searchPattern, searchOption);
 

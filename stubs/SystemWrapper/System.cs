@@ -16,6 +16,10 @@ namespace SystemInterface
         int ProcessorCount { get; }
 
         string GetFolderPath(Environment.SpecialFolder folder);
+
+        string GetEnvironmentVariable(string variable);
+
+        void Exit(int exitCode);
     }
 
     public interface IDateTime
@@ -39,6 +43,10 @@ namespace SystemWrapper
         public int ProcessorCount => Environment.ProcessorCount;
 
         public string GetFolderPath(Environment.SpecialFolder folder) => Environment.GetFolderPath(folder);
+
+        public string GetEnvironmentVariable(string variable) => Environment.GetEnvironmentVariable(variable);
+
+        public void Exit(int exitCode) => Environment.Exit(exitCode);
     }
 
     public class DateTimeWrap : IDateTime

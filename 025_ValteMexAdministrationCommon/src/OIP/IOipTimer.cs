@@ -12,7 +12,7 @@ namespace ValteMex.Administration.Common.OIP
         /// <summary>
         /// Stop timer and send the event
         /// </summary>
-        void Stop(string name, string message, bool success = true);
+        void Stop(string name, string message, bool operationSucceeded = true);
 
         /// <summary>
         /// Gives the time elapsed since Start.

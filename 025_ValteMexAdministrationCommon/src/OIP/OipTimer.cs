@@ -24,10 +24,10 @@ namespace ValteMex.Administration.Common.OIP
             stopwatch.Restart();
         }
 
-        public void Stop(string name, string message, bool success = true)
+        public void Stop(string name, string message, bool operationSucceeded = true)
         {
             stopwatch.Stop();
-            oipHandler.SendEvent(name, message, success);
+            oipHandler.SendEvent(name, message, operationSucceeded);
         }
 
         public TimeSpan GetElapsedTime()
