@@ -8,6 +8,7 @@ using ValteMex.Administration.Contract.Utils;
 
 namespace ValteMex.Administration.InstallExecutor.Executors
 {
+    using Database = Microsoft.Deployment.WindowsInstaller.Database;
     using ILogger = Contract.Logger.ILogger;
 
     /// <summary>

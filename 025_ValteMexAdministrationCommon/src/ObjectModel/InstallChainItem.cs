@@ -28,6 +28,7 @@ namespace ValteMex.Administration.Common.ObjectModel
             ProductDisplayVersion = displayVersion;
             Type = product.Type;
             LicenseName = product.LicenseName;
+            Stage = product.Stage;
             IsAutomaticUpdateAvailable = product.IsAutomaticUpdateAvailable;
             OsVersions = product.SystemRequirements?.SupportedOS ?? Enumerable.Empty<OsVersions>();
             DbVersions = product.SystemRequirements?.SupportedDatabases ?? Enumerable.Empty<DbVersions>();
@@ -49,6 +50,8 @@ namespace ValteMex.Administration.Common.ObjectModel
             RequiredInstallationSpaceMbytes = installer.RequiredInstallationSpaceMbytes;
             RequiredMemoryMbytes = installer.RequiredMemoryInMbytes;
             InstallationLocation = installer.InstallationLocation;
+            CommandLine = installer.CommandLine;
+            SkipFilesInUseDialog = installer.SkipFilesInUseDialog;
         }
 
         public string Id { get; set; }
@@ -98,6 +101,12 @@ namespace ValteMex.Administration.Common.ObjectModel
         public int RequiredMemoryMbytes { get; set; }
 
         public InstallationLocation InstallationLocation { get; set; }
+
+        public ProductStage Stage { get; set; }
+
+        public string CommandLine { get; set; }
+
+        public bool SkipFilesInUseDialog { get; set; }
 
         public IEnumerable<ConditionBase> InstallerConditions { get; set; } = Enumerable.Empty<ConditionBase>();
 
