@@ -26,7 +26,6 @@ using System.Reactive.Linq;
 using System.ServiceProcess;
 using System.Text;
 using System.Threading.Tasks;
-using ServicePack = ValteMex.ReleaseManagement.Model.ServicePack;
 using IValteMexDirectory = SystemInterface.IO.IDirectory;
 using IValteMexEnvironment = SystemInterface.IEnvironment;
 
@@ -239,7 +238,7 @@ namespace ValteMex.Administration.InstallExecutor
                     // rethrows here from finally.
                     var serviceStopResult = taskStop?.Result;
                     if (serviceStopResult == null ||
-                        (serviceStopResult != null && serviceStopResult.Result != ServiceSimpleOperationResult.OperationResultType.Success))
+                        (serviceStopResult != null && serviceStopResult.Result != ServiceOperationResult.ResultType.Success))
                     {
                         logger.Warn($"Unable to stop: {ServiceNames.TFTPServerServiceName}. Trying uninstall without stop.");
                     }

@@ -32,6 +32,7 @@ namespace SystemInterface.IO
     public interface IFileStreamFactory
     {
         IFileStream Create(string path, FileMode mode);
+        IFileStream Create(string path, FileMode mode, FileAccess access);
     }
 
     public interface IMemoryStreamFactory
@@ -41,6 +42,8 @@ namespace SystemInterface.IO
     public interface IFile
     {
         bool Exists(string path);
+
+        IFileStream Create(string path);
 
         void Delete(string path);
 
@@ -82,6 +85,8 @@ namespace SystemInterface.IO
         string[] GetFiles(string path, string searchPattern);
 
         string[] GetFiles(string path, string searchPattern, SearchOption searchOption);
+
+        IEnumerable<string> EnumerateFiles(string path, string searchPattern);
 
         IEnumerable<string> EnumerateFiles(string path, string searchPattern, SearchOption searchOption);
 
@@ -259,6 +264,11 @@ namespace SystemWrapper.IO
         {
             return new FileStreamWrap(new FileStream(path, mode));
         }
+
+        public IFileStream Create(string path, FileMode mode, FileAccess access)
+        {
+            return new FileStreamWrap(new FileStream(path, mode, access));
+        }
     }
 
     public class MemoryStreamFactory : IMemoryStreamFactory
@@ -268,6 +278,8 @@ namespace SystemWrapper.IO
     public class FileWrap : IFile
     {
         public bool Exists(string path) => File.Exists(path);
+
+        public IFileStream Create(string path) => new FileStreamWrap(File.Create(path));
 
         public void Delete(string path) => File.Delete(path);
 
@@ -309,6 +321,8 @@ namespace SystemWrapper.IO
         public string[] GetFiles(string path, string searchPattern) => Directory.GetFiles(path, searchPattern);
 
         public string[] GetFiles(string path, string searchPattern, SearchOption searchOption) => Directory.GetFiles(path, searchPattern, searchOption);
+
+        public IEnumerable<string> EnumerateFiles(string path, string searchPattern) => Directory.EnumerateFiles(path, searchPattern);
 
         public IEnumerable<string> EnumerateFiles(string path, string searchPattern, SearchOption searchOption) => Directory.EnumerateFiles(path, searchPattern, searchOption);
 

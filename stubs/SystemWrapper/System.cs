@@ -16,6 +16,10 @@ namespace SystemInterface
         int ProcessorCount { get; }
 
         string GetFolderPath(Environment.SpecialFolder folder);
+
+        string GetEnvironmentVariable(string variable);
+
+        void Exit(int exitCode);
     }
 
     public interface IDateTime
@@ -39,6 +43,10 @@ namespace SystemWrapper
         public int ProcessorCount => Environment.ProcessorCount;
 
         public string GetFolderPath(Environment.SpecialFolder folder) => Environment.GetFolderPath(folder);
+
+        public string GetEnvironmentVariable(string variable) => Environment.GetEnvironmentVariable(variable);
+
+        public void Exit(int exitCode) => Environment.Exit(exitCode);
     }
 
     public class DateTimeWrap : IDateTime
@@ -165,6 +173,10 @@ namespace SystemInterface.Diagnostics
         IProcessStartInfo StartInfo { get; set; }
 
         bool Start();
+
+        IProcess StartProcessWithArgs(string fileName, string arguments);
+
+        bool WaitForExit(int milliseconds);
     }
 
     public interface IFileVersionInfo
@@ -198,6 +210,33 @@ namespace SystemWrapper.Diagnostics
         }
 
         public ProcessStartInfo ProcessStartInfoInstance { get; }
+    }
+
+    public class ProcessWrap : IProcess
+    {
+        public ProcessWrap()
+            : this(new Process())
+        {
+        }
+
+        public ProcessWrap(Process process)
+        {
+            ProcessInstance = process;
+        }
+
+        public Process ProcessInstance { get; }
+
+        public IProcessStartInfo StartInfo
+        {
+            get => new ProcessStartInfoWrap(ProcessInstance.StartInfo);
+            set => ProcessInstance.StartInfo = value.ProcessStartInfoInstance;
+        }
+
+        public bool Start() => ProcessInstance.Start();
+
+        public IProcess StartProcessWithArgs(string fileName, string arguments) => new ProcessWrap(Process.Start(fileName, arguments));
+
+        public bool WaitForExit(int milliseconds) => ProcessInstance.WaitForExit(milliseconds);
     }
 
     public class FileVersionInfoWrap : IFileVersionInfo
