@@ -1,14 +1,13 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using ValteMex.Netflow.FastBit.Client;
 using ValteMex.Netflow.FastBit.Client.Querying;
+using Tests.Shared;
 using Xunit;
 
 namespace Netflow.Tests
@@ -55,7 +54,7 @@ namespace Netflow.Tests
                 return Encoding.UTF8.GetString(received.ToArray());
             });
 
-            using (OrionCertificate())
+            OrionCertificate.Ensure();
             using (var connection = new FastBitRemoteConnection(address))
             {
                 connection.Open();
@@ -122,58 +121,6 @@ namespace Netflow.Tests
             var connection = new FastBitRemoteConnection("http://127.0.0.1/orion/nta/FlowStorageService");
             var ex = Assert.Throws<ArgumentOutOfRangeException>(() => connection.Open());
             Assert.Equal("serverAddress", ex.ParamName);
-        }
-
-        /// <summary>
-        /// The installation's certificate (CN=ValteMex-Orion in the machine's personal store), which
-        /// the client loads before it opens a channel; added for the test unless the machine has one.
-        /// </summary>
-        private static IDisposable OrionCertificate()
-        {
-            var store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
-            store.Open(OpenFlags.ReadWrite);
-            if (store.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, "CN=ValteMex-Orion", false).Count > 0)
-            {
-                store.Close();
-                return store;
-            }
-
-            string dir = Path.Combine(Path.GetTempPath(), "netflow-cert-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string pfx = Path.Combine(dir, "orion.pfx");
-            var psi = new ProcessStartInfo("makecert", "-r -n \"CN=ValteMex-Orion\" -p12 \"" + pfx + "\" test \"" + Path.Combine(dir, "orion.cer") + "\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            };
-            using (var p = Process.Start(psi))
-            {
-                p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-            }
-            var certificate = new X509Certificate2(pfx, "test", X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet);
-            store.Add(certificate);
-            store.Close();
-            Directory.Delete(dir, true);
-            return new Removal(certificate);
-        }
-
-        private sealed class Removal : IDisposable
-        {
-            private readonly X509Certificate2 certificate;
-
-            public Removal(X509Certificate2 certificate)
-            {
-                this.certificate = certificate;
-            }
-
-            public void Dispose()
-            {
-                var store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
-                store.Open(OpenFlags.ReadWrite);
-                store.Remove(certificate);
-                store.Close();
-            }
         }
     }
 }

@@ -1,16 +1,14 @@
 using System;
 using System.Data.SqlClient;
-using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography.X509Certificates;
 using Microsoft.Extensions.Caching.Memory;
 using ValteMex.Data;
 using ValteMex.Orion.Feature.Client.Caching;
 using ValteMex.Orion.Feature.Client.Context;
 using ValteMex.Orion.Feature.Client.Service;
 using ValteMex.Orion.Licensing.Client;
+using Tests.Shared;
 using Xunit;
 
 namespace OrionLicensing.Tests
@@ -55,63 +53,11 @@ namespace OrionLicensing.Tests
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            using (OrionCertificate())
+            OrionCertificate.Ensure();
             using (var proxy = ProxyConfiguration.CreateProxy<IFeatureProviderService>(new Uri($"net.tcp://127.0.0.1:{port}/orion/licensing/featureserver")))
             {
                 var ex = Assert.Throws<SocketException>(() => proxy.Invoke(service => service.GetFeatures(OrionServerLicenseContext.FullLicenseContext)));
                 Assert.Equal(SocketError.ConnectionRefused, ex.SocketErrorCode);
-            }
-        }
-
-        /// <summary>
-        /// The installation's certificate (CN=ValteMex-Orion in the machine's personal store), which
-        /// the client loads before it opens a channel; added for the test unless the machine has one.
-        /// </summary>
-        private static IDisposable OrionCertificate()
-        {
-            var store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
-            store.Open(OpenFlags.ReadWrite);
-            if (store.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, "CN=ValteMex-Orion", false).Count > 0)
-            {
-                store.Close();
-                return store;
-            }
-
-            string dir = Path.Combine(Path.GetTempPath(), "licensing-cert-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string pfx = Path.Combine(dir, "orion.pfx");
-            var psi = new ProcessStartInfo("makecert", "-r -n \"CN=ValteMex-Orion\" -p12 \"" + pfx + "\" test \"" + Path.Combine(dir, "orion.cer") + "\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            };
-            using (var p = Process.Start(psi))
-            {
-                p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-            }
-            var certificate = new X509Certificate2(pfx, "test", X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet);
-            store.Add(certificate);
-            store.Close();
-            Directory.Delete(dir, true);
-            return new Removal(certificate);
-        }
-
-        private sealed class Removal : IDisposable
-        {
-            private readonly X509Certificate2 certificate;
-
-            public Removal(X509Certificate2 certificate)
-            {
-                this.certificate = certificate;
-            }
-
-            public void Dispose()
-            {
-                var store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
-                store.Open(OpenFlags.ReadWrite);
-                store.Remove(certificate);
-                store.Close();
             }
         }
     }
