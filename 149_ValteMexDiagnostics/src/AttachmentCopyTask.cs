@@ -7,7 +7,7 @@ namespace ValteMex.Diagnostics
     /// <summary>
     /// Copies one file given by the user into the zip, under zipEntryName or else its own name.
     /// </summary>
-    internal class AttachmentCopyTask : Task
+    internal class AttachmentCopyTask : Diags.Extensions.Common.Task
     {
         private readonly string _filePath;
         private readonly string _zipEntryName;

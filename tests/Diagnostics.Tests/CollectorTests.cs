@@ -58,12 +58,45 @@ namespace Diagnostics.Tests
                 using (var archive = ZipFile.OpenRead(zip))
                 {
                     var files = archive.Entries.Where(e => e.Length > 0).Select(e => e.FullName).OrderBy(n => n);
-                    Assert.Equal(new[] { "Diagnostics/Machine.diagnostics", "Machine/hostname.txt" }, files);
+                    Assert.Equal(new[] { "Diagnostics/Machine.diagnostics", "Diagnostics/NTM.diagnostics", "Machine/hostname.txt" }, files);
                     using (var reader = new StreamReader(archive.GetEntry("Machine/hostname.txt").Open()))
                         Assert.Equal(Environment.MachineName, reader.ReadLine());
                 }
                 contract.Cleanup();
                 Assert.False(File.Exists(zip));
+            }
+        }
+
+        [Fact]
+        public void NtmsOlderTasksRunFromTheirDiagnosticsFileIntoTheZip()
+        {
+            var log = new Log();
+            using (var contract = ContractFactory.Create(EnginePath, log))
+            {
+                var ntm = Assert.Single(contract.GetDataCollectionOptions(), o => o.Name == "NTM");
+                Assert.Equal(new[] { "NTM assembly versions", "NTM certificates" }, ntm.Tasks.Select(t => t.Name));
+
+                string zip = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".zip");
+                contract.RunDiagnostics(new ExecutionParameters { ZipFilePath = zip, IncludedGroups = new List<string> { "NTM" } });
+                var progress = WaitForEnd(contract);
+
+                Assert.True(DiagnosticsState.Finished == progress.State, string.Join("\n", log.Lines));
+                Assert.Equal(2, progress.CompletedTaskCount);
+                using (var archive = ZipFile.OpenRead(zip))
+                {
+                    var files = archive.Entries.Where(e => e.Length > 0).Select(e => e.FullName).OrderBy(n => n);
+                    Assert.Equal(new[] { "NTM/AssemblyInfo.csv", "NTM/Certificates.csv" }, files);
+                    using (var reader = new StreamReader(archive.GetEntry("NTM/AssemblyInfo.csv").Open()))
+                    {
+                        Assert.Equal("File, FileVersion, Created, LinkerTimestamp, AssemblyVersion", reader.ReadLine());
+                        // The folder that the task's assembly runs from (the engine's domain shadow-copies it).
+                        Assert.StartsWith("\"Root Folder\",", reader.ReadLine());
+                        Assert.Contains(reader.ReadToEnd().Split('\n'), line => line.StartsWith("ValteMex.NTM.Diagnostics.dll,"));
+                    }
+                    using (var reader = new StreamReader(archive.GetEntry("NTM/Certificates.csv").Open()))
+                        Assert.Equal("Certificate,Status,Value", reader.ReadLine());
+                }
+                contract.Cleanup();
             }
         }
 

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace ValteMex.Diagnostics.Tasks.Extension.NonTasks
 {
-    class AssemblyInfoHelper
+    public class AssemblyInfoHelper
     {
         #region Public members
 

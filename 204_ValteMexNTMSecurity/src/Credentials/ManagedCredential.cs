@@ -109,6 +109,23 @@ namespace ValteMex.NTM.Security.Credentials
         }
 
         /// <summary>
+        /// Whether the store holds an entry for the target.
+        /// </summary>
+        public bool Exists()
+        {
+            IntPtr credentialPtr;
+            if (!CredRead(Target, CRED_TYPE_GENERIC, 0, out credentialPtr))
+            {
+                var error = Marshal.GetLastWin32Error();
+                if (error == ERROR_NOT_FOUND)
+                    return false;
+                throw new Win32Exception(error);
+            }
+            CredFree(credentialPtr);
+            return true;
+        }
+
+        /// <summary>
         /// Loads user name and password of the stored entry; throws Win32Exception when there is none.
         /// </summary>
         public void Read()

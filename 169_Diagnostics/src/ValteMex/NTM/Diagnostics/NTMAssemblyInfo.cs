@@ -10,12 +10,26 @@ using ValteMex.Logging;
 using ICSharpCode.SharpZipLib.Zip;
 
 using ValteMex.Diagnostics;
+using ValteMex.Diagnostics.Tasks.Extension.NonTasks;
+using ValteMex.Diags.Extensions.Common;
+using ValteMex.Diags.Extensions.Common.Util;
+using Task = ValteMex.Diagnostics.Task;
 using ValteMex.Orion.Common;
+using ValteMex.Pluggability.Contract;
 
 namespace ValteMex.NTM.Diagnostics
 {
 	public class NTMAssemblyInfo : Task
 	{
+        public class TaskMetadata : TaskMetadata<NTMAssemblyInfo>
+        {
+            public TaskMetadata(IPluginProvider pluginProvider) : base(pluginProvider)
+            {
+            }
+
+            public override IEnumerable<TaskServiceKey> PluginKeys
+                => new[] { new TaskServiceKey(FileExtensionSettings.MachineDefinitionsExtension, nameof(NTMAssemblyInfo)) };
+        }
         private static readonly Log log = new Log();
         private readonly string description;
         private readonly string outputFile;
@@ -67,7 +81,7 @@ namespace ValteMex.NTM.Diagnostics
 
         private static void AddCsvEntry(StreamWriter csvFile, string s)
         {
-            csvFile.Write(Orion.Common.Utils.EscapeCsvString(s) + ",");
+            csvFile.Write(DiagnosticsHelper.EscapeCsvString(s) + ",");
         }
 
         static void WriteAssemblyInfo(string rootFolder, IEnumerable<AssemblyInfoHelper.AssemblyVersionData> bins, StreamWriter csvFile)

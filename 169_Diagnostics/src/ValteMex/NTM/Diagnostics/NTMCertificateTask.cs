@@ -12,6 +12,8 @@ using ValteMex.Logging;
 using ICSharpCode.SharpZipLib.Zip;
 
 using ValteMex.Diagnostics;
+using ValteMex.Diags.Extensions.Common;
+using Task = ValteMex.Diagnostics.Task;
 
 namespace ValteMex.NTM.Diagnostics
 {
@@ -22,6 +24,19 @@ namespace ValteMex.NTM.Diagnostics
 	/// </summary>
 	internal class NTMCertificateTask : Task
 	{
+        /// <summary>
+        /// Builds the task itself: the plug-in container creates public tasks only.
+        /// </summary>
+        public class TaskMetadata : ITaskMetadata
+        {
+            public IEnumerable<TaskServiceKey> PluginKeys
+                => new[] { new TaskServiceKey(FileExtensionSettings.MachineDefinitionsExtension, nameof(NTMCertificateTask)) };
+
+            public Diags.Extensions.Common.Task CreateTask(XmlNode node)
+            {
+                return new NTMCertificateTask(node);
+            }
+        }
         private static readonly Log log = new Log();
         private string description;
         private string outputFile;
