@@ -109,7 +109,7 @@ namespace ValteMex.Administration.InstallExecutor
                 InstallerName = "ValteMex-Agent.msi",
                 InstallerRepository = new Uri($"http://localhost//{agentMsiFileName}"),
                 ProductVersion = version ?? new Version(0, 0),
-                ResourceType = ResourceType.Executable,
+                ResourceType = ResourceType.Exe,
             };
         }
     }

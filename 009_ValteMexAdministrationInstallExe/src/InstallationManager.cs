@@ -281,7 +281,7 @@ namespace ValteMex.Administration.InstallExecutor
                     // A null uninstall list is replaced with an empty list, so TryUninstall never
                     // receives null.
                     if (!uninstallationManager.TryUninstall(
-                        legacyPackagesToUninstall ?? new List<InstallChainItem>(), forceRun: true))
+                        legacyPackagesToUninstall ?? new List<InstallChainItem>(), legacyOrion: true))
                     {
                         return;
                     }
@@ -422,7 +422,7 @@ namespace ValteMex.Administration.InstallExecutor
         {
             try
             {
-                if (installationSession.InstallationRole.ServerType == OrionServerType.Main)
+                if (installationSession.InstallationRole.ServerType == OrionServerType.MainPoller)
                 {
                     if (this.productCatalogProvider.IsLoaded)
                     {
@@ -452,7 +452,7 @@ namespace ValteMex.Administration.InstallExecutor
 
             try
             {
-                if (this.installationSession.InstallationRole.ServerType == OrionServerType.Main)
+                if (this.installationSession.InstallationRole.ServerType == OrionServerType.MainPoller)
                 {
                     this.registryProvider.SetValue(
                         "ValteMex.Net\\SWNetPerfMon\\Wizard",
@@ -469,7 +469,7 @@ namespace ValteMex.Administration.InstallExecutor
 
         private void CopySqlLogs()
         {
-            if (installationSession.InstallationWorkflowType == InstallationWorkflow.FreshInstallation)
+            if (installationSession.InstallationWorkflowType == InstallationWorkflow.ExpressInstall)
             {
                 directoryCopier.CopyLogFiles();
             }
@@ -670,8 +670,8 @@ namespace ValteMex.Administration.InstallExecutor
             // the unfiltered chain.
             IExecutor[] betaFileExecutor =
                 installChainItems.Any(
-                    x => x.Type == PackageType.BugFixPackage &&
-                         x.Stage == ProductStage.InTest)
+                    x => x.Type == PackageType.Update &&
+                         x.Stage == ProductStage.Beta)
                     ? new IExecutor[] { executorFactory.CreateBetaFileExecutor() }
                     : new IExecutor[0];
 
@@ -707,7 +707,7 @@ namespace ValteMex.Administration.InstallExecutor
 
         private void FindOrionPackagesInstallers(IEnumerable<IExecutor> installers)
         {
-            this.orionPackagesInstallers = installers.Where(i => i?.Item?.ResourceType == ResourceType.OpkgPackage).Select(i => new OrionPackageReference(i.Item.ProductName, i.Item.ProductVersion, i.Item.InstallerName)).ToList();
+            this.orionPackagesInstallers = installers.Where(i => i?.Item?.ResourceType == ResourceType.Opkg).Select(i => new OrionPackageReference(i.Item.ProductName, i.Item.ProductVersion, i.Item.InstallerName)).ToList();
         }
 
         /// <summary>
@@ -830,7 +830,7 @@ namespace ValteMex.Administration.InstallExecutor
 
             switch (item.ResourceType)
             {
-                case ResourceType.Executable:
+                case ResourceType.Exe:
                     return executorFactory.CreateExecutableInstallerExecutor(item);
 
                 case ResourceType.Msi:
@@ -839,11 +839,11 @@ namespace ValteMex.Administration.InstallExecutor
                 case ResourceType.Msp:
                     return executorFactory.CreateMspExecutor(item);
 
-                case ResourceType.PowerShellScript:
+                case ResourceType.Script:
                     return executorFactory.CreateScriptExecutor(item);
-                case ResourceType.OpkgPackage:
+                case ResourceType.Opkg:
                     return executorFactory.CreateOpkgInstaller(item);
-                case ResourceType.Sbom:
+                case ResourceType.Source:
                     return null;
 
                 default:
@@ -855,7 +855,7 @@ namespace ValteMex.Administration.InstallExecutor
         {
             // Only a Main server outside a centralized upgrade session writes the DLUID. An empty
             // DLUID is ignored.
-            if (installationSession.InstallationRole.ServerType != OrionServerType.Main ||
+            if (installationSession.InstallationRole.ServerType != OrionServerType.MainPoller ||
                 centralizedUpgradeInfoProvider.IsSessionActive)
             {
                 return;
@@ -880,7 +880,7 @@ namespace ValteMex.Administration.InstallExecutor
 
         private void SaveRegformInfo()
         {
-            if (this.installationSession.InstallationRole.ServerType == OrionServerType.Main)
+            if (this.installationSession.InstallationRole.ServerType == OrionServerType.MainPoller)
             {
                 this.evaluationLeadLoginPageHandler.StoreLeadInfoOption();
             }
@@ -897,7 +897,7 @@ namespace ValteMex.Administration.InstallExecutor
 
         private void SaveLicensedProductsToRegistry()
         {
-            if (installationSession.InstallationRole.ServerType != OrionServerType.Main)
+            if (installationSession.InstallationRole.ServerType != OrionServerType.MainPoller)
             {
                 return;
             }

@@ -64,7 +64,7 @@ namespace ValteMex.Administration.InstallExecutor
 
             foreach (var package in packages)
             {
-                if (package.Type == ReleaseManagement.Model.PackageType.Opkg)
+                if (package.Type == ReleaseManagement.Model.PackageType.OrionPackage)
                 {
                     result.Add(package);
                 }

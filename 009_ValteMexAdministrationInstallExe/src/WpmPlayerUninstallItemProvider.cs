@@ -63,7 +63,7 @@ namespace ValteMex.Administration.InstallExecutor
             // only used to uninstall what is already present.
             item.InstallerRepository = new Uri("http://localhost//PlaybackPlayer.msi");
             item.ProductVersion = product.ProductVersion;
-            item.ResourceType = ResourceType.File;
+            item.ResourceType = ResourceType.Source;
 
             return item;
         }

@@ -28,5 +28,8 @@ namespace ValteMex.ReleaseManagement.Model
         /// <summary>Upgrade</summary>
         [EnumMember(Value = "Upgrade")]
         Upgrade,
+
+        [EnumMember(Value = "Invalid")]
+        Invalid,
     }
 }

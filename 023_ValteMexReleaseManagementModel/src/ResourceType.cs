@@ -146,5 +146,11 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "Deb")]
         Deb,
+
+        [EnumMember(Value = "NetFrameworkResource")]
+        NetFrameworkResource,
+
+        [EnumMember(Value = "WindowsService")]
+        WindowsService,
     }
 }

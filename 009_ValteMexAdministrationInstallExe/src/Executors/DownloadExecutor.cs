@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using ValteMex.Administration.Common.Exceptions.Download;
 using ValteMex.Administration.Common.Installer;
 using ValteMex.Administration.Common.Installer.Session.Executors;
-using ValteMex.Administration.Common.Installer.Utils;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Common.Utils.Extensions;
 using ValteMex.Administration.Contract.Installer.i18n;
@@ -146,7 +145,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
             downloadRequest = factory.BuildDownloadRequest(downloadOptions, Item.ToDownloadResource());
 
             var result = DownloadFile();
-            if (result.Status == ValteMex.Administration.Contract.ProgressStatus.Success)
+            if (result.Status == ValteMex.Administration.Contract.ProgressStatus.Succeeded)
             {
                 // A Success status alone is not trusted: the local file must also be named and
                 // exist, or a DownloadFailedException is thrown before the success timing is
@@ -241,7 +240,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
                 // The offline-files message is passed on as its own translated text only for
                 // remote-repository items or forced downloads; any other failure becomes a generic
                 // message with the exception text.
-                if ((Item.InstallerSource == InstallerSource.RemoteRepository || this.downloadOptions.ForceDownload) && StringExtension.EqualsIgnoreCase(ex.Message, "Installation files for ValteMex Platform are not available locally. Connect to the Internet to download the files automatically or use the offline installer."))
+                if ((Item.InstallerSource == InstallerSource.Internet || this.downloadOptions.ForceDownload) && StringExtension.EqualsIgnoreCase(ex.Message, "Installation files for ValteMex Platform are not available locally. Connect to the Internet to download the files automatically or use the offline installer."))
                 {
                     errorMessage = translator.Translate("Installation files for ValteMex Platform are not available locally. Connect to the Internet to download the files automatically or use the offline installer.");
                 }

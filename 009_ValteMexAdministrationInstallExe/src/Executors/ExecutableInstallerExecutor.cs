@@ -9,7 +9,6 @@ using System.Text;
 using ValteMex.Administration.Common.Installer;
 using ValteMex.Administration.Common.Installer.Session;
 using ValteMex.Administration.Common.Utils.Extensions;
-using ValteMex.Administration.Common.Installer.Utils;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Logger;

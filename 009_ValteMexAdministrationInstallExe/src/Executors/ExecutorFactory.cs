@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reactive.Concurrency;
+using ValteMex.Administration.Common;
 using ValteMex.Administration.Common.Installer;
 using ValteMex.Administration.Common.Installer.Session;
 using ValteMex.Administration.Common.Installer.Session.Executors;
@@ -19,7 +20,6 @@ using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.Download;
 using ValteMex.Administration.InstallExecutor.Executors.Uninstall;
-using ValteMex.Administration.InstallExecutor.ExecutorSequence;
 using ValteMex.Administration.InstallExecutor.InstallMessages;
 using ValteMex.Administration.Utils;
 using ValteMex.Administration.Utils.Helpers;
@@ -146,10 +146,10 @@ public class ExecutorFactory : IExecutorFactory
         Require.NotNull(virsecCliWrapper, "virsecCliWrapper");
         this.installedFeaturesStore = installedFeaturesStore;
         this.filesAttributeSetter = filesAttributeSetter;
-        // One options instance with 60-second start and stop timeouts is shared by the service
+        // One options instance with 60-second operation and status-check timeouts is shared by the service
         // manager executor and the service cleanup executor, so changing these numbers changes
         // both.
-        this.serviceExecutorOptions = new ServiceExecutorOptions(serviceStartTimeInSeconds: 60, serviceStopTimeInSeconds: 60);
+        this.serviceExecutorOptions = new ServiceExecutorOptions(serviceOperationTimeoutSeconds: 60, serviceStatusCheckTimeoutSeconds: 60);
         this.serviceManager = serviceManager;
         this.translator = translator;
         this.loggerFactory = loggerFactory;
@@ -244,13 +244,13 @@ public class ExecutorFactory : IExecutorFactory
         if (installChainItem is { IsVirtual: false })
             switch (installChainItem.InstallerSource)
             {
-                case InstallerSource.Download:
+                case InstallerSource.Internet:
                 // Dependency copies take the same download path as ordinary downloads.
-                case InstallerSource.DependencyCopy:
+                case InstallerSource.Cached:
                     return new DownloadExecutor(installChainItem, downloadFactory, downloadOptions, translator, file, loggerFactory, rxScheduler, messageNotifierFactory, oipTimerFactory);
-                case InstallerSource.OfflineInstaller:
+                case InstallerSource.Bundled:
                     return new OfflineInstallersCopyExecutor(installChainItem, file, installerPathsProvider, translator, rxScheduler, messageNotifierFactory, loggerFactory, oipTimerFactory, options, filesAttributeSetter);
-                case InstallerSource.ExpandedPackages:
+                case InstallerSource.Local:
                     {
                         // Expanded packages are taken as already present locally, so they are
                         // fetched again only when ForceDownload is set.

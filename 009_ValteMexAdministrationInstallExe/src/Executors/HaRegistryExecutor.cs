@@ -79,7 +79,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
             var role = session.InstallationRole;
             // MasterHA is recorded as Orion, so a master and a plain Orion server get the same
             // base value.
-            var serverType = role.ServerType == OrionServerType.MasterHA ? OrionServerType.Orion : role.ServerType;
+            var serverType = role.ServerType == OrionServerType.MasterHA ? OrionServerType.MainPoller : role.ServerType;
             // With IsHa set the value gains the "Standby" suffix, for example Orion becomes
             // "OrionStandby"; otherwise it is the enum name alone.
             var haRegistryKeyValue = role.IsHa ? serverType + "Standby" : serverType.ToString();

@@ -18,7 +18,6 @@ using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.Download;
 using ValteMex.Administration.InstallExecutor.Executors.Uninstall;
-using ValteMex.Administration.InstallExecutor.ExecutorSequence;
 using ValteMex.Administration.InstallExecutor.InstallMessages;
 using ValteMex.Administration.Utils;
 using ValteMex.Administration.Utils.Helpers;

@@ -39,7 +39,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
         /// </summary>
         /// <param name="installationWorkflow"><see cref="InstallationWorkflow"/> type used to calculate number of progress stages</param>
         /// <seealso cref="InstallProgressCounter(int)"/>
-        public InstallProgressCounter(InstallationWorkflow installationWorkflow) : this(installationWorkflow == InstallationWorkflow.UpgradeOrion ? 5 : 2) { }
+        public InstallProgressCounter(InstallationWorkflow installationWorkflow) : this(installationWorkflow == InstallationWorkflow.Upgrade ? 5 : 2) { }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="InstallProgressCounter"/> class.

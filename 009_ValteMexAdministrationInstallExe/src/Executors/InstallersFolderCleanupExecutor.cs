@@ -84,7 +84,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
                     var requirements = requirementsProvider.GetAllRequirements(installedPackagesDetector.DetectAllInstalledPackages(productModelSelector));
                     // Virtual items and .NET Framework resources are left out because they have no
                     // local installer to keep.
-                    var requirementsInstallFiles = requirements.SelectMany(pm => installChainItemProvider.GetInstallChainItem(pm, includeSelected: false))
+                    var requirementsInstallFiles = requirements.SelectMany(pm => installChainItemProvider.GetInstallChainItem(pm, isForUpgrade: false))
                                           .Where(ici => !ici.IsVirtual && !(ici.ResourceType == ResourceType.NetFrameworkResource)).Select(ici => new ProductInstallationFile { ProductId = ici.ProductId, ProductVesrion = ici.ProductVersion, ResourceType = ici.ResourceType, InstallerPath = installerPathsProvider.TransformToLocalInstallersPath(ici.ToDownloadResource())})
 		                                  .Where(x => x.InstallerPath != null).ToList();
 
@@ -98,12 +98,12 @@ namespace ValteMex.Administration.InstallExecutor.Executors
                                                                             {
                                                                                 // Max returns null when the group has no MSI entry,
                                                                                 // which selects the other branch.
-                                                                                var msiVersion = g.Where(m => m.ResourceType == ResourceType.MsiPackage).Max(v => v.ProductVesrion);
+                                                                                var msiVersion = g.Where(m => m.ResourceType == ResourceType.Msi).Max(v => v.ProductVesrion);
                                                                                 // With an MSI present only EXE versions compete with
                                                                                 // it; without one, the newest non-MSI version wins.
                                                                                 var otherVersion = msiVersion == null
-                                                                                    ? g.Where(m => m.ResourceType != ResourceType.MsiPackage).Max(v => v.ProductVesrion)
-                                                                                    : g.Where(m => m.ResourceType == ResourceType.ExePackage).Max(v => v.ProductVesrion);
+                                                                                    ? g.Where(m => m.ResourceType != ResourceType.Msi).Max(v => v.ProductVesrion)
+                                                                                    : g.Where(m => m.ResourceType == ResourceType.Exe).Max(v => v.ProductVesrion);
                                                                                 // An MSI file is kept only when it is strictly
                                                                                 // newer, e.g. MSI 2.1 over EXE 2.0 keeps the MSI,
                                                                                 // while EXE 2.1 over MSI 2.0 keeps the EXE.

@@ -276,7 +276,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
 
             // Basic UI with UACOnly must be set before the external handler, or the handler
             // receives no messages.
-            windowsInstaller.SetInternalUI(InstallUIOptions.Basic | InstallUIOptions.UACOnly);  // mandatory to load messages
+            windowsInstaller.SetInternalUI(InstallUIOptions.Basic | InstallUIOptions.UacOnly);  // mandatory to load messages
             var externalUIHandler = new ExternalUIRecordHandler(messageProcessor.ProcessMessages);
             windowsInstaller.SetExternalUI(externalUIHandler, logmode);
 

@@ -17,7 +17,6 @@ using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.InstallExecutor.Exceptions;
 using ValteMex.Administration.InstallExecutor.InstallMessages;
-using ValteMex.Administration.InstallExecutor.InstallProperties.Interfaces;
 using ValteMex.Administration.Utils;
 
 namespace ValteMex.Administration.InstallExecutor.Executors

@@ -103,7 +103,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
         {
             // Items that are not opkg packages yield null rather than an observable; callers must
             // handle that.
-            if (Item.ResourceType != ResourceType.OpkgPackage)
+            if (Item.ResourceType != ResourceType.Opkg)
                 return null;
 
             // Unlike the other executors, no SubscribeOn is applied, so the work runs on the

@@ -12,7 +12,6 @@ namespace ValteMex.Administration.InstallExecutor.Executors
     using ValteMex.Administration.Common.OIP;
     using ValteMex.Administration.Common.Utils.Extensions;
     using ValteMex.Administration.Contract.Installer.i18n;
-    using ValteMex.Administration.Contract.Installer.ObjectModel;
     using ValteMex.Administration.Contract.Installer.Session;
     using ValteMex.Administration.InstallExecutor.InstallMessages;
     using ValteMex.Administration.Contract.Logger;

@@ -7,7 +7,6 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Contract.Installer.i18n;
-using ValteMex.Administration.Contract.Installer.ObjectModel;
 using ValteMex.Administration.Contract.Installer.Session;
 using ValteMex.Administration.Contract.ObjectModel;
 using ValteMex.Administration.InstallExecutor;
@@ -117,7 +116,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
 
             // Only an Additional server being upgraded, not freshly installed, can still have the
             // unsupported service to remove.
-            if (installationSession.InstallationRole.ServerType == OrionServerType.Additional && !installationSession.IsFreshInstallation())
+            if (installationSession.InstallationRole.ServerType == OrionServerType.AdditionalWebsite && !installationSession.IsFreshInstallation())
             {
                 try
                 {

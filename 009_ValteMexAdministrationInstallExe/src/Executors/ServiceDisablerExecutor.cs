@@ -10,7 +10,6 @@ namespace ValteMex.Administration.InstallExecutor.Executors
 
     using ValteMex.Administration.Common.ObjectModel;
     using ValteMex.Administration.Contract.Installer.i18n;
-    using ValteMex.Administration.Contract.Installer.ObjectModel;
     using ValteMex.Administration.Contract.Logger;
     using ValteMex.Administration.Contract.Utils;
     using ValteMex.Administration.InstallExecutor.InstallMessages;

@@ -181,10 +181,10 @@ namespace ValteMex.Administration.InstallExecutor.Executors
                     return "Starting services";
                 case ServiceOperation.Stop:
                     return "Stopping services";
-                case ServiceOperation.StopDisable:
+                case ServiceOperation.StopAndDisable:
                     return "Stopping and disabling services";
                 case ServiceOperation.Restart:
-                case ServiceOperation.RestartForced:
+                case ServiceOperation.AsyncRestart:
                     return "Restarting services";
                 // Any other operation yields a null action name, which is then used in log and
                 // progress text.
@@ -197,7 +197,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
         {
             // Only stop operations wait for services to reach the stopped state; start and restart
             // are accepted as soon as the operation results are in.
-            if (serviceOperation != ServiceOperation.Stop && serviceOperation != ServiceOperation.StopDisable)
+            if (serviceOperation != ServiceOperation.Stop && serviceOperation != ServiceOperation.StopAndDisable)
             {
                 return true;
             }

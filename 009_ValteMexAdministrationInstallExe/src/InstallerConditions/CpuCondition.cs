@@ -32,11 +32,11 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
         /// <inheritdoc/>
         public ConditionResult CanBeInstalled()
         {
-            // Platform.None means no requirement and always counts as suitable. A mismatch gives
+            // Platform.Any means no requirement and always counts as suitable. A mismatch gives
             // Unknown rather than a hard rejection, so the caller decides what to do with it.
-            return requiredCpu != systemInfoCollector.GetCpu() && requiredCpu != Platform.None
-                ? ConditionResult.Unknown
-                : ConditionResult.Suitable;
+            return requiredCpu != systemInfoCollector.GetCpu() && requiredCpu != Platform.Any
+                ? ConditionResult.Warning
+                : ConditionResult.Allow;
         }
     }
 }

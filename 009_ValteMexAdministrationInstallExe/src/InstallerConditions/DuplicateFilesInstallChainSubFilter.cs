@@ -34,7 +34,7 @@ public class DuplicateFilesInstallChainSubFilter : IInstallChainSubFilter
         // Only non-virtual certificates with an absolute repository URI are compared. Grouping
         // uses the file name alone, so different folders holding one file name count as
         // duplicates.
-        return items.Where(x => x.ResourceType == ResourceType.Certificate && !x.IsVirtual && x.InstallerRepository.IsAbsoluteUri)
+        return items.Where(x => x.ResourceType == ResourceType.Source && !x.IsVirtual && x.InstallerRepository.IsAbsoluteUri)
             .GroupBy(GetLocalFileName)
             .SelectMany(GetAllButLast)
             .ToArray();

@@ -35,10 +35,10 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             {
                 // No version found (file missing or without version info) is treated as nothing to
                 // conflict with.
-                return ConditionResult.ReleaseAvaivable;
+                return ConditionResult.Allow;
             }
 
-            return version < MakeVersionFromString(model.MinimumVersion) ? ConditionResult.ReleaseAvaivable : ConditionResult.ReleaseBlockedByOtherProducts;
+            return version < MakeVersionFromString(model.MinimumVersion) ? ConditionResult.Allow : ConditionResult.NotAllow;
         }
 
         /// <summary>

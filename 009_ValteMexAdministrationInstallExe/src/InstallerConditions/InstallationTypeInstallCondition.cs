@@ -39,8 +39,8 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             var detectedServerType = ToLegacyInstallationType(installationSession.InstallationRole.ServerType);
 
             return allowedInstallationTypes.Contains(detectedServerType)
-                ? ConditionResult.ReleaseAvaivable
-                : ConditionResult.ReleaseBlockedByOtherProducts;
+                ? ConditionResult.Allow
+                : ConditionResult.NotAllow;
         }
 
         /// <summary>
@@ -51,12 +51,12 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
         {
             switch (orionServerType)
             {
-                case OrionServerType.Poller:
-                    return InstallationType.Engine;
-                case OrionServerType.Web:
-                    return InstallationType.Tier1Website;
-                case OrionServerType.Au:
-                    return InstallationType.AlertingService;
+                case OrionServerType.AdditionalPoller:
+                    return InstallationType.Poller;
+                case OrionServerType.AdditionalWebsite:
+                    return InstallationType.WebOnly;
+                case OrionServerType.FreePoller:
+                    return InstallationType.Free;
                 default:
                     throw new UnsupportedOrionServerTypeException($"Detected unsupported OrionServerType: {orionServerType}.");
             }

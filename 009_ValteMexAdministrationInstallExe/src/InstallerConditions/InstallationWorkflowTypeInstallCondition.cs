@@ -34,8 +34,8 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
 
             return
                 this.allowedIstallationWorkflowTypes.Contains(installationWorkflowType)
-                    ? ConditionResult.ReleaseAvaivable
-                    : ConditionResult.ReleaseBlockedByOtherProducts;
+                    ? ConditionResult.Allow
+                    : ConditionResult.NotAllow;
         }
 
         /// <summary>
@@ -48,10 +48,10 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             {
                 case InstallationWorkflow.Upgrade:
                     return InstallationWorkflowType.Upgrade;
-                case InstallationWorkflow.Downgrade:
-                    return InstallationWorkflowType.Downgrade;
-                case InstallationWorkflow.InPlace:
-                    return InstallationWorkflowType.InPlace;
+                case InstallationWorkflow.ExpressInstall:
+                    return InstallationWorkflowType.ExpressInstall;
+                case InstallationWorkflow.AdvancedInstall:
+                    return InstallationWorkflowType.AdvancedInstall;
                 default:
                     return InstallationWorkflowType.Invalid;
             }

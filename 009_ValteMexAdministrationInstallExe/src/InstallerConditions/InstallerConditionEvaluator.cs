@@ -40,12 +40,12 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
 
         private bool IsResourceTypeValid(InstallChainItemWithInstallerCondition pair)
         {
-            return pair.InstallChainItem.ResourceType == ResourceType.Module ||
+            return pair.InstallChainItem.ResourceType == ResourceType.Msi ||
                 pair.InstallChainItem.ResourceType == ResourceType.WindowsService ||
-                pair.InstallChainItem.ResourceType == ResourceType.BinaryExecutable ||
-                pair.InstallChainItem.ResourceType == ResourceType.WebPack ||
-                pair.InstallChainItem.ResourceType == ResourceType.InstallationContainer ||
-                pair.InstallChainItem.ResourceType == ResourceType.BaseServerSetup;
+                pair.InstallChainItem.ResourceType == ResourceType.Exe ||
+                pair.InstallChainItem.ResourceType == ResourceType.Opkg ||
+                pair.InstallChainItem.ResourceType == ResourceType.Installer ||
+                pair.InstallChainItem.ResourceType == ResourceType.Product;
         }
 
         InstallChainItemWithInstallerCondition CreateChainItemWithCondition(InstallChainItem item)
@@ -84,14 +84,14 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             // check passes, while every other condition must still pass.
             if (IsNtaMsiInstaller(pair) && this.ShouldInstallNta423())
             {
-                result = !pair.InstallerConditions.Any(c => c is RegistryCheckInstallCondition && c.CanBeInstalled() == ConditionResult.ReleaseAvaivable) &&
-                    pair.InstallerConditions.Where(c => !(c is RegistryCheckInstallCondition)).All(condition => condition.CanBeInstalled() == ConditionResult.ReleaseAvaivable);
+                result = !pair.InstallerConditions.Any(c => c is RegistryCheckInstallCondition && c.CanBeInstalled() == ConditionResult.Allow) &&
+                    pair.InstallerConditions.Where(c => !(c is RegistryCheckInstallCondition)).All(condition => condition.CanBeInstalled() == ConditionResult.Allow);
 
                 this.log.Warn($"{pair.InstallChainItem.InstallerName}. Inverting Nta condition because of main setup, can be installed: {result}");
             }
             else
             {
-                result = pair.InstallerConditions.All(condition => condition.CanBeInstalled() == ConditionResult.ReleaseAvaivable);
+                result = pair.InstallerConditions.All(condition => condition.CanBeInstalled() == ConditionResult.Allow);
             }
 
             this.log.Info($"{pair.InstallChainItem.InstallerName}. Can be installed based on conditions: {result}");
@@ -107,7 +107,7 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             return
                 pair.InstallChainItem.ProductId
                     .EqualsIgnoreCase("NTA") &&
-                        pair.InstallChainItem.ResourceType == ResourceType.Module &&
+                        pair.InstallChainItem.ResourceType == ResourceType.Msi &&
                         pair.InstallChainItem.InstallerVersion >= nta424Version;
         }
 

@@ -65,13 +65,13 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             // also requires an entry in this table.
             conditionFactories = new Dictionary<ConditionType, Func<ConditionBase, IInstallerCondition>>
             {
-                { ConditionType.Cpu,    CreateCpuCondition },
+                { ConditionType.Platform,    CreateCpuCondition },
                 { ConditionType.InstallationType, CreateInstallationTypeCondition },
                 { ConditionType.InstallationWorkflowType, CreateInstallationWorkflowTypeCondition },
-                { ConditionType.RegistryCheck,    CreateRegistryCheckCondition },
-                { ConditionType.FileVersionCheck, CreateFileVersionCheckCondition },
-                { ConditionType.Os,     CreateOsCondition },
-                { ConditionType.SqlQueryFeatureAvailable, CreateSqlQueryCondition},
+                { ConditionType.Registry,    CreateRegistryCheckCondition },
+                { ConditionType.FileVersion, CreateFileVersionCheckCondition },
+                { ConditionType.OperatingSystem,     CreateOsCondition },
+                { ConditionType.SqlQuery, CreateSqlQueryCondition},
                 { ConditionType.SqlVersion, CreateSqlVersionCondition },
                 { ConditionType.SocMode, CreateSocModeCondition }
             };

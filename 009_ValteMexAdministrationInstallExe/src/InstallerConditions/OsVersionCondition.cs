@@ -30,9 +30,9 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             var currentOs = systemInfoCollector.GetOperatingSystem();
             if (!compatibileOses.IsNullOrEmpty() && !compatibileOses.Any(os => Matches(os, currentOs)))
             {
-                return ConditionResult.ReleaseBlockedByOtherProducts;
+                return ConditionResult.NotAllow;
             }
-            return ConditionResult.ReleaseAvaivable;
+            return ConditionResult.Allow;
         }
 
         bool Matches(OsVersions compatibileOs, OsVersions currentOs)

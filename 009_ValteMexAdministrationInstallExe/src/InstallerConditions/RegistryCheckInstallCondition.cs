@@ -86,7 +86,7 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             // caller rather than becoming a result.
             using (IRegistryKey registryKey = GetKey())
             {
-                return EvaluateCondition(registryKey) ? ConditionResult.Condition_can_be_installed : ConditionResult.Condition_can_not_be_installed;
+                return EvaluateCondition(registryKey) ? ConditionResult.Allow : ConditionResult.NotAllow;
             }
         }
 

@@ -34,12 +34,12 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
         {
             if (_options.IsSoc == _socModeCondition.Value)
             {
-                _logger.Debug($"Soc Mode condition evaluates to {ConditionResult.Condition_can_be_installed}");
-                return ConditionResult.Condition_can_be_installed;
+                _logger.Debug($"Soc Mode condition evaluates to {ConditionResult.Allow}");
+                return ConditionResult.Allow;
             }
             
-            _logger.Debug($"Soc Mode condition evaluates to {ConditionResult.Condition_can_not_be_installed}");
-            return ConditionResult.Condition_can_not_be_installed;
+            _logger.Debug($"Soc Mode condition evaluates to {ConditionResult.NotAllow}");
+            return ConditionResult.NotAllow;
         }
     }
 

@@ -45,10 +45,10 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             // Fresh installations return early, so no query is run for those workflows.
             switch (installationSession.InstallationWorkflowType)
             {
-                case (InstallationWorkflow.ExpressInstallation):
+                case (InstallationWorkflow.ExpressInstall):
                     logger.Debug($"Sql query condition evaluates to {model.ResultOnFreshExpressInstallation} because it is an express installation.");
                     return model.ResultOnFreshExpressInstallation;
-                case (InstallationWorkflow.StandardInstallation):
+                case (InstallationWorkflow.AdvancedInstall):
                     logger.Debug($"Sql query condition evaluates to {model.ResultOnFreshStandardInstallation} because it is a standard installation.");
                     return model.ResultOnFreshStandardInstallation;
             }
@@ -62,12 +62,12 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
                 logger.Debug($"Condition query ({query}) returned {queryResult}");
                 // A false query result gives the retry result, not a plain refusal, the same as a
                 // thrown exception.
-                return queryResult ? ConditionResult.Condition_can_be_installed : ConditionResult.Condition_can_not_be_installed_retry;
+                return queryResult ? ConditionResult.Allow : ConditionResult.Warning;
             }
             catch(Exception ex)
             {
                 logger.Error($"Error occurred while trying to execute SQL condition query ({model.Query}): {ex}");
-                return ConditionResult.Condition_can_not_be_installed_retry;
+                return ConditionResult.Warning;
             }
         }
     }

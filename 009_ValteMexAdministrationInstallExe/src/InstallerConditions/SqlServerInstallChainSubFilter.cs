@@ -29,7 +29,7 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             // A null role always filters the items out, whatever the workflow.
             if (installationSession.InstallationRole != null &&
                 !installationSession.InstallationRole.IsScalabilityEngine &&
-                installationSession.InstallationWorkflowType == InstallationWorkflow.ExpressInstallation)
+                installationSession.InstallationWorkflowType == InstallationWorkflow.ExpressInstall)
             {
                 return installChain;
             }

@@ -38,10 +38,10 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             // Fresh installations return early, so the system setup is not collected for them.
             switch (installationSession.InstallationWorkflowType)
             {
-                case (InstallationWorkflow.ExpressInstallation):
+                case (InstallationWorkflow.ExpressInstall):
                     logger.Debug($"Sql version condition evaluates to {versionCondition.ResultOnFreshExpressInstallation} because it is an express installation.");
                     return versionCondition.ResultOnFreshExpressInstallation;
-                case (InstallationWorkflow.StandardInstallation):
+                case (InstallationWorkflow.AdvancedInstall):
                     logger.Debug($"Sql version condition evaluates to {versionCondition.ResultOnFreshStandardInstallation} because it is a standard installation.");
                     return versionCondition.ResultOnFreshStandardInstallation;
             }
@@ -52,12 +52,12 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
             // installation.
             if (versionCondition.AllowedVersions.Contains(dbVersion))
             {
-                logger.Debug($"Sql version condition evaluates to {ConditionResult.Condition_can_be_installed} because currently installed db ({dbVersion}) is in allowed list.");
-                return ConditionResult.Condition_can_be_installed;
+                logger.Debug($"Sql version condition evaluates to {ConditionResult.Allow} because currently installed db ({dbVersion}) is in allowed list.");
+                return ConditionResult.Allow;
             }
 
-            logger.Debug($"Sql version condition evaluates to {ConditionResult.Condition_can_not_be_installed} because currently installed db ({dbVersion}) is not in allowed list.");
-            return ConditionResult.Condition_can_not_be_installed;
+            logger.Debug($"Sql version condition evaluates to {ConditionResult.NotAllow} because currently installed db ({dbVersion}) is not in allowed list.");
+            return ConditionResult.NotAllow;
         }
     }
 }

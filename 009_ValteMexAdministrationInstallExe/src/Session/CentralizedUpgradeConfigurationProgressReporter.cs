@@ -16,7 +16,7 @@ namespace ValteMex.Administration.InstallExecutor.Session
     public class CentralizedUpgradeConfigurationProgressReporter : IConfigurationProgressReporter
     {
         /// <inheritdoc/>
-        public PublishDestination PublishDestination => PublishDestination.Wcf;
+        public PublishDestination PublishDestination => PublishDestination.CentralizedUpgrade;
 
         private readonly IHostConfiguration hostConfiguration;
         private readonly ISwAdminProxyFactoryWrapper swAdminProxyFactoryWrapper;

@@ -70,8 +70,8 @@ namespace ValteMex.Administration.InstallExecutor.Starters
 
                 // The stage change is saved before any remote call, so the session shows
                 // post-install even if starting configuration then fails.
-                server.StageProgress = OrionServerStageProgress.InProgress;
-                server.Stage = OrionServerStage.PostInstall;
+                server.StageProgress = OrionServerStageProgress.Running;
+                server.Stage = OrionServerStage.Configuration;
                 sessionRepository.UpdateOrionServer(server);
 
                 // Services on every other server are stopped before the main poller is configured;

@@ -85,8 +85,8 @@ namespace ValteMex.Administration.InstallExecutor.Starters
 
                 // A server whose install stage already failed or completed is not restarted, so
                 // repeated download events do not start it twice.
-                if ((server.Stage == OrionServerStage.Install &&
-                    (server.StageProgress == OrionServerStageProgress.Failed || server.StageProgress == OrionServerStageProgress.Complete)))
+                if ((server.Stage == OrionServerStage.Installation &&
+                    (server.StageProgress == OrionServerStageProgress.Failed || server.StageProgress == OrionServerStageProgress.Finished)))
                 {
                     logger.Warn($"Installation is already {server.StageProgress} on server {server.Name}");
                     return;
@@ -98,8 +98,8 @@ namespace ValteMex.Administration.InstallExecutor.Starters
                 {
                     sessionRepository.UpdateOrionServer(hostname, serverToUpdate =>
                     {
-                        serverToUpdate.StageProgress = OrionServerStageProgress.InProgress;
-                        serverToUpdate.Stage = OrionServerStage.Install;
+                        serverToUpdate.StageProgress = OrionServerStageProgress.Running;
+                        serverToUpdate.Stage = OrionServerStage.Installation;
                     });
 
                     using var proxy = internalProxyFactoryWrapper.CreateInstallationRunnerServiceProxy(hostname);
@@ -112,7 +112,7 @@ namespace ValteMex.Administration.InstallExecutor.Starters
                         var productsToInstall = session.SelectedProducts
                             .Select(package => filteredCatalogPackagesProvider.Find(package))
                             .ToArray()
-                            .Where(package => package.Type == PackageType.Product || package.Type == PackageType.SolutionBundle)
+                            .Where(package => package.Type == PackageType.Product || package.Type == PackageType.Bundle)
                             .ToArray();
 
                         proxy.StartWithProductsToInstall(productsToInstall);

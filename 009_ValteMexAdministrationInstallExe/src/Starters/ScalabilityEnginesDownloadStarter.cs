@@ -7,7 +7,6 @@ using ValteMex.Administration.Common.OIP;
 using ValteMex.Administration.Common.WCF;
 using ValteMex.Administration.Contract;
 using ValteMex.Administration.Contract.AdminService.Session;
-using ValteMex.Administration.Contract.AdminService.UX;
 using ValteMex.Administration.Contract.Events;
 using ValteMex.Administration.Contract.Installer;
 using ValteMex.Administration.Contract.Logger;
@@ -96,7 +95,7 @@ namespace ValteMex.Administration.InstallExecutor.Starters
 
             // Only pre-staging sessions raise the completion event here. Other session types
             // finish through other paths.
-            if (currentSession.Type.Equals(InstallationSessionType.PreStaging))
+            if (currentSession.Type.Equals(InstallationSessionType.PreStage))
             {
                 oipHandler.SendEvent(OipStrings.PreStagingCompleted, $"SessionId = {currentSession.SessionId}", true, false);
             }

@@ -46,8 +46,8 @@ namespace ValteMex.Administration.InstallExecutor.UninstallationWarnings
             {
                 // Only secondary and scalability engine servers own nodes that would move to the
                 // main poller; the main poller itself is never checked.
-                if (orionServerTypeDetector.GetOrionServerType().ServerType == OrionServerType.Secondary
-                    || OrionServerType.ScalabilityEngine
+                if (orionServerTypeDetector.GetOrionServerType().ServerType == OrionServerType.AdditionalPoller
+                    || OrionServerType.FreePoller
                         == orionServerTypeDetector.GetOrionServerType().ServerType)
                 {
                     logger.Info($"Checking if the current poller has assigned nodes.");

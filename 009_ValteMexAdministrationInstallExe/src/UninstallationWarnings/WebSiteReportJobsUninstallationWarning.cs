@@ -45,7 +45,7 @@ namespace ValteMex.Administration.InstallExecutor.UninstallationWarnings
             try
             {
                 // Only additional website servers are checked; other server types never warn here.
-                if (OrionServerType.Web == orionServerTypeDetector.GetOrionServerType().ServerType)
+                if (OrionServerType.AdditionalWebsite == orionServerTypeDetector.GetOrionServerType().ServerType)
                 {
                     logger.Info("Checking if the current Additional Website has assigned report jobs.");
                     var reportJobs = orionDbDataProvider.GetWebsiteReportJobs(hostConfiguration.HostName);

@@ -21,6 +21,8 @@ namespace ValteMex.Administration.Contract.ObjectModel
 
         [EnumMember(Value = "MainPoller")] MainPoller = 3,
 
-        [EnumMember(Value = "All")] All = 4
+        [EnumMember(Value = "All")] All = 4,
+
+        [EnumMember(Value = "MasterHA")] MasterHA = 5
     }
 }

@@ -67,8 +67,8 @@ namespace ValteMex.Administration.InstallExecutor.Executors.Uninstall
                         case OrionServerType.AdditionalWebsite:
                             RemoveAdditionalWebsiteFromDb(observer);
                             break;
-                        case OrionServerType.BackEnd:
-                        case OrionServerType.Standalone:
+                        case OrionServerType.AdditionalPoller:
+                        case OrionServerType.FreePoller:
                             RemovePollerFromDb(observer);
                             break;
                     }

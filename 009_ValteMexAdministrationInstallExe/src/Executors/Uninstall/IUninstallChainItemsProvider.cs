@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ValteMex.Administration.Common.Constants;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Contract;

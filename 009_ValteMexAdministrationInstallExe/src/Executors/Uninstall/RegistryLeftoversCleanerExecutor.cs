@@ -10,7 +10,6 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Text;
 using Microsoft.Win32;
-using ValteMex.Administration.Common.Constants;
 using ValteMex.Administration.Common.OIP;
 using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Logger;

@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using System.Linq;
-using ValteMex.Administration.Common.Constants;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Contract;
@@ -117,7 +116,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors.Uninstall
                         productModel = productModel,
                         installer = installer
                     })
-                .Where(i => i.installer.InstallType == ResourceType.Package 
+                .Where(i => i.installer.InstallType == ResourceType.Product 
                 && (i.installer.PackageFamily == null || i.installer.PackageFamily.EqualsIgnoreCase("THIRD-PARTY") == false))   // Do not try to uninstall third party packages as they not supported by WixToolset. They share the same UpgradeCode/ProductCode as ValteMex components
                 .Select(i => new InstallChainItem(i.productModel, i.installer, i.productModel.DisplayVersion))
                 .ToList();

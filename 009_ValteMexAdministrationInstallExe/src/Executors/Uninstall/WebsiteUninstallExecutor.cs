@@ -63,7 +63,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors.Uninstall
                 string siteWebRoot = GetWebRootDirFromRegistry();
                 oipHandler.SendEvent(OipStrings.UninstallationHeader, $"Website uninstaller called. WebSite directory '{siteWebRoot}'.");
                 var serverType = orionServerTypeDetector.GetOrionServerType().ServerType;
-                if (OrionServerType.Primary == serverType || OrionServerType.Additional == serverType)
+                if (OrionServerType.MainPoller == serverType || OrionServerType.AdditionalWebsite == serverType)
                 {
                     // The third argument is true for upgrades (not an uninstall) and in legacy
                     // mode. siteWebRoot may be null when the registry value is missing.

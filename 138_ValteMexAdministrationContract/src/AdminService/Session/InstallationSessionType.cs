@@ -20,5 +20,7 @@ namespace ValteMex.Administration.Contract.AdminService.Session
 
         [EnumMember(Value = "PreStage")]
         PreStage = 2,
+        [EnumMember(Value = "RemediateServices")]
+        RemediateServices = 3,
     }
 }
