@@ -1,12 +1,7 @@
 using System;
-using ValteMex.Orion.Topology.Common.CodeStructures;
-using ValteMex.NTM.Pollers.Execution.Track;
-using ValteMex.NTM.Pollers.DAL;
+using ValteMex.NTM.Common.CodeStructures;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.Logging;
-using ValteMex.NTM.Data.Entities;
-using ValteMex.NTM.Pollers.Exceptions;
-using ValteMex.NTM.Pollers.Resources;
 
 namespace ValteMex.NTM.Pollers.Execution
 {

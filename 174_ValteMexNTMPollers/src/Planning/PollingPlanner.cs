@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ValteMex.NTM.Data.Entities;
 using ValteMex.NTM.Data.Storages;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 
 namespace ValteMex.NTM.Pollers.Planning
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 
 namespace ValteMex.NTM.Pollers.ResultsProcessing
 {

@@ -1,4 +1,4 @@
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 
 namespace ValteMex.NTM.Pollers.ResultsProcessing
 {

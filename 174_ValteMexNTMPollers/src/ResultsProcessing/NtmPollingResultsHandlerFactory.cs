@@ -1,5 +1,5 @@
 using System;
-using ValteMex.Orion.Topology.Common.CodeStructures.ObjectTypeFactory;
+using ValteMex.NTM.Common.CodeStructures.ObjectTypeFactory;
 
 namespace ValteMex.NTM.Pollers.ResultsProcessing
 {

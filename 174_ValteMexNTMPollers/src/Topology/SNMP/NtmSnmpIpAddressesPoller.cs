@@ -35,6 +35,14 @@ namespace ValteMex.NTM.Pollers.Topology.SNMP
         }
 
         /// <summary>
+        /// Adds the mask and interface index of each address to the base poller's addresses.
+        /// </summary>
+        protected override PollerResultBase DoPoll(PollerSettingsBase pollerSettings)
+        {
+            return DoPollInternal(base.DoPoll(pollerSettings) as IPAddressesResults, GetOids);
+        }
+
+        /// <summary>
         /// Takes the base poller's result and a function that fetches OIDs, so the lookup can be
         /// swapped without a live device.
         /// </summary>

@@ -9,6 +9,9 @@ namespace ValteMex.Orion.Core.Models.Enums
         Up = 1,
         Down = 2,
         MtuIssues = 3,
-        Suspended = 4
+        Suspended = 4,
+        // The VLAN pollers' states (174): the device reports the VLAN operational, or no state.
+        Operational = 5,
+        NotAvailable = 6
     }
 }

@@ -1,0 +1,62 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace ValteMex.Orion.Pollers.Framework
+{
+    /// <summary>
+    /// Settings of one protocol shared by all polls of a job (timeouts, retries).
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Pollers")]
+    public abstract class GlobalSettingsBase
+    {
+    }
+
+    /// <summary>
+    /// Settings of one polled node (address, port, protocol version).
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Pollers")]
+    public abstract class SettingsBase : ICloneable
+    {
+        public abstract object Clone();
+    }
+
+    /// <summary>
+    /// Settings of one poller.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Pollers")]
+    public class PollerSettingsBase
+    {
+    }
+
+    /// <summary>
+    /// Settings of one inventory.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Pollers")]
+    public class InventorySettingsBase
+    {
+    }
+
+    /// <summary>
+    /// Names a poller and the result type it returns; the executor and the result handlers key on
+    /// these strings.
+    /// </summary>
+    [Serializable]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Pollers")]
+    public class PollerDescription
+    {
+        [DataMember]
+        public string PollerType { get; set; }
+
+        [DataMember]
+        public string ResultType { get; set; }
+
+        public override string ToString()
+        {
+            return string.Format("{0} ({1})", PollerType, ResultType);
+        }
+    }
+}

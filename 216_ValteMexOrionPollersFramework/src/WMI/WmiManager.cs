@@ -1,0 +1,105 @@
+using System;
+using System.Data;
+using System.Management;
+using System.Net;
+using System.Threading;
+
+namespace ValteMex.Net.WMI
+{
+    /// <summary>
+    /// Builds WQL select queries.
+    /// </summary>
+    public static class WmiQueryBuilder
+    {
+        public static SelectQuery GetSelectQuery(string className, string[] properties)
+        {
+            return new SelectQuery(className, null, properties);
+        }
+
+        /// <summary>
+        /// Adds the condition to the query's where clause with AND.
+        /// </summary>
+        public static void AddCondition(SelectQuery query, string condition)
+        {
+            query.Condition = string.IsNullOrEmpty(query.Condition) ? condition : string.Format("({0}) AND ({1})", query.Condition, condition);
+        }
+    }
+
+    /// <summary>
+    /// One WMI query against a host: its namespace and the account to connect with.
+    /// </summary>
+    public class WmiRequest
+    {
+        public WmiRequest()
+        {
+            RootNamespace = @"root\cimv2";
+        }
+
+        public IPAddress Target { get; set; }
+        public string RootNamespace { get; set; }
+        public SelectQuery Query { get; set; }
+        public string Username { get; set; }
+        public string Password { get; set; }
+        public int Retries { get; set; }
+        public int RetryInterval { get; set; }
+    }
+
+    /// <summary>
+    /// Runs WMI queries through System.Management and hands the rows back as a data reader whose
+    /// columns are the selected properties.
+    /// </summary>
+    public class WmiManager
+    {
+        public IDataReader Query(WmiRequest request)
+        {
+            int attempt = 0;
+            while (true)
+            {
+                try
+                {
+                    return QueryOnce(request);
+                }
+                catch (ManagementException) when (attempt < request.Retries)
+                {
+                }
+                catch (System.Runtime.InteropServices.COMException) when (attempt < request.Retries)
+                {
+                }
+                attempt++;
+                Thread.Sleep(request.RetryInterval);
+            }
+        }
+
+        private static IDataReader QueryOnce(WmiRequest request)
+        {
+            var options = new ConnectionOptions();
+            if (!string.IsNullOrEmpty(request.Username))
+            {
+                options.Username = request.Username;
+                options.Password = request.Password;
+            }
+            var scope = new ManagementScope(string.Format(@"\\{0}\{1}", request.Target, request.RootNamespace), options);
+            scope.Connect();
+
+            var table = new DataTable();
+            foreach (string property in request.Query.SelectedProperties)
+            {
+                table.Columns.Add(property, typeof(object));
+            }
+            using (var searcher = new ManagementObjectSearcher(scope, request.Query))
+            using (var objects = searcher.Get())
+            {
+                foreach (ManagementBaseObject item in objects)
+                {
+                    var row = table.NewRow();
+                    foreach (DataColumn column in table.Columns)
+                    {
+                        row[column] = item[column.ColumnName] ?? DBNull.Value;
+                    }
+                    table.Rows.Add(row);
+                }
+            }
+            return table.CreateDataReader();
+        }
+    }
+}

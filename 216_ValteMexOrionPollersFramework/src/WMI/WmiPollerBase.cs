@@ -1,0 +1,89 @@
+using System;
+using System.Management;
+using System.Net;
+using System.Runtime.Serialization;
+using ValteMex.Net.WMI;
+using ValteMex.Orion.Core.SharedCredentials;
+using ValteMex.Orion.Core.SharedCredentials.Credentials;
+
+namespace ValteMex.Orion.Pollers.Framework.WMI
+{
+    /// <summary>
+    /// WMI settings of a job: retries of a failed query and the wait between them (ms).
+    /// </summary>
+    [Serializable]
+    [DataContract(Name = "WmiGlobalSettings", Namespace = "http://schemas.valtemex.com/2008/Pollers")]
+    public class WmiGlobalSettings : GlobalSettingsBase
+    {
+        public WmiGlobalSettings()
+        {
+            WmiRetries = 3;
+            WmiRetryInterval = 1000;
+        }
+
+        [DataMember]
+        public int WmiRetries { get; set; }
+
+        [DataMember]
+        public int WmiRetryInterval { get; set; }
+
+        [DataMember]
+        public bool WmiAutoCorrectRDNSInconsistency { get; set; }
+    }
+
+    /// <summary>
+    /// The address of a Windows node.
+    /// </summary>
+    [Serializable]
+    [DataContract(Name = "WmiSettings", Namespace = "http://schemas.valtemex.com/2008/Pollers")]
+    public class WmiSettings : SettingsBase
+    {
+        [DataMember]
+        public IPAddress TargetIP { get; set; }
+
+        public override object Clone()
+        {
+            return new WmiSettings { TargetIP = TargetIP };
+        }
+    }
+
+    /// <summary>
+    /// Base of the WMI pollers: keeps the settings and account of the poll and queries the node.
+    /// </summary>
+    public abstract class WmiPollerBase : PollerBase
+    {
+        protected WmiPollerBase()
+        {
+            Manager = new WmiManager();
+        }
+
+        protected WmiGlobalSettings Globals { get; set; }
+        protected WmiSettings Settings { get; set; }
+        protected UsernamePasswordCredential Credentials { get; set; }
+        protected WmiManager Manager { get; private set; }
+
+        protected abstract PollerResultBase DoPoll(PollerSettingsBase pollerSettings);
+
+        public override PollerResultBase DoPoll(GlobalSettingsBase globalSettings, SettingsBase nodeSettings,
+            PollerSettingsBase pollerSettings, Credential credentials)
+        {
+            Globals = SettingsHelper.ValidateGlobalSettings<WmiGlobalSettings>(globalSettings);
+            Settings = SettingsHelper.ValidateSettings<WmiSettings>(nodeSettings);
+            Credentials = SettingsHelper.ValidateCredentials<UsernamePasswordCredential>(credentials);
+            return DoPoll(pollerSettings);
+        }
+
+        protected WmiRequest CreateWmiRequest(SelectQuery query)
+        {
+            return new WmiRequest
+            {
+                Target = Settings.TargetIP,
+                Query = query,
+                Username = Credentials.Username,
+                Password = Credentials.Password,
+                Retries = Globals.WmiRetries,
+                RetryInterval = Globals.WmiRetryInterval
+            };
+        }
+    }
+}
