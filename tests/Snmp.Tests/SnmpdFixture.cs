@@ -8,10 +8,10 @@ using System.Threading;
 namespace Snmp.Tests
 {
     /// <summary>
-    /// Runs Debian's snmpd on 127.0.0.1 on a free UDP port with its own configuration: community
-    /// "public" and the SNMPv3 user "tester" (SHA / AES).
+    /// Runs Debian's snmpd on 127.0.0.1 on a free UDP port (or the given one) with its own
+    /// configuration: community "public" and the SNMPv3 user "tester" (SHA / AES).
     /// </summary>
-    public sealed class SnmpdFixture : IDisposable
+    public class SnmpdFixture : IDisposable
     {
         public const string User = "tester", AuthPassword = "authpass123", PrivacyPassword = "privpass123";
 
@@ -20,9 +20,13 @@ namespace Snmp.Tests
 
         public int Port { get; }
 
-        public SnmpdFixture()
+        public SnmpdFixture() : this(0)
         {
-            using (var probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+        }
+
+        protected SnmpdFixture(int port)
+        {
+            using (var probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, port)))
                 Port = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
             directory = Path.Combine(Path.GetTempPath(), "snmpd-test-" + Port);
             Directory.CreateDirectory(directory);

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Snmp.Tests;
+using ValteMex.NTM.Common.CodeStructures;
+using ValteMex.NTM.Data;
+using ValteMex.NTM.Data.Credentials;
+using ValteMex.NTM.Data.Storages;
+using ValteMex.NTM.Pollers;
+using ValteMex.NTM.Pollers.Execution;
+using ValteMex.NTM.Pollers.Topology.Results;
+using ValteMex.NTM.Pollers.Topology.SNMP;
+using ValteMex.Orion.Core.Models.Credentials;
+using ValteMex.Orion.Core.Pollers.Node.IPAddresses.Settings;
+using ValteMex.Orion.Core.SharedCredentials;
+using ValteMex.Orion.Pollers.Framework;
+using ValteMex.Orion.Pollers.Framework.SNMP;
+using Xunit;
+
+namespace NTM.Tests
+{
+    /// <summary>
+    /// snmpd on 127.0.0.1 at the SNMP port, where the plan executor polls a target.
+    /// </summary>
+    public sealed class SnmpdOnAgentPort : SnmpdFixture
+    {
+        public SnmpdOnAgentPort() : base(161)
+        {
+        }
+    }
+
+    public class PollingTests : IClassFixture<SnmpdOnAgentPort>, IDisposable
+    {
+        private readonly string _mapFile = Path.Combine(Path.GetTempPath(), "ntm-poll-" + Guid.NewGuid().ToString("N") + ".ntm");
+
+        private static string Schema
+        {
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database", "NTMMap.sql"); }
+        }
+
+        public void Dispose()
+        {
+            File.Delete(_mapFile);
+        }
+
+        private List<NtmPollerResultWrapper> PollLocalhost(string community, List<PollingStatusArgs> progress)
+        {
+            using (var provider = new SQLiteConnectionProvider(_mapFile, Schema, () => null))
+            {
+                provider.CreateTargetDatabase();
+                var store = new DefaultStorage(provider);
+                var factory = new DirectDataAccessorsFactory();
+                factory.Initialize(store);
+                var credentials = new CredentialsManagerBuilder().Build(factory);
+                credentials.StoreCredentials(new List<Credential> { new SnmpCredentialsV2 { Name = "lab", Community = community } });
+
+                var services = new GenericServiceContainer();
+                services.AddService<StoreBase>(store);
+                services.AddService(new PollingConfiguration { GlobalSettings = { new SnmpGlobalSettings { RequestTimeout = 1000 } } });
+
+                var target = new RemoteTarget("127.0.0.1")
+                {
+                    NodeId = 1,
+                    Type = NetObjectType.SNMP,
+                    SnmpVersion = SNMPVersion.SNMP2c,
+                    CredentialId = credentials.GetCredentialsList<SnmpCredentialsV2>().Single().ID
+                };
+                target.PollerPairs.Add(Tuple.Create<string, PollerSettingsBase>(NtmSnmpIpAddressesPoller.PollerType,
+                    new IPAddressesPollerSettings { IpAddress = "127.0.0.1" }));
+
+                var results = new List<NtmPollerResultWrapper>();
+                NtmPollingPlanExecutorCreator.CreateDefaultWithServicesAndProgress(services, (sender, args) => progress.Add(args))
+                    .Execute(new List<RemoteTarget> { target }, results);
+                return results;
+            }
+        }
+
+        [Fact]
+        public void PlanExecutorPollsTheTargetsAddressesWithMaskAndIfIndexUsingItsStoredCommunity()
+        {
+            var progress = new List<PollingStatusArgs>();
+
+            var result = Assert.Single(PollLocalhost("public", progress));
+
+            Assert.Equal(ResultState.Success, result.Outcome);
+            Assert.Equal(1, result.NodeId);
+            Assert.Equal(typeof(NtmIPAddressesResults).Name, result.ResultType);
+            var loopback = ((NtmIPAddressesResults)result.Result).SubnetsAndIndexes["127.0.0.1"];
+            Assert.Equal("255.0.0.0", loopback.Item1);
+            Assert.Equal(1, loopback.Item2);
+            var done = Assert.Single(progress);
+            Assert.Equal(100, done.PercentsDone);
+            Assert.Equal("127.0.0.1", done.LastEndpoint);
+        }
+
+        [Fact]
+        public void WrongCommunityGivesAnErrorResultWithTheSnmpTimeout()
+        {
+            var result = Assert.Single(PollLocalhost("wrong", new List<PollingStatusArgs>()));
+
+            Assert.Equal(ResultState.Error, result.Outcome);
+            Assert.Equal(31040u, result.Error.ErrorNumber);
+        }
+    }
+}
