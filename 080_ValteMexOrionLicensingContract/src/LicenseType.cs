@@ -21,5 +21,21 @@ namespace ValteMex.Orion.Licensing.Contract
         VolumeCommercial = 6,
         [EnumMember]
         MSP = 7,
+        // the Gen4 types that 039 converts to and from the contract and that the members above lack
+        [EnumMember]
+        Subscription = 8,
+        [EnumMember]
+        Static = 9,
+        [EnumMember]
+        UsageAdministrative = 10,
+        [EnumMember]
+        Consumable = 11,
+        [EnumMember]
+        UsagePerCore = 12,
+        [EnumMember]
+        UsagePerResource = 13,
+        // read by 039's store initialization as the type of the "Expired license removed" filter; nothing stands for it
+        [EnumMember]
+        Installed = 14,
     }
 }

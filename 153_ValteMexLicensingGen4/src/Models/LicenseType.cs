@@ -49,6 +49,49 @@ namespace ValteMex.Licensing.Gen4.Models
         [EnumMember]
         Conditional     = 11,
 
+        // types 039's licence store reads; nothing in this tree stands for them and no licence here carries them
+        [EnumMember]
+        CommercialTrial = 12,
+
+        [EnumMember]
+        Perpetual       = 13,
+
+        [EnumMember]
+        SubscriptionOverage = 14,
+
+        [EnumMember]
+        Normal          = 15,
+
+        [EnumMember]
+        StrongIdentity  = 16,
+
+        [EnumMember]
+        HCO             = 17,
+
+        [EnumMember]
+        PseudoCounted   = 18,
+
+        [EnumMember]
+        CounterMovingAverage = 19,
+
+        [EnumMember]
+        Static          = 20,
+
+        [EnumMember]
+        UsageAdministrative = 21,
+
+        [EnumMember]
+        Consumable      = 22,
+
+        [EnumMember]
+        UsagePerCore    = 23,
+
+        [EnumMember]
+        UsagePerResource = 24,
+
+        // as in 124's copy of this enum: no licence carries this type
+        Unknown         = 0xFF,
+
         // names other files use for the members above (164 filters on Trial where 093 and 163 filter on Evaluation)
         Eval            = Evaluation,
         Trial           = Evaluation,

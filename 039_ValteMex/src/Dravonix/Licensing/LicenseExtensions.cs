@@ -20,13 +20,13 @@ namespace ValteMex.Orion.Licensing
 		/// </summary>
 		public static IEnumerable<ILicenseDetail> GetLicensesFromStore(
 			this ILicenseServices services,
-			string appName, int? licenseVersion)
+			string appName = null, int? licenseVersion = null)
 		{
 			return services
 				.GetService<ILicenseInventory>()
 				.GetLicenses(appName, licenseVersion,
 					licenseType => IsCommercialLicense(licenseType))
-				.Where(x => !x.IsExpired && IsDravonixLicense(x));
+				.Where(x => !x.IsExpired && IsOrionLicense(x));
 		}
 
 		public static bool IsCommercialLicense(this LicenseType licenseType)
@@ -56,7 +56,7 @@ namespace ValteMex.Orion.Licensing
 			return license.GetValue(WellKnownFeatures.IsCumulativeFeatureName).GetValueOrDefault() != 0;
 		}
 
-		public static bool IsDravonixLicense(this ILicenseDetail license)
+		public static bool IsOrionLicense(this ILicenseDetail license)
 		{
 			// A null license or a missing product family string both end up as false.
 			var productFamilyName = license?.GetString(WellKnownStrings.ProductFamilyNameKey);

@@ -233,8 +233,8 @@ namespace ValteMex.Orion.Licensing
         {
             switch (licenseType)
             {
-                case ValteMex.Licensing.Gen4.Models.LicenseType.Undefined:
-                    return ValteMex.Orion.Licensing.Contract.LicenseType.Undefined;
+                case ValteMex.Licensing.Gen4.Models.LicenseType.Unknown:
+                    return ValteMex.Orion.Licensing.Contract.LicenseType.None;
                 case ValteMex.Licensing.Gen4.Models.LicenseType.Static:
                     return ValteMex.Orion.Licensing.Contract.LicenseType.Static;
                 case ValteMex.Licensing.Gen4.Models.LicenseType.UsageAdministrative:
@@ -247,6 +247,20 @@ namespace ValteMex.Orion.Licensing
                     return ValteMex.Orion.Licensing.Contract.LicenseType.UsagePerCore;
                 case ValteMex.Licensing.Gen4.Models.LicenseType.UsagePerResource:
                     return ValteMex.Orion.Licensing.Contract.LicenseType.UsagePerResource;
+                case ValteMex.Licensing.Gen4.Models.LicenseType.Evaluation:
+                    return ValteMex.Orion.Licensing.Contract.LicenseType.Evaluation;
+                case ValteMex.Licensing.Gen4.Models.LicenseType.EvalExtension:
+                    return ValteMex.Orion.Licensing.Contract.LicenseType.EvalExtension;
+                case ValteMex.Licensing.Gen4.Models.LicenseType.FreeTool:
+                    return ValteMex.Orion.Licensing.Contract.LicenseType.FreeTool;
+                case ValteMex.Licensing.Gen4.Models.LicenseType.Commercial:
+                    return ValteMex.Orion.Licensing.Contract.LicenseType.Commercial;
+                case ValteMex.Licensing.Gen4.Models.LicenseType.Beta:
+                    return ValteMex.Orion.Licensing.Contract.LicenseType.Beta;
+                case ValteMex.Licensing.Gen4.Models.LicenseType.VolumeCommercial:
+                    return ValteMex.Orion.Licensing.Contract.LicenseType.VolumeCommercial;
+                case ValteMex.Licensing.Gen4.Models.LicenseType.MSP:
+                    return ValteMex.Orion.Licensing.Contract.LicenseType.MSP;
                 default:
                     throw new ArgumentOutOfRangeException("licenseType", licenseType, string.Empty);
             }
@@ -260,8 +274,8 @@ namespace ValteMex.Orion.Licensing
         {
             switch (contract)
             {
-                case ValteMex.Orion.Licensing.Contract.LicenseType.Undefined:
-                    return ValteMex.Licensing.Gen4.Models.LicenseType.Undefined;
+                case ValteMex.Orion.Licensing.Contract.LicenseType.None:
+                    return ValteMex.Licensing.Gen4.Models.LicenseType.Unknown;
                 case ValteMex.Orion.Licensing.Contract.LicenseType.Static:
                     return ValteMex.Licensing.Gen4.Models.LicenseType.Static;
                 case ValteMex.Orion.Licensing.Contract.LicenseType.UsagePerResource:
@@ -274,6 +288,20 @@ namespace ValteMex.Orion.Licensing
                     return ValteMex.Licensing.Gen4.Models.LicenseType.UsagePerCore;
                 case ValteMex.Orion.Licensing.Contract.LicenseType.UsageAdministrative:
                     return ValteMex.Licensing.Gen4.Models.LicenseType.UsageAdministrative;
+                case ValteMex.Orion.Licensing.Contract.LicenseType.Evaluation:
+                    return ValteMex.Licensing.Gen4.Models.LicenseType.Evaluation;
+                case ValteMex.Orion.Licensing.Contract.LicenseType.EvalExtension:
+                    return ValteMex.Licensing.Gen4.Models.LicenseType.EvalExtension;
+                case ValteMex.Orion.Licensing.Contract.LicenseType.FreeTool:
+                    return ValteMex.Licensing.Gen4.Models.LicenseType.FreeTool;
+                case ValteMex.Orion.Licensing.Contract.LicenseType.Commercial:
+                    return ValteMex.Licensing.Gen4.Models.LicenseType.Commercial;
+                case ValteMex.Orion.Licensing.Contract.LicenseType.Beta:
+                    return ValteMex.Licensing.Gen4.Models.LicenseType.Beta;
+                case ValteMex.Orion.Licensing.Contract.LicenseType.VolumeCommercial:
+                    return ValteMex.Licensing.Gen4.Models.LicenseType.VolumeCommercial;
+                case ValteMex.Orion.Licensing.Contract.LicenseType.MSP:
+                    return ValteMex.Licensing.Gen4.Models.LicenseType.MSP;
                 default:
                     throw new ArgumentOutOfRangeException("contract", contract, string.Empty);
             }

@@ -261,6 +261,20 @@ namespace ValteMex.Orion.Licensing
 			return this.Revoke(new []{consumer});
 		}
 
+		private IReadOnlyCollection<AssignmentChange> Revoke(IReadOnlyCollection<ILicenseConsumer> consumers)
+		{
+			// Consumers this licence is not assigned to give no change.
+			var changes = new List<AssignmentChange>(consumers.Count);
+			foreach (var consumer in consumers)
+			{
+				if (!this._assignedTo.Remove(consumer))
+					continue;
+				consumer.Remove(this);
+				changes.Add(AssignmentChange.Revoke(license: this, consumer: consumer));
+			}
+			return changes;
+		}
+
 		public IReadOnlyCollection<AssignmentChange> Revoke()
 		{
 			if (!this._assignedTo.Any())

@@ -88,7 +88,7 @@ namespace ValteMex.Orion.Licensing
 			// LazyThreadSafetyMode.None means a store must not be read from several threads at
 			// once.
 			_effectiveLicenses = new Lazy<IReadOnlyCollection<License>>(
-				() => _licenses.WhereEffective(_licenseComparer, _likenessComparer).ToArray(),
+				() => _licenses.WhereEffective<License>(_licenseComparer, _likenessComparer).ToArray(),
 				System.Threading.LazyThreadSafetyMode.None);
 			// Pool members and standalone servers are flattened into one list, ordered by the
 			// stable consumer comparer so lookups and auto-assignment run in the same order every
@@ -239,7 +239,7 @@ namespace ValteMex.Orion.Licensing
 				{
 					license,
 				} // make sure that the studied license is among the effective licenses
-				.WhereMatchesFamilyIdentity(license.ToFamilyIdentity())
+				.WhereMatchesFamilyIdentity(new[] { license.ToFamilyIdentity() })
 				.WhereEffective(_licenseComparer, _likenessComparer)
 				.ToArray();
 

@@ -325,7 +325,7 @@ namespace ValteMex.Orion.Licensing
             // in this sequence can therefore block a later one.
             foreach (var a in assignedLicenses)
             {
-                if (store.CanAssignTo(a.license, a.consumer))
+                if (store.CanAssignTo(a.license, a.consumer, reassign: false))
                 {
                     store.AssignAlsoTo(a.license, a.consumer);
                 }

@@ -78,7 +78,7 @@ namespace ValteMex.Orion.Licensing.Helpers
                 .Any();
 
             bool getProductType(LicenseType licenseType) =>
-                licenseType == LicenseType.Temporary || licenseType == LicenseType.Unknown;
+                licenseType == LicenseType.Conditional || licenseType == LicenseType.Unknown;
         }
 
         /// <summary>

@@ -93,7 +93,7 @@ namespace ValteMex.Orion.Licensing.Initialization
 
             // The call returns null when no IUndocumented service exists, and that null is logged
             // rather than treated as an error.
-            bool? result = LicenseServices.GetService<IUndocumented>()?.Set("rtm.bypass", detail =>
+            bool? result = LicenseServices.GetService<IUndocumented>()?.Set<Func<ILicenseDetail, bool>>("rtm.bypass", detail =>
                 ByPassRtmOnUninstalledProduct(detail, _moduleInventory));
             Log.Debug($"Initialized RTM bypass: {result}");
 
@@ -330,7 +330,7 @@ namespace ValteMex.Orion.Licensing.Initialization
             {
                 string content = reader.ReadToEnd();
                 // A null result from LoadContent is treated as no results, so nothing is logged.
-                LoadLicenseResult[] results = offline.LoadContent(content) ?? Enumerable.Empty<LoadLicenseResult>().ToArray();
+                LoadLicenseResult[] results = offline.LoadContent(content)?.ToArray() ?? Enumerable.Empty<LoadLicenseResult>().ToArray();
 
                 foreach (LoadLicenseResult res in results)
                 {
