@@ -117,7 +117,7 @@ namespace ValteMex.Administration.ActiveDiagnosticsService
 
             switch (executionScenario)
             {
-                case ExecutionScenario.DiagnosticsHealthPage:
+                case ExecutionScenario.OrionHealthPage:
                     activeDiagnosticsContract = contractFactory.CreateForOrionHealthPage(activeDiagnosticsPath, logWrapper);
                     break;
                 case ExecutionScenario.TopologyDiagnosticsPage:

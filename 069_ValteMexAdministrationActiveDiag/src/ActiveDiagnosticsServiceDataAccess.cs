@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
-using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Administration.ActiveDiagnosticsService
 {

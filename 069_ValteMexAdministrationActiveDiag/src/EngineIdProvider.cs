@@ -2,8 +2,7 @@ using System;
 using System.Data.SqlClient;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
-using ValteMex.Orion.Common;
-using DatabaseFunctions = ValteMex.Orion.Common.DatabaseFunctions;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Administration.ActiveDiagnosticsService
 {

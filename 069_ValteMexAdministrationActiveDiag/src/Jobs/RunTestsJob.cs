@@ -22,7 +22,7 @@ namespace ValteMex.Administration.ActiveDiagnosticsService.Jobs
             try
             {
                 // Reaching the next line only means RunAll did not throw.
-                manager.ProxyProvider.GetProxyForScenario(ExecutionScenario.ApparentlyNotFixable).RunAll();
+                manager.ProxyProvider.GetProxyForScenario(ExecutionScenario.OrionHealthPage).RunAll();
 
                 manager.Log.Debug($"Execute: all tests passed");
             }
