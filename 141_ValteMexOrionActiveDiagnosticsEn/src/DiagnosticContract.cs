@@ -198,7 +198,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
         {
             ExecutionContextFactory executionContextFactory = new ExecutionContextFactory();
 
-            return executionContextFactory.GetExecutionEngine() == SuiteExecutionEngine.None
+            return executionContextFactory.GetExecutionEngine() == SuiteExecutionEngine.Fresh
                 ? executionContextFactory.CreateFreshInstallContext()
                 : executionContextFactory.GetDefaultContext();
         }

@@ -78,16 +78,16 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
         }
 
         /// <summary>
-        /// Orders nodes by severity and alphabetically (currently for preflight and monitoring check only)
+        /// Orders nodes by severity and alphabetically (currently for upgrade and fresh install only)
         /// </summary>
         /// <param name="filterednodes">List of filtered diagnostic suite nodes</param>
         /// <param name="context">Scenario context</param>
         /// <returns>Ordered list of diagnostic nodes</returns>
         internal IList<IDiagnosticSuiteNode> OrderNodes(IList<IDiagnosticSuiteNode> filterednodes, ISuiteExecutionContext context)
         {
-            // Only preflight and monitoring-module runs are reordered; every other scenario keeps
+            // Only upgrade and fresh-install runs are reordered; every other scenario keeps
             // the input order of the suites that survived filtering.
-            if (context.Scenario == SuiteExecutionScenario.Preflight || context.Scenario == SuiteExecutionScenario.MonitoringModule)	
+            if (context.Scenario == SuiteExecutionScenario.Fresh || context.Scenario == SuiteExecutionScenario.Upgrade)	
             {
                 // A suite ranks by its most severe node: highest PreflightSuiteRole value first,
                 // ties broken by DisplayName ascending. Max() throws on a suite without nodes,
@@ -159,10 +159,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
             if (attribute != null)
             {
                 // A suite without scenario options is treated as valid for every scenario except
-                // Migration, so Migration runs need an explicit flag.
+                // the topology page, so topology page runs need an explicit flag.
                 var executionOptions = attribute.ExecutionOptions == SuiteExecutionScenarioOptions.None
-                                           ? SuiteExecutionScenarioOptions.MonitoringModule | SuiteExecutionScenarioOptions.Preflight | 
-                                                SuiteExecutionScenarioOptions.Standalone | SuiteExecutionScenarioOptions.Visual | SuiteExecutionScenarioOptions.Rehost
+                                           ? SuiteExecutionScenarioOptions.All
                                            : attribute.ExecutionOptions;
 
                 isRelevant = IsRelevantOption(executionOptions, attribute.EngineOptions, attribute.DatabaseOptions, attribute.IsEocModeApplicable, context);
@@ -182,18 +181,18 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
 
         internal static bool IsRelevantExecutionOption(SuiteExecutionScenarioOptions executionOption, ISuiteExecutionContext context)
         {
-            // us flag for standalone tool; no option specified -> relevant for standalone tool
-            var result = (context.Scenario == SuiteExecutionScenario.Standalone && (executionOption == SuiteExecutionScenarioOptions.None || executionOption.HasFlag(SuiteExecutionScenarioOptions.Standalone)))
-                // use flag for monitoring module
-                || (context.Scenario == SuiteExecutionScenario.MonitoringModule && executionOption.HasFlag(SuiteExecutionScenarioOptions.MonitoringModule))
-                // use flag for preflight
-                || (context.Scenario == SuiteExecutionScenario.Preflight && executionOption.HasFlag(SuiteExecutionScenarioOptions.Preflight))
-                // use flag for visual mode
-                || (context.Scenario == SuiteExecutionScenario.Visual && executionOption.HasFlag(SuiteExecutionScenarioOptions.Visual))
-                // use flag for rehost
-                || (context.Scenario == SuiteExecutionScenario.Rehost && executionOption.HasFlag(SuiteExecutionScenarioOptions.Rehost))
-                // use flag for migration
-                || (context.Scenario == SuiteExecutionScenario.Migration && executionOption.HasFlag(SuiteExecutionScenarioOptions.Migration));
+            // us flag for common run (standalone tool); no option specified -> relevant for common run
+            var result = (context.Scenario == SuiteExecutionScenario.Common && (executionOption == SuiteExecutionScenarioOptions.None || executionOption.HasFlag(SuiteExecutionScenarioOptions.Common)))
+                // use flag for upgrade
+                || (context.Scenario == SuiteExecutionScenario.Upgrade && executionOption.HasFlag(SuiteExecutionScenarioOptions.Upgrade))
+                // use flag for fresh install
+                || (context.Scenario == SuiteExecutionScenario.Fresh && executionOption.HasFlag(SuiteExecutionScenarioOptions.Fresh))
+                // use flag for maintenance
+                || (context.Scenario == SuiteExecutionScenario.Maintenance && executionOption.HasFlag(SuiteExecutionScenarioOptions.Maintenance))
+                // use flag for health page
+                || (context.Scenario == SuiteExecutionScenario.OrionHealthPage && executionOption.HasFlag(SuiteExecutionScenarioOptions.OrionHealthPage))
+                // use flag for topology page
+                || (context.Scenario == SuiteExecutionScenario.OrionTopologyDiagnosticsPage && executionOption.HasFlag(SuiteExecutionScenarioOptions.OrionTopologyDiagnosticsPage));
 
             _log.TraceFormat("IsRelevantExecutionOption: {0}", result);
             return result;
@@ -203,13 +202,13 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
         {
             // Engine option not specified -> relevant for any engine
             var result = engineOption == SuiteExecutionEngineOptions.None ||
-                         (context.Engine == SuiteExecutionEngine.Core && engineOption.HasFlag(SuiteExecutionEngineOptions.Core)) ||
-                         (context.Engine == SuiteExecutionEngine.ETS && engineOption.HasFlag(SuiteExecutionEngineOptions.ETS)) ||
-                         (context.Engine == SuiteExecutionEngine.AppStack && engineOption.HasFlag(SuiteExecutionEngineOptions.AppStack)) ||
-                         (context.Engine == SuiteExecutionEngine.NPM && engineOption.HasFlag(SuiteExecutionEngineOptions.NPM)) ||
-                         (context.Engine == SuiteExecutionEngine.NTA && engineOption.HasFlag(SuiteExecutionEngineOptions.NTA)) ||
-                         (context.Engine == SuiteExecutionEngine.AdditionalWebServer && engineOption.HasFlag(SuiteExecutionEngineOptions.AdditionalWebServer)) ||
-                         (context.Engine == SuiteExecutionEngine.Unknown && engineOption.HasFlag(SuiteExecutionEngineOptions.Unknown));
+                         (context.Engine == SuiteExecutionEngine.Fresh && engineOption.HasFlag(SuiteExecutionEngineOptions.NonOrion)) ||
+                         (context.Engine == SuiteExecutionEngine.Main && engineOption.HasFlag(SuiteExecutionEngineOptions.Main)) ||
+                         (context.Engine == SuiteExecutionEngine.AdditionalPoller && engineOption.HasFlag(SuiteExecutionEngineOptions.AdditionalPoller)) ||
+                         (context.Engine == SuiteExecutionEngine.AdditionalWebsite && engineOption.HasFlag(SuiteExecutionEngineOptions.AdditionalWebsite)) ||
+                         (context.Engine == SuiteExecutionEngine.HotStandby && engineOption.HasFlag(SuiteExecutionEngineOptions.HotStandby)) ||
+                         (context.Engine == SuiteExecutionEngine.FreePoller && engineOption.HasFlag(SuiteExecutionEngineOptions.FreePoller)) ||
+                         (context.Engine == SuiteExecutionEngine.Basic && engineOption.HasFlag(SuiteExecutionEngineOptions.Basic));
 
             _log.TraceFormat("IsRelevantEngineOption: {0}", result);
             return result;
@@ -219,19 +218,19 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
         {
             // None means no database restriction, so the check runs even when the context has no
             // database.
-            if (databaseOptions == SuiteExecutionDatabaseOptions.None) return true;
+            if (databaseOptions == SuiteExecutionDatabaseOptions.Unspecified) return true;
 
             switch (context.Database)
             {
                 case SuiteExecutionDatabase.None:
                     // A restricted check never runs without a database.
                     return false;
-                case SuiteExecutionDatabase.NPM:
-                    return databaseOptions.HasFlag(SuiteExecutionDatabaseOptions.NPM);
-                case SuiteExecutionDatabase.DPA:
-                    return databaseOptions.HasFlag(SuiteExecutionDatabaseOptions.DPA);
-                case SuiteExecutionDatabase.NTA:
-                    return databaseOptions.HasFlag(SuiteExecutionDatabaseOptions.NTA);
+                case SuiteExecutionDatabase.SqlServer:
+                    return databaseOptions.HasFlag(SuiteExecutionDatabaseOptions.SqlServer);
+                case SuiteExecutionDatabase.AzureSql:
+                    return databaseOptions.HasFlag(SuiteExecutionDatabaseOptions.AzureSql);
+                case SuiteExecutionDatabase.AzureSqlMi:
+                    return databaseOptions.HasFlag(SuiteExecutionDatabaseOptions.AzureSqlMi);
                 //Default value should not exist, but was added to produce warning if this suite execution database wasn't implemented.
                 default:
                     // Any database value not handled above throws rather than silently excluding

@@ -108,7 +108,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
         {
             return new SuiteExecutionContext(
                 ModuleInfo.ToArray(),
-                SuiteExecutionScenario.Default,
+                SuiteExecutionScenario.Common,
                 ExecutionEngine,
                 DatabaseEngine,
                 IsEocMode);
@@ -117,13 +117,13 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
         [Obsolete("Method CreateFreshInstallContext() is deprecated and will be deleted soon, please use CreateFreshInstallContext with \"modules\" parameter instead.")]
         public ISuiteExecutionContext CreateFreshInstallContext()
         {
-            // Fresh install hard-codes Standalone and Database and skips detection because no
-            // installation exists yet; only the console mode is still read.
+            // Fresh install hard-codes the fresh engine and no database and skips detection because
+            // no installation exists yet; only the console mode is still read.
             return new SuiteExecutionContext(
                 new ModuleInfo[0],
-                SuiteExecutionScenario.FreshInstall,
-                SuiteExecutionEngine.Standalone,
-                SuiteExecutionDatabase.Database,
+                SuiteExecutionScenario.Fresh,
+                SuiteExecutionEngine.Fresh,
+                SuiteExecutionDatabase.None,
                 IsEocMode);
         }
 
@@ -131,9 +131,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
         {
             return new SuiteExecutionContext(
                 modules.ToArray(),
-                SuiteExecutionScenario.FreshInstall,
-                SuiteExecutionEngine.Standalone,
-                SuiteExecutionDatabase.Database,
+                SuiteExecutionScenario.Fresh,
+                SuiteExecutionEngine.Fresh,
+                SuiteExecutionDatabase.None,
                 IsEocMode);
         }
 
@@ -169,12 +169,12 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
 
         public ISuiteExecutionContext CreateOrionTopologyDiagnosticsPageContext()
         {
-            // The topology page always uses the Database role, whatever installation type was
+            // The topology page always uses the main role, whatever installation type was
             // detected.
             return new SuiteExecutionContext(
                 ModuleInfo.ToArray(),
                 SuiteExecutionScenario.OrionTopologyDiagnosticsPage,
-                SuiteExecutionEngine.Database,
+                SuiteExecutionEngine.Main,
                 DatabaseEngine,
                 IsEocMode);
         }
@@ -215,13 +215,13 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
         }
 
         /// <summary>
-        /// Standalone skips the SQL query and reports the plain Database edition.
+        /// A fresh engine skips the SQL query and reports no database.
         /// </summary>
         private SuiteExecutionDatabase AutoDetectDatabase()
         {
-            if (ExecutionEngine == SuiteExecutionEngine.Standalone)
+            if (ExecutionEngine == SuiteExecutionEngine.Fresh)
             {
-                return SuiteExecutionDatabase.Database;
+                return SuiteExecutionDatabase.None;
             }
 
             // Each column is read with a typed getter, so a different column type or a NULL value
@@ -242,9 +242,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
                         switch (engineEdition)
                         {
                             case 5: // azure sql database
-                                return SuiteExecutionDatabase.AzureDb;
+                                return SuiteExecutionDatabase.AzureSql;
                             case 8: // azure sql managed instance
-                                return SuiteExecutionDatabase.AzureManagedDb;
+                                return SuiteExecutionDatabase.AzureSqlMi;
                             default:
                                 throw new InvalidOperationException("Unknown Azure database engine detected!");
                         }
@@ -271,20 +271,18 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
         {
             switch (installationType)
             {
-                case OrionInstallConfiguration.Standalone:
-                    return SuiteExecutionEngine.Standalone;
-                case OrionInstallConfiguration.Database:
-                    return SuiteExecutionEngine.Database;
-                case OrionInstallConfiguration.MainPoller:
-                    return SuiteExecutionEngine.ExpansionPack;
+                case OrionInstallConfiguration.Full:
+                    return SuiteExecutionEngine.Main;
                 case OrionInstallConfiguration.AdditionalPoller:
-                    return SuiteExecutionEngine.ExpansionPackWithAP;
-                case OrionInstallConfiguration.DatabaseAndMainPoller:
-                    return SuiteExecutionEngine.DatabaseAndExpansionPack;
-                case OrionInstallConfiguration.DatabaseAndAdditionalPoller:
-                    return SuiteExecutionEngine.DatabaseAndExpansionPackWithAP;
-                case OrionInstallConfiguration.AzureSqlDatabase:
-                    return SuiteExecutionEngine.AzureSqlDatabase;
+                    return SuiteExecutionEngine.AdditionalPoller;
+                case OrionInstallConfiguration.WebOnly:
+                    return SuiteExecutionEngine.AdditionalWebsite;
+                case OrionInstallConfiguration.HotStandby:
+                    return SuiteExecutionEngine.HotStandby;
+                case OrionInstallConfiguration.Free:
+                    return SuiteExecutionEngine.FreePoller;
+                case OrionInstallConfiguration.Basic:
+                    return SuiteExecutionEngine.Basic;
                 default:
                     throw new InvalidOperationException($"Unknown execution engine '{installationType}' detected!");
             }

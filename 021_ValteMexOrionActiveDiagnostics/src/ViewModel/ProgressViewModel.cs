@@ -183,7 +183,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
 
         // fucus on upgrade issue
         private bool IsUpgradeScenario => _godViewModel.UpgradeScanAvailable && _context != null && _context.Scenario == SuiteExecutionScenario.Upgrade;
-        public bool IsFreshScenario => _context != null && _context.Scenario == SuiteExecutionScenario.FreshInstall;
+        public bool IsFreshScenario => _context != null && _context.Scenario == SuiteExecutionScenario.Fresh;
 
         #endregion
 

@@ -26,15 +26,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// <summary>
 		/// Orion is connected to an Azure SQL Managed Instance (MI).
 		/// </summary>
-		AzureSqlMi,
-
-		// Named by the engine (141) and its suites.
-		NPM,
-		DPA,
-		NTA,
-		Database,
-		AzureDb,
-		AzureManagedDb
+		AzureSqlMi
 	}
 
 	/// <summary>
@@ -56,12 +48,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// </summary>
 		AnyAzureSql = AzureSql | AzureSqlMi,
 
-		AnyDb = SqlServer | AnyAzureSql,
-
-		// Named by the engine (141) and its suites.
-		None = Unspecified,
-		NPM = 8,
-		DPA = 16,
-		NTA = 32
+		AnyDb = SqlServer | AnyAzureSql
 	}
 }

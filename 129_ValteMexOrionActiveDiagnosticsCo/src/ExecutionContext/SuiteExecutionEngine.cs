@@ -40,24 +40,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// <summary>
 		/// The DIP is running on the basic poller.
 		/// </summary>
-		Basic,
-
-		// Named by the engine (141) and its suites.
-		None,
-		Core,
-		ETS,
-		AppStack,
-		NPM,
-		NTA,
-		AdditionalWebServer,
-		Unknown,
-		Standalone,
-		Database,
-		ExpansionPack,
-		ExpansionPackWithAP,
-		DatabaseAndExpansionPack,
-		DatabaseAndExpansionPackWithAP,
-		AzureSqlDatabase
+		Basic
 	}
 
 	/// <summary>
@@ -97,14 +80,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		MainEngineOnly = 1 << 15,
 		ExecutedByAppServersOnly = 1 << 16,
 
-		// Named by the engine (141) and its suites.
-		None = 0,
-		Core = 1 << 18,
-		ETS = 1 << 19,
-		AppStack = 1 << 20,
-		NPM = 1 << 21,
-		NTA = 1 << 22,
-		AdditionalWebServer = 1 << 23,
-		Unknown = 1 << 24
+		// No engine restriction (read by the engine's selector, 141).
+		None = 0
 	}
 }

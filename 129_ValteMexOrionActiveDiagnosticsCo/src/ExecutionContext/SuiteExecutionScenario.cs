@@ -35,17 +35,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// <summary>
 		/// The DIP was executed as part of the Orion Topology Diagnostics Page.
 		/// </summary>
-		OrionTopologyDiagnosticsPage,
-
-		// Named by the engine (141) and its suites.
-		Standalone,
-		MonitoringModule,
-		Preflight,
-		Visual,
-		Rehost,
-		Migration,
-		Default,
-		FreshInstall
+		OrionTopologyDiagnosticsPage
 	}
 
 	/// <summary>
@@ -131,10 +121,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		ActiveDiagnostics = 1L << 43,
 		OnDemandClientScanForIssues = 1L << 44,
 
-		// Named by the engine (141) and its suites.
-		MonitoringModule = 1L << 45,
-		Visual = 1L << 46,
-		Rehost = 1L << 47,
+		// Named by the suites of 015 and 127.
 		Standalone = 1L << 48,
 		Migration = 1L << 49
 	}
