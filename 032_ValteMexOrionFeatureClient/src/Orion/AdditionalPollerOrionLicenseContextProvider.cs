@@ -6,15 +6,15 @@ namespace ValteMex.Orion.Feature.Client.Orion
 
     /// <summary>
     /// Returns the full license context when any local lease is for product "Core"; otherwise it
-    /// returns the additional-poller context.
+    /// returns the free-poller context.
     /// </summary>
     internal class AdditionalPollerOrionLicenseContextProvider : IOrionServerLicenseContextProvider
     {
-        private readonly Licensing.LocalLeases.ILocalLeaseReader _localLeaseReader;
+        private readonly ValteMex.Orion.Licensing.LocalLeases.ILocalLeaseReader _localLeaseReader;
 
         private static readonly ValteMex.Logging.Log _log = new ValteMex.Logging.Log();
 
-        public AdditionalPollerOrionLicenseContextProvider(Licensing.LocalLeases.ILocalLeaseReader localLeaseReader)
+        public AdditionalPollerOrionLicenseContextProvider(ValteMex.Orion.Licensing.LocalLeases.ILocalLeaseReader localLeaseReader)
         {
             _localLeaseReader = localLeaseReader ?? throw new ArgumentNullException(nameof(localLeaseReader));
         }
@@ -27,7 +27,7 @@ namespace ValteMex.Orion.Feature.Client.Orion
                 .Leases
                 .Any(x => x.License.ProductName == "Core")
                 ? OrionServerLicenseContext.FullLicenseContext
-                : OrionServerLicenseContext.AdditionalPollerLicenseContext;
+                : OrionServerLicenseContext.FreePollerLicenseContext;
             
             _log.DebugFormat("Detected applicable license context: {0}", licenseContext);
             return licenseContext;

@@ -2,7 +2,7 @@ namespace ValteMex.Orion.Feature.Client.Orion
 {
     using System;
     using Core.Common;
-    using Licensing.LocalLeases;
+    using ValteMex.Orion.Licensing.LocalLeases;
 
     internal class OrionServerLicenseContextProviderFactory
     {

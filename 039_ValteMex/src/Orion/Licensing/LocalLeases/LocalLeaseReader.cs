@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace ValteMex.Orion.Licensing.LocalLeases
 {
     internal class LocalLeaseReader : ILocalLeaseReader
@@ -10,12 +12,15 @@ namespace ValteMex.Orion.Licensing.LocalLeases
         }
 
         /// <summary>
-        /// Returns null when no repository is available; otherwise whatever the file-based
-        /// repository loads.
+        /// Returns null when no repository is available; otherwise the loaded package with only
+        /// its effective leases, as <see cref="ILocalLeaseReader"/> promises its callers.
         /// </summary>
         public LeasePackage GetLocalLeasePackage()
         {
-            return GetLocalLeaseRepository()?.Load();
+            var package = GetLocalLeaseRepository()?.Load();
+            if (package != null)
+                package.Leases = package.GetEffectiveLeases().ToList();
+            return package;
         }
 
         /// <summary>
