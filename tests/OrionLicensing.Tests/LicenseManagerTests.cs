@@ -25,15 +25,35 @@ namespace OrionLicensing.Tests
             Assert.Null(manager.GetActiveLicenses(false));
         }
 
-        [Fact]
-        public void StoreRefusesAssignmentsByAnOutsidePrincipal()
-        {
-            var detail = new LeasedLicense
+        private static License CommercialNpm() => new License(new LeasedLicense
             {
                 ProductName = "NPM", LicenseVersion = 2020, LicenseType = ValteMex.Licensing.Gen4.Models.LicenseType.Commercial,
                 ActivationKey = "NPM-2020", Expiration = DateTime.MaxValue
-            };
-            var license = new License(detail, new Version(2020, 2), Array.Empty<ILicenseConsumer>());
+            }, new Version(2020, 2), Array.Empty<ILicenseConsumer>());
+
+        [Fact]
+        public void StoreAssignsAModuleLicenceAndReportsItInTheContract()
+        {
+            var license = CommercialNpm();
+            var server = new OrionServer(1, "orion-main", OrionServerType.MainPoller);
+            var store = new LicenseStore(new[] { license }, Array.Empty<OrionPool>(), new[] { server }, InternalPrincipal.System);
+
+            store.AssignAlsoTo(license, server);
+
+            var reported = store.FindOneLicense(license).ToContract();
+            Assert.Equal(ValteMex.Orion.Licensing.Contract.LicenseType.Commercial, reported.LicenseType);
+            Assert.Equal("SERVER:1", Assert.Single(reported.AssignedTo).Id);
+
+            // Assigning it to nobody revokes it from the server again.
+            store.AssignExactlyTo(license, Array.Empty<ILicenseConsumerIdentity>());
+            Assert.Empty(store.FindOneLicense(license).AssignedTo);
+            Assert.Empty(server.GetLicenseInventory());
+        }
+
+        [Fact]
+        public void StoreRefusesAssignmentsByAnOutsidePrincipal()
+        {
+            var license = CommercialNpm();
             var server = new OrionServer(1, "orion-main", OrionServerType.MainPoller);
             var outsider = new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.Name, "web user") }, "web"));
             var store = new LicenseStore(new[] { license }, Array.Empty<OrionPool>(), new[] { server }, outsider);
