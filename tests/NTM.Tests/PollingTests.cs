@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using Snmp.Tests;
 using ValteMex.NTM.Common.CodeStructures;
 using ValteMex.NTM.Data;
@@ -9,6 +11,7 @@ using ValteMex.NTM.Data.Credentials;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.Pollers;
 using ValteMex.NTM.Pollers.Execution;
+using ValteMex.NTM.Pollers.Roles.Router;
 using ValteMex.NTM.Pollers.Topology.Results;
 using ValteMex.NTM.Pollers.Topology.SNMP;
 using ValteMex.Orion.Core.Models.Credentials;
@@ -46,6 +49,11 @@ namespace NTM.Tests
 
         private List<NtmPollerResultWrapper> PollLocalhost(string community, List<PollingStatusArgs> progress)
         {
+            return PollLocalhost(community, progress, NtmSnmpIpAddressesPoller.PollerType, new IPAddressesPollerSettings { IpAddress = "127.0.0.1" });
+        }
+
+        private List<NtmPollerResultWrapper> PollLocalhost(string community, List<PollingStatusArgs> progress, string pollerType, PollerSettingsBase pollerSettings)
+        {
             using (var provider = new SQLiteConnectionProvider(_mapFile, Schema, () => null))
             {
                 provider.CreateTargetDatabase();
@@ -66,8 +74,7 @@ namespace NTM.Tests
                     SnmpVersion = SNMPVersion.SNMP2c,
                     CredentialId = credentials.GetCredentialsList<SnmpCredentialsV2>().Single().ID
                 };
-                target.PollerPairs.Add(Tuple.Create<string, PollerSettingsBase>(NtmSnmpIpAddressesPoller.PollerType,
-                    new IPAddressesPollerSettings { IpAddress = "127.0.0.1" }));
+                target.PollerPairs.Add(Tuple.Create(pollerType, pollerSettings));
 
                 var results = new List<NtmPollerResultWrapper>();
                 NtmPollingPlanExecutorCreator.CreateDefaultWithServicesAndProgress(services, (sender, args) => progress.Add(args))
@@ -92,6 +99,24 @@ namespace NTM.Tests
             var done = Assert.Single(progress);
             Assert.Equal(100, done.PercentsDone);
             Assert.Equal("127.0.0.1", done.LastEndpoint);
+        }
+
+        [Fact]
+        public void RouterRolePollerReadsTheRouteTableAndItsSubnetsAsTheKernelHasThem()
+        {
+            // The kernel's routes, as snmpd reads them: destination and mask in host byte order.
+            var expected = File.ReadAllLines("/proc/net/route").Skip(1)
+                .Select(line => line.Split('\t'))
+                .Select(f => new { Dest = new IPAddress(uint.Parse(f[1], NumberStyles.HexNumber)).ToString(), Mask = new IPAddress(uint.Parse(f[7], NumberStyles.HexNumber)).ToString() })
+                .Where(r => r.Mask != "0.0.0.0" && r.Mask != "255.255.255.255" && !r.Dest.StartsWith("127.", StringComparison.Ordinal))
+                .Select(r => r.Dest + "/" + r.Mask).Distinct().OrderBy(r => r);
+
+            var result = Assert.Single(PollLocalhost("public", new List<PollingStatusArgs>(), NtmIpRouteTablePoller.PollerType, null));
+
+            Assert.Equal(ResultState.Success, result.Outcome);
+            var routes = (NtmRouterPollerResult)result.Result;
+            Assert.Equal(expected, routes.Subnets.Select(s => s.SubnetIP + "/" + s.SubnetMask).OrderBy(r => r));
+            Assert.True(routes.RoutingData.Count >= routes.Subnets.Count);
         }
 
         [Fact]

@@ -78,6 +78,8 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
         {
             var request = GetRequest(globalSettings, settings, credentials);
             request.QueryType = queryType;
+            if (queryType == SNMPQueryType.GetBulk)
+                request.MaxReps = globalSettings.MaxReplies;
             foreach (var oid in oids)
             {
                 request.OIDs.Add(oid.Trim('.'));
@@ -102,14 +104,18 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
         }
 
         /// <summary>
-        /// Walks the subtree under rootOid with get-next until it leaves the subtree, the agent's
-        /// MIB ends, or stopPredicate says stop after a value. An error part way gives
-        /// SnmpSubTreeResponseException with the values read until then.
+        /// Walks the subtree under rootOid until it leaves the subtree, the agent's MIB ends, or
+        /// stopPredicate says stop after a value: SNMPv1 one get-next at a time, later versions
+        /// get-bulk of MaxReplies values. An error part way gives SnmpSubTreeResponseException with
+        /// the values read until then.
         /// </summary>
         public static List<COID> GetSubTree(string rootOid, SnmpGlobalSettings globalSettings, SnmpSettings settings,
             SnmpCredentials credentials, Func<COID, bool> stopPredicate = null)
         {
             string root = CorrectMissingDotInOID(rootOid);
+            var queryType = settings.ProtocolVersion != SNMPVersion.SNMP1 && globalSettings.MaxReplies > 1
+                ? SNMPQueryType.GetBulk
+                : SNMPQueryType.GetNext;
             var result = new List<COID>();
             string current = root;
             while (true)
@@ -117,30 +123,31 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
                 List<COID> reply;
                 try
                 {
-                    reply = Query(globalSettings, settings, credentials, SNMPQueryType.GetNext, new[] { current });
+                    reply = Query(globalSettings, settings, credentials, queryType, new[] { current });
                 }
                 catch (SnmpResponseException ex)
                 {
                     // SNMPv1 ends a walk at the end of the MIB with noSuchName.
                     if (ex.ErrorNumber == SnmpResponseException.NoSuchName)
-                        break;
+                        return result;
                     throw new SnmpSubTreeResponseException(ex.ErrorNumber, ex.Message, result);
                 }
 
                 if (reply.Count == 0)
-                    break;
-                var coid = reply[0];
-                if (coid.ValueType == SNMPValueType.OID_TYPE_ENDOFMIBVIEW ||
-                    !coid.OID.StartsWith(root, StringComparison.Ordinal) ||
-                    coid.OID == current.TrimEnd('.'))
-                    break;
+                    return result;
+                foreach (var coid in reply)
+                {
+                    if (coid.ValueType == SNMPValueType.OID_TYPE_ENDOFMIBVIEW ||
+                        !coid.OID.StartsWith(root, StringComparison.Ordinal) ||
+                        coid.OID == current.TrimEnd('.'))
+                        return result;
 
-                result.Add(coid);
-                if (stopPredicate != null && stopPredicate(coid))
-                    break;
-                current = coid.OID;
+                    result.Add(coid);
+                    if (stopPredicate != null && stopPredicate(coid))
+                        return result;
+                    current = coid.OID;
+                }
             }
-            return result;
         }
 
         /// <summary>
