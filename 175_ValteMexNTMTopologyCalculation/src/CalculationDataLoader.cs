@@ -1,9 +1,9 @@
 using System;
 
 using ValteMex.Logging;
-using ValteMex.Orion.Topology.Calculation;
-using ValteMex.Orion.Topology.Calculation.Data;
-using ValteMex.Orion.Topology.Calculation.Data.DataLoaders;
+using ValteMex.NTM.Topology.Calculation;
+using ValteMex.NTM.Topology.Calculation.Data;
+using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
 
 namespace ValteMex.NTM.Topology.Calculation
 {

@@ -1,5 +1,5 @@
-using ValteMex.Orion.Topology.Calculation.Models;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Topology.Calculation.Models;
+using ValteMex.NTM.Common.CodeStructures;
 using ValteMex.Orion.Topology.Framework.Engine;
 
 namespace ValteMex.NTM.Topology.Calculation

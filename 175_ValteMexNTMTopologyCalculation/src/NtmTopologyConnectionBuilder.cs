@@ -3,7 +3,7 @@ using System;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.Orion.Core.Models.Discovery;
-using ValteMex.Orion.Topology.Calculation.ResultProcessors;
+using ValteMex.NTM.Topology.Calculation.ResultProcessors;
 using ValteMex.Orion.Topology.Common.Enums;
 using ValteMex.Orion.Topology.Common.Interfaces;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValteMex.NTM.Data.Storages;
-using ValteMex.Orion.Topology.Calculation.Data;
+using ValteMex.NTM.Topology.Calculation.Data;
 
 namespace ValteMex.NTM.Topology.Calculation.Data
 {

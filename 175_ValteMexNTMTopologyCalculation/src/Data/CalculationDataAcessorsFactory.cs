@@ -1,6 +1,6 @@
 using System;
 using ValteMex.NTM.Data;
-using ValteMex.Orion.Topology.Calculation.Data;
+using ValteMex.NTM.Topology.Calculation.Data;
 
 namespace ValteMex.NTM.Topology.Calculation.Data
 {

@@ -9,7 +9,7 @@ using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.Orion.Core.Models.Discovery;
-using ValteMex.Orion.Topology.Data.Models.Topology;
+using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.VIM.Common;
 
 namespace ValteMex.NTM.Topology.Calculation.Data

@@ -10,10 +10,10 @@ using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.Orion.Topology.Common.Interfaces;
 using ValteMex.Orion.Topology.Framework.Engine;
 using ValteMex.Logging;
-using ValteMex.Orion.Topology.Calculation;
-using ValteMex.Orion.Topology.Calculation.Links;
-using ValteMex.Orion.Topology.Calculation.ResultProcessors;
-using ValteMex.Orion.Topology.Calculation.Models;
+using ValteMex.NTM.Topology.Calculation;
+using ValteMex.NTM.Topology.Calculation.Links;
+using ValteMex.NTM.Topology.Calculation.ResultProcessors;
+using ValteMex.NTM.Topology.Calculation.Models;
 using ValteMex.Orion.Topology.Framework.Features;
 using ValteMex.Orion.Topology.Common.Enums;
 
@@ -271,11 +271,11 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
                         {
                             NodeID = node.GetFeature<NodeID>().Value.Value,
                         };
-                        var nsF = node.GetFeature<ValteMex.Orion.Topology.Calculation.Features.NetworkSegment>();
+                        var nsF = node.GetFeature<ValteMex.NTM.Topology.Calculation.Features.NetworkSegment>();
                         var ns = nsF.Value;
                         sb.AppendFormat("{0}{2}{1}",
-                            ns.Type == ValteMex.Orion.Topology.Calculation.Features.NetworkSegmentType.L2 ? ValteMex.NTM.Strings.Resources.LSLIBCODE_VB0_99 : ValteMex.NTM.Strings.Resources.LSLIBCODE_VB0_100,
-                            ns.Type == ValteMex.Orion.Topology.Calculation.Features.NetworkSegmentType.L2 ? $"{ns.Subnet.SubnetIP}/{ValteMex.NTM.Common.Helpers.SubnetHelper.SubnetToCIDR(ns.Subnet.SubnetMask)}" : $"{ns.Range.Start} - {ns.Range.End}",
+                            ns.Type == ValteMex.NTM.Topology.Calculation.Features.NetworkSegmentType.L2 ? ValteMex.NTM.Strings.Resources.LSLIBCODE_VB0_99 : ValteMex.NTM.Strings.Resources.LSLIBCODE_VB0_100,
+                            ns.Type == ValteMex.NTM.Topology.Calculation.Features.NetworkSegmentType.L2 ? $"{ns.Subnet.SubnetIP}/{ValteMex.NTM.Common.Helpers.SubnetHelper.SubnetToCIDR(ns.Subnet.SubnetMask)}" : $"{ns.Range.Start} - {ns.Range.End}",
                             Environment.NewLine
                         );
                         node2Create.HostName = sb.ToString();
@@ -290,7 +290,7 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
 
         protected override bool ShouldProcess(INode node)
         {
-            return node.HasFeature(ValteMex.Orion.Topology.Calculation.Features.NetworkSegment.FeatureID);
+            return node.HasFeature(ValteMex.NTM.Topology.Calculation.Features.NetworkSegment.FeatureID);
         }
     }
 }

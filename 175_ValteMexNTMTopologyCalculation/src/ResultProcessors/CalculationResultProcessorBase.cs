@@ -1,7 +1,7 @@
 using System;
 
-using ValteMex.Orion.Topology.Calculation.ResultProcessors;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Topology.Calculation.ResultProcessors;
+using ValteMex.NTM.Common.CodeStructures;
 using ValteMex.Orion.Topology.Framework.Engine;
 
 namespace ValteMex.NTM.Topology.Calculation.ResultProcessors

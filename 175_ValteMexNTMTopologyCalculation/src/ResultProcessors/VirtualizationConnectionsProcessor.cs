@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValteMex.Orion.Topology.Calculation;
-using ValteMex.Orion.Topology.Calculation.Features;
-using ValteMex.Orion.Topology.Calculation.Links;
-using ValteMex.Orion.Topology.Calculation.Models;
-using ValteMex.Orion.Topology.Calculation.ResultProcessors;
+using ValteMex.NTM.Topology.Calculation;
+using ValteMex.NTM.Topology.Calculation.Features;
+using ValteMex.NTM.Topology.Calculation.Links;
+using ValteMex.NTM.Topology.Calculation.Models;
+using ValteMex.NTM.Topology.Calculation.ResultProcessors;
 using ValteMex.Orion.Topology.Common;
 using ValteMex.Orion.Topology.Common.Enums;
 using ValteMex.Orion.Topology.Common.Interfaces;

@@ -4,7 +4,7 @@ using System.Linq;
 using ValteMex.NTM.Common.Enums;
 using DirectDataAccessorsFactory = ValteMex.NTM.Data.DirectDataAccessorsFactory;
 using NodeRole = ValteMex.NTM.Common.Enums.NodeRole;
-using VirtualizationDeviceType = ValteMex.Orion.Topology.Calculation.Features.VirtualizationDeviceType;
+using VirtualizationDeviceType = ValteMex.NTM.Topology.Calculation.Features.VirtualizationDeviceType;
 
 namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
 {
@@ -36,13 +36,13 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
 
             // Only nodes whose virtualization device feature is present and has a value are
             // handled.
-            foreach (var n in calculationResult.Nodes.Where(n => n.HasFeature(VirtualizationDeviceFeature) && n.GetFeature<Orion.Topology.Calculation.Features.VirtualizationDevice>(VirtualizationDeviceFeature).HasValue))
+            foreach (var n in calculationResult.Nodes.Where(n => n.HasFeature(VirtualizationDeviceFeature) && n.GetFeature<NTM.Topology.Calculation.Features.VirtualizationDevice>(VirtualizationDeviceFeature).HasValue))
             {
                 var nodeId = n.GetFeature<Orion.Topology.Framework.Features.NodeID>(NodeIdFeature);
                 // Nodes that do not have a database NodeID cannot hold roles, so they are skipped.
                 if (!nodeId.HasValue) continue;
                 var rolesFromDb = roleDaccessor.GetNodeRoles(nodeId.Value.Value);
-                foreach (var role in GetRolesFromDeviceType(n.GetFeature<Orion.Topology.Calculation.Features.VirtualizationDevice>(VirtualizationDeviceFeature).Value))
+                foreach (var role in GetRolesFromDeviceType(n.GetFeature<NTM.Topology.Calculation.Features.VirtualizationDevice>(VirtualizationDeviceFeature).Value))
                 {
                     // Stored roles are read once per node, so a role listed twice in the device
                     // roles can be added twice.
@@ -62,7 +62,7 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
         /// <summary>
         /// Device role types without a matching case give no node role. Duplicates are kept.
         /// </summary>
-        private IEnumerable<NodeRole> GetRolesFromDeviceType(Orion.Topology.Calculation.Features.VirtualizationDevice device)
+        private IEnumerable<NodeRole> GetRolesFromDeviceType(NTM.Topology.Calculation.Features.VirtualizationDevice device)
         {
             var res = new List<NodeRole>();
             foreach (var role in device.Roles)

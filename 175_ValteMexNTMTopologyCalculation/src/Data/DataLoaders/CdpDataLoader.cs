@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using ValteMex.Orion.Topology.Calculation.Models;
-using ValteMex.Orion.Topology.Data.Models.Topology;
+using ValteMex.NTM.Topology.Calculation.Models;
+using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.NTM.Data.Models.Discovery;
-using ValteMex.Orion.Topology.Calculation.Data;
-using ValteMex.Orion.Topology.Calculation.Data.DataLoaders;
-using ValteMex.Orion.Topology.Calculation;
+using ValteMex.NTM.Topology.Calculation.Data;
+using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
+using ValteMex.NTM.Topology.Calculation;
 
 namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
 {

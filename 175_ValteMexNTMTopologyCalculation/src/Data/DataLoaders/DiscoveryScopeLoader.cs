@@ -1,8 +1,8 @@
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Topology.Common;
-using ValteMex.Orion.Topology.Calculation;
-using ValteMex.Orion.Topology.Calculation.Data;
-using ValteMex.Orion.Topology.Calculation.Data.DataLoaders;
+using ValteMex.NTM.Topology.Calculation;
+using ValteMex.NTM.Topology.Calculation.Data;
+using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
 
 namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
 {

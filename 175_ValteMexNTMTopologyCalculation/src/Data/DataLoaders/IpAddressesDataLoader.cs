@@ -3,10 +3,10 @@ using System.Linq;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Data.Models.Topology;
-using ValteMex.Orion.Topology.Calculation;
-using ValteMex.Orion.Topology.Calculation.Data;
-using ValteMex.Orion.Topology.Calculation.Data.DataLoaders;
-using ValteMex.Orion.Topology.Calculation.Models;
+using ValteMex.NTM.Topology.Calculation;
+using ValteMex.NTM.Topology.Calculation.Data;
+using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
+using ValteMex.NTM.Topology.Calculation.Models;
 
 namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
 {

@@ -3,9 +3,9 @@ using System.Net;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Data.Models.Topology;
-using ValteMex.Orion.Topology.Calculation;
-using ValteMex.Orion.Topology.Calculation.Data.DataLoaders;
-using ValteMex.Orion.Topology.Calculation.Models;
+using ValteMex.NTM.Topology.Calculation;
+using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
+using ValteMex.NTM.Topology.Calculation.Models;
 
 namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
 {
@@ -15,7 +15,7 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
     /// </summary>
     internal class RouteDataLoader : IDataLoader
     {
-        public void LoadData(Orion.Topology.Calculation.Data.ICalculationDataAccessor calculationStoreAccessor, ICollectionsStore collectionsStore)
+        public void LoadData(NTM.Topology.Calculation.Data.ICalculationDataAccessor calculationStoreAccessor, ICollectionsStore collectionsStore)
         {
             var routers = calculationStoreAccessor.GetDataCollection<RouterEntry>();
             var nodes = calculationStoreAccessor.GetDataCollection<DiscoveredNodeEntry>();

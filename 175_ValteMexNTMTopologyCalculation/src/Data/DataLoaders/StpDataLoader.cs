@@ -1,7 +1,7 @@
-using ValteMex.Orion.Topology.Calculation;
-using ValteMex.Orion.Topology.Calculation.Data;
-using ValteMex.Orion.Topology.Calculation.Data.DataLoaders;
-using ValteMex.Orion.Topology.Data.Models.Topology;
+using ValteMex.NTM.Topology.Calculation;
+using ValteMex.NTM.Topology.Calculation.Data;
+using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
+using ValteMex.NTM.Data.Models.Topology;
 
 namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
 {

@@ -4,9 +4,9 @@ using System.Linq;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Data.Models.Topology;
-using ValteMex.Orion.Topology.Calculation.Data.DataLoaders;
-using ValteMex.Orion.Topology.Calculation.Features;
-using ValteMex.Orion.Topology.Calculation.Models;
+using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
+using ValteMex.NTM.Topology.Calculation.Features;
+using ValteMex.NTM.Topology.Calculation.Models;
 using ValteMex.VIM.Common;
 
 namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
@@ -19,7 +19,7 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
     {
         public string LoaderName => KnownDataLoaders.VirtualizationLoader;
 
-        public void LoadData(Orion.Topology.Calculation.Data.ICalculationDataAccessor calculationStoreAccessor, ICollectionsStore collectionsStore)
+        public void LoadData(NTM.Topology.Calculation.Data.ICalculationDataAccessor calculationStoreAccessor, ICollectionsStore collectionsStore)
         {
             var nodes = calculationStoreAccessor.GetDataCollection<DiscoveredNodeEntry>();
             var ipAddresses = calculationStoreAccessor.GetDataCollection<NodeIPAddress>();
