@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace ValteMex.Orion.Pollers.Framework
 {
     /// <summary>
-    /// Outcome of a poll or an inventory. Successful and Failed are the same values as Success and
-    /// Fail: pollers use both spellings.
+    /// Outcome of a poll or an inventory. Successful is the same value as Success, Failed and
+    /// Failure the same as Fail: pollers use each spelling.
     /// </summary>
     [DataContract(Namespace = "http://schemas.valtemex.com/2008/Pollers")]
     public enum ResultState
@@ -16,6 +16,7 @@ namespace ValteMex.Orion.Pollers.Framework
         Successful = Success,
         [EnumMember] Fail = 2,
         Failed = Fail,
+        Failure = Fail,
         [EnumMember] Error = 3,
         [EnumMember] NonAvailable = 4
     }

@@ -120,6 +120,24 @@ namespace NTM.Tests
         }
 
         [Fact]
+        public void RoutingInventoryOfDiscoveryPicksTheFirstRouteTableTheAgentAnswers()
+        {
+            // The pairs the discovery's router inventory step is given, in its order.
+            var inventory = new NtmCompositeRoutingInventory(new List<Tuple<string, string>>
+            {
+                Tuple.Create(NtmIpRouteTablePoller.PollerType, OIDS.Topology.Router.IpRouteDest),
+                Tuple.Create(NtmIpForwardTablePoller.PollerType, OIDS.Topology.IpForward.IpForwardDest),
+                Tuple.Create(NtmIpCidrRoutePoller.PollerType, OIDS.Topology.IpCidrRoute.IpCidrRouteDest)
+            });
+
+            var result = (NtmRouterInventoryResult)inventory.DoInventory(new SnmpGlobalSettings(),
+                new SnmpSettings { TargetIP = IPAddress.Loopback }, null, new SnmpCredentialsV2 { Community = "public" });
+
+            Assert.Equal(ResultState.Success, result.Outcome);
+            Assert.Equal(new[] { NtmIpRouteTablePoller.PollerType }, result.PollerTypes);
+        }
+
+        [Fact]
         public void WrongCommunityGivesAnErrorResultWithTheSnmpTimeout()
         {
             var result = Assert.Single(PollLocalhost("wrong", new List<PollingStatusArgs>()));
