@@ -12,8 +12,6 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
     /// </summary>
     public class SnmpHelper
     {
-        private static readonly Lazy<SNMPManager> manager = new Lazy<SNMPManager>(() => new SNMPManager());
-
         protected SnmpHelper()
         {
         }
@@ -85,7 +83,7 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
                 request.OIDs.Add(oid.Trim('.'));
             }
 
-            var response = manager.Value.Query(request);
+            var response = SnmpManagerAdapter.Instance.Query(request);
             if (response.ErrorNumber != 0)
                 throw new SnmpResponseException(response.ErrorNumber, response.ErrorDescription);
 

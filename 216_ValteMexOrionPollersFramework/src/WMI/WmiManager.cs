@@ -46,7 +46,8 @@ namespace ValteMex.Net.WMI
 
     /// <summary>
     /// Runs WMI queries through System.Management and hands the rows back as a data reader whose
-    /// columns are the selected properties.
+    /// columns are the selected properties. A failure is retried Retries times and then thrown as
+    /// the WmiExceptionBase of its kind.
     /// </summary>
     public class WmiManager
     {
@@ -59,11 +60,11 @@ namespace ValteMex.Net.WMI
                 {
                     return QueryOnce(request);
                 }
-                catch (ManagementException) when (attempt < request.Retries)
+                catch (Exception ex) when (ex is ManagementException || ex is System.Runtime.InteropServices.COMException ||
+                                           ex is UnauthorizedAccessException || ex is NotImplementedException)
                 {
-                }
-                catch (System.Runtime.InteropServices.COMException) when (attempt < request.Retries)
-                {
+                    if (attempt >= request.Retries)
+                        throw WmiExceptionBase.From(Convert.ToString(request.Target), ex);
                 }
                 attempt++;
                 Thread.Sleep(request.RetryInterval);
