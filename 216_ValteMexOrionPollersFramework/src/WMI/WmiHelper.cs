@@ -13,10 +13,9 @@ namespace ValteMex.Orion.Pollers.Framework.WMI
         {
             var request = new WmiRequest
             {
-                Target = settings.TargetIP,
-                Query = WmiQueryBuilder.GetSelectQuery("Win32_ComputerSystem", new[] { "Name" }),
-                Username = credential.Username,
-                Password = credential.Password,
+                TargetComputer = settings.TargetIP.ToString(),
+                ObjectQuery = WmiQueryBuilder.GetSelectQuery("Win32_ComputerSystem", new[] { "Name" }),
+                Credential = new System.Net.NetworkCredential(credential.Username, credential.Password),
                 Retries = globalSettings.WmiRetries,
                 RetryInterval = globalSettings.WmiRetryInterval
             };

@@ -35,11 +35,10 @@ namespace ValteMex.Net.WMI
             RootNamespace = @"root\cimv2";
         }
 
-        public IPAddress Target { get; set; }
+        public string TargetComputer { get; set; }
         public string RootNamespace { get; set; }
-        public SelectQuery Query { get; set; }
-        public string Username { get; set; }
-        public string Password { get; set; }
+        public ObjectQuery ObjectQuery { get; set; }
+        public NetworkCredential Credential { get; set; }
         public int Retries { get; set; }
         public int RetryInterval { get; set; }
     }
@@ -64,7 +63,7 @@ namespace ValteMex.Net.WMI
                                            ex is UnauthorizedAccessException || ex is NotImplementedException)
                 {
                     if (attempt >= request.Retries)
-                        throw WmiExceptionBase.From(Convert.ToString(request.Target), ex);
+                        throw WmiExceptionBase.From(request.TargetComputer, ex);
                 }
                 attempt++;
                 Thread.Sleep(request.RetryInterval);
@@ -74,20 +73,26 @@ namespace ValteMex.Net.WMI
         private static IDataReader QueryOnce(WmiRequest request)
         {
             var options = new ConnectionOptions();
-            if (!string.IsNullOrEmpty(request.Username))
+            if (request.Credential != null && !string.IsNullOrEmpty(request.Credential.UserName))
             {
-                options.Username = request.Username;
-                options.Password = request.Password;
+                options.Username = string.IsNullOrEmpty(request.Credential.Domain)
+                    ? request.Credential.UserName
+                    : request.Credential.Domain + "\\" + request.Credential.UserName;
+                options.Password = request.Credential.Password;
             }
-            var scope = new ManagementScope(string.Format(@"\\{0}\{1}", request.Target, request.RootNamespace), options);
+            var scope = new ManagementScope(string.Format(@"\\{0}\{1}", request.TargetComputer, request.RootNamespace), options);
             scope.Connect();
 
             var table = new DataTable();
-            foreach (string property in request.Query.SelectedProperties)
+            var select = request.ObjectQuery as SelectQuery;
+            if (select != null)
             {
-                table.Columns.Add(property, typeof(object));
+                foreach (string property in select.SelectedProperties)
+                {
+                    table.Columns.Add(property, typeof(object));
+                }
             }
-            using (var searcher = new ManagementObjectSearcher(scope, request.Query))
+            using (var searcher = new ManagementObjectSearcher(scope, request.ObjectQuery))
             using (var objects = searcher.Get())
             {
                 foreach (ManagementBaseObject item in objects)

@@ -77,10 +77,9 @@ namespace ValteMex.Orion.Pollers.Framework.WMI
         {
             return new WmiRequest
             {
-                Target = Settings.TargetIP,
-                Query = query,
-                Username = Credentials.Username,
-                Password = Credentials.Password,
+                TargetComputer = Settings.TargetIP.ToString(),
+                ObjectQuery = query,
+                Credential = new NetworkCredential(Credentials.Username, Credentials.Password),
                 Retries = Globals.WmiRetries,
                 RetryInterval = Globals.WmiRetryInterval
             };
