@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ValteMex.Orion.ActiveDiagnostics.Common;
+using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Contract;
 using ValteMex.Orion.ActiveDiagnostics.Engine;
 using Xunit;
@@ -15,7 +17,8 @@ namespace ActiveDiagnostics.Tests
         private static readonly string BinPath = Path.GetFullPath(Path.Combine(
             Path.GetDirectoryName(typeof(EngineTests).Assembly.Location), "..", "..", "..", "bin"));
 
-        // Does the desktop tool's part (021 runs from bin/): the engine's default loader scans the
+        // Does the part of the programs that start the engine from bin/ (the desktop tool 021 and
+        // the Administration service 070 that hosts 069): the engine's default loader scans the
         // folder its domain starts from.
         public class ToolDomain : MarshalByRefObject
         {
@@ -25,14 +28,48 @@ namespace ActiveDiagnostics.Tests
                     .Select(s => s.RelatedModuleName + "/" + s.DiagnosticSuite.GetType().Name).ToArray();
             }
 
-            public void RunAndExport(string[] suiteTypes, string jsonFile, string htmlFile)
+            // The tool's run (021 RunSilent): the tests its scenario selects run and are exported
+            // (OutcomeViewModel's export); returns the selected tests.
+            public string[] RunScenarioAndExport(string jsonFile, string htmlFile)
             {
-                var chosen = new DiagnosticLoader().LoadAllDiagnosticSuites()
-                    .Where(s => suiteTypes.Contains(s.DiagnosticSuite.GetType().Name)).ToList();
-                var context = new ExecutionContextFactory().CreateFreshInstallContext(new ValteMex.Orion.ActiveDiagnostics.Common.ModuleInfo[0]);
-                DiagnosticEngine.RunDiagnostics(chosen, context);
-                DiagnosticEngine.ExportResults(chosen, Tuple.Create(jsonFile, htmlFile));
+                var context = new MainPollerContext();
+                var selected = new DiagnosticSelector().FilterDiagnosticNodes(new DiagnosticLoader().LoadAllDiagnosticSuites(), context);
+                DiagnosticEngine.RunDiagnostics(selected, context);
+                DiagnosticEngine.ExportResults(selected, Tuple.Create(jsonFile, htmlFile));
+                return selected.SelectMany(s => s.DiagnosticNodes.Select(n => s.RelatedModuleName + "/" + s.DiagnosticSuite.GetType().Name + "." + n.DiagnosticMethod.Name)).ToArray();
             }
+
+            // As 069's service manager creates its proxy: the engine loaded into its own domain for
+            // the health-page scenario.
+            public string LoadHealthPageScenario()
+            {
+                try
+                {
+                    new ContractFactory().CreateForOrionHealthPage(AppDomain.CurrentDomain.BaseDirectory, new Log()).Dispose();
+                    return "loaded";
+                }
+                catch (TargetInvocationException e)
+                {
+                    return e.InnerException.GetType().Name + ": " + e.InnerException.Message;
+                }
+            }
+        }
+
+        // What ExecutionContextFactory.GetDefaultContext (the tool's scenario) detects on a main
+        // poller with SQL Server; there is no Orion install, SWIS or SQL Server here to detect.
+        private class MainPollerContext : ISuiteExecutionContext
+        {
+            public SuiteExecutionScenario Scenario => SuiteExecutionScenario.Common;
+            public SuiteExecutionEngine Engine => SuiteExecutionEngine.Main;
+            public SuiteExecutionDatabase Database => SuiteExecutionDatabase.SqlServer;
+            public IEnumerable<ModuleInfo> TargetModuleInfo => new ModuleInfo[0];
+            public bool IsEocMode => false;
+        }
+
+        private class Log : IDiagnosticLog
+        {
+            public void Debug(object message) { }
+            public void DebugFormat(string format, params object[] args) { }
         }
 
         private static T InToolDomain<T>(Func<ToolDomain, T> call)
@@ -62,11 +99,16 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
-        public void ChosenSuitesRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
+        public void TheToolsScenarioSelectsItsTestsWhichRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
         {
             var json = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
             var html = Path.ChangeExtension(json, "html");
-            InToolDomain(t => { t.RunAndExport(new[] { "UnDPSuite", "SrmSuite", "PendingWindowsRebootCheckSuite", "TurnOffRootUpdates" }, json, html); return 0; });
+            var selected = InToolDomain(t => t.RunScenarioAndExport(json, html));
+
+            // The tests without scenario options in suites without them; the other tests name
+            // options that hold none of the tool's scenario.
+            Assert.Equal(new[] { "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
+                selected.OrderBy(n => n, StringComparer.Ordinal));
 
             // The tool's import reads the exported file back; the results go into the result model (035).
             var imported = new DiagnosticSerializer().Deserialize(json).Select(s => new Results.DiagnosticSuite(s)).ToList();
@@ -75,30 +117,21 @@ namespace ActiveDiagnostics.Tests
             File.Delete(html);
 
             var nodes = imported.SelectMany(s => s.DiagnosticNodes).ToDictionary(n => n.DisplayName);
-            // No information service here: the SWIS checks report their own failure, the SQL ones
-            // throw (no connection string provider), which the engine reports as an error.
-            Assert.Equal((int)DiagnosticStatus.Failure, nodes["LIBCODE_LH0_2"].CurrentStatus);
+            // No information service here: the SWIS check reports its own failure; no suite config
+            // for VMAN; the SQL check throws (no connection string provider), which the engine
+            // reports as an error.
+            Assert.Equal((int)DiagnosticStatus.Failure, nodes["SrmSuite_LastPollDateCheck"].CurrentStatus);
             Assert.StartsWith("SWISConnectionFailureMessage", nodes["SrmSuite_LastPollDateCheck"].Explanation);
-            Assert.Equal((int)DiagnosticStatus.Error, nodes["SrmSuite_VerifyIsStmIntergrationDisabled"].CurrentStatus);
-            Assert.Equal("DiagnosticExceptionErrorMessage No connectionstring provider specified.", nodes["UnDPSuite_CheckPollIntervalMismatches"].Explanation);
-            // No pending-reboot registry values on this machine.
-            Assert.Equal((int)DiagnosticStatus.Success, nodes["PendingWindowsReboot_TestName"].CurrentStatus);
-        }
-
-        private class Log : IDiagnosticLog
-        {
-            public void Debug(object message) { }
-            public void DebugFormat(string format, params object[] args) { }
+            Assert.Equal("LIBCODE_RB0_24 VmanSuite", nodes["CheckIfVMHostOverProvisioned"].Explanation);
+            Assert.Equal((int)DiagnosticStatus.Error, nodes["Vman_vCenterOnVm_TestName"].CurrentStatus);
+            Assert.Equal("DiagnosticExceptionErrorMessage No connectionstring provider specified.", nodes["Vman_vCenterOnVm_TestName"].Explanation);
         }
 
         [Fact]
         public void ContractFactoryLoadsTheEngineFromBinAndItsContextDetectionRefusesAMachineWithoutAnOrionInstall()
         {
-            // As 069's service manager starts it: the engine is loaded into its own domain from bin/,
-            // and the health-page load first detects the install type, which this machine lacks.
-            var e = Assert.Throws<System.Reflection.TargetInvocationException>(() => new ContractFactory().CreateForOrionHealthPage(BinPath, new Log()));
-            Assert.IsType<InvalidOperationException>(e.InnerException);
-            Assert.Equal("Unknown execution engine 'Unknown' detected!", e.InnerException.Message);
+            // The health-page load first detects the install type, which this machine lacks.
+            Assert.Equal("InvalidOperationException: Unknown execution engine 'Unknown' detected!", InToolDomain(t => t.LoadHealthPageScenario()));
         }
     }
 }
