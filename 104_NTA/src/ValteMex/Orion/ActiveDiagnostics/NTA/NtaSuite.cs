@@ -5,6 +5,8 @@ using ValteMex.Orion.ActiveDiagnostics.Strings;
 using System;
 using System.ServiceProcess;
 
+[assembly: ValteMex.Orion.ActiveDiagnostics.Common.DiagnosticPlugin("NTA")]
+
 
 namespace ValteMex.Orion.ActiveDiagnostics.NTA
 {
