@@ -181,7 +181,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
 
         internal static bool IsRelevantExecutionOption(SuiteExecutionScenarioOptions executionOption, ISuiteExecutionContext context)
         {
-            // us flag for common run (standalone tool); no option specified -> relevant for common run
+            // use flag for a common run (the standalone tool); no option specified -> relevant for a common run
             var result = (context.Scenario == SuiteExecutionScenario.Common && (executionOption == SuiteExecutionScenarioOptions.None || executionOption.HasFlag(SuiteExecutionScenarioOptions.Common)))
                 // use flag for upgrade
                 || (context.Scenario == SuiteExecutionScenario.Upgrade && executionOption.HasFlag(SuiteExecutionScenarioOptions.Upgrade))
