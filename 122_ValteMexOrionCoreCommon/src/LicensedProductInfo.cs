@@ -5,9 +5,7 @@ using System.Linq;
 using Microsoft.Win32;
 using ValteMex.Licensing.Framework;
 using ValteMex.Logging;
-using ValteMex.Orion.Common.LicensingHelpers;
 using ValteMex.Orion.Core.Common.Models;
-using ValteMex.Orion.Core.Common.Validations;
 
 namespace ValteMex.Orion.Core.Common
 {

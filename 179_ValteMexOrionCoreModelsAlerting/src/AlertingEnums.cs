@@ -34,4 +34,17 @@ namespace ValteMex.Orion.Core.Models.Alerting
         [EnumMember] Warning = 1,
         [EnumMember] Error = 2
     }
+
+    /// <summary>
+    /// Severity of an alert, numbered as the active alerts store it (Critical is 2, Serious 3).
+    /// </summary>
+    [DataContract]
+    public enum AlertSeverity
+    {
+        [EnumMember] Informational = 0,
+        [EnumMember] Warning = 1,
+        [EnumMember] Critical = 2,
+        [EnumMember] Serious = 3,
+        [EnumMember] Notice = 4
+    }
 }

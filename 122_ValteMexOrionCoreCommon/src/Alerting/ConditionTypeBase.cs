@@ -3,11 +3,8 @@ using ValteMex.Orion.Core.Common.Data;
 using ValteMex.Orion.Core.Common.InformationService;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.Models;
-using ValteMex.Orion.Core.Common.Services;
-using ValteMex.Orion.Core.Common.Utility;
 using ValteMex.Orion.Core.Models;
 using ValteMex.Orion.Core.Models.Alerting;
-using ValteMex.Orion.Core.Models.Utility;
 using ValteMex.Orion.NetObjects;
 
 namespace ValteMex.Orion.Core.Common.Alerting

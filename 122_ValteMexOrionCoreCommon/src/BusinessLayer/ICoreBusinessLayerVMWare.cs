@@ -1,4 +1,5 @@
 using ValteMex.Orion.Core.Common.Models;
+using ValteMex.VIM.Common.Models;
 using ValteMex.Orion.Core.Common.Proxy.Audit;
 using ValteMex.Orion.Core.Common.Proxy.Hubble;
 using ValteMex.Orion.Core.Common.Proxy.I18N;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Text;
 using ValteMex.Orion.Core.Common.Models;
+using ValteMex.VIM.Common.Models;
 
 namespace ValteMex.Orion.Core.Common.Indications
 {

@@ -5,8 +5,6 @@ using System.Data;
 using System.Linq;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.InformationService;
-using ValteMex.Orion.Core.Common.Models.MacroParsing;
-using ValteMex.Orion.Core.Common.MultiPackageSupport;
 using ValteMex.Orion.Core.Common.Swis;
 using ValteMex.Orion.Core.Models.Interfaces;
 using ValteMex.Orion.Core.Models.MacroParsing;

@@ -6,7 +6,6 @@ using System.Net;
 using System.Text;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.InformationService;
-using ValteMex.Orion.Core.Common.MultiPackageSupport;
 using ValteMex.Orion.Core.Common.Strings;
 using ValteMex.Orion.Core.Common.Swis;
 using ValteMex.Orion.Core.Models.Interfaces;

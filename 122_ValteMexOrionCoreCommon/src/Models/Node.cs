@@ -11,9 +11,6 @@ namespace ValteMex.Orion.Core.Common.Models
     using ValteMex.Logging;
     using ValteMex.Orion.Core.Common;
     using ValteMex.Orion.Core.Common.Enums;
-    using ValteMex.Orion.Core.Common.I18N;
-    using ValteMex.Orion.Core.Common.Topology;
-    using ValteMex.Orion.Core.Models.Application;
     using ValteMex.Orion.NetObjects;
     using ValteMex.NPM.Common.Models;
 

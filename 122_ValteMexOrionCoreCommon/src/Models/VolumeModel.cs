@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using System.Collections.Specialized;
 
 using ValteMex.NPM.Common.Models;
+using ValteMex.Orion.Core.Models.Enums;
 using ValteMex.Common.Snmp;
 
 namespace ValteMex.Orion.Core.Common.Models

@@ -1,6 +1,5 @@
 using ValteMex.InformationService.Contract2;
 using ValteMex.Internationalization.Extensions;
-using ValteMex.Internationalization.Utility;
 using ValteMex.Orion.Core.Models;
 using System;
 using System.Collections.Generic;

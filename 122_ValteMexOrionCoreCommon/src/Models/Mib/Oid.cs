@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using ValteMex.NPM.Common.Models;
 
 namespace ValteMex.Orion.Core.Common.Models.Mib
 {
@@ -60,7 +59,7 @@ namespace ValteMex.Orion.Core.Common.Models.Mib
         private string stringType;
 
         [DataMember(Name = "PollType", Order = 1)]
-        private CustomPollerType pollType;
+        private OidPollType pollType;
 
         [DataMember(Name = "VariableType", Order = 1)]
         private OidVariableType variableType;
@@ -153,7 +152,7 @@ namespace ValteMex.Orion.Core.Common.Models.Mib
         }
 
         [NetworkObjectDisplay(Caption = "PollType")]
-        public CustomPollerType PollType
+        public OidPollType PollType
         {
             get { return pollType; }
             set { pollType = value; }

@@ -7,5 +7,13 @@ namespace ValteMex.Orion.Core.Models.Technology
 	[Serializable]
 	public class TechnologyPollingAssignment
 	{
+		[DataMember]
+		public string TechnologyPollingID { get; set; }
+
+		[DataMember]
+		public int NetObjectID { get; set; }
+
+		[DataMember]
+		public bool Enabled { get; set; }
 	}
 }
