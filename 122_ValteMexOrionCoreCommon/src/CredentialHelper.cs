@@ -206,7 +206,7 @@ namespace ValteMex.Orion.Core.Common
                         Name = v3Credentials.Name,
                         UserName = v3Credentials.UserName,
                         Context = v3Credentials.Context,
-                        AuthLevel = v3Credentials.AuthenticationLevel,
+                        AuthLevel = (ValteMex.Orion.Core.Common.Models.SnmpAuthenticationLevel)v3Credentials.AuthenticationLevel,
                         AuthPassword = v3Credentials.AuthenticationPassword,
                         AuthIsKey = v3Credentials.AuthenticationKeyIsPassword,
                         PrivPassword = v3Credentials.PrivacyPassword,
@@ -258,7 +258,7 @@ namespace ValteMex.Orion.Core.Common
             }
 
             // SNMP1 and SNMP2 both arrive as SnmpCredentialsV2. Only SNMP2 becomes SNMP2c.
-            if (credentials.Version == ValteMex.Orion.Core.Models.Credentials.SNMPVersion.SNMP1 || credentials.Version == ValteMex.Orion.Core.Models.Credentials.SNMPVersion.SNMP2)
+            if (credentials.Version == ValteMex.Orion.Core.Models.Credentials.SNMPVersion.SNMP1 || credentials.Version == ValteMex.Orion.Core.Models.Credentials.SNMPVersion.SNMP2c)
             {
                 SnmpCredentialsV2 v2Credentials = credentials as SnmpCredentialsV2;
                 if (v2Credentials != null)
@@ -266,7 +266,7 @@ namespace ValteMex.Orion.Core.Common
                     // The community string goes into Name. No other field is set for v1 or v2c.
                     SnmpEntry entry = new SnmpEntry
                     {
-                        Version = credentials.Version == ValteMex.Orion.Core.Models.Credentials.SNMPVersion.SNMP2 ? ValteMex.Orion.Core.Common.Models.SNMPVersion.SNMP2c : ValteMex.Orion.Core.Common.Models.SNMPVersion.SNMP1,
+                        Version = credentials.Version == ValteMex.Orion.Core.Models.Credentials.SNMPVersion.SNMP2c ? ValteMex.Orion.Core.Common.Models.SNMPVersion.SNMP2c : ValteMex.Orion.Core.Common.Models.SNMPVersion.SNMP1,
                         Name = v2Credentials.Community
                     };
                     return entry;

@@ -5,6 +5,7 @@ using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.ModuleManager;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.Strings;
+using Resources = ValteMex.Orion.Core.Common.Strings.Resources;
 
 namespace ValteMex.Orion.Core.Common
 {

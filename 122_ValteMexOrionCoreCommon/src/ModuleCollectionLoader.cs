@@ -976,14 +976,14 @@ namespace ValteMex.Orion.Core.Common
                 if (elementCountQueries != null)
                 {
                     _log.DebugFormat("Setting ElementCountQueries from ModuleQueriesProvider for Module {0}", moduleInfo.ProductTag);
-                    moduleInfo.ElementCountQueries = elementCountQueries;
+                    moduleInfo.ElementCountQueries = elementCountQueries.ToList();
                 }
 
                 var alertQueryDefinitions = moduleQueriesProvider.GetAlertQueryDefinitions(wellKnownModule);
                 if (alertQueryDefinitions != null)
                 {
                     _log.DebugFormat("Setting AlertQueryDefinitions from ModuleQueriesProvider for Module {0}", moduleInfo.ProductTag);
-                    moduleInfo.AlertQueryDefinitions = alertQueryDefinitions;
+                    moduleInfo.AlertQueryDefinitions = alertQueryDefinitions.ToList();
                 }
 
                 var validateUpdateNotification = moduleQueriesProvider.GetValidateUpdateNotification(wellKnownModule);

@@ -14,6 +14,7 @@ using ValteMex.Orion.Core.Common.Enums;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.i18n;
 using ValteMex.Orion.Core.Common.Strings;
+using Resources = ValteMex.Orion.Core.Common.Strings.Resources;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;

@@ -145,8 +145,8 @@ namespace ValteMex.Orion.Core.Common
 		private NetObjectTypeEx[] GetNetObjectSwisEntityInfo(string netObject)
 		{
 			// A name absent from the lookup yields an empty sequence rather than throwing. Only
-			// Canonical and CanConvert mappings count.
-			var query = this.netObjectTypesExtSwisInfo.Value[netObject].Where(n => new NetObjectTypeCanConvert[] { NetObjectTypeCanConvert.Canonical, NetObjectTypeCanConvert.CanConvert }.Contains(n.CanConvert));
+			// mappings that convert both ways or from net object to entity count.
+			var query = this.netObjectTypesExtSwisInfo.Value[netObject].Where(n => new NetObjectTypeCanConvert[] { NetObjectTypeCanConvert.Both, NetObjectTypeCanConvert.NetObjectToEntity }.Contains(n.CanConvert));
 			if (query.Any() == false)
 			{
 				return new NetObjectTypeEx[0];

@@ -28,5 +28,7 @@ namespace ValteMex.InformationService.Addons
         void Delete(string uri);
 
         void BulkDelete(string[] uris);
+
+        T Invoke<T>(string entityName, string verbName, params object[] parameters);
     }
 }

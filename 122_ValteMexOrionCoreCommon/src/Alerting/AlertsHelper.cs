@@ -9,6 +9,7 @@ using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.Swis;
 using ValteMex.Orion.Core.Models.Alerting;
 using ValteMex.Orion.Core.Common.Strings;
+using Resources = ValteMex.Orion.Core.Common.Strings.Resources;
 
 namespace ValteMex.Orion.Core.Common.Alerting
 {
@@ -139,7 +140,7 @@ where cp.TargetEntity = '{0}'";
 			switch (type)
 			{
 				case AlertAcknowledgeType.Email: return Resources.COREBUSINESSLAYERDAL_CODE_YK0_6;
-				case AlertAcknowledgeType.WebConsole: 
+				case AlertAcknowledgeType.Website: 
 					return Resources.COREBUSINESSLAYERDAL_CODE_YK0_5;
 				default:
 					// Types without a localized string use the enum name.

@@ -33,9 +33,9 @@ namespace ValteMex.Orion.Core.Common.EntityManager
         private static IEnumerable<string> ReadEntityNames()
         {
             DataTable table = new DataTable();
-            using (InformationService.InformationServiceClient.InformationServiceConnection connection = InformationServiceConnectionProvider.CreateSystemConnectionV3())
-            using (InformationService.InformationServiceClient.InformationServiceCommand cmd = new InformationService.InformationServiceClient.InformationServiceCommand("SELECT FullName, Aliases FROM Metadata.Entity", connection))
-            using (InformationService.InformationServiceClient.InformationServiceDataAdapter adapter = new InformationService.InformationServiceClient.InformationServiceDataAdapter(cmd))
+            using (global::ValteMex.InformationService.InformationServiceClient.InformationServiceConnection connection = InformationServiceConnectionProvider.CreateSystemConnectionV3())
+            using (global::ValteMex.InformationService.InformationServiceClient.InformationServiceCommand cmd = new global::ValteMex.InformationService.InformationServiceClient.InformationServiceCommand("SELECT FullName, Aliases FROM Metadata.Entity", connection))
+            using (global::ValteMex.InformationService.InformationServiceClient.InformationServiceDataAdapter adapter = new global::ValteMex.InformationService.InformationServiceClient.InformationServiceDataAdapter(cmd))
             {
                 // The table is filled and the connection disposed before any rows are yielded, so
                 // enumeration never holds the connection open.

@@ -7,5 +7,8 @@ public enum NodeCategory
     /// </summary>
     Other = 0x0,
     Network = 0x1,
-    Server = 0x2
+    Server = 0x2,
+    Printer = 0x3,
+    UPS = 0x4,
+    VoIP = 0x5
 }

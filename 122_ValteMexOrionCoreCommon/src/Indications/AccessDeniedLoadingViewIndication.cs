@@ -17,7 +17,7 @@ namespace ValteMex.Orion.Core.Common.Indications
 		public AccessDeniedLoadingViewIndication(IndicationType indicationType, string accountId, int viewId, string viewName)
 			: base(indicationType, accountId)
 		{
-			if (indicationType != IndicationType.Orion_AccessDeniedLoadingView)
+			if (indicationType != Indications.IndicationType.Orion_AccessDeniedLoadingView)
 			{
 				throw new ArgumentException($"Invalid indication type {indicationType}.", nameof(indicationType));
 			}

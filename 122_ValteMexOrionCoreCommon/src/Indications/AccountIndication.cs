@@ -14,7 +14,7 @@ namespace ValteMex.Orion.Core.Common.Indications
 		public AccountIndication(IndicationType indicationType, string subjectAccountId) : base(indicationType)
 		{
 			// Only creation and deletion are allowed; modification and any other type throw.
-			if (indicationType != IndicationType.System_InstanceCreated && indicationType != IndicationType.System_InstanceDeleted)
+			if (indicationType != Indications.IndicationType.System_InstanceCreated && indicationType != Indications.IndicationType.System_InstanceDeleted)
 				throw new ArgumentException("Illegal value of argument.", "indicationType");
 
 			this.subjectAccountId = subjectAccountId;

@@ -16,7 +16,7 @@ namespace ValteMex.Orion.Core.Common.Indications
 		}
 
 		public AlertClearedIndication(string accountId, AlertIndicationProperties properties)
-			: base(IndicationType.OrionAlertClear, accountId, properties)
+			: base(Indications.IndicationType.OrionAlertClear, accountId, properties)
 		{
 		}
 	}

@@ -50,7 +50,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         }
 
         public AlertTriggeredIndication(string accountId, AlertIndicationProperties properties)
-            : base(IndicationType.OrionAlertTriggered, accountId, properties)
+            : base(Indications.IndicationType.OrionAlertTriggered, accountId, properties)
         {
         }
     }
@@ -67,7 +67,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         }
 
         public AlertResetIndication(string accountId, AlertResetIndicationProperties properties)
-            : base(IndicationType.OrionAlertReset, accountId, properties)
+            : base(Indications.IndicationType.OrionAlertReset, accountId, properties)
         {
         }
     }
@@ -105,7 +105,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         }
 
         public AlertUpdatedIndication(string accountId, AlertUpdatedIndicationProperties properties)
-            : base(IndicationType.OrionAlertUpdate, accountId, properties)
+            : base(Indications.IndicationType.OrionAlertUpdate, accountId, properties)
         {
         }
     }

@@ -41,7 +41,7 @@ namespace ValteMex.Orion.Core.Common.Indications
 	public class BasicAlertTriggeredIndication : BasicAlertIndication
 	{
 		public BasicAlertTriggeredIndication(BasicAlertIndicationProperties properties)			
-			: base(IndicationType.OrionAlertTriggered, IndicationConstants.SystemAccountId, properties)
+			: base(Indications.IndicationType.OrionAlertTriggered, IndicationConstants.SystemAccountId, properties)
 		{
 		}
 	}
@@ -49,7 +49,7 @@ namespace ValteMex.Orion.Core.Common.Indications
 	public class BasicAlertResetIndication : BasicAlertIndication
 	{
 		public BasicAlertResetIndication(BasicAlertIndicationProperties properties)
-			: base(IndicationType.OrionAlertReset, IndicationConstants.SystemAccountId, properties)
+			: base(Indications.IndicationType.OrionAlertReset, IndicationConstants.SystemAccountId, properties)
 		{
         }
     }

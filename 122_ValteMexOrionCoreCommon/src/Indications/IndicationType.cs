@@ -43,6 +43,38 @@ namespace ValteMex.Orion.Core.Common.Indications
         Orion_ServiceStarted,
         Orion_ServiceRestarted,
         Orion_ServiceStopped,
-        Orion_SessionEnd
+        Orion_SessionEnd,
+
+        /// <summary>
+        /// The names 122's indications and notifications read, added at the end; IndicationHelper
+        /// maps each onto the indication name it stands for.
+        /// </summary>
+        Created,
+        Added,
+        Deleted,
+        Modified,
+        Updated,
+        ObjectModified,
+        AlertTriggered,
+        AlertUpdated,
+        AlertModified,
+        AlertReset,
+        AlertCleared,
+        OrionAlertTriggered,
+        OrionAlertUpdate,
+        OrionAlertReset,
+        OrionAlertClear,
+        AccountAdded,
+        AccountDeleted,
+        AccountLockedOut,
+        AccountUnlocked,
+        AccountLoginSuccessful,
+        AccountLoginAnonymous,
+        AccountLogout,
+        SessionClose,
+        PasswordChangeSuccessful,
+        PasswordChangeFailed,
+        UserPasswordChangeByAdminSuccessful,
+        UserPasswordChangeByAdminFailed
     }
 }

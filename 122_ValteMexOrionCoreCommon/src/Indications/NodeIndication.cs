@@ -154,7 +154,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         {
             PropertyBag changed = new PropertyBag();
 
-            if( this.indicationType != IndicationType.Deleted && this.NodeProperties != null )
+            if( this.indicationType != Indications.IndicationType.Deleted && this.NodeProperties != null )
             {
                 foreach( KeyValuePair<string, object> pair in this.NodeProperties )
                 {
@@ -412,7 +412,7 @@ namespace ValteMex.Orion.Core.Common.Indications
 
             // The source instance type is set only for Added, Deleted and Modified. The indexer is
             // used here so it overwrites any existing value instead of failing on a duplicate key.
-            if( ( this.indicationType == IndicationType.Added ) || ( this.indicationType == IndicationType.Deleted ) || ( this.indicationType == IndicationType.Modified ) )
+            if( ( this.indicationType == Indications.IndicationType.Added ) || ( this.indicationType == Indications.IndicationType.Deleted ) || ( this.indicationType == Indications.IndicationType.Modified ) )
             {
                 // set the additional relative information inside.
                 // FB220923 - required by the EntityDeletedHandler for handling the cascading deletions (node -> nodesettings, ...)

@@ -57,7 +57,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         {
             PropertyBag result = new PropertyBag();
 
-            if (indicationType == IndicationType.Updated && AlertProperties != null)
+            if (indicationType == Indications.IndicationType.Updated && AlertProperties != null)
             {
                 foreach (var property in AlertProperties)
                 {

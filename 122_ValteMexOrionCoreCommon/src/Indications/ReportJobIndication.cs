@@ -91,7 +91,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         {
             PropertyBag result = new PropertyBag();
 
-            if (indicationType == IndicationType.Updated && ReportJobProperties != null)
+            if (indicationType == Indications.IndicationType.Updated && ReportJobProperties != null)
             {
                 foreach (var property in ReportJobProperties)
                 {

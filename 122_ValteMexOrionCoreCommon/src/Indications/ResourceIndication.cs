@@ -128,7 +128,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         {
             PropertyBag result = new PropertyBag();
 
-            if (indicationType == IndicationType.Updated && ResourceProperties != null)
+            if (indicationType == Indications.IndicationType.Updated && ResourceProperties != null)
             {
                 foreach (var property in ResourceProperties)
                 {

@@ -111,7 +111,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         {
             PropertyBag result = new PropertyBag();
 
-            if (indicationType == IndicationType.Updated && SMTPServerProperties != null)
+            if (indicationType == Indications.IndicationType.Updated && SMTPServerProperties != null)
             {
                 foreach (var property in SMTPServerProperties)
                 {

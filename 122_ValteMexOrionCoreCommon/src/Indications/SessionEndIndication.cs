@@ -13,7 +13,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         public SessionEndIndication(IndicationType indicationType, string accountId, string ipAddress) : base(indicationType, accountId)
         {
             // Any other type is rejected, so this class only ever describes a session close.
-            if (indicationType != IndicationType.SessionClose)
+            if (indicationType != Indications.IndicationType.SessionClose)
             {
                 throw new ArgumentException(
                     string.Format("Invalid indication type {0}.", indicationType), "indicationType");

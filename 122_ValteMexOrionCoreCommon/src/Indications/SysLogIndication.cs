@@ -49,7 +49,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         private ValteMex.InformationService.Contract2.PropertyBag CheckProperties()
         {
             ValteMex.InformationService.Contract2.PropertyBag propertyBag = new ValteMex.InformationService.Contract2.PropertyBag();
-            if (this.indicationType == IndicationType.ObjectModified && this.SysLogProperties != null)
+            if (this.indicationType == Indications.IndicationType.ObjectModified && this.SysLogProperties != null)
             {
                 foreach (KeyValuePair<string, object> sysLogProperty in this.SysLogProperties)
                 {

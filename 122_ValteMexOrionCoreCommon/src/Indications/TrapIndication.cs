@@ -48,7 +48,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         private ValteMex.InformationService.Contract2.PropertyBag CheckProperties()
         {
             ValteMex.InformationService.Contract2.PropertyBag propertyBag = new ValteMex.InformationService.Contract2.PropertyBag();
-            if (this.indicationType == IndicationType.ObjectModified && this.TrapProperties != null)
+            if (this.indicationType == Indications.IndicationType.ObjectModified && this.TrapProperties != null)
             {
                 foreach (KeyValuePair<string, object> trapProperty in this.TrapProperties)
                 {

@@ -15,7 +15,7 @@ namespace ValteMex.Orion.Core.Common.Indications
           : base(indicationType, IndicationConstants.SystemAccountId)
         {
             // Only AccountLockedOut is accepted; any other type throws.
-            if (indicationType != IndicationType.AccountLockedOut)
+            if (indicationType != Indications.IndicationType.AccountLockedOut)
                 throw new ArgumentException(string.Format("Invalid indication type {0}.", indicationType), "indicationType");
             this.LockedAccountId = lockedAccountId;
             this.LockOutDuration = accountLockOutDuration;

@@ -16,9 +16,9 @@ namespace ValteMex.Orion.Core.Common.Indications
             // before the address is stored.
             switch (indicationType)
             {
-                case IndicationType.AccountLoginSuccessful:
-                case IndicationType.AccountLoginAnonymous:
-                case IndicationType.AccountLogout:
+                case Indications.IndicationType.AccountLoginSuccessful:
+                case Indications.IndicationType.AccountLoginAnonymous:
+                case Indications.IndicationType.AccountLogout:
                     this.IPAddress = ipAddress;
                     break;
                 default:

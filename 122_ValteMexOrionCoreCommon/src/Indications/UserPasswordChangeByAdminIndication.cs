@@ -15,8 +15,8 @@ namespace ValteMex.Orion.Core.Common.Indications
             // Accepts only the failed and successful admin change types; any other type throws.
             switch (indicationType)
             {
-                case IndicationType.UserPasswordChangeByAdminFailed:
-                case IndicationType.UserPasswordChangeByAdminSuccessful:
+                case Indications.IndicationType.UserPasswordChangeByAdminFailed:
+                case Indications.IndicationType.UserPasswordChangeByAdminSuccessful:
                     this._ipAddress = ipAddress;
                     break;
                 default:

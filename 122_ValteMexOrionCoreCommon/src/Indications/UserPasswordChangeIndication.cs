@@ -16,8 +16,8 @@ namespace ValteMex.Orion.Core.Common.Indications
             // Only failed and successful password change types are allowed; anything else throws.
             switch (indicationType)
             {
-                case IndicationType.PasswordChangeFailed:
-                case IndicationType.PasswordChangeSuccessful:
+                case Indications.IndicationType.PasswordChangeFailed:
+                case Indications.IndicationType.PasswordChangeSuccessful:
                     this._ipAddress = ipAddress;
                     this._resetAccountId = resetAccountId;
                     break;

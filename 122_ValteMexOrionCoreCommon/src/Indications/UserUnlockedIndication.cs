@@ -13,7 +13,7 @@ namespace ValteMex.Orion.Core.Common.Indications
           : base(indicationType, accountId)
         {
             // Only AccountUnlocked is valid.
-            if (indicationType != IndicationType.AccountUnlocked)
+            if (indicationType != Indications.IndicationType.AccountUnlocked)
                 throw new ArgumentException(string.Format("Invalid indication type {0}.", indicationType), "indicationType");
             this.UnlockedAccountId = unlockedAccountId;
         }

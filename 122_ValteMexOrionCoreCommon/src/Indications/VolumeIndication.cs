@@ -74,9 +74,9 @@ namespace ValteMex.Orion.Core.Common.Indications
             // types leave it unset.
             switch (indicationType)
             {
-                case IndicationType.System_InstanceCreated:
-                case IndicationType.System_InstanceModified:
-                case IndicationType.System_InstanceDeleted:
+                case Indications.IndicationType.System_InstanceCreated:
+                case Indications.IndicationType.System_InstanceModified:
+                case Indications.IndicationType.System_InstanceDeleted:
                     result["SourceInstanceType"] = "Orion.Volumes";
                     break;
             }

@@ -6,9 +6,11 @@ using System.Xml.Linq;
 using System.Runtime.Caching;
 using ValteMex.Logging;
 using ValteMex.InformationService.Addons;
+using ValteMex.InformationService.Contract2;
 using ValteMex.Orion.Core.Common.InformationService;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.Strings;
+using Resources = ValteMex.Orion.Core.Common.Strings.Resources;
 using ValteMex.Orion.Core.Common.Swis;
 using ModuleQueries = ValteMex.Orion.Core.Common.ModuleQueries.Queries.Orion;
 
@@ -144,7 +146,7 @@ namespace ValteMex.Orion.Core.Common.Licensing
                         // replacement is stored back on the query object.
                         if (elementCountQuery.ElementType.Equals(WellKnownElementTypes.Nodes))
                         {
-                            elementCountQuery.Query = ModuleQueries.GetLicensedNodesCountQuery(false);
+                            elementCountQuery.Query = ModuleQueries.Queries.Orion.GetLicensedNodesCountQuery(false);
                         }
 
                         var results = Query(elementCountQuery.Query);

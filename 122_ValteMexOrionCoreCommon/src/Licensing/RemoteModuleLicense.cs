@@ -1,6 +1,7 @@
 using System;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.Strings;
+using Resources = ValteMex.Orion.Core.Common.Strings.Resources;
 using ValteMex.Licensing.Framework;
 
 namespace ValteMex.Orion.Core.Common.Licensing

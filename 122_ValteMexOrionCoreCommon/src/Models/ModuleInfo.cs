@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using ValteMex.Orion.Common.Models;
 using ValteMex.Orion.Core.Models.Discovery;
+using ValteMex.Orion.Module.Models;
 
 namespace ValteMex.Orion.Core.Common.Models
 {
@@ -20,7 +21,7 @@ namespace ValteMex.Orion.Core.Common.Models
         /// </summary>
         public ModuleInfo()
         {
-            AdditionalLicenseNames = new List<string>();
+            AdditionalLicenses = new List<AdditionalLicense>();
             ElementCountQueries = new List<ElementCountQuery>();
             AlertQueryDefinitions = new List<AlertQueryDefinition>();
             DiscoveryPlugins = new List<DiscoveryPluginInfo>();
@@ -63,7 +64,7 @@ namespace ValteMex.Orion.Core.Common.Models
         public string LicenseName { get; set; }
 
         [DataMember]
-        public IList<string> AdditionalLicenseNames { get; set; }
+        public IList<AdditionalLicense> AdditionalLicenses { get; set; }
 
         [DataMember]
         public IList<ElementCountQuery> ElementCountQueries { get; set; }
@@ -92,5 +93,17 @@ namespace ValteMex.Orion.Core.Common.Models
 
         [DataMember]
         public bool EncryptedConnectionString { get; set; }
+
+        [DataMember]
+        public bool DisableFooter { get; set; }
+
+        [DataMember]
+        public string ValidateUpdateNotification { get; set; }
+
+        [DataMember]
+        public DatabaseRequirements DatabaseRequirements { get; set; }
+
+        [DataMember]
+        public string[] BundledProductTags { get; set; }
     }
 }

@@ -151,7 +151,7 @@ namespace ValteMex.Orion.Core.Common.Notification
         {
             var result = new PropertyBag();
 
-            if (this.IndicationType == IndicationHelper.GetIndicationType(IndicationType.Deleted) ||
+            if (this.IndicationType == IndicationHelper.GetIndicationType(Indications.IndicationType.Deleted) ||
                 this.NodeProperties == null)
             {
                 return result;
@@ -327,9 +327,9 @@ namespace ValteMex.Orion.Core.Common.Notification
         {
             IDictionary<string, object> properties = base.GetIndicationProperties();
             properties[IndicationConstants.Origin] = this.origin;
-            var indicationType = IndicationHelper.GetIndicationType(IndicationType.Created);
-            var deleteIndicationType = IndicationHelper.GetIndicationType(IndicationType.Deleted);
-            var objectModifiedIndicationType = IndicationHelper.GetIndicationType(IndicationType.ObjectModified);
+            var indicationType = IndicationHelper.GetIndicationType(Indications.IndicationType.Created);
+            var deleteIndicationType = IndicationHelper.GetIndicationType(Indications.IndicationType.Deleted);
+            var objectModifiedIndicationType = IndicationHelper.GetIndicationType(Indications.IndicationType.ObjectModified);
             if (this.IndicationType != indicationType && this.IndicationType != objectModifiedIndicationType
                 && this.IndicationType != deleteIndicationType)
             {

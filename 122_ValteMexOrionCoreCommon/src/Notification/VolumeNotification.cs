@@ -82,9 +82,9 @@ namespace ValteMex.Orion.Core.Common.Notification
         protected override IDictionary<string, object> GetIndicationProperties()
         {
             IDictionary<string, object> properties = base.GetIndicationProperties();
-            var indicationType = IndicationHelper.GetIndicationType(IndicationType.Created);
-            var deleteIndicationType = IndicationHelper.GetIndicationType(IndicationType.Deleted);
-            var objectModifiedIndicationType = IndicationHelper.GetIndicationType(IndicationType.ObjectModified);
+            var indicationType = IndicationHelper.GetIndicationType(Indications.IndicationType.Created);
+            var deleteIndicationType = IndicationHelper.GetIndicationType(Indications.IndicationType.Deleted);
+            var objectModifiedIndicationType = IndicationHelper.GetIndicationType(Indications.IndicationType.ObjectModified);
             if (this.IndicationType == indicationType ||
                 this.IndicationType == objectModifiedIndicationType ||
                 this.IndicationType == deleteIndicationType)

@@ -27,8 +27,8 @@ namespace ValteMex.Orion.Core.Common.PackageManager
         {
             var dataTable = new DataTable();
             using (var cnn = InformationServiceConnectionProvider.CreateSystemConnectionV3())
-            using (var cmd = new InformationService.InformationServiceClient.InformationServiceCommand("SELECT Id, Version FROM Orion.Package", cnn))
-            using (var adapter = new InformationService.InformationServiceClient.InformationServiceDataAdapter(cmd))
+            using (var cmd = new global::ValteMex.InformationService.InformationServiceClient.InformationServiceCommand("SELECT Id, Version FROM Orion.Package", cnn))
+            using (var adapter = new global::ValteMex.InformationService.InformationServiceClient.InformationServiceDataAdapter(cmd))
             {
                 // The connection, command and adapter are disposed once Fill completes; the rows
                 // are then read from the in-memory table.

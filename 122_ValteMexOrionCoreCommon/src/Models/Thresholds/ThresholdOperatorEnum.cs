@@ -13,6 +13,8 @@ namespace ValteMex.Orion.Core.Common.Models.Thresholds
         Equal = 2,
         LessOrEqual = 3,
         Less = 4,
-        NotEqual = 5
+        NotEqual = 5,
+        GreaterSuppress = 6,
+        LessSuppress = 7
     }
 }

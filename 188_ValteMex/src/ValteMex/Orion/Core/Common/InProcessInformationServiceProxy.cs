@@ -117,6 +117,11 @@ namespace ValteMex.Orion.Core.Common
 			});
 		}
 
+		public T Invoke<T>(string entityName, string verbName, params object[] parameters)
+		{
+			return this.OnSwis<T>((IInProcessInformationService swis) => swis.Invoke<T>(entityName, verbName, parameters));
+		}
+
 		public void BulkDelete(string[] uris)
 		{
 			this.OnSwis(delegate (IInProcessInformationService swis)

@@ -13,5 +13,8 @@ namespace ValteMex.Orion.Core.Common.Models
 
 		[DataMember]
 		public string Query { get; set; }
+
+		[DataMember]
+		public string ElementDisplayName { get; set; }
 	}
 }

@@ -21,10 +21,16 @@ namespace ValteMex.Orion.Core.Common.Indications
             switch (indicationType)
             {
                 case IndicationType.System_InstanceCreated:
+                case IndicationType.Created:
+                case IndicationType.Added:
                     return "System.InstanceCreated";
                 case IndicationType.System_InstanceDeleted:
+                case IndicationType.Deleted:
                     return "System.InstanceDeleted";
                 case IndicationType.System_InstanceModified:
+                case IndicationType.Modified:
+                case IndicationType.Updated:
+                case IndicationType.ObjectModified:
                     return "System.InstanceModified";
                 case IndicationType.Orion_PollNow:
                     return "Orion.PollNow";
@@ -33,18 +39,30 @@ namespace ValteMex.Orion.Core.Common.Indications
                 case IndicationType.Orion_ProcessDiscoveryResults:
                     return "Orion.ProcessDiscoveryResults";
                 case IndicationType.Orion_UserLogin:
+                case IndicationType.AccountLoginSuccessful:
+                case IndicationType.AccountLoginAnonymous:
                     return "Orion.UserLogin";
                 case IndicationType.Orion_UserLogout:
+                case IndicationType.AccountLogout:
                     return "Orion.UserLogout";
                 case IndicationType.Orion_AccessDeniedLoadingView:
                     return "Orion.AccessDeniedLoadingView";
                 case IndicationType.Orion_AlertTriggered:
+                case IndicationType.AlertTriggered:
+                case IndicationType.OrionAlertTriggered:
                     return "Orion.AlertTriggered";
                 case IndicationType.Orion_AlertUpdated:
+                case IndicationType.AlertUpdated:
+                case IndicationType.AlertModified:
+                case IndicationType.OrionAlertUpdate:
                     return "Orion.AlertUpdated";
                 case IndicationType.Orion_AlertReset:
+                case IndicationType.AlertReset:
+                case IndicationType.OrionAlertReset:
                     return "Orion.AlertReset";
                 case IndicationType.Orion_AlertCleared:
+                case IndicationType.AlertCleared:
+                case IndicationType.OrionAlertClear:
                     return "Orion.AlertCleared";
                 case IndicationType.System_SchemaChanged:
                     return "System.SchemaChanged";
@@ -57,7 +75,24 @@ namespace ValteMex.Orion.Core.Common.Indications
                 case IndicationType.Orion_ServiceStopped:
                     return "Orion.ServiceStopped";
                 case IndicationType.Orion_SessionEnd:
+                case IndicationType.SessionClose:
                     return "Orion.SessionEnd";
+                case IndicationType.AccountAdded:
+                    return "Orion.AccountAdded";
+                case IndicationType.AccountDeleted:
+                    return "Orion.AccountDeleted";
+                case IndicationType.AccountLockedOut:
+                    return "Orion.AccountLockedOut";
+                case IndicationType.AccountUnlocked:
+                    return "Orion.AccountUnlocked";
+                case IndicationType.PasswordChangeSuccessful:
+                    return "Orion.PasswordChangeSuccessful";
+                case IndicationType.PasswordChangeFailed:
+                    return "Orion.PasswordChangeFailed";
+                case IndicationType.UserPasswordChangeByAdminSuccessful:
+                    return "Orion.UserPasswordChangeByAdminSuccessful";
+                case IndicationType.UserPasswordChangeByAdminFailed:
+                    return "Orion.UserPasswordChangeByAdminFailed";
                 default:
                     return string.Empty;
             }
