@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using ValteMex.Common.Utility;
 using ValteMex.Logging;
 using ValteMex.MessageBus.RabbitMQ.RabbitManagement;
+using RegistryHelper = ValteMex.MessageBus.RabbitMQ.RabbitManagement.RegistryHelper;
 
 namespace ValteMex.MessageBus.RabbitMQ
 {

@@ -49,11 +49,11 @@ namespace ValteMex.Orion.Core.Common
 			{
 				switch (_packageType)
 				{
-					case PackageType.OrionFullInstall:
+					case PackageType.Full:
 						return "Orion Full Install";
-					case PackageType.OrionAdditionalPollingEngine:
+					case PackageType.AdditionalPoller:
 						return "Orion Additional Polling Engine";
-					case PackageType.OrionAdditionalWebSite:
+					case PackageType.WebOnly:
 						return "Orion Additional Website";
 					default:
 						throw new ArgumentOutOfRangeException();
@@ -137,13 +137,13 @@ namespace ValteMex.Orion.Core.Common
 		{
 			get
 			{
-				return _packageType == PackageType.OrionAdditionalPollingEngine;
+				return _packageType == PackageType.AdditionalPoller;
 			}
 		}
 
 		private ILicense CreateLicenseForArea(LicensedArea licensedArea)
 		{
-			if (_packageType == PackageType.OrionFullInstall)
+			if (_packageType == PackageType.Full)
 			{
 				_log.InfoFormat(
 					"Package type is \"Full\". Core is not licensed on the main server. Assume the license is valid.");
@@ -152,10 +152,10 @@ namespace ValteMex.Orion.Core.Common
 
 			// Only matching pairs get a real licence: an additional poller with AnyPollingEngine,
 			// or an additional website with Website.
-			if ((_packageType == PackageType.OrionAdditionalPollingEngine) && (licensedArea == LicensedArea.AnyPollingEngine) ||
-				(_packageType == PackageType.OrionAdditionalWebSite) && (licensedArea == LicensedArea.Website))
+			if ((_packageType == PackageType.AdditionalPoller) && (licensedArea == LicensedArea.AnyPollingEngine) ||
+				(_packageType == PackageType.WebOnly) && (licensedArea == LicensedArea.Website))
 			{
-				if (_packageType == PackageType.OrionAdditionalPollingEngine)
+				if (_packageType == PackageType.AdditionalPoller)
 					_log.Debug(
 						"On an Addition Poller, we must check for an Additional Poller License.");
 				else
@@ -163,7 +163,7 @@ namespace ValteMex.Orion.Core.Common
 						"On an Addition Website, we must check for an Additional Website License.");
 				// The same string is used as the element-count feature and as the name
 				// CheckLicense compares against, so both must stay identical.
-				_elementPropertyCount = _packageType == PackageType.OrionAdditionalPollingEngine ?
+				_elementPropertyCount = _packageType == PackageType.AdditionalPoller ?
 					"Core.FeatureManager.Features.PollingEngine" : "Core.FeatureManager.Features.Website";
 				var license = new ModuleLicense(
 					CoreLicenseInfo.ApplicationName,

@@ -96,7 +96,7 @@ namespace ValteMex.Orion.Core.Common
             // Here the third argument is false, while the periodic refresh passes true.
             EngineDAL.UpdateEngineInfo(EngineID, engineVars, false, InterfacesSupported);
 
-            OrionServerType serverType = isAnyPoller ? OrionServerType.Additional : OrionServerType.Primary;
+            OrionServerType serverType = isAnyPoller ? OrionServerType.AdditionalPoller : OrionServerType.MainPoller;
             GetOrionServersDAL().UpdateServerType(ServerName, serverType);
 
             UpdateLocaleInfo();

@@ -31,7 +31,7 @@ namespace ValteMex.Orion.Core.Common
             // Standalone installs read licenses locally only outside ASP.NET; a web-hosted process
             // or any other package type always goes through the remote manager. The choice is made
             // once per instance and never revisited.
-            if (RegistrySettings.OrionPackageType() == PackageType.Standalone && !IsHostedInAspnet)
+            if (RegistrySettings.OrionPackageType() == PackageType.Full && !IsHostedInAspnet)
             {
                 _log.DebugFormat("Creating local feature manager");
                 _internalManager = new LocalFeatureManager();
@@ -237,7 +237,7 @@ namespace ValteMex.Orion.Core.Common
             {
                 // "ActualState" takes priority: when present, its value alone decides and
                 // "StandAloneMode" is not read. Both reads use the 32-bit registry view.
-                var regValue = ValteMex.Common.Utility.RegistryHelperEx.GetValue("HKLM\\Software\\ValteMex\\Orion\\EOC", "ActualState", null, ValteMex.Common.Utility.RegistryHelperEx.Options.RegistryView32);
+                var regValue = ValteMex.Common.Utility.RegistryHelperEx.GetValue("HKLM\\Software\\ValteMex\\Orion\\EOC", "ActualState", null, ValteMex.Common.Utility.RegistryHelperEx.Options.Key32);
 
                 if (regValue != null)
                 {
@@ -248,7 +248,7 @@ namespace ValteMex.Orion.Core.Common
                 // to false. Convert.ToBoolean throws on a value it cannot parse, for example a
                 // string other than "True" or "False", and the catch below turns that into false
                 // too.
-                return Convert.ToBoolean(ValteMex.Common.Utility.RegistryHelperEx.GetValue("HKLM\\Software\\ValteMex\\Orion\\EOC", "StandAloneMode", 0, ValteMex.Common.Utility.RegistryHelperEx.Options.RegistryView32));
+                return Convert.ToBoolean(ValteMex.Common.Utility.RegistryHelperEx.GetValue("HKLM\\Software\\ValteMex\\Orion\\EOC", "StandAloneMode", 0, ValteMex.Common.Utility.RegistryHelperEx.Options.Key32));
 
             }
             catch

@@ -19,6 +19,8 @@ using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
 using SnmpCredentials = ValteMex.Orion.Core.Common.Models.SnmpCredentials;
+using SNMPVersion = ValteMex.Orion.Core.Common.Models.SNMPVersion;
+using IPAddressHelper = ValteMex.Common.Net.IPAddressHelper;
 
 namespace ValteMex.Orion.Core.Common
 {

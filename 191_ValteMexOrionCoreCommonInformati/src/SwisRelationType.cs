@@ -2,13 +2,14 @@ namespace ValteMex.Orion.Core.Common.InformationService
 {
 
 	/// <summary>
-	/// Unknown is last and implicitly 3, so inserting a member before it would renumber it.
+	/// Unknown is implicitly 3; members added after it keep the numbers of those before.
 	/// </summary>
 	public enum SwisRelationType
 	{
 		Hosting = 0,
 		Reference,
 		Reliance,
-		Unknown
+		Unknown,
+		InheritanceRelation
 	}
 }

@@ -754,6 +754,10 @@ ORDER BY p.EntityName, p.Name"));
             {
                 return SwisRelationType.Hosting;
             }
+            if (relation.Equals("System.Inheritance", StringComparison.OrdinalIgnoreCase))
+            {
+                return SwisRelationType.InheritanceRelation;
+            }
 
             return SwisRelationType.Unknown;
         }

@@ -12,7 +12,7 @@ namespace ValteMex.Common.Net
         /// IP address text in its canonical form (e.g. "fe80:0::1" gives "fe80::1", "[::1]" gives
         /// "::1"); any other text, such as a host name, is returned as it is.
         /// </summary>
-        public static string ToStringIp(string ipAddress)
+        public static string ToStringIp(this string ipAddress)
         {
             IPAddress address;
             if (string.IsNullOrWhiteSpace(ipAddress) || !IPAddress.TryParse(ipAddress.Trim(), out address))

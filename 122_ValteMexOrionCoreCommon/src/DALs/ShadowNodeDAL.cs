@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using ValteMex.Orion.Common;
 using ValteMex.Data.SQL;
+using ValteMex.Common.Net;
 using ValteMex.Orion.Core.Common.Models;
 
 namespace ValteMex.Orion.Core.Common.DALs

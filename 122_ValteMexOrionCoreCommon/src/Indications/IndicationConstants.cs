@@ -11,5 +11,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         public static readonly string IndicationTime = "IndicationTime";
         public static readonly string SequenceNumber = "SequenceNumber";
         public static readonly string SystemAccountId = "SYSTEM";
+        public static readonly string Origin = "Origin";
+        public static readonly string InstanceType = "InstanceType";
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ValteMex.Orion.Core.Common.InformationService
 {
@@ -163,6 +164,18 @@ namespace ValteMex.Orion.Core.Common.InformationService
 			if (links == null || links.Length == 0)
 				return string.Empty;
 			return links[0].SourceEntityName + "." + string.Join(".", Array.ConvertAll(links, l => l.Name));
+		}
+
+		/// <summary>
+		/// One link for each entity reached (entities compared as EntityComparer does): the one
+		/// with the fewest hops, the first found among equals.
+		/// </summary>
+		public static IEnumerable<SwisEntityLink> GetMostRankedLinks(this IEnumerable<SwisEntityLink> links)
+		{
+			if (links == null) throw new ArgumentNullException(nameof(links));
+			return links.GroupBy(l => l, SwisEntityLink.EntityComparer)
+				.Select(g => g.OrderBy(l => l.Level).First())
+				.ToList();
 		}
 	}
 }

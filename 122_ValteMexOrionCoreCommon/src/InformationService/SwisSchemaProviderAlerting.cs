@@ -53,7 +53,7 @@ namespace ValteMex.Orion.Core.Common.InformationService
 				{
 					if (!bool.Parse(value))
 					{
-						return BreakSearchResult.All;
+						return BreakSearchResult.Break;
 					}
 				}
 				// this is related to dynamic Topology<->Groups membership alerting
@@ -61,17 +61,17 @@ namespace ValteMex.Orion.Core.Common.InformationService
 				{
 					if (!bool.Parse(value))
 					{
-						return BreakSearchResult.All;
+						return BreakSearchResult.Break;
 					}
 				}
 				else if (pathItem.RelationType == SwisRelationType.InheritanceRelation)
 				{
-					return BreakSearchResult.All;
+					return BreakSearchResult.Break;
 				}
 				// Breaking alert search on many-to-one joins. This includes any list-based properties
-				else if (pathItem.TargetCardinality.Max != SwisCardinalityType.One)
+				else if (pathItem.TargetCardinality.Max != SwisCardinalityType.Single)
 				{
-					return BreakSearchResult.All;
+					return BreakSearchResult.Break;
 				}
 			}
 
@@ -79,29 +79,29 @@ namespace ValteMex.Orion.Core.Common.InformationService
 			// and can be used or if it is forbidden.
 			var alertingEnabled = IsAlertingEnabled(link);
 			// Both flags default to true when their metadata is absent, so a link with no metadata
-			// is NotBroken.
+			// continues the search.
 			var alerttingNavigationEnabled = IsAlertingNavigationEnabled(link);
 
 			// There is something wrong if we have not been able to correctly retrieve metadata or if they are invalid.
 			if (!alertingEnabled && !alerttingNavigationEnabled)
 			{
-				return BreakSearchResult.All;
+				return BreakSearchResult.Break;
 			}
 
 			// There is a property that is reachable but cannot be selected.
 			if (!alertingEnabled)
 			{
-				return BreakSearchResult.PropertySearchOnly;
+				return BreakSearchResult.SkipThisAndContinue;
 			}
 
 			// There is a property that is not reachable but can be selected.
 			if (!alerttingNavigationEnabled)
 			{
-				return BreakSearchResult.NavigationSearchOnly;
+				return BreakSearchResult.TakeThisAndBreak;
 			}
 
 			// Alerting search are not break confitions.
-			return BreakSearchResult.NotBroken;
+			return BreakSearchResult.Continue;
 		}
 
 		private bool IsAlertingEnabled(SwisEntityLink link)

@@ -145,11 +145,11 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
                     //we should not allow any multi-value navigational properties as linked
                     if (last.TargetCardinality.Max == SwisCardinalityType.Many || string.IsNullOrWhiteSpace(last.DisplayName))
                     {
-                        return BreakSearchResult.SkipLink;
+                        return BreakSearchResult.SkipThisAndContinue;
                     }
                 }
 
-                return BreakSearchResult.ProcessLink;
+                return BreakSearchResult.Continue;
             }).GetMostRankedLinks();
 
             var macros = new List<MacroDefinition>();

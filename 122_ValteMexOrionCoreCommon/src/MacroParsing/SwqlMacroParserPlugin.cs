@@ -20,7 +20,7 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
         private readonly IInformationServiceProxyCreator proxyCreator;
 
         public SwqlMacroParserPlugin() : this(new SwisConnectionProxyCreator(()=> 
-            new SwisConnectionProxyFactory(isLong: true).CreateConnection()))
+            new SwisConnectionProxyFactory(true).CreateConnection()))
         {
         }
 

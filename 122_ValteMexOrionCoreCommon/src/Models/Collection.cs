@@ -1,7 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
 using System.Runtime.Serialization;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.Core.Common.Models
 {
@@ -62,6 +65,13 @@ namespace ValteMex.Orion.Core.Common.Models
 		/// <summary>
 		/// The item with the identifier, or the default value (null) when there is none.
 		/// </summary>
+		public T[] ToArray()
+		{
+			var items = new T[_values.Count];
+			_values.Values.CopyTo(items, 0);
+			return items;
+		}
+
 		public T FindByID(K key)
 		{
 			T item;
@@ -76,6 +86,38 @@ namespace ValteMex.Orion.Core.Common.Models
 		IEnumerator IEnumerable.GetEnumerator()
 		{
 			return GetEnumerator();
+		}
+
+		/// <summary>
+		/// Makes an element from the current row of a reader, with the caller's parameters.
+		/// </summary>
+		public delegate T CreateElementWithParams<P>(IDataReader reader, params P[] parameters);
+
+		/// <summary>
+		/// Runs the query and reads its rows into a collection of type C; returns the first element
+		/// made, or the default when the query gives no row (or the creator gives no element).
+		/// </summary>
+		public static T GetCollectionItem<C, P>(CreateElementWithParams<P> createElement, string sql, SqlParameter[] sqlParameters, params P[] parameters)
+			where C : Collection<K, T>, new()
+		{
+			var collection = new C();
+			using (var command = SqlHelper.GetTextCommand(sql))
+			{
+				if (sqlParameters != null)
+					command.Parameters.AddRange(sqlParameters);
+				using (var reader = SqlHelper.ExecuteReader(command))
+				{
+					while (reader.Read())
+					{
+						var element = createElement(reader, parameters);
+						if (element != null)
+							collection.Add(element);
+					}
+				}
+			}
+			foreach (var element in collection)
+				return element;
+			return default(T);
 		}
 	}
 }

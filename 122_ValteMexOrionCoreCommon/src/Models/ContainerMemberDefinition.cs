@@ -15,8 +15,8 @@ namespace ValteMex.Orion.Core.Common.Models
 		/// </summary>
 		public static readonly ContainerMemberDefinition DynamicQueryDefinition = new ContainerMemberDefinition
 		{
-			EntityName = Resources.LIBCODE_TM0_9,
-			EntityNamePlural = Resources.LIBCODE_VS0_1,
+			EntityName = Strings.Resources.LIBCODE_TM0_9,
+			EntityNamePlural = Strings.Resources.LIBCODE_VS0_1,
 			Entity = "DynamicQuery"
 		};
 

@@ -132,7 +132,7 @@ namespace ValteMex.Orion.Core.Common.Models
         /// </summary>
         public static string LocalSiteName
         {
-            get { return Resources.Sites_LocalSiteName;}
+            get { return Strings.Resources.Sites_LocalSiteName;}
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace ValteMex.Orion.Core.Common.ModuleQueries
             string alertType,
             string alertObjectPrefix,
             string triggeredAlertsQueryDefinition,
-            string activeObjectInfoQueryDefinition,
+            string activeObjectInfoQueryDefinition = null,
             IReadOnlyList<UniteWithParrentObjectCondition> uniteWithParrentObjectConditions = null);
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace ValteMex.Orion.Core.Common.ModuleQueries
             string alertType,
             string alertObjectPrefix,
             string triggeredAlertsQueryDefinition,
-            string activeObjectInfoQueryDefinition,
+            string activeObjectInfoQueryDefinition = null,
             IReadOnlyList<UniteWithParrentObjectCondition> uniteWithParrentObjectConditions = null)
         {
             var alertQueryDefinition = new AlertQueryDefinition

@@ -9,6 +9,7 @@ namespace ValteMex.Orion.Core.Common.REST
     using System.Threading.Tasks;
     using Configuration;
     using ValteMex.Orion.Security.Validation;
+    using ValteMex.Orion.Core.Common.Validation;
 
     public class DefaultHttpClientConnectionSettings : IHttpClientConnectionSettings
     {

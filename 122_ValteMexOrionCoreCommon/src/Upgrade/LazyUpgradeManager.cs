@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using ValteMex.Common;
+using ValteMex.Common.Extensions;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.Interfaces;
 

@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Xml.Linq;
 using ValteMex.Common;
+using ValteMex.Common.Extensions;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.Interfaces;
 using ValteMex.Orion.Common;

@@ -44,6 +44,8 @@ namespace ValteMex.Reporting.Models
         public string[] SourceHash { get; set; }
         [DataMember]
         public string OrionFeatureName { get; set; }
+        [DataMember]
+        public string LicenseFeatureName { get; set; }
     }
 
     /// <summary>

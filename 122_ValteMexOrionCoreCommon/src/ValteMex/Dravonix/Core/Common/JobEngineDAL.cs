@@ -6,6 +6,7 @@ using ValteMex.Orion.Core.Common.Notification;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.PubSub;
 using ValteMex.Orion.Swis.PubSub;
+using ValteMex.Orion.Swis.PubSub.Publisher;
 using ValteMex.Logging;
 using System;
 using System.Collections.Generic;

@@ -83,5 +83,19 @@ namespace ValteMex.Orion.Core.Common
         {
             return Get(settingName, null);
         }
+
+        /// <summary>
+        /// Gets the Value of a Setting; false, with a null value, when there is no such setting.
+        /// </summary>
+        public static bool TryGet(string settingName, out string settingValue)
+        {
+            using (var cmd = SqlHelper.GetTextCommand("SELECT SettingValue FROM WebSettings WHERE SettingName LIKE @Name"))
+            {
+                cmd.Parameters.AddWithValue("@Name", settingName);
+                object scalar = SqlHelper.ExecuteScalar(cmd);
+                settingValue = scalar == null || scalar == System.DBNull.Value ? null : scalar.ToString();
+                return settingValue != null;
+            }
+        }
 	}
 }

@@ -29,6 +29,22 @@ namespace ValteMex.Orion.Core.Models.Schedules
 		[DataMember]
 		public bool EnabledDuringTimePeriod { get; set; }
 
+		[DataMember]
+		public string CronExpressionTimeZoneInfoId { get; set; }
+
+		/// <summary>
+		/// The time zone the schedule's times are given in; the local zone when no id is stored.
+		/// </summary>
+		public TimeZoneInfo CronExpressionTimeZoneInfo
+		{
+			get
+			{
+				return string.IsNullOrEmpty(CronExpressionTimeZoneInfoId)
+					? TimeZoneInfo.Local
+					: TimeZoneInfo.FindSystemTimeZoneById(CronExpressionTimeZoneInfoId);
+			}
+		}
+
 		public TimePeriodSchedule()
 		{
 			DisplayName = string.Empty;
