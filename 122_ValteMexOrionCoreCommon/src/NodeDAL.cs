@@ -14,10 +14,13 @@ using ValteMex.Orion.Core.Common.Enums;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.i18n;
 using ValteMex.Orion.Core.Common.Strings;
+using Resources = ValteMex.Orion.Core.Common.Strings.Resources;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
 using SnmpCredentials = ValteMex.Orion.Core.Common.Models.SnmpCredentials;
+using SNMPVersion = ValteMex.Orion.Core.Common.Models.SNMPVersion;
+using IPAddressHelper = ValteMex.Common.Net.IPAddressHelper;
 
 namespace ValteMex.Orion.Core.Common
 {
