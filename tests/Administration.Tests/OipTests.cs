@@ -19,6 +19,7 @@ using Xunit;
 
 namespace Administration.Tests
 {
+    [Collection("OIP registry")]
     public class OipTests : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();

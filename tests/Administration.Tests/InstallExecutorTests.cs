@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reactive.Concurrency;
+using System.Reactive.Linq;
+using System.Security.Cryptography;
+using Castle.Core;
+using Castle.DynamicProxy;
+using Castle.Facilities.TypedFactory;
+using Castle.MicroKernel;
+using Castle.MicroKernel.Registration;
+using Castle.MicroKernel.Resolvers;
+using Castle.Windsor;
+using Microsoft.Win32;
+using ValteMex.Administration.Common;
+using ValteMex.Administration.Common.Installer;
+using ValteMex.Administration.Common.ObjectModel;
+using ValteMex.Administration.Common.Options;
+using ValteMex.Administration.Common.Utils.Extensions;
+using ValteMex.Administration.Contract;
+using ValteMex.Administration.Contract.Installer.i18n;
+using ValteMex.Administration.Contract.Internationalization;
+using ValteMex.Administration.Downloader;
+using ValteMex.Administration.InstallExecutor;
+using ValteMex.Administration.InstallExecutor.Executors;
+using ValteMex.Administration.InstallExecutor.InstallMessages;
+using ValteMex.Administration.Utils;
+using ValteMex.Orion.Web.I18n;
+using ValteMex.ReleaseManagement.Model;
+using Xunit;
+
+namespace Administration.Tests
+{
+    // Shares the improvement program's registry value with OipTests.
+    [Collection("OIP registry")]
+    public class InstallExecutorTests : IDisposable
+    {
+        private string patchPath;
+
+        // The admin host's services that an MSP step does not call: interface proxies without behaviour.
+        private class HostServicesLoader : ILazyComponentLoader
+        {
+            private readonly ProxyGenerator generator = new ProxyGenerator();
+
+            public IRegistration Load(string name, Type service, Arguments arguments) =>
+                service.IsInterface && service.Namespace.StartsWith("ValteMex")
+                    ? Component.For(service).Instance(generator.CreateInterfaceProxyWithoutTarget(service))
+                    : null;
+        }
+
+        // The admin host's part: options, host configuration, translator, scheduler, the downloader's
+        // paths and checksums, then the utilities', 025's and 009's installers.
+        private static IWindsorContainer CreateContainer()
+        {
+            var options = new Options();
+            var hostConfiguration = new HostConfiguration { CurrentCultureInfo = System.Globalization.CultureInfo.CurrentCulture };
+            var container = new WindsorContainer();
+            container.AddFacility<TypedFactoryFacility>();
+            container.Register(
+                Component.For<IOptions>().Instance(options),
+                Component.For<IHostConfiguration>().Instance(hostConfiguration),
+                Component.For<ITranslator>().ImplementedBy<Translator>()
+                    .DependsOn(Dependency.OnValue<ITranslationProvider>(new ResourceLoader(System.Globalization.CultureInfo.CurrentCulture, new[] { System.Globalization.CultureInfo.CurrentCulture })),
+                        Dependency.OnValue<string[]>(new string[0])),
+                Component.For<IScheduler>().Instance(Scheduler.Immediate),
+                Component.For<IInstallerPathsProvider>().ImplementedBy<InstallerPathsProvider>(),
+                Component.For<IChecksumVerifier>().ImplementedBy<ChecksumVerifier>(),
+                Component.For<ILazyComponentLoader>().ImplementedBy<HostServicesLoader>());
+            // The improvement program's source as OipTests stores it (Mono's registry refuses the first run's write).
+            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\ValteMex\Orion\Improvement"))
+            {
+                key.SetValue("IsExternal", "False");
+            }
+            container.Install(new UtilsInstaller(), new CommonInstaller(options, hostConfiguration, "example.local", false), new InstallExecutorInstaller());
+            container.Register(Component.For<ILogFilePathProvider>().ImplementedBy<LogFilePathProvider>());
+            return container;
+        }
+
+        [Fact]
+        public void PatchThatWindowsInstallerCannotReadIsSkippedAndTheStepReportsSuccess()
+        {
+            var patch = new byte[4096];
+            new Random(3).NextBytes(patch);
+            string checksum;
+            using (var sha = SHA256.Create())
+            {
+                checksum = BitConverter.ToString(sha.ComputeHash(patch)).Replace("-", string.Empty).ToLowerInvariant();
+            }
+
+            var item = new InstallChainItem
+            {
+                ProductId = "CORE",
+                ProductName = "Core",
+                ProductVersion = new Version(2024, 1, 1),
+                InstallerName = "Core-HF1.msp",
+                InstallerRepository = new Uri("http://127.0.0.1/core/Core-HF1.msp"),
+                InstallerChecksum = checksum,
+                ResourceType = ResourceType.Msp,
+                InstallerSource = InstallerSource.Cached
+            };
+
+            using (var container = CreateContainer())
+            {
+                patchPath = container.Resolve<IInstallerPathsProvider>().TransformToLocalInstallersPath(item.ToDownloadResource());
+                File.WriteAllBytes(patchPath, patch);
+
+                var messages = new List<InstallExecutorMessage>();
+                var step = container.Resolve<IExecutorFactory>().CreateMspExecutor(item).Execute();
+                using (step.Subscribe(messages.Add))
+                {
+                    step.Connect();
+                    step.LastOrDefaultAsync().Wait();
+                }
+
+                // Checksum verified; msi.dll cannot read the patch here, so its install condition fails
+                // and the step skips the patch as already installed, reported as success.
+                Assert.Equal(new[] { InstallExecutorEventType.Progress, InstallExecutorEventType.Success }, messages.Select(m => m.EventType).ToArray());
+                Assert.All(messages, m => Assert.Equal(InstallExecutorType.MspExecutor, m.ExecutorType));
+                Assert.Equal("Installation finished", messages[1].Message);
+            }
+        }
+
+        public void Dispose()
+        {
+            if (patchPath != null)
+            {
+                File.Delete(patchPath);
+            }
+        }
+    }
+}
