@@ -53,5 +53,8 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "Experimental")]
         Experimental,
+
+        [EnumMember(Value = "Exclusive")]
+        Exclusive,
     }
 }

@@ -11,7 +11,6 @@ using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProductsDetector;
-using ValteMex.Administration.UpdateEngine.Extensions;
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.ReleaseManagement.Model;
 

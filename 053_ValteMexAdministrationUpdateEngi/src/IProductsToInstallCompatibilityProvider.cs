@@ -10,7 +10,7 @@ namespace ValteMex.Administration.UpdateEngine
     /// </summary>
     public interface IProductsToInstallCompatibilityProvider
     {
-        (IReadOnlyCollection<SelectedProduct> preparedInstalls, IReadOnlyCollection<ProductListItem> incompatibleInstalls) GetCompatible(IList<SelectedProduct> installsAndUpdates,
+        (IReadOnlyCollection<SelectedProduct> installsAndUpdates, IReadOnlyCollection<ProductListItem> productsAvailableToInstall) GetCompatible(IList<SelectedProduct> installsAndUpdates,
             IEnumerable<ProductListItem> productsAvailableToInstall);
     }
 }

@@ -381,7 +381,7 @@ namespace ValteMex.Administration.UpdateEngine
         {
             // A scalability engine being updated must match the features of the main server, so
             // the requested features are ignored.
-            if (session.InstallationWorkflowType == InstallationWorkflow.Update && session.InstallationRole.IsScalabilityEngine)
+            if (session.InstallationWorkflowType == InstallationWorkflow.Upgrade && session.InstallationRole.IsScalabilityEngine)
             {
                 SelectFeaturesInstalledOnMain();
             }
@@ -765,7 +765,7 @@ namespace ValteMex.Administration.UpdateEngine
         {
             productToUpdate.HighestAvailableVersion = previouslySelected.DisplayVersion;
             productToUpdate.MaintenanceVersionModification = currentlySelected.Version < previouslySelected.Version
-                ? MaintenanceVersionModification.Downgrade
+                ? MaintenanceVersionModification.Downgraded
                 : MaintenanceVersionModification.None;
         }
 
@@ -815,7 +815,7 @@ namespace ValteMex.Administration.UpdateEngine
             var updatedModel = productModelProvider.GetProductModel(currentlySelected.Id, currentlySelected.Version);
             productToUpdate.HighestAvailableVersion = displayVersionFormatter.GetDisplayVersion(updatedModel);
             productToUpdate.MaintenanceVersionModification = currentlySelected.Version > previouslySelected.Version
-                ? MaintenanceVersionModification.ForcedUpgrade
+                ? MaintenanceVersionModification.ForcedNewest
                 : MaintenanceVersionModification.None;
         }
 
@@ -831,7 +831,7 @@ namespace ValteMex.Administration.UpdateEngine
             if (!currentlySelectedProductModel.IsBundle() && currentlySelected.Version == productToUpdate.InstalledProduct.Version)
             {
                 productToUpdate.HighestAvailableVersion = previouslySelected.DisplayVersion;
-                productToUpdate.MaintenanceVersionModification = MaintenanceVersionModification.NoUpdateAvailable;
+                productToUpdate.MaintenanceVersionModification = MaintenanceVersionModification.NoUpgrade;
                 return true;
             }
 

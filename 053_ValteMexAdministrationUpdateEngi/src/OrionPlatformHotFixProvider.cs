@@ -113,7 +113,7 @@ namespace ValteMex.Administration.UpdateEngine
             ProductModel latestNotHfOrionPlatformForSelectedProducts;
             // If the resolved platform is already a hotfix, its base release is used so sibling
             // hotfixes of that base are found.
-            if (latestOrionPlatformForSelectedProducts.Stage == ProductStage.Hotfix)
+            if (latestOrionPlatformForSelectedProducts.Stage == ProductStage.Hf)
             {
                 latestNotHfOrionPlatformForSelectedProducts = GetOrionPlatformFromHf(latestOrionPlatformForSelectedProducts);
             }

@@ -75,12 +75,12 @@ namespace ValteMex.Administration.UpdateEngine
 			{
 				// On primary and secondary servers a package stays only if it is in the catalog
 				// and passes IsCompatible; scp keeps everything, and any other role gets nothing.
-				case OrionServerType.secondary:
-				case OrionServerType.primary:
+				case OrionServerType.AdditionalPoller:
+				case OrionServerType.AdditionalWebsite:
 					var compatibleProducts = products.Where(package => IsCompatible(Catalog.FirstOrDefault(package.Name, package.Version))).ToList();
 					log.Info($"Compatible products for {serverRoleProvider.InstallationRole.ServerType}: {compatibleProducts.ToNameVersionString()}");
 					return compatibleProducts;
-				case OrionServerType.scp:
+				case OrionServerType.MainPoller:
 					return products;
 				default:
 					return Enumerable.Empty<PackageReference>();
@@ -138,8 +138,8 @@ namespace ValteMex.Administration.UpdateEngine
 			// Only Install conditions are evaluated, and all of them must return Success; an empty
 			// condition list allows the installer.
 			return installerModel.Conditions
-				.Where(c => c.Type == ConditionType.Install)
-				.All(x => conditionFactory.Create(x).CanBeInstalled() == ConditionResult.Success);
+				.Where(c => c.Type == ConditionType.InstallationType)
+				.All(x => conditionFactory.Create(x).CanBeInstalled() == ConditionResult.Allow);
 		}
 	}
 }

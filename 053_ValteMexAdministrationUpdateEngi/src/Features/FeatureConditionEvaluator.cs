@@ -43,7 +43,7 @@ namespace ValteMex.Administration.UpdateEngine.Features
             if (feature == null)
             {
                 logger.Debug("Cannot find feature to evaluate");
-                return new FeatureConditionEvaluationDetails(ConditionResult.NotApplicable);
+                return new FeatureConditionEvaluationDetails(ConditionResult.NotAllow);
             }
 
             var featurePackage = packagesProvider.Find(feature.Package);
@@ -52,13 +52,13 @@ namespace ValteMex.Administration.UpdateEngine.Features
                 // Uses the feature's package reference because the catalog lookup returned nothing
                 // to log from.
                 logger.Debug($"Cannot find feature package {feature.Package.Name}:{feature.Package.Version}");
-                return new FeatureConditionEvaluationDetails(ConditionResult.NotApplicable);
+                return new FeatureConditionEvaluationDetails(ConditionResult.NotAllow);
             }
 
             if (featurePackage.FeatureConditions == null)
             {
                 logger.Debug($"Feature {feature.Package.Name}:{feature.Package.Version} does not contain any feature conditions");
-                return new FeatureConditionEvaluationDetails(ConditionResult.Pass);
+                return new FeatureConditionEvaluationDetails(ConditionResult.Allow);
             }
 
             var evaluationResult = EvaluateAllConditions(featurePackage);
@@ -78,20 +78,20 @@ namespace ValteMex.Administration.UpdateEngine.Features
             // each gets its own log line.
             var evaluatedConditions = featurePackage.FeatureConditions.Select(EvaluateCondition).ToList();
 
-            if (evaluatedConditions.Any(x => x.Result == ConditionResult.NotApplicable))
+            if (evaluatedConditions.Any(x => x.Result == ConditionResult.NotAllow))
             {
-                 return new FeatureConditionEvaluationDetails(ConditionResult.NotApplicable);
+                 return new FeatureConditionEvaluationDetails(ConditionResult.NotAllow);
             }
 
             // Failed condition ids go back to the caller as message ids, in the order the package
             // declares them.
-            var failedConditions = evaluatedConditions.Where(x => x.Result == ConditionResult.Fail).Select(x => x.Condition.Id).ToList();
+            var failedConditions = evaluatedConditions.Where(x => x.Result == ConditionResult.Warning).Select(x => x.Condition.Id).ToList();
             if (failedConditions.Any())
             {
-                 return new FeatureConditionEvaluationDetails(ConditionResult.Fail, failedConditions);
+                 return new FeatureConditionEvaluationDetails(ConditionResult.Warning, failedConditions);
             }
 
-            return new FeatureConditionEvaluationDetails(ConditionResult.Pass);
+            return new FeatureConditionEvaluationDetails(ConditionResult.Allow);
         }
 
         private EvaluatedCondition EvaluateCondition(ConditionBase featureCondition)

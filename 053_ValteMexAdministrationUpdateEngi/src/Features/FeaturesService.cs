@@ -87,8 +87,8 @@ namespace ValteMex.Administration.UpdateEngine.Features
             // Stays empty for fresh installs and troubleshooting, so no feature counts as being
             // upgraded there.
             var installedFeatures = Array.Empty<string>();
-            if (installationSession.InstallationWorkflowType != InstallationWorkflow.FreshInstall &&
-                installationSession.InstallationWorkflowType != InstallationWorkflow.Troubleshoot)
+            if (installationSession.InstallationWorkflowType != InstallationWorkflow.ExpressInstall &&
+                installationSession.InstallationWorkflowType != InstallationWorkflow.AdvancedInstall)
             {
                 installedFeatures = installedFeaturesStore.GetInstalledFeatures().ToArrayIfNeeded();
             }
@@ -124,9 +124,9 @@ namespace ValteMex.Administration.UpdateEngine.Features
             else
             {
                 var evaluationResult = featureConditionEvaluator.Evaluate(feature);
-                if (evaluationResult.Result != ConditionResult.NotAllowed && TryCreateFeatureDetails(feature, out var releaseProductInstallDetails))
+                if (evaluationResult.Result != ConditionResult.NotAllow && TryCreateFeatureDetails(feature, out var releaseProductInstallDetails))
                 {
-                    releaseProductInstallDetails.IsHidden = evaluationResult.Result != ConditionResult.Allowed;
+                    releaseProductInstallDetails.IsHidden = evaluationResult.Result != ConditionResult.Allow;
                     releaseProductInstallDetails.Description = GetFeatureDescription(feature);
                     releaseProductInstallDetails.ConditionMessages = GetFeatureConditionMessages(evaluationResult.ConditionMessageIds)?.ToList();
                     logger.Debug($"Adding feature {feature.Package.Name}:{feature.Package.Version} isHidden:{releaseProductInstallDetails.IsHidden} result:{evaluationResult.Result}");

@@ -12,6 +12,7 @@ namespace ValteMex.Administration.Contract.ObjectModel
         Poller = 4,
         None = 5,
         ServerMove = 6,
-        EngineMove = 7
+        EngineMove = 7,
+        NpmBackground = 8
     }
 }
