@@ -39,7 +39,7 @@ namespace Administration.Tests
         private string patchPath;
 
         // The admin host's services that an MSP step does not call: interface proxies without behaviour.
-        private class HostServicesLoader : ILazyComponentLoader
+        internal class HostServicesLoader : ILazyComponentLoader
         {
             private readonly ProxyGenerator generator = new ProxyGenerator();
 
