@@ -149,8 +149,5 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "NetFrameworkResource")]
         NetFrameworkResource,
-
-        [EnumMember(Value = "WindowsService")]
-        WindowsService,
     }
 }

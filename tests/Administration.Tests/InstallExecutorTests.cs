@@ -25,6 +25,9 @@ using ValteMex.Administration.Downloader;
 using ValteMex.Administration.InstallExecutor;
 using ValteMex.Administration.InstallExecutor.Executors;
 using ValteMex.Administration.InstallExecutor.InstallMessages;
+using ValteMex.Administration.Parser;
+using ValteMex.Administration.ProductCatalog.Model;
+using ValteMex.Administration.UpdatePathResolver;
 using ValteMex.Administration.Utils;
 using ValteMex.Orion.Web.I18n;
 using ValteMex.ReleaseManagement.Model;
@@ -121,8 +124,39 @@ namespace Administration.Tests
             }
         }
 
+        [Fact]
+        public void ChainFromCatalogDropsTheInstallerWhoseRegistryConditionFailsOnThisMachine()
+        {
+            // The admin host's part: typed factories, options, the parser's, the update path's and 009's installers.
+            using (var container = new WindsorContainer())
+            {
+                container.AddFacility<TypedFactoryFacility>();
+                container.Register(Component.For<IOptions>().Instance(new Options()), Component.For<ILazyComponentLoader>().ImplementedBy<HostServicesLoader>());
+                container.Install(new UtilsInstaller(), new ParserInstaller(), new UpdatePathResolverInstaller(), new InstallExecutorInstaller());
+
+                ProductCatalogModel catalog;
+                using (var stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "conditions-catalog.json")))
+                {
+                    catalog = container.Resolve<IParser<ProductCatalogModel>>().Parse(stream);
+                }
+                var chain = container.Resolve<IInstallChainItemProvider>().GetInstallChainItem(catalog.Catalog.Single(), false).ToArray();
+                var evaluator = container.Resolve<IInstallerConditionEvaluator>();
+
+                // No version recorded: the registry condition passes and both installers stay.
+                Assert.Equal(new[] { "Core.msi", "Core-HF1.msp" }, evaluator.Filter(chain).Select(i => i.InstallerName).ToArray());
+
+                // A version at or above the condition's minimum is already there: the MSI is left out.
+                using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\ValteMex\InstallChainTests"))
+                {
+                    key.SetValue("CoreVersion", "2024.2.0");
+                }
+                Assert.Equal(new[] { "Core-HF1.msp" }, evaluator.Filter(chain).Select(i => i.InstallerName).ToArray());
+            }
+        }
+
         public void Dispose()
         {
+            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\ValteMex\InstallChainTests", false);
             if (patchPath != null)
             {
                 File.Delete(patchPath);

@@ -41,10 +41,10 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
         private bool IsResourceTypeValid(InstallChainItemWithInstallerCondition pair)
         {
             return pair.InstallChainItem.ResourceType == ResourceType.Msi ||
-                pair.InstallChainItem.ResourceType == ResourceType.WindowsService ||
+                pair.InstallChainItem.ResourceType == ResourceType.Script ||
                 pair.InstallChainItem.ResourceType == ResourceType.Exe ||
                 pair.InstallChainItem.ResourceType == ResourceType.Opkg ||
-                pair.InstallChainItem.ResourceType == ResourceType.Installer ||
+                pair.InstallChainItem.ResourceType == ResourceType.Msp ||
                 pair.InstallChainItem.ResourceType == ResourceType.Product;
         }
 
