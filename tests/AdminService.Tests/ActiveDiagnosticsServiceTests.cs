@@ -40,7 +40,7 @@ namespace AdminService.Tests
         [Fact]
         public void WithoutAnOrionInstallTheServiceLogsAndAnswersNoTests()
         {
-            // The service starts its daily jobs; the health-page contract needs an Orion install
+            // The service starts its daily jobs; the health-page contract needs an Orion server's
             // install configuration, which this machine lacks, so each of the five attempts fails and
             // the WCF caller gets null, not a fault.
             var service = CreateService();

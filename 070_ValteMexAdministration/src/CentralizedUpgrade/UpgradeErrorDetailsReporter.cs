@@ -8,6 +8,7 @@ using ValteMex.Administration.Contract.AdminService.Session;
 using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.CentralizedUpgrade
 {

@@ -1,6 +1,6 @@
 namespace ValteMex.Administration.Utils.Helpers
 {
-    using System.ServiceModel;
+    using global::System.ServiceModel;
 
     public interface IWcfHelper
     {
