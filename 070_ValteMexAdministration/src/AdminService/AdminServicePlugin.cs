@@ -11,6 +11,7 @@ using ValteMex.Administration.Orion;
 using ValteMex.Administration.OWIN;
 using ValteMex.Administration.Utils.Helpers;
 using ValteMex.Logging;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Common;
 
 namespace ValteMex.Administration.AdminService

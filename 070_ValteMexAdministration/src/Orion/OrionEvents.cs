@@ -1,7 +1,7 @@
-using ValteMex.Administration.Contract.Orion;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Strings;
 using ValteMex.Logging;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
 using System;

@@ -1,5 +1,5 @@
-using ValteMex.Administration.Contract.Orion;
 using ValteMex.Logging;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Common;
 using System;
 

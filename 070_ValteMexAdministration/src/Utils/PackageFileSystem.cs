@@ -8,6 +8,7 @@ using ValteMex.Administration.Common.Installer;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using SystemInterface.IO;
+using IFileInfo = Microsoft.Owin.FileSystems.IFileInfo;
 
 namespace ValteMex.Administration.Utils
 {
@@ -57,7 +58,7 @@ namespace ValteMex.Administration.Utils
                 return false;
             }
 
-            IFileInfo file = this.fileInfoFactory.Create(path: validPackage);
+            var file = this.fileInfoFactory.Create(path: validPackage);
             // A mapped path can still point at a missing file, so existence is checked before
             // anything is exposed.
             if (file is null || !file.Exists)
@@ -103,7 +104,7 @@ namespace ValteMex.Administration.Utils
             var list = new List<IFileInfo>(capacity: files.Length);
             foreach (string item in files)
             {
-                IFileInfo file = this.fileInfoFactory.Create(path: item);
+                var file = this.fileInfoFactory.Create(path: item);
                 if (file.Exists)
                     list.Add(item: new FileInfo(this, file));
 
@@ -112,7 +113,7 @@ namespace ValteMex.Administration.Utils
                 // above and is skipped to avoid a duplicate.
                 if (oldFormatFileName != item)
                 {
-                    IFileInfo oldFormatFile = this.fileInfoFactory.Create(path: oldFormatFileName);
+                    var oldFormatFile = this.fileInfoFactory.Create(path: oldFormatFileName);
                     if (oldFormatFile.Exists)
                         list.Add(item: new FileInfo(this, oldFormatFile));
                 }
@@ -130,9 +131,9 @@ namespace ValteMex.Administration.Utils
         internal class FileInfo : IFileInfo
         {
             private readonly PackageFileSystem owner;
-            private readonly IFileInfo fileItem;
+            private readonly SystemInterface.IO.IFileInfo fileItem;
 
-            public FileInfo(PackageFileSystem owner, IFileInfo fileItem)
+            public FileInfo(PackageFileSystem owner, SystemInterface.IO.IFileInfo fileItem)
             {
                 this.owner = owner ?? throw new ArgumentNullException(nameof(owner));
                 this.fileItem = fileItem ?? throw new ArgumentNullException(nameof(fileItem));

@@ -17,16 +17,11 @@ using ValteMex.Administration.Common.OIP;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Contract;
 using ValteMex.Administration.Contract.Logger;
-using ValteMex.Administration.Contract.Security;
-using ValteMex.Administration.DataProviders.Options;
 using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.SystemInfoCollector;
-using ValteMex.Administration.Utils.Commands;
 using ValteMex.Administration.Utils.DependencyInjection;
-using ValteMex.Administration.Utils.Downloading;
 using ValteMex.Logging;
 using ValteMex.OrionImprovement.Client;
-using ValteMex.Orion.Topology.Calculation;
 using Environment = System.Environment;
 
 namespace ValteMex.Administration.Utils

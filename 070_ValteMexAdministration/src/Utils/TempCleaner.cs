@@ -3,7 +3,6 @@ using System.IO;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
-using ValteMex.Administration.DataProviders.Options;
 using ValteMex.Administration.SystemInfoCollector;
 using SystemInterface.IO;
 

@@ -6,7 +6,6 @@ using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Host;
 using ValteMex.Administration.WindowsServices;
 using ValteMex.Common.Utility;
-using ValteMex.Orion.Topology.Calculation;
 
 namespace ValteMex.Administration.Utils
 {

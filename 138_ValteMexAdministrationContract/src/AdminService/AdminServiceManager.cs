@@ -9,22 +9,22 @@ namespace ValteMex.Administration.Contract.AdminService
     {
         private static Log log = new Log();
 
-        internal static EventWaitHandle GetRestartRequestEvent()
+        public static EventWaitHandle GetRestartRequestEvent()
         {
             return GetRequestEvent("Global\\SWI.AdminService.RestartRequest");
         }
 
-        internal static EventWaitHandle GetRestartSwaWebSiteEvent()
+        public static EventWaitHandle GetRestartSwaWebSiteEvent()
         {
             return GetRequestEvent("Global\\SWI.AdminService.RestartSwaWebsiteRequest");
         }
 
-        internal static EventWaitHandle GetResetDbConnectionEvent()
+        public static EventWaitHandle GetResetDbConnectionEvent()
         {
             return GetRequestEvent("Global\\SWI.AdminService.ResetDbConnectionRequest");
         }
 
-        internal static EventWaitHandle GetStoreProductCatalogToDatabaseEvent()
+        public static EventWaitHandle GetStoreProductCatalogToDatabaseEvent()
         {
             return GetRequestEvent("Global\\SWI.AdminService.StoreProductCatalogToDatabaseRequest");
         }

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net;
 using System.ServiceModel;
 using Microsoft.Web.Administration;
-using ValteMex.Administration.Common.Dto;
 using ValteMex.Administration.Contract.AdminService.WCF;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.ObjectModel;

@@ -6,7 +6,6 @@ using ValteMex.Administration.CentralizedUpgrade.WebApi.Model;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Orion.Common;
-using ValteMex.Orion.Common.Extensions;
 using ValteMex.Orion.Common.Models;
 
 namespace ValteMex.Administration.CentralizedUpgrade.WebApi

@@ -26,7 +26,7 @@ namespace ValteMex.Administration.Utils.Helpers
             // Both minimums come from appSettings; a value below 60 seconds or one that parses
             // neither way falls back to the default.
             this.wcfEndpointHelper = wcfEndpointHelper;
-            var minimumOpenTimeoutStr = System.Configuration.ConfigurationManager.AppSettings["WcfMinimumOpenTimeout"];
+            var minimumOpenTimeoutStr = global::System.Configuration.ConfigurationManager.AppSettings["WcfMinimumOpenTimeout"];
 
             // A bare integer is read as seconds, so "120" gives 2 minutes; anything else is tried
             // as a TimeSpan, so "00:02:00" gives the same.
@@ -45,7 +45,7 @@ namespace ValteMex.Administration.Utils.Helpers
                 wcfMinimumOpenTimeout = TimeSpan.FromMinutes(1);
             }
 
-            var minimumServiceTimeoutStr = System.Configuration.ConfigurationManager.AppSettings["WcfMinimumServiceTimeout"];
+            var minimumServiceTimeoutStr = global::System.Configuration.ConfigurationManager.AppSettings["WcfMinimumServiceTimeout"];
 
             if (int.TryParse(minimumServiceTimeoutStr, out var minimumServiceTimeout) && minimumServiceTimeout >= 60)
             {
