@@ -61,6 +61,8 @@ namespace SystemInterface.IO
 
         void WriteAllBytes(string path, byte[] bytes);
 
+        byte[] ReadAllBytes(string path);
+
         void Move(string sourceFileName, string destFileName);
 
         IFileStream Open(string path, FileMode mode);
@@ -83,6 +85,8 @@ namespace SystemInterface.IO
         void Delete(string path, bool recursive);
 
         string[] GetFiles(string path, string searchPattern);
+
+        string[] GetFiles(string path);
 
         string[] GetFiles(string path, string searchPattern, SearchOption searchOption);
 
@@ -134,6 +138,8 @@ namespace SystemInterface.IO
 
         IDirectoryInfo Directory { get; }
 
+        SystemInterface.IDateTime LastWriteTimeUtc { get; }
+
         IFileInfo CopyTo(string destFileName, bool overwrite);
 
         void Delete();
@@ -141,7 +147,7 @@ namespace SystemInterface.IO
 
     public interface IFileInfoFactory
     {
-        IFileInfo Create(string fileName);
+        IFileInfo Create(string path);
     }
 
     public interface IDirectoryInfo
@@ -161,6 +167,8 @@ namespace SystemInterface.IO
         IFileInfo[] GetFiles(string searchPattern, SearchOption searchOption);
 
         IDirectoryInfo[] GetDirectories();
+
+        IDirectoryInfo[] GetDirectories(string searchPattern, SearchOption searchOption);
     }
 
     public interface IDirectoryInfoFactory
@@ -297,6 +305,8 @@ namespace SystemWrapper.IO
 
         public void WriteAllBytes(string path, byte[] bytes) => File.WriteAllBytes(path, bytes);
 
+        public byte[] ReadAllBytes(string path) => File.ReadAllBytes(path);
+
         public void Move(string sourceFileName, string destFileName) => File.Move(sourceFileName, destFileName);
 
         public IFileStream Open(string path, FileMode mode) => new FileStreamWrap(File.Open(path, mode));
@@ -319,6 +329,8 @@ namespace SystemWrapper.IO
         public void Delete(string path, bool recursive) => Directory.Delete(path, recursive);
 
         public string[] GetFiles(string path, string searchPattern) => Directory.GetFiles(path, searchPattern);
+
+        public string[] GetFiles(string path) => Directory.GetFiles(path);
 
         public string[] GetFiles(string path, string searchPattern, SearchOption searchOption) => Directory.GetFiles(path, searchPattern, searchOption);
 
@@ -377,6 +389,8 @@ namespace SystemWrapper.IO
 
         public IDirectoryInfo Directory => new DirectoryInfoWrap(fileInfo.Directory);
 
+        public SystemInterface.IDateTime LastWriteTimeUtc => new SystemWrapper.DateTimeWrap(fileInfo.LastWriteTimeUtc);
+
         public IFileInfo CopyTo(string destFileName, bool overwrite) => new FileInfoWrap(fileInfo.CopyTo(destFileName, overwrite));
 
         public void Delete() => fileInfo.Delete();
@@ -384,7 +398,7 @@ namespace SystemWrapper.IO
 
     public class FileInfoFactory : IFileInfoFactory
     {
-        public IFileInfo Create(string fileName) => new FileInfoWrap(new FileInfo(fileName));
+        public IFileInfo Create(string path) => new FileInfoWrap(new FileInfo(path));
     }
 
     public class DirectoryInfoWrap : IDirectoryInfo
@@ -410,6 +424,9 @@ namespace SystemWrapper.IO
 
         public IDirectoryInfo[] GetDirectories() =>
             directoryInfo.GetDirectories().Select(d => (IDirectoryInfo)new DirectoryInfoWrap(d)).ToArray();
+
+        public IDirectoryInfo[] GetDirectories(string searchPattern, SearchOption searchOption) =>
+            directoryInfo.GetDirectories(searchPattern, searchOption).Select(d => (IDirectoryInfo)new DirectoryInfoWrap(d)).ToArray();
 
         public IFileInfo[] GetFiles(string searchPattern, SearchOption searchOption) =>
             directoryInfo.GetFiles(searchPattern, searchOption).Select(f => (IFileInfo)new FileInfoWrap(f)).ToArray();

@@ -25,6 +25,13 @@ namespace SystemInterface
     public interface IDateTime
     {
         DateTime Now { get; }
+
+        IDateTime UtcNow { get; }
+
+        /// <summary>
+        /// The wrapped value (the current time for a wrapper made without one).
+        /// </summary>
+        DateTime DateTimeInstance { get; }
     }
 
     public interface IConsole
@@ -51,7 +58,22 @@ namespace SystemWrapper
 
     public class DateTimeWrap : IDateTime
     {
+        private readonly DateTime? instance;
+
+        public DateTimeWrap()
+        {
+        }
+
+        public DateTimeWrap(DateTime instance)
+        {
+            this.instance = instance;
+        }
+
         public DateTime Now => DateTime.Now;
+
+        public SystemInterface.IDateTime UtcNow => new DateTimeWrap(DateTime.UtcNow);
+
+        public DateTime DateTimeInstance => instance ?? DateTime.Now;
     }
 
     public class ConsoleWrap : IConsole
@@ -276,6 +298,10 @@ namespace SystemInterface.Xml
         XmlNode SelectSingleNode(string xpath);
 
         XmlElement CreateElement(string name);
+
+        XmlDeclaration CreateXmlDeclaration(string version, string encoding, string standalone);
+
+        XmlNode AppendChild(XmlNode newChild);
     }
 
     public interface IXmlDocumentFactory
@@ -299,6 +325,10 @@ namespace SystemWrapper.Xml
         public XmlNode SelectSingleNode(string xpath) => document.SelectSingleNode(xpath);
 
         public XmlElement CreateElement(string name) => document.CreateElement(name);
+
+        public XmlDeclaration CreateXmlDeclaration(string version, string encoding, string standalone) => document.CreateXmlDeclaration(version, encoding, standalone);
+
+        public XmlNode AppendChild(XmlNode newChild) => document.AppendChild(newChild);
     }
 
     public class XmlDocumentFactory : IXmlDocumentFactory

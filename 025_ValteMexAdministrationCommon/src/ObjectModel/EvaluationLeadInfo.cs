@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace ValteMex.Administration.Common.ObjectModel
 {
     /// <summary>
@@ -33,5 +35,14 @@ namespace ValteMex.Administration.Common.ObjectModel
         public string StdCode { get; set; }
 
         public bool? IsOptedIn { get; set; }
+
+        /// <summary>
+        /// Whether the contact details the evaluation lead needs are all filled in (ZIP code,
+        /// state and area code are optional).
+        /// </summary>
+        public bool IsFullInfo()
+        {
+            return new[] { Email, Company, FirstName, LastName, PhoneNumber, Country }.All(value => !string.IsNullOrWhiteSpace(value));
+        }
     }
 }

@@ -43,9 +43,9 @@ namespace ValteMex.Administration.AdminService
         {
             // A null issue list is treated as empty, so one call without issues neither throws nor
             // drops the issues already collected.
-            var customerIssues = progress.CustomerIssues ?? new Orion.ActiveDiagnostics.Contract.Results.ICustomerIssue[0];
+            var customerIssues = progress.CustomerIssues ?? new global::ValteMex.Orion.ActiveDiagnostics.Contract.Results.ICustomerIssue[0];
             // New issues come first, then earlier ones; duplicates are not removed.
-            var newestCustomerIssues = customerIssues.Concat(lastProgress?.CustomerIssues ?? new Orion.ActiveDiagnostics.Contract.Results.ICustomerIssue[0]);
+            var newestCustomerIssues = customerIssues.Concat(lastProgress?.CustomerIssues ?? new global::ValteMex.Orion.ActiveDiagnostics.Contract.Results.ICustomerIssue[0]);
 
             lastProgress = new DiagnosticsProgress
             {

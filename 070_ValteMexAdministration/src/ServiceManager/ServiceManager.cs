@@ -128,7 +128,7 @@ internal class ServiceManager : IServiceManager
                 // point.
                 var results = previousTask.Result;
                 // fake return value
-                var fakeResult = new ServiceOperationResult(ServiceOperationResult.ResultType.Ok);
+                var fakeResult = new ServiceOperationResult(ServiceOperationResult.ResultType.Success);
 
                 // adding to keep behavior unchanged with previous version
                 results[ServiceNames.SWAServiceName] = Task.FromResult(fakeResult);
@@ -143,7 +143,7 @@ internal class ServiceManager : IServiceManager
         switch (operation)
         {
             case ServiceOperation.Start:
-                // Every case except SyncRestart returns without waiting. The tasks complete later.
+                // Every case except Restart returns without waiting. The tasks complete later.
                 return CallServices("start", serviceNames, c => c.Value.TryStartAsync(timeout)).LogResult("start");
 
             case ServiceOperation.Stop:
@@ -154,7 +154,7 @@ internal class ServiceManager : IServiceManager
                 // not throwing, for backward-compatibility issues
                 return CallServices("stop", serviceNames, c => c.Value.TryStopAsync(timeout)).LogResult("stop");
 
-            case ServiceOperation.SyncRestart:
+            case ServiceOperation.Restart:
                 return CallSyncRestart(timeout, serviceNames);
 
             case ServiceOperation.AsyncRestart:
@@ -191,7 +191,7 @@ internal static class ServiceManagerHelper
         {
             log.InfoFormat("Calling '{0}' on {1} services finished with result: '{2}'",
                 operationName, actionTasks.Count,
-                t.Result.All(r => r.Result == ServiceOperationResult.ResultType.Ok));
+                t.Result.All(r => r.Result == ServiceOperationResult.ResultType.Success));
         });
         return actionTasks;
     }

@@ -1,3 +1,4 @@
+using System;
 using System.ServiceModel;
 using ValteMex.Administration.Contract.ServiceManager;
 using ValteMex.Administration.Contract.Utils;
@@ -28,8 +29,8 @@ namespace ValteMex.Administration.ServiceManager
 
         public override void Start()
         {
-            // The endpoint is named "ServiceManager", and its traffic is logged.
-            this.wcfServiceHost = wcfhelper.OpenSecure(serviceManagerService, "ServiceManager", logWcfTraffic:true);
+            // The endpoint is named "ServiceManager" and is opened over net.tcp.
+            this.wcfServiceHost = wcfhelper.OpenSecure(serviceManagerService, "ServiceManager", openNetTcp: true);
         }
 
         protected override void Dispose(bool disposing)
@@ -38,7 +39,7 @@ namespace ValteMex.Administration.ServiceManager
             // disposed once.
             if (wcfServiceHost != null)
             {
-                wcfServiceHost.Dispose();
+                ((IDisposable)wcfServiceHost).Dispose();
                 wcfServiceHost = null;
             }
         }

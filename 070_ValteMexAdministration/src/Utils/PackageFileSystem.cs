@@ -67,7 +67,7 @@ namespace ValteMex.Administration.Utils
                 return false;
             }
 
-            log.DebugFormat("TryGetFileInfo({0}) => \"{1}\" OK", subpathFix, arg1: validPackage);
+            log.DebugFormat("TryGetFileInfo({0}) => \"{1}\" OK", subpathFix, validPackage);
             fileInfo = new FileInfo(this, file);
             return true;
         }
@@ -108,7 +108,7 @@ namespace ValteMex.Administration.Utils
                 if (file.Exists)
                     list.Add(item: new FileInfo(this, file));
 
-                string oldFormatFileName = this.installerPathsProvider.GetOldFormatFileName(swdotnetPath: item);
+                string oldFormatFileName = this.installerPathsProvider.GetOldFormatFileName(filename: item);
                 // When the old-format name equals the current one, the file was already added
                 // above and is skipped to avoid a duplicate.
                 if (oldFormatFileName != item)

@@ -6,6 +6,7 @@ using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Host;
 using ValteMex.Administration.WindowsServices;
 using ValteMex.Common.Utility;
+using ValteMex.Administration.Utils.Extensions;
 
 namespace ValteMex.Administration.Utils
 {
@@ -44,7 +45,7 @@ namespace ValteMex.Administration.Utils
             // Presence is judged by an installer named "Virsec" in the catalog, not by checking
             // the service itself.
             var virsecProduct = this.productCatalogProvider.GetProductCatalogModel().Catalog
-                .Any(p => p.Installers.Any(i => i.Name.IsEqual("Virsec")));
+                .Any(p => p.Installers.Any(i => i.Name.EqualsIgnoreCase("Virsec")));
 
             if (!virsecProduct)
             {

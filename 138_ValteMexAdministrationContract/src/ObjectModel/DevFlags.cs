@@ -13,6 +13,7 @@ namespace ValteMex.Administration.Contract.ObjectModel
         SkipFalconAutoUpdateInCu = 1,
         SkipActiveDiagnosticsUpdate = 2,
         DisableVersioningBlockers = 4,
-        BlockSwaAutoUpdate = 8
+        BlockSwaAutoUpdate = 8,
+        IgnoreCompatibilityCheck = 16
     }
 }

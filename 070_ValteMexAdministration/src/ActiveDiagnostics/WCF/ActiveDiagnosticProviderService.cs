@@ -41,7 +41,7 @@ namespace ValteMex.Administration.ActiveDiagnostics.WCF
             {
                 this.logger.Debug("[ActiveDiagnosticsProvider] Trying to provide ActiveDiagnostics.msi for all scalability engines");
                 var installersCacheResult = this.installersCacheActiveDiagnosticsFileProvider.GetFile();
-                if (installersCacheResult.Status == ActiveDiagnosticsGetFileStatus.Success)
+                if (installersCacheResult.Status == ActiveDiagnosticsGetFileStatus.Succeded)
                 {
                     return this.GetFileBytesResponse(installersCacheResult);
                 }

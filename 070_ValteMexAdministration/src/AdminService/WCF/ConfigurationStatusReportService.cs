@@ -86,7 +86,7 @@ namespace ValteMex.Administration.AdminService.WCF
             // overwrites its message and installation content.
             sessionRepository.UpdateOrionServer(
                 hostname: evnt.Hostname,
-                mutator: (InstallationSessionOrionServer server) =>
+                orionServerAction: (InstallationSessionOrionServer server) =>
                 {
                     server.Stage = OrionServerStage.Configuration;
                     server.StageProgress = evnt.Progress.Status.ToOrionServerState();

@@ -84,7 +84,7 @@ namespace ValteMex.Administration.AdminService.WCF
 
             sessionRepository.UpdateOrionServer(
                 hostname: progressEvent.Hostname,
-                mutator: StageProgressTransition);
+                orionServerAction: StageProgressTransition);
         }
 
         private void LogDownloadFailedMessage(InstallationSessionOrionServer updatedServerRow)
@@ -107,8 +107,8 @@ namespace ValteMex.Administration.AdminService.WCF
                         oipHandler.SendEvent(
                             OipStrings.PreStagingDownloadingError,
                             $"SessionId = {activeSession.SessionId}, errorReportMessage = {errorMessageFromAS}",
-                            isEc2Error: false,
-                            isPrePost: true);
+                            success: false,
+                            forceSending: true);
                     }
                 }
                 catch (Exception ex)

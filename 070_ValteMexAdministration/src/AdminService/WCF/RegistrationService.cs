@@ -43,12 +43,12 @@ namespace ValteMex.Administration.AdminService.WCF
         {
             var sendEvaluationInformation = false;
 
-            if (this.registryProvider.TryGetValueAsString(RegistryKeys.InstallerReg64Path, RegistryKeys.SendEvaluationInformationKeyName, out var stringSendEvaluationInformation, true, RegistryHive.LocalMachine, RegistryView.Default))
+            if (this.registryProvider.TryGetValueAsString(RegistryKeys.InstallerReg64Path, RegistryValueNames.SendEvaluationInformation, out var stringSendEvaluationInformation, true, RegistryHive.LocalMachine, RegistryView.Default))
             {
                 bool.TryParse(stringSendEvaluationInformation, out sendEvaluationInformation);
             }
 
-            this.logger.Debug($"{RegistryKeys.SendEvaluationInformationKeyName} detected as {sendEvaluationInformation}.");
+            this.logger.Debug($"{RegistryValueNames.SendEvaluationInformation} detected as {sendEvaluationInformation}.");
 
             // The returned task runs the send off the calling thread; callers may ignore it.
             if (sendEvaluationInformation)

@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using ValteMex.Administration.CentralizedUpgrade.WebApi.Model;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
+using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Common.Models;
 
@@ -90,7 +91,7 @@ namespace ValteMex.Administration.CentralizedUpgrade.WebApi
                     ? new Credential
                     {
                         UserName = login,
-                        Password = password.ToSecureString()
+                        Password = password.ConvertIntoSecureString()
                     }
                     : null;
 

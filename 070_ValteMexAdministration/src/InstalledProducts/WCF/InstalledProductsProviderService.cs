@@ -98,7 +98,7 @@ namespace ValteMex.Administration.InstalledProducts.WCF
         public void RefreshAfterInstallation()
         {
             logger.Debug("RefreshAfterInstallation started.");
-            refreshService.Refresh(RefreshType.Catalog);
+            refreshService.Refresh(RefreshType.ProductCatalog);
             logger.Debug("RefreshAfterInstallation successfully refreshed.");
         }
 

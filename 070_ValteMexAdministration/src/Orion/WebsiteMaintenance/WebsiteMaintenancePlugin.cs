@@ -44,7 +44,7 @@ namespace ValteMex.Administration.Orion.WebsiteMaintenance
         public override void Start()
         {
             var packageType = registrySettingsWrapper.OrionPackageType();
-            if (packageType == PackageType.Universal || packageType == PackageType.WebConsole)
+            if (packageType == PackageType.Full || packageType == PackageType.WebOnly)
             {
                 // The job is scheduled before the scheduler starts. If scheduling fails, the
                 // scheduler still starts, with no job.

@@ -30,24 +30,24 @@ namespace ValteMex.Administration.ServiceManager.WCF
         {
             switch (result)
             {
-                case ServiceOperationResult.ResultType.Ok:
-                    return OperationStatus.Done;
+                case ServiceOperationResult.ResultType.Success:
+                    return OperationStatus.Success;
 
-                // A result still in progress after the operation returns is treated as a timeout.
-                case ServiceOperationResult.ResultType.OperationInProgress:
+                // A timed-out operation is reported as a timeout.
+                case ServiceOperationResult.ResultType.Timeout:
                     return OperationStatus.Timeout;
 
-                case ServiceOperationResult.ResultType.Error:
-                    return OperationStatus.Error;
+                case ServiceOperationResult.ResultType.Failure:
+                    return OperationStatus.Failure;
 
                 default:
-                    return OperationStatus.NotStarted;
+                    return OperationStatus.NoResult;
             }
         }
 
         public void Restart(string[] serviceNames)
         {
-            DoOperation(serviceNames, ServiceOperation.SyncRestart);
+            DoOperation(serviceNames, ServiceOperation.Restart);
         }
 
         public void Start(string[] serviceNames)
@@ -81,7 +81,7 @@ namespace ValteMex.Administration.ServiceManager.WCF
             {
                 // Marks every name in progress before anything starts, so a poll never shows the
                 // previous result for a name that was just requested.
-                latestResults.AddOrUpdate(name, OperationStatus.OperationInProgress, (x, y) => OperationStatus.OperationInProgress);
+                latestResults.AddOrUpdate(name, OperationStatus.WaitingForResult, (x, y) => OperationStatus.WaitingForResult);
             }
 
             foreach (var operation in serviceManager.DoAsync(serviceOperation, serviceNames))

@@ -65,9 +65,9 @@ namespace ValteMex.Administration.ServiceManager.WebApi
 		[Route("restart")]
 		public void RestartService(string serviceName)
 		{
-			// SyncRestart blocks this request until all stops have finished and the starts have
+			// Restart blocks this request until all stops have finished and the starts have
 			// been issued.
-			serviceManager?.DoAsync(ServiceOperation.SyncRestart, serviceName);
+			serviceManager?.DoAsync(ServiceOperation.Restart, serviceName);
 		}
 		
 		[HttpGet]
@@ -88,7 +88,7 @@ namespace ValteMex.Administration.ServiceManager.WebApi
 		[Route("restartAll")]
 		public void RestartAllServices()
 		{
-			serviceManager?.DoAllAsync(ServiceOperation.SyncRestart);
+			serviceManager?.DoAllAsync(ServiceOperation.Restart);
 		}
 
 		[HttpGet]
