@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using ValteMex.Orion.Core.Common.ExpressionEvaluator;
+using ValteMex.Orion.Core.Common.ExpressionEvaluator.Functions;
+using ValteMex.Orion.Core.Common.MacroParsing;
+using Xunit;
+
+namespace OrionCore.Tests
+{
+    public class CoreCommonTests
+    {
+        [Fact]
+        public void MacroParserExpandsMacrosOfThePluginsItFindsAndLeavesUnknownOnes()
+        {
+            using (var parser = new MacroParser())
+            {
+                Assert.Contains(parser.AvailableMacroParserPlugins, p => p.PluginID == "Generic");
+
+                var text = parser.ParseMacros("Day: ${N=Generic;M=DayOfWeek}. ${N=Generic;M=NoSuchMacro} ${N=NoSuchPlugin;M=Caption}");
+
+                Assert.Equal("Day: " + DateTime.Now.ToString("dddd", CultureInfo.InvariantCulture) +
+                             ". ${N=Generic;M=NoSuchMacro} ${N=NoSuchPlugin;M=Caption}", text);
+            }
+        }
+
+        /// <summary>
+        /// The host's part: an engine over the math functions with one variable, x = 2.
+        /// </summary>
+        private sealed class MathEvaluator : ExprEvaluationEngine
+        {
+            public MathEvaluator()
+            {
+                VariableConvertor = name => new Variable { Name = name, Type = typeof(double), Value = 2.0 };
+            }
+
+            protected override IEnumerable<string> AllowedVariables => new[] { "x" };
+
+            protected override IFunctionsDefinition Functions { get; } = new MathFunctionsDefinition();
+
+            public double Run(string expression) => Evaluate(expression);
+        }
+
+        [Fact]
+        public void ExpressionEvaluatorComputesAndReportsWhatIsWrong()
+        {
+            var evaluator = new MathEvaluator();
+
+            Assert.Equal(9.0, evaluator.Run("Pow(${x}, 3) + 1"));
+            Assert.Equal(2.5, evaluator.Run("(${x} + 3) / 2"));
+
+            var malformed = Assert.Throws<InvalidInputException>(() => evaluator.Run("1 + * 2"));
+            Assert.True(malformed.HasError);
+
+            var unknown = Assert.Throws<InvalidInputException>(() => evaluator.Run("Foo(1) + ${y}"));
+            Assert.Contains(unknown.Errors, e => e.Type == ExprEvalErrorType.UnknownFunction && e.InvalidText == "Foo");
+            Assert.Contains(unknown.Errors, e => e.Type == ExprEvalErrorType.UnknownVariable && e.InvalidText == "y");
+        }
+    }
+}
