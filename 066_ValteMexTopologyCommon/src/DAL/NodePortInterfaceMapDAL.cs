@@ -7,6 +7,7 @@ using ValteMex.Orion.Core.Common.Data;
 using ValteMex.Orion.Core.Common.DALs;
 using ValteMex.Topology.Common.Models;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Topology.Common.Models.Enums;
 
 using Strings = ValteMex.Topology.Common.Strings;

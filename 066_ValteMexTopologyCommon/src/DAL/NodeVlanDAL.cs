@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using ValteMex.Orion.Core.Common.Data;
 using ValteMex.Orion.Core.Common.DALs;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Topology.Common.Models;
 
 using Strings = ValteMex.Topology.Common.Strings;

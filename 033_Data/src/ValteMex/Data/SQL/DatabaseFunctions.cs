@@ -282,7 +282,7 @@ namespace ValteMex.Data.SQL
         #endregion Database Connection Functions
 
         #region Functions for database results
-        public static byte GetByte(IDataReader reader, string fieldName)
+        public static byte GetByte(this IDataReader reader, string fieldName)
         {
             int fieldOrdinal = reader.GetOrdinal(fieldName);
             return GetByte(reader, fieldOrdinal);
