@@ -36,25 +36,25 @@ namespace ValteMex.Orion.LogMgmt.BusinessLayerProxy.Licensing
         }
 
         /// <summary>
-        /// True only for LicensingMode.Limited; any other mode returns false.
+        /// True only for LicensingMode.Basic; any other mode returns false.
         /// </summary>
         public bool IsBasicLicense()
         {
             using (IApiProxy<ILogMgmtBusinessLayerService> businessProxy = businessLayerProxyFactory.Create())
             {
-                return businessProxy.Api.GetLicensingMode() == LicensingMode.Limited;
+                return businessProxy.Api.GetLicensingMode() == LicensingMode.Basic;
             }
         }
 
         /// <summary>
-        /// True only when the service reports LicensingMode.Trial, so this and IsBasicLicense can
+        /// True only when the service reports LicensingMode.Full, so this and IsBasicLicense can
         /// both be false for other modes.
         /// </summary>
         public bool IsFullLicense()
         {
             using (IApiProxy<ILogMgmtBusinessLayerService> businessProxy = businessLayerProxyFactory.Create())
             {
-                return businessProxy.Api.GetLicensingMode() == LicensingMode.Trial;
+                return businessProxy.Api.GetLicensingMode() == LicensingMode.Full;
             }
         }
 
