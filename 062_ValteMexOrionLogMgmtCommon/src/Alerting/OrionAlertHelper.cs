@@ -12,6 +12,7 @@ using ValteMex.Orion.Core.Models.Alerting;
 using ValteMex.Orion.LogMgmt.Common.Swis;
 using ValteMex.Orion.LogMgmt.Strings;
 using ValteMex.InformationService.Linq.Plugins.OLM.Orion;
+using Resources = ValteMex.Orion.LogMgmt.Strings.Resources;
 
 namespace ValteMex.Orion.LogMgmt.Common.Alerting
 {

@@ -295,11 +295,11 @@ namespace ValteMex.Orion.LogMgmt.Common.Licensing
                 // A known message source (positive id) is checked against the cached licensed
                 // nodes; an unknown one is OK only if the business layer reports free licenses.
                 if (messageSource.MessageSourceId > 0)
-                    return !IsNodeLicensed(nodeId1.Value) ? NodeStatus.Unlicensed : NodeStatus.OK;
+                    return !IsNodeLicensed(nodeId1.Value) ? NodeStatus.NotLicensed : NodeStatus.Up;
                 using (IApiProxy<ILogMgmtBusinessLayerService> apiProxy = proxyFactory.Create())
                 {
                     LicenseValidator.Log.Debug((object)"Not licensed message source found, checking available license count");
-                    return apiProxy.Api.GetAvailableLicenseCount() > 0 ? NodeStatus.OK : NodeStatus.Unlicensed;
+                    return apiProxy.Api.GetAvailableLicenseCount() > 0 ? NodeStatus.Up : NodeStatus.NotLicensed;
                 }
             }
             catch (Exception ex)

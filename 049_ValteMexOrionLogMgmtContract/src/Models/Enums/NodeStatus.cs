@@ -6,6 +6,8 @@ namespace ValteMex.Orion.LogMgmt.Contract.Models.Enums
         Up = 1,
         MonitoringDisabled = 26,
         Disabled = 27,
-        NotLicensed = 28
+        NotLicensed = 28,
+        MissingNodeInfo,
+        NodeUnmanaged
     }
 }

@@ -7,6 +7,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Models.Enums
     {
         DontMonitor = 0,
         Monitor = 1,
-        Default = 2
+        Default = 2,
+        Unmanaged
     }
 }
