@@ -12,6 +12,7 @@ using ValteMex.Orion.Core.Common.Swis;
 using ValteMex.Orion.Core.Models.MacroParsing;
 using ValteMex.Orion.LogMgmt.BusinessLayerProxy;
 using ValteMex.Orion.LogMgmt.BusinessLayerProxy.Licensing;
+using ValteMex.Orion.LogMgmt.Common.Utility;
 using Xunit;
 
 namespace LogMgmt.Tests
@@ -42,6 +43,20 @@ namespace LogMgmt.Tests
             // database here the factory stops there, and so do the licence questions behind it.
             Assert.Throws<SqlException>(() => factory.Create());
             Assert.Throws<SqlException>(() => container.Resolve<ILicenseInfo>().GetMaxElementCount());
+        }
+
+        [Fact]
+        public void LogManagementSettingsServeEverySettingsInterfaceOverTheSharedFallback()
+        {
+            var container = new WindsorContainer();
+            ValteMex.Orion.LogMgmt.Contract.IoC.Installer.Install(container);
+            ValteMex.Orion.LogMgmt.Shared.IoC.Installer.Install(container);
+            ValteMex.Orion.LogMgmt.BusinessLayerProxy.Ioc.Installer.Install(container);
+            ValteMex.Orion.LogMgmt.Common.Ioc.Installer.Install(container);
+
+            var settings = container.Resolve<ICommonSettings>();
+            Assert.Same(settings, container.Resolve<ValteMex.Orion.LogMgmt.Shared.Utility.ISharedSettings>());
+            Assert.Equal(System.TimeSpan.FromMinutes(1), settings.CheckLicenseInterval);
         }
 
         [Fact]
