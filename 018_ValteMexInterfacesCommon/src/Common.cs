@@ -9,7 +9,7 @@ using System.Net.Sockets;
 using System.Resources;
 using System.Text.RegularExpressions;
 using ValteMex.Interfaces.Common.Helpers;
-using ValteMex.Orion.Collector.Plugins;
+using NodeStatus = ValteMex.Orion.Core.Common.OrionObjectStatus;
 using ValteMex.Orion.Core.Common.DALs;
 using ValteMex.Orion.ServiceDirectory;
 using ValteMex.Internationalization.Exceptions;

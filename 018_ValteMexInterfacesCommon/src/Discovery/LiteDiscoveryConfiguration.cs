@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Models.Credentials;
+using SNMPVersion = ValteMex.Orion.Core.Models.Credentials.SNMPVersion;
+using SnmpCredentials = ValteMex.Orion.Core.Models.Credentials.SnmpCredentials;
 
 namespace ValteMex.Interfaces.Common.Discovery
 {

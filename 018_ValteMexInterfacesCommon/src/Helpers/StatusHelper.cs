@@ -1,5 +1,5 @@
 using ValteMex.Orion.Common;
-using NodeStatus = ValteMex.Orion.Collector.Plugins.NodeStatus;
+using NodeStatus = ValteMex.Orion.Core.Common.OrionObjectStatus;
 
 namespace ValteMex.Interfaces.Common.Helpers
 {
@@ -64,7 +64,7 @@ namespace ValteMex.Interfaces.Common.Helpers
 		{
 			if (!string.IsNullOrEmpty(parentStatusString))
 			{
-				var parentStatus = (ValteMex.Orion.Collector.Plugins.NodeStatus)System.Enum.Parse(typeof(ValteMex.Orion.Collector.Plugins.NodeStatus), parentStatusString);
+				var parentStatus = (NodeStatus)System.Enum.Parse(typeof(NodeStatus), parentStatusString);
 				return (int)StatusHelper.CalculateOperStatus(unpluggable, operStatus, parentStatus);
 			}
 			else
@@ -89,7 +89,7 @@ namespace ValteMex.Interfaces.Common.Helpers
 
 		public static string GetStatusLED(int status)
 		{
-			return ((ValteMex.Orion.Collector.Plugins.NodeStatus)status).ToString() + ".gif";
+			return ((NodeStatus)status).ToString() + ".gif";
 		}
 	}
 }

@@ -25,7 +25,7 @@ namespace ValteMex.Interfaces.Common.Models.Discovery
         /// </summary>
         public static string GetNetObjectType(string objectSubType)
         {
-            if (objectSubType.Equals(NodeSubType.Wmi.ToString(), StringComparison.InvariantCultureIgnoreCase))
+            if (objectSubType.Equals(NodeSubType.WMI.ToString(), StringComparison.InvariantCultureIgnoreCase))
             {
                 return "IW";
             }
@@ -84,9 +84,9 @@ namespace ValteMex.Interfaces.Common.Models.Discovery
             // value read as SNMP.
             get
             {
-                return this.InterfaceSubType == (int)NodeSubType.Wmi
-                    ? NodeSubType.Wmi.ToString()
-                    : NodeSubType.Snmp.ToString();
+                return this.InterfaceSubType == (int)NodeSubType.WMI
+                    ? NodeSubType.WMI.ToString()
+                    : NodeSubType.SNMP.ToString();
             }
         }
 
@@ -206,6 +206,9 @@ namespace ValteMex.Interfaces.Common.Models.Discovery
             VLANs.AddRange(i.VLANs);
         }
 
+        /// <summary> The discovered node the interface belongs to, where the caller has set it. </summary>
+        public IDiscoveredObject Parent { get; set; }
+
         public override string DisplayName
         {
             get { return InterfacesHelper.GetCaption(this.InterfaceName, this.InterfaceAlias, this.IfName); }
@@ -273,7 +276,7 @@ namespace ValteMex.Interfaces.Common.Models.Discovery
         /// </summary>
         internal DiscoveredTrafficPoller CreateTrafficPoller()
         {
-            if (this.InterfaceSubType == (int) NodeSubType.Wmi)
+            if (this.InterfaceSubType == (int) NodeSubType.WMI)
             {
                 return new DiscoveredTrafficPollerWmi(this);
             }
@@ -283,7 +286,7 @@ namespace ValteMex.Interfaces.Common.Models.Discovery
 
         internal DiscoveredErrorsPoller CreateErrorsPoller()
         {
-            if (this.InterfaceSubType == (int) NodeSubType.Wmi)
+            if (this.InterfaceSubType == (int) NodeSubType.WMI)
             {
                 return new DiscoveredErrorsPollerWmi(this);
             }

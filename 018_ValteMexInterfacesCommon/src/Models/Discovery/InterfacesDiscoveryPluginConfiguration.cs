@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using ValteMex.Interfaces.Common.Enums;
+using ValteMex.Interfaces.Discovery;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.Models.Enums;
 
@@ -42,7 +43,7 @@ namespace ValteMex.Interfaces.Common.Models.Discovery
             {
                 AutoImportVlanPortTypes = new List<VlanPortType>
                 {
-                    VlanPortType.Trunked,
+                    VlanPortType.Trunk,
                     VlanPortType.Access,
                     VlanPortType.Unknown
                 };

@@ -131,6 +131,22 @@ namespace ValteMex.Interfaces.Discovery
             {
                 get { return this.iface.DiscoveredNodeID; }
             }
+            public string DisplayName
+            {
+                get { return this.iface.DisplayName; }
+            }
+            public bool IsChildOf(ValteMex.Orion.Core.Models.Interfaces.IDiscoveredObject parent)
+            {
+                return this.iface.IsChildOf(parent);
+            }
+            public bool IsListedAsResource
+            {
+                get { return this.iface.IsListedAsResource; }
+            }
+            public bool IsRootObject
+            {
+                get { return this.iface.IsRootObject; }
+            }
 
         }
 
@@ -505,8 +521,8 @@ namespace ValteMex.Interfaces.Discovery
                         break;
                     case "unknown":
                         // An interface counts as unknown when it has no port types or its first
-                        // entry is None.
-                        newList.AddRange(interfaces.Where(i => i.PortType.Length == 0 || i.PortType[0] == VlanPortType.None));
+                        // entry is Unknown.
+                        newList.AddRange(interfaces.Where(i => i.PortType.Length == 0 || i.PortType[0] == VlanPortType.Unknown));
                         break;
                 }
             }
