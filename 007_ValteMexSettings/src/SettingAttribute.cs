@@ -9,6 +9,15 @@ namespace ValteMex.Settings
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class SettingAttribute : Attribute
         {
+        public SettingAttribute()
+        {
+        }
+
+        public SettingAttribute(object @default)
+        {
+            Default = @default;
+        }
+
         public string Description { get; set; }
         public object Default { get; set; }
         public string Name { get; set; }

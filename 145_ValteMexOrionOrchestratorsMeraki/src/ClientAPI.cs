@@ -222,7 +222,7 @@ namespace ValteMex.Orion.Orchestrators.Meraki.Api
                     return communication.RequestAsync<Client[]>(url + "&recentDeviceConnections[]=Wireless");
                 case DeviceConnection.Wired:
                     return communication.RequestAsync<Client[]>(url + "&recentDeviceConnections[]=Wired");
-                case DeviceConnection.WiredAndWireless:
+                case DeviceConnection.All:
                     // Both values are sent as repeated recentDeviceConnections[] parameters to
                     // request wired and wireless clients together.
                     return communication.RequestAsync<Client[]>(url + "&recentDeviceConnections[]=Wireless&recentDeviceConnections[]=Wired");

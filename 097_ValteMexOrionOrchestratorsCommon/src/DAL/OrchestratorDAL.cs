@@ -10,6 +10,7 @@ namespace ValteMex.Orion.Orchestrators.Common.DAL
     using System.Data;
     using System.Data.SqlClient;
     using System.Linq;
+    using ValteMex.Data.SQL;
 
     public class OrchestratorDAL : IOrchestratorDAL
     {

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.Orchestrators.Common.DAL
 {

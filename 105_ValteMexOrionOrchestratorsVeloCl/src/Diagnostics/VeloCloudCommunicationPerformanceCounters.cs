@@ -10,7 +10,7 @@ namespace ValteMex.Orion.Orchestrators.VeloCloud.Api.Diagnostics
     {
         private static VeloCloudCommunicationPerformanceCounters instance;
 
-        private VeloCloudCommunicationPerformanceCounters() : base(LogManager.GetLogger(nameof(VeloCloudCommunicationPerformanceCounters)))
+        private VeloCloudCommunicationPerformanceCounters()
         {
         }
 		

@@ -4,7 +4,6 @@ using Castle.Windsor;
 using ValteMex.Logging;
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Configuration = Castle.MicroKernel.Registration.Configuration;
 using ValteMex.Orion.Orchestrators.Common.API.Caching;
 
 namespace ValteMex.Orion.Orchestrators.VeloCloud.Common.IoC
