@@ -5,8 +5,8 @@ using System.Data.SqlClient;
 using ValteMex.Administration.CentralizedUpgrade.WebApi.Model;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
+using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Orion.Common;
-using ValteMex.Orion.Common.Extensions;
 using ValteMex.Orion.Common.Models;
 
 namespace ValteMex.Administration.CentralizedUpgrade.WebApi
@@ -91,7 +91,7 @@ namespace ValteMex.Administration.CentralizedUpgrade.WebApi
                     ? new Credential
                     {
                         UserName = login,
-                        Password = password.ToSecureString()
+                        Password = password.ConvertIntoSecureString()
                     }
                     : null;
 
