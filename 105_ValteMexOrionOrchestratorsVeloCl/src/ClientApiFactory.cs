@@ -12,6 +12,7 @@ using ValteMex.Orion.Orchestrators.VeloCloud.Api.Models;
 using ValteMex.Orion.Orchestrators.VeloCloud.Common;
 using ValteMex.SharedCommunication.Contracts.DataCache;
 using ValteMex.SharedCommunication.Contracts.RateLimiter;
+using Container = ValteMex.Orion.Orchestrators.VeloCloud.Api.IoC.Container;
 
 namespace ValteMex.Orion.Orchestrators.VeloCloud.Api
 {
