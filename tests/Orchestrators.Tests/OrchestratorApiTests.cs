@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using ValteMex.Orion.Core.Common.MacroParsing;
 using ValteMex.Orion.Orchestrators.Common.API.Caching;
 using ValteMex.Orion.Orchestrators.Meraki.Api;
 using ValteMex.Orion.Orchestrators.Meraki.Common;
@@ -78,6 +79,15 @@ namespace Orchestrators.Tests
             // The settings allow four requests an hour to this orchestrator; the fifth is refused.
             var limited = await Assert.ThrowsAsync<Exception>(() => client.GetSystemVersionInfo());
             Assert.Contains("VeloCloud's limit for '4'", limited.Message);
+        }
+
+        [Fact]
+        public void CoreLoaderFindsTheOrchestratorTypeFormatter()
+        {
+            var formatter = MEFDataFormatterProvider.Instance.GetDataFormatters().Single(f => f.ID == "OrchestratorType");
+
+            Assert.Equal("VeloCloud", formatter.Evaluate("Int", "2"));
+            Assert.Equal("Unknown", formatter.Evaluate("Int", "7"));
         }
 
         /// <summary>
