@@ -103,12 +103,14 @@ namespace Orchestrators.Tests
             private readonly string previousSettings;
             private readonly object trustedRoots;
             private readonly object certificate;
+            private readonly string certificateFiles;
 
             public Orchestrator()
             {
                 var port = FreePort();
                 var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
                 Directory.CreateDirectory(folder);
+                certificateFiles = Path.Combine(folder, port.ToString());
                 using (var makecert = Process.Start(new ProcessStartInfo("makecert", $"-r -n \"CN=127.0.0.1\" -sv \"{folder}/{port}.pvk\" \"{folder}/{port}.cer\"") { UseShellExecute = false, RedirectStandardOutput = true }))
                 {
                     makecert.StandardOutput.ReadToEnd();
@@ -133,6 +135,10 @@ namespace Orchestrators.Tests
                 settings["Orchestrators.VeloCloud.RequestsLimitationPeriod"] = "01:00:00";
                 settings["Orchestrators.VeloCloud.RequestRetries"] = "0";
                 File.WriteAllText(settingsFile, JsonConvert.SerializeObject(settings));
+                for (var i = 0; i < 100 && (OrchestratorsMerakiSettings.Instance.HttpPort != port || OrchestratorsVeloCloudSettings.Instance.HttpPort != port); i++)
+                {
+                    Thread.Sleep(100);
+                }
 
                 listener.Prefixes.Add($"https://127.0.0.1:{port}/");
                 listener.Start();
@@ -143,6 +149,8 @@ namespace Orchestrators.Tests
             {
                 listener.Close();
                 trustedRoots.GetType().GetMethod("Remove", new[] { certificate.GetType() }).Invoke(trustedRoots, new[] { certificate });
+                File.Delete(certificateFiles + ".cer");
+                File.Delete(certificateFiles + ".pvk");
                 if (previousSettings == null) File.Delete(settingsFile); else File.WriteAllText(settingsFile, previousSettings);
             }
 
