@@ -104,6 +104,7 @@ namespace Orchestrators.Tests
             private readonly object trustedRoots;
             private readonly object certificate;
             private readonly string certificateFiles;
+            private readonly IDisposable settingsLock = Shared.SettingsFileLock.Take();
 
             public Orchestrator()
             {
@@ -151,7 +152,8 @@ namespace Orchestrators.Tests
                 trustedRoots.GetType().GetMethod("Remove", new[] { certificate.GetType() }).Invoke(trustedRoots, new[] { certificate });
                 File.Delete(certificateFiles + ".cer");
                 File.Delete(certificateFiles + ".pvk");
-                if (previousSettings == null) File.Delete(settingsFile); else File.WriteAllText(settingsFile, previousSettings);
+                File.WriteAllText(settingsFile, previousSettings ?? "{}"); // kept, so other writers' changes reach the stores that watch it
+                settingsLock.Dispose();
             }
 
             public int Hits(string path)
