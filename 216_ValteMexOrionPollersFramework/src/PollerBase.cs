@@ -7,7 +7,7 @@ namespace ValteMex.Orion.Pollers.Framework
     /// A poller: polls one node with the global, node and poller settings and the credentials it is
     /// handed, and returns its result.
     /// </summary>
-    public abstract class PollerBase
+    public abstract partial class PollerBase
     {
         protected static readonly Log log = new Log();
 

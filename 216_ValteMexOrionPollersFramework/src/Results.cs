@@ -12,8 +12,10 @@ namespace ValteMex.Orion.Pollers.Framework
     public enum ResultState
     {
         [EnumMember] Unknown = 0,
+        NoStatus = Unknown,
         [EnumMember] Success = 1,
         Successful = Success,
+        OK = Success,
         [EnumMember] Fail = 2,
         Failed = Fail,
         Failure = Fail,
@@ -47,6 +49,19 @@ namespace ValteMex.Orion.Pollers.Framework
 
         [DataMember]
         public string Description { get; set; }
+
+        public uint ErrorCode
+        {
+            get { return ErrorNumber; }
+        }
+
+        /// <summary>
+        /// A new error 0 ("no error") for a result.
+        /// </summary>
+        public static ResultError NoErrorInstance
+        {
+            get { return new ResultError(0); }
+        }
 
         public override string ToString()
         {
@@ -91,7 +106,7 @@ namespace ValteMex.Orion.Pollers.Framework
     {
         public static InventoryPollerResult SupportedResult
         {
-            get { return new InventoryPollerResult { Outcome = ResultState.Success, Error = new ResultError(0) }; }
+            get { return new InventoryPollerResult { Outcome = ResultState.Success, IsSupported = true, Error = new ResultError(0) }; }
         }
 
         public static InventoryPollerResult NotSupportedResult
@@ -99,10 +114,8 @@ namespace ValteMex.Orion.Pollers.Framework
             get { return new InventoryPollerResult { Outcome = ResultState.NonAvailable, Error = new ResultError(0) }; }
         }
 
-        public bool IsSupported
-        {
-            get { return Outcome == ResultState.Success; }
-        }
+        [DataMember]
+        public bool IsSupported { get; set; }
     }
 
     /// <summary>

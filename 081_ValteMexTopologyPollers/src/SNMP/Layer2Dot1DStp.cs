@@ -6,7 +6,6 @@ using ValteMex.Orion.Pollers.Framework;
 using ValteMex.Orion.Pollers.Framework.SNMP;
 using ValteMex.Topology.Pollers.Results;
 using ValteMex.Topology.Pollers.Settings;
-using OIDs = ValteMex.Topology.Common.OIDs.Topology;
 
 namespace ValteMex.Topology.Pollers.SNMP
 {
@@ -52,17 +51,17 @@ namespace ValteMex.Topology.Pollers.SNMP
             {
                 List<string> oids = new List<string>
                 {
-                    OIDs.Stp.Dot1DBaseBridgeAddress,
-                    OIDs.Stp.Dot1DStpPort,
+                    OIDs.Topology.Stp.Dot1DBaseBridgeAddress,
+                    OIDs.Topology.Stp.Dot1DStpPort,
                 };
 
                 // Next OIDs have to be different
                 var siblingOids = GetNextOids(oids);
 
                 bool contentDot1DBaseBridgeAddress =
-                    siblingOids.Any(oid => oid.OID.StartsWith(OIDs.Stp.Dot1DBaseBridgeAddress));
+                    siblingOids.Any(oid => oid.OID.StartsWith(OIDs.Topology.Stp.Dot1DBaseBridgeAddress));
 
-                bool contentDot1DStpPort = siblingOids.Any(oid => oid.OID.StartsWith(OIDs.Stp.Dot1DStpPort));
+                bool contentDot1DStpPort = siblingOids.Any(oid => oid.OID.StartsWith(OIDs.Topology.Stp.Dot1DStpPort));
 
                 if (contentDot1DBaseBridgeAddress && contentDot1DStpPort)
                     return InventoryPollerResult.SupportedResult;
@@ -89,8 +88,8 @@ namespace ValteMex.Topology.Pollers.SNMP
             // Poll base 
             string[] baseOids = new[]
                                     {
-                                        OIDs.Stp.Dot1DStpPriority,
-                                        OIDs.Stp.Dot1DBaseBridgeAddress
+                                        OIDs.Topology.Stp.Dot1DStpPriority,
+                                        OIDs.Topology.Stp.Dot1DBaseBridgeAddress
                                     };
 
             List<ValteMex.Net.SNMP.COID> baseOidsResult = GetNextOids(baseOids.ToList());
@@ -104,12 +103,12 @@ namespace ValteMex.Topology.Pollers.SNMP
 
                 string[] columnOids = new[]
                                       {
-                                          OIDs.Stp.Dot1DStpPort,
-                                          OIDs.Stp.Dot1DStpPortState,
-                                          OIDs.Stp.Dot1DStpPortEnable,
-                                          OIDs.Stp.Dot1DStpPortDesignedRoot,
-                                          OIDs.Stp.Dot1DStpPortDesignedBridge,
-                                          OIDs.Stp.Dot1DStpPortDesignedPort,
+                                          OIDs.Topology.Stp.Dot1DStpPort,
+                                          OIDs.Topology.Stp.Dot1DStpPortState,
+                                          OIDs.Topology.Stp.Dot1DStpPortEnable,
+                                          OIDs.Topology.Stp.Dot1DStpPortDesignedRoot,
+                                          OIDs.Topology.Stp.Dot1DStpPortDesignedBridge,
+                                          OIDs.Topology.Stp.Dot1DStpPortDesignedPort,
                                       };
                 
                 ValteMex.Net.SNMP.COID[][] columnResult;

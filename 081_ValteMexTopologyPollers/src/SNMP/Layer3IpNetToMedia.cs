@@ -41,10 +41,10 @@ namespace ValteMex.Topology.Pollers.SNMP
             var pollResult = new NodeLayer3Result() { Outcome = ResultState.Failure };
 
             var results = GetTable(new[] {
-                OIDs.Topology.TopologyMib.IpNetToMediaIfIndex,
-                OIDs.Topology.TopologyMib.IpNetToMediaPhysAddress,
-                OIDs.Topology.TopologyMib.IpNetToMediaNetAddress,
-                OIDs.Topology.TopologyMib.IpNetToMediaType
+                OIDs.Topology.Layer3.ipNetToMediaIfIndex,
+                OIDs.Topology.Layer3.ipNetToMediaPhysAddress,
+                OIDs.Topology.Layer3.ipNetToMediaNetAddress,
+                OIDs.Topology.Layer3.ipNetToMediaType
             });
 
             // One item per row; the row count is taken from the first returned column.
@@ -81,8 +81,8 @@ namespace ValteMex.Topology.Pollers.SNMP
             {
                 // Support is detected by a single get-next on the IfIndex column, which must
                 // return an OID inside that column.
-                var intRouteTable = GetNextOids(new List<string> { OIDs.Topology.TopologyMib.IpNetToMediaIfIndex });
-                if (intRouteTable.Any(oid => oid.OID.StartsWith(OIDs.Topology.TopologyMib.IpNetToMediaIfIndex)))
+                var intRouteTable = GetNextOids(new List<string> { OIDs.Topology.Layer3.ipNetToMediaIfIndex });
+                if (intRouteTable.Any(oid => oid.OID.StartsWith(OIDs.Topology.Layer3.ipNetToMediaIfIndex)))
                 {
                     return InventoryPollerResult.SupportedResult;
                 }

@@ -52,8 +52,8 @@ namespace ValteMex.Topology.Pollers.SNMP
             {
                 // Support is detected by a get-next on the table OID, which must return an OID
                 // under that table.
-                var intRouteTable = GetNextOids(new List<string> {OIDs.Topology.TopologyMib.IpNetToPhysicalTable});
-                if (intRouteTable.Any(oid => oid.OID.StartsWith(OIDs.Topology.TopologyMib.IpNetToPhysicalTable)))					
+                var intRouteTable = GetNextOids(new List<string> {OIDs.Topology.Layer3.ipNetToPhysicalTable});
+                if (intRouteTable.Any(oid => oid.OID.StartsWith(OIDs.Topology.Layer3.ipNetToPhysicalTable)))					
                 {
                     return InventoryPollerResult.SupportedResult;
                 }

@@ -8,6 +8,7 @@ using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Pollers.Framework;
 using ValteMex.Orion.Pollers.Framework.SNMP;
 using ValteMex.Topology.Pollers.Settings;
+using SettingsBase = ValteMex.Orion.Pollers.Framework.SettingsBase;
 
 namespace ValteMex.Topology.Pollers.SNMP
 {
@@ -203,7 +204,7 @@ namespace ValteMex.Topology.Pollers.SNMP
 				PollerBase.log.DebugFormat("{0} (PollerType:{1} on IP:{2}, Port:{3}, ProtocolVersion:{4})", new object[]
 			{
 				message,
-				base.Description.PollerType,
+				this.Description.PollerType,
 				base.Settings.TargetIP,
 				base.Settings.AgentPort,
 				base.Settings.ProtocolVersion

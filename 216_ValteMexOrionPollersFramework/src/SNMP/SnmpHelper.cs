@@ -10,7 +10,7 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
     /// SNMP requests of the pollers over the SNMP library's manager: one get, get-next, a walk of a
     /// subtree, a table read column by column.
     /// </summary>
-    public class SnmpHelper
+    public partial class SnmpHelper
     {
         protected SnmpHelper()
         {

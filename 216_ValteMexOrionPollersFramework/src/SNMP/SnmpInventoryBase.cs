@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.SharedCredentials;
@@ -28,9 +29,11 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
         }
 
         /// <summary>
-        /// The first SNMP error ends the inventory with an Error result that carries it.
+        /// The first SNMP error ends the inventory with an Error result that carries it; any other
+        /// failure of a poller's inventory with UnableToDetectSupportedPollers. With firstOnly the
+        /// detection stops at the first poller that the node supports.
         /// </summary>
-        protected InventoryResultBase DetectSupportedPollers<TPoller>(IEnumerable<TPoller> pollers, InventorySettingsBase inventorySettings)
+        protected InventoryResultBase DetectSupportedPollers<TPoller>(IEnumerable<TPoller> pollers, InventorySettingsBase inventorySettings, bool firstOnly = false)
             where TPoller : PollerBase, IInventory
         {
             var result = CreateResultInstance();
@@ -43,6 +46,8 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
                     if (inventory != null && inventory.Outcome == ResultState.Success)
                     {
                         pollerTypes.Add(poller.Description.PollerType);
+                        if (firstOnly)
+                            break;
                     }
                 }
                 result.Outcome = ResultState.Success;
@@ -52,6 +57,11 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
             {
                 result.Outcome = ResultState.Error;
                 result.Error = new ResultError(ex.ErrorNumber, ex.Message);
+            }
+            catch (Exception ex)
+            {
+                result.Outcome = ResultState.Error;
+                result.Error = new ResultError((uint)ErrorCodes.UnableToDetectSupportedPollers, ex.Message);
             }
 
             var pollersResult = result as InventoryPollersResult;

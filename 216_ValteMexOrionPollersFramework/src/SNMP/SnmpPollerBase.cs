@@ -9,7 +9,7 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
     /// Base of the SNMP pollers: keeps the settings and credentials of the poll and gives the
     /// subclass get, get-next, walk and table reads against the node.
     /// </summary>
-    public abstract class SnmpPollerBase : PollerBase
+    public abstract partial class SnmpPollerBase : PollerBase
     {
         protected SnmpGlobalSettings Globals { get; set; }
         protected SnmpSettings Settings { get; set; }

@@ -7,6 +7,9 @@ namespace ValteMex.Topology.Common.Models.Enums
     {
         Unknown = 0,
         Access = 1,
-        Trunk = 2
+        Trunk = 2,
+        // The topology pollers (081) name a port by how it carries the VLAN's frames.
+        Tagged = Trunk,
+        Untagged = Access
     }
 }

@@ -9,6 +9,13 @@ namespace ValteMex.Topology.Common.Models.Enums
         Up = 1,
         Down = 2,
         MtuIssues = 3,
-        Suspended = 4
+        Suspended = 4,
+        // The topology pollers' (081) states: the same meaning as above, or added.
+        Active = Up,
+        NotOperational = Down,
+        Inactive = Down,
+        Unsupported = 5,
+        Disconnected = 6,
+        Disabled = 7
     }
 }

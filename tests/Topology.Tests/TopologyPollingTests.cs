@@ -1,0 +1,59 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using Snmp.Tests;
+using ValteMex.Net.SNMP;
+using ValteMex.Orion.Core.Models.Credentials;
+using ValteMex.Orion.Pollers.Framework;
+using ValteMex.Orion.Pollers.Framework.SNMP;
+using ValteMex.Topology.Pollers.Results;
+using ValteMex.Topology.Pollers.SNMP;
+using ValteMex.Topology.Pollers.Settings;
+using Xunit;
+
+namespace Topology.Tests
+{
+    public class TopologyPollingTests : IClassFixture<SnmpdFixture>
+    {
+        private readonly SnmpdFixture snmpd;
+
+        public TopologyPollingTests(SnmpdFixture snmpd)
+        {
+            this.snmpd = snmpd;
+        }
+
+        /// <summary>
+        /// The kernel's routes to a subnet (not the default route, not a host route) as "address/mask".
+        /// </summary>
+        private static string[] KernelSubnets()
+        {
+            Func<string, string> address = hex => new IPAddress(BitConverter.GetBytes(uint.Parse(hex, NumberStyles.HexNumber))).ToString();
+            return File.ReadAllLines("/proc/net/route").Skip(1)
+                .Select(line => line.Split(new[] { '\t', ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                .Select(f => new { Destination = address(f[1]), Mask = address(f[7]) })
+                .Where(r => r.Mask != "0.0.0.0" && r.Mask != "255.255.255.255")
+                .Select(r => r.Destination + "/" + r.Mask).Distinct().OrderBy(s => s).ToArray();
+        }
+
+        [Fact]
+        public void Layer3PlanPollsTheNodesRouteTableIntoItsSubnets()
+        {
+            // The host's part: the node's SNMP settings and credential, and the layer-3 wrapper
+            // poller's plan naming the route-table poller, as the planner assigns it.
+            var globals = new SnmpGlobalSettings { RequestTimeout = 1000 };
+            var node = new SnmpSettings { TargetIP = IPAddress.Loopback, AgentPort = snmpd.Port, ProtocolVersion = SNMPVersion.SNMP2c };
+            var credentials = new SnmpCredentialsV2 { Community = "public" };
+            var plan = new Layer3TopologyPollerSettings { Layer3IpRoutePollerType = Layer3IpRouteTable.PollerType };
+
+            var wrapper = PollerFactory.GetInstance().CreatePoller(Layer3Topology.PollerType);
+            var result = Assert.IsType<Layer3TopologyResults>(wrapper.DoPoll(globals, node, plan, credentials));
+
+            Assert.Equal(ResultState.Success, result.Outcome);
+            Assert.Null(result.Layer3Result);
+            var routes = result.Layer3RouteResult;
+            Assert.Equal(KernelSubnets(), routes.Subnets.Select(s => s.SubnetIP + "/" + s.SubnetMask).OrderBy(s => s));
+        }
+    }
+}
