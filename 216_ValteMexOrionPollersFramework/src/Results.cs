@@ -16,11 +16,14 @@ namespace ValteMex.Orion.Pollers.Framework
         [EnumMember] Success = 1,
         Successful = Success,
         OK = Success,
+        Ok = Success,
         [EnumMember] Fail = 2,
         Failed = Fail,
         Failure = Fail,
         [EnumMember] Error = 3,
-        [EnumMember] NonAvailable = 4
+        [EnumMember] NonAvailable = 4,
+        [EnumMember] Warning = 5,
+        [EnumMember] Canceled = 6
     }
 
     /// <summary>

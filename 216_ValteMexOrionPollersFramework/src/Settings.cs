@@ -46,7 +46,7 @@ namespace ValteMex.Orion.Pollers.Framework
     /// </summary>
     [Serializable]
     [DataContract(Namespace = "http://schemas.valtemex.com/2008/Pollers")]
-    public class PollerDescription
+    public partial class PollerDescription
     {
         [DataMember]
         public string PollerType { get; set; }
