@@ -23,7 +23,9 @@ namespace ValteMex.Orion.Pollers.Framework
         [EnumMember] Error = 3,
         [EnumMember] NonAvailable = 4,
         [EnumMember] Warning = 5,
-        [EnumMember] Canceled = 6
+        [EnumMember] Canceled = 6,
+        // A plug-in's warning: the poll ended without data.
+        Plugin_Warn_NoData = Warning
     }
 
     /// <summary>

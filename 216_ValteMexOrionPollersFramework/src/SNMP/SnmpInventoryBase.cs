@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ValteMex.Logging;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.SharedCredentials;
 
@@ -11,6 +12,8 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
     /// </summary>
     public abstract class SnmpInventoryBase : IInventory
     {
+        protected static readonly Log log = new Log();
+
         protected SnmpGlobalSettings Globals { get; set; }
         protected SnmpSettings Settings { get; set; }
         protected SnmpCredentials Credentials { get; set; }
