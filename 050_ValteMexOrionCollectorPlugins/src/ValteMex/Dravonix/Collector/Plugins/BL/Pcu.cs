@@ -1,9 +1,9 @@
 using System;
-using ValteMex.Dravonix.Collector.Plugins;
+using ValteMex.Orion.Collector.Plugins;
 using ValteMex.Logging;
-using ValteMex.Dravonix.Collector.Plugins.DAL;
+using ValteMex.Orion.Collector.Plugins.DAL;
 
-namespace ValteMex.Dravonix.Collector.Plugins.BL
+namespace ValteMex.Orion.Collector.Plugins.BL
 {
     /// <summary>
     /// Wrapper over a generic collector entity. ID and ParentEntityIdentifier sit on the entity

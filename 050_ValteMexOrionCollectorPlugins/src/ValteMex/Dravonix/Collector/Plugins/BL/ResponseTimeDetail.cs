@@ -1,6 +1,6 @@
 using System;
 
-namespace ValteMex.Dravonix.Collector.Plugins.BL
+namespace ValteMex.Orion.Collector.Plugins.BL
 {
     public class ResponseTimeDetail
     {

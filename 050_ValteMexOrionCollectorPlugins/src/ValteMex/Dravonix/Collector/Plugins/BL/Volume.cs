@@ -1,11 +1,11 @@
 using System;
 using System.Text;
 using System.Data;
-using ValteMex.Dravonix.Collector.Plugins;
+using ValteMex.Orion.Collector.Plugins;
 using ValteMex.Logging;
-using ValteMex.Dravonix.Collector.Plugins.DAL;
+using ValteMex.Orion.Collector.Plugins.DAL;
 
-namespace ValteMex.Dravonix.Collector.Plugins.BL
+namespace ValteMex.Orion.Collector.Plugins.BL
 {
     /// <summary>
     /// Volume wrapper over a collector entity. ID, Status and ParentEntityIdentifier live on the
