@@ -37,23 +37,40 @@ namespace Topology.Tests
                 .Select(r => r.Destination + "/" + r.Mask).Distinct().OrderBy(s => s).ToArray();
         }
 
-        [Fact]
-        public void Layer3PlanPollsTheNodesRouteTableIntoItsSubnets()
+        /// <summary>
+        /// The host's part: the node's SNMP settings and credential, and the layer-3 wrapper poller's
+        /// plan naming the route-table poller, as the planner assigns it.
+        /// </summary>
+        private Layer3TopologyResults PollLayer3(string community)
         {
-            // The host's part: the node's SNMP settings and credential, and the layer-3 wrapper
-            // poller's plan naming the route-table poller, as the planner assigns it.
             var globals = new SnmpGlobalSettings { RequestTimeout = 1000 };
             var node = new SnmpSettings { TargetIP = IPAddress.Loopback, AgentPort = snmpd.Port, ProtocolVersion = SNMPVersion.SNMP2c };
-            var credentials = new SnmpCredentialsV2 { Community = "public" };
+            var credentials = new SnmpCredentialsV2 { Community = community };
             var plan = new Layer3TopologyPollerSettings { Layer3IpRoutePollerType = Layer3IpRouteTable.PollerType };
 
             var wrapper = PollerFactory.GetInstance().CreatePoller(Layer3Topology.PollerType);
-            var result = Assert.IsType<Layer3TopologyResults>(wrapper.DoPoll(globals, node, plan, credentials));
+            return Assert.IsType<Layer3TopologyResults>(wrapper.DoPoll(globals, node, plan, credentials));
+        }
+
+        [Fact]
+        public void Layer3PlanPollsTheNodesRouteTableIntoItsSubnets()
+        {
+            var result = PollLayer3("public");
 
             Assert.Equal(ResultState.Success, result.Outcome);
             Assert.Null(result.Layer3Result);
             var routes = result.Layer3RouteResult;
             Assert.Equal(KernelSubnets(), routes.Subnets.Select(s => s.SubnetIP + "/" + s.SubnetMask).OrderBy(s => s));
+        }
+
+        [Fact]
+        public void WrapperReportsTheRoutePollersSnmpTimeoutForAWrongCommunity()
+        {
+            var result = PollLayer3("wrong");
+
+            Assert.Equal(ResultState.Error, result.Outcome);
+            Assert.Equal(31040u, result.Error.ErrorNumber);
+            Assert.Same(result.Error, result.Layer3RouteResult.Error);
         }
     }
 }
