@@ -1,6 +1,4 @@
 using System;
-using ValteMex.Orion.Common.Database;
-using ValteMex.Orion.Core.Common.Database;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Discovery.Contract.DiscoveryPlugin;
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.SharedCredentials;
+using ValteMex.NTM.Data.Models;
 using ValteMex.Orion.Topology.Common;
 
 namespace ValteMex.NTM.Discovery.Models

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Management;
 using System.Net;
 using System.Net.Sockets;
-using NtmResources = ValteMex.NTM.Strings.Resources;
 using ValteMex.Logging;
 using ValteMex.NTM.Discovery.Models;
 using ValteMex.NTM.Discovery.PluginStoreImplementations;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 
 using ValteMex.Common;
-using ValteMex.Common.Collections;
 using ValteMex.Logging;
 using ValteMex.NPM.Common;
 using ValteMex.NTM.Pollers;

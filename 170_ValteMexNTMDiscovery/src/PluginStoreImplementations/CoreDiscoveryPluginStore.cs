@@ -14,7 +14,6 @@ using ValteMex.NTM.Pollers.Roles.Router;
 using ValteMex.Orion.Core.Models.DiscoveredObjects;
 using ValteMex.Orion.Core.Models.Enums;
 using ValteMex.Logging;
-using ValteMex.Orion.Common.Database;
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
 using ValteMex.NTM.Data.DAL.Topology;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;

@@ -7,7 +7,7 @@ namespace ValteMex.VIM.Common
     /// </summary>
     public class VimDiscoveryPluginNode
     {
-        public int Id { get; set; }
+        public int? Id { get; set; }
 
         public List<string> IpAddresses { get; set; }
 

@@ -4,6 +4,7 @@ using System.Net;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Discovery.Contract.Inventory;
+using ValteMex.Orion.Discovery.Contract.Models;
 
 namespace ValteMex.Orion.Discovery.Contract
 {
@@ -28,20 +29,18 @@ namespace ValteMex.Orion.Discovery.Contract
         public DiscoveryJobContext()
         {
             JobDescriptions = new List<DiscoveryPluginJobDescriptionBase>();
+            Settings = new List<object>();
         }
+
+        /// <summary>
+        /// Settings of the whole job that the activities read beside their plug-in's description.
+        /// </summary>
+        public List<object> Settings { get; private set; }
 
         public int EngineId { get; set; }
         public int? ProfileId { get; set; }
         public int HopCount { get; set; }
         public List<DiscoveryPluginJobDescriptionBase> JobDescriptions { get; private set; }
-    }
-
-    /// <summary>
-    /// Where a discovery looks: one address, a range or a subnet.
-    /// </summary>
-    public abstract class DiscoveryTargetBase
-    {
-        public abstract IEnumerable<IPAddress> GetAddresses();
     }
 
     /// <summary>
@@ -58,6 +57,17 @@ namespace ValteMex.Orion.Discovery.Contract
     public interface IDiscoveryCredentialsJobDescription
     {
         List<Credential> Credentials { get; }
+    }
+}
+
+namespace ValteMex.Orion.Discovery.Contract.Models
+{
+    /// <summary>
+    /// Where a discovery looks: one address, a range or a subnet.
+    /// </summary>
+    public abstract class DiscoveryTargetBase
+    {
+        public abstract IEnumerable<IPAddress> GetAddresses();
     }
 }
 

@@ -9,6 +9,7 @@ using ValteMex.Orion.Discovery.Contract.DiscoveryPlugin;
 using ValteMex.Orion.Discovery.Contract.Interfaces;
 using ValteMex.Orion.Discovery.Framework.Interfaces;
 using ValteMex.Discovery.Detection.DetectionPhase;
+using ValteMex.Orion.Discovery.Job.Discovery;
 
 namespace ValteMex.Orion.Discovery.Job
 {
@@ -58,6 +59,7 @@ namespace ValteMex.Orion.Discovery.Job
                 HopCount = jobDescription.HopCount
             };
             context.JobDescriptions.AddRange(jobDescription.DiscoveryPluginJobDescriptions);
+            context.Settings.Add(jobDescription.SnmpConfiguration);
             return context;
         }
     }
@@ -76,7 +78,8 @@ namespace ValteMex.Orion.Discovery.Job
 
         public T GetJobDescription<T>() where T : class
         {
-            return jobContext.JobDescriptions.OfType<T>().FirstOrDefault();
+            return jobContext.JobDescriptions.OfType<T>().FirstOrDefault()
+                ?? jobContext.Settings.OfType<T>().FirstOrDefault();
         }
     }
 

@@ -7,6 +7,7 @@ using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Discovery.Contract;
 using ValteMex.Orion.Discovery.Contract.DiscoveryPlugin;
 using ValteMex.Orion.Discovery.Contract.Interfaces;
+using ValteMex.Orion.Discovery.Contract.Models;
 using ValteMex.Orion.Discovery.Framework.Interfaces;
 using ValteMex.Discovery.Detection.DetectionPhase;
 using ValteMex.Discovery.Inventory.IdentificationAndInventoryPhase;
@@ -69,7 +70,7 @@ namespace ValteMex.Orion.Discovery.Framework.Interfaces
     }
 }
 
-namespace ValteMex.Orion.Discovery.Job
+namespace ValteMex.Orion.Discovery.Job.Discovery
 {
     /// <summary>
     /// Runs a job: every target address is an endpoint; the plug-ins' detection activities run on it
@@ -132,7 +133,9 @@ namespace ValteMex.Orion.Discovery.Job
                         ActivityFinished?.Invoke(this, EventArgs.Empty);
                     }
 
-                    // Only an endpoint where some protocol answered is inventoried and kept.
+                    // Every scanned endpoint is kept with its results; only one where some protocol
+                    // answered is inventoried.
+                    run.Endpoints.Add(endpoint);
                     if (endpoint.Protocols.Count == 0)
                     {
                         log.DebugFormat("No protocol answered on {0}", endpoint.IPAddress);
@@ -145,7 +148,6 @@ namespace ValteMex.Orion.Discovery.Job
                         step.Run(context, endpoint);
                         ActivityFinished?.Invoke(this, EventArgs.Empty);
                     }
-                    run.Endpoints.Add(endpoint);
                     EndpointInventoried?.Invoke(this, new EndpointInventoriedEventArgs(endpoint));
                     OnPhaseProgress?.Invoke(this, new PhaseProgressEventArgs(progress => { }));
                 }

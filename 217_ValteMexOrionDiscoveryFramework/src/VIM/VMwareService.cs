@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ValteMex.Orion.Discovery.Contract;
+using ValteMex.Orion.Discovery.Contract.Enums;
+using ValteMex.VIM.Contract.Model;
+using ValteMex.VIM.DiscoveryPlugin;
+using ValteMex.VIM.VMware.Util.VMwareEntities;
+
+namespace ValteMex.VIM.VMware.Util.VMwareEntities
+{
+    public class VMwHostSystem
+    {
+        public string Name { get; set; }
+        public string ProductName { get; set; }
+        public string ProductVersion { get; set; }
+        public List<string> ConsoleAddresses { get; set; } = new List<string>();
+        public List<string> VnicAddresses { get; set; } = new List<string>();
+    }
+
+    public class VMwGuestNicInfo
+    {
+        public string[] ipAddress { get; set; }
+    }
+
+    public class VMwVirtualMachine
+    {
+        public string Name { get; set; }
+        public List<VMwGuestNicInfo> NetworkInfo { get; set; } = new List<VMwGuestNicInfo>();
+    }
+}
+
+namespace ValteMex.VIM.VMware.Jobs.VMwareService
+{
+    /// <summary>
+    /// Reads hosts and guests from a vSphere web service. The vSphere API client that this needs is
+    /// not part of this build, so reading a service fails with NotSupportedException; the address
+    /// helpers work on entities already read.
+    /// </summary>
+    public static class VMwareEntityReader
+    {
+        public static Tuple<List<VMwHostSystem>, List<VMwVirtualMachine>> ReadEsxHostsAndVirtualMachines(string uri, int timeout,
+            string username, string password)
+        {
+            throw new NotSupportedException("No vSphere API client in this build: " + uri);
+        }
+
+        public static IEnumerable<string> GetConsoleAddressesForEsxHost(VMwHostSystem host)
+        {
+            return host.ConsoleAddresses ?? new List<string>();
+        }
+
+        public static IEnumerable<string> GetVnicAddressesForEsxHost(VMwHostSystem host)
+        {
+            return host.VnicAddresses ?? new List<string>();
+        }
+
+        public static List<string> GetAddressesForEsxHost(VMwHostSystem host)
+        {
+            return GetConsoleAddressesForEsxHost(host).Concat(GetVnicAddressesForEsxHost(host)).Distinct().ToList();
+        }
+
+        public static IEnumerable<string> GetAddressesForGuest(VMwVirtualMachine machine)
+        {
+            return (machine.NetworkInfo ?? new List<VMwGuestNicInfo>())
+                .Where(nic => nic != null && nic.ipAddress != null)
+                .SelectMany(nic => nic.ipAddress);
+        }
+    }
+
+    /// <summary>
+    /// Tries the job's vSphere URIs with its accounts on an endpoint; the first pair that reads the
+    /// service marks the endpoint as a vSphere host.
+    /// </summary>
+    public class VSphereDetection : Activity
+    {
+        protected override void Execute(ActivityContext activityContext, DiscoveredEndpoint endpoint)
+        {
+            var job = activityContext.ConfigurationManager.GetJobDescription<VimDiscoveryPluginJobDescription>();
+            if (job == null || !job.IsDiscoveryForVimEnabled)
+                return;
+
+            string lastError = null;
+            foreach (var uri in job.WebServiceURIs)
+            {
+                foreach (var credential in job.SelectedVmWareCredentials)
+                {
+                    var address = string.Format(uri.Uri, endpoint.IPAddress);
+                    try
+                    {
+                        var entities = VMwareEntityReader.ReadEsxHostsAndVirtualMachines(address, job.ProbeTimeout, credential.Login, credential.Password);
+                        var host = entities.Item1.FirstOrDefault();
+                        endpoint.Protocols.Add(new VMwareVSphereServiceModel
+                        {
+                            SuccessfullyConnected = true,
+                            UriId = uri.Id,
+                            CredentialId = credential.Id,
+                            Uri = uri.Uri,
+                            Username = credential.Login,
+                            Password = credential.Password
+                        });
+                        endpoint.Features.Add(new VMwareVSphereDeviceModel
+                        {
+                            IsESX = entities.Item1.Count == 1,
+                            ProductName = host?.ProductName,
+                            ProductVersion = host?.ProductVersion
+                        });
+                        endpoint.AddActivityResult(GetBasicResult(DiscoveryOutcome.Success));
+                        return;
+                    }
+                    catch (Exception ex)
+                    {
+                        lastError = ex.Message;
+                    }
+                }
+            }
+            endpoint.AddActivityResult(GetBasicResult(DiscoveryOutcome.NotDiscovered, lastError));
+        }
+    }
+}
