@@ -10,5 +10,7 @@ public enum NodeCategory
     Server = 0x2,
     Printer = 0x3,
     UPS = 0x4,
-    VoIP = 0x5
+    VoIP = 0x5,
+    /// <summary> No category could be found for the node. </summary>
+    Unknown = 0x6
 }

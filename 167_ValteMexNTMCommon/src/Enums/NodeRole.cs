@@ -76,6 +76,11 @@ namespace ValteMex.NTM.Common.Enums
         [EnumMember]
         OT_PLC = 28,
         [EnumMember]
-        PORT = 29
+        PORT = 29,
+        /// <summary>
+        /// A node that answers the interface MIB but is not known to switch.
+        /// </summary>
+        [EnumMember]
+        InterfaceMIB = 30
     }
 }

@@ -10,6 +10,7 @@ using ValteMex.Orion.Discovery.Contract.Features;
 using ValteMex.Orion.Discovery.Contract.Inventory;
 using ValteMex.Orion.Discovery.Contract.Protocols;
 using ValteMex.Orion.Pollers.Framework;
+using ValteMex.Orion.Pollers.Framework.WMI;
 
 namespace ValteMex.NTM.Discovery.InventorySteps
 {

@@ -652,7 +652,7 @@ namespace ValteMex.NTM.Discovery.PluginAdapters
             return GetNodeCategoryInternal(
                 sysObjectId, machineType, description, vendor, (oid) =>
                 {
-                    return categorizer.LookUp(oid, NodeCategory.Unknown, TreeSearchType.AncestorToDescendant, false);
+                    return categorizer.LookUp(oid, NodeCategory.Unknown, TreeSearchType.ExactOrClosestParent, false);
                 });
         }
 

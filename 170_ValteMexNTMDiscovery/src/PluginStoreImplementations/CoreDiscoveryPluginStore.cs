@@ -141,7 +141,7 @@ namespace ValteMex.NTM.Discovery.PluginStoreImplementations
                        // POE
                        if (dp.PollerType.Contains("EnergyWise"))
                        {
-                           da.AddNodeRole(dn.NodeID, CG.NodeRole.PoESwitch, false, true);
+                           da.AddNodeRole(dn.NodeID, CG.NodeRole.EnergyWiseDevice, false, true);
                        }
                        // switch
                        if (dp.PollerType == "N.Topology_Layer2.SNMP.Dot1qTpFdb"
@@ -172,7 +172,7 @@ namespace ValteMex.NTM.Discovery.PluginStoreImplementations
                    || device.Contains("Windows 2008")
                    || device.Contains("Windows 2012"))
                {
-                   da.AddNodeRole(dn.NodeID, CG.NodeRole.WindowsServer, false, true);
+                   da.AddNodeRole(dn.NodeID, CG.NodeRole.Server, false, true);
                }
 
                // compute layer
@@ -180,15 +180,15 @@ namespace ValteMex.NTM.Discovery.PluginStoreImplementations
                {
                    // Subtypes other than SNMP, WMI and ICMP get no compute-layer role.
                    case DiscoveredNodeSubType.SNMP:
-                       da.AddNodeRole(dn.NodeID, CG.NodeRole.SNMP, false, true);
+                       da.AddNodeRole(dn.NodeID, CG.NodeRole.SNMPNode, false, true);
                        break;
 
                    case DiscoveredNodeSubType.WMI:
-                       da.AddNodeRole(dn.NodeID, CG.NodeRole.WMI, false, true);
+                       da.AddNodeRole(dn.NodeID, CG.NodeRole.WMINode, false, true);
                        break;
 
                    case DiscoveredNodeSubType.ICMP:
-                       da.AddNodeRole(dn.NodeID, CG.NodeRole.ICMPOnly, false, true);
+                       da.AddNodeRole(dn.NodeID, CG.NodeRole.ICMPNode, false, true);
                        break;
                }
            }

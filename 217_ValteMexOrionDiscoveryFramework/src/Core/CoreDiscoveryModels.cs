@@ -14,19 +14,6 @@ using ValteMex.Orion.Discovery.Contract.Models;
 namespace ValteMex.Orion.Core.DiscoveryPlugin
 {
     /// <summary>
-    /// A range of addresses, first and last written out.
-    /// </summary>
-    [DataContract(Name = "IPAddressRange", Namespace = "http://schemas.valtemex.com/2008/Orion")]
-    public class IPAddressRange
-    {
-        [DataMember]
-        public string RangeBegin { get; set; }
-
-        [DataMember]
-        public string RangeEnd { get; set; }
-    }
-
-    /// <summary>
     /// The credentials of a core discovery, kept in the order they are tried.
     /// </summary>
     [CollectionDataContract(Name = "SerializableCredentialList", Namespace = "http://schemas.valtemex.com/2008/Orion")]
@@ -188,7 +175,10 @@ namespace ValteMex.Orion.Core.DiscoveryPlugin
         public int DiscoveredNodeID { get; set; }
         public string MACAddress { get; set; }
     }
+}
 
+namespace ValteMex.Orion.Discovery.Contract
+{
     /// <summary>
     /// Reads the node that the core plug-in made of an endpoint.
     /// </summary>
@@ -196,7 +186,7 @@ namespace ValteMex.Orion.Core.DiscoveryPlugin
     {
         public static int? GetNodeID(this DiscoveredEndpoint endpoint)
         {
-            var node = endpoint.GetFirstFeatureOfType<Features.DiscoveredNodeFeature>();
+            var node = endpoint.GetFirstFeatureOfType<Orion.Core.DiscoveryPlugin.Features.DiscoveredNodeFeature>();
             return node?.NodeID;
         }
     }

@@ -30,8 +30,13 @@ namespace ValteMex.VIM.VMware.Util.VMwareEntities
     }
 }
 
-namespace ValteMex.VIM.VMware.Jobs.VMwareService
+namespace ValteMex.VIM.VMware.Jobs
 {
+    /// <summary>
+    /// The vSphere web service of the virtualization plug-ins.
+    /// </summary>
+    public static class VMwareService
+    {
     /// <summary>
     /// Reads hosts and guests from a vSphere web service. The vSphere API client that this needs is
     /// not part of this build, so reading a service fails with NotSupportedException; the address
@@ -68,6 +73,11 @@ namespace ValteMex.VIM.VMware.Jobs.VMwareService
         }
     }
 
+    }
+}
+
+namespace ValteMex.VIM.DiscoveryPlugin.Activities
+{
     /// <summary>
     /// Tries the job's vSphere URIs with its accounts on an endpoint; the first pair that reads the
     /// service marks the endpoint as a vSphere host.
@@ -88,12 +98,12 @@ namespace ValteMex.VIM.VMware.Jobs.VMwareService
                     var address = string.Format(uri.Uri, endpoint.IPAddress);
                     try
                     {
-                        var entities = VMwareEntityReader.ReadEsxHostsAndVirtualMachines(address, job.ProbeTimeout, credential.Login, credential.Password);
+                        var entities = VMware.Jobs.VMwareService.VMwareEntityReader.ReadEsxHostsAndVirtualMachines(address, job.ProbeTimeout, credential.Login, credential.Password);
                         var host = entities.Item1.FirstOrDefault();
                         endpoint.Protocols.Add(new VMwareVSphereServiceModel
                         {
                             SuccessfullyConnected = true,
-                            UriId = uri.Id,
+                            UriId = (int)uri.Id,
                             CredentialId = credential.Id,
                             Uri = uri.Uri,
                             Username = credential.Login,

@@ -178,7 +178,7 @@ namespace ValteMex.VIM.DiscoveryPlugin
 
     public class VimServiceUri
     {
-        public int Id { get; set; }
+        public long Id { get; set; }
         public string Uri { get; set; }
     }
 
@@ -215,7 +215,7 @@ namespace ValteMex.VIM.DiscoveryPlugin
     {
         public IList<Activity> GetDetectionDefinitions()
         {
-            return new List<Activity> { new VMware.Jobs.VMwareService.VSphereDetection() };
+            return new List<Activity> { new Activities.VSphereDetection() };
         }
 
         public void StoreDiscoveryResult(DiscoveryResultBase result)

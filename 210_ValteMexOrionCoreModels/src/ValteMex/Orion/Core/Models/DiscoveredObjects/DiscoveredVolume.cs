@@ -18,6 +18,9 @@ namespace ValteMex.Orion.Core.Models.DiscoveredObjects
 		[DataMember]
 		public string VolumeDescription { get; set; }
 
+		[DataMember]
+		public Enums.VolumeType VolumeType { get; set; }
+
 		public override string DisplayName
 		{
 			get { return VolumeDescription; }
