@@ -28,11 +28,15 @@ namespace NTM.Tests
     /// </summary>
     public sealed class SnmpdOnAgentPort : SnmpdFixture
     {
+        public const string Collection = "snmpd on the agent port";
+
         public SnmpdOnAgentPort() : base(161)
         {
         }
     }
 
+    // The classes that start snmpd on the agent port run one after the other.
+    [Collection(SnmpdOnAgentPort.Collection)]
     public class PollingTests : IClassFixture<SnmpdOnAgentPort>, IDisposable
     {
         private readonly string _mapFile = Path.Combine(Path.GetTempPath(), "ntm-poll-" + Guid.NewGuid().ToString("N") + ".ntm");
