@@ -49,8 +49,8 @@ namespace ValteMex.Wireless.DiscoveryPlugin
     }
 
     /// <summary>
-    /// Runs a wireless step only on SNMP nodes; an SNMP error of the step is reported on the endpoint
-    /// as not discovered instead of failing the step.
+    /// Runs a wireless step only on SNMP nodes (an error of the step is reported on the endpoint, as
+    /// every activity's is).
     /// </summary>
     public class WirelessSnmpInventoryWrapper : InventoryStep
     {
@@ -78,14 +78,7 @@ namespace ValteMex.Wireless.DiscoveryPlugin
 
         protected override void Execute(ActivityContext activityContext, DiscoveredEndpoint endpoint)
         {
-            try
-            {
-                inner.Run(activityContext, endpoint);
-            }
-            catch (SnmpResponseException ex)
-            {
-                endpoint.AddActivityResult(GetBasicResult(DiscoveryOutcome.NotDiscovered, ex.Message));
-            }
+            inner.Run(activityContext, endpoint);
         }
     }
 }
