@@ -149,5 +149,7 @@ namespace ValteMex.ReleaseManagement.Model
 
         [EnumMember(Value = "NetFrameworkResource")]
         NetFrameworkResource,
+        [EnumMember(Value = "NTAStandalone")]
+        NTAStandalone,
     }
 }

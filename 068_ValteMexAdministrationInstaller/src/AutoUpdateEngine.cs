@@ -169,7 +169,7 @@ namespace ValteMex.Administration.Installer
 				{
 					log.Debug("require downgrade process...");
 					installerVersionRegistryStore.InvalidateLatestInstallerInfo();
-					this.PublishProgress(0, installer.Version?.ToString(), ProgressStatus.NeedDowngrade);
+					this.PublishProgress(0, installer.Version?.ToString(), ProgressStatus.ActionRequired);
 					return;
 				}
 				if (null == installer.Version || installer.Version <= hostConfiguration.AppVersion)
@@ -209,7 +209,7 @@ namespace ValteMex.Administration.Installer
 				else
 				{
 					string msg = "Downloading new version of the Orion Installer did not succeed.";
-					this.PublishProgress(0, msg, ProgressStatus.DownloadFailed);
+					this.PublishProgress(0, msg, ProgressStatus.Failed);
 				}
 				// Clearing the metadata after success or failure forces a fresh check before the
 				// next download attempt.
@@ -307,12 +307,12 @@ namespace ValteMex.Administration.Installer
 
 		private void PublishCanceled()
 		{
-			this.PublishProgress(100, null, ProgressStatus.Cancelled);
+			this.PublishProgress(100, null, ProgressStatus.Aborted);
 		}
 
 		private void PublishCompleted()
 		{
-			this.PublishProgress(100, null, ProgressStatus.Completed);
+			this.PublishProgress(100, null, ProgressStatus.Succeeded);
 		}
 
 		private void PublishGenericError(Exception ex)
@@ -321,7 +321,7 @@ namespace ValteMex.Administration.Installer
 			{
 				Percent = 0,
 				Message = ex.Message,
-				Status = ProgressStatus.DownloadFailed
+				Status = ProgressStatus.Failed
 			};
 			if (this.reporter != null)
             {

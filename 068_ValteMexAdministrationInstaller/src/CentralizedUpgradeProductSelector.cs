@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using ValteMex.Administration.Common.ObjectModel;
-using ValteMex.Administration.Common.ObjectModel.Extensions;
 using ValteMex.Administration.Contract.ObjectModel.ProductConfiguration;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Contract.Utils.Extensions;

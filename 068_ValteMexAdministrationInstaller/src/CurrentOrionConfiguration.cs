@@ -4,14 +4,12 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Security.Principal;
 
-using ValteMex.Administration.Common.Constants;
 using ValteMex.Administration.Common.Exceptions;
 using ValteMex.Administration.Common.Installer.Session;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Common.Recovery;
 using ValteMex.Administration.Contract.Installer.Session;
-using ValteMex.Administration.Installer.Resources;
 using ValteMex.Administration.Installer.Utils;
 using ValteMex.Administration.Utils.Registry;
 

@@ -142,7 +142,7 @@ namespace ValteMex.Administration.Installer
             {
                 return new InstallAndUpdateState()
                 {
-                    ProductsSetupStatus = ProductsSetupStatus.Rejected,
+                    ProductsSetupStatus = ProductsSetupStatus.NotSupported,
                     Message = translator.Translate("Upgrading from this version is not supported. You must have version 2020.2.1 or later to upgrade to the current version.")
                 };
             }
@@ -197,7 +197,7 @@ namespace ValteMex.Administration.Installer
 
                     return new InstallAndUpdateState()
                     {
-                        ProductsSetupStatus = ProductsSetupStatus.Rejected,
+                        ProductsSetupStatus = ProductsSetupStatus.NotSupported,
                         Message = message,
                         IsSocInstalled = this._isSocInstalled
                     };
@@ -209,7 +209,7 @@ namespace ValteMex.Administration.Installer
                 {
                     return new InstallAndUpdateState()
                     {
-                        ProductsSetupStatus = ProductsSetupStatus.Rejected,
+                        ProductsSetupStatus = ProductsSetupStatus.NotSupported,
                         Message = translator.Translate("Upgrading from this version is not supported. Newer version is already installed on this machine.")
                     };
                 }
@@ -315,15 +315,15 @@ namespace ValteMex.Administration.Installer
             this.RemoveUnnecessaryMessages(updateInformation, updatePathState.ProductsAvailableToInstall);
             // No products gives Rejected. Products with at least one applicable update give Ready.
             // Products with no updates keep Select, so the user picks what to install.
-            var productsSetupStatus = ProductsSetupStatus.Select;
+            var productsSetupStatus = ProductsSetupStatus.UpToDate;
             var message = string.Empty;
             if (!updateInformation.Products.Any())
             {
-                productsSetupStatus = ProductsSetupStatus.Rejected;
+                productsSetupStatus = ProductsSetupStatus.NotSupported;
             }
             else if (updateInformation.Products.Any(p => p.ApplicableUpdates.Any()))
             {
-                productsSetupStatus = ProductsSetupStatus.Ready;
+                productsSetupStatus = ProductsSetupStatus.UpgradeReady;
             }
 
             return new InstallAndUpdateState()

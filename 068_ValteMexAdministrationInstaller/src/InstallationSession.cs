@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using JetBrains.Annotations;
-using ValteMex.Administration.Common.Diagnostics;
 using ValteMex.Administration.Common.Installer;
 using ValteMex.Administration.Common.Installer.Session;
 using ValteMex.Administration.Common.ObjectModel;
@@ -189,7 +188,7 @@ namespace ValteMex.Administration.Installer
 			{
 				// Only upgrades also count an already installed beta; fresh installs go by the
 				// requested product stage alone.
-				if (InstallationWorkflowType == InstallationWorkflow.UpgradeProducts)
+				if (InstallationWorkflowType == InstallationWorkflow.Upgrade)
 				{
 					return systemInfoCollector.IsBetaInstalled() || Options.ProductStage == ProductStage.Beta;
 				}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using JetBrains.Annotations;
-using ValteMex.Administration.Common.Diagnostics;
 using ValteMex.Administration.Common.Installer;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Contract.Logger;

@@ -48,8 +48,8 @@ namespace ValteMex.Administration.Installer
 					}
 
 					return orionConfiguration.IsOrionInstalled
-						       ? InstallationWorkflow.UpgradeProducts
-						       : InstallationWorkflow.InstallMainPoller;
+						       ? InstallationWorkflow.Upgrade
+						       : InstallationWorkflow.Poller;
 				}
 			}
 			catch (MainPollerConnectionFailedException)
@@ -58,8 +58,8 @@ namespace ValteMex.Administration.Installer
 				// to the same choice as the injected path.
 				installationSession.GetPackagesFromInjectedMainAddressFailed = true;
 				return orionConfiguration.IsOrionInstalled
-					       ? InstallationWorkflow.UpgradeProducts
-					       : InstallationWorkflow.InstallMainPoller;
+					       ? InstallationWorkflow.Upgrade
+					       : InstallationWorkflow.Poller;
 			}
 
 			if (options.WorkflowType.HasValue)
@@ -70,8 +70,8 @@ namespace ValteMex.Administration.Installer
 			// Without options or injection: no platform means installing common components,
 			// otherwise upgrading.
 			return !orionConfiguration.IsOrionInstalled
-				       ? InstallationWorkflow.InstallCommonComponents
-				       : InstallationWorkflow.UpgradeProducts;
+				       ? InstallationWorkflow.ExpressInstall
+				       : InstallationWorkflow.Upgrade;
 		}
 
 		private void SetupInstallationWorkflow()

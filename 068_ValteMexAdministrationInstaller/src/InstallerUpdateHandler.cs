@@ -61,7 +61,7 @@ namespace ValteMex.Administration.Installer
 		{
 			// Dev flag lets developers bypass cache refresh entirely without touching the catalog
 			// or network.
-			if (options.DevFlags.HasFlag(Contract.ObjectModel.DevFlags.NO_FALCON_CACHE_UPGRADE))
+			if (options.DevFlags.HasFlag(Contract.ObjectModel.DevFlags.SkipFalconAutoUpdateInCu))
 			{
 				this.log.Info("Installer autoupdate skipped because of dev flags option.");
 				return;

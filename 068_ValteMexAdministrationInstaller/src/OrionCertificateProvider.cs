@@ -1,7 +1,6 @@
 using System;
 using System.DirectoryServices.ActiveDirectory;
 
-using ValteMex.Administration.Common.Constants;
 using ValteMex.Administration.Common.Exceptions;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Contract.Installer;

@@ -11,7 +11,14 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
         All,
         Install,
         Update,
-        None
+        None,
+        Uninstall,
+        List,
+        DownloadOnly,
+        AfterDownload,
+        SingleServer,
+        NetworkBalance,
+        MainPollerVMAN
     }
     /// <summary>
     /// Disposable, so suites and anything the engine loaded are released when the caller is done.

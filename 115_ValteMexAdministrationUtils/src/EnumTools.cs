@@ -16,7 +16,7 @@ namespace ValteMex.Administration.Utils
             return (from object item in Enum.GetValues(typeof(T)) select (T)item).ToArray();
         }
 
-        public static string GetName<T>(T value)
+        public static string GetName<T>(this T value)
         {
             ThrowIfNotEnum<T>();
 

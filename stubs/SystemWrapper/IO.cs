@@ -23,6 +23,8 @@ namespace SystemInterface.IO
         Stream StreamInstance { get; }
 
         void Write(byte[] buffer, int offset, int count);
+
+        void CopyTo(IStream destination);
     }
 
     public interface IFileStream : IStream
@@ -33,10 +35,18 @@ namespace SystemInterface.IO
     {
         IFileStream Create(string path, FileMode mode);
         IFileStream Create(string path, FileMode mode, FileAccess access);
+
+        IFileStream Create(string path, FileMode mode, FileAccess access, FileShare share);
+    }
+
+    public interface IMemoryStream : IStream
+    {
+        byte[] ToArray();
     }
 
     public interface IMemoryStreamFactory
     {
+        IMemoryStream Create();
     }
 
     public interface IFile
@@ -69,6 +79,8 @@ namespace SystemInterface.IO
 
         IFileStream OpenRead(string path);
 
+        IFileStream OpenWrite(string path);
+
         IStreamReader OpenText(string path);
 
         FileAttributes GetAttributes(string path);
@@ -79,6 +91,10 @@ namespace SystemInterface.IO
     public interface IDirectory
     {
         bool Exists(string path);
+
+        IDirectoryInfo GetParent(string path);
+
+        string GetDirectoryRoot(string path);
 
         IDirectoryInfo CreateDirectory(string path);
 
@@ -116,6 +132,8 @@ namespace SystemInterface.IO
         string GetFileName(string path);
 
         string GetFullPath(string path);
+
+        string GetPathRoot(string path);
 
         char[] GetInvalidPathChars();
 
@@ -159,6 +177,8 @@ namespace SystemInterface.IO
         string Name { get; }
 
         IDirectoryInfo Parent { get; }
+
+        FileAttributes Attributes { get; }
 
         void Delete(bool recursive);
 
@@ -253,6 +273,11 @@ namespace SystemWrapper.IO
             StreamInstance.Write(buffer, offset, count);
         }
 
+        public void CopyTo(IStream destination)
+        {
+            StreamInstance.CopyTo(destination.StreamInstance);
+        }
+
         public void Dispose()
         {
             StreamInstance.Dispose();
@@ -277,10 +302,25 @@ namespace SystemWrapper.IO
         {
             return new FileStreamWrap(new FileStream(path, mode, access));
         }
+
+        public IFileStream Create(string path, FileMode mode, FileAccess access, FileShare share)
+        {
+            return new FileStreamWrap(new FileStream(path, mode, access, share));
+        }
+    }
+
+    public class MemoryStreamWrap : StreamWrap, IMemoryStream
+    {
+        public MemoryStreamWrap(MemoryStream memoryStream) : base(memoryStream)
+        {
+        }
+
+        public byte[] ToArray() => ((MemoryStream)StreamInstance).ToArray();
     }
 
     public class MemoryStreamFactory : IMemoryStreamFactory
     {
+        public IMemoryStream Create() => new MemoryStreamWrap(new MemoryStream());
     }
 
     public class FileWrap : IFile
@@ -313,6 +353,8 @@ namespace SystemWrapper.IO
 
         public IFileStream OpenRead(string path) => new FileStreamWrap(File.OpenRead(path));
 
+        public IFileStream OpenWrite(string path) => new FileStreamWrap(File.OpenWrite(path));
+
         public IStreamReader OpenText(string path) => new StreamReaderWrap(File.OpenText(path));
 
         public FileAttributes GetAttributes(string path) => File.GetAttributes(path);
@@ -323,6 +365,14 @@ namespace SystemWrapper.IO
     public class DirectoryWrap : IDirectory
     {
         public bool Exists(string path) => Directory.Exists(path);
+
+        public IDirectoryInfo GetParent(string path)
+        {
+            var parent = Directory.GetParent(path);
+            return parent == null ? null : new DirectoryInfoWrap(parent);
+        }
+
+        public string GetDirectoryRoot(string path) => Directory.GetDirectoryRoot(path);
 
         public IDirectoryInfo CreateDirectory(string path) => new DirectoryInfoWrap(Directory.CreateDirectory(path));
 
@@ -360,6 +410,8 @@ namespace SystemWrapper.IO
         public string GetFileName(string path) => Path.GetFileName(path);
 
         public string GetFullPath(string path) => Path.GetFullPath(path);
+
+        public string GetPathRoot(string path) => Path.GetPathRoot(path);
 
         public char[] GetInvalidPathChars() => Path.GetInvalidPathChars();
 
@@ -417,6 +469,8 @@ namespace SystemWrapper.IO
         public string Name => directoryInfo.Name;
 
         public IDirectoryInfo Parent => directoryInfo.Parent == null ? null : new DirectoryInfoWrap(directoryInfo.Parent);
+
+        public FileAttributes Attributes => directoryInfo.Attributes;
 
         public DateTime CreationTime => directoryInfo.CreationTime;
 

@@ -13,6 +13,8 @@ namespace SystemInterface
     {
         bool Is64BitOperatingSystem { get; }
 
+        bool Is64BitProcess { get; }
+
         int ProcessorCount { get; }
 
         string GetFolderPath(Environment.SpecialFolder folder);
@@ -46,6 +48,8 @@ namespace SystemWrapper
     public class EnvironmentWrap : IEnvironment
     {
         public bool Is64BitOperatingSystem => Environment.Is64BitOperatingSystem;
+
+        public bool Is64BitProcess => Environment.Is64BitProcess;
 
         public int ProcessorCount => Environment.ProcessorCount;
 

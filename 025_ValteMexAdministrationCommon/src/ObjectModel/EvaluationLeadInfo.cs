@@ -12,6 +12,16 @@ namespace ValteMex.Administration.Common.ObjectModel
         public CustomerPersonalInfo CustomerPersonalInfo { get; set; }
 
         public string Details { get; set; }
+
+        public string[] CountryItems { get; set; }
+
+        public string[] AustraliaStateItems { get; set; }
+
+        public string[] CanadaStateItems { get; set; }
+
+        public string[] IndiaStateItems { get; set; }
+
+        public string[] UnitedKingdomStateItems { get; set; }
     }
 
     public class CustomerPersonalInfo

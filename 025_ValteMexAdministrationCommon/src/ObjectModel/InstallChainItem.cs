@@ -21,6 +21,7 @@ namespace ValteMex.Administration.Common.ObjectModel
         /// </summary>
         public InstallChainItem(ProductModel product, string displayVersion)
         {
+            Model = product;
             Id = product.Id;
             ProductId = product.Id;
             ProductName = product.Name;
@@ -32,6 +33,7 @@ namespace ValteMex.Administration.Common.ObjectModel
             IsAutomaticUpdateAvailable = product.IsAutomaticUpdateAvailable;
             OsVersions = product.SystemRequirements?.SupportedOS ?? Enumerable.Empty<OsVersions>();
             DbVersions = product.SystemRequirements?.SupportedDatabases ?? Enumerable.Empty<DbVersions>();
+            CpuSpecification = product.SystemRequirements?.CpuSpecification;
         }
 
         public InstallChainItem(ProductModel product, InstallerModel installer, string displayVersion, bool isForUpgrade = false)
@@ -39,6 +41,8 @@ namespace ValteMex.Administration.Common.ObjectModel
         {
             IsForUpgrade = isForUpgrade;
             InstallerName = installer.Name;
+            InstallerDisplayName = installer.DisplayName;
+            Platform = installer.Cpu;
             InstallerRepository = installer.Repository;
             InstallerChecksum = installer.Checksum;
             InstallerVersion = installer.Version;
@@ -79,6 +83,14 @@ namespace ValteMex.Administration.Common.ObjectModel
         public bool IsRequiredByProductDependencies { get; set; }
 
         public string InstallerName { get; set; }
+
+        public string InstallerDisplayName { get; set; }
+
+        public Platform Platform { get; set; }
+
+        public ProductModel Model { get; set; }
+
+        public CpuSpecification CpuSpecification { get; set; }
 
         public Uri InstallerRepository { get; set; }
 

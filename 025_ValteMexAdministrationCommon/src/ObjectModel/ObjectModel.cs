@@ -27,6 +27,8 @@ namespace ValteMex.Administration.Common.ObjectModel
 		/// Holds names of products to preselect; null and empty arrays are not distinguished here.
 		/// </summary>
 		public string[] ProductsToPreselect { get; set; }
+
+		public string CuHostName { get; set; }
 	}
 
 	public class EnvironmentalOverviewInfo

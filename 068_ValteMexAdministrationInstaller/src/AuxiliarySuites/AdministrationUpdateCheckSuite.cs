@@ -98,7 +98,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
         {
             // Only primary servers running the administration service are checked; every other
             // role skips this suite.
-            return installationSession.InstallationRole.ServerType == OrionServerType.Primary && hostConfiguration.IsAdministrationService;
+            return installationSession.InstallationRole.ServerType == OrionServerType.MainPoller && hostConfiguration.IsAdministrationService;
         }
     }
 }

@@ -12,6 +12,7 @@ using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -91,7 +92,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
                 return System.Array.Empty<ICustomerIssue>();
             }
 
-            bool isFreshInstall = installationSession.InstallationWorkflowType == InstallationWorkflow.Install;
+            bool isFreshInstall = installationSession.InstallationWorkflowType != InstallationWorkflow.Upgrade;
 
             var targetDbVersion = systemInfoCollector.GetInstalledOrionDatabase();
             // With several ANM items the highest version wins; ToString(2) keeps major.minor, so
@@ -102,7 +103,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
             // A fresh install always asks, whatever database is found; otherwise the question
             // appears only when the detected database is older than 2016 SP1.
-            if (isFreshInstall || targetDbVersion < ValteMex.ReleaseManagement.Model.DbVersions.MSSQLSTANDARD2016SP1)
+            if (isFreshInstall || targetDbVersion < ValteMex.ReleaseManagement.Model.DbVersions.SQL2016SP1)
             {
                 customerIssues.Add(CreateConfirmation(productVersion));
             }

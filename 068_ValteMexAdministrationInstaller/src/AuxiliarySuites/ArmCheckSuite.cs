@@ -7,6 +7,7 @@ using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.SystemInfoCollector.Detectors;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {

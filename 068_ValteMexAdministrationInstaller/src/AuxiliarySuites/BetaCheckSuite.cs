@@ -8,6 +8,7 @@ using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using System;
 using System.Linq;
 using ValteMex.ReleaseManagement.Model;

@@ -12,6 +12,7 @@ using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.SystemInfoCollector;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -85,7 +86,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 		/// </summary>
 		public override ExecutionScenario ExecutionScenario
 		{
-			get { return ExecutionScenario.Standard; }
+			get { return ExecutionScenario.All; }
 		}
 
 		/// <summary>

@@ -11,6 +11,7 @@ using ValteMex.Administration.Contract.Installer.Session;
 using ValteMex.Administration.Contract.ObjectModel;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -85,7 +86,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 		/// </summary>
 		public override ExecutionScenario ExecutionScenario
 		{
-			get { return ExecutionScenario.Standard; }
+			get { return ExecutionScenario.All; }
 		}
 
 		/// <summary>
@@ -103,7 +104,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 		private ICustomerIssue[] GetCertificatesIssues(InstallChainModel arg)
 		{
 			// NPM server types skip this check completely.
-			if (this.installationSession.InstallationRole.ServerType == OrionServerType.NPM)
+			if (this.installationSession.InstallationRole.ServerType == OrionServerType.MainPoller)
 			{
 				return new ICustomerIssue[0];
 			}

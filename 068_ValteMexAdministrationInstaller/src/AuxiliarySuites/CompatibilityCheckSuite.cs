@@ -9,6 +9,7 @@ using ValteMex.Administration.Contract.Installer.Session;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Installer.Services;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {

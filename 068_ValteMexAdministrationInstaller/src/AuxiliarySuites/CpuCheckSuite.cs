@@ -9,6 +9,7 @@ using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.ReleaseManagement.Model;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -59,7 +60,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 		/// </summary>
 		public override ExecutionScenario ExecutionScenario
 		{
-			get { return ExecutionScenario.NewInstall; }
+			get { return ExecutionScenario.Install; }
 		}
 
 		/// <summary>
@@ -88,7 +89,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 			// failing item is not a hotfix.
 			InstallChainItem[] productsWithCpuErrors = chain.InstallChain.Where(x => (x.CpuSpecification != null ? x.CpuSpecification.MinimumCoreCount : 0) > currentCpuCount).ToArrayIfNeeded();
 
-			if (productsWithCpuErrors.Any(x => x.Type != PackageType.Hotfix))
+			if (productsWithCpuErrors.Any(x => x.Type != PackageType.Update))
 			{
 				// The resolution shows the highest requirement across the whole chain, not just
 				// across the failing items.

@@ -9,6 +9,7 @@ using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using ValteMex.ReleaseManagement.Model;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
@@ -22,40 +23,40 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 		/// </summary>
 		private static readonly Dictionary<DbVersions, string> databaseDisplayNames = new Dictionary<DbVersions, string>()
 		{
-			{ DbVersions.SqlServer2005, "SQL Server 2005" },
-			{ DbVersions.SqlServer2008, "SQL Server 2008" },
-			{ DbVersions.SqlServer2008R2, "SQL Server 2008 R2" },
-			{ DbVersions.SqlServer2012, "SQL Server 2012" },
-			{ DbVersions.SqlServer2014, "SQL Server 2014" },
+			{ DbVersions.SQL2005, "SQL Server 2005" },
+			{ DbVersions.SQL2008, "SQL Server 2008" },
+			{ DbVersions.SQL2008R2, "SQL Server 2008 R2" },
+			{ DbVersions.SQL2012, "SQL Server 2012" },
+			{ DbVersions.SQL2014, "SQL Server 2014" },
 
-			{ DbVersions.SqlServer2005Sp1, "SQL Server 2005 SP1" },
-			{ DbVersions.SqlServer2005Sp2, "SQL Server 2005 SP2" },
-			{ DbVersions.SqlServer2005Sp3, "SQL Server 2005 SP3" },
-			{ DbVersions.SqlServer2005Sp4, "SQL Server 2005 SP4" },
-			{ DbVersions.SqlServer2008Sp1, "SQL Server 2008 SP1" },
-			{ DbVersions.SqlServer2008Sp2, "SQL Server 2008 SP2" },
-			{ DbVersions.SqlServer2008Sp3, "SQL Server 2008 SP3" },
-			{ DbVersions.SqlServer2008Sp4, "SQL Server 2008 SP4" },
-			{ DbVersions.SqlServer2008R2Sp1, "SQL Server 2008 R2 SP1" },
-			{ DbVersions.SqlServer2008R2Sp2, "SQL Server 2008 R2 SP2" },
-			{ DbVersions.SqlServer2008R2Sp3, "SQL Server 2008 R2 SP3" },
-			{ DbVersions.SqlServer2012Sp1, "SQL Server 2012 SP1" },
-			{ DbVersions.SqlServer2012Sp2, "SQL Server 2012 SP2" },
-			{ DbVersions.SqlServer2012Sp3, "SQL Server 2012 SP3" },
-			{ DbVersions.SqlServer2012Sp4, "SQL Server 2012 SP4" },
-			{ DbVersions.SqlServer2014Sp1, "SQL Server 2014 SP1" },
-			{ DbVersions.SqlServer2014Sp2, "SQL Server 2014 SP2" },
+			{ DbVersions.SQL2005SP1, "SQL Server 2005 SP1" },
+			{ DbVersions.SQL2005SP2, "SQL Server 2005 SP2" },
+			{ DbVersions.SQL2005SP3, "SQL Server 2005 SP3" },
+			{ DbVersions.SQL2005SP4, "SQL Server 2005 SP4" },
+			{ DbVersions.SQL2008SP1, "SQL Server 2008 SP1" },
+			{ DbVersions.SQL2008SP2, "SQL Server 2008 SP2" },
+			{ DbVersions.SQL2008SP3, "SQL Server 2008 SP3" },
+			{ DbVersions.SQL2008SP4, "SQL Server 2008 SP4" },
+			{ DbVersions.SQL2008R2SP1, "SQL Server 2008 R2 SP1" },
+			{ DbVersions.SQL2008R2SP2, "SQL Server 2008 R2 SP2" },
+			{ DbVersions.SQL2008R2SP3, "SQL Server 2008 R2 SP3" },
+			{ DbVersions.SQL2012SP1, "SQL Server 2012 SP1" },
+			{ DbVersions.SQL2012SP2, "SQL Server 2012 SP2" },
+			{ DbVersions.SQL2012SP3, "SQL Server 2012 SP3" },
+			{ DbVersions.SQL2012SP4, "SQL Server 2012 SP4" },
+			{ DbVersions.SQL2014SP1, "SQL Server 2014 SP1" },
+			{ DbVersions.SQL2014SP2, "SQL Server 2014 SP2" },
 
-			{ DbVersions.SqlServer2016, "SQL Server 2016" },
-			{ DbVersions.SqlServer2016Sp1, "SQL Server 2016 SP1" },
-			{ DbVersions.SqlServer2016Sp2, "SQL Server 2016 SP2" },
-			{ DbVersions.SqlServer2017, "SQL Server 2017" },
-			{ DbVersions.SqlServer2019, "SQL Server 2019" },
-			{ DbVersions.SqlServer2022, "SQL Server 2022" },
+			{ DbVersions.SQL2016, "SQL Server 2016" },
+			{ DbVersions.SQL2016SP1, "SQL Server 2016 SP1" },
+			{ DbVersions.SQL2016SP2, "SQL Server 2016 SP2" },
+			{ DbVersions.SQL2017, "SQL Server 2017" },
+			{ DbVersions.SQL2019, "SQL Server 2019" },
+			{ DbVersions.SQL2022, "SQL Server 2022" },
 
 			{ DbVersions.Oracle112, "Oracle 11.1" },
-			{ DbVersions.Oracle11, "Oracle 11.2" },
-			{ DbVersions.Oracle12, "Oracle 12.1" },
+			{ DbVersions.Oracle112, "Oracle 11.2" },
+			{ DbVersions.Oracle121, "Oracle 12.1" },
 
 			{ DbVersions.Undetected, "Undetected" }
 		};
@@ -82,7 +83,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
 		public override bool IsMandatory => false;
 
-		public override ExecutionScenario ExecutionScenario => ExecutionScenario.Installation;
+		public override ExecutionScenario ExecutionScenario => ExecutionScenario.Install;
 
 		protected override Func<InstallChainModel, ICustomerIssue[]> GetAction() => GetDbIssues;
 
@@ -106,7 +107,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 			// Checked before the supported list is fetched, so a server newer than any known
 			// version gets the softer "may not be supported" issue rather than an incompatibility
 			// report.
-			if (systemInfoCollector.GetDatabaseVersionSupportState() == VersionSupportState.Higher)
+			if (systemInfoCollector.GetDatabaseVersionSupportState() == VersionSupportState.Newer)
 			{
 				return CreateNewerDatabaseIssue();
 			}

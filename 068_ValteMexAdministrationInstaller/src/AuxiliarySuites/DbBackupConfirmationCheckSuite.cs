@@ -7,6 +7,7 @@ using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Installer.Session;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -32,7 +33,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
 		public override bool IsMandatory => true;
 
-		public override ExecutionScenario ExecutionScenario => ExecutionScenario.Upgrade;
+		public override ExecutionScenario ExecutionScenario => ExecutionScenario.Update;
 
 		protected override Func<InstallChainModel, ICustomerIssue[]> GetAction() => DbBackupCheck;
 

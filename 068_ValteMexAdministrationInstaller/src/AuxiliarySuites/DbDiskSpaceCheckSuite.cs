@@ -11,6 +11,7 @@ using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.SystemInfoCollector.Detectors;
 using ValteMex.Administration.Utils.Wrappers;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -51,7 +52,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
 		public override bool IsMandatory => false;
 
-		public override ExecutionScenario ExecutionScenario => ExecutionScenario.Installation;
+		public override ExecutionScenario ExecutionScenario => ExecutionScenario.Install;
 
 		protected override Func<InstallChainModel, ICustomerIssue[]> GetAction() => DbDiskSpaceCheck;
 
@@ -62,7 +63,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 		private ICustomerIssue[] DbDiskSpaceCheck(InstallChainModel installChain)
 		{
 			int nodesCount = !installationSession.InstallationRole.IsHa &&
-				installationSession.InstallationRole.ServerType == OrionServerType.Main &&
+				installationSession.InstallationRole.ServerType == OrionServerType.MainPoller &&
 				!options.IsSoc
 				? orionDbDataProvider.GetNodesCount()
 				: 0;

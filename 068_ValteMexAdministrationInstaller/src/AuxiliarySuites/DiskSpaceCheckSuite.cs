@@ -4,6 +4,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
     using System.Collections.Generic;
     using System.Linq;
     using ValteMex.Administration.Common.Installer;
+    using ValteMex.Administration.Common.Installer.Session;
     using ValteMex.Administration.Common.ObjectModel;
     using ValteMex.Administration.Common.Utils.Extensions;
     using ValteMex.Administration.Contract.Installer.i18n;
@@ -13,6 +14,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
     using Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites;
     using ValteMex.Orion.ActiveDiagnostics.Contract;
     using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+    using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
     using SystemInterface.IO;
     using Path = System.IO.Path;
     using ProductModel = ValteMex.Administration.ProductCatalog.Model.ProductModel;
@@ -131,9 +133,9 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
         {
             return new Dictionary<ValteMex.ReleaseManagement.Model.InstallationLocation, string>
             {
-                { ValteMex.ReleaseManagement.Model.InstallationLocation.ServicesRoot, this.environmentUtil.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles) },
-                { ValteMex.ReleaseManagement.Model.InstallationLocation.Data, this.environmentUtil.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) },
-                { ValteMex.ReleaseManagement.Model.InstallationLocation.Product, this.variableStore.GetVariable(InstallationContextVariables.InstallDirVariableName) }
+                { ValteMex.ReleaseManagement.Model.InstallationLocation.CommonProgramFiles, this.environmentUtil.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles) },
+                { ValteMex.ReleaseManagement.Model.InstallationLocation.ProgramData, this.environmentUtil.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) },
+                { ValteMex.ReleaseManagement.Model.InstallationLocation.InstallationFolder, this.variableStore.GetVariable(InstallationContextVariables.InstallDirVariableName) }
             };
         }
 

@@ -12,6 +12,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
     using ValteMex.Administration.Contract.Utils;
     using ValteMex.Administration.Installer.Utils;
     using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+    using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
     public class ExpressInstallDirectoryCheckSuite : DiagnosticSuiteBase
     {
@@ -60,7 +61,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
         /// </summary>
         private ICustomerIssue[] DestinationCheck(InstallChainModel chainModel)
         {
-            if (this.session.InstallationWorkflowType != InstallationWorkflow.ExpressInstallation)
+            if (this.session.InstallationWorkflowType != InstallationWorkflow.ExpressInstall)
                 return new ICustomerIssue[0];
 
             var installationDirectory = this.variableStore.GetVariable(InstallationContextVariables.InstallDirVariableName);

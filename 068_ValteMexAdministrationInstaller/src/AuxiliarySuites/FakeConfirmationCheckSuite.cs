@@ -4,6 +4,7 @@ using Valtemex.Administration.ActiveDiagnosticsManager;
 using Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {

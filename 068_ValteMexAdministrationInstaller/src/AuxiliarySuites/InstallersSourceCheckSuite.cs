@@ -10,6 +10,7 @@ using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using SystemInterface.IO;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
@@ -31,7 +32,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override bool IsMandatory => false;
 
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.BeforeInstall;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Install;
 
         public InstallersSourceCheckSuite(IRelatedProductsProvider relatedProductsProvider, IFile file, ITranslator translator, Func<Type, ILogger> loggerFactory)
         {

@@ -10,6 +10,7 @@ using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Installer.Utils;
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,7 +78,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override bool IsMandatory => false;
 
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.BeforeInstall;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Install;
 
         protected override Func<InstallChainModel, ICustomerIssue[]> GetAction()
         {
@@ -208,8 +209,8 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
             // This must run before the Where below, which reads the InstallerSource values that it
             // sets.
             availabilityChecker.SetInstallerSources(filtered);
-            return filtered.Where(x => x.InstallerSource == InstallerSource.NotFound 
-                                       || x.InstallerSource == InstallerSource.NonExisting
+            return filtered.Where(x => x.InstallerSource == InstallerSource.NoInstaller 
+                                       || x.InstallerSource == InstallerSource.NoInstaller
                                        || !x.IsAutomaticUpdateAvailable);
         }
     }

@@ -7,6 +7,7 @@ using ValteMex.Administration.Contract;
 using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -24,7 +25,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override bool IsMandatory => false;
 
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.BeforeInstall;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Install;
 
         public Ip6PatchForWin7CheckSuite(
             ITranslator translator, 

@@ -15,6 +15,7 @@ using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Orion.ActiveDiagnostics.Contract;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using ValteMex.ReleaseManagement.Model;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
@@ -56,7 +57,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
       {
          get
          {
-            return ExecutionScenario.AlwaysInstall;
+            return ExecutionScenario.Install;
          }
       }
 
@@ -144,7 +145,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
              serverRoleProvider.InstallationRole.IsScalabilityEngine)
             return new ICustomerIssue[0];
          InstallationWorkflow installationWorkflowType = this.installationSession.InstallationWorkflowType;
-         bool isNewInstall = installationWorkflowType == InstallationWorkflow.NewInstall;
+         bool isNewInstall = installationWorkflowType != InstallationWorkflow.Upgrade;
          bool isUpgrade = installationWorkflowType == InstallationWorkflow.Upgrade;
          DbVersions installedOrionDatabase = this.systemInfoCollector.GetInstalledOrionDatabase();
          string version =
@@ -153,7 +154,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
             ?.ProductVersion?.ToString(2);
          List<ICustomerIssue> customerIssueList = new List<ICustomerIssue>();
          // An upgrade on SQL Server 2016 or newer with no legacy data produces no issue.
-         if (isNewInstall || (isUpgrade && installedOrionDatabase < DbVersions.Sql2016))
+         if (isNewInstall || (isUpgrade && installedOrionDatabase < DbVersions.SQL2016))
             customerIssueList.Add(CreateConfirmation(version, freshDescription, freshConfirmDescription));
          // The upgrade warning replaces the fresh one, not adds to it, so the user sees a single
          // confirmation. It is raised even when the database version is already new enough.

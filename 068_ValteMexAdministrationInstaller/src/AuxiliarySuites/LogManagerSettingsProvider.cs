@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlClient;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {

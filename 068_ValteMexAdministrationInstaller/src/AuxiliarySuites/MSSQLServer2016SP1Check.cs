@@ -16,6 +16,7 @@ using ValteMex.Administration.InstallExecutor.Executors.Uninstall;
 using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProductsDetector;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using ValteMex.Orion.Common;
 using ValteMex.ReleaseManagement.Model;
 using ValteMex.Administration.Utils.Registry;
@@ -60,7 +61,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
         public override string DisplayName => translator.Translate("MS SQL Server 2016 SP1 or newer confirmation");
 
         public override bool IsMandatory => true;
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Installer;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Install;
 
         protected override Func<InstallChainModel, ICustomerIssue[]> GetAction()
         {

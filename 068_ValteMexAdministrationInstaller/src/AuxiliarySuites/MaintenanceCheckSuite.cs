@@ -17,6 +17,7 @@ using ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProductsDet
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Orion.ActiveDiagnostics.Contract;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -73,7 +74,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
       public override ExecutionScenario ExecutionScenario
       {
          // Despite the name AllNonUpgrade, the issue text speaks of renewing in order to upgrade.
-         get { return ExecutionScenario.AllNonUpgrade; }
+         get { return ExecutionScenario.Install; }
       }
 
       protected override Func<InstallChainModel, ICustomerIssue[]> GetAction()
@@ -100,7 +101,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
          {
             // at least one legacy platform module is installed
             itemsToDoLicenseCheck = uninstallChainItemsProvider
-                                    .GetUninstallChainItems(fullUninstall: true)
+                                    .GetUninstallChainItems(legacyOrion: true)
                                     .OnlyProductsOrBundles()
                                     .ToArrayIfNeeded();
 

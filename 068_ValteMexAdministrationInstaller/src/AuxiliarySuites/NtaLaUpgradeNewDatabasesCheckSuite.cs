@@ -14,6 +14,7 @@ using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Administration.Contract.ObjectModel;
 using ValteMex.Administration.Utils.Registry;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using Microsoft.Win32;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
@@ -64,7 +65,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
         public string resolutionMessage => translator.Translate("Step through the Configuration wizard. When you configure the NTA Flow Storage and/or Log Analyzer database(s), enter an account with dbcreator privileges to connect to the new database(s).");
 
         public override bool IsMandatory => true;
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Upgrader;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Update;
 
         protected override Func<InstallChainModel, ICustomerIssue[]> GetAction()
         {

@@ -15,6 +15,7 @@ using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -72,7 +73,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override bool IsMandatory => true;
 
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Upgrade;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Update;
 
         protected override Func<InstallChainModel, ICustomerIssue[]> GetAction()
         {
@@ -275,7 +276,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         private bool IsAllowedWorkflowType()
         {
-            return installationSession.InstallationWorkflowType == InstallationWorkflow.Install 
+            return installationSession.InstallationWorkflowType != InstallationWorkflow.Upgrade 
                    || installationSession.InstallationWorkflowType == InstallationWorkflow.Upgrade;
         }
 
@@ -294,7 +295,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
         {
             // This compares against the 2016 enum member; the SP1 level depends on how that enum
             // is ordered.
-            return systemInfoCollector.GetInstalledOrionDatabase() < OrionSqlVersion.MSSQL2016;
+            return systemInfoCollector.GetInstalledOrionDatabase() < ValteMex.ReleaseManagement.Model.DbVersions.SQL2016;
         }
 
         private CustomerIssue CreateConfirmation(

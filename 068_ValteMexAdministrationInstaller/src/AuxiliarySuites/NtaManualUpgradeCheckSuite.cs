@@ -9,6 +9,7 @@ using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.Installer.Services;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -24,7 +25,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override string DisplayName => translator.Translate("NTA Upgrade");
         public override bool IsMandatory => true;
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Upgrade;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Update;
         private string NtaInstallerRepositoryPath => 
             productModelProvider.GetProductModel("NTA", new Version(4, 2, 2, 0))?.Installers?
                 .FirstOrDefault(i => i.InstallType == ValteMex.ReleaseManagement.Model.ResourceType.NTAStandalone)?.Repository?.ToString() ?? "";

@@ -10,6 +10,7 @@ using ValteMex.Administration.Common.Installer.Session;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Installer.Services;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -26,7 +27,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override string DisplayName => translator.Translate("NTA Flow Storage Database Upgrade");
         public override bool IsMandatory => true;
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Upgrade;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Update;
 
         public NtaUpgradeCheckSuite(
             ITranslator translator,

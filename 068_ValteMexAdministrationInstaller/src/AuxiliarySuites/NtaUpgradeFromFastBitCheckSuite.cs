@@ -3,7 +3,6 @@ using System.Linq;
 using Valtemex.Administration.ActiveDiagnosticsManager;
 using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Installer.Session;
-using ValteMex.Administration.Contract.Installer.UpdateModel;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Administration.Common.Installer;
@@ -12,7 +11,6 @@ using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
 using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using ExecutionScenario = Valtemex.Administration.ActiveDiagnosticsManager.ExecutionScenario;
-using IssueSeverity = Valtemex.Administration.ActiveDiagnosticsManager.IssueSeverity;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -70,7 +68,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override string DisplayName => translator.Translate("NTA upgrade from FastBit check");
         public override bool IsMandatory => true;
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Upgrade;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Update;
 
         protected override Func<InstallChainModel, ICustomerIssue[]> GetAction() => ConfirmationCheck;
 
@@ -102,7 +100,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
         {
             // This is an ordering comparison on the Database value, so any database ranked at or
             // above Sql2016Sp1 passes.
-            return systemInfoCollector.GetInstalledOrionDatabase() >= Database.Sql2016Sp1;
+            return systemInfoCollector.GetInstalledOrionDatabase() >= ValteMex.ReleaseManagement.Model.DbVersions.SQL2016SP1;
         }
 
         /// <summary>

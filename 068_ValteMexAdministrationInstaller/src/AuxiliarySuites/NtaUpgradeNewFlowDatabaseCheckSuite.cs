@@ -28,7 +28,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override bool IsMandatory => true;
 
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.CentralizedUpgradeDownloadAndInstall;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Update;
 
         private readonly Version nta_4_2_3 = new Version("4.2.3");
         private readonly Version nta_4_4 = new Version("4.4");

@@ -67,8 +67,8 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
             VersionSupportState osVersionSupportState = systemInfoCollector.GetOsVersionSupportState();
             // Only a definite TooOld or TooNew produces the requirements issue. Any other support
             // state falls to the "Unknown operating system" warning below.
-            if (osVersionSupportState == VersionSupportState.TooOld ||
-                osVersionSupportState == VersionSupportState.TooNew)
+            if (osVersionSupportState == VersionSupportState.Older ||
+                osVersionSupportState == VersionSupportState.Newer)
             {
                 // The list of suggested OSes comes from the chain's own compatibility data, so the
                 // advice matches the products being installed.

@@ -17,7 +17,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override bool IsMandatory => false;
 
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.CentralizedUpgradePreflight;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Update;
 
         public PendingWindowsUpdatesCheckSuite(ITranslator translator, ICurrentSetupInfo currentSetupInfo)
         {

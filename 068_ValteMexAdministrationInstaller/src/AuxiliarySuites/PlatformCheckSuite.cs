@@ -49,14 +49,14 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
             Platform currentPlatform = systemInfoCollector.GetCpu();
             // Suggests the opposite architecture. Any non-X86 CPU therefore maps to X86 as the
             // expected value.
-            Platform expected = currentPlatform == Platform.X86 ? Platform.X64 : Platform.X86;
-            // Items with Platform.Unknown run on either architecture and are skipped. One
+            Platform expected = currentPlatform == Platform.x86 ? Platform.x64 : Platform.x86;
+            // Items with Platform.Any run on either architecture and are skipped. One
             // mismatching item is enough to report the issue.
             if (chain.InstallChain.Any(item =>
-                item.Platform != Platform.Unknown && item.Platform != currentPlatform))
+                item.Platform != Platform.Any && item.Platform != currentPlatform))
             {
                 // Any CPU other than X86 is described as "64-bit".
-                string str = currentPlatform == Platform.X86 ? "32-bit" : "64-bit";
+                string str = currentPlatform == Platform.x86 ? "32-bit" : "64-bit";
                 return new ICustomerIssue[1]
                 {
                     new CustomerIssue

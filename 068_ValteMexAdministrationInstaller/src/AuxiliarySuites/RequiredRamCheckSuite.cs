@@ -12,6 +12,7 @@ using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Orion.ActiveDiagnostics.Contract;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -63,7 +64,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
 		public override ExecutionScenario ExecutionScenario
 		{
-			get { return ExecutionScenario.OnInitialChecks; }
+			get { return ExecutionScenario.All; }
 		}
 
 		protected override Func<InstallChainModel, ICustomerIssue[]> GetAction()
@@ -93,14 +94,14 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 			{
 				// All Oip items from the whole chain are added to the error list when any product
 				// is short, whatever their own memory need, and Union drops items already present.
-				var productsThatRequireMoreMemoryWithOipThatRequireMoreMemory = chain.InstallChain.Where(item => item.Type == ReleaseManagement.Model.PackageType.Oip).ToArrayIfNeeded();
+				var productsThatRequireMoreMemoryWithOipThatRequireMoreMemory = chain.InstallChain.Where(item => item.Type == ReleaseManagement.Model.PackageType.OrionPackage).ToArrayIfNeeded();
 
 				issues.Add(GetMinimumMemoryError(productsThatRequireMoreMemory.Union(productsThatRequireMoreMemoryWithOipThatRequireMoreMemory).ToArrayIfNeeded(), totalMemoryInGb));
 			}
 
 			// This check only runs for migration workflows with a non-empty chain, since Max
 			// throws on an empty sequence.
-			if (installationSession.InstallationWorkflowType == Contract.ObjectModel.InstallationWorkflow.MigrationPlugin && chain.InstallChain.Any())
+			if (installationSession.InstallationWorkflowType == Contract.ObjectModel.InstallationWorkflow.ServerMove && chain.InstallChain.Any())
 			{
 				// The largest requirement across the entire chain is passed on, not just the
 				// largest among products that failed.
@@ -202,7 +203,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 		/// </summary>
 		private string GetMessageForProduct(InstallChainItem product, int maxRequiredMemoryFromChain)
 		{
-			var memoryRequired = product.Type == ReleaseManagement.Model.PackageType.Oip ?
+			var memoryRequired = product.Type == ReleaseManagement.Model.PackageType.OrionPackage ?
 				ConvertFromMbytesToGb(maxRequiredMemoryFromChain) : ConvertFromMbytesToGb(product.RequiredMemoryMbytes);
 
 			return translator.Translate("{0} - minimum of {1} GB of RAM", product.ProductName, memoryRequired) + ";";

@@ -10,6 +10,7 @@ using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.SystemInfoCollector.Detectors;
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using Valtemex.Administration.ActiveDiagnosticsManager;
 using Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites;
 
@@ -96,7 +97,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
         /// Not mandatory, and it only runs before an upgrade.
         /// </summary>
         public override bool IsMandatory => false;
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.BeforeUpgrade;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Update;
         
         protected override Func<InstallChainModel, ICustomerIssue[]> GetAction() => DoScalabilityEngineMaintenanceCheck;
 
@@ -105,7 +106,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
             var orionServerInfos = orionServersProvider.GetOrionServers().ToArrayIfNeeded();
             // A topology with just one server, which is itself an SE instance, has no extra
             // engines to check.
-            if (orionServerInfos.Length == 1 && orionServerInfos.Any(x => x.Type == OrionServerType.SeInstance))
+            if (orionServerInfos.Length == 1 && orionServerInfos.Any(x => x.Type == OrionServerType.AdditionalPoller))
                 return Array.Empty<ICustomerIssue>();
             try
             {
@@ -115,7 +116,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
                     
                     // An SE instance outside any HA pool has nothing to check here. Only main
                     // installations and pool members go on.
-                    if (hostInHaPool == false && IsServerType(OrionServerType.SeInstance))
+                    if (hostInHaPool == false && IsServerType(OrionServerType.AdditionalPoller))
                     {
                         logger.Debug("Check for SE maintenance skipped, no pool members in main installations");
                         return new ICustomerIssue[0];
@@ -148,21 +149,21 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
         {
             // An SE instance asks its local checker. Other roles ask the main poller through the
             // WCF proxy.
-            return IsServerType(OrionServerType.SeInstance) ? poolMemberChecker.IsHostInHaPool() : wcfService.IsHostInHaPool();
+            return IsServerType(OrionServerType.AdditionalPoller) ? poolMemberChecker.IsHostInHaPool() : wcfService.IsHostInHaPool();
         }
 
         private SeLicenseDetailModel[] GetListOfLicenses(ILicenseService wcfService)
         {
             // The same local-versus-remote split as the pool check, so both answers come from one
             // source.
-            return IsServerType(OrionServerType.SeInstance) ? localLicenseService.AssignedLicenses().ToArray() : wcfService.AssignedLicenses().ToArray();
+            return IsServerType(OrionServerType.AdditionalPoller) ? localLicenseService.AssignedLicenses().ToArray() : wcfService.AssignedLicenses().ToArray();
         }
 
         private ICustomerIssue[] GetSeCustomerIssues(SeLicenseDetailModel[] listOfLicenses)
         {
             // Extension servers are reported as polling engines. Any other type is reported as a
             // website.
-            var serverType = IsServerType(OrionServerType.Extension) ? ApeName : WebsiteName;
+            var serverType = IsServerType(OrionServerType.AdditionalPoller) ? ApeName : WebsiteName;
             var listOfLicenFilteredForCurrentSeType = GetSeLicensesOnly(listOfLicenses);
             var expiredLicenses = GetExpiredLicenses(newReleaseDate, listOfLicenFilteredForCurrentSeType);
             return CheckForWarningsAndBlockers(expiredLicenses, listOfLicenFilteredForCurrentSeType, serverType);

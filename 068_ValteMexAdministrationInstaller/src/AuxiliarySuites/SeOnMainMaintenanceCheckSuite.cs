@@ -11,6 +11,7 @@ using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProductsDetector;
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using System;
 using System.Linq;
 
@@ -87,7 +88,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 			OrionServer[] array = orionServersProvider.GetOrionServers().ToArrayIfNeeded();
 			// A lone polling engine is the only server, so there is no additional engine or
 			// website whose maintenance could lapse.
-			if (array.Length == 1 && array.Any((OrionServer x) => x.Type == OrionServerType.PollingEngine))
+			if (array.Length == 1 && array.Any((OrionServer x) => x.Type == OrionServerType.AdditionalPoller))
 			{
 				return new ICustomerIssue[0];
 			}

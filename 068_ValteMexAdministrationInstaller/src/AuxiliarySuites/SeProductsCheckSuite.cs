@@ -6,6 +6,7 @@ using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +42,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 		{
 			get
 			{
-				return ExecutionScenario.UpdateToSeOnMain;
+				return ExecutionScenario.Update;
 			}
 		}
 

@@ -8,6 +8,7 @@ using ValteMex.Administration.Contract.ObjectModel;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Installer.Utils;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites
 {
@@ -46,7 +47,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override ExecutionScenario ExecutionScenario
         {
-            get { return ExecutionScenario.Installation; }
+            get { return ExecutionScenario.Install; }
         }
 
         protected override Func<InstallChainModel, ICustomerIssue[]> GetAction()

@@ -4,6 +4,7 @@ using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using SystemInterface.IO;
 using System;
 

@@ -10,6 +10,7 @@ using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Utils.Registry;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 using Microsoft.Win32;
 
@@ -46,7 +47,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override bool IsMandatory => true;
 
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Installation;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Install;
 
         protected override Func<InstallChainModel, ICustomerIssue[]> GetAction()
         {

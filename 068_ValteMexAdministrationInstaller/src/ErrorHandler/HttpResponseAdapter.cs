@@ -44,6 +44,14 @@ namespace ValteMex.Administration.Installer.ErrorHandler
         }
 
         /// <summary>
+        /// A business operation's outcome as a response: done is 200, not done (nothing to act on) 404.
+        /// </summary>
+        public static HttpResponseMessage FromBusinessStatus(bool succeeded)
+        {
+            return new HttpResponseMessage(succeeded ? HttpStatusCode.OK : HttpStatusCode.NotFound);
+        }
+
+        /// <summary>
         /// Catch order matters: the specific installer exceptions must come before
         /// BaseInstallerException and Exception, or their status codes are lost.
         /// </summary>

@@ -55,7 +55,7 @@ namespace ValteMex.Administration.Installer.Hubs
 			{
 				Percent = 0,
 				Message = error.Message,
-				Status = ProgressStatus.Error
+				Status = ProgressStatus.Failed
 			});
 		}
 	}

@@ -1,5 +1,4 @@
 using Microsoft.AspNet.SignalR;
-using ValteMex.Administration.Common.Parameters;
 
 namespace ValteMex.Administration.Installer.Hubs
 {

@@ -44,7 +44,7 @@ namespace ValteMex.Administration.Installer.Hubs
 		/// </summary>
 		public PublishDestination PublishDestination
 		{
-			get { return PublishDestination.Website; }
+			get { return PublishDestination.Ui; }
 		}
 
 		public void PublishInstallationStarted()

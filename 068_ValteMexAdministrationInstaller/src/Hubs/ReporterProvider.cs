@@ -49,7 +49,7 @@ namespace ValteMex.Administration.Installer.Hubs
                yield return PublishDestination.Ui;
 
             if (centralizedUpgradeInfoProvider.IsSessionActive)
-                yield return PublishDestination.Central;
+                yield return PublishDestination.CentralizedUpgrade;
         }
         private PublishDestination[] Destinations
         {

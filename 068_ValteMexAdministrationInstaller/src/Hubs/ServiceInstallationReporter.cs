@@ -74,7 +74,7 @@ namespace ValteMex.Administration.Installer.Hubs
         }
         public PublishDestination PublishDestination
         {
-            get { return PublishDestination.Central; }
+            get { return PublishDestination.CentralizedUpgrade; }
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace ValteMex.Administration.Installer.Hubs
             {
                 Status = ProgressStatus.Failed,
                 Message = report.ErrorMessage,
-                EventType = InstallExecutorEventType.GenericError,
+                EventType = InstallExecutorEventType.Error,
                 ErrorReport = report
             });
         }
@@ -102,7 +102,7 @@ namespace ValteMex.Administration.Installer.Hubs
 
             PublishInstallationProgressEvent(new InstallationProgressEventContent
             {
-                Status = ProgressStatus.Started,
+                Status = ProgressStatus.Running,
                 Percent = 0,
                 Message = null,
                 EventType = InstallExecutorEventType.Progress,
@@ -113,10 +113,10 @@ namespace ValteMex.Administration.Installer.Hubs
         {
             PublishInstallationProgressEvent(new InstallationProgressEventContent
             {
-                Status = ProgressStatus.Completed,
+                Status = ProgressStatus.Succeeded,
                 Percent = 100,
                 Message = null,
-                EventType = InstallExecutorEventType.Final,
+                EventType = InstallExecutorEventType.Success,
             });
         }
 
@@ -124,7 +124,7 @@ namespace ValteMex.Administration.Installer.Hubs
         {
             PublishInstallationProgressEvent(new InstallationProgressEventContent
             {
-                Status = ProgressStatus.InProgress,
+                Status = ProgressStatus.Running,
                 Percent = percent,
                 Message = message,
                 EventType = InstallExecutorEventType.Progress,
@@ -136,8 +136,8 @@ namespace ValteMex.Administration.Installer.Hubs
         {
             PublishInstallationProgressEvent(new InstallationProgressEventContent
             {
-                Status = ProgressStatus.Cancelled,
-                EventType = InstallExecutorEventType.Cancelled,
+                Status = ProgressStatus.Aborted,
+                EventType = InstallExecutorEventType.Abort,
                 Message = null,
             });
         }
@@ -155,8 +155,8 @@ namespace ValteMex.Administration.Installer.Hubs
 
                 // Only InProgress and Finishing events repeating the last percent are dropped,
                 // e.g. 40 then 40 sends one; Failed, Completed and Cancelled always go through.
-                if (LastPercent == content.Percent && (content.Status == ProgressStatus.InProgress ||
-                    content.Status == ProgressStatus.Finishing))
+                if (LastPercent == content.Percent && (content.Status == ProgressStatus.Running ||
+                    content.Status == ProgressStatus.Running))
                 {
                     return;
                 }
@@ -207,7 +207,7 @@ namespace ValteMex.Administration.Installer.Hubs
         {
             PublishInstallationProgressEvent(new InstallationProgressEventContent
             {
-                Status = ProgressStatus.Finishing,
+                Status = ProgressStatus.Running,
                 Percent = percent,
                 Message = message,
                 EventType = InstallExecutorEventType.Progress
@@ -221,7 +221,7 @@ namespace ValteMex.Administration.Installer.Hubs
                 Status = ProgressStatus.Failed,
                 Percent = 100,
                 Message = report.ErrorMessage,
-                EventType = InstallExecutorEventType.GenericError
+                EventType = InstallExecutorEventType.Error
             });
         }
 
@@ -231,7 +231,7 @@ namespace ValteMex.Administration.Installer.Hubs
             // event at that same percent, the duplicate filter drops it.
             PublishInstallationProgressEvent(new InstallationProgressEventContent
             {
-                Status = ProgressStatus.Finishing,
+                Status = ProgressStatus.Running,
                 Percent = LastPercent,
                 EventType = InstallExecutorEventType.RebootRequired
             });

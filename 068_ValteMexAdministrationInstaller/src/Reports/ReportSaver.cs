@@ -19,6 +19,7 @@ using ValteMex.Administration.Installer.Utils;
 using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.Utils;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 using SystemInterface.IO;
 
 namespace ValteMex.Administration.Installer.Reports

@@ -111,7 +111,7 @@ namespace ValteMex.Administration.Installer.Services
             var productCatalogQueryProvider = this.productCatalogQueryProviderFactory.Create(mainPollerProductCatalog);
             // Only main components are kept. Find may return null for an unknown package, which
             // would throw at x.Type and land in the catch.
-            return this.mainPollerPackagesDetector.Packages.Select(productCatalogQueryProvider.Find).Where(x => x.Type == PackageType.MainComponent);
+            return this.mainPollerPackagesDetector.Packages.Select(productCatalogQueryProvider.Find).Where(x => x.Type == PackageType.Product);
         }
     }
 }

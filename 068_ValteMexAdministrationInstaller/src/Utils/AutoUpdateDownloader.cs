@@ -104,7 +104,7 @@ namespace ValteMex.Administration.Installer.Utils
                                 {
                                     new DownloadResource
                                         {
-                                            InstallerSource = InstallerSource.Catalog,
+                                            InstallerSource = InstallerSource.Internet,
                                             Checksum = installer.Checksum,
                                             Uri = installer.Uri
                                         }
@@ -118,7 +118,7 @@ namespace ValteMex.Administration.Installer.Utils
                             var result = this.downloadRequest.WaitForCompletion();
                             // Only a Finished status yields a path; any other final status returns
                             // null.
-                            return result.Status == ProgressStatus.Finished ? result.InstallerLocations.First() : null;
+                            return result.Status == ProgressStatus.Succeeded ? result.InstallerLocations.First() : null;
                         }
                         finally
                         {
@@ -163,16 +163,16 @@ namespace ValteMex.Administration.Installer.Utils
                 if (progress != null)
                 {
                     // Scheduled is reported as InProgress so the UI shows a single running state.
-                    if (progress.Status == ProgressStatus.Scheduled
-                        || progress.Status == ProgressStatus.InProgress)
+                    if (progress.Status == ProgressStatus.Queued
+                        || progress.Status == ProgressStatus.Running)
                     {
                         this.hostConfiguration.AutoUpdate.LastKnownProgress = new Progress
                                                                                   {
                                                                                       Percent = progress.Percent,
                                                                                       Message = string.Format(
-                                                                                          Resources.downloading_Progress,
+                                                                                          ValteMex.Administration.Strings.Resources.downloading_Progress,
                                                                                           progress.Percent),
-                                                                                      Status = ProgressStatus.InProgress
+                                                                                      Status = ProgressStatus.Running
                                                                                   };
                         this.reporter?.PublishProgress(this.hostConfiguration.AutoUpdate.LastKnownProgress);
                     }

@@ -62,7 +62,7 @@ namespace ValteMex.Administration.Installer.Utils
         /// </summary>
         public bool IsBlockedByConfigurationWizard =>
             !this.isCwCompletedOnMain.Value
-            && this.session.InstallationRole.ServerType != OrionServerType.Standalone;
+            && this.session.InstallationRole.ServerType != OrionServerType.MainPoller;
 
         private bool IsConfigurationWizardCompletedOnMain()
         {

@@ -60,9 +60,9 @@ namespace ValteMex.Administration.Installer.Utils
             {
                 //if GetVersionNumber returns equal version but the specified maintenance version exceedes, this indicates, that there is no need to update
                 if (package.DisplayVersion == package.ApplicableUpdate?.DisplayVersion
-                    && package.ApplicableUpdate?.MaintenanceVersionModification == MaintenanceVersionModification.Specified)
+                    && package.ApplicableUpdate?.MaintenanceVersionModification == MaintenanceVersionModification.ForcedNewest)
                 {
-                    package.ApplicableUpdate.MaintenanceVersionModification = MaintenanceVersionModification.Actual;
+                    package.ApplicableUpdate.MaintenanceVersionModification = MaintenanceVersionModification.NoUpgrade;
                 }
             }
         }

@@ -8,6 +8,7 @@ namespace ValteMex.Administration.Installer.Utils
     using ValteMex.Administration.Contract.Logger;
     using ValteMex.Administration.DataProviders.Exceptions;
     using ValteMex.Orion.Common;
+    using ValteMex.Data.SQL;
 
     public class DatabaseHelperWrapper : IDatabaseHelperWrapper
     {

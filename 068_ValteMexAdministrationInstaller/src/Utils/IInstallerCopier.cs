@@ -19,6 +19,11 @@ namespace ValteMex.Administration.Installer.Utils
 
         string GetScalabilityEngineInstallerSourcePath();
 
+        /// <summary>
+        /// Copies the scalability engine installer to the given path; false when none is cached.
+        /// </summary>
+        bool CopyApePkgArchive(string destinationPath);
+
         void RemoveCurrentVersionFromCache();
     }
 }

@@ -68,8 +68,8 @@ namespace ValteMex.Administration.Installer.Utils
                 return
                     Directory.GetLogicalDrives()
                              .Contains(root, StringComparer.OrdinalIgnoreCase)
-                        ? InstallPathValidatorResult.Ok
-                        : InstallPathValidatorResult.DriveNotFound;
+                        ? InstallPathValidatorResult.Valid
+                        : InstallPathValidatorResult.Invalid;
             }
             catch (Exception ex)
             {

@@ -7,7 +7,6 @@ using ValteMex.Administration.Contract;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Contract.Utils.Extensions;
-using ValteMex.Administration.Contract.Utils.Registry;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.Utils;
 using ValteMex.Administration.Utils.Helpers;
@@ -161,6 +160,19 @@ namespace ValteMex.Administration.Installer.Utils
             // Returns an empty string, not null, when there is no cached installer for the current
             // version.
             return file.Exists(versionedInstallerName) ? versionedInstallerName : string.Empty;
+        }
+
+        public bool CopyApePkgArchive(string destinationPath)
+        {
+            var sourcePath = GetScalabilityEngineInstallerSourcePath();
+            if (string.IsNullOrEmpty(sourcePath))
+            {
+                logger.Error($"No cached scalability engine installer to copy to {destinationPath}");
+                return false;
+            }
+
+            CopyInstaller(sourcePath, destinationPath, overwrite: true);
+            return true;
         }
 
         public void RemoveCurrentVersionFromCache()

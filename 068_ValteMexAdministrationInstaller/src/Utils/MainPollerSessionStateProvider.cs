@@ -39,7 +39,7 @@ namespace ValteMex.Administration.Installer.Utils
             }
 
             logger.Debug($"Main poller PreInstallState {mainPoller.PreInstallState}, stage {mainPoller.Stage}, stageProgress {mainPoller.StageProgress} ");
-            return mainPoller.PreInstallState == OrionServerPreInstallState.ReadyForInstall;
+            return mainPoller.PreInstallState == OrionServerPreInstallState.Updatable;
         }
 
         public bool IsConnectionCheckRunningOrPendingOnMain()
@@ -53,9 +53,9 @@ namespace ValteMex.Administration.Installer.Utils
             logger.Debug($"Main poller PreInstallState {mainPoller.PreInstallState}, stage {mainPoller.Stage}, stageProgress {mainPoller.StageProgress} ");
             // True only while the prerequisite stage is starting or pending; once it is running or
             // finished, this returns false.
-            return mainPoller.Stage == OrionServerStage.Prereq &&
-                   (mainPoller.StageProgress == OrionServerStageProgress.Starting ||
-                    mainPoller.StageProgress == OrionServerStageProgress.Pending);
+            return mainPoller.Stage == OrionServerStage.PreflightCheck &&
+                   (mainPoller.StageProgress == OrionServerStageProgress.Running ||
+                    mainPoller.StageProgress == OrionServerStageProgress.NotStarted);
         }
 
         public bool IsMainInCuAndInstalling()
@@ -68,8 +68,8 @@ namespace ValteMex.Administration.Installer.Utils
 
             // Client installing counts at any progress. The Cu stage counts until it reports
             // Finished, so this and IsMainInCuAndFinished are never both true.
-            return mainPoller.Stage == OrionServerStage.ClientInstalling 
-                || (mainPoller.Stage == OrionServerStage.Cu && mainPoller.StageProgress != OrionServerStageProgress.Finished);
+            return mainPoller.Stage == OrionServerStage.Installation 
+                || (mainPoller.Stage == OrionServerStage.Installation && mainPoller.StageProgress != OrionServerStageProgress.Finished);
         }
 
         public bool IsMainInCuAndFinished()
@@ -80,7 +80,7 @@ namespace ValteMex.Administration.Installer.Utils
                 return false;
             }
 
-            return mainPoller.Stage == OrionServerStage.Cu 
+            return mainPoller.Stage == OrionServerStage.Installation 
                    && mainPoller.StageProgress == OrionServerStageProgress.Finished;
         }
     }

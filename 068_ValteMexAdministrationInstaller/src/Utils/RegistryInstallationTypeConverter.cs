@@ -15,12 +15,12 @@ namespace ValteMex.Administration.Installer.Utils
         {
             switch (serverType)
             {
-                case OrionServerType.Default:
-                    return OrionInstallConfiguration.Upgrade;
-                case OrionServerType.Additional:
-                    return OrionInstallConfiguration.Additional;
-                case OrionServerType.Expansion:
-                    return OrionInstallConfiguration.DistributedNode;
+                case OrionServerType.MainPoller:
+                    return OrionInstallConfiguration.Full;
+                case OrionServerType.AdditionalWebsite:
+                    return OrionInstallConfiguration.WebOnly;
+                case OrionServerType.AdditionalPoller:
+                    return OrionInstallConfiguration.AdditionalPoller;
                 default:
                     // A new server type must get a mapping here, otherwise it throws.
                     throw new ArgumentOutOfRangeException(nameof(serverType), serverType, null);

@@ -6,7 +6,6 @@ namespace ValteMex.Administration.Installer.Utils
     using ValteMex.Administration.Contract.Logger;
     using ValteMex.Administration.Contract.Utils;
     using ValteMex.Administration.Utils;
-    using ValteMex.Orion.Common.Logging;
 
     using SystemInterface.IO;
 

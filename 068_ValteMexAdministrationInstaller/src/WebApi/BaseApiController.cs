@@ -30,6 +30,17 @@ namespace ValteMex.Administration.Installer.WebApi
         }
 
         /// <summary>
+        /// The asynchronous form of <see cref="HandleExecution"/>: the awaited body runs through the
+        /// same adapter, so its failures get the same error responses.
+        /// </summary>
+        protected System.Threading.Tasks.Task<HttpResponseMessage> HandleExecutionAsync(Func<System.Threading.Tasks.Task<HttpResponseMessage>> function)
+        {
+            var request = this.Request;
+            return System.Threading.Tasks.Task.Run(
+                () => this.httpResponseAdapter.ExecuteFunction(() => function().GetAwaiter().GetResult(), request));
+        }
+
+        /// <summary>
         /// These helpers create responses directly and do not go through the adapter's error
         /// handling.
         /// </summary>

@@ -26,7 +26,7 @@ namespace ValteMex.Administration.Installer.WebApi
         [Route("storeApeInstaller")]
         public HttpResponseMessage StoreScalabilityEngineInstaller(DestinationFilePath destinationFilePath)
         {
-            return HandleExecution(() => HttpResponseAdapter.FromBusinessStatus(installerCopier.CopyApePkgArchive(destinationFilePath.Value)));
+            return HandleExecution(() => HttpResponseAdapter.FromBusinessStatus(installerCopier.CopyApePkgArchive(destinationFilePath.Path)));
         }
     }
 }

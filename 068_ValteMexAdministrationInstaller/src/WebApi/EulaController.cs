@@ -3,7 +3,6 @@ namespace ValteMex.Administration.Installer.WebApi
     using System.Net.Http;
     using System.Web.Http;
 
-    using ValteMex.Administration.Contract.Installer.EULA;
     using ValteMex.Administration.Contract.Utils;
     using ValteMex.Administration.Installer.EULA;
     using ValteMex.Administration.Installer.ErrorHandler;
@@ -46,7 +45,7 @@ namespace ValteMex.Administration.Installer.WebApi
             // fails.
             this.log.Info("Requested EULA page");
             // Returns a single combined markdown text covering all products.
-            return HandleExecution(() => OkResponse(eulaProvider.GetUnifiedMarkDownTextOfAllProducts()));
+            return HandleExecution(() => OkResponse(eulaProvider.GetEula(System.Globalization.CultureInfo.CurrentUICulture)));
         }
 
         /// <summary>
@@ -68,8 +67,8 @@ namespace ValteMex.Administration.Installer.WebApi
             }
 
             // Sessions at any other stage are left as they are.
-            if (session.Stage == InstallationSessionStage.AdvancedPlanConfirmation ||
-                session.Stage == InstallationSessionStage.ExpressPlanConfirmation)
+            if (session.Stage == InstallationSessionStage.Eula ||
+                session.Stage == InstallationSessionStage.Eula)
             {
                 sessionRepository.SetStage(session.SessionId, InstallationSessionStage.Eula);
             }

@@ -164,16 +164,13 @@ namespace ValteMex.Administration.Installer.WebApi
                 var mainCuHostname = this.mainPollerHostNameProvider.GetMainPollerHostName();
                 using (var proxy = this.swAdminInternalProxy.CreateUpdateStateServiceProxy(mainCuHostname))
                 {
-                    var installAndUpdateState = await proxy.GetInstallAndUpdateStateAsync();
-                    var productFound = installAndUpdateState.CurrentOrionConfigurationState.Products
-                        .FirstOrDefault(p => p.ProductId.EqualsIgnoreCase(product.ProductId));
-                    var productState = product.State == ProductSelectionState.Selected ? ProductUpdatePreInstallState.Update : ProductUpdatePreInstallState.DoNotUpdate;
+                    var installAndUpdateState = proxy.GetMainCuInstallAndUpdateState();
+                    var productFound = installAndUpdateState.ProductsAvailableToInstall
+                        .FirstOrDefault(p => p.Id.EqualsIgnoreCase(product.Product.Id));
                     if (productFound != null)
                     {
-                        await proxy.UpdateProductSelectionAsync(productFound.ProductId, productState);
+                        installAndUpdateState = await proxy.SelectProductInCuAsync(product);
                     }
-
-                    installAndUpdateState = await proxy.GetInstallAndUpdateStateAsync();
 
                     return this.Request.CreateResponse(HttpStatusCode.OK, installAndUpdateState);
                 }
@@ -188,9 +185,7 @@ namespace ValteMex.Administration.Installer.WebApi
             {
                 using (var proxy = this.swAdminInternalProxy.CreateUpdateStateServiceProxy(cuSelectionStateRequest.CuHostName))
                 {
-                    var productState = cuSelectionStateRequest.State == ProductSelectionState.Selected ? ProductUpdatePreInstallState.Update : ProductUpdatePreInstallState.DoNotUpdate;
-                    await proxy.UpdateProductSelectionAsync(cuSelectionStateRequest.ProductId, productState);
-                    var installAndUpdateState = await proxy.GetInstallAndUpdateStateAsync();
+                    var installAndUpdateState = await proxy.SelectProductInCuAsync(cuSelectionStateRequest);
 
                     return this.Request.CreateResponse(HttpStatusCode.OK, installAndUpdateState);
                 }
@@ -457,7 +452,7 @@ namespace ValteMex.Administration.Installer.WebApi
 
                     if (session != null && session.OrionServers.Any(server => server.IsServerUpdated(session.Type)))
                     {
-                        var updateableScalabilityServers = session.OrionServers.Where(server => server.IsScalabilityEngine() && server.PreInstallState == OrionServerPreInstallState.Update).ToArray();
+                        var updateableScalabilityServers = session.OrionServers.Where(server => server.IsScalabilityEngine() && server.PreInstallState == OrionServerPreInstallState.Updatable).ToArray();
                         upgradePlan = new InstallAndUpgradePlan { UpdatableServers = updateableScalabilityServers };
                     }
                 }

@@ -96,7 +96,7 @@ namespace ValteMex.Administration.Installer.WebApi
             };
 
             installationSummary.AdditionalWebServers = allOrionServers.Where(
-                s => s.Type == OrionServerType.WebServer).ToArray();
+                s => s.Type == OrionServerType.AdditionalWebsite).ToArray();
 
             // Polling engines and SE servers marked as high availability are left out here, so
             // each such server appears only in the high-availability list.
@@ -138,7 +138,7 @@ namespace ValteMex.Administration.Installer.WebApi
         private static OrionServer[] GetPollingEngines(OrionServer[] orionServers)
         {
              return orionServers.Where(
-                 s => (s.Type == OrionServerType.PollingEngine || s.Type == OrionServerType.SE) && !s.IsHighAvailability
+                 s => (s.Type == OrionServerType.AdditionalPoller || s.Type == OrionServerType.AdditionalPoller) && !s.IsHighAvailability
                      ).ToArray();
         }
     }

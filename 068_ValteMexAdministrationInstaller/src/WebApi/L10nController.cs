@@ -8,8 +8,6 @@ using ValteMex.Administration.Contract;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Installer.ErrorHandler;
 using ValteMex.Administration.Installer.Utils.Resources;
-using ValteMex.OrionImprovement.Client.Branding.RequestHelper;
-using ValteMex.OrionImprovement.Client.Resources.KeyValue;
 
 namespace ValteMex.Administration.Installer.WebApi
 {

@@ -15,14 +15,14 @@ namespace ValteMex.Administration.Installer.Workflows
         {
             installerPages = new List<InstallerPage> 
             { 
-                new InstallerPage(1, WorkflowPageNames.WelcomePageTitle, string.Empty, InstallationSessionStage.Permissions.ToString(), _ => true, true),
+                new InstallerPage(1, WorkflowPageNames.WelcomePageTitle, string.Empty, InstallationSessionStage.None.ToString(), _ => true, true),
                 new InstallerPage(4, WorkflowPageNames.FeaturesPageTitle, "Check readiness", "CentralizedUpgrade/features/featurePage/featurePage.html", session => !session.Options.HideAdditionalFeatures, false),
-                new InstallerPage(5, WorkflowPageNames.ConnectionCheckPageTitle, string.Empty, InstallationSessionStage.ConnectionCheckup.ToString(), _ => true, true),
-                new InstallerPage(10, WorkflowPageNames.UpgradeReportPageTitle, GetNextButtonTitleForUpgradeReportPage(sessionType), InstallationSessionStage.UpgradeReport.ToString(), _ => true, true),
-                new InstallerPage(15, WorkflowPageNames.InstallationCompletePageTitle, "CentralizedUpgrade/features/application/upgradeTool.html", _ => sessionType != InstallationSessionType.Install),
-                new InstallerPage(20, WorkflowPageNames.EulaPageTitle, "Start upgrade", InstallationSessionStage.Eula.ToString(), _ => sessionType == InstallationSessionType.Install, true),
-                new InstallerPage(70, WorkflowPageNames.DownloadAndInstallPageTitle, string.Empty, InstallationSessionStage.DownloadAndInstall.ToString(), _ => sessionType == InstallationSessionType.Install, true),
-                new InstallerPage(100, WorkflowPageNames.InstallationCompletePageTitle, InstallationSessionStage.InstallationComplete.ToString(), _ => sessionType == InstallationSessionType.Install)
+                new InstallerPage(5, WorkflowPageNames.ConnectionCheckPageTitle, string.Empty, InstallationSessionStage.ConnectionCheck.ToString(), _ => true, true),
+                new InstallerPage(10, WorkflowPageNames.UpgradeReportPageTitle, GetNextButtonTitleForUpgradeReportPage(sessionType), InstallationSessionStage.PreflightCheck.ToString(), _ => true, true),
+                new InstallerPage(15, WorkflowPageNames.InstallationCompletePageTitle, "CentralizedUpgrade/features/application/upgradeTool.html", _ => sessionType != InstallationSessionType.Upgrade),
+                new InstallerPage(20, WorkflowPageNames.EulaPageTitle, "Start upgrade", InstallationSessionStage.Eula.ToString(), _ => sessionType == InstallationSessionType.Upgrade, true),
+                new InstallerPage(70, WorkflowPageNames.DownloadAndInstallPageTitle, string.Empty, InstallationSessionStage.DownloadAndInstall.ToString(), _ => sessionType == InstallationSessionType.Upgrade, true),
+                new InstallerPage(100, WorkflowPageNames.InstallationCompletePageTitle, InstallationSessionStage.Finished.ToString(), _ => sessionType == InstallationSessionType.Upgrade)
             };
         }
 
@@ -30,9 +30,9 @@ namespace ValteMex.Administration.Installer.Workflows
         {
             switch (sessionType)
             {
-                case InstallationSessionType.CheckUpgrade:
+                case InstallationSessionType.Plan:
                     return "DONE";
-                case InstallationSessionType.CacheInstallers:
+                case InstallationSessionType.PreStage:
                     return "START DOWNLOADING FILES";
                 default:
                     return string.Empty;

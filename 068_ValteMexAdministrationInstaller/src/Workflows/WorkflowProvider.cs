@@ -32,8 +32,8 @@ namespace ValteMex.Administration.Installer.Workflows
             // plugin.
             workflows[InstallationWorkflow.Upgrade]      = new UpgradeWorkflowPlugin();
             workflows[InstallationWorkflow.Poller]       = new PollerWorkflowPlugin(mainPollerHostNameProvider);
-            workflows[InstallationWorkflow.FreshInstallExpress]  = new FreshInstallExpressWorkflowPlugin();
-            workflows[InstallationWorkflow.FreshInstallAdvanced] = new FreshInstallAdvancedWorkflowPlugin();
+            workflows[InstallationWorkflow.ExpressInstall]  = new FreshInstallExpressWorkflowPlugin();
+            workflows[InstallationWorkflow.AdvancedInstall] = new FreshInstallAdvancedWorkflowPlugin();
         }
 
         public InstallationPlugin GetWorkflow(InstallationWorkflow workflow)

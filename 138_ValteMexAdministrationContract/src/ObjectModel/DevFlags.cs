@@ -14,6 +14,7 @@ namespace ValteMex.Administration.Contract.ObjectModel
         SkipActiveDiagnosticsUpdate = 2,
         DisableVersioningBlockers = 4,
         BlockSwaAutoUpdate = 8,
-        IgnoreCompatibilityCheck = 16
+        IgnoreCompatibilityCheck = 16,
+        AllowNonSecureConnectionForSwis = 32
     }
 }

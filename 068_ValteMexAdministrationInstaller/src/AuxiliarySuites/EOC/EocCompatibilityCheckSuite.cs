@@ -13,6 +13,7 @@ using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.SystemInfoCollector;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 #endregion
 
@@ -54,7 +55,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites.EOC
 
         public override bool IsMandatory => true;
 
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Installation;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Install;
 
         protected override Func<InstallChainModel, ICustomerIssue[]> GetAction()
         {

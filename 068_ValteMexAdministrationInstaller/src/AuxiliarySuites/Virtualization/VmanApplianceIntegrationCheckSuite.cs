@@ -13,6 +13,7 @@ using ValteMex.Administration.Contract.ObjectModel;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProductsDetector;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 #endregion
 

@@ -7,6 +7,7 @@ using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Orion.ActiveDiagnostics.Contract.Results;
+using CustomerIssue = Valtemex.Administration.ActiveDiagnosticsManager.AuxiliarySuites.CustomerIssue;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites.Virtualization
 {
@@ -43,7 +44,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites.Virtualization
 
         public override ExecutionScenario ExecutionScenario
         {
-            get { return ExecutionScenario.FreshInstallation; }
+            get { return ExecutionScenario.Install; }
         }
         
         protected override Func<InstallChainModel, ICustomerIssue[]> GetAction()

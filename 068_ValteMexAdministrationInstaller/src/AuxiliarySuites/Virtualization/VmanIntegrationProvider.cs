@@ -5,6 +5,7 @@ using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
 
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Administration.Installer.AuxiliarySuites.Virtualization
 {
@@ -13,6 +14,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites.Virtualization
         private static class Constants
         {
             public const string IntegrationEnabledFlagSettingKey = "VManIntegrationEnabled";
+            public const string VersionSettingKey = "VManVersion";
         }
         private readonly ILogger log;
 
@@ -30,6 +32,12 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites.Virtualization
             string settingValue = this.GetSettingValue(Constants.IntegrationEnabledFlagSettingKey);
             return !string.IsNullOrEmpty(settingValue) 
                 && string.Equals(bool.TrueString, settingValue, StringComparison.InvariantCultureIgnoreCase);
+        }
+
+        public Version GetVersion()
+        {
+            Version version;
+            return Version.TryParse(this.GetSettingValue(Constants.VersionSettingKey), out version) ? version : null;
         }
 
         private string GetSettingValue(string settingName)
