@@ -2,7 +2,6 @@ using Castle.MicroKernel.Registration;
 using Castle.MicroKernel.SubSystems.Configuration;
 using Castle.Windsor;
 using ValteMex.Administration.Contract.Utils.Extensions;
-using ValteMex.Administration.Installer.Contract;
 using ValteMex.Administration.Installer.Services;
 using ValteMex.Administration.Installer.Silent.CentralizedUpgrade;
 using ValteMex.Administration.Installer.Silent.Exceptions;

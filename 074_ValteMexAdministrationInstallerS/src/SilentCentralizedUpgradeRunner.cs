@@ -1,6 +1,5 @@
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Contract.Utils.Extensions;
-using ValteMex.Administration.Installer.Contract;
 using ValteMex.Administration.Installer.Services;
 using ValteMex.Administration.Installer.Silent.CentralizedUpgrade;
 using ValteMex.Administration.Installer.Utils;

@@ -4,7 +4,6 @@ using Castle.Windsor;
 using ValteMex.Administration.ActiveDiagnosticsManager;
 using ValteMex.Administration.Common.Installer;
 using ValteMex.Administration.Contract.Utils.Extensions;
-using ValteMex.Administration.Installer.Contract;
 using ValteMex.Administration.Installer.Silent.Exceptions;
 
 namespace ValteMex.Administration.Installer.Silent

@@ -258,12 +258,12 @@ namespace ValteMex.Administration.Installer.Silent
                 if (session.LastError is AggregateException)
                 {
                     // AggregateException is rethrown unchanged. Any other exception is wrapped
-                    // with ExitCode.UnknownError, so only its message survives.
+                    // with ExitCode.Error, so only its message survives.
                     throw session.LastError;
                 }
                 throw silentRunnerExceptionFactory.GetException(
                     "Execution failed with " + session.LastError.Message + ", exiting.",
-                    ExitCode.UnknownError);
+                    ExitCode.Error);
             }
         }
 
@@ -275,7 +275,7 @@ namespace ValteMex.Administration.Installer.Silent
                 // which compatibility issues the factory builds the exception from.
                 throw silentRunnerExceptionFactory.GetException<CustomerIssue>(
                     customerIssue => customerIssue.IsCompatibilityIssue,
-                    ExitCode.SystemRequirementsCheckFailed);
+                    ExitCode.CompatibilityError);
             }
         }
 
@@ -283,7 +283,7 @@ namespace ValteMex.Administration.Installer.Silent
         {
             if (!installerFacade.InstallConfigurator.InstallChain.Any())
             {
-                throw silentRunnerExceptionFactory.GetException("Install chain is empty. Installation stopped.", ExitCode.UnknownError);
+                throw silentRunnerExceptionFactory.GetException("Install chain is empty. Installation stopped.", ExitCode.Error);
             }
         }
 
@@ -296,7 +296,7 @@ namespace ValteMex.Administration.Installer.Silent
                 options.SubInstallersPath.IsNullOrEmpty() &&
                 !hostConfig.HasInternetConnection)
             {
-                throw silentRunnerExceptionFactory.GetException("Error during download of product catalog.", ExitCode.UnknownError);
+                throw silentRunnerExceptionFactory.GetException("Error during download of product catalog.", ExitCode.Error);
             }
         }
 
@@ -328,7 +328,7 @@ namespace ValteMex.Administration.Installer.Silent
         {
             // The role is not changed during a main poller upgrade, nor when no server type was
             // given.
-            if (options.ServerType != null && session.InstallationWorkflowType != InstallationWorkflow.UpgradeMainPoller)
+            if (options.ServerType != null && session.InstallationWorkflowType != InstallationWorkflow.Upgrade)
             {
                 session.ChangeInstallationRole(new ServerRole(options.ServerType.Value, options.IsStandby));
             }

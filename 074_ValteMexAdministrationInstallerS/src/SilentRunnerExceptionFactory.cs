@@ -42,11 +42,11 @@ namespace ValteMex.Administration.Installer.Silent
                 exceptionMessage = innerException.Message;
             }
 
-            // A wrapped exception always gets ExitCode.Unknown, since there is no way to tell
+            // A wrapped exception always gets ExitCode.Error, since there is no way to tell
             // which failure it stands for.
             return new SilentRunnerException(exceptionMessage, 
                 innerException, 
-                ExitCode.Unknown);
+                ExitCode.Error);
         }
 
         public SilentRunnerException GetException(string message, ExitCode exitCode)
@@ -66,9 +66,9 @@ namespace ValteMex.Administration.Installer.Silent
             string[] issuesMessages = GetIssuesMessages(predicate).ToArray();
             string issues = issuesMessages.Any() ? string.Join(Environment.NewLine, issuesMessages) : string.Empty;
             // When no issue matches, the message is just the header and the code falls back to
-            // ExitCode.Unknown, so the caller's exit code is only used when there is something to
+            // ExitCode.Error, so the caller's exit code is only used when there is something to
             // back it up.
-            ExitCode code = issuesMessages.Any() ? exitCode : ExitCode.Unknown;
+            ExitCode code = issuesMessages.Any() ? exitCode : ExitCode.Error;
             var message = $"Preflight checks failed.{Environment.NewLine}{issues}";
             return new SilentRunnerException(message, code);
         }

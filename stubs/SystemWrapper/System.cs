@@ -38,6 +38,7 @@ namespace SystemInterface
 
     public interface IConsole
     {
+        void WriteLine(string value);
     }
 }
 
@@ -82,6 +83,7 @@ namespace SystemWrapper
 
     public class ConsoleWrap : IConsole
     {
+        public void WriteLine(string value) => Console.WriteLine(value);
     }
 }
 

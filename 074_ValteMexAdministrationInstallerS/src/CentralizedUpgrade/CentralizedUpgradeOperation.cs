@@ -20,6 +20,9 @@ using SystemInterface;
 
 namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
 {
+    // The session type of the admin service contract, not the installer's own InstallationSession.
+    using InstallationSession = ValteMex.Administration.Contract.AdminService.Session.InstallationSession;
+
     /// <summary>
     /// Base for centralized upgrade steps. Each service call opens its own proxy and disposes it
     /// straight away, so no proxy outlives a single call.
@@ -102,8 +105,8 @@ namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
 
         protected bool ServerStopped(InstallationSessionOrionServer server)
         {
-            return server.StageProgress == OrionServerStageProgress.Completed ||
-                   server.StageProgress == OrionServerStageProgress.Cancelled ||
+            return server.StageProgress == OrionServerStageProgress.Finished ||
+                   server.StageProgress == OrionServerStageProgress.Canceled ||
                    server.StageProgress == OrionServerStageProgress.Failed;
         }
 
@@ -144,8 +147,8 @@ namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
                     ThrowIfAllUpToDate(session);
                     LogFailedServers(OrionServerStage.UpdatesCheck, GetFailedForUpdatesCheck(session));
                     break;
-                case OrionServerStage.PreflightChecks:
-                    LogFailedServers(OrionServerStage.PreflightChecks, GetFailedForPreflightChecks(session));
+                case OrionServerStage.PreflightCheck:
+                    LogFailedServers(OrionServerStage.PreflightCheck, GetFailedForPreflightChecks(session));
                     ThrowIfNothingToUpgrade(session);
                     break;
                 default:
@@ -167,8 +170,8 @@ namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
             // their update state.
             return session.OrionServers
                 .Where(server => server.Stage == OrionServerStage.UpdatesCheck &&
-                                   (server.Type != OrionServerType.CoreCollector || server.IsHighAvailability) &&
-                                   server.PreInstallState != OrionServerPreInstallState.UpdatesAvailable)
+                                   (server.Type != OrionServerType.AdditionalWebsite || server.IsHighAvailability) &&
+                                   server.PreInstallState != OrionServerPreInstallState.Updatable)
                 .ToArray();
         }
 
@@ -178,7 +181,7 @@ namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
             // otherwise the run goes on.
             if (session.OrionServers
                     .Where(server => server.Stage == OrionServerStage.UpdatesCheck &&
-                                     server.PreInstallState == OrionServerPreInstallState.NoUpdatesAvailable)
+                                     server.PreInstallState == OrionServerPreInstallState.UpToDate)
                     .ToArray().Length == session.OrionServers.Count)
             {
                 throw new NothingToUpgradeException();
@@ -191,7 +194,7 @@ namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
             // preflight gives 3 == 3, so nothing is left to upgrade. This assumes no server
             // appears in both lists, which holds because each filter requires a different stage.
             int totalCount = GetFailedForUpdatesCheck(session).Concat(GetFailedForPreflightChecks(session)).Count();
-            int pollerCount = session.OrionServers.Count(x => x.Type != OrionServerType.CoreCollector || x.IsHighAvailability);
+            int pollerCount = session.OrionServers.Count(x => x.Type != OrionServerType.AdditionalWebsite || x.IsHighAvailability);
 
             if (totalCount == pollerCount)
             {
@@ -202,7 +205,7 @@ namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
         private static IEnumerable<InstallationSessionOrionServer> GetFailedForPreflightChecks(InstallationSession session)
         {
             return session.OrionServers
-                .Where(server => server.Stage == OrionServerStage.PreflightChecks
+                .Where(server => server.Stage == OrionServerStage.PreflightCheck
                                  && FailedPreflightChecks(server))
                 .ToArray();
         }

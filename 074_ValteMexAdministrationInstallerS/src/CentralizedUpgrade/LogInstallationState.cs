@@ -14,6 +14,9 @@ using Constants = ValteMex.Administration.Utils.Constants;
 
 namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
 {
+    // The session type of the admin service contract, not the installer's own InstallationSession.
+    using InstallationSession = ValteMex.Administration.Contract.AdminService.Session.InstallationSession;
+
     /// <summary>
     /// Writes a summary of the current installation session to a text file beside the client
     /// rolling log, so an unattended run leaves a readable result.
@@ -109,15 +112,15 @@ namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
         /// set.
         /// </summary>
         private bool IsUpgraded(InstallationSessionOrionServer server) => 
-            server.Stage == OrionServerStage.Configure && server.StageProgress == OrionServerStageProgress.Finished
-                                                       && (server.Type != ValteMex.Administration.Contract.ObjectModel.OrionServerType.Web || server.IsHighAvailability);
+            server.Stage == OrionServerStage.Configuration && server.StageProgress == OrionServerStageProgress.Finished
+                                                       && (server.Type != ValteMex.Administration.Contract.ObjectModel.OrionServerType.AdditionalWebsite || server.IsHighAvailability);
 
         /// <summary>
         /// Uses the same type rule as IsUpgraded, so the two lists never overlap. Non-HA web
         /// servers appear in neither list.
         /// </summary>
         private bool IsNotUpgraded(InstallationSessionOrionServer server) => 
-            !IsUpgraded(server) && (server.Type != ValteMex.Administration.Contract.ObjectModel.OrionServerType.Web || server.IsHighAvailability);
+            !IsUpgraded(server) && (server.Type != ValteMex.Administration.Contract.ObjectModel.OrionServerType.AdditionalWebsite || server.IsHighAvailability);
 
         /// <summary>
         /// FileName is combined with the location reported for the rolling log appender, so the

@@ -16,10 +16,10 @@ namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
 
         public override void Run()
         {
-            ExecuteServiceCall<IInstallationSessionService>(service => service.StartPreflightCheck());
+            ExecuteServiceCall((IInstallationSessionService service) => service.StartPreflightCheck());
             // The service call only starts the check. Waiting here keeps Run from returning before
             // PreInstall is finished.
-            AwaitState(session => StageFinished(session, Administration.Contract.AdminService.Session.OrionServerStage.PreInstall));
+            AwaitState(session => StageFinished(session, Administration.Contract.AdminService.Session.OrionServerStage.PreflightCheck));
 
             LogMessage("Preflight check completed.");
         }

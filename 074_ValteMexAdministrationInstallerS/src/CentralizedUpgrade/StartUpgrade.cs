@@ -9,6 +9,9 @@ using SystemInterface;
 
 namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
 {
+    // The session type of the admin service contract, not the installer's own InstallationSession.
+    using InstallationSession = ValteMex.Administration.Contract.AdminService.Session.InstallationSession;
+
     /// <summary>
     /// Upgrades the main poller first, then waits for the Download, Install and Configure stages in
     /// that order.
@@ -20,7 +23,7 @@ namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
         public override void Run()
         {
             LogMessage("Running Download and Install action.");
-            ExecuteServiceCall<IDownloadControlService>(service => service.StartDownloadOnMain());
+            ExecuteServiceCall((IDownloadControlService service) => service.StartDownloadOnMain());
             // The main poller must be done before any other stage is awaited. A failed main poller
             // throws instead.
             AwaitState(IsMainPollerUpgraded);
@@ -39,10 +42,10 @@ namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
             }
             LogMessage("Download completed.");
 
-            AwaitState(session => StageFinished(session, OrionServerStage.Install));
+            AwaitState(session => StageFinished(session, OrionServerStage.Installation));
             LogMessage("Installation completed.");
 
-            AwaitState(session => StageFinished(session, OrionServerStage.Configure));
+            AwaitState(session => StageFinished(session, OrionServerStage.Configuration));
             LogMessage("Configuration completed.");
         }
         
@@ -58,9 +61,9 @@ namespace ValteMex.Administration.Installer.Silent.CentralizedUpgrade
                 return true;
             }
 
-            if (mainServer.Stage == OrionServerStage.Configure && ServerStopped(mainServer))
+            if (mainServer.Stage == OrionServerStage.Configuration && ServerStopped(mainServer))
             {
-                if (mainServer.StageProgress == OrionServerStageProgress.Failed || mainServer.StageProgress == OrionServerStageProgress.RolledBack)
+                if (mainServer.StageProgress == OrionServerStageProgress.Failed || mainServer.StageProgress == OrionServerStageProgress.Failed)
                 {
                     throw new FailedToUpgradeMainPollerException();
                 }

@@ -10,10 +10,10 @@ namespace ValteMex.Administration.Installer.Silent.Reporters
         {
             switch (progress.Status)
             {
-                case ProgressStatus.Cancelled:
+                case ProgressStatus.Aborted:
                     Console.WriteLine("Installer Auto Update was CANCELLED.");
                     break;
-                case ProgressStatus.Completed:
+                case ProgressStatus.Succeeded:
                     Console.WriteLine("Installer Auto Update was COMPLETED.");
                     break;
                 // On failure, Message carries the compatible installer version, not an error text.
