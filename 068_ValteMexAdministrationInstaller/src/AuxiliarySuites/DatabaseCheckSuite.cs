@@ -54,7 +54,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 			{ DbVersions.SQL2019, "SQL Server 2019" },
 			{ DbVersions.SQL2022, "SQL Server 2022" },
 
-			{ DbVersions.Oracle112, "Oracle 11.1" },
+			{ DbVersions.Oracle111, "Oracle 11.1" },
 			{ DbVersions.Oracle112, "Oracle 11.2" },
 			{ DbVersions.Oracle121, "Oracle 12.1" },
 
