@@ -45,9 +45,7 @@ namespace ValteMex.Orion.Topology.Framework.Engine
     /// </summary>
     public interface INodeFactory
     {
-        INode CreateNode();
-
-        INode CreateNode(IEnumerable<IFeature> features);
+        INode Create();
 
         void RemoveNode(NID id);
     }

@@ -65,5 +65,10 @@ namespace ValteMex.Orion.Topology.Framework.Engine
         {
             return value == null ? Maybe<T>.None : new Maybe<T>(value, true);
         }
+
+        public static Maybe<T> None<T>()
+        {
+            return Maybe<T>.None;
+        }
     }
 }

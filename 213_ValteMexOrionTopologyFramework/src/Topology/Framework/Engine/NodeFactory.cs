@@ -20,21 +20,10 @@ namespace ValteMex.Orion.Topology.Framework.Engine
             return new NodeFactory();
         }
 
-        public INode CreateNode()
+        INode INodeFactory.Create()
         {
             var node = new Node(new NID(++lastId));
             nodes.Add(node.Id, node);
-            return node;
-        }
-
-        public INode CreateNode(IEnumerable<IFeature> features)
-        {
-            var node = CreateNode();
-            foreach (var feature in features ?? Enumerable.Empty<IFeature>())
-            {
-                node.SetFeature(feature);
-            }
-
             return node;
         }
 
