@@ -42,7 +42,7 @@ namespace ValteMex.Orion.Topology.Framework.Engine
     /// </summary>
     public interface ILinkMapper
     {
-        IEnumerable<ILinkTo> Map(ILinkTo link, INodeRepository nodes);
+        IEnumerable<ILinkTo> Map(ILinkTo link);
     }
 
     /// <summary>

@@ -50,6 +50,11 @@ namespace ValteMex.Orion.Topology.Framework.Engine
             return HasValue ? Maybe.Some(selector(value)) : Maybe<TResult>.None;
         }
 
+        public T GetValueOrDefault()
+        {
+            return value;
+        }
+
         public override string ToString()
         {
             return HasValue ? "Some(" + value + ")" : "None";

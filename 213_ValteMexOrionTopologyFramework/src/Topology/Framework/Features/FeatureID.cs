@@ -19,5 +19,6 @@ namespace ValteMex.Orion.Topology.Framework.Features
         public const int NODE_PORT_INTERFACE_MAP = 12;
         public const int NODE_SUBNET_MEMBERSHIP = 13;
         public const int NODE_SUBNET_GATEWAY = 14;
+        public const int NODE_STP_BRIDGE_ID = 15;
     }
 }

@@ -46,7 +46,7 @@ namespace ValteMex.Orion.Topology.Framework.Features
     /// <summary>
     /// A list feature: the pairs or values a provider collected for one node, each once.
     /// </summary>
-    public abstract class ListFeature<TItem> : IFeature, IGetHash
+    public abstract class ListFeature<TItem> : IFeature, IGetHash, IFeatureMerge
     {
         private readonly List<TItem> items = new List<TItem>();
 
@@ -63,6 +63,28 @@ namespace ValteMex.Orion.Topology.Framework.Features
 
             items.Add(item);
             return true;
+        }
+
+        /// <summary>
+        /// The kept node gets the duplicate's items that it lacks.
+        /// </summary>
+        public bool Merge(INode existingNode, INode duplicate)
+        {
+            var other = duplicate.GetFeature<IFeature>(FeatureID);
+            var mine = existingNode.GetFeature<IFeature>(FeatureID);
+            if (other.IsNone || ReferenceEquals(other.Value, mine.HasValue ? mine.Value : null))
+            {
+                return false;
+            }
+
+            if (mine.IsNone)
+            {
+                existingNode.SetFeature(other.Value);
+                return true;
+            }
+
+            var target = (ListFeature<TItem>)mine.Value;
+            return ((ListFeature<TItem>)other.Value).items.Aggregate(false, (any, item) => target.Add(item) || any);
         }
 
         public int GetHash()

@@ -129,6 +129,23 @@ namespace ValteMex.Orion.Topology.Framework.Features
     }
 
     /// <summary>
+    /// The spanning tree bridge id of a switch.
+    /// </summary>
+    public sealed class StpBridgeID : ValueFeature<StpBridgeID, string>
+    {
+        private StpBridgeID(string value) : base(value)
+        {
+        }
+
+        public override int FeatureID => Features.FeatureID.NODE_STP_BRIDGE_ID;
+
+        public static StpBridgeID TryCreate(string value)
+        {
+            return string.IsNullOrWhiteSpace(value) ? null : new StpBridgeID(value.Trim().ToUpperInvariant());
+        }
+    }
+
+    /// <summary>
     /// An interface index (ifIndex), 1 and up.
     /// </summary>
     public sealed class IfIndex : IEquatable<IfIndex>
