@@ -7,6 +7,8 @@ namespace ValteMex.NTM.Data.Storages
     /// </summary>
     public abstract class StoreBase : IDisposable
     {
-        public abstract void Dispose();
+        public virtual void Dispose()
+        {
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using ValteMex.NTM.Common.Common;
 using ValteMex.Orion.Topology.Framework.Engine;
 using ValteMex.Orion.Topology.Framework.Common;
 

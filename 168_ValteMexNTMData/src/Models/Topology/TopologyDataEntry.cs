@@ -1,13 +1,14 @@
 using System;
 using ValteMex.NTM.Common.Enums.Merging;
 using ValteMex.Orion.Core.Models.Discovery;
+using ValteMex.Orion.Topology.Common.Interfaces;
 
 namespace ValteMex.NTM.Data.Models.Topology
 {
     /// <summary>
     /// A connection (edge) between two nodes, as a data source node reported it.
     /// </summary>
-    public class TopologyDataEntry
+    public class TopologyDataEntry : ITopologyConnection
     {
         public int Id { get; set; }
 
@@ -37,5 +38,7 @@ namespace ValteMex.NTM.Data.Models.Topology
         /// The subnet both ends share (layer 3 connections), kept as BaseCIDR.
         /// </summary>
         public Subnet BaseSubnet { get; set; }
+
+        public int Count { get; set; }
     }
 }

@@ -3,7 +3,6 @@ using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Topology.Calculation;
 using ValteMex.NTM.Topology.Calculation.Data;
 using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
-using ValteMex.Orion.Topology.Common.Models;
 
 namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
 {

@@ -1,5 +1,4 @@
 using System.Linq;
-using ValteMex.NTM.Common.Utility;
 using ValteMex.Orion.Topology.Framework.Actions.FeatureProviders;
 using ValteMex.Orion.Topology.Framework.Engine;
 using ValteMex.Orion.Topology.Framework.Features;

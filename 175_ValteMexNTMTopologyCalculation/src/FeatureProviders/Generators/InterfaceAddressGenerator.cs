@@ -1,4 +1,3 @@
-using ValteMex.NTM.Common.CollectionTypes;
 using ValteMex.NTM.Topology.Calculation.Models;
 using ValteMex.Orion.Topology.Framework.Features;
 using ValteMex.Orion.Topology.Framework.Common;

@@ -1,5 +1,4 @@
 using System.Linq;
-using ValteMex.NTM.Common.CollectionTypes;
 using ValteMex.NTM.Topology.Calculation.Models;
 using System.Net;
 using ValteMex.Orion.Topology.Framework.Features;

@@ -1,5 +1,4 @@
 using ValteMex.NTM.Topology.Calculation.Models;
-using ValteMex.NTM.Topology.Helper;
 using ValteMex.Orion.Topology.Framework.Actions.DuplicateDetectors;
 using ValteMex.Orion.Topology.Framework.Actions.L3;
 using ValteMex.Orion.Topology.Framework.Engine;

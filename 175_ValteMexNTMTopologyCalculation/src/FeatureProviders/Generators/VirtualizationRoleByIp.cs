@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValteMex.NTM.Common.CollectionTypes;
 using ValteMex.NTM.Topology.Calculation.Models;
 using System.Net;
 using ValteMex.Orion.Topology.Framework.Features;

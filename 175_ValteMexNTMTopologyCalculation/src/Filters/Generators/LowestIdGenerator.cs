@@ -1,6 +1,5 @@
 using ValteMex.NTM.Topology.Calculation.Models;
 using ValteMex.Orion.Topology.Framework.Actions.LinkFilters;
-using ValteMex.Orion.Topology.Framework.Actions.NodeFilters;
 using ValteMex.Orion.Topology.Framework.Engine;
 
 namespace ValteMex.NTM.Topology.Calculation.Filters.Generators

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using ValteMex.NTM.Common.CollectionTypes;
 using ValteMex.NTM.Topology.Calculation.Models;
 using ValteMex.Orion.Topology.Framework.Features;
 using ValteMex.Orion.Topology.Framework.Common;
 using ValteMex.Orion.Topology.Framework.Engine;
-using ValteMex.Orion.Topology.Framework.Features.L3;
 using ValteMex.Orion.Topology.Framework.Actions.LinkProviders;
 
 namespace ValteMex.NTM.Topology.Calculation.LinkProviders.Generators

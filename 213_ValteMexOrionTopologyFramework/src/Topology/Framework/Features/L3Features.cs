@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using ValteMex.Orion.Topology.Framework.Engine;
+using ValteMex.Orion.Topology.Framework.Links;
 
 namespace ValteMex.Orion.Topology.Framework.Features
 {
@@ -57,74 +58,6 @@ namespace ValteMex.Orion.Topology.Framework.Features
         public override string ToString()
         {
             return Length.ToString();
-        }
-    }
-
-    /// <summary>
-    /// An IP network: its base address and mask.
-    /// </summary>
-    public sealed class Subnet : IEquatable<Subnet>
-    {
-        private Subnet(IpAddress ip, CidrMask mask)
-        {
-            IP = ip;
-            Mask = mask;
-        }
-
-        public IpAddress IP { get; private set; }
-
-        public CidrMask Mask { get; private set; }
-
-        /// <summary>
-        /// The base address is the given address with the host bits cleared; null when either part is missing.
-        /// </summary>
-        public static Subnet Create(IpAddress ip, CidrMask mask)
-        {
-            if (ip == null || mask == null)
-            {
-                return null;
-            }
-
-            return new Subnet(IpAddress.Create(new IPAddress(Apply(ip.ToIP().GetAddressBytes(), mask.Length))), mask);
-        }
-
-        public bool Contains(IpAddress ip)
-        {
-            var bytes = ip.ToIP().GetAddressBytes();
-            var mine = IP.ToIP().GetAddressBytes();
-            return bytes.Length == mine.Length && Apply(bytes, Mask.Length).SequenceEqual(mine);
-        }
-
-        private static byte[] Apply(byte[] bytes, int length)
-        {
-            var result = new byte[bytes.Length];
-            for (int i = 0; i < bytes.Length; i++)
-            {
-                var bits = Math.Max(0, Math.Min(8, length - i * 8));
-                result[i] = (byte)(bytes[i] & (0xFF << (8 - bits)));
-            }
-
-            return result;
-        }
-
-        public bool Equals(Subnet other)
-        {
-            return other != null && IP.Equals(other.IP) && Mask.Equals(other.Mask);
-        }
-
-        public override bool Equals(object obj)
-        {
-            return Equals(obj as Subnet);
-        }
-
-        public override int GetHashCode()
-        {
-            return IP.GetHashCode() ^ Mask.GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return IP + "/" + Mask;
         }
     }
 
@@ -228,5 +161,78 @@ namespace ValteMex.Orion.Topology.Framework.Features
     public sealed class RouteTableEntryList : ListFeature<RouteTableEntry>
     {
         public override int FeatureID => Features.FeatureID.NODE_ROUTE_TABLE;
+    }
+}
+
+namespace ValteMex.Orion.Topology.Framework.Links
+{
+    using ValteMex.Orion.Topology.Framework.Features;
+
+    /// <summary>
+    /// An IP network: its base address and mask.
+    /// </summary>
+    public sealed class Subnet : IEquatable<Subnet>
+    {
+        private Subnet(IpAddress ip, CidrMask mask)
+        {
+            IP = ip;
+            Mask = mask;
+        }
+
+        public IpAddress IP { get; private set; }
+
+        public CidrMask Mask { get; private set; }
+
+        /// <summary>
+        /// The base address is the given address with the host bits cleared; null when either part is missing.
+        /// </summary>
+        public static Subnet Create(IpAddress ip, CidrMask mask)
+        {
+            if (ip == null || mask == null)
+            {
+                return null;
+            }
+
+            return new Subnet(IpAddress.Create(new IPAddress(Apply(ip.ToIP().GetAddressBytes(), mask.Length))), mask);
+        }
+
+        public bool Contains(IpAddress ip)
+        {
+            var bytes = ip.ToIP().GetAddressBytes();
+            var mine = IP.ToIP().GetAddressBytes();
+            return bytes.Length == mine.Length && Apply(bytes, Mask.Length).SequenceEqual(mine);
+        }
+
+        private static byte[] Apply(byte[] bytes, int length)
+        {
+            var result = new byte[bytes.Length];
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                var bits = Math.Max(0, Math.Min(8, length - i * 8));
+                result[i] = (byte)(bytes[i] & (0xFF << (8 - bits)));
+            }
+
+            return result;
+        }
+
+        public bool Equals(Subnet other)
+        {
+            return other != null && IP.Equals(other.IP) && Mask.Equals(other.Mask);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as Subnet);
+        }
+
+        public override int GetHashCode()
+        {
+            return IP.GetHashCode() ^ Mask.GetHashCode();
+        }
+
+        public override string ToString()
+        {
+            return IP + "/" + Mask;
+        }
     }
 }
