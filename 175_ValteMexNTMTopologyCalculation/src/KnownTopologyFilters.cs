@@ -8,6 +8,7 @@ namespace ValteMex.NTM.Topology.Calculation
     {
         public static readonly string SharedPortWithDirectLink = "SharedPortWithDirectLink";
         public static readonly string SharedPortWithDirectLinkTransitively = "SharedPortWithDirectLinkTransitively";
+        public static readonly string SharedPortWithIndirectLink = "SharedPortWithIndirectLink";
         public static readonly string RemoveByTransitiveConnection = "RemoveByTransitiveConnection";
         public static readonly string FoundPathViaDirectLinks = "FoundPathViaDirectLinks";
         public static readonly string RemoveOverlappingLinks = "RemoveOverlappingLinks";

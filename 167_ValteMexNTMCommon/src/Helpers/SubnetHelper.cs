@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net;
+using ValteMex.Orion.Core.Models.Discovery;
 
 namespace ValteMex.NTM.Common.Helpers
 {
@@ -40,6 +41,17 @@ namespace ValteMex.NTM.Common.Helpers
         {
             return IPAddress.Parse(subnetMask).GetAddressBytes()
                 .Sum(b => Convert.ToString(b, 2).Count(c => c == '1'));
+        }
+
+        /// <summary>
+        /// The first and last IPv4 address of the subnet (its network and broadcast address).
+        /// </summary>
+        public static void GetStartEndAddressForSubnet(Subnet subnet, out IPAddress start, out IPAddress end)
+        {
+            var ip = BitConverter.ToUInt32(Enumerable.Reverse(IPAddress.Parse(subnet.SubnetIP).GetAddressBytes()).ToArray(), 0);
+            var mask = BitConverter.ToUInt32(Enumerable.Reverse(IPAddress.Parse(subnet.SubnetMask).GetAddressBytes()).ToArray(), 0);
+            start = new IPAddress(Enumerable.Reverse(BitConverter.GetBytes(ip & mask)).ToArray());
+            end = new IPAddress(Enumerable.Reverse(BitConverter.GetBytes((ip & mask) | ~mask)).ToArray());
         }
     }
 }

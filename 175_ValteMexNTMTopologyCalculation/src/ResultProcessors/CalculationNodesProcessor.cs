@@ -73,7 +73,7 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
                     }
 
                     entry.HostName = builder.ToString();
-                    entry.Roles.Add(NodeRole.TopologyNode);
+                    entry.Roles.Add(NodeRole.Shadow);
                     nodeEntries.Add(entry);
                 }
             }

@@ -7,6 +7,7 @@ using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
 using ValteMex.NTM.Data.Models.Topology;
+using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.Orion.Topology.Common.Interfaces;
 using ValteMex.Orion.Topology.Framework.Engine;
 using ValteMex.Logging;
@@ -38,7 +39,7 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
             }
 
             var dataAccessorsFactory = new DirectDataAccessorsFactory();
-            dataAccessorsFactory.Initialize(sharedServices.GetService<Data.Storages.StoreBase>());
+            dataAccessorsFactory.Initialize(sharedServices.GetService<StoreBase>());
             var connectionsAccessor = dataAccessorsFactory.GetDataAccessor<IConnectionsDataAccessor>();
             // Cast throws if any stored interface does not implement INodeTopologyInterface.
             var interfaces = dataAccessorsFactory.GetDataAccessor<IDiscoveredInterfacesDataAccessor>().GetAllInterfaces().Cast<INodeTopologyInterface>().ToList();
@@ -274,12 +275,12 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
                         var nsF = node.GetFeature<ValteMex.NTM.Topology.Calculation.Features.NetworkSegment>();
                         var ns = nsF.Value;
                         sb.AppendFormat("{0}{2}{1}",
-                            ns.Type == ValteMex.NTM.Topology.Calculation.Features.NetworkSegmentType.L2 ? ValteMex.NTM.Strings.Resources.LSLIBCODE_VB0_99 : ValteMex.NTM.Strings.Resources.LSLIBCODE_VB0_100,
-                            ns.Type == ValteMex.NTM.Topology.Calculation.Features.NetworkSegmentType.L2 ? $"{ns.Subnet.SubnetIP}/{ValteMex.NTM.Common.Helpers.SubnetHelper.SubnetToCIDR(ns.Subnet.SubnetMask)}" : $"{ns.Range.Start} - {ns.Range.End}",
+                            ns.Type == ValteMex.NTM.Topology.Calculation.Features.NetworkSegmentType.Subnet ? ValteMex.NTM.Strings.Resources.LSLIBCODE_VB0_99 : ValteMex.NTM.Strings.Resources.LSLIBCODE_VB0_100,
+                            ns.Type == ValteMex.NTM.Topology.Calculation.Features.NetworkSegmentType.Subnet ? $"{ns.Subnet.SubnetIP}/{ValteMex.NTM.Common.Helpers.SubnetHelper.SubnetToCIDR(ns.Subnet.SubnetMask)}" : $"{ns.Range.Start} - {ns.Range.End}",
                             Environment.NewLine
                         );
                         node2Create.HostName = sb.ToString();
-                        node2Create.Roles.Add(Common.Enums.NodeRole.OrionNetworkSegment);
+                        node2Create.Roles.Add(Common.Enums.NodeRole.NetworkSegment);
                         discoveredList.Add(node2Create);
                     }
                 }
@@ -290,7 +291,7 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
 
         protected override bool ShouldProcess(INode node)
         {
-            return node.HasFeature(ValteMex.NTM.Topology.Calculation.Features.NetworkSegment.FeatureID);
+            return node.HasFeature(ValteMex.NTM.Topology.Calculation.Features.NodeFeature.NetworkSegment);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace ValteMex.NTM.Common.CodeStructures.ObjectTypeFactory
         /// Double-checked lock: the outer test skips locking once created, the inner test stops two
         /// threads that both saw null from each building an instance.
         /// </summary>
-        protected static IObjectTypeFactory _GetInstance()
+        protected static TFactoryType _GetInstance()
         {
             if (_instance == null)
             {
@@ -27,7 +27,7 @@ namespace ValteMex.NTM.Common.CodeStructures.ObjectTypeFactory
                     }
                 }
             }
-            return _instance;
+            return (TFactoryType)_instance;
         }
         #endregion
 

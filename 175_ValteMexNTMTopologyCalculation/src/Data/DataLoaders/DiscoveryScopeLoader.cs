@@ -1,5 +1,6 @@
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Topology.Common;
+using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.Topology.Calculation;
 using ValteMex.NTM.Topology.Calculation.Data;
 using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;

@@ -3,6 +3,7 @@ using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Topology.Calculation;
 using ValteMex.NTM.Topology.Calculation.Data;
 using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
+using ValteMex.NTM.Topology.Calculation.Models;
 
 namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
 {
@@ -15,10 +16,10 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
         {
             var nodes = calculationStoreAccessor.GetDataCollection<DiscoveredNodeEntry>();
 
-            var resultNodes = nodes.Select(n => new NodeTopology
+            var resultNodes = nodes.Select(n => new NodeInfo
                 {
-                    IP_Address = n.IPAddress?.ToString(),
-                    NodeID = n.NodeID
+                    IpAddress = n.IPAddress?.ToString(),
+                    DiscoveryId = n.NodeID
                 });
             collectionsStore.InsertDataIntoStore(resultNodes);
         }

@@ -228,7 +228,10 @@ namespace ValteMex.Orion.Topology.Framework.Actions.FeatureProviders
                 (node, entries) => NodeKeys.AddToList<PortInterfaceMap, Tuple<PortID, IfIndex>>(node, FeatureID.NODE_PORT_INTERFACE_MAP, entries));
         }
     }
+}
 
+namespace ValteMex.Orion.Topology.Framework.Actions.L3
+{
     /// <summary>
     /// A node's interface addresses, one list per polled node.
     /// </summary>

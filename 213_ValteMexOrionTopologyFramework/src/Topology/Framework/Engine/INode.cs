@@ -43,7 +43,7 @@ namespace ValteMex.Orion.Topology.Framework.Engine
     /// <summary>
     /// Creates the nodes of one calculation; the factory also holds them (it is the calculation's INodeRepository).
     /// </summary>
-    public interface INodeFactory
+    public interface INodeFactory : INodeRepository
     {
         INode Create();
 
