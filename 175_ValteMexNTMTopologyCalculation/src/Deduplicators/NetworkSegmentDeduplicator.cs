@@ -14,7 +14,7 @@ namespace ValteMex.NTM.Topology.Calculation.Deduplicators
     {
         public Maybe<NID> DetectDuplicate(INode testedNode)
         {
-            var currentSegment = testedNode.GetFeature<NetworkSegment>(NodeFeature.NetworkSegment);
+            var currentSegment = testedNode.GetFeature<NetworkSegment>(NtmKnownTopologyFeatures.NetworkSegment);
 
             if (currentSegment.IsNone)
             {
@@ -40,7 +40,7 @@ namespace ValteMex.NTM.Topology.Calculation.Deduplicators
         /// </summary>
         public void Actualize(INode node)
         {
-            var segment = node.GetFeature<NetworkSegment>(NodeFeature.NetworkSegment);
+            var segment = node.GetFeature<NetworkSegment>(NtmKnownTopologyFeatures.NetworkSegment);
 
             if (segment.IsNone)
             {

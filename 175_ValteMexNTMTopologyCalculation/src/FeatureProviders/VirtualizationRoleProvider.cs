@@ -51,7 +51,7 @@ namespace ValteMex.NTM.Topology.Calculation.FeatureProviders
             public bool AddFeatures(INode node)
             {
                 bool result = false;
-                Maybe<IpAddressList> ipAdresses = node.GetFeature<IpAddressList>(Features.NodeFeature.IpAddressList);
+                Maybe<IpAddressList> ipAdresses = node.GetFeature<IpAddressList>(FeatureID.NODE_IP_LIST);
                 if (ipAdresses.HasValue)
                 {
                     // Starts with a null role so that, when no address matches, the check below
@@ -77,12 +77,12 @@ namespace ValteMex.NTM.Topology.Calculation.FeatureProviders
                     {
                         // The device feature is created only when absent, so roles already on the
                         // node are kept and added to, not replaced.
-                        if (!node.HasFeature(Features.NodeFeature.VirtualizationDevice))
+                        if (!node.HasFeature(NtmKnownTopologyFeatures.VirtualizationDevice))
                         {
                             node.SetFeature(new VirtualizationDevice());
                         }
 
-                        var vDev = node.GetFeature<VirtualizationDevice>(Features.NodeFeature.VirtualizationDevice);
+                        var vDev = node.GetFeature<VirtualizationDevice>(NtmKnownTopologyFeatures.VirtualizationDevice);
 
                         // Roles are compared with Equals, so running the provider twice on the
                         // same node adds no duplicate role.

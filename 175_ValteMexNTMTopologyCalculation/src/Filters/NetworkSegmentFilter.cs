@@ -60,7 +60,7 @@ namespace ValteMex.NTM.Topology.Calculation.Filters
                         // target's IPs. This reads both features with .Value without checking
                         // them, so it assumes the target has an IpAddressList and every processed
                         // node has a NetworkSegment.
-                        var ipOwner = nodesToProcess.FirstOrDefault(s => target.GetFeature<IpAddressList>(NodeFeature.IpAddressList).Value.Any(ip => s.GetFeature<NetworkSegment>(NodeFeature.NetworkSegment).Value.ContainsIP(ip)));
+                        var ipOwner = nodesToProcess.FirstOrDefault(s => target.GetFeature<IpAddressList>(FeatureID.NODE_IP_LIST).Value.Any(ip => s.GetFeature<NetworkSegment>(NtmKnownTopologyFeatures.NetworkSegment).Value.ContainsIP(ip)));
 
                         foreach (var linkTo in linkGroup)
                         {

@@ -31,7 +31,7 @@ namespace ValteMex.NTM.Topology.Calculation.LinkProviders
         /// </summary>
         public void Actualize(INode nodeInfo)
         {
-            var maybe = nodeInfo.GetFeature<NetworkSegment>(NodeFeature.NetworkSegment);
+            var maybe = nodeInfo.GetFeature<NetworkSegment>(NtmKnownTopologyFeatures.NetworkSegment);
 
             if (maybe.IsNone)
             {
@@ -60,14 +60,14 @@ namespace ValteMex.NTM.Topology.Calculation.LinkProviders
             var repository = (INodeRepository)factory;
             var nodes = repository.AllNodes();
 
-            var segment = nodeInfo.GetFeature<NetworkSegment>(NodeFeature.NetworkSegment);
+            var segment = nodeInfo.GetFeature<NetworkSegment>(NtmKnownTopologyFeatures.NetworkSegment);
             if (segment.IsNone)
                 return links;
 
             links.AddRange(
                 nodes     
                     .Where(n=> 
-                        n.GetFeature<NetworkSegment>(NodeFeature.NetworkSegment).IsNone &&
+                        n.GetFeature<NetworkSegment>(NtmKnownTopologyFeatures.NetworkSegment).IsNone &&
                         BelongsToSegment(segment.Value, n))
                     .Select(node => new NetworkSegmentMembershipLink(nodeInfo.Id, node.Id)));
          
@@ -77,7 +77,7 @@ namespace ValteMex.NTM.Topology.Calculation.LinkProviders
 
         private bool BelongsToSegment(NetworkSegment segment, INode node)
         {
-            var ipAddressListMaybe = node.GetFeature<IpAddressList>(NodeFeature.IpAddressList);
+            var ipAddressListMaybe = node.GetFeature<IpAddressList>(FeatureID.NODE_IP_LIST);
 
             if (ipAddressListMaybe.IsNone)
                 return false;

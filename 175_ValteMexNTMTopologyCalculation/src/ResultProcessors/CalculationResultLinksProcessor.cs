@@ -291,7 +291,7 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
 
         protected override bool ShouldProcess(INode node)
         {
-            return node.HasFeature(ValteMex.NTM.Topology.Calculation.Features.NodeFeature.NetworkSegment);
+            return node.HasFeature(NtmKnownTopologyFeatures.NetworkSegment);
         }
     }
 }

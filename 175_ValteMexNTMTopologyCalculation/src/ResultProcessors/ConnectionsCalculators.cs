@@ -11,8 +11,8 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
 {
     /// <summary>
     /// Turns the calculated links of one kind into stored connections: both ends by their stored node id,
-    /// their interfaces by interface index. A link whose end has no stored id is skipped; links that give the
-    /// same connection count once each.
+    /// their interfaces by interface index. A link whose end has no stored id is skipped; the links that give
+    /// one connection, in either direction, are stored once, with their number as its count.
     /// </summary>
     internal abstract class ConnectionsCalculatorBase
     {
@@ -48,9 +48,11 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
                 }
 
                 var connection = CreateConnection(link, source, target, sourceId.Value.Value, targetId.Value.Value, interfaces);
-                var same = connections.FirstOrDefault(c => c.SourceNodeID == connection.SourceNodeID && c.MappedNodeID == connection.MappedNodeID
-                                                            && c.SourceInterfaceID == connection.SourceInterfaceID && c.MappedInterfaceID == connection.MappedInterfaceID
-                                                            && c.ConnectionType == connection.ConnectionType);
+                var same = connections.FirstOrDefault(c => c.ConnectionType == connection.ConnectionType
+                                                            && ((c.SourceNodeID == connection.SourceNodeID && c.MappedNodeID == connection.MappedNodeID
+                                                                 && c.SourceInterfaceID == connection.SourceInterfaceID && c.MappedInterfaceID == connection.MappedInterfaceID)
+                                                                || (c.SourceNodeID == connection.MappedNodeID && c.MappedNodeID == connection.SourceNodeID
+                                                                    && c.SourceInterfaceID == connection.MappedInterfaceID && c.MappedInterfaceID == connection.SourceInterfaceID)));
                 if (same != null)
                 {
                     same.Count++;
