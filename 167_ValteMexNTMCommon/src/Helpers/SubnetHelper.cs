@@ -139,5 +139,16 @@ namespace ValteMex.NTM.Common.Helpers
         {
             return string.Join(".", new[] { value >> 24, (value >> 16) & 255, (value >> 8) & 255, value & 255 });
         }
+
+        /// <summary>
+        /// The first and last IPv4 address of the subnet (its network and broadcast address).
+        /// </summary>
+        public static void GetStartEndAddressForSubnet(Subnet subnet, out IPAddress start, out IPAddress end)
+        {
+            var ip = BitConverter.ToUInt32(Enumerable.Reverse(IPAddress.Parse(subnet.SubnetIP).GetAddressBytes()).ToArray(), 0);
+            var mask = BitConverter.ToUInt32(Enumerable.Reverse(IPAddress.Parse(subnet.SubnetMask).GetAddressBytes()).ToArray(), 0);
+            start = new IPAddress(Enumerable.Reverse(BitConverter.GetBytes(ip & mask)).ToArray());
+            end = new IPAddress(Enumerable.Reverse(BitConverter.GetBytes((ip & mask) | ~mask)).ToArray());
+        }
     }
 }
