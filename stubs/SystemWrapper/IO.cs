@@ -23,6 +23,8 @@ namespace SystemInterface.IO
         Stream StreamInstance { get; }
 
         void Write(byte[] buffer, int offset, int count);
+
+        void Flush();
     }
 
     public interface IFileStream : IStream
@@ -251,6 +253,11 @@ namespace SystemWrapper.IO
         public void Write(byte[] buffer, int offset, int count)
         {
             StreamInstance.Write(buffer, offset, count);
+        }
+
+        public void Flush()
+        {
+            StreamInstance.Flush();
         }
 
         public void Dispose()

@@ -1,5 +1,6 @@
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Diagnostics.WebApi.Models;
 using System;
 using System.Collections.Generic;
