@@ -1,4 +1,3 @@
-using ValteMex.Administration.Contract.Orion;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.DALs;
 using System;

@@ -1,4 +1,3 @@
-using ValteMex.Administration.AdminService.WCF.Contract;
 using ValteMex.Administration.Common.AdminService.WCF;
 using ValteMex.Administration.Common.Installer;
 using ValteMex.Administration.Contract;

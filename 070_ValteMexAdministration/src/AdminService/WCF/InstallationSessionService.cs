@@ -20,7 +20,6 @@ using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.CentralizedUpgrade;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.Installer;
-using ValteMex.Administration.Installer.Exceptions;
 using ValteMex.Administration.InstallExecutor.Exceptions;
 using ValteMex.Administration.InstallExecutor.Executors.Uninstall;
 using ValteMex.Administration.InstallExecutor.Extensions;
