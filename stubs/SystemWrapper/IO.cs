@@ -25,6 +25,8 @@ namespace SystemInterface.IO
         void Write(byte[] buffer, int offset, int count);
 
         void Flush();
+
+        void CopyTo(IStream destination);
     }
 
     public interface IFileStream : IStream
@@ -35,10 +37,18 @@ namespace SystemInterface.IO
     {
         IFileStream Create(string path, FileMode mode);
         IFileStream Create(string path, FileMode mode, FileAccess access);
+
+        IFileStream Create(string path, FileMode mode, FileAccess access, FileShare share);
+    }
+
+    public interface IMemoryStream : IStream
+    {
+        byte[] ToArray();
     }
 
     public interface IMemoryStreamFactory
     {
+        IMemoryStream Create();
     }
 
     public interface IFile
@@ -71,6 +81,8 @@ namespace SystemInterface.IO
 
         IFileStream OpenRead(string path);
 
+        IFileStream OpenWrite(string path);
+
         IStreamReader OpenText(string path);
 
         FileAttributes GetAttributes(string path);
@@ -81,6 +93,10 @@ namespace SystemInterface.IO
     public interface IDirectory
     {
         bool Exists(string path);
+
+        IDirectoryInfo GetParent(string path);
+
+        string GetDirectoryRoot(string path);
 
         IDirectoryInfo CreateDirectory(string path);
 
@@ -118,6 +134,8 @@ namespace SystemInterface.IO
         string GetFileName(string path);
 
         string GetFullPath(string path);
+
+        string GetPathRoot(string path);
 
         char[] GetInvalidPathChars();
 
@@ -161,6 +179,8 @@ namespace SystemInterface.IO
         string Name { get; }
 
         IDirectoryInfo Parent { get; }
+
+        FileAttributes Attributes { get; }
 
         void Delete(bool recursive);
 
@@ -260,6 +280,11 @@ namespace SystemWrapper.IO
             StreamInstance.Flush();
         }
 
+        public void CopyTo(IStream destination)
+        {
+            StreamInstance.CopyTo(destination.StreamInstance);
+        }
+
         public void Dispose()
         {
             StreamInstance.Dispose();
@@ -284,10 +309,25 @@ namespace SystemWrapper.IO
         {
             return new FileStreamWrap(new FileStream(path, mode, access));
         }
+
+        public IFileStream Create(string path, FileMode mode, FileAccess access, FileShare share)
+        {
+            return new FileStreamWrap(new FileStream(path, mode, access, share));
+        }
+    }
+
+    public class MemoryStreamWrap : StreamWrap, IMemoryStream
+    {
+        public MemoryStreamWrap(MemoryStream memoryStream) : base(memoryStream)
+        {
+        }
+
+        public byte[] ToArray() => ((MemoryStream)StreamInstance).ToArray();
     }
 
     public class MemoryStreamFactory : IMemoryStreamFactory
     {
+        public IMemoryStream Create() => new MemoryStreamWrap(new MemoryStream());
     }
 
     public class FileWrap : IFile
@@ -320,6 +360,8 @@ namespace SystemWrapper.IO
 
         public IFileStream OpenRead(string path) => new FileStreamWrap(File.OpenRead(path));
 
+        public IFileStream OpenWrite(string path) => new FileStreamWrap(File.OpenWrite(path));
+
         public IStreamReader OpenText(string path) => new StreamReaderWrap(File.OpenText(path));
 
         public FileAttributes GetAttributes(string path) => File.GetAttributes(path);
@@ -330,6 +372,14 @@ namespace SystemWrapper.IO
     public class DirectoryWrap : IDirectory
     {
         public bool Exists(string path) => Directory.Exists(path);
+
+        public IDirectoryInfo GetParent(string path)
+        {
+            var parent = Directory.GetParent(path);
+            return parent == null ? null : new DirectoryInfoWrap(parent);
+        }
+
+        public string GetDirectoryRoot(string path) => Directory.GetDirectoryRoot(path);
 
         public IDirectoryInfo CreateDirectory(string path) => new DirectoryInfoWrap(Directory.CreateDirectory(path));
 
@@ -367,6 +417,8 @@ namespace SystemWrapper.IO
         public string GetFileName(string path) => Path.GetFileName(path);
 
         public string GetFullPath(string path) => Path.GetFullPath(path);
+
+        public string GetPathRoot(string path) => Path.GetPathRoot(path);
 
         public char[] GetInvalidPathChars() => Path.GetInvalidPathChars();
 
@@ -424,6 +476,8 @@ namespace SystemWrapper.IO
         public string Name => directoryInfo.Name;
 
         public IDirectoryInfo Parent => directoryInfo.Parent == null ? null : new DirectoryInfoWrap(directoryInfo.Parent);
+
+        public FileAttributes Attributes => directoryInfo.Attributes;
 
         public DateTime CreationTime => directoryInfo.CreationTime;
 

@@ -13,6 +13,8 @@ namespace SystemInterface
     {
         bool Is64BitOperatingSystem { get; }
 
+        bool Is64BitProcess { get; }
+
         int ProcessorCount { get; }
 
         string GetFolderPath(Environment.SpecialFolder folder);
@@ -36,6 +38,7 @@ namespace SystemInterface
 
     public interface IConsole
     {
+        void WriteLine(string value);
     }
 }
 
@@ -46,6 +49,8 @@ namespace SystemWrapper
     public class EnvironmentWrap : IEnvironment
     {
         public bool Is64BitOperatingSystem => Environment.Is64BitOperatingSystem;
+
+        public bool Is64BitProcess => Environment.Is64BitProcess;
 
         public int ProcessorCount => Environment.ProcessorCount;
 
@@ -78,6 +83,7 @@ namespace SystemWrapper
 
     public class ConsoleWrap : IConsole
     {
+        public void WriteLine(string value) => Console.WriteLine(value);
     }
 }
 
