@@ -21,11 +21,11 @@ using ValteMex.Administration.CentralizedUpgrade.Redirection;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Contract.AdminService.WCF;
 using ValteMex.Administration.Contract.Utils;
-using ValteMex.Administration.Contract.Utils.DependencyInjection;
 using ValteMex.Administration.Installer;
 using ValteMex.Administration.Installer.WebApi.Filters;
 using ValteMex.Administration.Utils;
 using ValteMex.Administration.Utils.DependencyInjection;
+using ServiceContainer = ValteMex.Administration.Utils.ServiceContainer;
 using ValteMex.Logging;
 using ValteMex.Orion.Common;
 

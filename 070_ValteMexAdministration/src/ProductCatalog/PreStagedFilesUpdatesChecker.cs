@@ -7,6 +7,7 @@ using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.DataProviders.WebApi;
 using ValteMex.Administration.Installer;
+using InstallationSession = ValteMex.Administration.Contract.AdminService.Session.InstallationSession;
 using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.Utils;
 using System;

@@ -1,6 +1,5 @@
 using ValteMex.Administration.ActiveDiagnosticsService;
 using ValteMex.Administration.Common.AdminService.WCF;
-using ValteMex.Administration.Common.Extensions;
 using ValteMex.Administration.Common.Installer;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Contract.Installer.Session;

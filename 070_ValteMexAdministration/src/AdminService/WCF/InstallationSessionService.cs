@@ -20,6 +20,7 @@ using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.CentralizedUpgrade;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.Installer;
+using InstallationSession = ValteMex.Administration.Contract.AdminService.Session.InstallationSession;
 using ValteMex.Administration.InstallExecutor.Exceptions;
 using ValteMex.Administration.InstallExecutor.Executors.Uninstall;
 using ValteMex.Administration.InstallExecutor.Extensions;

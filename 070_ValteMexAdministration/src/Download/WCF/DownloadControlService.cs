@@ -15,19 +15,15 @@ using ValteMex.Administration.Contract.ObjectModel;
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.Contract.WCF;
-using ValteMex.Administration.CoreBusinessLayer.Properties;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.Downloader;
 using ValteMex.Administration.Installer;
+using InstallationSession = ValteMex.Administration.Contract.AdminService.Session.InstallationSession;
 using ValteMex.Administration.InstallExecutor.Exceptions;
 using ValteMex.Administration.SystemInfoCollector;
 using ValteMex.Administration.Utils;
 using ValteMex.Administration.Utils.Extensions;
-using ValteMex.Administration.Utils.Service.ServiceControl;
-using ValteMex.Orion.ApplicationsWebApp;
 using ValteMex.Orion.Common;
-using ValteMex.Orion.Configuration;
-using ValteMex.Orion.Settings;
 using ValteMex.ReleaseManagement.Model;
 using System;
 using System.Collections.Generic;
@@ -35,7 +31,6 @@ using System.Linq;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using System.Web.Security;
-using ValteMex.Administration.ErrorTracking;
 
 namespace ValteMex.Administration.Download.WCF
 {
