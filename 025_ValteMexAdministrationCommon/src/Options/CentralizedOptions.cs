@@ -1,5 +1,5 @@
 using ValteMex.ReleaseManagement.Model;
-using Settings = ValteMex.Orion.Core.Common.Settings.ValteMexAdministrationSettings;
+using AdministrationSettings = ValteMex.Orion.Core.Common.Settings.ValteMexAdministrationSettings;
 
 namespace ValteMex.Administration.Common.Options
 {
@@ -9,9 +9,9 @@ namespace ValteMex.Administration.Common.Options
         {
             // Sets ProductStage only when the central settings flag RC; otherwise this provider
             // stays empty.
-            if (Settings.Instance.RcStage)
+            if (AdministrationSettings.Instance.RcStage)
             {
-                this.Values["ProductStage"] = ProductStage.RC.ToString();
+                this.Values["ProductStage"] = ProductStage.Rc.ToString();
             }
         }
     }
