@@ -24,6 +24,8 @@ namespace SystemInterface.IO
 
         void Write(byte[] buffer, int offset, int count);
 
+        void Flush();
+
         void CopyTo(IStream destination);
     }
 
@@ -271,6 +273,11 @@ namespace SystemWrapper.IO
         public void Write(byte[] buffer, int offset, int count)
         {
             StreamInstance.Write(buffer, offset, count);
+        }
+
+        public void Flush()
+        {
+            StreamInstance.Flush();
         }
 
         public void CopyTo(IStream destination)
