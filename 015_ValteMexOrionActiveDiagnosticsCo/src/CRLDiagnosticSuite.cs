@@ -18,6 +18,11 @@ using ValteMex.Orion.ActiveDiagnostics.Core.WindowsSecurityInfrastructure;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
+using PublisherCertificateRevocation = ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure.PublisherCertificateRevocation;
+using SecurityProtocols = ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure.SecurityProtocols;
+using TurnOffRootUpdates = ValteMex.Orion.ActiveDiagnostics.Engine.Suites.TurnOffRootUpdates;
+
+[assembly: DiagnosticPlugin("Core")]
 
 namespace ValteMex.Orion.ActiveDiagnostics.Core
 {
@@ -237,7 +242,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
 		/// </summary>
 		/// <param name="context"></param>
 		/// <returns></returns>
-		[Diagnostic(typeof(Resources), "SelfSignedCertificates", ExecutionOptions = SuiteExecutionScenarioOptions.Upgrade | SuiteExecutionScenarioOptions.SimpleInstall | SuiteExecutionScenarioOptions.ConfigurationChecks | SuiteExecutionScenarioOptions.PollerDependancyRepair,
+		[Diagnostic(typeof(Resources), "SelfSignedCertificates", ExecutionOptions = SuiteExecutionScenarioOptions.Upgrade | SuiteExecutionScenarioOptions.Fresh | SuiteExecutionScenarioOptions.ConfigurationChecks | SuiteExecutionScenarioOptions.PollerDependancyRepair,
 			PreflightRole = PreflightSuiteRole.Upgrade, Priority = 1, KnowledgeBaseId = "MT109501")]
 		public IDiagnosticResult SelfSignedCetrificateCreating(ISuiteExecutionContext context)
 		{
@@ -257,7 +262,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
 
 			// This applies to configuration checks and repair. During install or upgrade, makecert
 			// is not version-checked here.
-			if (context.Scenario != SuiteExecutionScenario.SimpleInstall && context.Scenario != SuiteExecutionScenario.Upgrade)
+			if (context.Scenario != SuiteExecutionScenario.Fresh && context.Scenario != SuiteExecutionScenario.Upgrade)
 			{
 				FileVersionInfo fileVersionInfo;
 				try

@@ -3,6 +3,7 @@ using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Core
 {

@@ -7,10 +7,12 @@ using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.ActiveDiagnostics.Engine.Helpers;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common.DALs;
-using Strings = ValteMex.Orion.ActiveDiagnostics.Strings.Resources;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Core
 {
+    using Strings = ValteMex.Orion.ActiveDiagnostics.Strings.Resources;
+    using LocalizeMessageHelper = ValteMex.Orion.ActiveDiagnostics.Common.LocalizeMessageHelper;
     /// <summary>
     /// Reads polling engine records from the Engines table and classifies them by server type.
     /// </summary>

@@ -13,7 +13,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
     {
         private const int ConnectionTestTimeoutSeconds = 15;
 
-        [Diagnostic(typeof(Resources), "RabbitMqIsInstalledAndRunning", Priority = 1, ExecutionOptions = SuiteExecutionScenarioOptions.Default, EngineOptions = SuiteExecutionEngineOptions.OrionServer)]
+        [Diagnostic(typeof(Resources), "RabbitMqIsInstalledAndRunning", Priority = 1, ExecutionOptions = SuiteExecutionScenarioOptions.ALL, EngineOptions = SuiteExecutionEngineOptions.OrionServer)]
         public IDiagnosticResult RabbitMqIsInstalledAndRunning()
         {
             // Matches the service name case-insensitively, so "rabbitmq" or "RabbitMQ" both count
@@ -34,7 +34,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
             return Success(Resources.RabbitMqServiceIsInstalledAndRunningSuccessMessage);
         }
 
-        [Diagnostic(typeof(Resources), "CanConnectToMessageBus", Priority = 1, ExecutionOptions = SuiteExecutionScenarioOptions.Default)]
+        [Diagnostic(typeof(Resources), "CanConnectToMessageBus", Priority = 1, ExecutionOptions = SuiteExecutionScenarioOptions.ALL)]
         public IDiagnosticResult CanConnectToMessageBus()
         {
             try

@@ -10,6 +10,7 @@ using ValteMex.Orion.ActiveDiagnostics.Strings;
 using ValteMex.Orion.Common;
 using DataRow = System.Data.DataRow;
 using DataTable = System.Data.DataTable;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Core
 {
@@ -20,7 +21,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
 
         private static readonly TimeSpan TimeToLock = new TimeSpan(8, 0, 0);
 
-        [Diagnostic(typeof(Resources), "LIBCODE_MY_06", Priority = 3, ExecutionOptions = SuiteExecutionScenarioOptions.Default, DependsOn = "DatabaseConnectionDiagnosticSuite.OpenDatabaseConnection", KnowledgeBaseId = "MT95854", EngineOptions = SuiteExecutionEngineOptions.OrionServer)]
+        [Diagnostic(typeof(Resources), "LIBCODE_MY_06", Priority = 3, ExecutionOptions = SuiteExecutionScenarioOptions.ALL, DependsOn = "DatabaseConnectionDiagnosticSuite.OpenDatabaseConnection", KnowledgeBaseId = "MT95854", EngineOptions = SuiteExecutionEngineOptions.OrionServer)]
         public IDiagnosticResult CheckLockedMaps()
         {
             try
@@ -53,7 +54,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
 
                 return new DiagnosticResult
                 {
-                    CurrentStatus = DiagnosticStatus.Information,
+                    CurrentStatus = DiagnosticStatus.Success,
                     Explanation = Resources.LockedMapsTestSuccessMessage
                 };
             }

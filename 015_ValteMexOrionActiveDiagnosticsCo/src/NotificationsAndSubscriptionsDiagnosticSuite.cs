@@ -6,6 +6,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
     using Common.ExecutionContext;
     using Strings;
     using ValteMex.Orion.Common;
+    using ValteMex.Data.SQL;
 
     /// <summary>
     /// Runs only on the primary engine, in migration and API-migration scenarios; each check below

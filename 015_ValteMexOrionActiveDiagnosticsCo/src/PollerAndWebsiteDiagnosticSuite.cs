@@ -11,12 +11,13 @@ using System.Threading.Tasks;
 using ValteMex.Logging;
 using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
-using ValteMex.Orion.ActiveDiagnostics.Common.Exceptions;
 using ValteMex.Orion.ActiveDiagnostics.Core.Helpers;
 using ValteMex.Orion.ActiveDiagnostics.Core.HighAvailability;
 using ValteMex.Orion.ActiveDiagnostics.Engine;
+using IModulesInfoProvider = ValteMex.Orion.ActiveDiagnostics.Engine.IModulesInfoProvider;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Core
 {
@@ -29,7 +30,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
 
         [Diagnostic(typeof(Resources), "EngineIpCheck",
             EngineOptions = SuiteExecutionEngineOptions.Additional | SuiteExecutionEngineOptions.Web | SuiteExecutionEngineOptions.FreePoller | SuiteExecutionEngineOptions.CurrentEngine,
-            ExecutionOptions = SuiteExecutionScenarioOptions.New | SuiteExecutionScenarioOptions.UpdateInplace, Priority = 1)]
+            ExecutionOptions = SuiteExecutionScenarioOptions.Install | SuiteExecutionScenarioOptions.Upgrade, Priority = 1)]
         public IDiagnosticResult EngineIpCheck()
         {
             var allEngines = EngineHelper.GetAllEngines();
@@ -105,7 +106,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
         }
 
         [Diagnostic(typeof(Resources), "RtmOrBetaVersionInstalledCheck", EngineOptions = SuiteExecutionEngineOptions.Primary | SuiteExecutionEngineOptions.Additional | SuiteExecutionEngineOptions.Web,
-            ExecutionOptions = SuiteExecutionScenarioOptions.New | SuiteExecutionScenarioOptions.Update)]
+            ExecutionOptions = SuiteExecutionScenarioOptions.Install | SuiteExecutionScenarioOptions.Upgrade)]
         public IDiagnosticResult RtmOrBetaVersionInstalledCheck(ISuiteExecutionContext context)
         {
             // The context decides the server role and the scenario. Without it the role-specific
@@ -119,14 +120,14 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
             // success with a skipped message instead of reading the beta flag.
             switch (context.Engine)
             {
-                case SuiteExecutionEngine.Primary:
+                case SuiteExecutionEngine.Main:
                     // Passing true only for the Update scenario makes a beta build a warning on
                     // upgrade but a failure on any other scenario.
-                    return GetRtmOrBetaCheckResult(context.Scenario == SuiteExecutionScenario.Update, Resources.ApAw_serverTypePrimary);
-                case SuiteExecutionEngine.Additional:
-                    return GetRtmOrBetaCheckResult(context.Scenario == SuiteExecutionScenario.Update, Resources.ApAw_serverTypeAdditional);
-                case SuiteExecutionEngine.Web:
-                    return GetRtmOrBetaCheckResult(context.Scenario == SuiteExecutionScenario.Update, Resources.ApAw_serverTypeWebsite);
+                    return GetRtmOrBetaCheckResult(context.Scenario == SuiteExecutionScenario.Upgrade, Resources.ApAw_serverTypePrimary);
+                case SuiteExecutionEngine.AdditionalPoller:
+                    return GetRtmOrBetaCheckResult(context.Scenario == SuiteExecutionScenario.Upgrade, Resources.ApAw_serverTypeAdditional);
+                case SuiteExecutionEngine.AdditionalWebsite:
+                    return GetRtmOrBetaCheckResult(context.Scenario == SuiteExecutionScenario.Upgrade, Resources.ApAw_serverTypeWebsite);
             }
             return Success(Resources.RTMorBetaVersionInstalledCheck_Skipped);
         }
@@ -156,7 +157,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
 
         [Diagnostic(typeof(Resources), "OSOnEnginesMatchCheck",
             EngineOptions = SuiteExecutionEngineOptions.Primary,
-            ExecutionOptions = SuiteExecutionScenarioOptions.New | SuiteExecutionScenarioOptions.UpdateInplace
+            ExecutionOptions = SuiteExecutionScenarioOptions.Install | SuiteExecutionScenarioOptions.Upgrade
             , KnowledgeBaseId = "MT129935"
             , Timeout = 30000, Priority = 3)]
         public IDiagnosticResult OsInstalledCheck()
@@ -204,7 +205,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
         }
 
         [Diagnostic(typeof(Resources), "DotNetInstalledCheck", EngineOptions = SuiteExecutionEngineOptions.Primary,
-            ExecutionOptions = SuiteExecutionScenarioOptions.New | SuiteExecutionScenarioOptions.Update | SuiteExecutionScenarioOptions.UpdateInplace
+            ExecutionOptions = SuiteExecutionScenarioOptions.Install | SuiteExecutionScenarioOptions.Upgrade
             , Timeout = 30000, Priority = 3, PreflightRole = PreflightSuiteRole.Engine)]
         public IDiagnosticResult DotNetInstalledCheck()
         {
@@ -507,7 +508,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
 
         [Diagnostic(typeof(Resources), "QuantityOfPrimaryPollersCheck", EngineOptions = SuiteExecutionEngineOptions.Primary | SuiteExecutionEngineOptions.Additional |
             SuiteExecutionEngineOptions.Web | SuiteExecutionEngineOptions.FreePoller | SuiteExecutionEngineOptions.ConfigurationWizard | SuiteExecutionEngineOptions.CurrentEngine,
-            ExecutionOptions = SuiteExecutionScenarioOptions.New | SuiteExecutionScenarioOptions.Update, DependsOn = "DatabaseConnectionDiagnosticSuite.OpenDatabaseConnection")]
+            ExecutionOptions = SuiteExecutionScenarioOptions.Install | SuiteExecutionScenarioOptions.Upgrade, DependsOn = "DatabaseConnectionDiagnosticSuite.OpenDatabaseConnection")]
         public IDiagnosticResult QuantityOfPrimaryPollersCheck()
         {
             // The connection is opened by DatabaseFunctions.CreateConnection. The check declares a
@@ -537,7 +538,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
 
         [Diagnostic(typeof(Resources), "QuantityOfPrimaryWebsitesCheck", EngineOptions = SuiteExecutionEngineOptions.Primary | SuiteExecutionEngineOptions.Additional |
             SuiteExecutionEngineOptions.Web | SuiteExecutionEngineOptions.FreePoller | SuiteExecutionEngineOptions.ConfigurationWizard | SuiteExecutionEngineOptions.CurrentEngine,
-            ExecutionOptions = SuiteExecutionScenarioOptions.New | SuiteExecutionScenarioOptions.Update, DependsOn = "DatabaseConnectionDiagnosticSuite.OpenDatabaseConnection")]
+            ExecutionOptions = SuiteExecutionScenarioOptions.Install | SuiteExecutionScenarioOptions.Upgrade, DependsOn = "DatabaseConnectionDiagnosticSuite.OpenDatabaseConnection")]
         public IDiagnosticResult QuantityOfPrimaryWebsitesCheck()
         {
             using (var connection = DatabaseFunctions.CreateConnection())
@@ -565,7 +566,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
         /// This variant runs only on the primary engine and compares every additional poller and
         /// website against it. The two variants below each check only the machine they run on.
         /// </summary>
-        [Diagnostic(typeof(Resources), "ApAwModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.UpdateInplace, PreflightRole = PreflightSuiteRole.Engine,
+        [Diagnostic(typeof(Resources), "ApAwModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.Upgrade, PreflightRole = PreflightSuiteRole.Engine,
             DependsOn = "DatabaseConnectionDiagnosticSuite.OpenDatabaseConnection",
             EngineOptions = SuiteExecutionEngineOptions.Primary)]
         public IDiagnosticResult ModuleMismatch(ISuiteExecutionContext context)
@@ -579,7 +580,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
             return VerifyModuleMismatchForAllPollersAndWebSites();
         }
 
-        [Diagnostic(typeof(Resources), "ApModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.UpdateInplace,
+        [Diagnostic(typeof(Resources), "ApModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.Upgrade,
             DependsOn = "DatabaseConnectionDiagnosticSuite.OpenDatabaseConnection",
             EngineOptions = SuiteExecutionEngineOptions.Additional | SuiteExecutionEngineOptions.CurrentEngine)]
         public IDiagnosticResult ModuleMismatchPoller(ISuiteExecutionContext context)
@@ -591,7 +592,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
             return VerifyModulesMismatchForCurrentPoller();
         }
 
-        [Diagnostic(typeof(Resources), "AwModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.UpdateInplace,
+        [Diagnostic(typeof(Resources), "AwModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.Upgrade,
             DependsOn = "DatabaseConnectionDiagnosticSuite.OpenDatabaseConnection",
             EngineOptions = SuiteExecutionEngineOptions.Web)]
         public IDiagnosticResult ModuleMismatchWebsite(ISuiteExecutionContext context)

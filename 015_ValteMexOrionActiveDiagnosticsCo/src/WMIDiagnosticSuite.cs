@@ -1,6 +1,7 @@
 namespace ValteMex.Orion.ActiveDiagnostics.Core
 {
     using Common;
+    using ExecutionContext = ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 
     using System.Management;
     using System.ServiceProcess;

@@ -9,6 +9,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
     using Common;
 
     using ValteMex.Orion.Common;
+    using ValteMex.Data.SQL;
 
     internal static class WebSiteHelper
     {

@@ -7,6 +7,7 @@ using ValteMex.Orion.ActiveDiagnostics.Strings;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.DALs;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Common
 {
@@ -129,7 +130,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common
         {
             OrionInstallConfigurationSettings sett = new OrionInstallConfigurationSettings();
             OrionInstallConfiguration mode = sett.GetCoreConfiguration();
-            return mode == OrionInstallConfiguration.Poller;
+            return mode == OrionInstallConfiguration.AdditionalPoller;
         }
 
 

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using ValteMex.Data.SQL;
 using DatabaseFunctions = ValteMex.Data.SQL.DatabaseFunctions;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Common

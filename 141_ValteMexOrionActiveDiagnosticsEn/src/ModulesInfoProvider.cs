@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.Models;
+using ModuleInfo = ValteMex.Orion.ActiveDiagnostics.Common.ModuleInfo;
 using ValteMex.InformationService.InformationServiceClient;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine

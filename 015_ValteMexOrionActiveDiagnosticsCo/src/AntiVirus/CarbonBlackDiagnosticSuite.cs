@@ -83,7 +83,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.AntiVirus
                         DiagnosticResult result = Warning(Resources.CarbonBlackCheckFailureMessage);
                         result.KnowledgeBaseId = "MT4960";
                         // A fresh install gets a different resolution text from other scenarios.
-                        result.Resolution = context.Scenario == SuiteExecutionScenario.FreshInstall
+                        result.Resolution = context.Scenario == SuiteExecutionScenario.Fresh
                                           ? Resources.CarbonBlackFreshResolutionMessage
                                           : Resources.CarbonBlackResolutionMessage;
                         return result;

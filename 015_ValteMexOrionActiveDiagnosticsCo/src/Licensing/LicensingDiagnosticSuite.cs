@@ -8,6 +8,7 @@ using ValteMex.Orion.ActiveDiagnostics.Strings;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.ActiveDiagnostics.Core.HighAvailability;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Core.Licensing
 {

@@ -7,6 +7,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.WindowsSecurityInfrastructure
     using System.Text.RegularExpressions;
 
     using ValteMex.Logging;
+    using ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure;
 
     internal class CertificateHelper
     {

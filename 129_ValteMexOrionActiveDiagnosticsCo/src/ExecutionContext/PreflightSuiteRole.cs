@@ -45,6 +45,17 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		PrimaryTest,
 		PreflightRelevant,
 		StatusGathering,
-		Main
+		Main,
+
+		// Named by 015's suites.
+		Engine,
+		Manual,
+		Primary,
+		Secondary,
+		Upgrade,
+		SafeFix,
+		RestartAppServer,
+		RemoteCollector,
+		DisableAppServer
 	}
 }

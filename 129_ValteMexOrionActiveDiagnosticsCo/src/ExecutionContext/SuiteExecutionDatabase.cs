@@ -48,6 +48,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// </summary>
 		AnyAzureSql = AzureSql | AzureSqlMi,
 
-		AnyDb = SqlServer | AnyAzureSql
+		AnyDb = SqlServer | AnyAzureSql,
+
+		// Named by 015's suites.
+		RequiresOnPremDatabase = 8,
+		RequiresDatabaseSchemaOut = 16
 	}
 }

@@ -80,6 +80,20 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		MainEngineOnly = 1 << 15,
 		ExecutedByAppServersOnly = 1 << 16,
 
+		// Named by 015's suites.
+		Web = 1 << 17,
+		Additional = 1 << 18,
+		CurrentEngine = 1 << 19,
+		OrionServer = 1 << 20,
+		ConfigurationWizard = 1 << 21,
+		SeverThreeOrNewer = 1 << 22,
+		RequiresPrimaryEngine = 1 << 23,
+		RequiresAllEngines = 1 << 24,
+		RequiresPolling = 1 << 25,
+		NotifyOrionServerEngineStateChange = 1 << 26,
+		HasMessagingConnection = 1 << 27,
+		HasDBConnection = 1 << 28,
+
 		// No engine restriction (read by the engine's selector, 141).
 		None = 0
 	}

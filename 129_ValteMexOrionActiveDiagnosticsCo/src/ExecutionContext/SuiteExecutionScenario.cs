@@ -123,6 +123,29 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 
 		// Named by the suites of 015 and 127.
 		Standalone = 1L << 48,
-		Migration = 1L << 49
+		Migration = 1L << 49,
+
+		// Named by 015's suites only (no scenario reads them); past the 64th bit the last names combine two before them.
+		AgentPollNow = 1L << 45,
+		ServerApp = 1L << 46,
+		ConfigurationChecks = 1L << 47,
+		PollerDependancyRepair = 1L << 50,
+		DemoMode = 1L << 51,
+		Network = 1L << 52,
+		CurrentServer = 1L << 53,
+		Primary = 1L << 54,
+		Secondary = 1L << 55,
+		Additional = 1L << 56,
+		Prime = 1L << 57,
+		EnableAutomaticTrigger = 1L << 58,
+		Services = 1L << 59,
+		SuiteForApiMigration = 1L << 60,
+		BusinessLayer = 1L << 61,
+		MessageAttributes = 1L << 62,
+		PreManage = 1L << 63,
+		PreUpgrade = AgentPollNow | ServerApp,
+		Unmanage = AgentPollNow | ConfigurationChecks,
+		UnmanageDelete = ServerApp | ConfigurationChecks,
+		ValteMex = ConfigurationChecks | PollerDependancyRepair
 	}
 }

@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.DALs;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Common;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure

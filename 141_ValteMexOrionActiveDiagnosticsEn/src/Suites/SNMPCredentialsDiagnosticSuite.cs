@@ -7,6 +7,7 @@ using System.Data;
 using System.Text;
 using ValteMex.Data.SQL;
 using ValteMex.Orion.Core.Common.Models;
+using Resources = ValteMex.Orion.ActiveDiagnostics.Strings.Resources;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
 {

@@ -3,7 +3,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
     /// <summary>
     /// Numeric values are fixed explicitly, 0 to 2.
     /// </summary>
-    internal enum TurnOffRootUpdates
+    public enum TurnOffRootUpdates
     {
         NotConfigured = 0,
         Enabled = 1,

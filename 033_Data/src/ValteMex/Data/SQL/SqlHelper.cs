@@ -485,5 +485,13 @@ namespace ValteMex.Data.SQL
                 });
             }
         }
+
+        /// <summary>
+        /// The column's value as T, or default(T) for DBNull.
+        /// </summary>
+        public static T GetFieldOrDefault<T>(this IDataRecord reader, int ordinal)
+        {
+            return reader.IsDBNull(ordinal) ? default(T) : (T)reader.GetValue(ordinal);
+        }
     }
 }
