@@ -95,6 +95,7 @@ namespace ActiveDiagnostics.Tests
             {
                 "Core/AlertsSuite", "DPA/DpaSuite", "NCM/NcmSuite", "NPM/UnDPSuite", "SRM/SrmSuite", "VIM/VmanSuite", "WPM/WpmSuite",
                 "ToolsetWeb/ToolsetDiagnosticSuite", "Toolset/ToolsetDiagnosticSuite", "Core/PendingWindowsRebootCheckSuite",
+                "Core/LocalesDiagnosticSuite", "Core/CRLDiagnosticSuite", "Core/PollerAndWebsiteDiagnosticSuite",
             });
         }
 
@@ -107,7 +108,7 @@ namespace ActiveDiagnostics.Tests
 
             // The tests without scenario options in suites without them; the other tests name
             // options that hold none of the tool's scenario.
-            Assert.Equal(new[] { "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
+            Assert.Equal(new[] { "Core/AntiVirusProductDiagnosticSuite.InstalledAntiVirusProducts", "Core/CRLDiagnosticSuite.IsSsl2Allowed", "Core/LicensingDiagnosticSuite.VerifyLicenseUsage", "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
                 selected.OrderBy(n => n, StringComparer.Ordinal));
 
             // The tool's import reads the exported file back; the results go into the result model (035).
@@ -125,6 +126,10 @@ namespace ActiveDiagnostics.Tests
             Assert.Equal("LIBCODE_RB0_24 VmanSuite", nodes["CheckIfVMHostOverProvisioned"].Explanation);
             Assert.Equal((int)DiagnosticStatus.Error, nodes["Vman_vCenterOnVm_TestName"].CurrentStatus);
             Assert.Equal("DiagnosticExceptionErrorMessage No connectionstring provider specified.", nodes["Vman_vCenterOnVm_TestName"].Explanation);
+            // 015's checks: no anti-virus among the uninstall entries; no SCHANNEL SSL 2.0 key,
+            // which the check reads as SSL 2.0 left enabled.
+            Assert.Equal((int)DiagnosticStatus.Success, nodes["AntiVirusProductTestName"].CurrentStatus);
+            Assert.Equal((int)DiagnosticStatus.Warning, nodes["CRLDiagnosticSuite_Ssl2Enabled"].CurrentStatus);
         }
 
         [Fact]
