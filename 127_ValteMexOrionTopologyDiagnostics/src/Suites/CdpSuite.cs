@@ -5,7 +5,8 @@ using ValteMex.Orion.ActiveDiagnostics.Core.Builders;
 using ValteMex.Orion.ActiveDiagnostics.Core.TableFormatters;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
-using ValteMex.Orion.Topology.Framework.Features;
+using ISettingsDAL = ValteMex.Orion.Core.Common.ISettingsDAL;
+using IServiceProvider = System.IServiceProvider;
 using ValteMex.Orion.TopologyDiagnostics.CdpTopologyDataCases;
 using ValteMex.Orion.TopologyDiagnostics.Dals;
 using ValteMex.Orion.TopologyDiagnostics.Helpers;
@@ -16,7 +17,7 @@ using ExecutionContext = ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContex
 
 namespace ValteMex.Orion.TopologyDiagnostics.Suites
 {
-    [DiagnosticSuiteAttribute(typeof(Resources), nameof (Resources.CdpTopologyTestSuite_Name), EngineOptions = ExecutionContext.SuiteExecutionEngineOptions.RunOnNewPipe, ExecutionOptions = ExecutionContext.SuiteExecutionScenarioOptions.OnDemand)]
+    [DiagnosticSuiteAttribute(typeof(Resources), nameof (Resources.CdpTopologyTestSuite_Name), EngineOptions = ExecutionContext.SuiteExecutionEngineOptions.Main, ExecutionOptions = ExecutionContext.SuiteExecutionScenarioOptions.OrionTopologyDiagnosticsPage)]
     public class CdpSuite : DiagnosticSuite
     {
         private readonly ISettingsDAL _settingsDal;

@@ -14,7 +14,7 @@ using ValteMex.Orion.TopologyDiagnostics.Strings;
 
 namespace ValteMex.Orion.TopologyDiagnostics.Suites
 {
-    [DiagnosticSuite(typeof(Resources), "InterfacesTopologyTestSuite_Name", EngineOptions = SuiteExecutionEngineOptions.ScriptEngine, ExecutionOptions = SuiteExecutionScenarioOptions.NPMServer)]
+    [DiagnosticSuite(typeof(Resources), "InterfacesTopologyTestSuite_Name", EngineOptions = SuiteExecutionEngineOptions.Main, ExecutionOptions = SuiteExecutionScenarioOptions.OrionTopologyDiagnosticsPage)]
     public class InterfacesSuite : DiagnosticSuite
     {
         private readonly ITopologyDiagnosticsDal _topologyDiagnosticsDal;

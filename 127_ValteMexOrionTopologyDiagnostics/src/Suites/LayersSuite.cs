@@ -14,7 +14,7 @@ using ValteMex.Orion.TopologyDiagnostics.Strings;
 
 namespace ValteMex.Orion.TopologyDiagnostics.Suites
 {
-    [DiagnosticSuite(typeof(Resources), nameof(Resources.LayersTopologyTestSuite_Name), EngineOptions = SuiteExecutionEngineOptions.Original | SuiteExecutionEngineOptions.MuskieApi, ExecutionOptions = SuiteExecutionScenarioOptions.AllNodes)]
+    [DiagnosticSuite(typeof(Resources), nameof(Resources.LayersTopologyTestSuite_Name), EngineOptions = SuiteExecutionEngineOptions.Main, ExecutionOptions = SuiteExecutionScenarioOptions.OrionTopologyDiagnosticsPage)]
     public class LayersSuite : DiagnosticSuite
     {
         private readonly ITopologyDiagnosticsDal _topologyDiagnosticsDal;
@@ -25,7 +25,7 @@ namespace ValteMex.Orion.TopologyDiagnostics.Suites
             _topologyDiagnosticsDal = topologyDiagnosticsDal ?? throw new ArgumentNullException(nameof(topologyDiagnosticsDal));
         }
 
-        [Diagnostic(typeof(Resources), nameof(Resources.TopologyTests_LastTopologyUpdateTime), EngineOptions = SuiteExecutionEngineOptions.Original | SuiteExecutionEngineOptions.MuskieApi, ExecutionOptions = SuiteExecutionScenarioOptions.AllNodes, Priority = 2)]
+        [Diagnostic(typeof(Resources), nameof(Resources.TopologyTests_LastTopologyUpdateTime), EngineOptions = SuiteExecutionEngineOptions.Main, ExecutionOptions = SuiteExecutionScenarioOptions.OrionTopologyDiagnosticsPage, Priority = 2)]
         public IDiagnosticResult CheckLastTopologyUpdateTime([FromArgs(0)] int sourceNodeId, [FromArgs(1)] int destinationNodeId)
         {
             // Each check validates both ids before querying; its failure behaviour comes from

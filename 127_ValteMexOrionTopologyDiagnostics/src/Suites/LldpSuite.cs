@@ -9,13 +9,14 @@ using ValteMex.Orion.TopologyDiagnostics.Helpers;
 using ValteMex.Orion.TopologyDiagnostics.LldpTopologyDataCases;
 using ValteMex.Orion.TopologyDiagnostics.Models;
 using ValteMex.Orion.TopologyDiagnostics.SwitchBuilder;
+using ExecutionContext = ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using Resources = ValteMex.Orion.TopologyDiagnostics.Strings.Resources;
 
 namespace ValteMex.Orion.TopologyDiagnostics.Suites
 {
     [DiagnosticSuite(typeof(Resources), "LldpTopologyTestSuite_Name",
-        EngineOptions = ExecutionContext.SuiteExecutionEngineOptions.RemoteExplicitHost,
-        ExecutionOptions = ExecutionContext.SuiteExecutionScenarioOptions.Standalone)]
+        EngineOptions = ExecutionContext.SuiteExecutionEngineOptions.Main,
+        ExecutionOptions = ExecutionContext.SuiteExecutionScenarioOptions.OrionTopologyDiagnosticsPage)]
     public class LldpSuite : DiagnosticSuite
     {
         private readonly ITopologyDiagnosticsDal _topologyDiagnosticsDal;

@@ -1,5 +1,12 @@
 namespace ValteMex.Orion.TopologyDiagnostics.SwitchBuilder
 {
+    /// <summary>
+    /// Any case, whatever its input.
+    /// </summary>
+    public interface ICase
+    {
+    }
+
     public interface ICase<in TInput> : ICase
     {
         /// <summary>
