@@ -469,5 +469,26 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string TestResult_SO0_3 => ResourceManager.GetString("TestResult_SO0_3", Culture);
         public static string WindowsFirewallPortCheckFailureMessage => ResourceManager.GetString("WindowsFirewallPortCheckFailureMessage", Culture);
         public static string WindowsUpdates_pendingResolution => ResourceManager.GetString("WindowsUpdates_pendingResolution", Culture);
+        public static string DnsFqdnLookup => ResourceManager.GetString("DnsFqdnLookup", Culture);
+        public static string DnsFqdnLookupFailure => ResourceManager.GetString("DnsFqdnLookupFailure", Culture);
+        public static string DnsFqdnLookupSuccess => ResourceManager.GetString("DnsFqdnLookupSuccess", Culture);
+        public static string DnsHostNameInvalidFormatFailureMessage => ResourceManager.GetString("DnsHostNameInvalidFormatFailureMessage", Culture);
+        public static string DnsHostNameLookup => ResourceManager.GetString("DnsHostNameLookup", Culture);
+        public static string DnsHostNameLookupFailure => ResourceManager.GetString("DnsHostNameLookupFailure", Culture);
+        public static string DnsHostNameLookupSuccess => ResourceManager.GetString("DnsHostNameLookupSuccess", Culture);
+        public static string DnsHostNameTooLongFailureMessage => ResourceManager.GetString("DnsHostNameTooLongFailureMessage", Culture);
+        public static string DnsHostNameValidFormatSuccessMessage => ResourceManager.GetString("DnsHostNameValidFormatSuccessMessage", Culture);
+        public static string DnsHostNameValidLengthSuccessMessage => ResourceManager.GetString("DnsHostNameValidLengthSuccessMessage", Culture);
+        public static string EngineDnsHostNameInvalidFormatFailureMessage => ResourceManager.GetString("EngineDnsHostNameInvalidFormatFailureMessage", Culture);
+        public static string EngineDnsHostNameTooLongFailureMessage => ResourceManager.GetString("EngineDnsHostNameTooLongFailureMessage", Culture);
+        public static string EngineDnsHostNameValidFormatSuccessMessage => ResourceManager.GetString("EngineDnsHostNameValidFormatSuccessMessage", Culture);
+        public static string EngineDnsHostNameValidLengthSuccessMessage => ResourceManager.GetString("EngineDnsHostNameValidLengthSuccessMessage", Culture);
+        public static string LIBCODE_PS0_107 => ResourceManager.GetString("LIBCODE_PS0_107", Culture);
+        public static string LIBCODE_PS0_108 => ResourceManager.GetString("LIBCODE_PS0_108", Culture);
+        public static string LIBCODE_PS0_61 => ResourceManager.GetString("LIBCODE_PS0_61", Culture);
+        public static string LIBCODE_PS0_62 => ResourceManager.GetString("LIBCODE_PS0_62", Culture);
+        public static string LIBCODE_PS0_63 => ResourceManager.GetString("LIBCODE_PS0_63", Culture);
+        public static string LIBCODE_PS0_64 => ResourceManager.GetString("LIBCODE_PS0_64", Culture);
+        public static string LIBCODE_PS0_65 => ResourceManager.GetString("LIBCODE_PS0_65", Culture);
     }
 }

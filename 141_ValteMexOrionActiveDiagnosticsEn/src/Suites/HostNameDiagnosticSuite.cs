@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
 using ValteMex.Orion.Common;
+using ValteMex.Data.SQL;
 using ExecutionContext = ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
