@@ -76,20 +76,20 @@ namespace ValteMex.Orion.ActiveDiagnostics.Model
 
 		public bool IsKnownIssue
 		{
-			get { return _node.CurrentStatus == DiagnosticStatus.Critical && HasTroubleshootingInfo; }
+			get { return _node.CurrentStatus == DiagnosticStatus.Failure && HasTroubleshootingInfo; }
 		}
 
 		public bool IsPossibleIssue
 		{
 			// Known issues are excluded, so an issue is never both known and possible.
-			get { return (_node.CurrentStatus == DiagnosticStatus.Critical || _node.CurrentStatus == DiagnosticStatus.Alert) && !IsKnownIssue; }
+			get { return (_node.CurrentStatus == DiagnosticStatus.Failure || _node.CurrentStatus == DiagnosticStatus.Warning) && !IsKnownIssue; }
 		}
 
 		public bool IsKnownPreflightIssue
 		{
 			get
 			{
-				var failed = _node.CurrentStatus == DiagnosticStatus.Critical;
+				var failed = _node.CurrentStatus == DiagnosticStatus.Failure;
 				// Severity is compared against the enum member's name as a string, so it must
 				// match that name exactly.
 				var blocking = _node.Severity == Enum.GetName(typeof (PreflightSuiteRole), PreflightSuiteRole.DependencyPreflight);
@@ -101,7 +101,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Model
 		{
 			get
 			{
-				var potentiallyFailed = _node.CurrentStatus == DiagnosticStatus.Critical || _node.CurrentStatus == DiagnosticStatus.Alert;
+				var potentiallyFailed = _node.CurrentStatus == DiagnosticStatus.Failure || _node.CurrentStatus == DiagnosticStatus.Warning;
 				var warning = _node.Severity == Enum.GetName(typeof(PreflightSuiteRole), PreflightSuiteRole.Preflight);
 				var potentiallyBlocking = _node.Severity == Enum.GetName(typeof(PreflightSuiteRole), PreflightSuiteRole.DependencyPreflight);
 				// A critical DependencyPreflight node that has troubleshooting info is already a

@@ -5,8 +5,8 @@ using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Engine;
 using ValteMex.Orion.ActiveDiagnostics.Model;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
-using ValteMex.Orion.ActiveDiagnostics.Upgrade;
 using Registry = Microsoft.Win32.Registry;
+using ValteMex.Diagnostics.ViewModel;
 
 namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
 {

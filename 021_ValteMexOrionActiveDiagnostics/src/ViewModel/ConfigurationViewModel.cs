@@ -10,8 +10,7 @@ using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Engine;
 using ValteMex.Orion.ActiveDiagnostics.Model;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
-using ValteMex.Orion.ActiveDiagnostics.Upgrade;
-using ValteMex.Orion.ActiveDiagnostics.Upgrade.ViewModel;
+using ValteMex.Diagnostics.ViewModel;
 
 namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
 {
@@ -103,7 +102,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
                 // clear the flag while another is still pending.
                 TaskAreRunning = _suites.Any(s => s.IsOperationPending);
                 // Results exist once any suite's aggregated status has left Unknown.
-                IsTestResult = _suites.Any(s => s.Status != TaskStatusAggregationState.Unknown);
+                IsTestResult = _suites.Any(s => s.Status != DiagnosticStatus.Unknown);
             }
         }
 

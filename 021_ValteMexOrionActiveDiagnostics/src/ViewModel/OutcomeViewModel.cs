@@ -10,6 +10,7 @@ using ValteMex.Orion.ActiveDiagnostics.Model;
 using ExecutionContext = ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using Resources = ValteMex.Orion.ActiveDiagnostics.Strings.Resources;
 using System.IO;
+using ValteMex.Diagnostics.ViewModel;
 
 namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
 {

@@ -16,6 +16,7 @@ using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Engine;
 using ValteMex.Orion.ActiveDiagnostics.Model;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
+using ValteMex.Diagnostics.ViewModel;
 
 namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
 {
@@ -218,7 +219,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
         }
         private void RunDiagnosticsAction()
         {
-            if (_actionType == DiagnosticsActionType.Run || _actionType == DiagnosticsActionType.UpgradeScan)
+            if (_actionType == DiagnosticsActionType.Scan || _actionType == DiagnosticsActionType.UpgradeScan)
             {
                 _executedSuites = RunDiagnostics();
             }

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using ValteMex.Diagnostics.ViewModel;
 
 namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
 {

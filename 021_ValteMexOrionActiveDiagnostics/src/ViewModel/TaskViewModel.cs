@@ -4,6 +4,7 @@ using ValteMex.Orion.ActiveDiagnostics.Engine;
 using ValteMex.Orion.ActiveDiagnostics.Model;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
 using System.Windows.Input;
+using ValteMex.Diagnostics.ViewModel;
 
 namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
 {

@@ -5,6 +5,7 @@ using ValteMex.Orion.ActiveDiagnostics.View;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using ValteMex.Diagnostics.ViewModel;
 
 namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
 {

@@ -8,6 +8,7 @@ using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Engine;
 using ValteMex.Orion.ActiveDiagnostics.Model;
 using Resources = ValteMex.Orion.ActiveDiagnostics.Strings.Resources;
+using ValteMex.Diagnostics.ViewModel;
 
 namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
 {

@@ -56,6 +56,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		SafeFix,
 		RestartAppServer,
 		RemoteCollector,
-		DisableAppServer
+		DisableAppServer,
+
+		// Severities the tool (021) sorts its issues by.
+		Preflight,
+		DependencyPreflight
 	}
 }
