@@ -45,6 +45,21 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		PrimaryTest,
 		PreflightRelevant,
 		StatusGathering,
-		Main
+		Main,
+
+		// Named by 015's suites.
+		Engine,
+		Manual,
+		Primary,
+		Secondary,
+		Upgrade,
+		SafeFix,
+		RestartAppServer,
+		RemoteCollector,
+		DisableAppServer,
+
+		// Severities the tool (021) sorts its issues by.
+		Preflight,
+		DependencyPreflight
 	}
 }
