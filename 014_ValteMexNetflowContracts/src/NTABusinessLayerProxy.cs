@@ -75,6 +75,21 @@ namespace ValteMex.Netflow.Contracts
             Channel.ResetUnknownTrafficNotifications(accountId);
         }
 
+        public bool ApplyApplicationsChanges()
+        {
+            return Channel.ApplyApplicationsChanges();
+        }
+
+        public NetflowNotificationItem[] NetflowNotifications()
+        {
+            return Channel.NetflowNotifications();
+        }
+
+        public FlowsDatabaseInfo GetFlowsDatabaseInfo()
+        {
+            return Channel.GetFlowsDatabaseInfo();
+        }
+
         #endregion INTABusinessLayer Members
     }
 }

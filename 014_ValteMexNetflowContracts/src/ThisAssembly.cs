@@ -14,8 +14,6 @@ internal static partial class ThisAssembly
 /// Provides information about the behavior of the build with respect to the containing source code,
 /// such as whether the build is considered a public release build or a prerelease build.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
-[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static partial class ThisAssembly
 {
     /// <summary>
@@ -27,8 +25,6 @@ internal static partial class ThisAssembly
 /// Provides information about the behavior of the build with respect to the containing source code,
 /// such as whether the build is considered a public release build or a prerelease build.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
-[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static partial class ThisAssembly
 {
     /// <summary>
@@ -40,8 +36,6 @@ internal static partial class ThisAssembly
 /// Provides information about the behavior of the build with respect to the containing source code,
 /// such as whether the build is considered a public release build or a prerelease build.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
-[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static partial class ThisAssembly
 {
     /// <summary>
@@ -53,8 +47,6 @@ internal static partial class ThisAssembly
 /// Provides information about the behavior of the build with respect to the containing source code,
 /// such as whether the build is considered a public release build or a prerelease build.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
-[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static partial class ThisAssembly
 {
     /// <summary>
@@ -66,8 +58,6 @@ internal static partial class ThisAssembly
 /// Provides information about the behavior of the build with respect to the containing source code,
 /// such as whether the build is considered a public release build or a prerelease build.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
-[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static partial class ThisAssembly
 {
     /// <summary>
@@ -79,8 +69,6 @@ internal static partial class ThisAssembly
 /// Provides information about the behavior of the build with respect to the containing source code,
 /// such as whether the build is considered a public release build or a prerelease build.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
-[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static partial class ThisAssembly
 {
     /// <summary>
@@ -92,8 +80,6 @@ internal static partial class ThisAssembly
 /// Provides information about the behavior of the build with respect to the containing source code,
 /// such as whether the build is considered a public release build or a prerelease build.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
-[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static partial class ThisAssembly
 {
     /// <summary>
@@ -105,8 +91,6 @@ internal static partial class ThisAssembly
 /// Provides information about the behavior of the build with respect to the containing source code,
 /// such as whether the build is considered a public release build or a prerelease build.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
-[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static partial class ThisAssembly
 {
     /// <summary>
@@ -118,8 +102,6 @@ internal static partial class ThisAssembly
 /// Provides information about the behavior of the build with respect to the containing source code,
 /// such as whether the build is considered a public release build or a prerelease build.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
-[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static partial class ThisAssembly
 {
     /// <summary>
@@ -131,8 +113,6 @@ internal static partial class ThisAssembly
 /// Provides information about the behavior of the build with respect to the containing source code,
 /// such as whether the build is considered a public release build or a prerelease build.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
-[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static partial class ThisAssembly
 {
     /// <summary>
