@@ -1,7 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using ValteMex.Logging;
-using ValteMex.Netflow.Common.Annotations;
+using ValteMex.Internationalization.Annotations;
 
 namespace ValteMex.Netflow.Common
 {

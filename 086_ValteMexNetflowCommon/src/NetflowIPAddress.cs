@@ -1,3 +1,4 @@
+using ValteMex.Data.SQL;
 using System;
 using System.Linq;
 using System.Net;

@@ -1,3 +1,4 @@
+using ValteMex.Data.SQL;
 using ValteMex.Netflow.Utils;
 using System;
 

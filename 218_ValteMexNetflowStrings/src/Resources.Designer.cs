@@ -53,5 +53,27 @@ namespace ValteMex.Netflow.Strings
         public static string NTALIBCODE_VB1_50 => ResourceManager.GetString("NTALIBCODE_VB1_50", Culture);
         public static string NTAWEBCODE_OSC_109 => ResourceManager.GetString("NTAWEBCODE_OSC_109", Culture);
         public static string NTAWEBCODE_OSC_113 => ResourceManager.GetString("NTAWEBCODE_OSC_113", Culture);
+        public static string IPAddressGroupsConversationFilterPluralTitle => ResourceManager.GetString("IPAddressGroupsConversationFilterPluralTitle", Culture);
+        public static string IPAddressGroupsConversationFilterSingleTitle => ResourceManager.GetString("IPAddressGroupsConversationFilterSingleTitle", Culture);
+        public static string IPVersion_Both => ResourceManager.GetString("IPVersion_Both", Culture);
+        public static string IPVersion_IPv4 => ResourceManager.GetString("IPVersion_IPv4", Culture);
+        public static string IPVersion_IPv6 => ResourceManager.GetString("IPVersion_IPv6", Culture);
+        public static string NTALIBCODE_EXCLUDEDFILTERFORMAT => ResourceManager.GetString("NTALIBCODE_EXCLUDEDFILTERFORMAT", Culture);
+        public static string NTALIBCODE_INCLUDEDFILTERFORMAT => ResourceManager.GetString("NTALIBCODE_INCLUDEDFILTERFORMAT", Culture);
+        public static string NTALIBCODE_IPVERSION => ResourceManager.GetString("NTALIBCODE_IPVERSION", Culture);
+        public static string NTALIBCODE_VB1_39 => ResourceManager.GetString("NTALIBCODE_VB1_39", Culture);
+        public static string NTALIBCODE_VB1_40 => ResourceManager.GetString("NTALIBCODE_VB1_40", Culture);
+        public static string NTALIBCODE_VB1_41 => ResourceManager.GetString("NTALIBCODE_VB1_41", Culture);
+        public static string NTALIBCODE_VB1_42 => ResourceManager.GetString("NTALIBCODE_VB1_42", Culture);
+        public static string NTALIBCODE_VB1_43 => ResourceManager.GetString("NTALIBCODE_VB1_43", Culture);
+        public static string NTALIBCODE_VB1_44 => ResourceManager.GetString("NTALIBCODE_VB1_44", Culture);
+        public static string NTALIBCODE_VB1_45 => ResourceManager.GetString("NTALIBCODE_VB1_45", Culture);
+        public static string NTALIBCODE_VB1_46 => ResourceManager.GetString("NTALIBCODE_VB1_46", Culture);
+        public static string NTA_FilterParser_FilterItemIsNotEncoded => ResourceManager.GetString("NTA_FilterParser_FilterItemIsNotEncoded", Culture);
+        public static string NTA_FilterParser_NoItems => ResourceManager.GetString("NTA_FilterParser_NoItems", Culture);
+        public static string NTA_FilterParser_WrongItemFormat => ResourceManager.GetString("NTA_FilterParser_WrongItemFormat", Culture);
+        public static string NTA_FilterParser_WrongPrefix => ResourceManager.GetString("NTA_FilterParser_WrongPrefix", Culture);
+        public static string Web_SecurityPolicyFilter_PluralTitle => ResourceManager.GetString("Web_SecurityPolicyFilter_PluralTitle", Culture);
+        public static string Web_SecurityPolicyFilter_SingleTitle => ResourceManager.GetString("Web_SecurityPolicyFilter_SingleTitle", Culture);
     }
 }

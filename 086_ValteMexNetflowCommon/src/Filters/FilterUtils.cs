@@ -1,3 +1,4 @@
+using ValteMex.Data.SQL;
 using System;
 using System.Net;
 using System.Text.RegularExpressions;

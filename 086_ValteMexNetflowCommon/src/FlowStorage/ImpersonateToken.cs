@@ -4,7 +4,6 @@ using System.Net;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Security.Principal;
-using ValteMex.Netflow.Common.Exceptions;
 using ValteMex.Orion.Common;
 
 namespace ValteMex.Netflow.Common.FlowStorage

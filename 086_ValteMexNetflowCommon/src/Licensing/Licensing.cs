@@ -1,7 +1,6 @@
 using System;
 using ValteMex.Licensing.Framework;
 using ValteMex.Logging;
-using ValteMex.Netflow.Common.Contracts;
 using ValteMex.Orion.Core.Common;
 
 namespace ValteMex.Netflow.Common.Licensing

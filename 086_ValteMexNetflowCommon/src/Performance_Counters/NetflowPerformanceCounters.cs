@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using ValteMex.Logging;
+using ValteMex.Orion.Common.Monitoring;
 using ValteMex.Orion.Common;
 
 namespace ValteMex.Netflow.Common.Performance_Counters

@@ -1,4 +1,5 @@
 using ValteMex.Orion.Common;
+using ValteMex.Orion.Common.Monitoring;
 using System;
 
 namespace ValteMex.Netflow.Common.Performance_Counters

@@ -1,3 +1,4 @@
+using ValteMex.Data.SQL;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;

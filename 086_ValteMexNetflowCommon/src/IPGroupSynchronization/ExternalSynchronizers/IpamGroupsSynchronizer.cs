@@ -1,3 +1,4 @@
+using ValteMex.Data.SQL;
 using System;
 using System.Collections.Generic;
 using System.Data;

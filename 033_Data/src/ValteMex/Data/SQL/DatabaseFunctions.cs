@@ -254,6 +254,38 @@ namespace ValteMex.Data.SQL
         }
 
         /// <summary>
+        /// Opens a new connection over the given connection string (not the provider's). A
+        /// credential is handed to SqlClient as the login; a caller already impersonating a
+        /// Windows account gets a connection kept out of the pool, so it is not handed on to
+        /// another identity.
+        /// </summary>
+        public static SqlConnection CreateConnection(string connectionString, ValteMex.Orion.Common.Models.Credential credential, bool impersonated)
+        {
+            var builder = new SqlConnectionStringBuilder(connectionString);
+            if (impersonated)
+                builder.Pooling = false;
+
+            SqlCredential sqlCredential = null;
+            if (credential != null)
+            {
+                credential.Password.MakeReadOnly();
+                sqlCredential = new SqlCredential(credential.UserName, credential.Password);
+            }
+
+            var newConnection = new SqlConnection(builder.ConnectionString, sqlCredential);
+            try
+            {
+                newConnection.Open();
+                return newConnection;
+            }
+            catch
+            {
+                newConnection.Dispose();
+                throw;
+            }
+        }
+
+        /// <summary>
         /// Replaces only the first "Password=" value up to the next ';' or the end of the string.
         /// "Server=x;Password=abc;" gives "Server=x;Password=*******;". The key "Pwd=" is not
         /// matched.
