@@ -24,7 +24,7 @@ namespace ValteMex.Orion.FluentSqlClientProxy
         /// <exception cref="ArgumentNullException">In case columnNames is null.</exception>
         /// <exception cref="ArgumentException">In case columnNames collection is empty.</exception>
         /// <exception cref="ArgumentOutOfRangeException">In case type <typeparamref name="T"/> does not contain property defined in columnNames.</exception>
-        public static DataTable ToDataTable<T>(this IEnumerable<T> source, string[] columnNames)
+        public static DataTable ToDataTable<T>(this IEnumerable<T> source, params string[] columnNames)
         {
             if (source == null)
             {

@@ -28,7 +28,7 @@ namespace ValteMex.Netflow.Common
                     {
                         if (uiCulture == null)
                         {
-                            uiCulture = LocaleConfiguration.SuggestLocaleForThread(LocaleConfiguration.ThreadType.ProductSpecificThread);
+                            uiCulture = LocaleConfiguration.SuggestLocaleForThread(LocaleConfiguration.ThreadType.Other);
                         }
                     }
                 }

@@ -1,4 +1,3 @@
-using ValteMex.Data.SQL;
 using System;
 using System.Linq;
 using System.Net;
@@ -32,7 +31,7 @@ namespace ValteMex.Netflow.Common
             var bytes = ipAddress.GetAddressBytes();
             
             if (BitConverter.IsLittleEndian)
-                bytes = bytes.Reverse().ToArray();
+                bytes = Enumerable.Reverse(bytes).ToArray();
 
             switch (ipAddress.AddressFamily)
             {
@@ -86,7 +85,7 @@ namespace ValteMex.Netflow.Common
             }
 
             if (BitConverter.IsLittleEndian)
-                bytes = bytes.Reverse().ToArray();
+                bytes = Enumerable.Reverse(bytes).ToArray();
 
             return new IPAddress(bytes);
         }

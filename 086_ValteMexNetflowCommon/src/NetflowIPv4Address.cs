@@ -1,4 +1,3 @@
-using ValteMex.Data.SQL;
 using ValteMex.Netflow.Utils;
 using System;
 

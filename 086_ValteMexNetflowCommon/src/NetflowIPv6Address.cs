@@ -1,4 +1,3 @@
-using ValteMex.Data.SQL;
 using System;
 using ValteMex.Netflow.Utils;
 

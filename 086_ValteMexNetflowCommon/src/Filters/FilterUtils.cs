@@ -1,4 +1,3 @@
-using ValteMex.Data.SQL;
 using System;
 using System.Net;
 using System.Text.RegularExpressions;

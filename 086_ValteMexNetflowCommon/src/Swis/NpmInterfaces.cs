@@ -29,9 +29,9 @@ namespace ValteMex.Netflow.Common.Swis
                 {
                     case LiteDiscoveryResultCode.GenericError:
                         throw new Exception("Generic error while getting list of interfaces for node.");
-                    case LiteDiscoveryResultCode.NodeIsNotExist:
+                    case LiteDiscoveryResultCode.InvalidNode:
                         throw new Exception("Node doesn't exist.");
-                    case LiteDiscoveryResultCode.Success:
+                    case LiteDiscoveryResultCode.Succeed:
                         log.InfoFormat("Interfaces for node: {0} succesfully returned. Count of interfaces: {1}", nodeId, result.DiscoveredInterfaces.Length);
                         return result.DiscoveredInterfaces;
                     default:

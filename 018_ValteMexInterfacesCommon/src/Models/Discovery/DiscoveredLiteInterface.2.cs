@@ -24,6 +24,9 @@ namespace ValteMex.Interfaces.Common.Models.Discovery
 		AddDefaultPollers,
 
 		[EnumMember]
-		AddNoPollers
+		AddNoPollers,
+
+		[EnumMember]
+		EnabledWithStatHistory
 	}
 }

@@ -206,7 +206,7 @@ SELECT * FROM @forEvent ORDER BY AppID ASC
             {
                 ApplicationId = x.Key.AppId,
                 ApplicationName = x.Key.AppName,
-                ApplicationProtocol = x.Key.TCP ? (x.Key.UDP ? ApplicationProperties.ApplicationProtocol.TCP_UDP : ApplicationProperties.ApplicationProtocol.TCP) : (x.Key.UDP ? ApplicationProperties.ApplicationProtocol.UDP : ApplicationProperties.ApplicationProtocol.UNSPECIFIED),
+                ApplicationProtocol = x.Key.TCP ? (x.Key.UDP ? ApplicationProperties.ApplicationProtocol.Both : ApplicationProperties.ApplicationProtocol.TCP) : (x.Key.UDP ? ApplicationProperties.ApplicationProtocol.UDP : ApplicationProperties.ApplicationProtocol.None),
                 ApplicationDirection = (ApplicationProperties.ConditionDirection)System.Enum.ToObject(typeof(ApplicationProperties.ConditionDirection), x.First().IPGroupDirection ?? 0),
                 ApplicationPort = x.Select(y => y.Port).Distinct().Count() > 1 ? -1 : (x.First().Port ?? 0),
                 IpGroupId = x.First().IPGroupID ?? 0,

@@ -70,7 +70,7 @@ namespace ValteMex.Netflow.Common.IPGroupSynchronization.NetFlowIPGroupManagers
 					Log.Error($"Updating of IP Group with ID {ipGroupId} failed. Group with ID {ipGroupId} not found.");
 					return new ManageIpGroupsResult
 					{
-						Result = ManageIpGroupsResultCode.IpGroupNotFound,
+						Result = ManageIpGroupsResultCode.InvalidIpGroupId,
 						Message = $"Group with ID {ipGroupId} not found",
 						ApplicationCollisions = new ApplicationCollisions()
 					};

@@ -174,9 +174,48 @@ namespace ValteMex.Data.SQL
             return result;
         }
 
+        /// <summary>
+        /// Runs in the caller's transaction; a connection opened here closes with the reader.
+        /// </summary>
+        public static IDataReader ExecuteReader(SqlCommand command, SqlConnection connection, SqlTransaction transaction)
+        {
+            return ExecuteReader(command, connection, transaction, connection == null ? CommandBehavior.CloseConnection : CommandBehavior.Default);
+        }
+
+        public static IDataReader ExecuteReader(SqlCommand command, SqlConnection connection, SqlTransaction transaction, CommandBehavior behavior)
+        {
+            Stopwatch stopwatch = Stopwatch.StartNew();
+            if (command == null)
+                throw new ArgumentNullException("command");
+
+            command.Connection = connection ?? DatabaseFunctions.OpenNewDatabaseConnection();
+            command.Transaction = transaction;
+
+            SqlLogging.LogSql(command);
+
+            DateTime timeStarted = DateTime.Now;
+
+            IDataReader result = command.ExecuteReader(behavior);
+
+            SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
+            LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), 0, command);
+
+            return result;
+        }
+
         #endregion
 
         #region ExecuteDataset
+        /// <summary>
+        /// Fills on the caller's connection and transaction, which stay open.
+        /// </summary>
+        public static DataSet ExecuteDataSet(SqlCommand command, SqlConnection connection, SqlTransaction transaction)
+        {
+            command.Connection = connection;
+            command.Transaction = transaction;
+            return ExecuteDataSet(command, new DataSet());
+        }
+
         public static DataSet ExecuteDataSet(string storedProcedureName)
         {
             return ExecuteDataSet(GetStoredProcCommand(storedProcedureName));
@@ -224,6 +263,16 @@ namespace ValteMex.Data.SQL
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Fills on the caller's connection and transaction, which stay open.
+        /// </summary>
+        public static DataTable ExecuteDataTable(SqlCommand command, SqlConnection connection, SqlTransaction transaction)
+        {
+            command.Connection = connection;
+            command.Transaction = transaction;
+            return ExecuteDataTable(command, new DataTable());
         }
 
         public static DataTable ExecuteDataTable(SqlCommand command)
