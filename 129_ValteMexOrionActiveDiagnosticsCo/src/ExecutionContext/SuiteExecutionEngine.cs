@@ -80,6 +80,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		MainEngineOnly = 1 << 15,
 		ExecutedByAppServersOnly = 1 << 16,
 
+		// Named by NTA.
+		DefaultEngine = 1 << 17,
+		EmergencyEngine = 1 << 18,
+
 		// No engine restriction (read by the engine's selector, 141).
 		None = 0
 	}

@@ -98,6 +98,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		High_HA_Pooling_Configured_Would_Not_Solve_It_OR_Do_People_CareAboudA_SW_Services_Failing_Because_Installation_On_TOO_Slow_Storage = 1 << 20,
 		Low_HA_Pooling_Configured_Would_Solve_It = 1 << 21,
 		LocalPostInstallAndUpgrade = 1 << 22,
+
+		// Named by NTA.
+		UseConfigureInformation = 1 << 23,
+		TurnOnAllDiagnsotics = 1 << 24,
 		RemotePostInstallAndUpgrade = 1 << 23,
 		Windows = 1 << 24,
 		OnPolling = 1 << 25,
