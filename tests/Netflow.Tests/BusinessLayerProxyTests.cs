@@ -1,0 +1,32 @@
+using System.ServiceModel;
+using ValteMex.Netflow.Common;
+using ValteMex.Netflow.Contracts;
+using Xunit;
+
+namespace Netflow.Tests
+{
+    public class BusinessLayerProxyTests
+    {
+        [Fact]
+        public void Proxy_OpensItsChannelFactoryForTheEndpointOnThisMachine_WithTheHostsCredentials()
+        {
+            var proxy = new NTABusinessLayerProxy("127.0.0.1", 17777);
+            try
+            {
+                Assert.Equal("net.tcp://127.0.0.1:17777/orion/nta/BusinessLayerService", proxy.Endpoint.Address.Uri.ToString());
+                Assert.Equal(CommunicationState.Opened, proxy.ChannelFactory.State);
+                Assert.Equal("127.0.0.1", proxy.ClientCredentials.UserName.UserName);
+                Assert.Equal(MessageUtilities.GetPassword("127.0.0.1"), proxy.ClientCredentials.UserName.Password);
+
+                // No business layer listens here: Mono's net.tcp transport lets the refused
+                // connection through as it is, and the proxy passes it on.
+                var failure = Assert.Throws<System.Net.Sockets.SocketException>(() => proxy.GetLicenseInfo());
+                Assert.Equal(System.Net.Sockets.SocketError.ConnectionRefused, failure.SocketErrorCode);
+            }
+            finally
+            {
+                proxy.ChannelFactory.Abort();
+            }
+        }
+    }
+}
