@@ -94,6 +94,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		HasMessagingConnection = 1 << 27,
 		HasDBConnection = 1 << 28,
 
+		// Named by NTA.
+		DefaultEngine = 1 << 29,
+		EmergencyEngine = 1 << 30,
+
 		// No engine restriction (read by the engine's selector, 141).
 		None = 0
 	}
