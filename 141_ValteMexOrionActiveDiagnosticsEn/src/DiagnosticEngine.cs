@@ -187,7 +187,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
             // same second share a name and overwrite each other's files.
             var format = string.Format("{0:yyyy-MM-dd_hh-mm-ss-tt}.", DateTime.Now);
             // The path ends with a separator, so Combine appends the file name under the folder.
-            resultsFolderPath = System.IO.Path.Combine(resultsFolderPath, "Valtemex\\ADResults\\");
+            resultsFolderPath = System.IO.Path.Combine(resultsFolderPath, "ValteMex\\ADResults\\");
             if (!System.IO.Directory.Exists(resultsFolderPath))
             {
                 System.IO.Directory.CreateDirectory(resultsFolderPath);
