@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using ValteMex.NTM.Data;
+using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.Discovery.Models;
