@@ -12,6 +12,7 @@ using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.NTM.Data.Storages;
+using ValteMex.NTM.Discovery.Models;
 using ValteMex.NTM.Topology.Calculation;
 using ValteMex.NTM.Topology.Calculation.Data;
 using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
@@ -39,9 +40,8 @@ namespace NTM.Tests
 
         /// <summary>
         /// Two polled switches whose CDP tables name each other give one L2 connection between the interfaces
-        /// that the tables name. The test does the engine's part (CalculationEngine waits for 170): snapshot
-        /// the store, load the named collections, build the phases, run the framework engine, hand the result
-        /// to the L2 processor.
+        /// that the tables name. The calculation runs through CalculationEngine as the program creates it,
+        /// over the services that it reads.
         /// </summary>
         [Fact]
         public void CdpNeighboursThatNameEachOtherGiveOneL2ConnectionInTheMap()
@@ -88,33 +88,17 @@ namespace NTM.Tests
                     }
                 };
 
-                var memory = new CalculationInMemoryStorage(direct);
-                memory.FillStore();
-                var accessors = new CalculationDataAcessorsFactory();
-                accessors.Initialize(memory);
-                var accessor = accessors.GetDataAccessor<ICalculationDataAccessor>();
-                accessor.AddDataCollection<Subnet>(new List<Subnet>());
-                accessor.AddDataCollection<IpAddressRange>(new List<IpAddressRange>());
-                var collections = new CalculationCollectionsStore();
-                var loader = new CalculationDataLoader(collections, accessor);
                 foreach (var name in new[] { KnownDataLoaders.NodesDataLoader, KnownDataLoaders.InterfacesLoader, KnownDataLoaders.IpAddressesDataLoader, KnownDataLoaders.CdpDataLoader, KnownDataLoaders.LldpDataLoader })
                 {
-                    loader.LoadData(name);
+                    config.DataProviderConfig.Add(new ProviderConfig { Key = name, Value = "true" });
                 }
-
-                var featureProviders = config.DataProviderConfig.Where(p => p.Key == KnownFeatureProviders.FeatureProvidersConfigKey)
-                    .Select(p => FeatureProviderGeneratorsFactory.GetInstance().Create(p.Value).Generate(collections, config)).ToList();
-                var nodeFactory = NodeFactory.Create();
-                var phases = new CalculationPhaseFactory(config, new TopologyLoggingConfiguration(), collections, nodeFactory);
-                var result = TopologyEngine.Create().CalculateTopology(
-                    new TopologyConfiguration(nodeFactory, phases.GetTopologyPhases(), phases.GetDeduplicators(), featureProviders));
 
                 var services = new GenericServiceContainer();
                 services.AddService<StoreBase>(storage);
                 services.AddService(config);
-                var processor = CalculationResultProcessorFactory.GetInstance().Create(KnownCalculationResultProcessors.L2LinksProcessor);
-                processor.Initialize(services);
-                processor.Process(result);
+                services.AddService(new NTMDiscoveryJobConfiguration());
+                var engine = CalculationEngineCreator.CreateNtmSpecificWithServices(services, new TopologyLoggingConfiguration());
+                engine.ProcessResult(engine.Calculate());
 
                 var stored = direct.GetDataAccessor<IConnectionsDataAccessor>().GetAllTopologyData();
                 var connection = Assert.Single(stored);
