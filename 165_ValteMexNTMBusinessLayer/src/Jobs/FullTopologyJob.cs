@@ -16,7 +16,7 @@ using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.JobSchedulingService.Contract;
 using ValteMex.NTM.Strings;
 using ValteMex.Orion.Common;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 
 namespace ValteMex.NTM.BusinessLayer.Jobs
 {

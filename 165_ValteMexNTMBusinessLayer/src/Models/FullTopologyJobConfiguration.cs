@@ -10,7 +10,7 @@ using ValteMex.Orion.Pollers.Framework;
 using ValteMex.Orion.Pollers.Framework.ICMP;
 using ValteMex.Orion.Pollers.Framework.SNMP;
 using ValteMex.Orion.Pollers.Framework.WMI;
-using ValteMex.Orion.Topology.Calculation.Models;
+using ValteMex.NTM.Topology.Calculation.Models;
 
 namespace ValteMex.NTM.BusinessLayer.Models
 {

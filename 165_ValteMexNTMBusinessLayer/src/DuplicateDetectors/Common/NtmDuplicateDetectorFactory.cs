@@ -1,6 +1,6 @@
 using System;
 using ValteMex.NTM.BusinessLayer.DuplicateDetectors.Interfaces;
-using ValteMex.Orion.Topology.Common.CodeStructures.ObjectTypeFactory;
+using ValteMex.NTM.Common.CodeStructures.ObjectTypeFactory;
 
 namespace ValteMex.NTM.BusinessLayer.DuplicateDetectors.Common
 {

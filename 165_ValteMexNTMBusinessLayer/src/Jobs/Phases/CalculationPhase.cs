@@ -1,6 +1,6 @@
 using ValteMex.NTM.Topology.Calculation;
-using ValteMex.Orion.Topology.Calculation.Models;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Topology.Calculation.Models;
+using ValteMex.NTM.Common.CodeStructures;
 
 namespace ValteMex.NTM.BusinessLayer.Jobs.Phases
 {

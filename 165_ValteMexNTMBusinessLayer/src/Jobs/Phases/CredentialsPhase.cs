@@ -5,7 +5,7 @@ using System.Linq;
 using ValteMex.Logging;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.Orion.Core.SharedCredentials;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Credentials;
 using ValteMex.NTM.Discovery.Models;

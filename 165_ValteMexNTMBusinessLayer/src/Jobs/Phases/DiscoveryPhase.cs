@@ -2,7 +2,7 @@ using ValteMex.NTM.Discovery;
 
 using ValteMex.Logging;
 using ValteMex.NTM.Data.Storages;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Discovery.Interfaces;
 using ValteMex.NTM.Discovery.Models;

@@ -5,7 +5,7 @@ using ValteMex.NTM.Pollers;
 using ValteMex.NTM.Pollers.Execution;
 using ValteMex.NTM.Pollers.Planning;
 using ValteMex.NTM.Pollers.ResultsProcessing;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 
 namespace ValteMex.NTM.BusinessLayer.Jobs.Phases
 {

@@ -1,6 +1,6 @@
 using System;
 
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 
 namespace ValteMex.NTM.BusinessLayer.Jobs.Phases
 {

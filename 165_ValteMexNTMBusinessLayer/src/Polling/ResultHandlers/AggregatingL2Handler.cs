@@ -10,7 +10,7 @@ using ValteMex.NTM.Pollers;
 using ValteMex.NTM.Pollers.ResultsProcessing;
 using ValteMex.NTM.Pollers.Topology.Results;
 using ValteMex.Orion.Core.Pollers.Topology.Results;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 using ValteMex.Orion.Topology.Data.Models.Topology;
 
 namespace ValteMex.NTM.BusinessLayer.Polling.ResultHandlers

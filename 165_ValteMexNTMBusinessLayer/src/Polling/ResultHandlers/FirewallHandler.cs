@@ -8,7 +8,7 @@ using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.Pollers;
 using ValteMex.NTM.Pollers.ResultsProcessing;
 using ValteMex.NTM.Pollers.Roles.Firewall;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 
 namespace ValteMex.NTM.BusinessLayer.Polling.ResultHandlers
 {

@@ -6,7 +6,7 @@ using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.Pollers;
 using ValteMex.NTM.Pollers.ResultsProcessing;
 using ValteMex.NTM.Pollers.Topology.Results;
-using ValteMex.Orion.Topology.Common.CodeStructures;
+using ValteMex.NTM.Common.CodeStructures;
 using System;
 using System.Collections.Generic;
 using System.Linq;
