@@ -26,7 +26,7 @@ namespace ValteMex.NTM.BusinessLayer.DuplicateDetectors.Configuration
 		/// An absent section, or one of another type, yields an empty detector list instead of an
 		/// error.
 		/// </summary>
-		public static NtmDuplicateDetectorsConfiguration GetConfiguration(Configuration configuration)
+		public static NtmDuplicateDetectorsConfiguration GetConfiguration(System.Configuration.Configuration configuration)
 		{
 			var rec = configuration.GetSection(NTM_DUPLICATE_DETECTORS_SECTION_NAME)
                 as NtmDuplicateDetectorConfigurationSection;

@@ -5,9 +5,7 @@ using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.BusinessLayer.DuplicateDetectors.Interfaces;
 using System.Collections;
 using ValteMex.NTM.Common.Enums;
-using ValteMex.NTM.Discovery.Contract;
 using ValteMex.NTM.Data.Models;
-using ValteMex.NTM.BusinessLayer.Models.Discovery;
 
 namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
 {

@@ -29,7 +29,7 @@ using System.Net;
 using DataCredentials = ValteMex.NTM.Data.Credentials;
 using CoreCredentials = ValteMex.Orion.Core.Models.Credentials;
 using IVimDiscoveryDAL = ValteMex.VIM.Data.IVimDiscoveryDAL;
-using OrionTopology = ValteMex.Orion.Topology.Data.Models.Topology;
+using OrionTopology = ValteMex.NTM.Data.Models.Topology;
 
 namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
 {

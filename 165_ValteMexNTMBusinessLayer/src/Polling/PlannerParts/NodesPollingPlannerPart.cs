@@ -10,8 +10,6 @@ using ValteMex.NTM.Common;
 using ValteMex.NTM.Pollers;
 using ValteMex.NTM.Pollers.Planning;
 using ValteMex.NTM.Pollers.Roles.Router;
-using ValteMex.NPM.Pollers;
-using ValteMex.NTM.Pollers.Settings;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.Pollers.Node.IPAddresses.Settings;
 using ValteMex.Orion.Core.Pollers.Topology.Settings;

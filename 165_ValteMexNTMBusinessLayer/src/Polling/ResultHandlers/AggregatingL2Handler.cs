@@ -11,7 +11,6 @@ using ValteMex.NTM.Pollers.ResultsProcessing;
 using ValteMex.NTM.Pollers.Topology.Results;
 using ValteMex.Orion.Core.Pollers.Topology.Results;
 using ValteMex.NTM.Common.CodeStructures;
-using ValteMex.Orion.Topology.Data.Models.Topology;
 
 namespace ValteMex.NTM.BusinessLayer.Polling.ResultHandlers
 {

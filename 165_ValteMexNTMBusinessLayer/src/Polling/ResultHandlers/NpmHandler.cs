@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValteMex.Logging;
-using ValteMex.NPM.Pollers;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
 using ValteMex.NTM.Data.Models.Discovery;

@@ -3,7 +3,6 @@ using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
 using ValteMex.NTM.Strings;
-using ValteMex.NTM.Topology.Reports;
 using System;
 using System.Collections.Generic;
 using System.Data;

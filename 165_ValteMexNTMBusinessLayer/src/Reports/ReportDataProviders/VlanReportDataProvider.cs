@@ -9,7 +9,6 @@ using ValteMex.NTM.Data.DAL.Topology.Contracts;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.NTM.Strings;
-using ValteMex.NTM.Topology.Reports;
 
 namespace ValteMex.NTM.BusinessLayer.Reports.ReportDataProviders
 {
