@@ -20,6 +20,8 @@ using ValteMex.Orion.Pollers.Framework.SNMP;
 using ValteMex.Orion.Pollers.Framework.WMI;
 using ValteMex.VIM.Common.Models;
 using ValteMex.VIM.VMware.Jobs;
+using ValteMex.VIM.VMware.Jobs.VMwareService;
+using ValteMex.VIM.VMware.Util.VMwareService;
 
 namespace ValteMex.NTM.BusinessLayer.Jobs
 {
@@ -246,7 +248,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs
             var snmpSettings = new SnmpSettings
             {
                 ProtocolVersion =
-                    snmpCredentials is SnmpCredentialsV2 ? SNMPVersion.SNMP2 : SNMPVersion.SNMP3,
+                    snmpCredentials is SnmpCredentialsV2 ? SNMPVersion.SNMP2c : SNMPVersion.SNMP3,
                 TargetIP = address
             };
 
@@ -258,7 +260,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs
                 }
 
                 // we know it's SNMPv2c because of the condition before this try.
-                if (snmpSettings.ProtocolVersion == SNMPVersion.SNMP2)
+                if (snmpSettings.ProtocolVersion == SNMPVersion.SNMP2c)
                 {
                     snmpSettings.ProtocolVersion = SNMPVersion.SNMP1;
                     return SendSnmpPing(snmpGlobalSettings, snmpSettings, snmpCredentials);
@@ -285,7 +287,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs
         private bool SendSnmpPing(SnmpGlobalSettings globalSettings, SnmpSettings settings, SnmpCredentials snmpCredentials)
         {
             var snmpRequest = SnmpHelper.GetRequest(globalSettings, settings, snmpCredentials);
-            snmpRequest.QueryType = global::ValteMex.Net.SNMP.SNMPQueryType.GetRequest;
+            snmpRequest.QueryType = global::ValteMex.Net.SNMP.SNMPQueryType.Get;
             snmpRequest.OIDs.Add("1.3.6.1.2.1.1.2.0"); //API.OID_SNMP_SYSTEM_OBJECT_ID
 
             var response = SnmpManagerAdapter.Instance.Query(snmpRequest);

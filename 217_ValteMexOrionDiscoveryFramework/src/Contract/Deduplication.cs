@@ -8,7 +8,7 @@ namespace ValteMex.Orion.Discovery.Contract.Deduplication
     {
         public static readonly DuplicateTestResult Unknown = new DuplicateTestResult(null, null);
 
-        private DuplicateTestResult(bool? result, string reason)
+        public DuplicateTestResult(bool? result, string reason = null)
         {
             Result = result;
             Reason = reason;
