@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using ValteMex.Administration.Contract.Utils.Extensions;
-using ValteMex.Orion.Topology.Calculation;
+using ValteMex.NTM.Topology.Calculation;
 using ValteMex.Topology.Common;
-using CalculationConfigurationModel = ValteMex.Orion.Topology.Calculation.Models.CalculationConfiguration;
+using CalculationConfigurationModel = ValteMex.NTM.Topology.Calculation.Models.CalculationConfiguration;
 
 namespace ValteMex.Orion.TopologyDiagnostics.CalculationConfiguration
 {

@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using Newtonsoft.Json;
 using ValteMex.Administration.Contract.Utils.Extensions;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.TopologyDiagnostics.Models;
 using ValteMex.Topology.Common;

@@ -5,6 +5,7 @@ using ValteMex.Orion.ActiveDiagnostics.Core.Builders;
 using ValteMex.Orion.ActiveDiagnostics.Core.TableFormatters;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
+using ValteMex.Orion.Topology.Framework.Features;
 using ISettingsDAL = ValteMex.Orion.Core.Common.ISettingsDAL;
 using IServiceProvider = System.IServiceProvider;
 using ValteMex.Orion.TopologyDiagnostics.CdpTopologyDataCases;

@@ -66,11 +66,11 @@ namespace ValteMex.Orion.TopologyDiagnostics.Suites
             // case return it with the same resolution and knowledge-base id.
             var diagResult = new DiagnosticResult
             {
-                CurrentStatus = DiagnosticStatus.NonOperational,
+                CurrentStatus = DiagnosticStatus.Failure,
                 Resolution = Resources.L2TopologyPollersAssigned_Failure,
                 KnowledgeBaseId = "SF9073"
             };
-            // No L2 pollers on either node: NonOperational with a resolution and no explanation.
+            // No L2 pollers on either node: Failure with a resolution and no explanation.
             if (!pollers.Any())
                 return diagResult;
 

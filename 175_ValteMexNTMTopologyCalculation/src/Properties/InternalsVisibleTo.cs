@@ -3,3 +3,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("NTM.Tests")]
+[assembly: InternalsVisibleTo("ValteMex.Orion.TopologyDiagnostics")]

@@ -12,7 +12,7 @@ namespace ValteMex.Orion.Topology.Framework.Features
     /// <summary>
     /// An IPv4 or IPv6 address.
     /// </summary>
-    public sealed class IpAddress : IEquatable<IpAddress>
+    public sealed class IpAddress : IEquatable<IpAddress>, IComparable<IpAddress>
     {
         private readonly IPAddress address;
 
@@ -62,6 +62,37 @@ namespace ValteMex.Orion.Topology.Framework.Features
         public override string ToString()
         {
             return address.ToString();
+        }
+
+        public bool IsLoopback()
+        {
+            return IPAddress.IsLoopback(address);
+        }
+
+        /// <summary>
+        /// The unspecified address (0.0.0.0 or ::).
+        /// </summary>
+        public bool IsEmpty()
+        {
+            return address.Equals(IPAddress.Any) || address.Equals(IPAddress.IPv6Any);
+        }
+
+        /// <summary>
+        /// IPv4 before IPv6, then byte by byte.
+        /// </summary>
+        public int CompareTo(IpAddress other)
+        {
+            if (other == null)
+                return 1;
+            byte[] mine = address.GetAddressBytes(), theirs = other.address.GetAddressBytes();
+            if (mine.Length != theirs.Length)
+                return mine.Length.CompareTo(theirs.Length);
+            for (int i = 0; i < mine.Length; i++)
+            {
+                if (mine[i] != theirs[i])
+                    return mine[i].CompareTo(theirs[i]);
+            }
+            return 0;
         }
     }
 
