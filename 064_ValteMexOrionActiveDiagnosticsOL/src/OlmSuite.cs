@@ -3,7 +3,11 @@ using ValteMex.Orion.ActiveDiagnostics.Common;
 using System.Data.SqlClient;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
+using ValteMex.Data.SQL;
 using ValteMex.Orion.LogMgmt.Common.Storage;
+using ExecutionContext = ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
+
+[assembly: DiagnosticPlugin("OrionLogManager")]
 
 namespace ValteMex.Orion.ActiveDiagnostics.OLM
 {

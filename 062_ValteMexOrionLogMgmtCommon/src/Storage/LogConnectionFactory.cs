@@ -3,6 +3,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
     using System;
     using System.Data.SqlClient;
     using Orion.Common;
+    using ValteMex.Data.SQL;
 
     /// <summary>
     /// Uses impersonated Windows authentication when the connection string asks for it, otherwise
@@ -29,7 +30,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
                 return this.windowsAuthentication.CreateNewImpersonateConnection();
             }
 
-            return DatabaseFunctions.CreateConnection(this.connectionStringProvider.ConnectionString);
+            return DatabaseFunctions.CreateConnection(this.connectionStringProvider.ConnectionString, null, false);
         }
 
         protected virtual void Dispose(bool disposing)

@@ -7,6 +7,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
     using System.Diagnostics;
     using System.Threading.Tasks;
     using Orion.Common;
+    using ValteMex.Data.SQL;
     using ValteMex.Logging;
 
 	/// <summary>
@@ -41,7 +42,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
 		{
 			using (SqlConnection conn = this.CreateConnection())
 			{
-				return SqlHelper.ExecuteDataTable(command, conn);
+				return SqlHelper.ExecuteDataTable(command, conn, null);
 			}
 		}
 		/// <summary>
@@ -83,7 +84,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
 			using (command)
 			{
 				command.Connection = conn;
-				DbHelper.LogSql(command);
+				SqlLogging.LogSql(command);
 
 				var stopwatch = Stopwatch.StartNew();
 				var ret = await command.ExecuteNonQueryAsync().ConfigureAwait(false);
@@ -113,7 +114,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
 			// it.
 			var conn = this.CreateConnection();
 			command.Connection = conn;
-			DbHelper.LogSql(command);
+			SqlLogging.LogSql(command);
 
 			var stopwatch = Stopwatch.StartNew();
 			// CloseConnection ties the connection's lifetime to the returned reader.
@@ -143,7 +144,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
 			using (command)
 			{
 				command.Connection = conn;
-				DbHelper.LogSql(command);
+				SqlLogging.LogSql(command);
 
 				var stopwatch = Stopwatch.StartNew();
 				var ret = await command.ExecuteScalarAsync().ConfigureAwait(false);
@@ -167,7 +168,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
 			var executionTime = stopwatch.Elapsed;
 			if (isWarnLevelEnabled && executionTime > SqlHelper.LongRunningQueryTime)
 			{
-				string query = DbHelper.GetQueryLogString(command);
+				string query = SqlLogging.GetQueryLogString(command);
 				// Seconds are truncated, so 12.9 s is reported as 12.
 				Log.Warn($"Long Running Query: {query} Execution time {(int)executionTime.TotalSeconds} seconds");
 			}

@@ -5,6 +5,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
     using Orion.Common;
     using Orion.Common.Helpers;
     using Orion.Common.Models;
+    using ValteMex.Data.SQL;
 
     /// <summary>
     /// Encapsulation of Windows authentication usage.

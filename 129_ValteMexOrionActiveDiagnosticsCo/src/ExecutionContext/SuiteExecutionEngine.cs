@@ -98,6 +98,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		DefaultEngine = 1 << 29,
 		EmergencyEngine = 1 << 30,
 
+		// Named by OLM (064): its preflight checks read the main engine's databases.
+		Preflight = Main,
+
 		// No engine restriction (read by the engine's selector, 141).
 		None = 0
 	}

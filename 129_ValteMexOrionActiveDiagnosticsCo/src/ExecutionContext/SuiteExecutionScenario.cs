@@ -150,6 +150,11 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		PreUpgrade = AgentPollNow | ServerApp,
 		Unmanage = AgentPollNow | ConfigurationChecks,
 		UnmanageDelete = ServerApp | ConfigurationChecks,
-		ValteMex = ConfigurationChecks | PollerDependancyRepair
+		ValteMex = ConfigurationChecks | PollerDependancyRepair,
+
+		// Named by OLM (064): its normal on-demand run, its pre-installation checks and the health-page (OHP) host.
+		OnMyEnvironmentNormal = Common,
+		PreInstallationConfiguration = UpgradeFresh,
+		OHPHost = OrionHealthPage
 	}
 }
