@@ -95,7 +95,7 @@ namespace ActiveDiagnostics.Tests
             {
                 "Core/AlertsSuite", "DPA/DpaSuite", "NCM/NcmSuite", "NPM/UnDPSuite", "SRM/SrmSuite", "VIM/VmanSuite", "WPM/WpmSuite",
                 "ToolsetWeb/ToolsetDiagnosticSuite", "Toolset/ToolsetDiagnosticSuite", "Core/PendingWindowsRebootCheckSuite",
-                "Core/LocalesDiagnosticSuite", "Core/CRLDiagnosticSuite", "Core/PollerAndWebsiteDiagnosticSuite",
+                "Core/LocalesDiagnosticSuite", "Core/CRLDiagnosticSuite", "Core/PollerAndWebsiteDiagnosticSuite", "OrionLogManager/OlmSuite",
             });
         }
 
@@ -108,7 +108,7 @@ namespace ActiveDiagnostics.Tests
 
             // The tests without scenario options in suites without them; the other tests name
             // options that hold none of the tool's scenario.
-            Assert.Equal(new[] { "Core/AntiVirusProductDiagnosticSuite.InstalledAntiVirusProducts", "Core/CRLDiagnosticSuite.IsSsl2Allowed", "Core/LicensingDiagnosticSuite.VerifyLicenseUsage", "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
+            Assert.Equal(new[] { "Core/AntiVirusProductDiagnosticSuite.InstalledAntiVirusProducts", "Core/CRLDiagnosticSuite.IsSsl2Allowed", "Core/LicensingDiagnosticSuite.VerifyLicenseUsage", "OrionLogManager/OlmSuite.CheckForLASchemeInOrionDB", "OrionLogManager/OlmSuite.CheckFullTextSearchStatusOfLaDatabase", "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
                 selected.OrderBy(n => n, StringComparer.Ordinal));
 
             // The tool's import reads the exported file back; the results go into the result model (035).
