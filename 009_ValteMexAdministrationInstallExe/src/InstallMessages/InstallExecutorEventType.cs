@@ -17,5 +17,6 @@ namespace ValteMex.Administration.InstallExecutor.InstallMessages
         Abort,
         Terminate,
         Success,
+        FileDownloadStopped,
     }
 }

@@ -55,7 +55,7 @@ namespace ValteMex.Administration.AdminService
                 case InstallExecutorEventType.Abort:
                     OnAbort(messageEvent, observerGuid, executorsCount);
                     break;
-                case InstallExecutorEventType.FileInUse:
+                case InstallExecutorEventType.FilesInUse:
                     OnFileInUse(messageEvent, observerGuid, executorsCount);
                     break;
             }
@@ -72,7 +72,7 @@ namespace ValteMex.Administration.AdminService
             {
                 Message = "Download completed",
                 Percent = 100,
-                Status = Contract.ProgressStatus.Success
+                Status = Contract.ProgressStatus.Succeeded
             };
             serviceDownloadReporter.PublishDownloadProgress(progress, observerGuid, executorsCount);
         }
@@ -89,7 +89,7 @@ namespace ValteMex.Administration.AdminService
                 {
                     Message = string.Join(",", fileInUse.FilesInUse.ToArray()),
                     Percent = 00,
-                    Status = Contract.ProgressStatus.Error
+                    Status = Contract.ProgressStatus.Failed
                 };
                 var error = new ErrorReport()
                 {
@@ -114,7 +114,7 @@ namespace ValteMex.Administration.AdminService
             var progress = new Contract.Progress
             {
                 Message = progressEvent.Message,
-                Status = Contract.ProgressStatus.Ok,
+                Status = Contract.ProgressStatus.Running,
                 Percent = progressValue,
                 DownloadSpeed = speedValue
             };
@@ -124,7 +124,7 @@ namespace ValteMex.Administration.AdminService
         private void OnAbort(InstallExecutorMessage abortEvent, Guid observerGuid, int executorsCount)
         {
             logger.DebugFormat($"{observerGuid} {abortEvent.ExecutorType} aborted installation");
-            ReportStatus(abortEvent.Message, observerGuid, executorsCount, Contract.ProgressStatus.Abort);
+            ReportStatus(abortEvent.Message, observerGuid, executorsCount, Contract.ProgressStatus.Aborted);
         }
 
         private void HandleError(InstallExecutorMessage errorEvent, Guid observerGuid, int executorsCount)
@@ -134,14 +134,14 @@ namespace ValteMex.Administration.AdminService
             {
                 ErrorMessage = errorEvent.Message
             };
-            ReportStatus(errorEvent.Message, observerGuid, executorsCount, Contract.ProgressStatus.Error, errorReport);
+            ReportStatus(errorEvent.Message, observerGuid, executorsCount, Contract.ProgressStatus.Failed, errorReport);
         }
 
         private void OnError(Exception exception, Guid observerGuid, int executorsCount)
         {
             logger.Error($"{observerGuid} Download error", exception);
             var errorReport = new ErrorReport(exception);
-            ReportStatus(exception.Message, observerGuid, executorsCount, Contract.ProgressStatus.Error, errorReport);
+            ReportStatus(exception.Message, observerGuid, executorsCount, Contract.ProgressStatus.Failed, errorReport);
         }
 
         /// <summary>

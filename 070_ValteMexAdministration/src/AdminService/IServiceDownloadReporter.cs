@@ -11,6 +11,6 @@ namespace ValteMex.Administration.AdminService
         /// <summary>
         /// executorsCount lets progress from one executor be combined with that of the others.
         /// </summary>
-        void PublishDownloadProgress(Progress progress, Guid guid, int executorsCount, ErrorReport errorReport);
+        void PublishDownloadProgress(Progress progress, Guid guid, int executorsCount, ErrorReport errorReport = null);
     }
 }

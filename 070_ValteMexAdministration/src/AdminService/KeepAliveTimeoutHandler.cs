@@ -45,7 +45,7 @@ namespace ValteMex.Administration.AdminService
                 {
                     case OrionServerStage.Download:
                         return IsTimeoutReached(orionServer, downloadKeepAliveTimeoutMinutes);
-                    case OrionServerStage.Install:
+                    case OrionServerStage.Installation:
                         return IsTimeoutReached(orionServer, installationKeepAliveTimeoutMinutes);
                     case OrionServerStage.Configuration:
                         return IsTimeoutReached(orionServer, configurationKeepAliveTimeoutMinutes);
@@ -58,8 +58,8 @@ namespace ValteMex.Administration.AdminService
         private static bool IsInProperStageProgress(InstallationSessionOrionServer orionServer)
         {
             return orionServer.StageProgress == OrionServerStageProgress.Running
-                   || orionServer.StageProgress == OrionServerStageProgress.Paused
-                   || orionServer.StageProgress == OrionServerStageProgress.Awaiting;
+                   || orionServer.StageProgress == OrionServerStageProgress.Canceled
+                   || orionServer.StageProgress == OrionServerStageProgress.WaitingForMain;
         }
 
         private bool IsTimeoutReached(InstallationSessionOrionServer orionServer, int timeoutValue)

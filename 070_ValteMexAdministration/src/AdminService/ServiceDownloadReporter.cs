@@ -95,7 +95,7 @@ namespace ValteMex.Administration.AdminService
                 logger.TraceFormat("Publishing download progress. Percent: {0}%; Status: {1}; Executors count : {2}",
                     sessionEvent.Progress.Percent, sessionEvent.Progress.Status, executorsCount);
 
-                if (downloadReport.Status == ProgressStatus.Completed)
+                if (downloadReport.Status == ProgressStatus.Succeeded)
                 {
                     using (var downloadStatusReportServiceProxy = swAdminInternalProxyFactoryWrapper.CreateDownloadStatusReportServiceProxy())
                     {
@@ -108,7 +108,7 @@ namespace ValteMex.Administration.AdminService
                     // report is sent even if starting them fails.
                     downloadStatusReportService.Report(sessionEvent);
 
-                    if (downloadReport.Status == ProgressStatus.Cancelled || downloadReport.Status == ProgressStatus.Failed)
+                    if (downloadReport.Status == ProgressStatus.Aborted || downloadReport.Status == ProgressStatus.Failed)
                     {
                         logger.Debug($"Server {sessionEvent.Hostname} reported {downloadReport.Status} overall progress. Trying to start downloading on queued servers.");
                         using (var downloadControlServiceProxy = swAdminInternalProxyFactoryWrapper.CreateDownloadControlServiceProxy())
@@ -157,7 +157,7 @@ namespace ValteMex.Administration.AdminService
                 return 100;
             }
 
-            var completedCount = downloadProgressCollection.Count(d => d.Value.Status == ProgressStatus.Completed);
+            var completedCount = downloadProgressCollection.Count(d => d.Value.Status == ProgressStatus.Succeeded);
 
             // Only Completed entries count, so an executor that has not reported yet adds 0.
             return (int)Math.Round(100.0 * completedCount / executorsCount);
@@ -174,18 +174,18 @@ namespace ValteMex.Administration.AdminService
                 return ProgressStatus.Failed;
             }
 
-            if (progresses.Any(p => p.Value.Status == ProgressStatus.Cancelled))
+            if (progresses.Any(p => p.Value.Status == ProgressStatus.Aborted))
             {
-                return ProgressStatus.Cancelled;
+                return ProgressStatus.Aborted;
             }
 
             //progresses.Count == executorsCount when executorsCount is not 0
-            if (executorsCount == 0 || (progresses.Count == executorsCount && progresses.All(p => p.Value.Status == ProgressStatus.Completed)))
+            if (executorsCount == 0 || (progresses.Count == executorsCount && progresses.All(p => p.Value.Status == ProgressStatus.Succeeded)))
             {
-                return ProgressStatus.Completed;
+                return ProgressStatus.Succeeded;
             }
 
-            return ProgressStatus.InProgress;
+            return ProgressStatus.Running;
         }
     }
 }

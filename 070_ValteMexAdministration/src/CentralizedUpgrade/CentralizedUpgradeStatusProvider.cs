@@ -157,7 +157,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
             var serversWithBlockers = servers.Where(server => preflightCheckDataProvider.IsBlockedByPreflightCheck(server)).ToList();
             serversWithBlockers.ForEach(server =>
                                         {
-                                            server.PreInstallState = OrionServerPreInstallState.NotSelected;
+                                            server.PreInstallState = OrionServerPreInstallState.Excluded;
                                         });
             return serversWithBlockers;
         }
@@ -219,7 +219,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
 
                 switch (server.Stage)
                 {
-                    case OrionServerStage.Downloading:
+                    case OrionServerStage.Download:
                         SetFailedStateForServer(server, KeepAliveTimeoutMessage);
                         logger.Debug("KeepAlive timeout reached for server " + server.Name + ". Trying to start downloading on queued servers.");
                         // The timed-out server has given up its download, so the servers waiting
@@ -232,11 +232,11 @@ namespace ValteMex.Administration.CentralizedUpgrade
                         return true;
 
                     case OrionServerStage.Installation:
-                    case OrionServerStage.Configurating:
+                    case OrionServerStage.Configuration:
                         // An installation or configuration timeout counts as reached only when the
                         // stage is Aborted or has no progress; a running stage keeps only the
                         // message.
-                        downloadAndInstallStatusResponse.IsTimeoutReached = server.StageProgress == OrionServerStageProgress.Aborted || server.StageProgress == OrionServerStageProgress.Noone;
+                        downloadAndInstallStatusResponse.IsTimeoutReached = server.StageProgress == OrionServerStageProgress.Failed || server.StageProgress == OrionServerStageProgress.NotStarted;
                         break;
                 }
             }
@@ -263,13 +263,13 @@ namespace ValteMex.Administration.CentralizedUpgrade
                 // the installation stage.
                 switch (downloadAndInstallStatusServerResponse.Stage)
                 {
-                    case OrionServerStage.Downloading:
+                    case OrionServerStage.Download:
                         errorReport = GetDownloadErrorReport(downloadAndInstallStatusServerResponse.Download);
                         break;
                     case OrionServerStage.Installation:
                         errorReport = GetInstallationErrorReport(downloadAndInstallStatusServerResponse.Installation);
                         break;
-                    case OrionServerStage.Configurating:
+                    case OrionServerStage.Configuration:
                         errorReport = GetConfigurationErrorReport(downloadAndInstallStatusServerResponse.Installation);
                         break;
                     default:

@@ -114,7 +114,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
                 var workingServers = this.GetWorkingServers(session);
                 if (!workingServers.IsNullOrEmpty())
                 {
-                    return workingServers.All(x => x.Stage == OrionServerStage.DownloadPackage);
+                    return workingServers.All(x => x.Stage == OrionServerStage.Download);
                 }
             }
 
@@ -132,16 +132,16 @@ namespace ValteMex.Administration.CentralizedUpgrade
             // and left running.
             switch (server.Stage)
             {
-                case OrionServerStage.DownloadPackage:
+                case OrionServerStage.Download:
                     StopDownload(server, sessionId);
                     break;
-                case OrionServerStage.Preflight:
+                case OrionServerStage.PreflightCheck:
                     CancelPreflightChecks(server);
                     break;
-                case OrionServerStage.InstallUpgrade:
-                case OrionServerStage.RestoreWebsite:
+                case OrionServerStage.Installation:
+                case OrionServerStage.Configuration:
                 case OrionServerStage.None:
-                case OrionServerStage.Startup:
+                case OrionServerStage.Configuration:
                     logger.Debug($"Server {server.Name} stage {server.Stage}, STOP operation is unsupported using service.");
                     break;
                 default:
@@ -170,7 +170,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
             {
                 // Preflight checks are cancelled only when they run on the remote server; other
                 // pre-install states have nothing remote to stop.
-                if (server.PreInstallState != OrionServerPreInstallState.RunningOnRemoteServer)
+                if (server.PreInstallState != OrionServerPreInstallState.LocalInstallationIsRunning)
                 {
                     logger.Debug($"Skipping cancel preflight check on {server.Name}. PreInstallState {server.PreInstallState}");
                     return;
@@ -192,7 +192,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
         /// </summary>
         private InstallationSessionOrionServer[] GetWorkingServers(InstallationSession session)
         {
-            return session.OrionServers.Where(server => server.IsServerInCuSession() && server.StageProgress == OrionServerStageProgress.InProgress)
+            return session.OrionServers.Where(server => server.IsServerInCuSession() && server.StageProgress == OrionServerStageProgress.Running)
                 .ToArray();
         }
     }

@@ -23,15 +23,15 @@ namespace ValteMex.Administration.CentralizedUpgrade
         {
             switch (server.PreInstallState)
             {
-                case OrionServerPreInstallState.InstallerOnRemoteBox:
+                case OrionServerPreInstallState.LocalInstallationIsRunning:
                     return translator.Translate(
                         "The Platform Installer is running locally on server {0}. You must either complete or cancel the upgrade on server {0} before this Orion Deployment upgrade can continue.",
                         server.Name);
-                case OrionServerPreInstallState.ModuleInstallerConnectionFailure:
+                case OrionServerPreInstallState.Failed:
                     return translator.Translate(
                         "Failed to connect to server {0}. Verify that server {0} is reachable from the active main polling engine and that the ValteMex Administration Service is running. If ValteMex Administration Service is not running, make sure that .NET 4.8 is installed on server {0}.",
                         server.Name);
-                case OrionServerPreInstallState.ModuleInstallerCannotUpgrade:
+                case OrionServerPreInstallState.NotUpdatable:
                     // A message already stored on the server takes precedence over the generic
                     // translated text and is returned untranslated.
                     if (!string.IsNullOrEmpty(server.Message))

@@ -34,9 +34,9 @@ namespace ValteMex.Administration.CentralizedUpgrade
 
             // Cancelling is accepted only during DownloadPackage while InProgress or Pausing;
             // anything else is logged as a warning and ignored.
-            if (server.Stage != OrionServerStage.DownloadPackage ||
-                (server.StageProgress != OrionServerStageProgress.InProgress &&
-                 server.StageProgress != OrionServerStageProgress.Pausing))
+            if (server.Stage != OrionServerStage.Download ||
+                (server.StageProgress != OrionServerStageProgress.Running &&
+                 server.StageProgress != OrionServerStageProgress.Cancelling))
             {
                 this.logger.Warn(
                     $"Cannot cancel download on server {server.Name} because it is in stage {server.Stage} {server.StageProgress}");
@@ -52,7 +52,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
                 {
                     // The Cancelling state is stored before the remote call so the session shows
                     // the request even if the call is slow.
-                    server.SetServerStage(OrionServerStage.DownloadPackage, OrionServerStageProgress.Cancelling);
+                    server.SetServerStage(OrionServerStage.Download, OrionServerStageProgress.Cancelling);
                     this.sessionRepository.UpdateOrionServer(server);
 
                     serviceProxy.CancelDownload();
@@ -64,7 +64,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
                 this.logger.Error($"{errorMessage} Exception: {e}");
                 // Any failure, including creating the proxy, marks the download stage as failed so
                 // the server does not stay shown as in progress.
-                server.SetServerFailedStage(OrionServerStage.DownloadPackage, errorMessage);
+                server.SetServerFailedStage(OrionServerStage.Download, errorMessage);
                 this.sessionRepository.UpdateOrionServer(server);
             }
         }

@@ -70,7 +70,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
             }
 
             // Only centralized sessions send the all-downloads-completed notification.
-            if (session.Type.Equals(InstallationSessionType.Centralized))
+            if (session.Type.Equals(InstallationSessionType.Upgrade))
             {
                 orionNotificationSender.SendDownloadsCompleted();
             }

@@ -39,7 +39,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
         {
             Require.NotNull(servers);
 
-            var acceptedServers = servers.Where(server => server.PreInstallState == OrionServerPreInstallState.Accepted).ToArray();
+            var acceptedServers = servers.Where(server => server.PreInstallState == OrionServerPreInstallState.Updatable).ToArray();
 
             if (acceptedServers.Length == 0)
             {
@@ -86,7 +86,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
         {
             // Only a primary poller that is not high-availability is flagged; the first match in
             // name order wins.
-            var orionServer = preflightChecks.FirstOrDefault(x => x.Key.Type == OrionServerType.PrimaryPoller && !x.Key.IsHighAvailability);
+            var orionServer = preflightChecks.FirstOrDefault(x => x.Key.Type == OrionServerType.MainPoller && !x.Key.IsHighAvailability);
             
             // FirstOrDefault on a dictionary returns a default pair with a null key when nothing
             // matches; comparing against that default tells "no primary poller" apart from a real
@@ -138,7 +138,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
                 {
                     Percent = 100,
                     IsGlobalIssue = true,
-                    Status = ProgressStatus.Completed,
+                    Status = ProgressStatus.Succeeded,
                     Message = string.Empty,
                     CustomerIssues = commonIssuesFromPreflight
                 });
@@ -152,9 +152,9 @@ namespace ValteMex.Administration.CentralizedUpgrade
 
         private ICustomerIssue[] GetCommonIssuesNames(Dictionary<InstallationSessionOrionServer, DiagnosticsProgress> preflightChecks)
         {
-            var accessibleServers = preflightChecks.Where(server => server.Key.PreInstallState == OrionServerPreInstallState.Accepted).ToArray();
+            var accessibleServers = preflightChecks.Where(server => server.Key.PreInstallState == OrionServerPreInstallState.Updatable).ToArray();
             return accessibleServers
-                .Where(server => server.Key.PreInstallState == OrionServerPreInstallState.Accepted)
+                .Where(server => server.Key.PreInstallState == OrionServerPreInstallState.Updatable)
                 .SelectMany(server => server.Value == null ? Enumerable.Empty<ICustomerIssue>() : server.Value.CustomerIssues)
                 .GroupBy(issue => issue.Name)
                 .SelectMany(group => IssuesAreCommon(group, accessibleServers.Length))
@@ -188,7 +188,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
         }
 
         private Dictionary<InstallationSessionOrionServer, DiagnosticsProgress> ExtractPreflightCheckData() =>
-            centralizedUpgradeServersProvider.GetServers().Where(x => x.PreInstallState != OrionServerPreInstallState.RejectedAndContentSent)
+            centralizedUpgradeServersProvider.GetServers().Where(x => x.PreInstallState != OrionServerPreInstallState.NotUpdatable)
                 .GroupBy(item => item, item => item.PreflightChecks)
                 .OrderBy(item => item.Key.Name)
                 .ToDictionary(item => item.Key, item => ProcessPreflightCheckResults(item.Key, item.FirstOrDefault()));

@@ -52,7 +52,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
             {
                 logger.Debug($"StartPreflightCheck; SessionID: {session.SessionId}, OrionServer: '{server.Name}'");
 
-                if (server.PreInstallState == OrionServerPreInstallState.Success)
+                if (server.PreInstallState == OrionServerPreInstallState.Updatable)
                 {
                     this.StartPreflightCheck(repository, session, server);
                 }
@@ -81,7 +81,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
             {
                 logger.Debug($"CancelPreflightCheck; SessionID: {session.SessionId}, OrionServer: '{server.Name}'");
 
-                if (server.PreInstallState == OrionServerPreInstallState.Success)
+                if (server.PreInstallState == OrionServerPreInstallState.Updatable)
                 {
                     this.CancelPreflightCheck(repository, session, server);
                 }
@@ -111,7 +111,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
                 // until the reported failure supersedes it.
                 repository.UpdateOrionServer(server.Name, (InstallationSessionOrionServer updatedServer) =>
                 {
-                    updatedServer.SetServerStage(OrionServerStage.AdditionalChecks, OrionServerStageProgress.InProgress);
+                    updatedServer.SetServerStage(OrionServerStage.PreflightCheck, OrionServerStageProgress.Running);
                     // Resets any earlier check results to a fresh progress object, serialized as
                     // JSON, so results from a previous run are not shown for this one.
                     updatedServer.PreflightChecks = JsonConvert.SerializeObject(new DiagnosticsProgress());
@@ -144,7 +144,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
                 repository.UpdateOrionServer(
                    server.Name, (InstallationSessionOrionServer updatedServer) =>
                    {
-                       updatedServer.SetServerStage(OrionServerStage.AdditionalChecks, OrionServerStageProgress.InstallationCancelled);
+                       updatedServer.SetServerStage(OrionServerStage.PreflightCheck, OrionServerStageProgress.Canceled);
                        updatedServer.PreflightChecks = string.Empty;
                    });
                 // The terminator catches its own failures and records them as a failed stage, so

@@ -51,7 +51,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
                 // the InstallationCancelled value the starter wrote beforehand.
                 this.sessionRepository.UpdateOrionServer(
                     remoteMachine,
-                    s => s.SetServerStage(OrionServerStage.AdditionalChecks, OrionServerStageProgress.Cancelled));
+                    s => s.SetServerStage(OrionServerStage.PreflightCheck, OrionServerStageProgress.Canceled));
             }
             catch (Exception ex)
             {
@@ -62,7 +62,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
                 // If this repository update also throws, that exception escapes to the caller.
                 this.sessionRepository.UpdateOrionServer(
                     remoteMachine,
-                    s => s.SetServerFailedStage(OrionServerStage.AdditionalChecks, errorMessage));
+                    s => s.SetServerFailedStage(OrionServerStage.PreflightCheck, errorMessage));
             }
         }
     }

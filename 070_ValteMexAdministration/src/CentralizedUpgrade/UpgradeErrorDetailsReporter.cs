@@ -64,7 +64,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
         {
             DiagnosticsProgress diagnosticsProgress = new DiagnosticsProgress
             {
-                Status = ProgressStatus.Finished,
+                Status = ProgressStatus.Succeeded,
                 Percent = 100.0f,
                 CustomerIssues = new[] {customerIssue}
             };

@@ -65,7 +65,7 @@ namespace ValteMex.Administration.Download
                     var observer = downloadObserverFactory.GetObserver(Guid.NewGuid(), executorList.Length);
                     observer.OnNext(new InstallExecutorMessage()
                     {
-                        EventType = InstallExecutorEventType.Canceled,
+                        EventType = InstallExecutorEventType.Abort,
                     });
                 }
 

@@ -126,7 +126,7 @@ namespace ValteMex.Administration.Host
         {
             var mainPollerHostName = mainPollerHostNameProvider.GetMainPollerHostName();
             // An empty main poller host name means the installation is on a discovered engine.
-            var installationOnDiscoveredEngine = mainPollerHostName.IsNullOrEmpty();
+            var installationOnDiscoveredEngine = string.IsNullOrEmpty(mainPollerHostName);
 
             installationSession.InstallationWorkflowType = installerEngine.GetDefaultInstallationWorkflowType(installationOnDiscoveredEngine);
         }

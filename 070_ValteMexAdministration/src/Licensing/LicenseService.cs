@@ -88,7 +88,7 @@ namespace ValteMex.Administration.Licensing
             // Keeps unassigned licenses that have not expired and have a license type other than
             // None.
             return GetUnassignedLicenses()
-                .Where(lic => !lic.IsExpired && lic.LicenseType != LicenseTypeModel.None);
+                .Where(lic => !lic.IsExpired && lic.LicenseType != LicenseTypeEnum.None);
         }
 
         public IEnumerable<LicenseDetailModel> GetProductAndBundleLicenses()

@@ -54,7 +54,7 @@ namespace ValteMex.Administration.OWIN
         {
             var serverType = serverRoleProvider.InstallationRole.ServerType;
 
-            if (serverType == OrionServerType.OrionWeb || serverType == OrionServerType.PollingPersister)
+            if (serverType == OrionServerType.AdditionalWebsite || serverType == OrionServerType.AdditionalPoller)
             {
                 var orionWebSite = webSiteProvider.TryGetWebSite();
                 if (orionWebSite == null || !orionWebSite.WebPortBindings.Any())

@@ -86,7 +86,7 @@ namespace ValteMex.Administration.ProductCatalog
 
             // In hotfix mode, upgrades only count a newer build within the same major.minor, while
             // products to install always accept any higher version.
-            bool isHotfixUpgrade = upgradePlan.UpdateMode == UpdateMode.Hotfix;
+            bool isHotfixUpgrade = upgradePlan.UpdateMode == UpdateMode.HotfixOnly;
 
             List<ProductListItem> otherProducts = new List<ProductListItem>();
             // Upgrade candidates are compared by the version of their applicable update, not by

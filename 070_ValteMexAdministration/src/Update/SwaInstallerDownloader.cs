@@ -78,7 +78,7 @@ namespace ValteMex.Administration.Update
             {
                 ProductId = "SWA",
                 ProductVersion = installerMetadata.Version.ToString(),
-                InstallerSource = InstallerSource.ProductCatalog,
+                InstallerSource = InstallerSource.Internet,
                 Checksum = installerMetadata.Checksum,
                 Uri = installerMetadata.Uri
             };

@@ -15,6 +15,7 @@ namespace ValteMex.Administration.Contract.ObjectModel
         MSP,
         CommercialWithoutQotd,
         Trial,
-        Competitive
+        Competitive,
+        None
     }
 }

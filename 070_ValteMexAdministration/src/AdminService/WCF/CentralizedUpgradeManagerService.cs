@@ -88,7 +88,7 @@ namespace ValteMex.Administration.AdminService.WCF
 
                     this.updateStateService.GetMainCuInstallAndUpdateStateWithParameters(installAndUpdateArgs);
 
-                    var session = this.installationSessionService.GetOrCreate(InstallationSessionType.CentralizedUpgrade);
+                    var session = this.installationSessionService.GetOrCreate(InstallationSessionType.Upgrade);
 
                     installationSessionService.StartConnectionCheck();
 

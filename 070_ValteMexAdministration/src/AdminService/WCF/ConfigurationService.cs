@@ -57,7 +57,7 @@ namespace ValteMex.Administration.AdminService.WCF
                     // The reporter list is copied to an array before sending, so progress goes to
                     // the set of reporters present at this moment.
                     configurationReporterProvider.GetReporters().ToArray()
-                        .ForEach(reporter => reporter.SendProgress(ProgressStatus.WaitingForUserResponse));
+                        .ForEach(reporter => reporter.SendProgress(ProgressStatus.ActionRequired));
                     return;
                 }
 

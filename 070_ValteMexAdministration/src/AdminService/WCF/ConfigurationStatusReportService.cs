@@ -78,7 +78,7 @@ namespace ValteMex.Administration.AdminService.WCF
         /// </summary>
         private bool IsMainPollerConfigurationWizardCompleted(InstallationSessionEvent progressEvent)
             => string.Equals(progressEvent.Hostname, mainPollerHostNameProvider.GetMainPollerHostName(), StringComparison.InvariantCultureIgnoreCase) &&
-                    progressEvent.Progress.Status == ProgressStatus.Completed;
+                    progressEvent.Progress.Status == ProgressStatus.Succeeded;
 
         private void UpdateSession(InstallationSessionEvent evnt)
         {

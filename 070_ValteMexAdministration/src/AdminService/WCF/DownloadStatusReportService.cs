@@ -45,7 +45,7 @@ namespace ValteMex.Administration.AdminService.WCF
 
                 UpdateSession(progressEvent);
 
-                if (progressEvent.Progress.Status == ProgressStatus.Completed)
+                if (progressEvent.Progress.Status == ProgressStatus.Succeeded)
                 {
                     installationStateSupervisor.ReportDownloadCompleted(progressEvent.Hostname);
                     CheckIfDownloadCompletedOnAll();
@@ -102,7 +102,7 @@ namespace ValteMex.Administration.AdminService.WCF
                     var activeSession = sessionRepository.GetCurrent();
 
                     // The external event is sent only for product installation sessions.
-                    if (activeSession.Type.Equals(InstallationSessionType.ProductInstallation))
+                    if (activeSession.Type.Equals(InstallationSessionType.Upgrade))
                     {
                         oipHandler.SendEvent(
                             OipStrings.PreStagingDownloadingError,
@@ -124,10 +124,10 @@ namespace ValteMex.Administration.AdminService.WCF
         /// </summary>
         private static bool IsAllowedStageProgressTransition(InstallationSessionOrionServer updatedServerRow, OrionServerStageProgress orionServerStageProgress)
         {
-            return updatedServerRow.StageProgress != OrionServerStageProgress.Blocked ||
-                (orionServerStageProgress == OrionServerStageProgress.Downloading ||
+            return updatedServerRow.StageProgress != OrionServerStageProgress.ActionRequired ||
+                (orionServerStageProgress == OrionServerStageProgress.Running ||
                     orionServerStageProgress == OrionServerStageProgress.Failed ||
-                    orionServerStageProgress == OrionServerStageProgress.Completed);
+                    orionServerStageProgress == OrionServerStageProgress.Finished);
         }
 
         /// <summary>
@@ -140,8 +140,8 @@ namespace ValteMex.Administration.AdminService.WCF
             // A session with no servers satisfies All, so the all-complete signal is raised.
             bool downloadCompletedOnAllServers = currentSession.OrionServers
                 .All(server => (server.Stage.Equals(OrionServerStage.Download) &&
-                                   server.StageProgress.Equals(OrionServerStageProgress.Completed)) ||
-                                !server.PreInstallState.Equals(OrionServerPreInstallState.Ok));
+                                   server.StageProgress.Equals(OrionServerStageProgress.Finished)) ||
+                                !server.PreInstallState.Equals(OrionServerPreInstallState.Updatable));
 
             if (downloadCompletedOnAllServers)
             {

@@ -157,7 +157,7 @@ namespace ValteMex.Administration.AdminService.WCF
                 // All requested products are logged, but only those of package type Orion are
                 // written into the silent file.
                 falconSilentConfigurationBuilder.AddProducts(products
-                    .Where(p => p.Type == ReleaseManagement.Model.PackageType.Orion)
+                    .Where(p => p.Type == ReleaseManagement.Model.PackageType.OrionPackage)
                     .ToArray()
                 );
             }

@@ -132,7 +132,7 @@ namespace ValteMex.Administration.AdminService.WCF
         /// <inheritdoc />
         public InstallationSession GetOrCreate()
         {
-            return GetOrCreate(InstallationSessionType.SynchronousExecution);
+            return GetOrCreate(InstallationSessionType.Upgrade);
         }
 
         /// <inheritdoc />
@@ -149,7 +149,7 @@ namespace ValteMex.Administration.AdminService.WCF
 
             InstallationSession session = GetCurrent();
 
-            InstallationSessionStage stage = session?.Stage ?? InstallationSessionStage.NotSet;
+            InstallationSessionStage stage = session?.Stage ?? InstallationSessionStage.None;
 
             logger.Debug($"Returning CU stage: {stage}");
 
@@ -225,15 +225,15 @@ namespace ValteMex.Administration.AdminService.WCF
                     return;
                 }
 
-                if ((orionServer.Stage == OrionServerStage.CheckForUpdates) && (orionServer.StageProgress == OrionServerStageProgress.InProgress))
+                if ((orionServer.Stage == OrionServerStage.ConnectionCheck) && (orionServer.StageProgress == OrionServerStageProgress.Running))
                 {
                     logger.Info($"Checking for updates is already pending for server '{hostName}'.");
                     return;
                 }
 
                 // Servers already ready for upgrade or excluded are not checked again.
-                if ((orionServer.PreInstallState != OrionServerPreInstallState.CentralizedUpgradeReady)
-                    && (orionServer.PreInstallState != OrionServerPreInstallState.ExcludedFromSession))
+                if ((orionServer.PreInstallState != OrionServerPreInstallState.Updatable)
+                    && (orionServer.PreInstallState != OrionServerPreInstallState.Excluded))
                 {
                     GetOrionServerUpdateStatus(session, orionServer, sessionRepository);
                 }
@@ -343,7 +343,7 @@ namespace ValteMex.Administration.AdminService.WCF
                     server =>
                     {
                         server.PreflightChecks = string.Empty;
-                        server.StageProgress = OrionServerStageProgress.Warning;
+                        server.StageProgress = OrionServerStageProgress.ActionRequired;
                         sessionRepository.UpdateOrionServer(server);
                         preflightCheckStarter
                             .CancelOrionServerPreflightCheck(sessionRepository, session, server);
@@ -405,7 +405,7 @@ namespace ValteMex.Administration.AdminService.WCF
 
             // Servers past the CentralizedUpgrade stage are already installing and cannot be
             // excluded; this relies on the enum order of OrionServerStage.
-            if (orionServer.Stage > OrionServerStage.CentralizedUpgrade)
+            if (orionServer.Stage > OrionServerStage.Installation)
             {
                 logger.Warn("Cannot exclude server : " + orionServer.Name + " from upgrade session. Installation is already running");
                 return false;
@@ -413,12 +413,12 @@ namespace ValteMex.Administration.AdminService.WCF
 
             try
             {
-                orionServer.PreInstallState = OrionServerPreInstallState.ExcludedFromSession;
+                orionServer.PreInstallState = OrionServerPreInstallState.Excluded;
                 // During ConnectionCheck an excluded server is shown as a failed update check so
                 // the check stage can still be completed for it.
                 if (session.Stage == InstallationSessionStage.ConnectionCheck)
                 {
-                    orionServer.Stage = OrionServerStage.CheckForUpdates;
+                    orionServer.Stage = OrionServerStage.ConnectionCheck;
                     orionServer.StageProgress = OrionServerStageProgress.Failed;
                 }
 
@@ -452,7 +452,7 @@ namespace ValteMex.Administration.AdminService.WCF
             {
                 // Including resets the state to Undefined, so the server must be checked for
                 // updates again before it is ready.
-                orionServer.PreInstallState = OrionServerPreInstallState.Undefined;
+                orionServer.PreInstallState = OrionServerPreInstallState.Unknown;
                 sessionRepository.UpdateOrionServer(orionServer);
                 logger.Info($"Server {hostName} included into session with Id: {session.SessionId}");
             }
@@ -472,8 +472,8 @@ namespace ValteMex.Administration.AdminService.WCF
             // Only the main poller is reset here; the other servers get their state when each one
             // is checked.
             var mainPolingServer = session.GetMainPollerServer();
-            mainPolingServer.PreInstallState = OrionServerPreInstallState.Undefined;
-            mainPolingServer.Stage = OrionServerStage.CheckForUpdates;
+            mainPolingServer.PreInstallState = OrionServerPreInstallState.Unknown;
+            mainPolingServer.Stage = OrionServerStage.ConnectionCheck;
             mainPolingServer.StageProgress = OrionServerStageProgress.NotStarted;
             sessionRepository.UpdateOrionServer(mainPolingServer);
         }
@@ -569,9 +569,9 @@ namespace ValteMex.Administration.AdminService.WCF
                     server.Name,
                     updatedServer =>
                     {
-                        updatedServer.PreInstallState = OrionServerPreInstallState.Undefined;
-                        updatedServer.Stage = OrionServerStage.CheckForUpdates;
-                        updatedServer.StageProgress = OrionServerStageProgress.InProgress;
+                        updatedServer.PreInstallState = OrionServerPreInstallState.Unknown;
+                        updatedServer.Stage = OrionServerStage.ConnectionCheck;
+                        updatedServer.StageProgress = OrionServerStageProgress.Running;
                     });
 
                 // The retry loop runs outside any repository update, so an exclusion made while
@@ -593,17 +593,17 @@ namespace ValteMex.Administration.AdminService.WCF
                         updatedServer =>
                         {
                             updatedServer.PreInstallState = result.PreInstallState;
-                            updatedServer.Stage = OrionServerStage.CheckForUpdates;
+                            updatedServer.Stage = OrionServerStage.ConnectionCheck;
                             // Only UnsupportedVersion counts as a failed check; every other state,
                             // including HotFixDirectoryMissing, is shown as Success with the state
                             // carrying the detail.
-                            updatedServer.StageProgress = result.PreInstallState == OrionServerPreInstallState.UnsupportedVersion
+                            updatedServer.StageProgress = result.PreInstallState == OrionServerPreInstallState.NotUpdatable
                                 ? OrionServerStageProgress.Failed
-                                : OrionServerStageProgress.Success;
+                                : OrionServerStageProgress.Finished;
                             // HotFixDirectoryMissing keeps the message returned by the server; any
                             // other state replaces it with connection error details computed from
                             // the updated record.
-                            updatedServer.Message = result.PreInstallState == OrionServerPreInstallState.HotFixDirectoryMissing
+                            updatedServer.Message = result.PreInstallState == OrionServerPreInstallState.Failed
                                 ? result.Message
                                 : connectionErrorDetailsProvider.GetConnectionErrorDetails(updatedServer);
                             updatedServer.KeepAlive = DateTimeOffset.UtcNow;
@@ -630,7 +630,7 @@ namespace ValteMex.Administration.AdminService.WCF
                         updatedServer =>
                         {
                             updatedServer.StageProgress = OrionServerStageProgress.Failed;
-                            updatedServer.PreInstallState = OrionServerPreInstallState.UnsupportedVersion;
+                            updatedServer.PreInstallState = OrionServerPreInstallState.NotUpdatable;
                             updatedServer.Message = connectionErrorDetailsProvider.GetConnectionErrorDetails(updatedServer);
                         });
                     // ServerException carries the host name so HandleAggregateException can report
@@ -648,7 +648,7 @@ namespace ValteMex.Administration.AdminService.WCF
                 updatedServer =>
                 {
                     updatedServer.StageProgress = OrionServerStageProgress.Failed;
-                    updatedServer.PreInstallState = OrionServerPreInstallState.UnsupportedVersion;
+                    updatedServer.PreInstallState = OrionServerPreInstallState.NotUpdatable;
                     updatedServer.Message = "Failed to get state of orion server: " + updatedServer.Name + ". Error: " + ex.Message;
                 });
 
@@ -672,7 +672,7 @@ namespace ValteMex.Administration.AdminService.WCF
                     // further retries without contacting it.
                     if (IsServerExcluded(repository, server.Name))
                     {
-                        return new UpdateStateResponse(OrionServerPreInstallState.ExcludedFromSession, "Cancel getting update state. Server : " + server.Name + " was excluded");
+                        return new UpdateStateResponse(OrionServerPreInstallState.Excluded, "Cancel getting update state. Server : " + server.Name + " was excluded");
                     }
 
                     logger.Debug($"Trying to get update state. Try number:{i}, ServerName: '{server.Name}'");
@@ -785,7 +785,7 @@ namespace ValteMex.Administration.AdminService.WCF
                 return false;
             }
 
-            return server.PreInstallState == OrionServerPreInstallState.ExcludedFromSession;
+            return server.PreInstallState == OrionServerPreInstallState.Excluded;
         }
     }
 }

@@ -55,7 +55,7 @@ namespace ValteMex.Administration.AdminService.WCF
                 // updates the session row.
                 switch (progressEvent.Progress.Status)
                 {
-                    case ProgressStatus.ProgressCompleted:
+                    case ProgressStatus.Succeeded:
                         this.installationStateSupervisor.ReportInstallationCompleted(progressEvent.Hostname);
                         break;
                 }
@@ -86,12 +86,12 @@ namespace ValteMex.Administration.AdminService.WCF
                     updatedServer.KeepAlive = DateTimeOffset.UtcNow;
                     // Installation completion moves straight to ConfigureCompleted, while upgrade
                     // completion and either reboot request move to RebootPendingPhase1.
-                    if (content.EventType == InstallExecutorEventType.InstallationCompleted)
-                    updatedServer.StageProgress = OrionServerStageProgress.ConfigureCompleted;
-                    if (content.EventType == InstallExecutorEventType.UpgradeCompleted
-                        || content.EventType == InstallExecutorEventType.InstallationRebootRequired
-                        || content.EventType == InstallExecutorEventType.UpgradeRebootRequired)
-                        updatedServer.StageProgress = OrionServerStageProgress.RebootPendingPhase1;
+                    if (content.EventType == InstallExecutorEventType.Success)
+                    updatedServer.StageProgress = OrionServerStageProgress.Finished;
+                    if (content.EventType == InstallExecutorEventType.Success
+                        || content.EventType == InstallExecutorEventType.RebootRequired
+                        || content.EventType == InstallExecutorEventType.RebootRequired)
+                        updatedServer.StageProgress = OrionServerStageProgress.ActionRequired;
                 });
                 
         }

@@ -8,6 +8,7 @@ using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.Utils.Extensions;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Common.Models;
+using ValteMex.Data.SQL;
 
 namespace ValteMex.Administration.CentralizedUpgrade.WebApi
 {

@@ -130,7 +130,7 @@ namespace ValteMex.Administration.Download.WCF
 					InstallationSession session = sessionRepository.GetCurrent();
 					logger.Debug($"Starting download. SessionId: {session.SessionId}");
 
-					sessionRepository.SetStage(session.SessionId, InstallationSessionStage.Download);
+					sessionRepository.SetStage(session.SessionId, InstallationSessionStage.DownloadAndInstall);
 
 					// The stage is set to Download before this check. A request that arrives
 					// before the main download completes still records the stage, but starts
@@ -197,15 +197,15 @@ namespace ValteMex.Administration.Download.WCF
 
 			// A DetectProducts session becomes PreStaging. Only the stored session changes; the
 			// local session object keeps its old type.
-			if (session.Type == InstallationSessionType.DetectProducts)
+			if (session.Type == InstallationSessionType.Plan)
 			{
-				logger.Info($"Detected {InstallationSessionType.DetectProducts} session type. Setting to {InstallationSessionType.PreStaging}.");
-				sessionRepository.SetType(session.SessionId, InstallationSessionType.PreStaging);
+				logger.Info($"Detected {InstallationSessionType.Plan} session type. Setting to {InstallationSessionType.PreStage}.");
+				sessionRepository.SetType(session.SessionId, InstallationSessionType.PreStage);
 			}
 
 			// If the stage is already Download, the call returns without doing anything, so
 			// repeated calls are harmless.
-			if (session.Stage == InstallationSessionStage.Download)
+			if (session.Stage == InstallationSessionStage.DownloadAndInstall)
 			{
 				logger.Debug($"Download already started!");
 				return;
@@ -219,7 +219,7 @@ namespace ValteMex.Administration.Download.WCF
 			}
 			else
 			{
-				sessionRepository.SetStage(session.SessionId, InstallationSessionStage.Download);
+				sessionRepository.SetStage(session.SessionId, InstallationSessionStage.DownloadAndInstall);
 
 				var serversForDownloading = session.OrionServers
 					.Where(server => server.Stage != OrionServerStage.Download)
@@ -228,7 +228,7 @@ namespace ValteMex.Administration.Download.WCF
 				// Every server not already in the Download stage is marked Starting. Only the main
 				// poller is actually started here; the others wait until the main download
 				// completes.
-				SetServersState(serversForDownloading, OrionServerStage.Download, OrionServerStageProgress.Starting);
+				SetServersState(serversForDownloading, OrionServerStage.Download, OrionServerStageProgress.Running);
 
 				var mainPollerHostName = mainPollerHostNameProvider.GetMainPollerHostName();
 				// The call goes through the public StartDownloadOnHost method, so it repeats the
@@ -273,7 +273,7 @@ namespace ValteMex.Administration.Download.WCF
 				if (!IsMainDownloadCompleted(session) && server.IsScalabilityEngine())
 				{
 					logger.Info("Cannot start download on host " + hostName + " as main poller is not ready");
-					SetServerState(server, OrionServerStage.Download, OrionServerStageProgress.Starting);
+					SetServerState(server, OrionServerStage.Download, OrionServerStageProgress.Running);
 					return;
 				}
 
@@ -297,7 +297,7 @@ namespace ValteMex.Administration.Download.WCF
 				var session = sessionRepository.GetCurrent();
 				logger.Info($"Request Start Pre Staging in current session. SessionId: {session.SessionId}");
 
-				if (session.Type.Equals(InstallationSessionType.DetectProducts))
+				if (session.Type.Equals(InstallationSessionType.Plan))
 				{
 					// The event is sent only on the first move out of DetectProducts. Any failure
 					// in this method is logged and swallowed, so the caller never sees an
@@ -305,7 +305,7 @@ namespace ValteMex.Administration.Download.WCF
 					oipHandler.SendEvent(OipStrings.MakePlanPreStagingStarted, $"SessionId = {session.SessionId}", true, true);
 				}
 
-				sessionRepository.SetType(session.SessionId, InstallationSessionType.PreStaging);
+				sessionRepository.SetType(session.SessionId, InstallationSessionType.PreStage);
 				preflightActionsHandler.ExecutePreflightDownloadActions(session);
 				preflightActionsHandler.ClearServersPreflightChecksResults(session.OrionServers);
 			}
@@ -323,12 +323,12 @@ namespace ValteMex.Administration.Download.WCF
 				logger.Info($"Request Start Upgrade in current session. SessionId: {session.SessionId}");
 
 				// this is used to distinguish between upgrade started on first prestaging run and no prestaging run
-				if (session.Type.Equals(InstallationSessionType.PreStaging))
+				if (session.Type.Equals(InstallationSessionType.PreStage))
 				{
 					oipHandler.SendEvent(OipStrings.PreStagingUpgradeStarted, $"SessionId = {session.SessionId}", true, true);
 				}
 
-				sessionRepository.SetType(session.SessionId, InstallationSessionType.Default);
+				sessionRepository.SetType(session.SessionId, InstallationSessionType.Upgrade);
 				sessionRepository.SetStage(session.SessionId, InstallationSessionStage.ConnectionCheck);
 
 				SetServersConnectionCheckState(session.OrionServers);
@@ -360,10 +360,10 @@ namespace ValteMex.Administration.Download.WCF
 		{
 			// Only a Default session in the Install stage is rejected. A null session passes this
 			// check.
-			if (session != null && session.Type == InstallationSessionType.Default && session.Stage == InstallationSessionStage.Install)
+			if (session != null && session.Type == InstallationSessionType.Upgrade && session.Stage == InstallationSessionStage.DownloadAndInstall)
 			{
 				throw new InvalidOperationException(
-					$"Unable to start download because of session in invalid state. Stage: {InstallationSessionStage.Install}; Type: {InstallationSessionType.Default}");
+					$"Unable to start download because of session in invalid state. Stage: {InstallationSessionStage.DownloadAndInstall}; Type: {InstallationSessionType.Upgrade}");
 			}
 		}
 
@@ -389,7 +389,7 @@ namespace ValteMex.Administration.Download.WCF
 
 		private void PublishCachedInstallerDownloadFail(Exception ex)
 		{
-			var progress = new Progress { Message = ex.Message, Percent = 0, Status = ProgressStatus.Fail };
+			var progress = new Progress { Message = ex.Message, Percent = 0, Status = ProgressStatus.Failed };
 			var errorReport = new Contract.AdminService.Session.ErrorReport { ErrorMessage = ex.Message, ExceptionType = ex.GetType().ToString() };
 			// The failure is published under a fresh id with the count set to 1, because no
 			// existing download id is attached to the cached installer update.
@@ -422,7 +422,7 @@ namespace ValteMex.Administration.Download.WCF
 			// Starting and Pending count, so Running, Queued, Complete and failed servers are
 			// excluded.
 			var notStartedServers = servers.Where(server => server.Stage != OrionServerStage.Download ||
-				(server.Stage == OrionServerStage.Download && (server.StageProgress == OrionServerStageProgress.Starting || server.StageProgress == OrionServerStageProgress.Pending)));
+				(server.Stage == OrionServerStage.Download && (server.StageProgress == OrionServerStageProgress.Running || server.StageProgress == OrionServerStageProgress.NotStarted)));
 
 			return notStartedServers;
 		}
@@ -440,9 +440,9 @@ namespace ValteMex.Administration.Download.WCF
 			// poller needs no upgrade, when it is past the Download stage, or when its download is
 			// Complete. This relies on the stages being ordered.
 			return mainPollerServer == null ||
-				mainPollerServer.PreInstallState == OrionServerPreInstallState.Upgradeable ||
+				mainPollerServer.PreInstallState == OrionServerPreInstallState.Updatable ||
 				mainPollerServer.Stage > OrionServerStage.Download ||
-				(mainPollerServer.Stage == OrionServerStage.Download && mainPollerServer.StageProgress == OrionServerStageProgress.Complete);
+				(mainPollerServer.Stage == OrionServerStage.Download && mainPollerServer.StageProgress == OrionServerStageProgress.Finished);
 		}
 
 		private int GetCurrentlyRunningDownloads(InstallationSessionOrionServer[] servers)
@@ -453,7 +453,7 @@ namespace ValteMex.Administration.Download.WCF
 		private bool IsMainPollerUpToDate(InstallationSession session)
 		{
 			// This assumes the session has a main poller. With none, this line throws.
-			return session.GetMainPollerServer().PreInstallState == OrionServerPreInstallState.Upgradeable;
+			return session.GetMainPollerServer().PreInstallState == OrionServerPreInstallState.Updatable;
 		}
 
 		private void StartDownload(InstallationSession session, InstallationSessionOrionServer[] serversForDownloading)
@@ -501,7 +501,7 @@ namespace ValteMex.Administration.Download.WCF
 				{
 					logger.Info($"Starting downloading on {serversToDownload.Length} servers.");
 
-					SetServersState(serversToDownload, OrionServerStage.Download, OrionServerStageProgress.Starting);
+					SetServersState(serversToDownload, OrionServerStage.Download, OrionServerStageProgress.Running);
 
 					// Metadata is fetched once, after the servers are marked Starting. If the
 					// fetch fails, every server in this batch is marked failed before the
@@ -623,10 +623,10 @@ namespace ValteMex.Administration.Download.WCF
 				server.Stage = OrionServerStage.ConnectionCheck;
 				server.StageProgress = isExcluded
 					? OrionServerStageProgress.Skipped
-					: OrionServerStageProgress.Starting;
+					: OrionServerStageProgress.Running;
 				server.PreInstallState = isExcluded
-					? OrionServerPreInstallState.Irrelevant
-					: OrionServerPreInstallState.Notset;
+					? OrionServerPreInstallState.Excluded
+					: OrionServerPreInstallState.Unknown;
 				server.KeepAlive = DateTimeOffset.UtcNow;
 				sessionRepository.UpdateOrionServer(server);
 			}
@@ -634,8 +634,8 @@ namespace ValteMex.Administration.Download.WCF
 
 		private bool IsServerExcluded(OrionServerPreInstallState state)
 		{
-			return state == OrionServerPreInstallState.Irrelevant ||
-				state == OrionServerPreInstallState.NotApplicable;
+			return state == OrionServerPreInstallState.Excluded ||
+				state == OrionServerPreInstallState.Excluded;
 		}
 	}
 }

@@ -153,7 +153,7 @@ namespace ValteMex.Administration.UpdateState.WCF
                 logger.Debug("Refreshing Product Catalog before calculating update state");
                 // The catalog is refreshed before any comparison so that product models looked up
                 // by name and version reflect current files; a failure here aborts the call.
-                refreshService.Refresh(RefreshType.ModuleCatalog);
+                refreshService.Refresh(RefreshType.ProductCatalog);
                 logger.Debug("Product Catalog refresh ended.");
 
                 // IsUpdatable fills updateState with a final answer whenever it returns false;
@@ -215,7 +215,7 @@ namespace ValteMex.Administration.UpdateState.WCF
         {
             // Online mode is forced here regardless of any mode stored by an earlier call, and it
             // stays stored afterwards.
-            updateModeStore.SetUpdateMode(UpdateMode.Online);
+            updateModeStore.SetUpdateMode(UpdateMode.InstallAndUpgrade);
 
             var applicableUpdatesAndEvaluations = installerFacade.GetApplicableUpdatesAndEvaluations();
 
@@ -263,7 +263,7 @@ namespace ValteMex.Administration.UpdateState.WCF
             if (InstallationProgressChecker.IsInstallationRunning())
             {
                 logger.Warn("Local installation is running");
-                updateState = CreateResponse(OrionServerPreInstallState.OrionServerNoUpdateDueToRunningInstallation);
+                updateState = CreateResponse(OrionServerPreInstallState.LocalInstallationIsRunning);
                 return false;
             }
 
@@ -275,7 +275,7 @@ namespace ValteMex.Administration.UpdateState.WCF
                 if (isMainServer)
                 {
                     logger.Warn("Silent Centralized Upgrade is running. Setting Main Poller state: UpToDate");
-                    updateState = CreateResponse(OrionServerPreInstallState.OrionServerUpToDate);
+                    updateState = CreateResponse(OrionServerPreInstallState.UpToDate);
                     return false;
                 }
 
@@ -305,7 +305,7 @@ namespace ValteMex.Administration.UpdateState.WCF
                 var responseMessage = translator.Translate(format, machineName, ToResponseMessage(productsNotPresentOnMain));
                 logger.Warn(string.Format(format, machineName, ToResponseMessage(productsNotPresentOnMain)));
 
-                updateState = CreateResponse(OrionServerPreInstallState.OrionServerDowngradeError, responseMessage);
+                updateState = CreateResponse(OrionServerPreInstallState.NotUpdatable, responseMessage);
                 return false;
             }
 
@@ -317,7 +317,7 @@ namespace ValteMex.Administration.UpdateState.WCF
                                  "Uninstall them from server to continue upgrade.";
                 string responseMessage = translator.Translate(format, ToResponseMessage(productsInTooHighVersion));
                 logger.Warn(string.Format(format, ToResponseMessage(productsInTooHighVersion)));
-                updateState = CreateResponse(OrionServerPreInstallState.OrionServerDowngradeError, responseMessage);
+                updateState = CreateResponse(OrionServerPreInstallState.NotUpdatable, responseMessage);
                 return false;
             }
 
@@ -330,7 +330,7 @@ namespace ValteMex.Administration.UpdateState.WCF
             if (!productsForUpdate.Any() && !productsToInstall.Any())
             {
                 logger.Info("Products are up to date");
-                updateState = CreateResponse(OrionServerPreInstallState.OrionServerUpToDate);
+                updateState = CreateResponse(OrionServerPreInstallState.UpToDate);
                 return false;
             }
 
@@ -347,17 +347,17 @@ namespace ValteMex.Administration.UpdateState.WCF
                 InstallChainModel installChainModel = updatePathResolver.GetInstallChain(packageList, installationSession.FeaturesToInstall);
                 if (CanPerformUpdate(installChainModel))
                 {
-                    return CreateResponse(OrionServerPreInstallState.OrionServerReadyForUpdate, installChainModel.ToString());
+                    return CreateResponse(OrionServerPreInstallState.Updatable, installChainModel.ToString());
                 }
             }
             catch (Exception ex)
             {
-                return CreateResponse(OrionServerPreInstallState.OrionServerDowngradeError,
+                return CreateResponse(OrionServerPreInstallState.NotUpdatable,
                                       $"Exception occured while calculating install chain: {ex}");
             }
             // An empty install chain means nothing can be installed, which is reported as the same
             // error state with no message.
-            return CreateResponse(OrionServerPreInstallState.OrionServerDowngradeError);
+            return CreateResponse(OrionServerPreInstallState.NotUpdatable);
         }
 
         private IEnumerable<string> GetProductsToInstall(IEnumerable<PackageReference> packageList, IEnumerable<ProductModel> installedProducts)

@@ -22,5 +22,7 @@ namespace ValteMex.Administration.Contract.AdminService.Session
         PreStage = 2,
         [EnumMember(Value = "RemediateServices")]
         RemediateServices = 3,
+        [EnumMember(Value = "None")]
+        None = 4,
     }
 }

@@ -37,5 +37,7 @@ namespace ValteMex.Administration.Contract.AdminService.Session
         ActionRequired = 8,
         [EnumMember(Value = "Queued")]
         Queued = 9, // will be added in case the upgradeplan is updated, then new upgrade process will be ready to run so its on queue
+        [EnumMember(Value = "Skipped")]
+        Skipped = 10,
     }
 }

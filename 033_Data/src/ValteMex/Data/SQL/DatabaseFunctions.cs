@@ -103,6 +103,14 @@ namespace ValteMex.Data.SQL
             connectionString = string.Empty;
         }
 
+        /// <summary>
+        /// Reads the connection string from the provider again.
+        /// </summary>
+        public static void RefreshDatabaseConnection()
+        {
+            connectionString = GetConnectionProvider().ConnectionString;
+        }
+
         public static void CheckDatabaseConnection()
         {
             CheckDataBaseConnection(null);
