@@ -141,7 +141,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
                 case OrionServerStage.Installation:
                 case OrionServerStage.Configuration:
                 case OrionServerStage.None:
-                case OrionServerStage.Configuration:
+                case OrionServerStage.ConnectionCheck:
                     logger.Debug($"Server {server.Name} stage {server.Stage}, STOP operation is unsupported using service.");
                     break;
                 default:

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// 070 registers SwAdminProxyFactoryWrapper under the internal IAdminServiceManagerProxyFactoryWrapper.
+[assembly: InternalsVisibleTo("ValteMex.Administration")]
