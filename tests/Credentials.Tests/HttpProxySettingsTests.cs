@@ -15,7 +15,7 @@ namespace Credentials.Tests
         {
             // The host's part: the settings store (settings.json) carries the proxy of this machine.
             var settingsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ValteMex", "settings.json");
-            using (Shared.SettingsFileLock.Take()) {
+            using (Shared.MachineFileLock.TakeSettings()) {
             Directory.CreateDirectory(Path.GetDirectoryName(settingsFile));
             var previous = File.Exists(settingsFile) ? File.ReadAllText(settingsFile) : null;
             File.WriteAllText(settingsFile, "{ \"Orion.HttpProxy.Uri\": \"http://127.0.0.1:3128\", \"Orion.HttpProxy.CredentialId\": \"5\", \"Orion.HttpProxy.BypassOnLocalExceptions\": \" intranet, ,build-server \" }");

@@ -104,7 +104,7 @@ namespace Orchestrators.Tests
             private readonly object trustedRoots;
             private readonly object certificate;
             private readonly string certificateFiles;
-            private readonly IDisposable settingsLock = Shared.SettingsFileLock.Take();
+            private readonly IDisposable settingsLock = Shared.MachineFileLock.TakeSettings();
 
             public Orchestrator()
             {

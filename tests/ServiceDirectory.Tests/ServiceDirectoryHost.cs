@@ -23,17 +23,11 @@ namespace ServiceDirectory.Tests
     internal sealed class ServiceDirectoryHost : IDisposable
     {
         // Test assemblies that run at once share the product's cache folder: one host at a time.
-        private readonly FileStream folderLock;
+        private readonly IDisposable folderLock;
 
         public ServiceDirectoryHost(string cacheFolder)
         {
-            System.IO.Directory.CreateDirectory(cacheFolder);
-            folderLock = new FileStream(Path.Combine(cacheFolder, "serviceDirectory.test.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
-            while (true)
-            {
-                try { folderLock.Lock(0, 1); break; }
-                catch (IOException) { System.Threading.Thread.Sleep(100); }
-            }
+            folderLock = Shared.MachineFileLock.Take(cacheFolder, "serviceDirectory.test.lock");
             Directory = new ValteMex.ServiceDirectory.ServiceDirectory(new MemoryPrimaryDal(),
                 new ServiceDirectoryLocalCache(new JsonServiceDirectoryLocalCacheDal(cacheFolder, "serviceDirectory.json", false)),
                 new ServerInfo(), new NoUpdates(), new Settings());
