@@ -145,10 +145,10 @@ namespace ValteMex.NTM.Common.Helpers
         /// </summary>
         public static void GetStartEndAddressForSubnet(Subnet subnet, out IPAddress start, out IPAddress end)
         {
-            var ip = BitConverter.ToUInt32(Enumerable.Reverse(IPAddress.Parse(subnet.SubnetIP).GetAddressBytes()).ToArray(), 0);
-            var mask = BitConverter.ToUInt32(Enumerable.Reverse(IPAddress.Parse(subnet.SubnetMask).GetAddressBytes()).ToArray(), 0);
-            start = new IPAddress(Enumerable.Reverse(BitConverter.GetBytes(ip & mask)).ToArray());
-            end = new IPAddress(Enumerable.Reverse(BitConverter.GetBytes((ip & mask) | ~mask)).ToArray());
+            uint mask = ToUInt(IPAddress.Parse(subnet.SubnetMask));
+            uint network = ToUInt(IPAddress.Parse(subnet.SubnetIP)) & mask;
+            start = IPAddress.Parse(FromUInt(network));
+            end = IPAddress.Parse(FromUInt(network | ~mask));
         }
     }
 }
