@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
@@ -63,6 +66,53 @@ namespace ValteMex.Orion.Common
             if (reader == null)
                 throw new ArgumentNullException(nameof(reader));
             return (T)new DataContractSerializer(typeof(T), knownTypes).ReadObject(reader, verifyObjectName);
+        }
+
+        /// <summary>
+        /// Writes the object's XML into the stream; the stream stays open unless closeOutput.
+        /// </summary>
+        public static void ToXmlStream(object graph, IEnumerable<Type> knownTypes, bool closeOutput, Stream stream)
+        {
+            if (graph == null)
+                throw new ArgumentNullException(nameof(graph));
+            if (stream == null)
+                throw new ArgumentNullException(nameof(stream));
+            using (var writer = XmlWriter.Create(stream, new XmlWriterSettings { CloseOutput = closeOutput }))
+                new DataContractSerializer(graph.GetType(), knownTypes).WriteObject(writer, graph);
+        }
+
+        private static readonly ConcurrentDictionary<Type, Type[]> inheritedTypes = new ConcurrentDictionary<Type, Type[]>();
+
+        static SerializationHelper()
+        {
+            // A newly loaded assembly may hold further subclasses.
+            AppDomain.CurrentDomain.AssemblyLoad += (sender, args) => inheritedTypes.Clear();
+        }
+
+        /// <summary>
+        /// The concrete types of the loaded assemblies that are (or derive from) baseType, as the
+        /// known types of a contract declared with the base; kept until another assembly loads.
+        /// </summary>
+        public static IEnumerable<Type> GetAllInheritedTypesWithCache(Type baseType)
+        {
+            if (baseType == null)
+                throw new ArgumentNullException(nameof(baseType));
+            return inheritedTypes.GetOrAdd(baseType, type => AppDomain.CurrentDomain.GetAssemblies()
+                .SelectMany(LoadableTypes)
+                .Where(t => !t.IsAbstract && !t.ContainsGenericParameters && type.IsAssignableFrom(t))
+                .ToArray());
+        }
+
+        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                return ex.Types.Where(t => t != null);
+            }
         }
     }
 }

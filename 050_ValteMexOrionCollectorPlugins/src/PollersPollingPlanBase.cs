@@ -10,6 +10,7 @@ using ValteMex.Orion.Pollers.Framework;
 using ValteMex.Orion.Collector.Plugins.Enums;
 using ValteMex.Orion.Core.Common.DALs;
 using ValteMex.Orion.Collector.Plugins.DAL;
+using HostAddress = ValteMex.JobEngine.HostAddress;
 
 namespace ValteMex.Orion.Collector.Plugins
 {

@@ -203,7 +203,7 @@ namespace ValteMex.Orion.Collector.Plugins
 
             return new WmiFramework.WmiSettings
                     {
-                        WmiAuthenticationMode = settingsDAL.GetCurrentEnum<WMIAuthenticationMode>("SWNetPerfMon-Settings-WMI-Authentication-Mode", default(WMIAuthenticationMode))
+                        WmiAuthenticationMode = (int)settingsDAL.GetCurrentEnum<WMIAuthenticationMode>("SWNetPerfMon-Settings-WMI-Authentication-Mode", default(WMIAuthenticationMode))
                     };
         }
 

@@ -10,6 +10,11 @@ namespace ValteMex.Orion.Pollers.Framework
     [DataContract(Namespace = "http://schemas.valtemex.com/2008/Pollers")]
     public abstract class GlobalSettingsBase
     {
+        /// <summary>
+        /// The job runs on the polled node itself (set by the job from its execution mode).
+        /// </summary>
+        [DataMember]
+        public bool LocalMode { get; set; }
     }
 
     /// <summary>

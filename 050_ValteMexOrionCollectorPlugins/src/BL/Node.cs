@@ -7,6 +7,10 @@ using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
 using ValteMex.Settings;
+using SNMPVersion = ValteMex.Orion.Core.Models.Credentials.SNMPVersion;
+using SNMPv3AuthType = ValteMex.Orion.Core.Models.Credentials.SNMPv3AuthType;
+using SNMPv3PrivacyType = ValteMex.Orion.Core.Models.Credentials.SNMPv3PrivacyType;
+using SnmpCredentials = ValteMex.Orion.Core.Models.Credentials.SnmpCredentials;
 
 namespace ValteMex.Orion.Collector.Plugins.BL
 {

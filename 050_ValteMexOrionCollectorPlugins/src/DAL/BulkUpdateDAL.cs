@@ -56,10 +56,10 @@ namespace ValteMex.Orion.Collector.Plugins.DAL
                 StrategyType = BulkUpdateStrategyType.RowUpdateStrategy;
             }
 
-            // Slots are indexed by enum value, so RowUpdateStrategy and TempTableWithMergeStrategy
+            // Slots are indexed by enum value, so RowUpdateStrategy and TempTableUpdateStrategy
             // must map to 0 and 1.
             _strategies[(int)BulkUpdateStrategyType.RowUpdateStrategy] = new BulkUpdateRowUpdatesStrategy<TKey>(config);
-            _strategies[(int)BulkUpdateStrategyType.TempTableWithMergeStrategy] = new BulkUpdateTempTableStrategy<TKey>(config);
+            _strategies[(int)BulkUpdateStrategyType.TempTableUpdateStrategy] = new BulkUpdateTempTableStrategy<TKey>(config);
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace ValteMex.Orion.Collector.Plugins.DAL
             const int ThresholdCountForTableUpdateStrategy = 1;
 
             return bulkUpdatePayload.Data.Count > ThresholdCountForTableUpdateStrategy
-                ? _strategies[(int)BulkUpdateStrategyType.TempTableWithMergeStrategy]
+                ? _strategies[(int)BulkUpdateStrategyType.TempTableUpdateStrategy]
                 : _strategies[(int)BulkUpdateStrategyType.RowUpdateStrategy];
         }
     }

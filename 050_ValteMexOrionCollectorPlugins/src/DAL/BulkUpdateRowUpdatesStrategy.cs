@@ -76,11 +76,11 @@ WHERE {string.Join(" AND ", wherePart)}
 ;
 SELECT @@ROWCOUNT";
 
-                using (ValteMex.Orion.Common.DatabaseFunctions.CreateConnection())
-                using (var cmd = ValteMex.Orion.Common.SqlHelper.GetTextCommand(query))
+                using (ValteMex.Data.SQL.DatabaseFunctions.CreateConnection())
+                using (var cmd = ValteMex.Data.SQL.SqlHelper.GetTextCommand(query))
                 {
                     cmd.Parameters.AddRange(queryParameters.ToArray());
-                    int rows = (int)ValteMex.Orion.Common.SqlHelper.ExecuteScalar(cmd);
+                    int rows = (int)ValteMex.Data.SQL.SqlHelper.ExecuteScalar(cmd);
 
                     // A key is reported only when a not-updated table was requested; its items are
                     // copied in key column order.

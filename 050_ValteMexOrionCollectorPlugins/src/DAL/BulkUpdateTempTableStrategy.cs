@@ -54,24 +54,24 @@ namespace ValteMex.Orion.Collector.Plugins.DAL
 
             // The temp table exists only for this connection's session, so create, copy, update
             // and drop must share this connection.
-            using (SqlConnection connection = ValteMex.Orion.Common.DatabaseFunctions.CreateConnection())
+            using (SqlConnection connection = ValteMex.Data.SQL.DatabaseFunctions.CreateConnection())
             {
-                using (SqlCommand cmd = ValteMex.Orion.Common.SqlHelper.GetTextCommand(createTempTableSql))
+                using (SqlCommand cmd = ValteMex.Data.SQL.SqlHelper.GetTextCommand(createTempTableSql))
                 {
-                    ValteMex.Orion.Common.SqlHelper.ExecuteNonQuery(cmd, connection);
+                    ValteMex.Data.SQL.SqlHelper.ExecuteNonQuery(cmd, connection);
                 }
                 // The temp table is private to this session, so a table lock costs nothing and
                 // lets the bulk copy run faster.
-                ValteMex.Orion.Common.SqlHelper.ExecuteBulkCopy(tempTableName, dataTable, connection, null, SqlBulkCopyOptions.TableLock);
+                ValteMex.Data.SQL.SqlHelper.ExecuteBulkCopy(tempTableName, dataTable.CreateDataReader(), connection, null, SqlBulkCopyOptions.TableLock);
 
-                using (SqlCommand cmd = ValteMex.Orion.Common.SqlHelper.GetTextCommand(updateSql))
+                using (SqlCommand cmd = ValteMex.Data.SQL.SqlHelper.GetTextCommand(updateSql))
                 {
                     if (returnNotUpdated)
                     {
                         // @count is the number of staged rows; the missing-key query runs only
                         // when fewer rows were updated than staged.
                         cmd.Parameters.AddWithValue("@count", dataTable.Rows.Count);
-                        IDataReader reader = ValteMex.Orion.Common.SqlHelper.ExecuteReader(cmd, connection);
+                        IDataReader reader = ValteMex.Data.SQL.SqlHelper.ExecuteReader(cmd, connection);
                         while (reader.Read())
                         {
                             var values = new object[Config.KeyColumnNames.Count];
@@ -85,15 +85,15 @@ namespace ValteMex.Orion.Collector.Plugins.DAL
                     }
                     else
                     {
-                        ValteMex.Orion.Common.SqlHelper.ExecuteNonQuery(cmd, connection);
+                        ValteMex.Data.SQL.SqlHelper.ExecuteNonQuery(cmd, connection);
                     }
                 }
                 
                 // The explicit drop lets a later call on a pooled connection create the same name
                 // again.
-                using (SqlCommand cmd = ValteMex.Orion.Common.SqlHelper.GetTextCommand(dropTempTableSql))
+                using (SqlCommand cmd = ValteMex.Data.SQL.SqlHelper.GetTextCommand(dropTempTableSql))
                 {
-                    ValteMex.Orion.Common.SqlHelper.ExecuteNonQuery(cmd, connection);
+                    ValteMex.Data.SQL.SqlHelper.ExecuteNonQuery(cmd, connection);
                 }
             }
         }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using ValteMex.Data.SQL;
+using ValteMex.Common.Net;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ValteMex.Data.SQL;
 using System.Data;
 using System.Data.SqlClient;
 using ValteMex.Logging;

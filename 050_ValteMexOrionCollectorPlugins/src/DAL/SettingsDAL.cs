@@ -35,7 +35,8 @@ namespace ValteMex.Orion.Collector.Plugins.DAL
         /// </summary>
         T ISettingsDAL.GetCurrentEnum<T>(string configuration, T defaultValue)
         {
-            return baseDal.GetCurrentEnum(configuration, defaultValue);
+            // The core settings store keeps an enum setting as its number.
+            return (T)Enum.ToObject(typeof(T), baseDal.GetCurrentInt(configuration, Convert.ToInt32(defaultValue)));
         }
     }
 }

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
+using ValteMex.Data.SQL;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using ValteMex.Logging;
 using ValteMex.Orion.Collector.Plugins.BL;
 using ValteMex.Orion.Common;
-using ValteMex.Orion.Core.Common.Models.Volumes;
 using Volume = ValteMex.Orion.Collector.Plugins.BL.Volume;
 
 namespace ValteMex.Orion.Collector.Plugins.DAL

@@ -1,5 +1,6 @@
 using System;
 using ValteMex.Orion.Pollers.Framework;
+using ValteMex.NTM.Common.CodeStructures.ObjectTypeFactory;
 
 namespace ValteMex.Orion.Collector.Plugins.Pollers
 {

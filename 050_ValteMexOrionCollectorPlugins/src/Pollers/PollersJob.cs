@@ -254,7 +254,7 @@ namespace ValteMex.Orion.Collector.Plugins.Pollers
 
             // check for local mode
             IJobExecutionInfoService execInfo = host.GetHostService<IJobExecutionInfoService>();
-            LocalMode = execInfo != null && execInfo.ExecutionMode == JobExecutionMode.Local;
+            LocalMode = execInfo != null && execInfo.ExecutionMode == JobExecutionMode.Agent;
 
             #endregion
 

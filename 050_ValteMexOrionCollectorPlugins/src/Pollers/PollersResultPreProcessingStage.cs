@@ -10,7 +10,6 @@ using ValteMex.Orion.Collector.Plugins.Pollers;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Pollers.Framework;
-using ISerializable = ValteMex.Collector.Contract.ISerializable;
 
 namespace ValteMex.Orion.Collector.Plugins.Pollers
 {

@@ -5,6 +5,7 @@ using ValteMex.InformationService.Contract2;
 using ValteMex.InformationService.Contract2.PubSub;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.Indications;
+using PropertyBag = ValteMex.InformationService.Contract2.PropertyBag;
 
 namespace ValteMex.Orion.Collector.Plugins.PubSub
 {
@@ -117,7 +118,7 @@ namespace ValteMex.Orion.Collector.Plugins.PubSub
             }
             if (prev.Count != 0)
             {
-                dict.Add(IndicationConstants.PreviousProperties, prev);
+                dict.Add("PreviousProperties", prev);
             }
 
             return dict;

@@ -18,6 +18,15 @@ namespace ValteMex.Orion.Pollers.Framework.ICMP
 
         [DataMember]
         public int Timeout { get; set; }
+
+        /// <summary>
+        /// The data an echo request carries.
+        /// </summary>
+        [DataMember]
+        public byte[] IcmpPayload { get; set; }
+
+        [DataMember]
+        public int ResponseTimeRetryCount { get; set; }
     }
 
     /// <summary>

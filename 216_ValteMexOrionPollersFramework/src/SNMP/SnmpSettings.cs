@@ -27,6 +27,12 @@ namespace ValteMex.Orion.Pollers.Framework.SNMP
 
         [DataMember]
         public int RequestTimeout { get; set; }
+
+        [DataMember]
+        public bool VulnerabilityCheckDisabled { get; set; }
+
+        [DataMember]
+        public bool HsrpEnabled { get; set; }
     }
 
     /// <summary>

@@ -3,6 +3,7 @@ using System.Management;
 using System.Net;
 using System.Runtime.Serialization;
 using ValteMex.Net.WMI;
+using ValteMex.Orion.Core.Models.Enums;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
 
@@ -29,6 +30,24 @@ namespace ValteMex.Orion.Pollers.Framework.WMI
 
         [DataMember]
         public bool WmiAutoCorrectRDNSInconsistency { get; set; }
+
+        [DataMember]
+        public ImpersonationLevel UserImpersonationLevel { get; set; }
+
+        [DataMember]
+        public WmiConnectionRationMode ConnectionRationMode { get; set; }
+
+        [DataMember]
+        public int MaxRationedConnections { get; set; }
+
+        [DataMember]
+        public bool KillProcessExcessiveError { get; set; }
+
+        [DataMember]
+        public int ExcessiveErrorThreshhold { get; set; }
+
+        [DataMember]
+        public int WmiDefaultRootNamespaceOverrideIndex { get; set; }
     }
 
     /// <summary>
@@ -41,9 +60,25 @@ namespace ValteMex.Orion.Pollers.Framework.WMI
         [DataMember]
         public IPAddress TargetIP { get; set; }
 
+        /// <summary>
+        /// The authentication mode's number (Default 0, KerberosPreferred 1, KerberosStrict 2).
+        /// </summary>
+        [DataMember]
+        public int WmiAuthenticationMode { get; set; }
+
         public override object Clone()
         {
-            return new WmiSettings { TargetIP = TargetIP };
+            return new WmiSettings { TargetIP = TargetIP, WmiAuthenticationMode = WmiAuthenticationMode };
+        }
+
+        /// <summary>
+        /// These settings for another address.
+        /// </summary>
+        public WmiSettings CloneWithDifferentIp(IPAddress targetIP)
+        {
+            var clone = (WmiSettings)Clone();
+            clone.TargetIP = targetIP;
+            return clone;
         }
     }
 
