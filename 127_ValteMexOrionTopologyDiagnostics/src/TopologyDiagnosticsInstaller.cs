@@ -10,6 +10,8 @@ using ValteMex.Orion.TopologyDiagnostics.CalculationConfiguration;
 using ValteMex.Orion.TopologyDiagnostics.Dals;
 using ValteMex.Orion.TopologyDiagnostics.Suites;
 
+[assembly: DiagnosticPlugin("Core")]
+
 namespace ValteMex.Orion.TopologyDiagnostics;
 
 public sealed class TopologyDiagnosticsInstaller : IWindsorInstaller

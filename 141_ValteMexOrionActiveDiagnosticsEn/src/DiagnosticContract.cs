@@ -124,7 +124,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
             LoadSuitesForContext(CurentContext);
         }
 
-#if TOPOLOGY_DIAGNOSTICS // TopologyDiagnosticSuiteFactory waits for 127
         public void LoadSuitesForOrionTopologyDiagnosticsPageScenario()
         {
             CurentContext = new ExecutionContextFactory().CreateOrionTopologyDiagnosticsPageContext();
@@ -133,7 +132,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
             IDiagnosticLoader loader = new DiagnosticLoader(new TopologyDiagnosticSuiteFactory(), new DiagnosticSuiteNodeFactory());
             LoadSuitesForContext(loader, CurentContext);
         }
-#endif
 
 
         /// <summary>

@@ -47,8 +47,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
                 {
                     foreach (var suiteType in GetTypesWithDiagnosticSuiteAttribute(assembly))
                     {
-                        // Activator.CreateInstance needs a public parameterless constructor. If it
-                        // throws, the exception leaves this method and no list is returned.
+                        // A suite that throws from its constructor ends the scan: no list is returned.
                         var diagnosticSuite = Activator.CreateInstance(suiteType);
                         diagnosticSuites.Add(new DiagnosticSuiteInfo(diagnosticSuite, pluginAttribute.ModuleName));
 
@@ -72,13 +71,15 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
 
         /// <summary>
         /// The attribute may be inherited (inherit: true). Non-public types and non-class types are
-        /// ignored.
+        /// ignored, and so are suites without a public parameterless constructor: their own factory
+        /// creates them (the topology page's suites, TopologyDiagnosticSuiteFactory).
         /// </summary>
         private static IEnumerable<Type> GetTypesWithDiagnosticSuiteAttribute(Assembly assembly)
         {
             foreach (var type in GetTypes(assembly))
             {
-                if (type.IsPublic && type.IsClass && type.GetCustomAttributes(typeof(DiagnosticSuiteAttribute), true).Length > 0)
+                if (type.IsPublic && type.IsClass && type.GetCustomAttributes(typeof(DiagnosticSuiteAttribute), true).Length > 0
+                    && type.GetConstructor(Type.EmptyTypes) != null)
                 {
                     yield return type;
                 }

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Castle.Windsor;
+using Castle.Windsor.Installer;
 using ValteMex.Orion.ActiveDiagnostics.Common;
-using ValteMex.Orion.TopologyDiagnostics;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine
 {
@@ -16,8 +16,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
             // infos hold instances whose container is already gone.
             using (var container = new WindsorContainer())
             {
-                var installer = new TopologyDiagnosticsInstaller();
-                container.Install(installer);
+                // 127's TopologyDiagnosticsInstaller, from the assembly beside the engine: 127 builds
+                // over 015, which builds over this engine, so the engine does not reference it.
+                container.Install(FromAssembly.Named("ValteMex.Orion.TopologyDiagnostics"));
 
                 var suites = container.ResolveAll<DiagnosticSuite>();
 

@@ -53,6 +53,17 @@ namespace ActiveDiagnostics.Tests
                     return e.InnerException.GetType().Name + ": " + e.InnerException.Message;
                 }
             }
+
+            // The topology page's load (DiagnosticContract.LoadSuitesForOrionTopologyDiagnosticsPageScenario)
+            // after its context detection, which needs an Orion install and SQL Server: the engine's
+            // topology factory (internal) lists the suites of 127 beside it.
+            public string[] ListTopologyPageSuites()
+            {
+                var factory = Activator.CreateInstance(typeof(DiagnosticLoader).Assembly.GetType("ValteMex.Orion.ActiveDiagnostics.Engine.TopologyDiagnosticSuiteFactory"), true);
+                var suites = (IEnumerable<object>)factory.GetType().GetMethod("GetDiagnosticSuites").Invoke(factory, null);
+                return suites.Select(s => s.GetType().GetProperty("RelatedModuleName").GetValue(s) + "/"
+                    + s.GetType().GetProperty("DiagnosticSuite").GetValue(s).GetType().Name).ToArray();
+            }
         }
 
         // What ExecutionContextFactory.GetDefaultContext (the tool's scenario) detects on a main
@@ -130,6 +141,13 @@ namespace ActiveDiagnostics.Tests
             // which the check reads as SSL 2.0 left enabled.
             Assert.Equal((int)DiagnosticStatus.Success, nodes["AntiVirusProductTestName"].CurrentStatus);
             Assert.Equal((int)DiagnosticStatus.Warning, nodes["CRLDiagnosticSuite_Ssl2Enabled"].CurrentStatus);
+        }
+
+        [Fact]
+        public void TheTopologyPageFindsTheTopologySuitesOf127InBin()
+        {
+            Assert.Equal(new[] { "Core/CdpSuite", "Core/InterfacesSuite", "Core/LayersSuite", "Core/LldpSuite" },
+                InToolDomain(t => t.ListTopologyPageSuites()).OrderBy(n => n, StringComparer.Ordinal));
         }
 
         [Fact]
