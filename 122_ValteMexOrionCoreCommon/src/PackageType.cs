@@ -9,6 +9,8 @@ namespace ValteMex.Orion.Core.Common
         HotStandby,
         AdditionalPoller,
         WebOnly,
-        NCMServer
+        NCMServer,
+        // Read by 032's lease-change subscribers: no Orion package installed (remote lease changes are not watched).
+        None
     }
 }
