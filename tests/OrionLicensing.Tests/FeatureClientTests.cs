@@ -2,10 +2,13 @@ using System;
 using System.Data.SqlClient;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Microsoft.Extensions.Caching.Memory;
 using ValteMex.Data;
+using ValteMex.Orion.Feature.Client;
 using ValteMex.Orion.Feature.Client.Caching;
 using ValteMex.Orion.Feature.Client.Context;
+using ValteMex.Orion.Feature.Client.IoC;
 using ValteMex.Orion.Feature.Client.Service;
 using ValteMex.Orion.Licensing.Client;
 using Tests.Shared;
@@ -37,6 +40,19 @@ namespace OrionLicensing.Tests
         }
 
         [Fact]
+        public void BuiltFeatureClientAgainstNoLicenceServer_FailsAndEnablesNothing()
+        {
+            // As the feature managers build it: the client asks the feature server, whose host it
+            // looks up in the Orion database (the setting names 127.0.0.1, where nothing listens).
+            using (var builder = new FeatureClientBuilder())
+            {
+                IFeatureClient client = builder.BuildClient();
+                Assert.Throws<SqlException>(() => client.GetFeatures());
+                Assert.False(client.IsEnabled(new[] { "Core.FeatureManager.Features.PollingEngine" }, FilterOptions.DoNotThrow));
+            }
+        }
+
+        [Fact]
         public void FeatureServiceAgainstNoLicenceServer_FailsWithoutFeatures()
         {
             // The factory looks the licence server up in the Orion database first; there is none
@@ -56,7 +72,17 @@ namespace OrionLicensing.Tests
             OrionCertificate.Ensure();
             using (var proxy = ProxyConfiguration.CreateProxy<IFeatureProviderService>(new Uri($"net.tcp://127.0.0.1:{port}/orion/licensing/featureserver")))
             {
-                var ex = Assert.Throws<SocketException>(() => proxy.Invoke(service => service.GetFeatures(OrionServerLicenseContext.FullLicenseContext)));
+                // Mono's client leaves a completed transaction scope on the thread whose channel was
+                // refused, so the call gets a thread of its own and later tests don't inherit it.
+                Exception error = null;
+                var call = new Thread(() =>
+                {
+                    try { proxy.Invoke(service => service.GetFeatures(OrionServerLicenseContext.FullLicenseContext)); }
+                    catch (Exception e) { error = e; }
+                });
+                call.Start();
+                call.Join();
+                var ex = Assert.IsType<SocketException>(error);
                 Assert.Equal(SocketError.ConnectionRefused, ex.SocketErrorCode);
             }
         }
