@@ -106,7 +106,7 @@ namespace ActiveDiagnostics.Tests
             {
                 "Core/AlertsSuite", "DPA/DpaSuite", "NCM/NcmSuite", "NPM/UnDPSuite", "SRM/SrmSuite", "VIM/VmanSuite", "WPM/WpmSuite",
                 "ToolsetWeb/ToolsetDiagnosticSuite", "Toolset/ToolsetDiagnosticSuite", "Core/PendingWindowsRebootCheckSuite",
-                "Core/LocalesDiagnosticSuite", "Core/CRLDiagnosticSuite", "Core/PollerAndWebsiteDiagnosticSuite", "OrionLogManager/OlmSuite",
+                "Core/LocalesDiagnosticSuite", "Core/CRLDiagnosticSuite", "Core/PollerAndWebsiteDiagnosticSuite", "OrionLogManager/OlmSuite", "NTA/NtaSuite",
             });
         }
 

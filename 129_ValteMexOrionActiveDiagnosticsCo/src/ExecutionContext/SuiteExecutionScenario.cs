@@ -85,7 +85,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		RunViaAlWaysOn = 1 << 11,
 		Scheduled = 1 << 12,
 		Demand = 1 << 13,
-		Install = 1 << 14,
 		Manual = 1 << 15,
 
 		// Named by NPM and SRM.
@@ -107,7 +106,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		OnPolling = 1 << 25,
 		OnOrionServer = 1 << 26,
 		Preflight = 1 << 27,
-		ALL = 1 << 28,
 		Troubleshooting = 1 << 29,
 		PreUpgradeChecksStandalone = 1 << 30,
 		VersionUpgrade = 1L << 31,
@@ -155,6 +153,11 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		// Named by OLM (064): its normal on-demand run, its pre-installation checks and the health-page (OHP) host.
 		OnMyEnvironmentNormal = Common,
 		PreInstallationConfiguration = UpgradeFresh,
-		OHPHost = OrionHealthPage
+		OHPHost = OrionHealthPage,
+
+		// The product's other names of two scenarios: the engine's copies of 015's checks name New as
+		// Install and Default as ALL, and 095 creates its "Fresh Installation" contract as CreateForInstall.
+		Install = Fresh,
+		ALL = All
 	}
 }
