@@ -18,10 +18,15 @@ namespace ValteMex.Orion.Pollers.Framework
     }
 
     /// <summary>
-    /// Settings of one polled node (address, port, protocol version).
+    /// Settings of one polled node (address, port, protocol version), one kind per protocol; a job
+    /// description holds them under this base.
     /// </summary>
     [Serializable]
     [DataContract(Namespace = "http://schemas.valtemex.com/2008/Pollers")]
+    [KnownType(typeof(SNMP.SnmpSettings))]
+    [KnownType(typeof(ICMP.IcmpSettings))]
+    [KnownType(typeof(WMI.WmiSettings))]
+    [KnownType(typeof(Agent.AgentSettings))]
     public abstract class SettingsBase : ICloneable
     {
         public abstract object Clone();

@@ -27,7 +27,7 @@ namespace Topology.Tests
         /// <summary>
         /// The kernel's routes to a subnet (not the default route, not a host route) as "address/mask".
         /// </summary>
-        private static string[] KernelSubnets()
+        internal static string[] KernelSubnets()
         {
             Func<string, string> address = hex => new IPAddress(BitConverter.GetBytes(uint.Parse(hex, NumberStyles.HexNumber))).ToString();
             return File.ReadAllLines("/proc/net/route").Skip(1)

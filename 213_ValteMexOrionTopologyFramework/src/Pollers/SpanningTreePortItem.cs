@@ -7,7 +7,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Results
     /// The spanning tree state of one bridge port.
     /// </summary>
     [Serializable]
-    [DataContract(Name = "SpanningTreePortItem", Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Name = "SpanningTreePortItem", Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class SpanningTreePortItem
     {
         [DataMember(Name = "BridgeID")]

@@ -9,7 +9,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Results
     /// Bridge port to interface map of a node.
     /// </summary>
     [Serializable]
-    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class NodePortsMapResult : PollerResultBase
     {
         [DataMember]
@@ -21,7 +21,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Results
     /// and its port type.
     /// </summary>
     [Serializable]
-    [DataContract(Name = "NodePortsMapItem", Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Name = "NodePortsMapItem", Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class PortInterfaceMapItem
     {
         [DataMember]
@@ -41,7 +41,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Results
     /// VLANs of a node.
     /// </summary>
     [Serializable]
-    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class NodeVlansResult : PollerResultBase
     {
         [DataMember]
@@ -52,7 +52,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Results
     /// CDP neighbours of a node.
     /// </summary>
     [Serializable]
-    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class NodeCdpResult : PollerResultBase
     {
         [DataMember]
@@ -63,7 +63,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Results
     /// One CDP cache row: the local interface and the neighbour's address, device id and port.
     /// </summary>
     [Serializable]
-    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class CdpTopologyItem
     {
         [DataMember]
@@ -86,7 +86,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Results
     /// LLDP neighbours of a node.
     /// </summary>
     [Serializable]
-    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class NodeLldpResult : PollerResultBase
     {
         [DataMember]
@@ -97,7 +97,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Results
     /// One LLDP remote system seen on a local port.
     /// </summary>
     [Serializable]
-    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class LldpTopologyItem
     {
         [DataMember]

@@ -8,7 +8,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Results
     /// A VLAN polled on a node. VlanIfIndex is null when the VLAN has no interface of its own.
     /// </summary>
     [Serializable]
-    [DataContract(Name = "NodeVlansItem", Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Name = "NodeVlansItem", Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class VlanItem
     {
         [DataMember]

@@ -5,7 +5,7 @@ namespace ValteMex.Orion.Core.Models.Enums
     /// <summary>
     /// How a switch port carries VLANs; Unsupported where the device does not tell.
     /// </summary>
-    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public enum VlanPortType
     {
         [EnumMember] Unknown = 0,

@@ -8,7 +8,7 @@ namespace ValteMex.Orion.Core.Pollers
     /// Settings of an SNMP inventory.
     /// </summary>
     [Serializable]
-    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class SnmpInventorySettings : InventorySettingsBase
     {
     }
@@ -21,7 +21,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Settings
     /// (community or context indexing).
     /// </summary>
     [Serializable]
-    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class VlanIDsInventorySettings : SnmpInventorySettings
     {
         public enum IndexingSupportOptions
@@ -47,7 +47,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Settings
     /// Settings of a port poller: the VLANs to read the port map in.
     /// </summary>
     [Serializable]
-    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class VlanIDsPollerSettings : PollerSettingsBase
     {
         public VlanIDsPollerSettings()
@@ -64,7 +64,7 @@ namespace ValteMex.Orion.Core.Pollers.Topology.Settings
     /// first VLAN is kept.
     /// </summary>
     [Serializable]
-    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Topology")]
+    [DataContract(Namespace = "http://schemas.valtemex.com/2008/Core/Topology")]
     public class VlanPollerSettings : PollerSettingsBase
     {
         public VlanPollerSettings()
