@@ -67,6 +67,23 @@ namespace Topology.Tests
             Assert.Equal(TopologyPollingTests.KernelSubnets(), layer3.Layer3RouteResult.Subnets.Select(s => s.SubnetIP + "/" + s.SubnetMask).OrderBy(s => s));
         }
 
+        [Fact]
+        public void PlanWithoutAPollerOfItsEntitiesRemovesTheNodesJob()
+        {
+            var node = new Node { ID = 1, IPAddress = "127.0.0.1", AgentPort = snmpd.Port, SNMPVersion = SNMPVersion.SNMP2c, Community = "public" };
+            var host = new CollectorHost
+            {
+                Description = PollersPollingPlanHelper.CreateNodePollersDescription("Topology:N:1", 2, new[] { Layer3Topology.PollerType }),
+                Entities = new[] { node.ToEntity() },
+                Context = new DataContext { Data = new SnmpPollingDataContext().ToXmlString() },
+            };
+            host.Jobs["Topology:N:1"] = new PollerJob();
+
+            new Layer3PollingPlan().UpdatePolling(host);
+
+            Assert.Empty(host.Jobs);
+        }
+
         /// <summary>
         /// The job engine's part: the job of the description's type, its credential opened as the
         /// worker hands it on, its result read back from the default result stream.
