@@ -29,25 +29,24 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProduct
 			{
 				switch (result.Status)
 				{
-					case MaintCheckState.Expired:
-						return LicenseCheckState.Expired;
-					case MaintCheckState.NotFound:
-						return LicenseCheckState.NotFound;
-					// An upgrade status is reported as a version mismatch.
-					case MaintCheckState.Upgrade:
-						return LicenseCheckState.VersionMissmatch;
-					case MaintCheckState.UnsupportedPlatform:
-						return LicenseCheckState.UnsupportedPlatform;
-					case MaintCheckState.Migration:
-						return LicenseCheckState.Migration;
-					case MaintCheckState.Demo:
-						return LicenseCheckState.Demo;
-					case MaintCheckState.OK:
-						return LicenseCheckState.OK;
-					// Any status not listed, including values added later, becomes UnknownProblem
+					case MaintCheckState.Uninitialized:
+						return LicenseCheckState.Uninitialized;
+					case MaintCheckState.Ok:
+						return LicenseCheckState.Ok;
+					case MaintCheckState.CheckOnline:
+						return LicenseCheckState.CheckOnline;
+					case MaintCheckState.NeedsSync:
+						return LicenseCheckState.NeedsSync;
+					case MaintCheckState.NeedsUpgrade:
+						return LicenseCheckState.NeedsUpgrade;
+					case MaintCheckState.NoUpgradeAvailable:
+						return LicenseCheckState.NoUpgradeAvailable;
+					case MaintCheckState.NoInternet:
+						return LicenseCheckState.NoInternet;
+					// Any status not listed, including values added later, becomes Undefined
 					// rather than throwing.
 					default:
-						return LicenseCheckState.UnknownProblem;
+						return LicenseCheckState.Undefined;
 				}
 			}
 		}

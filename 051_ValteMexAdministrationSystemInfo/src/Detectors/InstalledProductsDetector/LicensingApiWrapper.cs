@@ -147,21 +147,20 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProduct
         {
             switch (licenseType)
             {
-                case LicenseType.NFR:
-                    return Contract.ObjectModel.LicenseTypeEnum.Nfr;
                 case LicenseType.Evaluation:
                     return Contract.ObjectModel.LicenseTypeEnum.Evaluation;
-                case LicenseType.Corporate:
-                    return Contract.ObjectModel.LicenseTypeEnum.Full;
-                case LicenseType.NonComma:
-                    return Contract.ObjectModel.LicenseTypeEnum.NonCommercial;
-                case LicenseType.UpToLines:
-                    return Contract.ObjectModel.LicenseTypeEnum.UpToLines;
-                case LicenseType.UpToSeats:
-                    return Contract.ObjectModel.LicenseTypeEnum.UpToSeats;
-                // OEM licenses are reported as Score, and Corporate licenses as Full.
-                case LicenseType.OEM:
-                    return Contract.ObjectModel.LicenseTypeEnum.Score;
+                case LicenseType.EvalExtension:
+                    return Contract.ObjectModel.LicenseTypeEnum.EvalExtension;
+                case LicenseType.FreeTool:
+                    return Contract.ObjectModel.LicenseTypeEnum.FreeTool;
+                case LicenseType.Commercial:
+                    return Contract.ObjectModel.LicenseTypeEnum.Commercial;
+                case LicenseType.VolumeCommercial:
+                    return Contract.ObjectModel.LicenseTypeEnum.VolumeCommercial;
+                case LicenseType.Beta:
+                    return Contract.ObjectModel.LicenseTypeEnum.Beta;
+                case LicenseType.MSP:
+                    return Contract.ObjectModel.LicenseTypeEnum.MSP;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(licenseType), licenseType, null);
             }

@@ -29,8 +29,8 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProduct
             ServerRole serverRole;
             switch (serverType)
             {
-                case PackageType.ScalabilityEngine: serverRole = CreateServerRole(OrionServerType.ScalabilityEngine, isHaBackup); break;
-                case PackageType.MainPoller: serverRole = CreateServerRole(OrionServerType.MainPoller, isHaBackup); break;
+                case PackageType.WebOnly: serverRole = CreateServerRole(OrionServerType.AdditionalWebsite, isHaBackup); break;
+                case PackageType.Full: serverRole = CreateServerRole(OrionServerType.MainPoller, isHaBackup); break;
                 case PackageType.AdditionalPoller: serverRole = CreateServerRole(OrionServerType.AdditionalPoller, isHaBackup); break;
                 default: throw new UnsupportedOrionServerTypeException($"Detected unsupported OrionServerType: {serverType}.");
             }

@@ -163,7 +163,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProduct
 			{
 				new MaintCheckResult
 				{
-					Status = MaintCheckState.NonValidMaintenanceOnComponent,
+					Status = MaintCheckState.NoUpgradeAvailable,
 					ProductVersion = productModel.Version,
 					License = new FakeLicenseDetail(productModel.Id)
 				}
