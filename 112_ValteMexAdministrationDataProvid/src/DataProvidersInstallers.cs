@@ -24,18 +24,12 @@ using ValteMex.Administration.DataProviders.WebApi;
 using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.ProductCatalog.Model.Metadata;
 using ValteMex.Administration.Utils.Registry;
-using ValteMex.AutoUpdate.Common.Configuration.InstalledFeatures;
-using ValteMex.AutoUpdate.Common.Installer;
-using ValteMex.ReleaseManagement.Common.PackageNaming;
 using ValteMex.ReleaseManagement.Model;
-using ValteMex.TimeMachine;
 using SystemInterface.IO;
-using SystemWrapper.Environment;
 using SystemWrapper.IO;
 using System;
 using System.Configuration;
 using System.Linq;
-using IConfigurationProvider = ValteMex.AutoUpdate.Common.Configuration.IConfigurationProvider;
 
 namespace ValteMex.Administration.DataProviders
 {
@@ -164,7 +158,7 @@ namespace ValteMex.Administration.DataProviders
                 // resolved for callers, and DependsOn pins its inner dependency to the caching
                 // provider so it does not resolve itself recursively.
                 container.Register(Component.For<IProductCatalogProviderWithJsonAccess, IProductCatalogProvider>()
-                    .ImplementedBy<AdministrationServiceProductCatalogProvider>()
+                    .ImplementedBy<ProductCatalogProviderWithJsonAccessWrapper>()
                     .DependsOn(Dependency.OnComponent<IProductCatalogProvider, CachingProductCatalogProvider>())
                     .LifestyleSingleton()
                     .IsDefault());

@@ -1,6 +1,5 @@
 using ValteMex.Administration.Contract.Utils;
 using ValteMex.Administration.DataProviders.SqlClient;
-using ValteMex.Orion.Swis.Contract.V2;
 
 namespace ValteMex.Administration.DataProviders.Common
 {
