@@ -3,20 +3,32 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Globalization;
+using System.Reflection;
 using System.Threading.Tasks;
 using Castle.DynamicProxy;
 using Castle.Facilities.TypedFactory;
 using Castle.MicroKernel.Registration;
+using Castle.MicroKernel;
 using Castle.MicroKernel.Resolvers;
+using Castle.MicroKernel.Resolvers.SpecializedResolvers;
 using Castle.Windsor;
+using ValteMex.Administration.Common;
 using ValteMex.Administration.Common.Fakes;
 using ValteMex.Administration.Common.Installer;
 using ValteMex.Administration.Common.Installer.Session;
+using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Common.Refresh;
+using ValteMex.Administration.Contract;
 using ValteMex.Administration.Contract.Installer.Session;
 using ValteMex.Administration.Contract.ObjectModel;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.DataProviders.Refresh;
+using ValteMex.Orion.Web.I18n;
+using ValteMex.Administration.SystemInfoCollector;
+using ValteMex.Administration.Downloader;
+using ValteMex.Administration.Contract.Internationalization;
+using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.InstallExecutor;
 using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.UpdateEngine;
@@ -97,6 +109,83 @@ namespace Administration.Tests
                 // An additional poller is the catalog's "Poller" installation type: the web-only package is left out.
                 Assert.Equal(new[] { "NPM" }, filter.GetAllowedPackages(mainPollerPackages).Select(p => p.Name).ToArray());
                 Assert.Equal(new[] { "WPM" }, filter.GetIncompatibleProducts(mainPollerPackages).ToArray());
+            }
+        }
+
+        // The services that the installer host (068's InstallerInstaller) registers beside the update
+        // engine: interface proxies whose calls return defaults. Services that 051, 112 and 053 declare
+        // are not supplied: their own installers must register them.
+        private class InstallerHostServicesLoader : ILazyComponentLoader, IInterceptor
+        {
+            private readonly ProxyGenerator generator = new ProxyGenerator();
+            private readonly Assembly[] bootstrapped;
+
+            public InstallerHostServicesLoader(Assembly[] bootstrapped) => this.bootstrapped = bootstrapped;
+
+            public IRegistration Load(string name, Type service, Arguments arguments) =>
+                service.IsInterface && service.Namespace.StartsWith("ValteMex") && !bootstrapped.Contains(service.Assembly)
+                    ? Component.For(service).Instance(generator.CreateInterfaceProxyWithoutTarget(service, this))
+                    : null;
+
+            public void Intercept(IInvocation invocation) =>
+                invocation.ReturnValue = invocation.Method.ReturnType.IsValueType && invocation.Method.ReturnType != typeof(void)
+                    ? Activator.CreateInstance(invocation.Method.ReturnType)
+                    : null;
+        }
+
+        [Fact]
+        public void BootstrappedAdministrationServiceResolvesTheSystemInfoDataProviderAndUpdateEngineComponents()
+        {
+            var bootstrapped = new[] { typeof(SystemInfoCollectorInstaller), typeof(DataProvidersInstallers), typeof(UpdateEngineInstaller) }
+                .Select(t => t.Assembly).ToArray();
+            var options = new Options();
+            var hostConfiguration = new HostConfiguration { AppVersion = new Version(2024, 1, 0), CurrentCultureInfo = CultureInfo.CurrentCulture };
+            using (var container = new WindsorContainer())
+            {
+                // The admin service's part (070's DiContainer and 068's InstallerInstaller): typed
+                // factories, collections, options, host configuration, translator, scheduler and installer
+                // paths; the catalog and registration hosts come from App.config.
+                container.AddFacility<TypedFactoryFacility>();
+                container.Kernel.Resolver.AddSubResolver(new CollectionResolver(container.Kernel));
+                container.Register(
+                    Component.For<IOptions>().Instance(options),
+                    Component.For<IHostConfiguration>().Instance(hostConfiguration),
+                    Component.For<ITranslator>().ImplementedBy<Translator>()
+                        .DependsOn(Dependency.OnValue<ITranslationProvider>(new ResourceLoader(CultureInfo.CurrentCulture, new[] { CultureInfo.CurrentCulture })),
+                            Dependency.OnValue<string[]>(new string[0])),
+                    Component.For<System.Reactive.Concurrency.IScheduler>().Instance(System.Reactive.Concurrency.Scheduler.Immediate),
+                    Component.For<IInstallerPathsProvider>().ImplementedBy<InstallerPathsProvider>(),
+                    Component.For<ILazyComponentLoader>().Instance(new InstallerHostServicesLoader(bootstrapped)));
+
+                UpdateEngineBootstrapper.AddRegistrations(container, isAdministrationService: true);
+
+                // Each component of 051, 112 and 053 by its name and service; the stream writer is
+                // built by PersistenceProvider's factory with the file's path, not resolved.
+                var unresolved = container.Kernel.GetAssignableHandlers(typeof(object))
+                    .Where(h => bootstrapped.Contains(h.ComponentModel.Implementation.Assembly))
+                    .SelectMany(h => h.ComponentModel.Services.Select(service => new { h.ComponentModel.Name, service }))
+                    .Where(c => c.service != typeof(IDisposableStreamWriter) && c.service != typeof(IProductCatalogFileWatcher) && !CanResolve(container, c.Name, c.service))
+                    .Select(c => $"{c.Name} as {c.service.Name}")
+                    .ToArray();
+                Assert.Empty(unresolved);
+
+                // In the admin service the catalog is served with JSON access over the caching provider.
+                Assert.IsType<ProductCatalogProviderWithJsonAccessWrapper>(container.Resolve<IProductCatalogProvider>());
+                Assert.IsType<CachingProductCatalogProvider>(container.Resolve<ICatalogCacheInvalidator>());
+            }
+        }
+
+        private static bool CanResolve(IWindsorContainer container, string name, Type service)
+        {
+            try
+            {
+                container.Resolve(name, service);
+                return true;
+            }
+            catch (Exception e) when (e is ComponentResolutionException || e is Castle.MicroKernel.Handlers.HandlerException || e is DependencyResolverException || e is Castle.MicroKernel.ComponentActivator.ComponentActivatorException)
+            {
+                Console.WriteLine($"{name}: {e.Message} {e.InnerException?.InnerException}");
+                return false;
             }
         }
 
