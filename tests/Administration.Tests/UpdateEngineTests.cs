@@ -24,6 +24,9 @@ using ValteMex.Administration.Contract.Installer.Session;
 using ValteMex.Administration.Contract.ObjectModel;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.DataProviders.Refresh;
+using ValteMex.Administration.Utils.Registry;
+using ValteMex.Administration.Utils.Logger;
+using ValteMex.Administration.DataProviders.WebApi;
 using ValteMex.Orion.Web.I18n;
 using ValteMex.Administration.SystemInfoCollector;
 using ValteMex.Administration.Downloader;
@@ -110,6 +113,30 @@ namespace Administration.Tests
                 Assert.Equal(new[] { "NPM" }, filter.GetAllowedPackages(mainPollerPackages).Select(p => p.Name).ToArray());
                 Assert.Equal(new[] { "WPM" }, filter.GetIncompatibleProducts(mainPollerPackages).ToArray());
             }
+        }
+
+        [Fact]
+        public void ConnectionCheckIsOnlineWhileTheCatalogEndpointAnswers()
+        {
+            Func<Type, ValteMex.Administration.Contract.Logger.ILogger> loggerFactory = t => new ValteMexLogAdapter(t);
+            var hosts = new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["ProductCatalogWebApiHost_Default"] = "Production",
+                ["ProductCatalogWebApiHost_Production"] = catalogUri.ToString()
+            };
+            var options = new Options();
+            var hostConfiguration = new HostConfiguration();
+            var settings = new WebApiProductCatalogProviderSettings(options,
+                new CatalogStageProvider(options, new RegistryProvider(new SystemWrapper.Microsoft.Win32.RegistryWrap(), loggerFactory), hosts),
+                new FakeServerRoleProvider { InstallationRole = new ServerRole() }, hosts);
+            var checker = new InternetConnectionChecker(loggerFactory, hostConfiguration, settings,
+                new WebApiCommunicationHandler(new HttpRequestWithoutProxyFactory(), hostConfiguration));
+
+            Assert.True(checker.CheckConnection());
+
+            // Nothing answers at the catalog's address any more.
+            listener.Close();
+            Assert.False(checker.CheckConnection());
         }
 
         // The services that the installer host (068's InstallerInstaller) registers beside the update
