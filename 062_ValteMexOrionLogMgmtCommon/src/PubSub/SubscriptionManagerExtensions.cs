@@ -6,6 +6,7 @@ using System;
 using System.Reactive;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
+using Notification = ValteMex.Orion.PubSub.Notification;
 
 namespace ValteMex.Orion.LogMgmt.Common.PubSub
 {
