@@ -52,7 +52,8 @@ internal sealed class RabbitQueueConnection : QueueConnection
 	{
 		IChannel channel = Wait(_connection.CreateChannelAsync(new CreateChannelOptions(PublisherConfirms, PublisherConfirms)));
 		var arguments = new Dictionary<string, object>();
-		if (options.MessageTimeToLive.HasValue)
+		// A zero lifetime, as an unset subscriber configuration gives, means no expiry (as the subscription record reads it).
+		if (options.MessageTimeToLive > TimeSpan.Zero)
 			arguments["x-message-ttl"] = (int)options.MessageTimeToLive.Value.TotalMilliseconds;
 		Wait(channel.QueueDeclareAsync(name, options.Durable, false, false, arguments));
 		if (PrefetchCount > 0)
