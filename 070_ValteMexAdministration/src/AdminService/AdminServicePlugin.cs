@@ -72,10 +72,10 @@ namespace ValteMex.Administration.AdminService
             // class, so disposing it is a no-op.
             secureWcfServiceHost = wcfHelper.OpenSecure(adminServiceManagerService, "SecureAdminServiceManager",
                 "DefaultNetTcpBindingConfig");
-            orionReconfiguredEvent = AdminServiceManager.GetRestartRequestEvent();
-            orionWebSiteReconfiguredEvent = AdminServiceManager.GetRestartSwaWebSiteEvent();
-            orionDbConnectionResetEvent = AdminServiceManager.GetResetDbConnectionEvent();
-            orionStoreProductCatalogToDatabaseEvent = AdminServiceManager.GetStoreProductCatalogToDatabaseEvent();
+            orionReconfiguredEvent = Contract.AdminService.AdminServiceManager.GetRestartRequestEvent();
+            orionWebSiteReconfiguredEvent = Contract.AdminService.AdminServiceManager.GetRestartSwaWebSiteEvent();
+            orionDbConnectionResetEvent = Contract.AdminService.AdminServiceManager.GetResetDbConnectionEvent();
+            orionStoreProductCatalogToDatabaseEvent = Contract.AdminService.AdminServiceManager.GetStoreProductCatalogToDatabaseEvent();
             cancellationTokenSource = new CancellationTokenSource();
             // Runs before the waiter starts, so a version bump is reported once per service start;
             // any failure is only logged and never blocks startup.

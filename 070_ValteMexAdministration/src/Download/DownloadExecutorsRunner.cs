@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ValteMex.Administration.AdminService;
@@ -74,12 +75,12 @@ namespace ValteMex.Administration.Download
         }
 
         /// <summary>
-        /// Each executor gets its own observer keyed by its Uid, with the total step count for
+        /// Each executor gets its own observer keyed by its id, with the total step count for
         /// progress reporting.
         /// </summary>
         private async Task ExecuteAsync(IExecutor executor, IDownloadObserverFactory downloadObserverFactory, int executorsCount, CancellationToken cancellationToken)
         {
-            Guid currentExecutorUid = executor.Uid;
+            Guid currentExecutorUid = executor.GetId();
 
             var observer = downloadObserverFactory.GetObserver(currentExecutorUid, executorsCount);
 
@@ -87,52 +88,31 @@ namespace ValteMex.Administration.Download
             // the registration detaches this once the executor ends.
             using (var cancellationTokenAction = cancellationToken.Register(() =>
             {
-                logger.InfoFormat("Cancelling executor observer for {0}", executor.Uid);
+                logger.InfoFormat("Cancelling executor observer for {0}", currentExecutorUid);
                 observer.OnNext(new InstallExecutorMessage
                 {
-                    StepName = executor.Name,
                     EventType = InstallExecutorEventType.FileDownloadStopped,
-                    EventMessage = executor.Name,
-                    ExecutorUid = currentExecutorUid,
-                    ExecutorsTotal = executorsCount
+                    Message = executor.Item?.InstallerName,
                 });
-                observer.Dispose();
+                (observer as IDisposable)?.Dispose();
             }))
             {
-                // Same stop-and-dispose as on cancellation, used when the executor reports its
-                // listener was disconnected.
-                EventHandler listenerDisconnect = (s, e) =>
-                {
-                    logger.InfoFormat("Cancelling executor observer for {0} - listener was disconnected (probably removed while handling event)", executor.Uid);
-                    observer.OnNext(
-                        new InstallExecutorMessage
-                        {
-                            StepName = executor.Name,
-                            EventType = InstallExecutorEventType.FileDownloadStopped,
-                            EventMessage = executor.Name,
-                            ExecutorUid = currentExecutorUid,
-                            ExecutorsTotal = executorsCount
-                        });
-                    observer.Dispose();
-                };
+                logger.Debug($"Subscribing to {executor.GetType().Name} {currentExecutorUid} events.");
 
-                logger.Debug($"Subscribing to {executor.GetType().Name} {executor.Uid} events.");
-
-                var eventSubscriber = new ExecutorEventsSubscriber(executor);
-                eventSubscriber.Subscribe(observer);
-                executor.SendListenerDisconnect += listenerDisconnect;
-
-                try
+                var messages = executor.Execute();
+                // Subscribed before Connect so no early message is missed; the subscription is
+                // disposed in every case so a failed or cancelled executor keeps no observer.
+                using (messages.Subscribe(observer))
                 {
-                    await executor.ExecuteAsync();
-                }
-                finally
-                {
-                    logger.Debug($"{executor.GetType().Name} {executor.Uid} finished.");
-                    // Detached in finally so a failed or cancelled executor leaves no handler on
-                    // it.
-                    executor.SendListenerDisconnect -= listenerDisconnect;
-                    eventSubscriber.Unsubscribe();
+                    try
+                    {
+                        messages.Connect();
+                        await messages.LastOrDefaultAsync();
+                    }
+                    finally
+                    {
+                        logger.Debug($"{executor.GetType().Name} {currentExecutorUid} finished.");
+                    }
                 }
             }
         }

@@ -83,7 +83,11 @@ namespace ValteMex.Administration.OWIN
         /// </summary>
         private IDisposable Start(WebPortBinding portBinding, string portShareAddress)
         {
-            string hostname = !string.IsNullOrEmpty(portBinding.Hostname) ? portBinding.Hostname : "*";
+            // A binding to all addresses ("*" or none) listens on the WebHostListenAddress setting
+            // when app.config gives one.
+            string hostname = !string.IsNullOrEmpty(portBinding.Hostname) && portBinding.Hostname != "*"
+                ? portBinding.Hostname
+                : System.Configuration.ConfigurationManager.AppSettings["WebHostListenAddress"] ?? "*";
             string url = $"{portBinding.Protocol}://{hostname}:{portBinding.Port}/{portShareAddress}/";
 
             try

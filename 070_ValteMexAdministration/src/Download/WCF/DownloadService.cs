@@ -11,6 +11,7 @@ using ValteMex.Administration.Common.WCF;
 using ValteMex.Administration.Contract.Installer.Session;
 using ValteMex.Administration.Contract.Logger;
 using ValteMex.Administration.Contract.Utils;
+using ValteMex.Administration.Contract.Utils.Extensions;
 using ValteMex.Administration.Contract.WCF;
 using ValteMex.Administration.Downloader;
 using ValteMex.Administration.Installer.Utils;
@@ -157,6 +158,19 @@ namespace ValteMex.Administration.Download.WCF
             var installerNames = installChain.Select(x => x.InstallerName);
             logger.Debug("Initiated download of the following items: " + string.Join(", ", installerNames));
             return installChain;
+        }
+
+        /// <summary>
+        /// Only items with an automatic update get a download step; items the factory gives no
+        /// executor for are dropped.
+        /// </summary>
+        private IEnumerable<IExecutor> CreateDownloadExecutors(IEnumerable<InstallChainItem> installChain)
+        {
+            return installChain
+                .Where(x => x.IsAutomaticUpdateAvailable)
+                .Select(executorFactory.CreateDownloadExecutorOrNull)
+                .WhereNotNull()
+                .ToArrayIfNeeded();
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace ValteMex.Administration.ServiceManager.WebApi
 
 		public ServicesController(IServiceManager serviceManager)
 		{
-			this.serviceManager = null;
+			this.serviceManager = serviceManager;
 		}
 		
 		private static Log log = new Log();
