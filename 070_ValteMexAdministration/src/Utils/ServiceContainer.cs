@@ -92,7 +92,8 @@ namespace ValteMex.Administration.Utils
             {
                 return Domain.GetCurrentDomain().Name;
             }
-            catch (Exception ex) when (ex is ActiveDirectoryOperationException || ex is AuthenticationException)
+            // Mono has no Active Directory lookup and throws NotImplementedException.
+            catch (Exception ex) when (ex is ActiveDirectoryOperationException || ex is AuthenticationException || ex is NotImplementedException)
             {
                 log.Warn("Failed to get domain name for OIP permission check.");
                 // A machine outside a domain or failing authentication yields an empty domain name
@@ -109,7 +110,8 @@ namespace ValteMex.Administration.Utils
                 AppVersion = GetAppVersion(),
                 DebugI18n = ConfigurationManager.AppSettings["debugI18n"] == bool.TrueString,
                 CurrentCultureInfo = CultureInfo.CurrentCulture,
-                HasInternetConnection = true
+                HasInternetConnection = true,
+                AutoUpdate = new AutoUpdateInfo()
             };
 
             config.AutoUpdate.Metadata.Version = null;
