@@ -33,6 +33,28 @@ namespace ValteMex.InformationService.Contract2
     }
 
     /// <summary>
+    /// A Windows (domain) account, sent as the Windows client credential.
+    /// </summary>
+    public class WindowsCredential : ServiceCredentials
+    {
+        private readonly string domain;
+        private readonly string userName;
+        private readonly string password;
+
+        public WindowsCredential(string domain, string userName, string password)
+        {
+            this.domain = domain;
+            this.userName = userName;
+            this.password = password;
+        }
+
+        public override void ApplyTo(ChannelFactory channelFactory)
+        {
+            channelFactory.Credentials.Windows.ClientCredential = new System.Net.NetworkCredential(userName, password, domain);
+        }
+    }
+
+    /// <summary>
     /// A client certificate found by its subject name in a certificate store.
     /// </summary>
     public class CertificateCredential : ServiceCredentials

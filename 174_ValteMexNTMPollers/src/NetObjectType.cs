@@ -21,6 +21,10 @@ namespace ValteMex.NTM.Pollers
 		///<summary>
 		/// This represents WMI connectin
 		///</summary>
-		[EnumMember]WMI
+		[EnumMember]WMI,
+		///<summary>
+		/// This represents a node found through a VMware service, without a credential of its own
+		///</summary>
+		[EnumMember]VMWare
 	}
 }

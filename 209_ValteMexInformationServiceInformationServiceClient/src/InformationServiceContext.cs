@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.ServiceModel;
 using System.Xml;
@@ -33,6 +35,11 @@ namespace ValteMex.InformationService.InformationServiceClient
         }
 
         public InfoServiceProxy Proxy { get; }
+
+        public InformationServiceQuery<T> CreateQuery<T>(string query) where T : new()
+        {
+            return new InformationServiceQuery<T>(this, query);
+        }
 
         public void Dispose()
         {
@@ -69,6 +76,48 @@ namespace ValteMex.InformationService.InformationServiceClient
 
         public void Dispose()
         {
+        }
+    }
+
+    /// <summary>
+    /// A SWQL query whose rows are read as objects of T: each column sets the property of the same
+    /// name (columns without one, and null cells, are skipped).
+    /// </summary>
+    public class InformationServiceQuery<T> : IEnumerable<T> where T : new()
+    {
+        private readonly InformationServiceContext context;
+        private readonly string query;
+
+        public InformationServiceQuery(InformationServiceContext context, string query)
+        {
+            this.context = context ?? throw new ArgumentNullException(nameof(context));
+            this.query = query;
+        }
+
+        public IEnumerator<T> GetEnumerator()
+        {
+            using (var reader = new InformationServiceDataReader(context.Proxy.Query(new QueryXmlRequest(query, new PropertyBag()))))
+            {
+                while (reader.Read())
+                {
+                    var item = new T();
+                    for (int i = 0; i < reader.FieldCount; i++)
+                    {
+                        var property = typeof(T).GetProperty(reader.GetName(i));
+                        if (property == null || !property.CanWrite || reader.IsDBNull(i))
+                            continue;
+                        var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                        object value = reader.GetValue(i);
+                        property.SetValue(item, type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                    yield return item;
+                }
+            }
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 }

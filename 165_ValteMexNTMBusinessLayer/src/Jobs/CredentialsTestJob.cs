@@ -20,7 +20,7 @@ using ValteMex.Orion.Pollers.Framework.SNMP;
 using ValteMex.Orion.Pollers.Framework.WMI;
 using ValteMex.VIM.Common.Models;
 using ValteMex.VIM.VMware.Jobs;
-using ValteMex.VIM.VMware.Jobs.VMwareService;
+using static ValteMex.VIM.VMware.Jobs.VMwareService;
 using ValteMex.VIM.VMware.Util.VMwareService;
 
 namespace ValteMex.NTM.BusinessLayer.Jobs

@@ -284,7 +284,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs
             // then sent as null.
             model.LastDiscoveredEndpoint = statusArgs.LastInventoriedEndPoint == null
                 ? null
-                : statusArgs.LastInventoriedEndPoint.ToText();
+                : statusArgs.LastInventoriedEndPoint.ToString();
             model.RequestsMade = statusArgs.ActivitiesFinished;
             model.DiscoveryPhase = statusArgs.ProgressInfo.Status.Phase.ToString();
 

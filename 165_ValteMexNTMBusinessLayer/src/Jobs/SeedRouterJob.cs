@@ -6,6 +6,7 @@ using ValteMex.JobEngine.Streaming;
 using ValteMex.Logging;
 using ValteMex.NTM.BusinessLayer.Models;
 using ValteMex.NTM.BusinessLayer.SeedRouter;
+using ValteMex.NTM.Data;
 using ValteMex.NTM.JobSchedulingService.Contract;
 using ValteMex.Orion.Common;
 

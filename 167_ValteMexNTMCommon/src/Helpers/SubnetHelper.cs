@@ -150,5 +150,21 @@ namespace ValteMex.NTM.Common.Helpers
             start = IPAddress.Parse(FromUInt(network));
             end = IPAddress.Parse(FromUInt(network | ~mask));
         }
+
+        /// <summary>
+        /// True when the mask is contiguous and the address is the subnet's own (network) address, so
+        /// that the two give one range of addresses.
+        /// </summary>
+        public static bool ValidateSubnetIPRange(string subnetIP, string subnetMask)
+        {
+            IPAddress address, maskAddress;
+            if (!IPAddress.TryParse(subnetIP, out address) || !IPAddress.TryParse(subnetMask, out maskAddress))
+            {
+                return false;
+            }
+
+            uint mask = ToUInt(maskAddress);
+            return (~mask & (~mask + 1)) == 0 && (ToUInt(address) & mask) == ToUInt(address);
+        }
     }
 }

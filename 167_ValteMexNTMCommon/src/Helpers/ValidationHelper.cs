@@ -14,5 +14,15 @@ namespace ValteMex.NTM.Common.Helpers
             return address != null && address.Split('.').Length == 4
                 && IPAddress.TryParse(address, out parsed) && parsed.AddressFamily == AddressFamily.InterNetwork;
         }
+
+        /// <summary>
+        /// True for an IPv6 address.
+        /// </summary>
+        public static bool ValidateIPv6(string address)
+        {
+            IPAddress parsed;
+            return address != null && address.Contains(":")
+                && IPAddress.TryParse(address, out parsed) && parsed.AddressFamily == AddressFamily.InterNetworkV6;
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using ValteMex.NTM.Data;
 using ValteMex.NTM.JobSchedulingService.Contract;
 using ValteMex.Orion.Common;
 using Resources = ValteMex.NTM.Strings.Resources;

@@ -149,7 +149,13 @@ namespace ValteMex.Orion.Discovery.Job.Discovery
                         ActivityFinished?.Invoke(this, EventArgs.Empty);
                     }
                     EndpointInventoried?.Invoke(this, new EndpointInventoriedEventArgs(endpoint));
-                    OnPhaseProgress?.Invoke(this, new PhaseProgressEventArgs(progress => { }));
+                    OnPhaseProgress?.Invoke(this, new PhaseProgressEventArgs(progress =>
+                    {
+                        progress.EndPointName = endpoint.Name;
+                        progress.HopNumber = jobContext.HopCount - endpoint.HopLeftCount;
+                        progress.DiscoveredNetObjects["Nodes"] = run.Endpoints.Count(e => e.Protocols.Count > 0);
+                        progress.Status.Phase = OrionDiscoveryJobPhase.Inventory;
+                    }));
                 }
 
                 pending = context.NewEndPoints.TakeAll()

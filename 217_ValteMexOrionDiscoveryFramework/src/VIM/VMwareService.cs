@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ValteMex.Orion.Discovery.Contract;
 using ValteMex.Orion.Discovery.Contract.Enums;
+using ValteMex.VIM.Common.Models;
 using ValteMex.VIM.Contract.Model;
 using ValteMex.VIM.DiscoveryPlugin;
 using ValteMex.VIM.VMware.Util.VMwareEntities;
@@ -73,6 +74,42 @@ namespace ValteMex.VIM.VMware.Jobs
         }
     }
 
+    public class VMwareCredential
+    {
+        public int CredentialID { get; set; }
+        public string Username { get; set; }
+        public string Password { get; set; }
+        public string Description { get; set; }
+    }
+
+    public class VMwareProbeInfo
+    {
+        public List<ServiceURI> UriTemplates { get; set; }
+        public string IPAddress { get; set; }
+        public List<VMwareCredential> Credentials { get; set; }
+        public bool TryLogin { get; set; }
+        public bool SuccessfullyLogged { get; set; }
+    }
+
+    /// <summary>
+    /// Probes a vSphere web service at the probe's first URI template with its first account; reading
+    /// the service marks the probe as logged in.
+    /// </summary>
+    public class VMwareProbe
+    {
+        public bool ProbeConnect(VMwareProbeInfo probeInfo, int timeout)
+        {
+            var uri = probeInfo.UriTemplates.FirstOrDefault();
+            var credential = probeInfo.Credentials.FirstOrDefault();
+            if (uri == null || credential == null)
+                return false;
+
+            VMwareEntityReader.ReadEsxHostsAndVirtualMachines(string.Format(uri.URI, probeInfo.IPAddress), timeout, credential.Username, credential.Password);
+            probeInfo.SuccessfullyLogged = probeInfo.TryLogin;
+            return true;
+        }
+    }
+
     }
 }
 
@@ -125,6 +162,28 @@ namespace ValteMex.VIM.DiscoveryPlugin.Activities
                 }
             }
             endpoint.AddActivityResult(GetBasicResult(DiscoveryOutcome.NotDiscovered, lastError));
+        }
+    }
+}
+
+namespace ValteMex.VIM.VMware.Util.VMwareService
+{
+    /// <summary>
+    /// A connection to a vSphere (VIM 2.5) web service. The vSphere API client that this needs is not part
+    /// of this build, so connecting fails with NotSupportedException.
+    /// </summary>
+    public class VMwareVim25Connection
+    {
+        private readonly string serviceInstance;
+
+        public VMwareVim25Connection(string serviceInstance)
+        {
+            this.serviceInstance = serviceInstance;
+        }
+
+        public void Connect(int timeout, string url)
+        {
+            throw new NotSupportedException("No vSphere API client in this build: " + url + " (" + serviceInstance + ")");
         }
     }
 }

@@ -63,7 +63,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
                     // Whatever remains in newTopologyData after this loop had no old counterpart
                     // and is marked New below.
                     newTopologyData.Remove(similarItem);
-                    similarItem.MergedStatus = MergedStatus.Existing;
+                    similarItem.MergedStatus = MergedStatus.Known;
                 }
                 else
                 {

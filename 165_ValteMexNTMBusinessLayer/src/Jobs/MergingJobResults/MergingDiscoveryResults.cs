@@ -177,7 +177,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
             // Nodes whose status was never set are skipped as well as deleted ones. Every node
             // that merging touched has a status, so only nodes added from outside would be dropped
             // here.
-            discoveredNodesDA.StoreDiscoveredNodes(this.lstDNodesResult.Where(i => i.MergedStatus.HasValue && i.MergedStatus.Value != MergedStatus.Deleted).ToList());
+            discoveredNodesDA.StoreDiscoveredNodes(this.lstDNodesResult.Where(i => i.MergedStatus.HasValue && i.MergedStatus.Value != MergedStatus.Removed).ToList());
 
 
             IDiscoveredInterfacesDataAccessor discoveredInterfacesDA = this.oldFactory.GetDataAccessor<IDiscoveredInterfacesDataAccessor>();
@@ -431,7 +431,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
 
         private void DeleteRemovedNodesFromResult()
         {
-            foreach (var node in lstDNodesResult.Where(i => i.MergedStatus == MergedStatus.Deleted).ToList())
+            foreach (var node in lstDNodesResult.Where(i => i.MergedStatus == MergedStatus.Removed).ToList())
             {
                 Log.Debug($"Removing node data for node id {node.NodeID}");
                 this.lstNodeCiscoCdpResult.RemoveAll(i => i.NodeId == node.NodeID);
@@ -449,9 +449,9 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
                 this.vlanEntries.RemoveAll(v => v.NodeId == node.NodeID);
             }
 
-            this.lstDNodesResult.RemoveAll(i => i.MergedStatus == MergedStatus.Deleted);
-            this.lstDInterfacesResult.RemoveAll(i => i.MergedStatus == MergedStatus.Deleted);
-            this.lstTopologyResult.RemoveAll(i => i.MergedStatus == MergedStatus.Deleted);
+            this.lstDNodesResult.RemoveAll(i => i.MergedStatus == MergedStatus.Removed);
+            this.lstDInterfacesResult.RemoveAll(i => i.MergedStatus == MergedStatus.Removed);
+            this.lstTopologyResult.RemoveAll(i => i.MergedStatus == MergedStatus.Removed);
         }
 
         private void SaveHistory()
@@ -491,7 +491,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
                     // The status is set on the matched object inside the result list, and the same
                     // instance is then removed from newDInterfaces. Anything left in
                     // newDInterfaces afterwards ends up marked New.
-                    this.lstDInterfacesResult.First(item => item.DiscoveredInterfaceId.Equals(newDInterface.DiscoveredInterfaceId)).MergedStatus = MergedStatus.Old;
+                    this.lstDInterfacesResult.First(item => item.DiscoveredInterfaceId.Equals(newDInterface.DiscoveredInterfaceId)).MergedStatus = MergedStatus.Known;
                     this.changedOldInterfaceIds.Add(dInterface.DiscoveredInterfaceId, newDInterface.DiscoveredInterfaceId);
                     Log.Debug($"Known interface Id changed: OldID = {dInterface.DiscoveredInterfaceId}; NewID = {newDInterface.DiscoveredInterfaceId}");
                     this.newDInterfaces.Remove(newDInterface);
@@ -499,7 +499,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
                 else
                 {
                     Log.Debug("No match found marking as removed...");
-                    dInterface.MergedStatus = MergedStatus.Deleted;
+                    dInterface.MergedStatus = MergedStatus.Removed;
                     // When the new scan has no unmatched interfaces left, the removed interface
                     // keeps its old id and no remapping is recorded for it. Note that this test
                     // counts unmatched new interfaces, not the size of the result list.
@@ -567,7 +567,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
             Log.Debug("Merging nodes...");
 
             this.lstDNodesResult = this.newDNodes.ToList();
-            this.lstDNodesResult.ForEach(n => n.MergedStatus = MergedStatus.Old);
+            this.lstDNodesResult.ForEach(n => n.MergedStatus = MergedStatus.Known);
             Log.Debug($"Newly detected nodes count = {this.lstDNodesResult.Count}");
 
             Log.Debug("Merging detectors initialization started...");
@@ -605,7 +605,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
                     // A match carries over the user's custom properties, and the user-edited flag
                     // becomes the Edited status. The property owner ids are then pointed at the
                     // node's new id, so that they save against the right node.
-                    mergedNode.MergedStatus = oldDNode.IsEditedByUser ? MergedStatus.Edited : MergedStatus.Old;
+                    mergedNode.MergedStatus = oldDNode.IsEditedByUser ? MergedStatus.Edited : MergedStatus.Known;
                     mergedNode.CustomProperties = oldDNode.CustomProperties;
                     foreach (var customProperty in mergedNode.CustomProperties)
                     {
@@ -620,7 +620,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
                 }
                 else
                 {
-                    oldDNode.MergedStatus = MergedStatus.Deleted;
+                    oldDNode.MergedStatus = MergedStatus.Removed;
                     Log.Debug("No match found marking as removed...");
                     // The result list is empty only when the new scan found no nodes at all. In
                     // that case removed nodes keep their own ids, because there is nothing for
@@ -822,14 +822,14 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
                 {
                     if (item.NodeID == node.NodeID)
                     {
-                        item.MergedStatus = MergedStatus.Old;
+                        item.MergedStatus = MergedStatus.Known;
                     }
                 });
                 this.lstDInterfacesResult.ForEach(item =>
                 {
                     if (item.DiscoveredNodeId == node.NodeID)
                     {
-                        item.MergedStatus = MergedStatus.Old;
+                        item.MergedStatus = MergedStatus.Known;
                     }
                 });
                 this.lstTopologyResult.ForEach(item =>
@@ -837,7 +837,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
                     if (item.SourceNodeID == node.NodeID || item.DataSourceNodeID == node.NodeID || item.MappedNodeID == node.NodeID)
                     {
                         Log.Debug($"Keeping old connection: [SrcN:{item.SourceNodeID};SrcI:{item.SourceInterfaceID};TrgN:{item.MappedNodeID};TrgI:{item.MappedInterfaceID};Type:{item.ConnectionType}]");
-                        item.MergedStatus = MergedStatus.Old;
+                        item.MergedStatus = MergedStatus.Known;
                     }
                 });
             }
@@ -1020,7 +1020,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
 
                 // Only user-drawn Custom links are kept. A link is restored only when another
                 // edited node is at its other end.
-                var relatedEdges = this.oldTopologyEntries.Where(e => e.ConnectionType == LinkType.Custom && (e.DataSourceNodeID == node.NodeID || e.MappedNodeID == node.NodeID || e.SourceNodeID == node.NodeID)).ToList();
+                var relatedEdges = this.oldTopologyEntries.Where(e => e.ConnectionType == (int)LinkType.Custom && (e.DataSourceNodeID == node.NodeID || e.MappedNodeID == node.NodeID || e.SourceNodeID == node.NodeID)).ToList();
                 if (relatedEdges.Any())
                 {
                     foreach (var edge in relatedEdges)
@@ -1028,7 +1028,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
                         if (editedNodes.Any(n => n.NodeID != node.NodeID && (edge.DataSourceNodeID == n.NodeID || edge.MappedNodeID == n.NodeID || edge.SourceNodeID == n.NodeID)))
                         {
                             node.IsEditedByUser = true;
-                            edge.MergedStatus = MergedStatus.Old;
+                            edge.MergedStatus = MergedStatus.Known;
                             // Contains compares by reference unless the entry type overrides
                             // equality. Without that check an edge reached from both of its ends
                             // would be added twice.

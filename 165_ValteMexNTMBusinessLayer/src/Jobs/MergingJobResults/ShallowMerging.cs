@@ -80,7 +80,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
             lstDNodesResult = newDNodes.ToList();
             // Every new node starts as Existing; the ones without an old match are switched to New
             // at the end.
-            lstDNodesResult.ForEach(n => n.MergedStatus = MergedStatus.Existing);
+            lstDNodesResult.ForEach(n => n.MergedStatus = MergedStatus.Known);
             _log.Debug($"Newly detected nodes count = {lstDNodesResult.Count}");
 
             var factory = new NtmDuplicateDetectorProvider();
@@ -99,7 +99,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
                     _log.Debug($"Found node match: ID = {newNode.NodeID}; IP = {newNode.IPAddress}; HostName = {newNode.HostName}");
                     // A match can carry a different NodeID from the old node; the result keeps the
                     // new node's ID.
-                    lstDNodesResult.First(item => item.NodeID.Equals(newNode.NodeID)).MergedStatus = MergedStatus.Existing;
+                    lstDNodesResult.First(item => item.NodeID.Equals(newNode.NodeID)).MergedStatus = MergedStatus.Known;
                     _log.Debug($"Known node Id changed: OldID = {oldNode.NodeID}; NewID = {newNode.NodeID}");
                     newDNodes.Remove(newNode); 
                 }

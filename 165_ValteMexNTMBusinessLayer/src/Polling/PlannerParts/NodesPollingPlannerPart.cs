@@ -13,6 +13,7 @@ using ValteMex.NTM.Pollers.Roles.Router;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.Pollers.Node.IPAddresses.Settings;
 using ValteMex.Orion.Core.Pollers.Topology.Settings;
+using ValteMex.Topology.Pollers.Settings;
 using ValteMex.Orion.Pollers.Framework;
 
 namespace ValteMex.NTM.BusinessLayer.Polling.PlannerParts
@@ -78,7 +79,7 @@ namespace ValteMex.NTM.BusinessLayer.Polling.PlannerParts
                         target.CredentialId = null;
                         break;
 
-                    case NetObjectType.Snmp:
+                    case NetObjectType.SNMP:
                         SNMPVersion snmpVersion;
                         // An unparsable SNMP version skips the row, so no target is added for that
                         // node.
@@ -169,7 +170,7 @@ namespace ValteMex.NTM.BusinessLayer.Polling.PlannerParts
                             nodeType = NetObjectType.VMWare;
                         }
 
-                        if (nodeType == NetObjectType.Snmp)
+                        if (nodeType == NetObjectType.SNMP)
                         {
                             pollers.AddRange(new[]
                             {

@@ -54,7 +54,7 @@ namespace ValteMex.NTM.BusinessLayer.Polling.ResultHandlers
                 {
                     // Each node is added one call at a time. A node that appears twice in the
                     // results is sent twice, because the list is not deduplicated.
-                    dataAccessor.AddNodeRole(node, NodeRole.Firewall, storeCurrent: false, store: true);
+                    dataAccessor.AddNodeRole(node, NodeRole.Firewall, isPrimary: false, performValidation: true);
                 }
         }
 

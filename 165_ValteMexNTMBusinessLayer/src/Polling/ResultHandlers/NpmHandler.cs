@@ -8,6 +8,7 @@ using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.Pollers;
 using ValteMex.NTM.Pollers.ResultsProcessing;
+using ValteMex.NPM.Pollers;
 using ValteMex.NTM.Common.CodeStructures;
 
 namespace ValteMex.NTM.BusinessLayer.Polling.ResultHandlers

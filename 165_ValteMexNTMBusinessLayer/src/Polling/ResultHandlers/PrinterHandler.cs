@@ -53,7 +53,7 @@ namespace ValteMex.NTM.BusinessLayer.Polling.ResultHandlers
                 {
                     // There is one AddNodeRole call per node id. Duplicate node ids in the results
                     // lead to repeated calls.
-                    dataAccessor.AddNodeRole(node, NodeRole.Printer, storeCurrent: false, store: true);
+                    dataAccessor.AddNodeRole(node, NodeRole.Printer, isPrimary: false, performValidation: true);
                 }
         }
 

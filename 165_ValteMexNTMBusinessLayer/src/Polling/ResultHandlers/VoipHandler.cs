@@ -54,7 +54,7 @@ namespace ValteMex.NTM.BusinessLayer.Polling.ResultHandlers
                 {
                     // There is one call per node id, and duplicates are not removed before
                     // storing.
-                    dataAccessor.AddNodeRole(node, NodeRole.Voip, storeCurrent: false, store: true);
+                    dataAccessor.AddNodeRole(node, NodeRole.VoIPPhone, isPrimary: false, performValidation: true);
                 }
         }
 

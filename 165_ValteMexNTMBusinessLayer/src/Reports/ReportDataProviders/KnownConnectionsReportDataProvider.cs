@@ -1,5 +1,6 @@
 using ValteMex.NTM.BusinessLayer.Reports.Contracts;
 using ValteMex.NTM.Common;
+using ValteMex.NTM.Common.Enums;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
@@ -101,21 +102,21 @@ namespace ValteMex.NTM.BusinessLayer.Reports.ReportDataProviders
 
                 // Any connection type outside these five cases aborts the whole fill with
                 // ArgumentException, so a new enum value needs a case here.
-                switch ((ConnectionType)connection.ConnectionType)
+                switch ((NtmTopologyConnectionType)connection.ConnectionType)
                 {
-                    case ConnectionType.Layer2:
+                    case NtmTopologyConnectionType.Layer2:
                         row["Layer"] = new I18nKeyValue<string>("Layer 2", Resources.LSLIBCODE_VB0_59);
                         break;
-                    case ConnectionType.Layer3:
+                    case NtmTopologyConnectionType.Layer3:
                         row["Layer"] = new I18nKeyValue<string>("Layer 3", Resources.LSLIBCODE_VB0_60);
                         break;
-                    case ConnectionType.Virtualization:
+                    case NtmTopologyConnectionType.Virtualization:
                         row["Layer"] = new I18nKeyValue<string>("Virtualization", Resources.LSLIBCODE_VB0_61);
                         break;
-                    case ConnectionType.NodeSubnetMembership:
+                    case NtmTopologyConnectionType.SegmentMembership:
                         row["Layer"] = new I18nKeyValue<string>("Network segment membership", Resources.LSLIBCODE_VB0_101);
                         break;
-                    case ConnectionType.Manual:
+                    case NtmTopologyConnectionType.CustomConnection:
                         row["Layer"] = new I18nKeyValue<string>("Manual connection", Resources.LSLIBCODE_MD0_0);
                         break;
                     default:

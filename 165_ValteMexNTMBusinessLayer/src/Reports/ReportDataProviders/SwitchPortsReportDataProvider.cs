@@ -25,10 +25,10 @@ namespace ValteMex.NTM.BusinessLayer.Reports.ReportDataProviders
 
 		public SwitchPortsReportDataProvider(DataAccessorsFactoryBase factory)
 		{
-			this.stpAccessor = factory.GetDataAccessor<IStpDataAccessor>(new object[0]);
-			this.nodesAccessor = factory.GetDataAccessor<IDiscoveredNodesDataAccessor>(new object[0]);
-			this.portToInterfaceAccessor = factory.GetDataAccessor<IPortToInterfaceMapDataAccessor>(new object[0]);
-			this.interfaceAccessor = factory.GetDataAccessor<IDiscoveredInterfacesDataAccessor>(new object[0]);
+			this.stpAccessor = factory.GetDataAccessor<IStpDataAccessor>();
+			this.nodesAccessor = factory.GetDataAccessor<IDiscoveredNodesDataAccessor>();
+			this.portToInterfaceAccessor = factory.GetDataAccessor<IPortToInterfaceMapDataAccessor>();
+			this.interfaceAccessor = factory.GetDataAccessor<IDiscoveredInterfacesDataAccessor>();
 		}
 
 		/// <summary>

@@ -30,11 +30,11 @@ namespace ValteMex.NTM.BusinessLayer.Reports.ReportDataProviders
 
 		public VlanReportDataProvider(DataAccessorsFactoryBase factory)
 		{
-			this.nodesAccessor = factory.GetDataAccessor<IDiscoveredNodesDataAccessor>(new object[0]);
-			this.ifsAccessor = factory.GetDataAccessor<IDiscoveredInterfacesDataAccessor>(new object[0]);
-			this.portMapAccessor = factory.GetDataAccessor<IPortToInterfaceMapDataAccessor>(new object[0]);
-			this.vlanAccessor = factory.GetDataAccessor<IVlanDataAccessor>(new object[0]);
-            _ipAddressesDataAccessor = factory.GetDataAccessor<IIpAddressesDataAccessor>(new object[0]);
+			this.nodesAccessor = factory.GetDataAccessor<IDiscoveredNodesDataAccessor>();
+			this.ifsAccessor = factory.GetDataAccessor<IDiscoveredInterfacesDataAccessor>();
+			this.portMapAccessor = factory.GetDataAccessor<IPortToInterfaceMapDataAccessor>();
+			this.vlanAccessor = factory.GetDataAccessor<IVlanDataAccessor>();
+            _ipAddressesDataAccessor = factory.GetDataAccessor<IIpAddressesDataAccessor>();
 		}
 
 		public override Dictionary<string, Tuple<string, Type>> ProvideReportProperties()

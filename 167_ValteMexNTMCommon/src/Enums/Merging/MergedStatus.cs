@@ -11,6 +11,11 @@ namespace ValteMex.NTM.Common.Enums.Merging
 
         Removed,
 
-        Updated
+        Updated,
+
+        /// <summary>
+        /// A known node that the user has edited: the merge keeps the user's changes.
+        /// </summary>
+        Edited
     }
 }
