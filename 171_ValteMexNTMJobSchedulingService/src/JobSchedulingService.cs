@@ -10,10 +10,8 @@ namespace ValteMex.NTM.JobSchedulingService
     using System.ServiceModel.Channels;
 
     using ValteMex.JobEngine;
-    using ValteMex.JobEngine.Contract2;
     using ValteMex.Logging;
     using ValteMex.NTM.BusinessLayer.Models;
-    using ValteMex.NTM.Common.CompressionTools;
     using ValteMex.NTM.Common.Enums.Merging;
     using ValteMex.NTM.Common.Helpers;
     using ValteMex.NTM.Data;

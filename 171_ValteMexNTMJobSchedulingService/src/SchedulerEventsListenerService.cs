@@ -18,6 +18,7 @@ namespace ValteMex.NTM.JobSchedulingService
     using ValteMex.NTM.Data.Models;
     using ValteMex.NTM.Data.Models.Discovery;
     using ValteMex.NTM.Data.Storages;
+    using ValteMex.NTM.JobSchedulingService.Contract;
     using ValteMex.NTM.JobSchedulingService.Contract.Enums;
     using ValteMex.NTM.JobSchedulingService.DAL;
     using ValteMex.NTM.JobSchedulingService.Models;
@@ -25,9 +26,10 @@ namespace ValteMex.NTM.JobSchedulingService
     using ValteMex.JobEngine;
     using ValteMex.Net.ApplicationImprovementProgramLibrary;
     using System.ServiceModel;
-    using ValteMex.NTM.Data.Storages.Yaml;
     using System.IO;
     using static System.Environment;
+
+    using JobResult = ValteMex.NTM.JobSchedulingService.Models.JobResult;
 
     /// <summary>
     /// Implementation of the <see cref="IJobSchedulerEvents"/>
@@ -89,12 +91,12 @@ namespace ValteMex.NTM.JobSchedulingService
                         throw new JobFailedException(finishedJobInfo.Result.Error);
                     }
 
-                    if (finishedJobInfo.Result.State == JobState.Cancelled)
+                    if (finishedJobInfo.Result.State == JobState.Canceled)
                     {
                         StatStorage.WriteFromService("NTM", "Job Cancelled");
                     }
 
-                    if (finishedJobInfo.Result.State != JobState.Cancelled)
+                    if (finishedJobInfo.Result.State != JobState.Canceled)
                     {
                         // Saving job result.
                         if (finishedJobInfo.Result.Output != null)
@@ -318,7 +320,7 @@ namespace ValteMex.NTM.JobSchedulingService
                         sb.Append($"Role - {d.Key}, Nodes - {d.Value};");
                     }
 
-                    StatStorage.WriteFromService("NTM", "Count Of Discovered Nodes", nodes.Count(n => !(n.Roles.Count == 1 && n.Roles[0] == NodeRole.Unknown)));
+                    StatStorage.WriteFromService("NTM", "Count Of Discovered Nodes", nodes.Count(n => !(n.Roles.Count == 1 && n.Roles[0] == NodeRole.None)));
                     StatStorage.WriteFromService("NTM", "Count Of Calculated Nodes", nodes.Count);
                     StatStorage.WriteFromService("NTM", "Job result", sb.ToString());
 

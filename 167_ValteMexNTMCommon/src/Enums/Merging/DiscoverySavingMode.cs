@@ -11,6 +11,16 @@ namespace ValteMex.NTM.Common.Enums.Merging
 
         Manually = 2,
 
-        NewMap = 3
+        NewMap = 3,
+
+        /// <summary>
+        /// Each run's result is merged with the latest stored result.
+        /// </summary>
+        Merge = 4,
+
+        /// <summary>
+        /// Each run's result replaces the latest stored result.
+        /// </summary>
+        ReplaceWithLatestDiscoveryResult = 5
     }
 }

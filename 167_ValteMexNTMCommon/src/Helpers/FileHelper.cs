@@ -1,0 +1,27 @@
+using System.IO;
+
+namespace ValteMex.NTM.Common.Helpers
+{
+    public static class FileHelper
+    {
+        /// <summary>
+        /// Deletes a file; false when it could not be deleted (in use, denied), and true when it is gone.
+        /// </summary>
+        public static bool RemoveFile(string fileName)
+        {
+            try
+            {
+                File.Delete(fileName);
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+            catch (System.UnauthorizedAccessException)
+            {
+                return false;
+            }
+        }
+    }
+}
