@@ -31,7 +31,7 @@ namespace ValteMex.NTM.JobSchedulingService
 				return;
 
 			var dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-			                          @"ValteMex\JobEngine.v2\Data\JobEngine35.db");
+			                          Path.Combine("ValteMex", "JobEngine.v2", "Data", "JobEngine35.db"));
 
 			// If the path holds no '=', IndexOf returns -1 and Substring(0) keeps the whole path.
 			using (var connectionProvider = new SQLiteConnectionProvider(dbPath.Substring(dbPath.IndexOf('=') + 1), string.Empty, () => string.Empty))

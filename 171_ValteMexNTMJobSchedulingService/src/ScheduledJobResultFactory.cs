@@ -42,7 +42,7 @@ namespace ValteMex.NTM.JobSchedulingService
             var connectionString = System.Configuration.ConfigurationManager.AppSettings.Get("ConnectionString");
             this.dbPath = connectionString.Substring(connectionString.IndexOf('=') + 1);
             JobDbPath =  Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                "ValteMex\\JobEngine.v2\\Data\\JobEngine35.db");
+                Path.Combine("ValteMex", "JobEngine.v2", "Data", "JobEngine35.db"));
             Log.InfoFormat("Result factory use database with path : {0}", this.dbPath);
             Log.InfoFormat("Job Result factory use database with path : {0}", JobDbPath);
         }

@@ -60,7 +60,7 @@ namespace ValteMex.NTM.JobSchedulingService
             var connectionString = ConfigurationManager.AppSettings.Get("ConnectionString");
             DBPath = connectionString.Substring(connectionString.IndexOf('=') + 1);
             JobDbPath =  Path.Combine(GetFolderPath(SpecialFolder.CommonApplicationData),
-               "ValteMex\\JobEngine.v2\\Data\\JobEngine35.db");
+               Path.Combine("ValteMex", "JobEngine.v2", "Data", "JobEngine35.db"));
             Log.InfoFormat("Job execution results will be stored into JE storage : {0}", DBPath);
             Log.InfoFormat("Job execution schedule will be stored into JE storage : {0}", JobDbPath);
         }

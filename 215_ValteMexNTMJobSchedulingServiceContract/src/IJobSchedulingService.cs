@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.ServiceModel;
 using ValteMex.JobEngine;
+using ValteMex.NTM.Common;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 using ValteMex.NTM.JobSchedulingService.Contract.Faults;
@@ -13,7 +14,7 @@ namespace ValteMex.NTM.JobSchedulingService.Contract
     /// The topology mapper's job scheduling service: discovery jobs scheduled on the job engine, their
     /// status, progress records and results.
     /// </summary>
-    [ServiceContract(Namespace = "http://www.valtemex.com/NTM/ServiceContract/2012/03")]
+    [ServiceContract(Namespace = WCFSettings.NTMServiceContractNamespace)]
     public interface IJobSchedulingService
     {
         [OperationContract]
@@ -63,7 +64,7 @@ namespace ValteMex.NTM.JobSchedulingService.Contract
     /// <summary>
     /// Streams a job's result file to a client on another machine.
     /// </summary>
-    [ServiceContract(Namespace = "http://www.valtemex.com/NTM/ServiceContract/2012/03")]
+    [ServiceContract(Namespace = WCFSettings.NTMServiceContractNamespace)]
     public interface IStreamedDataService
     {
         [OperationContract]

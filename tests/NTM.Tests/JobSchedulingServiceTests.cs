@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.ServiceModel;
+using System.Threading;
+using ValteMex.JobEngine;
+using ValteMex.NTM.BusinessLayer.Jobs;
+using ValteMex.NTM.JobSchedulingService;
+using ValteMex.NTM.JobSchedulingService.Contract;
+using ValteMex.NTM.JobSchedulingService.Contract.Enums;
+using Xunit;
+
+namespace NTM.Tests
+{
+    [ServiceContract(Namespace = JobEngineConstants.ContractsNamespace2007, Name = "JobScheduler")]
+    public interface IJobEngineScheduler
+    {
+        [OperationContract(Name = "AddJob")]
+        Guid AddJob(ScheduledJob jobConfiguration);
+    }
+
+    /// <summary>
+    /// The job engine's scheduler (not in the tree) for the test: it takes the jobs that the
+    /// scheduling service adds and gives each an id.
+    /// </summary>
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+    public class JobEngineScheduler : IJobEngineScheduler
+    {
+        public List<ScheduledJob> Jobs { get; } = new List<ScheduledJob>();
+
+        public Guid AddJob(ScheduledJob jobConfiguration)
+        {
+            Jobs.Add(jobConfiguration);
+            return Guid.NewGuid();
+        }
+    }
+
+    // Run apart from the SNMP polling classes: with this test's WCF hosts opening beside it, the plan
+    // executor's address poll came back without a result (seen, not followed further).
+    [Collection(SnmpdOnAgentPort.Collection)]
+    public class JobSchedulingServiceTests
+    {
+        private static readonly NetTcpBinding Binding = new NetTcpBinding(SecurityMode.None);
+
+        [Fact]
+        public void ClientSchedulesAJobThatTheServiceMonitorsAndListsTheProgressTheEngineReports()
+        {
+            // The engine's store of scheduled jobs, which the service reads when it starts monitoring.
+            var engineData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ValteMex", "JobEngine.v2", "Data");
+            using (Shared.MachineFileLock.Take(engineData, "jobengine.test.lock"))
+            {
+                var engineStore = Path.Combine(engineData, "JobEngine35.db");
+                SQLiteConnection.CreateFile(engineStore);
+                using (var connection = new SQLiteConnection("Data Source=" + engineStore))
+                using (var command = connection.CreateCommand())
+                {
+                    connection.Open();
+                    command.CommandText = "CREATE TABLE ScheduledJob (JobID GUID, NotificationAddress TEXT, Job TEXT, Frequency INTEGER, InitialWait INTEGER, IsOneShot INTEGER, State TEXT, RunAtTime DATETIME, CronExpression TEXT)";
+                    command.ExecuteNonQuery();
+                }
+
+                var engine = new JobEngineScheduler();
+                var engineHost = new ServiceHost(engine);
+                engineHost.AddServiceEndpoint(typeof(IJobEngineScheduler), Binding, "net.tcp://127.0.0.1:27777/JobEngine/Scheduler");
+                engineHost.Open();
+                var hosts = Program.StartServices();
+                try
+                {
+                    var client = new ChannelFactory<IJobSchedulingService>(Binding, "net.tcp://127.0.0.1:27790/NTM/JobScheduling").CreateChannel();
+                    var job = new ScheduledJob
+                    {
+                        Job = new JobDescription
+                        {
+                            TypeName = typeof(CredentialsTestJob).AssemblyQualifiedName,
+                            JobNamespace = typeof(CredentialsTestJob).Namespace,
+                            JobDetailConfiguration = "<CredentialsJobConfiguration />"
+                        },
+                        State = "CredentialsTestJob",
+                        IsOneShot = true
+                    };
+
+                    var jobId = client.ScheduleJob(job);
+
+                    // The engine got the job with the service's events address to report to.
+                    Assert.Equal("net.tcp://127.0.0.1:27791/NTM/SchedulerEvents", Assert.Single(engine.Jobs).NotificationAddress);
+                    Assert.Equal(JobStatus.UpToDate, client.GetJobStatus(jobId));
+                    Assert.Equal(JobStatus.Unknown, client.GetJobStatus(Guid.NewGuid()));
+
+                    var events = new ChannelFactory<IJobSchedulerEvents>(Binding, engine.Jobs[0].NotificationAddress).CreateChannel();
+                    events.OnJobProgress(new[] { new JobProgress(jobId, "CredentialsTestJob", "testing 127.0.0.1") });
+                    var records = new List<string>();
+                    for (var i = 0; i < 50 && records.Count == 0; i++)
+                    {
+                        Thread.Sleep(100);
+                        records = client.GetJobProgressRecords(jobId, 0).ToList();
+                    }
+
+                    Assert.Equal(new[] { "testing 127.0.0.1" }, records);
+                    Assert.Equal(JobStatus.InProgress, client.GetJobStatus(jobId));
+                }
+                finally
+                {
+                    hosts.ForEach(host => host.Abort());
+                    engineHost.Abort();
+                    File.Delete(engineStore);
+                }
+            }
+        }
+    }
+}
