@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -82,6 +83,48 @@ namespace NTM.Tests
 
             var failed = (JobFailedResult)new DataContractSerializer(typeof(JobFailedResult)).ReadObject(new MemoryStream(stream.ToArray()));
             Assert.Equal("credentials", failed.ErrorMessage);
+        }
+    }
+
+    [Collection(SnmpdOnAgentPort.Collection)]
+    public class SeedRouterJobTests : IClassFixture<SnmpdOnAgentPort>
+    {
+        private static JobHost RunSeedRouter(string community)
+        {
+            var configuration = new SeedRouterJobConfiguration { Router = "127.0.0.1" };
+            configuration.Credentials.Add(new SnmpCredentialsV2 { Name = "lab", Community = community });
+            var host = new JobHost(new JobDescription
+            {
+                TypeName = typeof(SeedRouterJob).AssemblyQualifiedName,
+                JobDetailConfiguration = configuration.ToXmlString()
+            });
+            new SeedRouterJob().Execute((IJobExecutionHost)host);
+            return host;
+        }
+
+        [Fact]
+        public void SeedRouterGivesTheSubnetsOfTheRoutersRouteTable()
+        {
+            // The kernel's routes, as snmpd reads them, without host, default and loopback routes.
+            var expected = File.ReadAllLines("/proc/net/route").Skip(1)
+                .Select(line => line.Split('\t'))
+                .Select(f => new { Dest = new IPAddress(uint.Parse(f[1], NumberStyles.HexNumber)).ToString(), Mask = new IPAddress(uint.Parse(f[7], NumberStyles.HexNumber)).ToString() })
+                .Where(r => r.Mask != "0.0.0.0" && r.Mask != "255.255.255.255" && !r.Dest.StartsWith("127.", StringComparison.Ordinal))
+                .Select(r => r.Dest + "/" + r.Mask).Distinct().OrderBy(r => r);
+
+            var stream = RunSeedRouter("public").Streams["SeedRouterJob"];
+
+            var result = (SeedRouterJobResult)new DataContractSerializer(typeof(SeedRouterJobResult)).ReadObject(new MemoryStream(stream.ToArray()));
+            Assert.Equal(expected, result.Subnets.Select(s => s.SubnetIP + "/" + s.SubnetMask).Distinct().OrderBy(r => r));
+        }
+
+        [Fact]
+        public void SeedRouterThatAnswersNoCredentialIsReportedAsFailed()
+        {
+            var stream = RunSeedRouter("wrong").Streams["SeedRouterJob"];
+
+            var failed = (JobFailedResult)new DataContractSerializer(typeof(JobFailedResult)).ReadObject(new MemoryStream(stream.ToArray()));
+            Assert.StartsWith("Unable to read the route table of 127.0.0.1 with credential lab", failed.ErrorMessage);
         }
     }
 
