@@ -17,7 +17,7 @@ namespace ValteMex.NTM.Data
     public class SQLiteConnectionProvider : ConnectionProviderBase
     {
         private readonly string _databaseCreationScript;
-        private readonly Func<string> _getPassword;
+        private Func<string> _getPassword;
 
         private readonly string databaseFile;
         private SQLiteConnection connection;
@@ -64,6 +64,17 @@ namespace ValteMex.NTM.Data
                 }
                 return connection;
             }
+        }
+
+        /// <summary>
+        /// Sets the map file's password to the one the resolver gives (an empty one leaves the file
+        /// unencrypted); the provider opens the file with it from then on.
+        /// </summary>
+        public void ChangePassword(Func<string> getNewPassword)
+        {
+            var password = getNewPassword();
+            ((SQLiteConnection)OpenConnection).ChangePassword(string.IsNullOrEmpty(password) ? null : password);
+            _getPassword = getNewPassword;
         }
 
         public override string DataSourceName
