@@ -19,11 +19,14 @@ namespace NTM.Tests
     {
         [OperationContract(Name = "AddJob")]
         Guid AddJob(ScheduledJob jobConfiguration);
+
+        [OperationContract(Name = "CancelJob")]
+        void CancelJob(Guid jobId);
     }
 
     /// <summary>
     /// The job engine's scheduler (not in the tree) for the test: it takes the jobs that the
-    /// scheduling service adds and gives each an id.
+    /// scheduling service adds, gives each an id, and notes the jobs it is asked to cancel.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
     public class JobEngineScheduler : IJobEngineScheduler
@@ -35,6 +38,13 @@ namespace NTM.Tests
             Jobs.Add(jobConfiguration);
             return Guid.NewGuid();
         }
+
+        public List<Guid> Cancelled { get; } = new List<Guid>();
+
+        public void CancelJob(Guid jobId)
+        {
+            Cancelled.Add(jobId);
+        }
     }
 
     // Run apart from the SNMP polling classes: with this test's WCF hosts opening beside it, the plan
@@ -45,7 +55,7 @@ namespace NTM.Tests
         private static readonly NetTcpBinding Binding = new NetTcpBinding(SecurityMode.None);
 
         [Fact]
-        public void ClientSchedulesAJobThatTheServiceMonitorsAndListsTheProgressTheEngineReports()
+        public void ClientSchedulesAJobThatTheServiceMonitorsListsTheProgressTheEngineReportsAndCancels()
         {
             // The engine's store of scheduled jobs, which the service reads when it starts monitoring.
             var engineData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ValteMex", "JobEngine.v2", "Data");
@@ -99,6 +109,11 @@ namespace NTM.Tests
 
                     Assert.Equal(new[] { "testing 127.0.0.1" }, records);
                     Assert.Equal(JobStatus.InProgress, client.GetJobStatus(jobId));
+
+                    client.CancelJob(jobId);
+
+                    Assert.Equal(new[] { jobId }, engine.Cancelled);
+                    Assert.Equal(JobStatus.Unknown, client.GetJobStatus(jobId));
                 }
                 finally
                 {
