@@ -15,7 +15,7 @@ namespace Reporting.Tests
         /// The custom query's columns as the report's field provider lists them (under "db", by alias),
         /// which the web report's data source factory hands to the query.
         /// </summary>
-        private sealed class ColumnFields : IDataSourceFieldProvider
+        internal sealed class ColumnFields : IDataSourceFieldProvider
         {
             private readonly List<Field> fields;
 

@@ -282,13 +282,10 @@ namespace ValteMex.Reporting.Impl.Rendering
 
             // If there are percent sized ones, we're going to give your column a fixed size returned (as a floator, the percent extra it deserves).
             double percentRemaining = 100;
-            // Only percent columns are counted here, so unset columns split the remainder by that
-            // count. With no percent columns the division is by zero, which gives Infinity or NaN,
-            // not a width.
-            double percentDivisor = 0;
+            // The unset columns (no pixel or percent width) split the remainder evenly.
+            double percentDivisor = section.Columns.Count(x => x.PercentWidth == null && x.PixelWidth == null);
             foreach (var c in section.Columns.Where(x => x.PercentWidth != null))
             {
-                ++percentDivisor;
                 percentRemaining -= c.PercentWidth.Value;
             }
 
