@@ -1,0 +1,30 @@
+using System;
+using ValteMex.Administration.Common.Options;
+using ValteMex.Administration.Utils.Logger;
+using ValteMex.Administration.Utils.Registry;
+using SystemWrapper.Microsoft.Win32;
+using Xunit;
+
+namespace AdministrationService.Tests
+{
+    /// <summary>
+    /// The tests that build the service's process-wide container (ServiceContainer) run one at a time.
+    /// </summary>
+    [CollectionDefinition(nameof(ServiceOptions))]
+    public class ServiceOptions
+    {
+        /// <summary>
+        /// The options as Program.Main builds them from the command line.
+        /// </summary>
+        public static Options FromCommandLine(params string[] args)
+        {
+            var options = new Options();
+            options.AddOptionsOverride(new AppConfigOptions());
+            options.AddOptionsOverride(new CentralizedOptions());
+            options.AddOptionsOverride(new CommandLineOptions(args));
+            options.AddOptionsOverride(new RegistryOptions(new RegistryProvider(new RegistryWrap(), type => new ValteMexLogAdapter(type))));
+            options.AddOptionsOverride(new CalculatedOptions(options));
+            return options;
+        }
+    }
+}
