@@ -22,6 +22,11 @@ namespace OrionCore.Tests
 
                 Assert.Equal("Day: " + DateTime.Now.ToString("dddd", CultureInfo.InvariantCulture) +
                              ". ${N=Generic;M=NoSuchMacro} ${N=NoSuchPlugin;M=Caption}", text);
+
+                // With the host's generic context the parser knows the macros' definitions, and the
+                // placeholder's data formatter, found by the MEF formatter provider, renders the value.
+                parser.Context.Contexts.Add(new ValteMex.Orion.Core.Models.MacroParsing.GenericContext());
+                Assert.Equal(DateTime.Now.ToString("yyyy", CultureInfo.CurrentCulture), parser.ParseMacros("${N=Generic;M=DateTime;F=Year}"));
             }
         }
 
