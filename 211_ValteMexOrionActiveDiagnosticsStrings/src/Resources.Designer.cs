@@ -25,6 +25,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string ApAw_serverTypeAdditional => ResourceManager.GetString("ApAw_serverTypeAdditional", Culture);
         public static string ApAw_serverTypeFreePoller => ResourceManager.GetString("ApAw_serverTypeFreePoller", Culture);
         public static string ApAw_serverTypePrimary => ResourceManager.GetString("ApAw_serverTypePrimary", Culture);
+        public static string CanConnectToMessageBus => ResourceManager.GetString("CanConnectToMessageBus", Culture);
         public static string CheckIfVMHostOverProvisioned => ResourceManager.GetString("CheckIfVMHostOverProvisioned", Culture);
         public static string CryptographyOidLookup => ResourceManager.GetString("CryptographyOidLookup", Culture);
         public static string CryptographyOidLookupFailureMessage => ResourceManager.GetString("CryptographyOidLookupFailureMessage", Culture);
@@ -57,6 +58,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string LIBCODE_LH0_8 => ResourceManager.GetString("LIBCODE_LH0_8", Culture);
         public static string LIBCODE_LH0_9 => ResourceManager.GetString("LIBCODE_LH0_9", Culture);
         public static string LIBCODE_RB0_24 => ResourceManager.GetString("LIBCODE_RB0_24", Culture);
+        public static string MessageBusConnectionFailureMessage => ResourceManager.GetString("MessageBusConnectionFailureMessage", Culture);
+        public static string MessageBusConnectionSuccessMessage => ResourceManager.GetString("MessageBusConnectionSuccessMessage", Culture);
+        public static string MessageBusSuiteName => ResourceManager.GetString("MessageBusSuiteName", Culture);
         public static string NcmBaseline_MirgationWarningMsg => ResourceManager.GetString("NcmBaseline_MirgationWarningMsg", Culture);
         public static string NcmSuite_BaselineMigrationStatus => ResourceManager.GetString("NcmSuite_BaselineMigrationStatus", Culture);
         public static string NcmSuite_CheckTFTPVersion => ResourceManager.GetString("NcmSuite_CheckTFTPVersion", Culture);
@@ -93,6 +97,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string OrionServers => ResourceManager.GetString("OrionServers", Culture);
         public static string OverProvisonedMsg => ResourceManager.GetString("OverProvisonedMsg", Culture);
         public static string ParentHost => ResourceManager.GetString("ParentHost", Culture);
+        public static string RabbitMqIsInstalledAndRunning => ResourceManager.GetString("RabbitMqIsInstalledAndRunning", Culture);
+        public static string RabbitMqNotRunningFailureMessage => ResourceManager.GetString("RabbitMqNotRunningFailureMessage", Culture);
+        public static string RabbitMqServiceIsInstalledAndRunningSuccessMessage => ResourceManager.GetString("RabbitMqServiceIsInstalledAndRunningSuccessMessage", Culture);
+        public static string RabbitMqServiceNotInstalledFailureMessage => ResourceManager.GetString("RabbitMqServiceNotInstalledFailureMessage", Culture);
         public static string ResolutionMsg => ResourceManager.GetString("ResolutionMsg", Culture);
         public static string SWISConnectionFailureMessage => ResourceManager.GetString("SWISConnectionFailureMessage", Culture);
         public static string SrmSuite_ArrayIsNotLicenced => ResourceManager.GetString("SrmSuite_ArrayIsNotLicenced", Culture);
