@@ -106,7 +106,7 @@ namespace ActiveDiagnostics.Tests
             {
                 "Core/AlertsSuite", "DPA/DpaSuite", "NCM/NcmSuite", "NPM/UnDPSuite", "SRM/SrmSuite", "VIM/VmanSuite", "WPM/WpmSuite",
                 "ToolsetWeb/ToolsetDiagnosticSuite", "Toolset/ToolsetDiagnosticSuite", "Core/PendingWindowsRebootCheckSuite",
-                "Core/LocalesDiagnosticSuite", "Core/CRLDiagnosticSuite", "Core/PollerAndWebsiteDiagnosticSuite", "OrionLogManager/OlmSuite", "NTA/NtaSuite",
+                "Core/LocalesDiagnosticSuite", "Core/CRLDiagnosticSuite", "Core/MessageBusDiagnosticSuite", "Core/PollerAndWebsiteDiagnosticSuite", "OrionLogManager/OlmSuite", "NTA/NtaSuite",
             });
         }
 
@@ -119,7 +119,7 @@ namespace ActiveDiagnostics.Tests
 
             // The tests without scenario options in suites without them; the other tests name
             // options that hold none of the tool's scenario.
-            Assert.Equal(new[] { "Core/AntiVirusProductDiagnosticSuite.InstalledAntiVirusProducts", "Core/CRLDiagnosticSuite.IsSsl2Allowed", "Core/LicensingDiagnosticSuite.VerifyLicenseUsage", "OrionLogManager/OlmSuite.CheckForLASchemeInOrionDB", "OrionLogManager/OlmSuite.CheckFullTextSearchStatusOfLaDatabase", "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
+            Assert.Equal(new[] { "Core/AntiVirusProductDiagnosticSuite.InstalledAntiVirusProducts", "Core/CRLDiagnosticSuite.IsSsl2Allowed", "Core/LicensingDiagnosticSuite.VerifyLicenseUsage", "Core/MessageBusDiagnosticSuite.CanConnectToMessageBus", "OrionLogManager/OlmSuite.CheckForLASchemeInOrionDB", "OrionLogManager/OlmSuite.CheckFullTextSearchStatusOfLaDatabase", "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
                 selected.OrderBy(n => n, StringComparer.Ordinal));
 
             // The tool's import reads the exported file back; the results go into the result model (035).
@@ -141,6 +141,9 @@ namespace ActiveDiagnostics.Tests
             // which the check reads as SSL 2.0 left enabled.
             Assert.Equal((int)DiagnosticStatus.Success, nodes["AntiVirusProductTestName"].CurrentStatus);
             Assert.Equal((int)DiagnosticStatus.Warning, nodes["CRLDiagnosticSuite_Ssl2Enabled"].CurrentStatus);
+            // The message-bus hosts are read from SQL Server (none here), so there is no host to connect to.
+            Assert.Equal((int)DiagnosticStatus.Failure, nodes["CanConnectToMessageBus"].CurrentStatus);
+            Assert.StartsWith("MessageBusConnectionFailureMessage : System.InvalidOperationException: No message bus host is known.", nodes["CanConnectToMessageBus"].Explanation);
         }
 
         [Fact]
