@@ -42,5 +42,12 @@ namespace Netflow.Tests
             var cached = new GlobalSettingsDALCached(dal);
             Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => cached.DefaultSummaryTimePeriod);
         }
+
+        [Fact]
+        public void GlobalStates_ReadTheirKeyOnEachAccessFromTheConfiguredSqlServer()
+        {
+            // No cache: each read opens a connection through DatabaseFunctions' provider (the setting above).
+            Assert.Throws<SqlException>(() => new GlobalStatesDAL().IPGroupsModified);
+        }
     }
 }
