@@ -20,24 +20,16 @@ using ValteMex.NTM.Client.NevronLayout;
 using ValteMex.NTM.Client.UndoRedo;
 using ValteMex.NTM.Common;
 using ValteMex.NTM.Common.Enums;
-using ValteMex.NTM.Common.Extensions;
-using ValteMex.NTM.Common.Settings;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Discovery.Interfaces;
 using ValteMex.NTM.Discovery.Models;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.Pollers;
-using ValteMex.NTM.Pollers.BusinessLayer;
-using ValteMex.NTM.Pollers.NtmBusinessLogic;
 using ValteMex.NTM.Security;
 using ValteMex.NTM.Strings;
-using ValteMex.NTM.Strings.Competitive;
 using ValteMex.NTM.Topology;
-using ValteMex.NTM.Topology.Net;
-using ValteMex.NTM.Topology.Net.Discovery;
 using ValteMex.Logging;
-using ValteMex.Licensing.V2.Models;
 
 namespace ValteMex.NTM.Client
 {

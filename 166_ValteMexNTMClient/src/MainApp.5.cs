@@ -40,7 +40,6 @@ using ValteMex.Orion.Pollers.Framework;
 using ValteMex.Orion.Pollers.Framework.ICMP;
 using ValteMex.Orion.Pollers.Framework.SNMP;
 using ValteMex.Orion.Pollers.Framework.WMI;
-using ValteMex.Orion.Topology.Calculation.Models;
 
 using Configurator = ValteMex.NTM.Common.Configurator;
 using ConfigsLocationHolder = ValteMex.NTM.Common.ConfigsLocationHolder;

@@ -8,7 +8,6 @@ using Nevron;
 using Nevron.Dom;
 using Nevron.Diagram;
 using Nevron.Diagram.Filters;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Data.Models.Discovery;

@@ -6,13 +6,11 @@ using ValteMex.MapEngine.Helpers.NTMIntegration.TransferModels;
 using ValteMex.NTM.Common;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Models.Discovery;
-using ValteMex.NTM.Data.Models.NodeSettings;
 using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.NTM.Common.Enums;
 using ValteMex.NTM.MapModel.DAL;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using System.Net;
-using ValteMex.Common.Models;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.MapModel.DiscoveryNetwork;
 using ValteMex.NTM.Discovery.Models;
@@ -20,6 +18,7 @@ using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.NAIntegrationLogic.Helpers;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Models.Enums;
+using ValteMex.Orion.Core.Models.DiscoveredObjects;
 
 namespace ValteMex.NTM.Client.Helpers
 {

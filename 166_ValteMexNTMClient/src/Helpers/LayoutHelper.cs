@@ -15,7 +15,6 @@ using ValteMex.NTM.Common;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.MapModel.Interface;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client.Helpers
 {
@@ -25,7 +24,7 @@ namespace ValteMex.NTM.Client.Helpers
         /// Layouts are looked up by Name in AcceptLayoutForSelectedNodes, so each entry here needs
         /// a distinct Name or later ones with the same Name are never reached.
         /// </summary>
-        public static readonly List<ILayoutMethod> SupportedLayouts = new List<ILayoutMethod>
+        public static readonly List<NevronLayout.ILayoutMethod> SupportedLayouts = new List<NevronLayout.ILayoutMethod>
         {
             new NevronRadialLayout(),
             new NevronSymmetricalLayout(),

@@ -14,7 +14,6 @@ using Nevron.Diagram.Shapes;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
 using ValteMex.Logging;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 using ValteMex.NTM.BusinessLayer.Reports;
 using ValteMex.NTM.BusinessLayer.Reports.Contracts;
 using ValteMex.NTM.Client.Properties;

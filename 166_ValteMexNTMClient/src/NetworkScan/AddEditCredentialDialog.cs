@@ -17,7 +17,6 @@ using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.JobEngine;
 using ValteMex.JobEngine.Security;
 using ValteMex.NTM.JobSchedulingService.Contract;
-using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 using ValteMex.Orion.Common;
 using System.Text;
 using System.Collections.Specialized;

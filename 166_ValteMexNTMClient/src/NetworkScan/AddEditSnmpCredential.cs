@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using ValteMex.NTM.BusinessLayer.BL;
-using ValteMex.NTM.BusinessLayer.Entities;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.NTM.Common;
 using ValteMex.NTM.Data.DAL.Credentials;
 using ValteMex.NTM.Data.Credentials;
-using ValteMex.NTM.Common.CredentialManagement.Refactor;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Common.Utility;
 

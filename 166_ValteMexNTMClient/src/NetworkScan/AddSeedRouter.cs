@@ -15,11 +15,9 @@ using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.BusinessLayer.Jobs;
 using ValteMex.NTM.BusinessLayer.Models;
 using ValteMex.NTM.JobSchedulingService.Contract;
-using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.Models.Discovery;
-using StringExtension = ValteMex.NTM.Common.Helpers.StringExtension;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {

@@ -7,8 +7,6 @@ using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.NTM.Discovery.Models;
 using ValteMex.NTM.MapModel;
 using ValteMex.NTM.MapModel.Interface;
-using ValteMex.NTM.Common.Scheduling.Schedule2;
-using ValteMex.NTM.Common.Discovery;
 using ValteMex.NTM.Data.Credentials;
 
 namespace ValteMex.NTM.Client.NetworkScan

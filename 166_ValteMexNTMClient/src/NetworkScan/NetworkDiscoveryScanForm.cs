@@ -36,11 +36,9 @@ using ValteMex.NTM.Pollers;
 using ValteMex.NTM.Pollers.Roles.VoIP;
 using ValteMex.Orion.Pollers.Framework.ICMP;
 using ValteMex.NTM.Pollers.Planning;
-using ValteMex.Orion.Topology.Calculation.Models;
 using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
 using ValteMex.NTM.MapModel.Interface;
 using ValteMex.Orion.Common;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {

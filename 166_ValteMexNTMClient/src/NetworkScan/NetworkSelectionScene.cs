@@ -15,7 +15,6 @@ using ValteMex.NTM.Client.UserControls.IpAddress;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.MapModel.DiscoveryNetwork;
 using ValteMex.NTM.MapModel.Interface;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.SharedCredentials;
@@ -1096,7 +1095,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             return result;
         }
 
-        private string IPRangeToString(IpAddressRange iPRange)
+        private string IPRangeToString(ValteMex.NTM.Data.Models.IpAddressRange iPRange)
         {
             return string.Format(Properties.Resources.LSGUICODE_MD0_2, iPRange.Start, iPRange.End);
         }

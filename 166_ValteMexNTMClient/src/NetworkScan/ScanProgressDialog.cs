@@ -12,7 +12,6 @@ using ValteMex.NTM.Client.ServiceReferences;
 using ValteMex.NTM.Common.Enums.Merging;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.Discovery.Models;
-using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 using ValteMex.NTM.Pollers;
 using ValteMex.Orion.Common;
 

@@ -181,7 +181,7 @@ namespace ValteMex.NTM.Client.NevronForm
             return label;
         }
 
-        public static string GetPollingMethodLabel(ValteMex.Orion.Core.Models.Enums.DiscoveredNodeSubType subType, ValteMex.Orion.Core.Models.Credentials.SNMPVersion snmpVersion)
+        public static string GetPollingMethodLabel(ValteMex.Orion.Core.Models.DiscoveredObjects.DiscoveredNodeSubType subType, ValteMex.Orion.Core.Models.Credentials.SNMPVersion snmpVersion)
 
         {
             var text = string.Empty;

@@ -21,33 +21,13 @@ using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Client.UndoRedo;
 using ValteMex.NTM.Client.UserControls.MapEndPoint;
 using ValteMex.NTM.Data;
-using ValteMex.NTM.Data.Common;
 using ValteMex.NTM.Data.Models.Discovery;
-using ValteMex.NTM.Data.Models.Map;
-using ValteMex.NTM.Data.Models.Pollers;
 using ValteMex.NTM.Data.Models.Topology;
-using ValteMex.NTM.Data.Models.Topology.L2;
-using ValteMex.NTM.Data.Models.User;
-using ValteMex.NTM.Data.Polling.Additional;
 using ValteMex.NTM.Data.Storages;
-using ValteMex.NTM.Data.ToBeMoved;
 using ValteMex.NTM.Discovery;
-using ValteMex.NTM.Discovery.Contracts;
-using ValteMex.NTM.Discovery.Discovery;
-using ValteMex.NTM.Discovery.Enums;
-using ValteMex.NTM.Discovery.Exceptions;
-using ValteMex.NTM.Discovery.MapData.MapModel.Interface;
-using ValteMex.NTM.Discovery.MapData.MapModel.Model;
-using ValteMex.NTM.MapModel.Abstract;
 using ValteMex.NTM.MapModel.Comparers;
-using ValteMex.NTM.MapModel.Constants;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
-using ValteMex.NTM.MapModel.Enums;
 using ValteMex.NTM.MapModel.Interface;
-using ValteMex.NTM.MapModel.L2;
-using ValteMex.NTM.MapModel.Model.MapVersioning;
-using ValteMex.NTM.MapModel.Model.NodeDetails;
-using ValteMex.NTM.MapModel.Model.Nodes;
 
 namespace ValteMex.NTM.Client.NevronForm
 {

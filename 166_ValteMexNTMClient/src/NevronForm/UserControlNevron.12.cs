@@ -12,13 +12,10 @@ using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Client.UndoRedo;
 using ValteMex.NTM.Client.UserControls;
 using ValteMex.NTM.Client.UserControls.MapEndPoint;
-using ValteMex.NTM.Common.Entities.LogicalTopology;
 using ValteMex.NTM.Data.Models.Discovery;
-using ValteMex.NTM.Data.Models.LogicalTopology;
 using ValteMex.NTM.MapModel;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.MapModel.Interface;
-using ValteMex.NTM.MapModel.Interface.LogicalMap;
 using Point = System.Drawing.Point;
 
 // ReSharper disable RedundantNameQualifier

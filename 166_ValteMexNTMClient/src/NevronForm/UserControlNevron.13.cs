@@ -1,11 +1,9 @@
 using System;
 using Nevron.Diagram;
-using ValteMex.NTM.MapModel.MapCustomShapes;
 using System.Reflection;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using Nevron.Diagram.Shapes;
 using System.Collections.Generic;
-using ValteMex.NTM.MapModel.Adapter;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.UserControls;
 using ValteMex.NTM.MapModel.Interface;
@@ -13,7 +11,6 @@ using ValteMex.NTM.Client.UndoRedo;
 using ValteMex.NTM.Client.Controller;
 using System.Linq;
 using System.Drawing;
-using ValteMex.NTM.Common.Results;
 using ValteMex.NTM.Client.NevronForm.DragAndDrop;
 using System.Windows.Forms;
 using Nevron.Diagram.WinForm;
@@ -21,16 +18,13 @@ using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Storages;
-using ValteMex.NTM.Data.Factories;
 using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Common;
 using ValteMex.NTM.Client.UserControls.MapEndPoint;
 using ValteMex.NTM.Discovery.Models;
-using Profile = ValteMex.NTM.MapModel.DataAbstractionLayer.Profile;
 using Infragistics.Win.UltraWinTree;
 using ValteMex.Logging;
 using Nevron.Diagram.Layout;
-using ValteMex.NTM.Common.Extensions;
 
 namespace ValteMex.NTM.Client.NevronForm
 {

@@ -19,9 +19,7 @@ using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.MapModel.Interface;
 using ValteMex.NTM.Strings;
 using ValteMex.Orion.Core.Common.i18n;
-using ValteMex.Orion.Topology.Calculation;
 using ValteMex.Orion.Topology.Common;
-using ConnectionData = ValteMex.NTM.Data.Models.Discovery.ConnectionData;
 using DiscoveredNodeEntry = ValteMex.NTM.Data.Models.Discovery.DiscoveredNodeEntry;
 
 namespace ValteMex.NTM.Client.NevronForm {

@@ -10,7 +10,6 @@ using Nevron.GraphicsCore;
 using ValteMex.Logging;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.IconsLayout;
-using ValteMex.NTM.Client.IconsLayout.UI;
 using ValteMex.NTM.Client.MapDetails;
 using ValteMex.NTM.Client.NevronForm.DragAndDrop;
 using ValteMex.NTM.Client.UndoRedo;

@@ -21,29 +21,17 @@ namespace ValteMex.NTM.Client.NevronForm
     using Nevron.GraphicsCore;
 
     using ValteMex.Logging;
-    using ValteMex.Net.ApplicationImprovementProgramLibrary;
     using ValteMex.NTM.Client.Controller;
     using ValteMex.NTM.Client.Helpers;
     using ValteMex.NTM.Client.Properties;
     using ValteMex.NTM.Client.UndoRedo;
-    using ValteMex.NTM.Common.Configuration;
     using ValteMex.NTM.Common.Enums;
-    using ValteMex.NTM.Common.Models;
-    using ValteMex.NTM.Common.MyNetworkMap;
-    using ValteMex.NTM.Common.NetworkRole;
-    using ValteMex.NTM.Contracts.InformationService;
-    using ValteMex.NTM.Contracts.Topology;
-    using ValteMex.NTM.Contracts.WCF;
     using ValteMex.NTM.Data;
-    using ValteMex.NTM.Data.Helpers;
     using ValteMex.NTM.MapModel;
     using ValteMex.NTM.MapModel.DataAbstractionLayer;
-    using ValteMex.NTM.MapModel.Helper;
     using ValteMex.NTM.MapModel.Interface;
     using ValteMex.NTM.Strings;
 
-    using GraphicElements = ValteMex.NTM.MapModel.GraphicElements;
-    using InterfaceEntity = ValteMex.NTM.MapModel.DataAbstractionLayer.InterfaceEntity;
     using Model = ValteMex.NTM.MapModel.DataAbstractionLayer;
 
     public partial class UserControlNevron : UserControl, IMapLayout, IUndoRedo

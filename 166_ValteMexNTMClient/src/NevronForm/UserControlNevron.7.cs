@@ -14,13 +14,11 @@ namespace ValteMex.NTM.Client.NevronForm
     using Nevron.GraphicsCore;
 
     using ValteMex.Logging;
-    using ValteMex.NTM.Backup;
     using ValteMex.NTM.Client.Helpers;
     using ValteMex.NTM.Client.Properties;
     using ValteMex.NTM.Common.Enums;
     using ValteMex.NTM.MapModel.DataAbstractionLayer;
     using ValteMex.NTM.MapModel.Interface;
-    using ValteMex.NTM.MapModel.Util;
 
     using DrawingPoint = System.Drawing.Point;
     using FontStyle = System.Drawing.FontStyle;

@@ -22,17 +22,11 @@ namespace ValteMex.NTM.Client.NevronForm
     using ValteMex.NTM.Client.Properties;
     using ValteMex.NTM.Client.UndoRedo;
     using ValteMex.NTM.Client.UserControls.MapEndPoint;
-    using ValteMex.NTM.Common.ApolloImport;
     using ValteMex.NTM.Data;
-    using ValteMex.NTM.Data.ApolloImport;
-    using ValteMex.NTM.Data.Logging;
     using ValteMex.NTM.Data.Models.Discovery;
     using ValteMex.NTM.Data.Storages;
     using ValteMex.NTM.MapModel.DataAbstractionLayer;
     using ValteMex.NTM.MapModel.Interface;
-    using ValteMex.NTM.MapModel.Serialization;
-    using ValteMex.Orion.Core.Common.Logging;
-    using ValteMex.Orion.Topology.Calculation;
 
     using EdgeData = ValteMex.NTM.MapModel.DataAbstractionLayer.EdgeData;
     using MapData = ValteMex.NTM.MapModel.DataAbstractionLayer.MapData;

@@ -14,7 +14,6 @@ using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.MapModel.Interface;
 using ValteMex.Orion.Core.Common.Swis;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
-using ValteMex.Orion.Topology.Data;
 using ValteMex.NTM.Security;
 using System.Collections.Generic;
 using ValteMex.NTM.Client.NevronForm.DragAndDrop;

@@ -21,11 +21,7 @@ using ValteMex.NTM.Client.Tools;
 using ValteMex.NTM.Client.UndoRedo;
 using ValteMex.NTM.Common;
 using ValteMex.NTM.Data.Models.Discovery;
-using ValteMex.NTM.MapModel.Common;
-using ValteMex.NTM.MapModel.Common.Discovery;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
-using ValteMex.NTM.MapModel.DataAbstractionLayer.Attributes;
-using ValteMex.NTM.MapModel.DataAbstractionLayer.Common;
 using ValteMex.NTM.MapModel.Interface;
 
 namespace ValteMex.NTM.Client.NevronForm

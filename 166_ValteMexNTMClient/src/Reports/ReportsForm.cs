@@ -29,7 +29,6 @@ using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client.Reports
 {

@@ -15,7 +15,7 @@ namespace ValteMex.NTM.Client.UndoRedo
   using Nevron.GraphicsCore;
   using EdgeData = ValteMex.NTM.MapModel.DataAbstractionLayer.EdgeData;
   using NodeData = ValteMex.NTM.MapModel.DataAbstractionLayer.NodeData;
-  using ObjectExtension = Orion.Topology.Calculation.ObjectExtension;
+  using ObjectExtension = ValteMex.NTM.Topology.Calculation.ObjectExtension;
   using ValteMex.Logging;
 
   /// <summary>

@@ -81,6 +81,10 @@ namespace ValteMex.NTM.Common.Enums
         /// A node that answers the interface MIB but is not known to switch.
         /// </summary>
         [EnumMember]
-        InterfaceMIB = 30
+        InterfaceMIB = 30,
+        [EnumMember]
+        Unknown = 31,
+        [EnumMember]
+        ConnectedDevice = 32
     }
 }

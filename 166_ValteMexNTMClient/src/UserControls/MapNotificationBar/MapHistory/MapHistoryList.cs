@@ -11,7 +11,6 @@ using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.Discovery;
-using ValteMex.Orion.Core.Models.MapData;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
