@@ -1,5 +1,5 @@
 // The product string library ValteMex.NTM.Strings is not in the tree; this holds the strings that the
-// topology calculation (175), the discovery (170) and the business layer (165) read, in the generator's public form.
+// topology calculation (175), the discovery (170), the business layer (165) and the NTM client (166) read, in the generator's public form.
 namespace ValteMex.NTM.Strings
 {
     public class Resources
@@ -90,5 +90,14 @@ namespace ValteMex.NTM.Strings
         public static string LSLIBCODE_VB0_18 => ResourceManager.GetString("LSLIBCODE_VB0_18", Culture);
         public static string LSLIBCODE_VB0_19 => ResourceManager.GetString("LSLIBCODE_VB0_19", Culture);
         public static string LSLIBCODE_VB0_20 => ResourceManager.GetString("LSLIBCODE_VB0_20", Culture);
+        public static string LSLIBCODE_OI0_2 => ResourceManager.GetString("LSLIBCODE_OI0_2", Culture);
+        public static string LSLIBCODE_OI0_3 => ResourceManager.GetString("LSLIBCODE_OI0_3", Culture);
+        public static string LSLIBCODE_OI0_5 => ResourceManager.GetString("LSLIBCODE_OI0_5", Culture);
+        public static string LSLIBCODE_OI0_6 => ResourceManager.GetString("LSLIBCODE_OI0_6", Culture);
+        public static string LSLIBCODE_OI0_7 => ResourceManager.GetString("LSLIBCODE_OI0_7", Culture);
+        public static string LSLIBCODE_MG0_1 => ResourceManager.GetString("LSLIBCODE_MG0_1", Culture);
+        public static string LSLIBCODE_MG0_5 => ResourceManager.GetString("LSLIBCODE_MG0_5", Culture);
+        public static string LSLIBCODE_MG0_13 => ResourceManager.GetString("LSLIBCODE_MG0_13", Culture);
+        public static string LSLIBCODE_MG0_14 => ResourceManager.GetString("LSLIBCODE_MG0_14", Culture);
     }
 }

@@ -25,6 +25,7 @@ using ValteMex.NTM.Strings;
 using ValteMex.Logging;
 using Infragistics.Win.UltraWinTree;
 using Point = ValteMex.NTM.Client.Visio.Point;
+using Resources = ValteMex.NTM.Client.Properties.Resources;
 
 namespace ValteMex.NTM.Client.Helpers
 {

@@ -26,6 +26,7 @@ using ValteMex.NTM.MapModel.Interface;
 using ValteMex.NTM.Strings;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Models.Alerting;
+using Resources = ValteMex.NTM.Client.Properties.Resources;
 
 namespace ValteMex.NTM.Client.NevronForm
 {

@@ -33,6 +33,7 @@ namespace ValteMex.NTM.Client.NevronForm
     using ValteMex.NTM.Strings;
 
     using Model = ValteMex.NTM.MapModel.DataAbstractionLayer;
+    using Resources = ValteMex.NTM.Client.Properties.Resources;
 
     public partial class UserControlNevron : UserControl, IMapLayout, IUndoRedo
     {

@@ -28,6 +28,7 @@ using ValteMex.Licensing.Gen4;
 using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.Pollers.Topology.Results;
+using NodeStyle = Infragistics.Win.UltraWinTree.NodeStyle;
 
 namespace ValteMex.NTM.Client.UserControls.NetworkTree
 {

@@ -9,6 +9,7 @@ using Infragistics.Win;
 using Infragistics.Win.UltraWinTree;
 using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
+using NodeStyle = Infragistics.Win.UltraWinTree.NodeStyle;
 
 namespace ValteMex.NTM.Client.UserControls.SidebarControls
 {

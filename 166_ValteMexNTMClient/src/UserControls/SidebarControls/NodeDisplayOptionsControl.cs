@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Color = System.Drawing.Color;
 using Size = System.Drawing.Size;
+using NodeStyle = Infragistics.Win.UltraWinTree.NodeStyle;
 
 namespace ValteMex.NTM.Client.UserControls.SidebarControls
 {
