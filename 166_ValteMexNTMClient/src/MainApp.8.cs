@@ -529,10 +529,10 @@ namespace ValteMex.NTM.Client
 
                                     // OnlyUncompleted saving mode is changed to SaveToExisting in
                                     // upgraded maps.
-                                    if (profile.DiscoverySavingMode == Common.Enums.Merging.DiscoverySavingMode.OnlyUncompleted)
+                                    if (profile.DiscoverySavingMode == Common.Enums.Merging.DiscoverySavingMode.Undefined)
                                     {
                                         profile.DiscoverySavingMode =
-                                            Common.Enums.Merging.DiscoverySavingMode.SaveToExisting;
+                                            Common.Enums.Merging.DiscoverySavingMode.Automatically;
                                         dataChanged = true;
                                     }
 

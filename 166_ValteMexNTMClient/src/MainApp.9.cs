@@ -481,9 +481,9 @@ namespace ValteMex.NTM.Client
                 // Switching away from manual saving mode with a run-now scan drops the job's
                 // pending results. This keeps results gathered under the old manual mode from
                 // being merged automatically.
-                if (profile.DiscoverySavingMode == DiscoverySavingMode.Manual &&
+                if (profile.DiscoverySavingMode == DiscoverySavingMode.Manually &&
                     networkDiscoveryScanForm.DiscoveredSettings.JobConfiguration.DiscoverySavingMode !=
-                    (int) DiscoverySavingMode.Manual &&
+                    (int) DiscoverySavingMode.Manually &&
                     networkDiscoveryScanForm.DiscoveredSettings.RunNow)
                 {
                     using (SchedulingSvcClient schedulingServiceClient = new SchedulingSvcClient())

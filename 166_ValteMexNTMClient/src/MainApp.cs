@@ -201,15 +201,15 @@ namespace ValteMex.NTM.Client
             {
                 UserControlNevron.MapEntity.FiltersManager.RemoveFilter<EdgeData>("FilterEdgeVirtualization");
 
-                var guests = mapData.Nodes.Where(n => n.DiscoveryResult.Roles.Any(r => r == NodeRole.Guest || r == NodeRole.GuestOnVirtualHost))
+                var guests = mapData.Nodes.Where(n => n.DiscoveryResult.Roles.Any(r => r == NodeRole.VmWareGuest || r == NodeRole.HyperVGuest))
                     .Select(n => n.Id).ToList();
                 // Once virtualization edges are shown, ordinary network edges touching a guest are
                 // hidden so a guest is drawn only under its host.
                 UserControlNevron.MapEntity.FiltersManager.AddFilter(new Client.Filters.GenericFilter<EdgeData>("FilterEdgeNetworkToGuest", e => e.ConnectionType != ConnectionType.Virtualization && (guests.Contains(e.SourceNodeId) || guests.Contains(e.TargetNodeId))));
 
-                var dataCenters = mapData.Nodes.Where(n => n.DiscoveryResult.Roles.Any(r => r == NodeRole.VMWareDataCenter))
+                var dataCenters = mapData.Nodes.Where(n => n.DiscoveryResult.Roles.Any(r => r == NodeRole.VmWareDataCenter))
                     .Select(n => n.Id).ToList();
-                var esx = mapData.Nodes.Where(n => n.DiscoveryResult.Roles.Any(r => r == NodeRole.VMWareESXHost))
+                var esx = mapData.Nodes.Where(n => n.DiscoveryResult.Roles.Any(r => r == NodeRole.VmWareHost))
                     .Select(n => n.Id).ToList();
                 // Keeps only ESX hosts linked by an edge, in either direction, to a datacenter
                 // node; the second filter then hides their non-virtualization edges.
@@ -255,7 +255,7 @@ namespace ValteMex.NTM.Client
                         }
                     }
 
-                    if (profile.DiscoverySavingMode.Equals(DiscoverySavingMode.Automatic))
+                    if (profile.DiscoverySavingMode.Equals(DiscoverySavingMode.Automatically))
                     {
                         RunAutomaticMergingDiscoveryResults(UserControlNevron.MapEntity.MapPath, false);
                         SetMainAppTitle(UserControlNevron.MapEntity.MapPath);
@@ -275,7 +275,7 @@ namespace ValteMex.NTM.Client
                             // stays true.
                             updateCustomProps = mapActionDialog.DontUpdateCustomProps;
                         }
-                        if (profile.DiscoverySavingMode.Equals(DiscoverySavingMode.OnUserDecision))
+                        if (profile.DiscoverySavingMode.Equals(DiscoverySavingMode.Manually))
                         {
                             // Manual merging needs the history item that raised the event; when
                             // the sender is a tab, no merge is run.

@@ -59,7 +59,7 @@ namespace ValteMex.NTM.Client.Controller
 
         public IEnumerable<DiscoveredNodeEntry> GetReScannedNewNodes()
         {
-            return Nodes.Where(n => n.MergedStatus.HasValue && n.MergedStatus.Value == MergedStatus.NEW).ToList();
+            return Nodes.Where(n => n.MergedStatus.HasValue && n.MergedStatus.Value == MergedStatus.New).ToList();
         }
 
         public List<UiNodeData> ConvertToUiNodeData(IEnumerable<DiscoveredNodeEntry> nodes)
@@ -253,7 +253,7 @@ namespace ValteMex.NTM.Client.Controller
             NodeRole.Router,
             NodeRole.Switch,
             NodeRole.Firewall,
-            NodeRole.AccessPoint,
+            NodeRole.WirelessAP,
             NodeRole.Unknown,
             NodeRole.LoadBalancer,
             NodeRole.WirelessController,

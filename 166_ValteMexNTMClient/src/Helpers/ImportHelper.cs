@@ -19,6 +19,7 @@ using ValteMex.NTM.NAIntegrationLogic.Helpers;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Models.Enums;
 using ValteMex.Orion.Core.Models.DiscoveredObjects;
+using ValteMex.NTM.Common.Enums.Merging;
 
 namespace ValteMex.NTM.Client.Helpers
 {

@@ -25,6 +25,7 @@ using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.NTM.Data.Models.Topology.Etherchannel;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
+using ConnectionType = ValteMex.NTM.Data.Models.ConnectionType;
 
 namespace ValteMex.NTM.Client.Helpers
 {

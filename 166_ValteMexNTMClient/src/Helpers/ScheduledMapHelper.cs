@@ -51,19 +51,19 @@ namespace ValteMex.NTM.Client.Helpers
                 string resultPath = string.Empty;
                 // Only the append modes return a single result file; the service is asked to keep
                 // it only for AppendAndPersist.
-                if (jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.AppendNotPersist)
-                    || jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.AppendAndPersist))
+                if (jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.Manually)
+                    || jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.Automatically))
                 {
                     ScheduledJobLocalResult result;
                     using (var client = new SchedulingSvcClient())
                     {
-                        result = client.GetJobResult(jobProfile.Id, !jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.AppendAndPersist)) as ScheduledJobLocalResult;
+                        result = client.GetJobResult(jobProfile.Id, !jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.Automatically)) as ScheduledJobLocalResult;
                     }
 
                     if (result != null)
                     {
                         resultPath = result.FileName;
-                        if (jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.AppendAndPersist))
+                        if (jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.Automatically))
                         {
                             using (var resultProvider = new SQLiteConnectionProvider(result.FileName, getPassword: () => result.Password))
                             {
@@ -110,7 +110,7 @@ namespace ValteMex.NTM.Client.Helpers
 
                 // Each result file is copied into a new map. Paths are joined with ';', so two
                 // results give "a.map;b.map;".
-                if (jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.SaveAsNewMap))
+                if (jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.NewMap))
                 {
                     IEnumerable<ScheduledJobResultBase> jobResults;
                     using (var client = new SchedulingSvcClient())
@@ -257,7 +257,7 @@ namespace ValteMex.NTM.Client.Helpers
                         // First() throws if the map has no profile; the catch below logs it and
                         // moves on to the next map.
                         jobProfile = jobProfileAccessor.GetProfiles().First();
-                        if (jobProfile.DiscoverySavingMode != DiscoverySavingMode.AppendAndPersist)
+                        if (jobProfile.DiscoverySavingMode != DiscoverySavingMode.Automatically)
                         {
                             continue;
                         }
@@ -312,7 +312,7 @@ namespace ValteMex.NTM.Client.Helpers
             }
             var jobProfile = DiscoveryProfileHelper.GetProfile(mapPath);
             // Only AppendAndPersist profiles with a stored result are merged.
-            if (!jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.AppendAndPersist) || string.IsNullOrEmpty(jobProfile.LatestJobResult))
+            if (!jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.Automatically) || string.IsNullOrEmpty(jobProfile.LatestJobResult))
             {
                 return;
             }

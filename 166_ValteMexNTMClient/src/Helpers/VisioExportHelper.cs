@@ -26,6 +26,7 @@ using ValteMex.Logging;
 using Infragistics.Win.UltraWinTree;
 using Point = ValteMex.NTM.Client.Visio.Point;
 using Resources = ValteMex.NTM.Client.Properties.Resources;
+using ConnectionType = ValteMex.NTM.Data.Models.ConnectionType;
 
 namespace ValteMex.NTM.Client.Helpers
 {
@@ -187,8 +188,8 @@ namespace ValteMex.NTM.Client.Helpers
 
             // Non-wireless links touching an access point export no details at all.
             if (edge.ConnectionType != (int)ConnectionType.ConnectionType_Wireless &&
-                (sourceForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.AccessPoint) ||
-                 targetForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.AccessPoint)))
+                (sourceForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP) ||
+                 targetForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP)))
             {
                 return string.Empty;
             }
@@ -949,8 +950,8 @@ namespace ValteMex.NTM.Client.Helpers
                 return string.Empty;
 
             if (edge.ConnectionType != (int)ConnectionType.ConnectionType_Wireless &&
-                (sourceForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.AccessPoint) ||
-                 targetForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.AccessPoint)))
+                (sourceForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP) ||
+                 targetForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP)))
             {
                 return string.Empty;
             }

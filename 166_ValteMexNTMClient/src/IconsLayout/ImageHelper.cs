@@ -65,7 +65,7 @@ namespace ValteMex.NTM.Client.IconsLayout
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__EnergyWise_Device.svg",
-                            Value = NodeRole.Energywise.ToString()
+                            Value = NodeRole.EnergyWiseDevice.ToString()
                         },
                     new NodeRoleIconRule
                         {
@@ -85,7 +85,7 @@ namespace ValteMex.NTM.Client.IconsLayout
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__Generic_Nodes_ICMP.svg",
-                            Value = NodeRole.ICMP.ToString()
+                            Value = NodeRole.ICMPNode.ToString()
                         },
                     new NodeRoleIconRule
                         {
@@ -110,12 +110,12 @@ namespace ValteMex.NTM.Client.IconsLayout
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__Router_Wireless_Access_Point.svg",
-                            Value = NodeRole.Router_AP.ToString()
+                            Value = NodeRole.RouterWirelessAP.ToString()
                         },
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__Generic_Nodes_SNMP.svg",
-                            Value = NodeRole.SNMP.ToString()
+                            Value = NodeRole.SNMPNode.ToString()
                         },
                     new NodeRoleIconRule
                         {
@@ -135,37 +135,37 @@ namespace ValteMex.NTM.Client.IconsLayout
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__VMware_Datacenter.svg",
-                            Value = NodeRole.vCenter.ToString()
+                            Value = NodeRole.VmWareDataCenter.ToString()
                         },
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__VMware_Guest.svg",
-                            Value = NodeRole.VMwareGuest.ToString()
+                            Value = NodeRole.VmWareGuest.ToString()
                         },
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__VMware_Host.svg",
-                            Value = NodeRole.VMwareHost.ToString()
+                            Value = NodeRole.VmWareHost.ToString()
                         },
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__VoIP_Phone.svg",
-                            Value = NodeRole.VoIP.ToString()
+                            Value = NodeRole.VoIPPhone.ToString()
                         },
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__Generic_Nodes_WMI.svg",
-                            Value = NodeRole.WMI.ToString()
+                            Value = NodeRole.WMINode.ToString()
                         },
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__Wireless_Access_Point.svg",
-                            Value = NodeRole.WAP.ToString()
+                            Value = NodeRole.WirelessAP.ToString()
                         },
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__Wireless_Controller.svg",
-                            Value = NodeRole.WisProvisioning.ToString()
+                            Value = NodeRole.WirelessController.ToString()
                         },
                 };
         }

@@ -450,7 +450,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             // With Frequency None the profile is always saved as ManualOnly, whatever merging mode
             // was chosen.
             DiscoveredSettings.JobConfiguration.DiscoverySavingMode =
-                (DiscoveredSettings.Frequency != Frequency.None) ? DiscoveredSettings.JobConfiguration.DiscoverySavingMode : (int)DiscoverySavingMode.ManualOnly;
+                (DiscoveredSettings.Frequency != Frequency.None) ? DiscoveredSettings.JobConfiguration.DiscoverySavingMode : (int)DiscoverySavingMode.Manually;
             var discovery = new FullTopologyJobConfiguration
             {
                 DiscoveryPhaseConfiguration = DiscoveredSettings.JobConfiguration,
@@ -765,11 +765,11 @@ namespace ValteMex.NTM.Client.NetworkScan
                 if (currProfile != null)
                 {
                     // True only when the new setting is AutoMerging and currProfile's mode is not.
-                    isChangedToAutoMerge = DiscoveredSettings.JobConfiguration.DiscoverySavingMode == (int)DiscoverySavingMode.AutoMerging
-                                                && currProfile.DiscoverySavingMode != DiscoverySavingMode.AutoMerging;
+                    isChangedToAutoMerge = DiscoveredSettings.JobConfiguration.DiscoverySavingMode == (int)DiscoverySavingMode.Automatically
+                                                && currProfile.DiscoverySavingMode != DiscoverySavingMode.Automatically;
                     // True only when both the new setting and currProfile's mode are AutoMerging.
-                    isChangedFromAutoMerge = DiscoveredSettings.JobConfiguration.DiscoverySavingMode == (int)DiscoverySavingMode.AutoMerging
-                                                && currProfile.DiscoverySavingMode == DiscoverySavingMode.AutoMerging;
+                    isChangedFromAutoMerge = DiscoveredSettings.JobConfiguration.DiscoverySavingMode == (int)DiscoverySavingMode.Automatically
+                                                && currProfile.DiscoverySavingMode == DiscoverySavingMode.Automatically;
                 }
             }
         }

@@ -180,11 +180,11 @@ namespace ValteMex.NTM.Client.NetworkScan
             select item).Count();
 
             var notRespondingNodesCount = (from item in lstScanResults
-                                 where item.Status.Equals(MergedStatus.NotFound)
+                                 where item.Status.Equals(MergedStatus.Removed)
                                  select item).Count();
 
             var updatedNodesCount = (from item in lstScanResults
-                                     where item.Status.Equals(MergedStatus.Updated) || item.Status.Equals(MergedStatus.UpdatedMap)
+                                     where item.Status.Equals(MergedStatus.Updated) || item.Status.Equals(MergedStatus.Edited)
                                      select item).Count();
 
             var profile = jobProfileDataAccessor.GetProfiles().FirstOrDefault();
@@ -229,9 +229,9 @@ namespace ValteMex.NTM.Client.NetworkScan
             // Updated, 4 UpdatedMap.
             lbGroupBy.Items.Add(string.Format(Resources.LSGUICODE_AK0_11, lstScanResults.Count()));
             lbGroupBy.Items.Add(string.Format(Resources.LSGUICODE_AK0_13, lstScanResults.Count(item => item.Status.Equals(MergedStatus.New))));
-            lbGroupBy.Items.Add(string.Format(Resources.LSGUICODE_AK0_14, lstScanResults.Count(item => item.Status.Equals(MergedStatus.NotFound))));
+            lbGroupBy.Items.Add(string.Format(Resources.LSGUICODE_AK0_14, lstScanResults.Count(item => item.Status.Equals(MergedStatus.Removed))));
             lbGroupBy.Items.Add(string.Format(Resources.LSGUICODE_AK0_15, lstScanResults.Count(item => item.Status.Equals(MergedStatus.Updated))));
-            lbGroupBy.Items.Add(string.Format(Resources.LSGUICODE_AK0_114, lstScanResults.Count(item => item.Status.Equals(MergedStatus.UpdatedMap))));
+            lbGroupBy.Items.Add(string.Format(Resources.LSGUICODE_AK0_114, lstScanResults.Count(item => item.Status.Equals(MergedStatus.Edited))));
 
             lbGroupBy.SelectedIndex = 0;
         }
@@ -245,13 +245,13 @@ namespace ValteMex.NTM.Client.NetworkScan
                 lstScanResults.Add(new ScanResults
                 {
                     IpAddress = node.IPAddress == null ? string.Empty : node.IPAddress.ToString(),
-                    IsSelected = node.MergedStatus.Value.Equals(MergedStatus.UpdatedMap) ? !chbNotUpdateAttributes.Checked : true,
+                    IsSelected = node.MergedStatus.Value.Equals(MergedStatus.Edited) ? !chbNotUpdateAttributes.Checked : true,
                     Name = node.DisplayName,
                     Status = node.MergedStatus.Value,
                     Id = node.NodeID
                 });
             }
-            chbNotUpdateAttributes.Visible = mergeManager.DNodesResult.Any(n => n.MergedStatus.Value.Equals(MergedStatus.UpdatedMap));
+            chbNotUpdateAttributes.Visible = mergeManager.DNodesResult.Any(n => n.MergedStatus.Value.Equals(MergedStatus.Edited));
         }
 
         private void UpdateUIDiagram()
@@ -272,13 +272,13 @@ namespace ValteMex.NTM.Client.NetworkScan
                     filteredResult = lstScanResults.Where(item => item.Status.Equals(MergedStatus.New)).ToList();
                     break;
                 case 2:
-                    filteredResult = lstScanResults.Where(item => item.Status.Equals(MergedStatus.NotFound)).ToList();
+                    filteredResult = lstScanResults.Where(item => item.Status.Equals(MergedStatus.Removed)).ToList();
                     break;
                 case 3:
                     filteredResult = lstScanResults.Where(item => item.Status.Equals(MergedStatus.Updated)).ToList();
                     break;
                 case 4:
-                    filteredResult = lstScanResults.Where(item => item.Status.Equals(MergedStatus.UpdatedMap)).ToList();
+                    filteredResult = lstScanResults.Where(item => item.Status.Equals(MergedStatus.Edited)).ToList();
                     break;
             }
 
@@ -386,14 +386,14 @@ namespace ValteMex.NTM.Client.NetworkScan
                         {
                             if (result.MergedStatus.Equals(MergedStatus.New))
                                 newNodesToRemove.Add(result);
-                            if (result.MergedStatus.Equals(MergedStatus.NotFound))
+                            if (result.MergedStatus.Equals(MergedStatus.Removed))
                                 notFoundNodesToAdd.Add(result);
                         }
                         else
                         {
-                            if (result.MergedStatus.Equals(MergedStatus.NotFound))
+                            if (result.MergedStatus.Equals(MergedStatus.Removed))
                                 notFoundNodesToRemove.Add(result);
-                            if (result.MergedStatus.Equals(MergedStatus.UpdatedMap))
+                            if (result.MergedStatus.Equals(MergedStatus.Edited))
                             {
                                 // This changes the shared DNodesResult entry, so the later
                                 // SaveResults sees the node as Updated.
@@ -444,7 +444,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             {
                 if (!(bool)gridResults[0, i].Value && !gridResults[0, i].ReadOnly)
                     isAllActive = false;
-                if ((bool)gridResults[0, i].Value && !gridResults[0, i].ReadOnly && gridResults[0, i].Tag.Equals(MergedStatus.UpdatedMap))
+                if ((bool)gridResults[0, i].Value && !gridResults[0, i].ReadOnly && gridResults[0, i].Tag.Equals(MergedStatus.Edited))
                     isAllUnActive = false;
                 if (!isAllActive && !isAllUnActive)
                     break;
@@ -502,7 +502,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             gridResults.EndEdit();
             for (int i = 0; i < gridResults.RowCount; i++)
             {
-                if (gridResults[0, i].Visible && !gridResults[0, i].ReadOnly && gridResults[0, i].Tag.Equals(MergedStatus.UpdatedMap))
+                if (gridResults[0, i].Visible && !gridResults[0, i].ReadOnly && gridResults[0, i].Tag.Equals(MergedStatus.Edited))
                     gridResults[0, i].Value = !chbNotUpdateAttributes.Checked;
             }
             SetCbAllStatus();

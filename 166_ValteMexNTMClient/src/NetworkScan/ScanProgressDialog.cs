@@ -398,7 +398,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 try
                 {
                     // Results are requested converted unless the saving mode is Database.
-                    var discoveryResultsConverted = !_discoverySavingMode.Equals(DiscoverySavingMode.Database);
+                    var discoveryResultsConverted = !_discoverySavingMode.Equals(DiscoverySavingMode.Undefined);
                     var result = client.GetJobResult(_trackedJobId, discoveryResultsConverted) as JobSchedulingServiceContract.ScheduledJobLocalResult;
                     if (result == null)
                     {

@@ -209,9 +209,9 @@ namespace ValteMex.NTM.Client.NetworkScan
 
                 // Merging is split between two radio buttons by the AutoMergingWithoutFilter flag.
                 // OnlyNew has its own button.
-                rbSaveTypeAutomatically.Checked = discoverySettings.JobConfiguration.DiscoverySavingMode.Equals((int)DiscoverySavingMode.Merging) && !discoverySettings.JobConfiguration.AutoMergingWithoutFilter;
-                rbSaveWithoutAdding.Checked = discoverySettings.JobConfiguration.DiscoverySavingMode.Equals((int)DiscoverySavingMode.Merging) && discoverySettings.JobConfiguration.AutoMergingWithoutFilter;
-                rbSaveTypeNew.Checked = discoverySettings.JobConfiguration.DiscoverySavingMode.Equals((int)DiscoverySavingMode.OnlyNew);
+                rbSaveTypeAutomatically.Checked = discoverySettings.JobConfiguration.DiscoverySavingMode.Equals((int)DiscoverySavingMode.Automatically) && !discoverySettings.JobConfiguration.AutoMergingWithoutFilter;
+                rbSaveWithoutAdding.Checked = discoverySettings.JobConfiguration.DiscoverySavingMode.Equals((int)DiscoverySavingMode.Automatically) && discoverySettings.JobConfiguration.AutoMergingWithoutFilter;
+                rbSaveTypeNew.Checked = discoverySettings.JobConfiguration.DiscoverySavingMode.Equals((int)DiscoverySavingMode.NewMap);
                 // If the saved mode matches none of the buttons, "save without adding" is used,
                 // the same as the designer default.
                 if (!rbSaveTypeAutomatically.Checked && !rbSaveWithoutAdding.Checked && !rbSaveTypeNew.Checked)
@@ -360,7 +360,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             // of the mapping done in InitScene.
             discoverySettingsAdapter.JobConfiguration.AutoMergingWithoutFilter = rbSaveWithoutAdding.Checked;
             discoverySettingsAdapter.JobConfiguration.DiscoverySavingMode =
-                rbSaveTypeAutomatically.Checked || rbSaveWithoutAdding.Checked ? (int)DiscoverySavingMode.Merging : (int)DiscoverySavingMode.OnlyNew;
+                rbSaveTypeAutomatically.Checked || rbSaveWithoutAdding.Checked ? (int)DiscoverySavingMode.Automatically : (int)DiscoverySavingMode.NewMap;
             dataToModify = discoverySettingsAdapter;
 
             coreServerDetails = CollectCoreServerDetails();
@@ -761,11 +761,11 @@ namespace ValteMex.NTM.Client.NetworkScan
         {
             switch ((DiscoverySavingMode)discoverySettings.JobConfiguration.DiscoverySavingMode)
             {
-                case DiscoverySavingMode.Merging:
+                case DiscoverySavingMode.Automatically:
                     return Resources.LSGUICODE_SR0_34;
-                case DiscoverySavingMode.MergingWithoutFilter:
+                case DiscoverySavingMode.Manually:
                     return Resources.LSGUICODE_SR0_35;
-                case DiscoverySavingMode.OnlyNew:
+                case DiscoverySavingMode.NewMap:
                     return Resources.LSGUICODE_SR0_36;
                 case DiscoverySavingMode.Undefined:
                 default:

@@ -113,7 +113,7 @@ namespace ValteMex.NTM.Client.NevronForm
                         {
                             // Names of ESX hosts are appended without truncation. All other values
                             // are cut to the node length.
-                            if (node.DiscoveryResult.Roles.Contains(ValteMex.NTM.Common.Enums.NodeRole.ESX))
+                            if (node.DiscoveryResult.Roles.Contains(ValteMex.NTM.Common.Enums.NodeRole.VmWareHost))
                             {
                                 nodeLabel.Append(string.Format("{0} \n", value));
                                 continue;

@@ -36,7 +36,7 @@ namespace ValteMex.NTM.Client.NevronForm
         {
             this.mapData = mapData;
 
-            if (nodeData.DiscoveryResult.Roles.Contains(NodeRole.VirtualNetworkSegmentNode))
+            if (nodeData.DiscoveryResult.Roles.Contains(NodeRole.NetworkSegment))
             {
                 CreateNetworkSegmentToolTip(nodeData);
             }

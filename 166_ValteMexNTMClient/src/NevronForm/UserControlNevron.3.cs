@@ -424,7 +424,7 @@ namespace ValteMex.NTM.Client.NevronForm
             // Despite its name, this is true when no selected rectangle is a NETWORK node. Shape
             // names must parse as integer node ids, or int.Parse throws.
             var currentShapeIsNetwork = !nDrawingView.Selection.Nodes.Filter(Nevron.Diagram.Filters.NFilters.Shape2D)
-                .OfType<NRectangleShape>().Any(n => _mapData.Nodes.FirstOrDefault(node => node.Id == int.Parse(n.Name)) != null && _mapData.Nodes.FirstOrDefault(node => node.Id == int.Parse(n.Name)).DiscoveryResult.Roles.Contains(NodeRole.NETWORK));
+                .OfType<NRectangleShape>().Any(n => _mapData.Nodes.FirstOrDefault(node => node.Id == int.Parse(n.Name)) != null && _mapData.Nodes.FirstOrDefault(node => node.Id == int.Parse(n.Name)).DiscoveryResult.Roles.Contains(NodeRole.NetworkSegment));
 			foreach (var shape in shape2DList)
 		    {
 		        shape.Style.StrokeStyle = _selectedStyle;
@@ -579,7 +579,7 @@ namespace ValteMex.NTM.Client.NevronForm
 			{
                 nDrawingView.Selection.DeselectAll();
                 nDrawingView.Selection.ClickSelect(shape);            
-			    if (!shape.NodeData().DiscoveryResult.Roles.Contains(NodeRole.NETWORK))
+			    if (!shape.NodeData().DiscoveryResult.Roles.Contains(NodeRole.NetworkSegment))
 			    {
 			        ShowNodeDetails(true, shape.NodeData().DiscoveryResult);
 			    }

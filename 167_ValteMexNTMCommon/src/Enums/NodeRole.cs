@@ -85,6 +85,12 @@ namespace ValteMex.NTM.Common.Enums
         [EnumMember]
         Unknown = 31,
         [EnumMember]
-        ConnectedDevice = 32
+        ConnectedDevice = 32,
+        [EnumMember]
+        LoadBalancer = 33,
+        [EnumMember]
+        MPLSCloud = 34,
+        [EnumMember]
+        IndependentEndPoint = 35
     }
 }

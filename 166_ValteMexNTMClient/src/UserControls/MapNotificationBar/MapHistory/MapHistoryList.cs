@@ -112,7 +112,7 @@ namespace ValteMex.NTM.Client.UserControls.MapNotificationBar.MapHistory
         /// </summary>
         private void CheckForNewMaps(string latestScanResultPath)
         {
-            if (String.IsNullOrEmpty(latestScanResultPath) || !this.jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.AutomaticMerge))
+            if (String.IsNullOrEmpty(latestScanResultPath) || !this.jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.NewMap))
             {
                 return;
             }
@@ -127,7 +127,7 @@ namespace ValteMex.NTM.Client.UserControls.MapNotificationBar.MapHistory
         private void MergeAutomaticResults(string latestScanResultPath)
         {
             // True only in Scheduled mode when the latest result file exists.
-            this.StartAutomaticMerge = !String.IsNullOrEmpty(latestScanResultPath) && this.jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.Scheduled) && File.Exists(latestScanResultPath);
+            this.StartAutomaticMerge = !String.IsNullOrEmpty(latestScanResultPath) && this.jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.Automatically) && File.Exists(latestScanResultPath);
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace ValteMex.NTM.Client.UserControls.MapNotificationBar.MapHistory
         /// </summary>
         private void DrawManualResultItems(string latestScanResultPath)
         {
-            if (String.IsNullOrEmpty(latestScanResultPath) || !this.jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.ManualMerge) || !File.Exists(latestScanResultPath))
+            if (String.IsNullOrEmpty(latestScanResultPath) || !this.jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.Manually) || !File.Exists(latestScanResultPath))
             {
                 return;
             }
@@ -149,7 +149,7 @@ namespace ValteMex.NTM.Client.UserControls.MapNotificationBar.MapHistory
 
                 MapHistoryItem resultPanel = new MapHistoryItem(MapHistoryItemType.Results);
                 resultPanel.Title = string.Format(Properties.Resources.LSGUICODE_AK0_25, File.GetCreationTime(latestScanResultPath).ToString("g"), this.jobProfile.Name);
-                resultPanel.Details = string.Format(Properties.Resources.LSGUICODE_AK0_26, manualResult.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.New)), manualResult.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.Existing)), manualResult.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.Removed)));
+                resultPanel.Details = string.Format(Properties.Resources.LSGUICODE_AK0_26, manualResult.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.New)), manualResult.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.Known)), manualResult.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.Removed)));
                 resultPanel.OID = latestScanResultPath;
                 // The row goes below whatever is already drawn, with a 5 px margin on each side.
                 resultPanel.Location = new Point(5, this.Height);
@@ -167,12 +167,12 @@ namespace ValteMex.NTM.Client.UserControls.MapNotificationBar.MapHistory
         private void DrawReportItems()
         {
             // AutomaticMerge mode shows no report rows.
-            if (this.jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.AutomaticMerge))
+            if (this.jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.NewMap))
             {
                 return;
             }
 
-            if (this.jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.Scheduled))
+            if (this.jobProfile.DiscoverySavingMode.Equals(DiscoverySavingMode.Automatically))
             {
                 _maxItemsCount = 1;
             }
@@ -204,7 +204,7 @@ namespace ValteMex.NTM.Client.UserControls.MapNotificationBar.MapHistory
                 item.DeSerializeDescription();
 
                 discoveryItem.Title = string.Format(Properties.Resources.LSGUICODE_AK0_25, item.DateCreated.ToString("g"), this.jobProfile.Name);
-                discoveryItem.Details = string.Format(Properties.Resources.LSGUICODE_AK0_26, item.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.New)), item.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.Existing)), item.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.Removed)));
+                discoveryItem.Details = string.Format(Properties.Resources.LSGUICODE_AK0_26, item.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.New)), item.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.Known)), item.NodeResults.Count(node => node.MergedStatus.Equals(MergedStatus.Removed)));
                 // The history id is written with the invariant culture so that Convert.ToInt32 can
                 // read it back in ViewItemClick and RemoveItemClick.
                 discoveryItem.OID = item.Id.ToString(CultureInfo.InvariantCulture);
