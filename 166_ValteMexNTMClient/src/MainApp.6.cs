@@ -13,6 +13,7 @@ using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using MapEndPoint = ValteMex.NTM.Client.UserControls.MapEndPoint;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client
 {

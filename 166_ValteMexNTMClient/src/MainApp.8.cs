@@ -407,7 +407,7 @@ namespace ValteMex.NTM.Client
                 dataAccessorsFactory.Initialize(new DefaultStorage(connectionProvider));
                 var profile = dataAccessorsFactory.GetDataAccessor<Data.DAL.Contracts.IJobProfileDataAccessor>().GetProfiles().FirstOrDefault();
 
-                return DiscoveryProfileHelper.ConvertCronExpToFrequency(profile.CronExpresssion, profile.Frequency) != TimeSpanSchedulingFrequency.Never;
+                return DiscoveryProfileHelper.ConvertCronExpToFrequency(profile.CronExpresssion, profile.Frequency) != MapModel.DiscoveryNetwork.Frequency.Once;
             }
 
         }

@@ -71,7 +71,7 @@ namespace ValteMex.NTM.Client.Helpers
                     IPAddresses = proxyMapData.NodeCollection.Select(n => n.IPAddress).ToList()
                 },
                 DateModified = DateTime.Now,
-                Frequency = Frequency.OneTime,
+                Frequency = Frequency.Once,
                 CronExpression = string.Empty
             };
             var jc = new BusinessLayer.Models.FullTopologyJobConfiguration

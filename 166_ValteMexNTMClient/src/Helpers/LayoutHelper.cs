@@ -15,6 +15,7 @@ using ValteMex.NTM.Common;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.MapModel.Interface;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client.Helpers
 {

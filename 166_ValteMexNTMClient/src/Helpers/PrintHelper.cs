@@ -22,6 +22,7 @@ using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using PageSettings = System.Drawing.Printing.PageSettings;
 using PrintManager = Nevron.Diagram.Extensions.NPrintManager;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client.Helpers
 {

@@ -27,6 +27,7 @@ using Infragistics.Win.UltraWinTree;
 using Point = ValteMex.NTM.Client.Visio.Point;
 using Resources = ValteMex.NTM.Client.Properties.Resources;
 using ConnectionType = ValteMex.NTM.Data.Models.ConnectionType;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client.Helpers
 {

@@ -39,6 +39,7 @@ using ValteMex.NTM.Pollers.Planning;
 using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
 using ValteMex.NTM.MapModel.Interface;
 using ValteMex.Orion.Common;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {
@@ -450,7 +451,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             // With Frequency None the profile is always saved as ManualOnly, whatever merging mode
             // was chosen.
             DiscoveredSettings.JobConfiguration.DiscoverySavingMode =
-                (DiscoveredSettings.Frequency != Frequency.None) ? DiscoveredSettings.JobConfiguration.DiscoverySavingMode : (int)DiscoverySavingMode.Manually;
+                (DiscoveredSettings.Frequency != Frequency.Once) ? DiscoveredSettings.JobConfiguration.DiscoverySavingMode : (int)DiscoverySavingMode.Manually;
             var discovery = new FullTopologyJobConfiguration
             {
                 DiscoveryPhaseConfiguration = DiscoveredSettings.JobConfiguration,
@@ -529,12 +530,12 @@ namespace ValteMex.NTM.Client.NetworkScan
             // frequencies (neither OneTime nor None). None makes the job one-shot.
             var scheduledJob = new ScheduledJob
             {
-                InitialWait = DiscoveredSettings.Frequency == Frequency.OneTime ? DiscoveredSettings.InitialWait : TimeSpan.Zero,
+                InitialWait = DiscoveredSettings.Frequency == Frequency.Once ? DiscoveredSettings.InitialWait : TimeSpan.Zero,
                 State = "FullTopologyJob",
                 Frequency = DiscoveredSettings.FrequencyTime,
-                CronExpression = (DiscoveredSettings.Frequency != Frequency.OneTime && DiscoveredSettings.Frequency != Frequency.None) ? DiscoveredSettings.CronExpression : null,
+                CronExpression = (DiscoveredSettings.Frequency != Frequency.Once && DiscoveredSettings.Frequency != Frequency.Once) ? DiscoveredSettings.CronExpression : null,
                 Job = description,
-                IsOneShot = DiscoveredSettings.Frequency == Frequency.None
+                IsOneShot = DiscoveredSettings.Frequency == Frequency.Once
             };
             using (var proxy = new SchedulingSvcClient())
             {
@@ -562,7 +563,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                     }
                     // A non-recurring job that is not run now is removed from the scheduler, and
                     // only the profile is updated.
-                    if (DiscoveredSettings.Frequency == Frequency.None && !DiscoveredSettings.RunNow)
+                    if (DiscoveredSettings.Frequency == Frequency.Once && !DiscoveredSettings.RunNow)
                     {
                         proxy.RemoveJobs(new[] { DiscoveredSettings.ProfileId });
                         SaveUpdateProfile(false, builder);
@@ -725,7 +726,7 @@ namespace ValteMex.NTM.Client.NetworkScan
         {
             // With Frequency None a job is scheduled only for run now. Otherwise the profile is
             // saved with JobGuid's current value, which is Guid.Empty for a new profile.
-            if (DiscoveredSettings.Frequency == Frequency.None)
+            if (DiscoveredSettings.Frequency == Frequency.Once)
             {
                 if (DiscoveredSettings.RunNow)
                 {

@@ -20,6 +20,7 @@ using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
 using ValteMex.Orion.Topology.Common;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {

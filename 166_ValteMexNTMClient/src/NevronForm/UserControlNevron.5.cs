@@ -34,6 +34,7 @@ namespace ValteMex.NTM.Client.NevronForm
 
     using Model = ValteMex.NTM.MapModel.DataAbstractionLayer;
     using Resources = ValteMex.NTM.Client.Properties.Resources;
+    using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
     public partial class UserControlNevron : UserControl, IMapLayout, IUndoRedo
     {

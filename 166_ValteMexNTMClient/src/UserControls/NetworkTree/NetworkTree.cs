@@ -29,6 +29,7 @@ using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.Pollers.Topology.Results;
 using NodeStyle = Infragistics.Win.UltraWinTree.NodeStyle;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client.UserControls.NetworkTree
 {
