@@ -467,16 +467,16 @@ namespace ValteMex.NTM.Client
 
             switch (result)
             {
-                case VersionCheckResult.Ok:
+                case VersionCheckResult.Equals:
                     return true;
 
                 // A map from a newer version cannot be opened.
-                case VersionCheckResult.VersionTooHigh:
+                case VersionCheckResult.Newer:
                     MessageBox.Show(Resources.LSGUICODE_YP0_90, Resources.LSGUICODE_YP0_89,
                         MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
 
-                case VersionCheckResult.VersionTooLow:
+                case VersionCheckResult.Older:
                     if (MessageBox.Show(Resources.LSGUICODE_YP0_93, Resources.LSGUICODE_YP0_88,
                         MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     {

@@ -75,7 +75,7 @@ namespace ValteMex.NTM.Common
         /// The output follows priority order and holds each known role at most once; input
         /// duplicates collapse and roles missing from the priority list are dropped.
         /// </summary>
-        public static List<NodeRole> SortRoles(List<NodeRole> roles)
+        public static List<NodeRole> SortRoles(this List<NodeRole> roles)
         {
               if (roles == null)
                   return null;

@@ -28,6 +28,7 @@ using Point = ValteMex.NTM.Client.Visio.Point;
 using Resources = ValteMex.NTM.Client.Properties.Resources;
 using ConnectionType = ValteMex.NTM.Data.Models.ConnectionType;
 using ValteMex.Net.ApplicationImprovementProgramLibrary;
+using ValteMex.NTM.Common.Helpers;
 
 namespace ValteMex.NTM.Client.Helpers
 {

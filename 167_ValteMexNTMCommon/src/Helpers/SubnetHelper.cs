@@ -29,6 +29,31 @@ namespace ValteMex.NTM.Common.Helpers
         }
 
         /// <summary>
+        /// True for "first-last" with two IPv4 addresses; range is the trimmed "first-last".
+        /// </summary>
+        public static bool IsIpRange(string text, out string range)
+        {
+            range = null;
+            var parts = (text ?? string.Empty).Trim().Split('-');
+            if (parts.Length != 2 || !ValidationHelper.ValidateIPv4(parts[0].Trim()) || !ValidationHelper.ValidateIPv4(parts[1].Trim()))
+                return false;
+            range = parts[0].Trim() + "-" + parts[1].Trim();
+            return true;
+        }
+
+        /// <summary>
+        /// A subnet that is larger than a class B network (a mask shorter than /16), whose scan
+        /// the wizard warns about.
+        /// </summary>
+        public static bool IsHugeSubnet(Subnet subnet)
+        {
+            IPAddress mask;
+            if (subnet == null || !IPAddress.TryParse(subnet.SubnetMask ?? string.Empty, out mask) || mask.AddressFamily != AddressFamily.InterNetwork)
+                return false;
+            return (subnet.SubnetMask).SubnetToCIDR() < 16;
+        }
+
+        /// <summary>
         /// 24 gives "255.255.255.0".
         /// </summary>
         public static string CidrToDecimalMask(int cidr)

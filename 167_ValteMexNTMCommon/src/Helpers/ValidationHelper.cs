@@ -1,4 +1,5 @@
 using System.Net;
+using System.Text.RegularExpressions;
 using System.Net.Sockets;
 
 namespace ValteMex.NTM.Common.Helpers
@@ -23,6 +24,16 @@ namespace ValteMex.NTM.Common.Helpers
             IPAddress parsed;
             return address != null && address.Contains(":")
                 && IPAddress.TryParse(address, out parsed) && parsed.AddressFamily == AddressFamily.InterNetworkV6;
+        }
+
+        /// <summary>
+        /// True for a DNS host name: dot-separated labels of letters, digits and inner hyphens,
+        /// at most 255 characters, not all digits.
+        /// </summary>
+        public static bool ValidateHostName(string hostName)
+        {
+            return !string.IsNullOrEmpty(hostName) && hostName.Length <= 255
+                && Regex.IsMatch(hostName, @"^(?=.*[A-Za-z])([A-Za-z0-9]([A-Za-z0-9-]{0,61}[A-Za-z0-9])?)(\.[A-Za-z0-9]([A-Za-z0-9-]{0,61}[A-Za-z0-9])?)*\.?$");
         }
     }
 }
