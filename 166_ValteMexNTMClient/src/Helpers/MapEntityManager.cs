@@ -189,7 +189,7 @@ namespace ValteMex.NTM.Client.Helpers
             nshape.Tag = new NodeShapeTag(node, nodeText, textLink);
             nodeText.Tag = new object[] { node, nshape, textLink };
 
-            nodeText.Style.TextStyle.StringFormatStyle.HorzAlign = node.Label.TextAlignment;
+            nodeText.Style.TextStyle.StringFormatStyle.HorzAlign = (HorzAlign)node.Label.TextAlignment;
 
             nshape.MouseEnter += ShapeMouseEnter;
             nshape.MouseLeave += ShapeMouseLeave;

@@ -11,25 +11,25 @@ namespace ValteMex.NTM.Client.Helpers
         {
             switch (filter.GroupBy)
             {
-                case MergeFilterGroupBy.ByVendor:
+                case MergeFilterGroupBy.Vendor:
                     // Options are compared case-insensitively, so "cisco" and "Cisco" are treated
                     // as the same vendor.
                     return filter.Options.Any(s => s.Equals(nodeEntry.Vendor, StringComparison.OrdinalIgnoreCase));
 
-                case MergeFilterGroupBy.ByMachineType:
+                case MergeFilterGroupBy.MachineType:
                     return filter.Options.Any(s => s.Equals(nodeEntry.MachineType, StringComparison.OrdinalIgnoreCase));
 
-                case MergeFilterGroupBy.ByLocation:
+                case MergeFilterGroupBy.Location:
                     return filter.Options.Any(s => s.Equals(nodeEntry.Location, StringComparison.OrdinalIgnoreCase));
 
-                case MergeFilterGroupBy.ByRole:
+                case MergeFilterGroupBy.Role:
                     // Only the first role after sorting is compared, so a node with several roles
                     // matches on that one role alone.
                     return filter.Options.Any(s => s.Equals(nodeEntry.SortRoles().FirstOrDefault().ToString(), StringComparison.OrdinalIgnoreCase));
 
-                case MergeFilterGroupBy.ByMachineTypeExactly:
-                case MergeFilterGroupBy.ByVendorExactly:
-                case MergeFilterGroupBy.ByLocationExactly:
+                case MergeFilterGroupBy.MachineTypeExactly:
+                case MergeFilterGroupBy.VendorExactly:
+                case MergeFilterGroupBy.LocationExactly:
                     // The "Exactly" groupings never match here, so a filter using one of them
                     // never merges any node.
                     return false;

@@ -199,7 +199,7 @@ namespace ValteMex.NTM.Client.NevronForm
                     label.NearestCenterOfEdge = LabelNearestCenterOfEdge.Right;
                     return new PointF(7, 0);
                 case TextPositionEnum.Left:
-                    label.TextAlignment = LabelTextAlignment.Right;
+                    label.TextAlignment = LabelTextAlignment.Rigth;
                     label.NearestCenterOfEdge = LabelNearestCenterOfEdge.Left;
                     return new PointF(-7, 0);
                 case TextPositionEnum.Top:

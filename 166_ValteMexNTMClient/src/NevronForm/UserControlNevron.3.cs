@@ -73,7 +73,7 @@ namespace ValteMex.NTM.Client.NevronForm
             //if position of the text is centered then change the offset accordingly
             switch (nodeData.Label.NearestCenterOfEdge)
             {
-                case LabelNearestCenterOfEdge.BOTTOM:
+                case LabelNearestCenterOfEdge.Bottom:
                     // Offsets are measured from the node's edge or centre line that matches
                     // NearestCenterOfEdge, so a label keeps its place when the node is moved or
                     // resized.
@@ -85,17 +85,17 @@ namespace ValteMex.NTM.Client.NevronForm
                     // line.
                     topOfLabelUnderNode = textShape.Location.Y + textShape.Height / 2 - (nodeShape.Location.Y + nodeShape.Height / 2);                   
                     break;
-                case LabelNearestCenterOfEdge.RIGHT:
+                case LabelNearestCenterOfEdge.Right:
                     offsetX = textShape.Location.X + textShape.Width - nodeShape.Location.X;
                     offsetY = textShape.Location.Y + textShape.Height / 2 - (nodeShape.Location.Y  + nodeShape.Height / 2);
                     topOfLabelUnderNode = textShape.Location.Y + textShape.Height / 2 - (nodeShape.Location.Y + nodeShape.Height / 2);                    
                     break;
-                case LabelNearestCenterOfEdge.LEFT:
+                case LabelNearestCenterOfEdge.Left:
                     offsetX = textShape.Location.X - (nodeShape.Location.X + nodeShape.Width);
                     offsetY = textShape.Location.Y + textShape.Height / 2 - (nodeShape.Location.Y + nodeShape.Height / 2);
                     topOfLabelUnderNode = textShape.Location.Y + textShape.Height / 2 - (nodeShape.Location.Y + nodeShape.Height / 2);                   
                     break;
-                case LabelNearestCenterOfEdge.TOP:
+                case LabelNearestCenterOfEdge.Top:
                     offsetX = textShape.Location.X + textShape.Width / 2 - (nodeShape.Location.X + nodeShape.Width / 2);
                     // For TOP the offset is positive when the label sits above the node: the
                     // node's top minus the label's bottom.
@@ -110,8 +110,8 @@ namespace ValteMex.NTM.Client.NevronForm
             // offset of (0, offsetY) and then moves the label back onto the centre line.
             if (Math.Abs(offsetX) <= 20f)
             {
-                if (nodeData.Label.NearestCenterOfEdge == LabelNearestCenterOfEdge.TOP ||
-                    nodeData.Label.NearestCenterOfEdge == LabelNearestCenterOfEdge.BOTTOM)
+                if (nodeData.Label.NearestCenterOfEdge == LabelNearestCenterOfEdge.Top ||
+                    nodeData.Label.NearestCenterOfEdge == LabelNearestCenterOfEdge.Bottom)
                 {
                     nodeData.Label.Offset = new PointF(0, offsetY); // set the new offset for label in network map
                     // move label to the new position of the map
@@ -124,8 +124,8 @@ namespace ValteMex.NTM.Client.NevronForm
             // repositioned.
             if (Math.Abs(topOfLabelUnderNode) <= 20f)
             {
-                if (nodeData.Label.NearestCenterOfEdge ==LabelNearestCenterOfEdge.RIGHT ||
-                    nodeData.Label.NearestCenterOfEdge == LabelNearestCenterOfEdge.LEFT)
+                if (nodeData.Label.NearestCenterOfEdge ==LabelNearestCenterOfEdge.Right ||
+                    nodeData.Label.NearestCenterOfEdge == LabelNearestCenterOfEdge.Left)
                 {
                     nodeData.Label.Offset = new PointF(offsetX, offsetY - topOfLabelUnderNode); // set the new offset for label in network map
                     // move label to the new position of the map

@@ -118,7 +118,7 @@ namespace ValteMex.NTM.Client.NevronForm
                 AdjustLabelPostion(node);
                 // Alignment is read back from the label data after the offset is calculated, so it
                 // follows the chosen position.
-                labelShape.Style.TextStyle.StringFormatStyle.HorzAlign = nodeData.Label.TextAlignment;
+                labelShape.Style.TextStyle.StringFormatStyle.HorzAlign = (HorzAlign)nodeData.Label.TextAlignment;
             }
         }
 
@@ -126,22 +126,22 @@ namespace ValteMex.NTM.Client.NevronForm
         {
             // The menu item names the side the label ends up on while the enum names the opposite
             // side, so "right of node" passes LeftNode and "left of node" passes RightNode.
-            SetTextOffsetDependsOnPosition(TextPositionEnum.LeftNode);
+            SetTextOffsetDependsOnPosition(TextPositionEnum.Left);
         }
 
         private void LeftOfNodeToolStripMenuItemClick(object sender, EventArgs e)
         {
-            SetTextOffsetDependsOnPosition(TextPositionEnum.RightNode);
+            SetTextOffsetDependsOnPosition(TextPositionEnum.Right);
         }
 
         private void TopOfNodeToolStripMenuItemClick(object sender, EventArgs e)
         {
-            SetTextOffsetDependsOnPosition(TextPositionEnum.TopNode);
+            SetTextOffsetDependsOnPosition(TextPositionEnum.Top);
         }
 
         private void BottomOfNodeToolStripMenuItemClick(object sender, EventArgs e)
         {
-            SetTextOffsetDependsOnPosition(TextPositionEnum.BottomNode);
+            SetTextOffsetDependsOnPosition(TextPositionEnum.Bottom);
         }
 
         #endregion

@@ -281,22 +281,22 @@ namespace ValteMex.NTM.Client.NevronForm
             // comparison matches and the fallback below is returned.
             if (min == topCenter)
             {
-                return LabelNearestCenterOfEdge.TopCenter;
+                return LabelNearestCenterOfEdge.Top;
             }
             if (min == topCenterDown)
             {
-                return LabelNearestCenterOfEdge.BottomCenter;
+                return LabelNearestCenterOfEdge.Bottom;
             }
             if (min == leftCenter)
             {
-                return LabelNearestCenterOfEdge.LeftCenter;
+                return LabelNearestCenterOfEdge.Left;
             }
             if (min == rightCenter)
             {
-                return LabelNearestCenterOfEdge.RightCenter;
+                return LabelNearestCenterOfEdge.Right;
             }
 
-            return LabelNearestCenterOfEdge.TopCenter;
+            return LabelNearestCenterOfEdge.Top;
         }
 
         private double CalculateDistanceBetweenTwoPoints(PointF point1, PointF point2)

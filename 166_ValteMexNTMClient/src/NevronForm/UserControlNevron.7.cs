@@ -281,7 +281,7 @@ namespace ValteMex.NTM.Client.NevronForm
             {
                 // Up puts the label under the node: it is centred horizontally and its top sits at
                 // the node's bottom plus the offset.
-                case LabelNearestCenterOfEdge.Up:
+                case LabelNearestCenterOfEdge.Top:
                     {
                         borderGap = node.Location.X + (node.Width / 2) + offset.X - (label.Width / 2);
                         labelTop = node.Location.Y + node.Height + offset.Y;
@@ -348,7 +348,7 @@ namespace ValteMex.NTM.Client.NevronForm
 
             switch (nodeData.Label.NearestCenterOfEdge)
             {
-                case LabelNearestCenterOfEdge.Up:
+                case LabelNearestCenterOfEdge.Top:
                     {
                         borderGap = node.Location.X + (node.Width / 2) + offset.X - (label.Width / 2);
                         labelTop = node.Location.Y + node.Height + offset.Y;

@@ -182,7 +182,7 @@ namespace ValteMex.NTM.Client.NevronForm
                 {
                     item.Location = new NPointF(nodeLocationCalculator.GetNextPlaceholderLocation());
                     item.NodeData().Style.Location = item.Location.ToPointF();
-                    item.NodeData().Label.NearestCenterOfEdge = LabelNearestCenterOfEdge.East;
+                    item.NodeData().Label.NearestCenterOfEdge = LabelNearestCenterOfEdge.Right;
                     AdjustLabelPostion(item);
                 }
             }

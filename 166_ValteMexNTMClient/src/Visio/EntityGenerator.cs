@@ -127,7 +127,7 @@ namespace ValteMex.NTM.Client.Visio
             string horzAlignValue;
             switch (alignment)
             {
-                case LabelTextAlignment.Right:
+                case LabelTextAlignment.Rigth:
                     horzAlignValue = "2";
                     break;
                 case LabelTextAlignment.Center:

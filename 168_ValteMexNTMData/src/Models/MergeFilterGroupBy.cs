@@ -21,6 +21,12 @@ namespace ValteMex.NTM.Data.Models
         [XmlEnum("VLAN")]
         VLAN,
         [XmlEnum("Shadow")]
-        Shadow
+        Shadow,
+        [XmlEnum("VendorExactly")]
+        VendorExactly,
+        [XmlEnum("MachineTypeExactly")]
+        MachineTypeExactly,
+        [XmlEnum("LocationExactly")]
+        LocationExactly
     }
 }

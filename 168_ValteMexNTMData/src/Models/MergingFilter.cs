@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 namespace ValteMex.NTM.Data.Models
@@ -17,5 +18,14 @@ namespace ValteMex.NTM.Data.Models
 
         [DataMember]
         public Guid UniqueId { get; set; }
+
+        /// <summary>
+        /// The node property the filter matches on, and the values of it that pass.
+        /// </summary>
+        [DataMember]
+        public MergeFilterGroupBy GroupBy { get; set; }
+
+        [DataMember]
+        public List<string> Options { get; set; }
     }
 }

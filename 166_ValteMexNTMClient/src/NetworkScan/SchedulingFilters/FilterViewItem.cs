@@ -55,7 +55,7 @@ namespace ValteMex.NTM.Client.NetworkScan.SchedulingFilters
             OptionImages = new ImageList();
             switch (FilterGroup)
             {
-                case MergeFilterGroupBy.NodeRole:
+                case MergeFilterGroupBy.Role:
                     foreach (NodeRole enumValue in Enum.GetValues(typeof(NodeRole)).Cast<NodeRole>())
                     {
                         ListViewItem listViewItem = new ListViewItem()
@@ -146,13 +146,13 @@ namespace ValteMex.NTM.Client.NetworkScan.SchedulingFilters
                         }
                     }
                     break;
-                case MergeFilterGroupBy.IPNodeType:
+                case MergeFilterGroupBy.Shadow:
                     // These two options are fixed and do not depend on the map; their Tags are the
                     // strings stored in the filter.
                     OptionItems.Add(new ListViewItem { Text = Resources.LSGUICODE_AK0_84, Tag = "ShadowNodesMulti", Checked = filter.Options.Contains("ShadowNodesMulti"), ImageIndex = -1 });
                     OptionItems.Add(new ListViewItem { Text = Resources.LSGUICODE_AK0_85, Tag = "ShadowNodesSingle", Checked = filter.Options.Contains("ShadowNodesSingle"), ImageIndex = -1 });
                     break;
-                case MergeFilterGroupBy.Subnets:
+                case MergeFilterGroupBy.Subnet:
                     if (!string.IsNullOrEmpty(mapData.MapPath))
                     {
                         // The connection is closed before the subnets are grouped, so the
@@ -198,7 +198,7 @@ namespace ValteMex.NTM.Client.NetworkScan.SchedulingFilters
                         }
                     }
                     break;
-                case MergeFilterGroupBy.Vlans:
+                case MergeFilterGroupBy.VLAN:
                     if (!string.IsNullOrEmpty(mapData.MapPath))
                     {
                         using (var provider = new SQLiteConnectionProvider(mapData.MapPath, ConfigurationManager.AppSettings["DBScriptLocation"], () => CredentialsCache.Instance.GetMapPassword(mapData.MapPath)))
