@@ -16,6 +16,7 @@ using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.MapModel.Interface;
 using Resources = ValteMex.NTM.Client.Properties.Resources;
+using ValteMex.NTM.Data.Storages;
 
 namespace ValteMex.NTM.Client
 {

@@ -47,6 +47,8 @@ using ConfigsLocationHolder = ValteMex.NTM.Common.ConfigsLocationHolder;
 namespace ValteMex.NTM.Client
 {
     using NTM = ValteMex.NTM.Client.Properties.Resources;
+    using ValteMex.NTM.Topology.Calculation.Models;
+    using ValteMex.NTM.Common.Enums.Merging;
 
     public partial class MainApp : Form
     {
@@ -88,20 +90,20 @@ namespace ValteMex.NTM.Client
             var newCount = 0;
             var removedCount = 0;
 
-            // MergedStatus Unknown is counted as removed, meaning a node from the history that the
+            // MergedStatus Removed is counted as removed, meaning a node from the history that the
             // last merge no longer found. Any status outside the three cases is not counted at
             // all.
             foreach(var node in res.NodeResults)
             {
-                switch (node.MergedStatus)
+                switch ((MergedStatus)node.MergedStatus)
                 {
-                    case NodeResultStatus.Unknown:
+                    case MergedStatus.Removed:
                         removedCount++;
                         break;
-                    case NodeResultStatus.Known:
+                    case MergedStatus.Known:
                         knownCount++;
                         break;
-                    case NodeResultStatus.New:
+                    case MergedStatus.New:
                         newCount++;
                         break;
                 }

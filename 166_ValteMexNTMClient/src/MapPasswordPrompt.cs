@@ -4,6 +4,7 @@ using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Data;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
+using ValteMex.NTM.Data;
 
 namespace ValteMex.NTM.Client
 {

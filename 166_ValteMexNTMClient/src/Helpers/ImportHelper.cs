@@ -106,8 +106,8 @@ namespace ValteMex.NTM.Client.Helpers
                     },
                     PollingPlanners = new List<string> { Pollers.Planning.KnownPollingPlanners.NodePollingPlanner, Pollers.Planning.KnownPollingPlanners.InterfacePollingPlanner }
                 },
-                TopologyCalculationSettings = Orion.Topology.Calculation.Models.CalculationConfiguration.FromConfig(ConfigsLocationHolder.CalculationConfigPath),
-                TopologyLoggingConfiguration = Orion.Topology.Calculation.Models.TopologyLoggingConfiguration.FromConfig(ConfigsLocationHolder.TopologyLogginConfigPath)
+                TopologyCalculationSettings = NTM.Topology.Calculation.Models.CalculationConfiguration.FromConfig(ConfigsLocationHolder.CalculationConfigPath),
+                TopologyLoggingConfiguration = NTM.Topology.Calculation.Models.TopologyLoggingConfiguration.FromConfig(ConfigsLocationHolder.TopologyLogginConfigPath)
             };
             // SaveDiscoveryProfile fills this through ref. An empty Guid is passed in for a new
             // profile.
@@ -189,7 +189,7 @@ namespace ValteMex.NTM.Client.Helpers
                     SourceInterfaceID = item.SourceInterfaceId,
                     MappedNodeID = item.TargetNodeId,
                     MappedInterfaceID = item.TargetInterfaceId,
-                    ConnectionType = TopologyDataType.MAC
+                    ConnectionType = ConnectionType.Layer2
                 });
             }
         }

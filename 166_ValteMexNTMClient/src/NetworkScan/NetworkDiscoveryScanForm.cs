@@ -40,6 +40,7 @@ using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
 using ValteMex.NTM.MapModel.Interface;
 using ValteMex.Orion.Common;
 using ValteMex.Net.ApplicationImprovementProgramLibrary;
+using ValteMex.NTM.Topology.Calculation.Models;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {

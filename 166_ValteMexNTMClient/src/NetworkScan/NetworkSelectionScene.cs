@@ -21,6 +21,7 @@ using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
 using ValteMex.Orion.Topology.Common;
 using ValteMex.Net.ApplicationImprovementProgramLibrary;
+using IpAddressRange = ValteMex.NTM.Data.Models.IpAddressRange;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {
@@ -1096,7 +1097,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             return result;
         }
 
-        private string IPRangeToString(ValteMex.NTM.Data.Models.IpAddressRange iPRange)
+        private string IPRangeToString(IpAddressRange iPRange)
         {
             return string.Format(Properties.Resources.LSGUICODE_MD0_2, iPRange.Start, iPRange.End);
         }

@@ -91,7 +91,7 @@ namespace ValteMex.NTM.Client.Reports
 				{
 					return string.Empty;
 				}
-				DiscoveryNetwork.Frequency frequency = DiscoveryProfileHelper.ConvertCronExpToFrequency(jobProfile.CronExpresssion, jobProfile.Frequency);
+				MapModel.DiscoveryNetwork.Frequency frequency = DiscoveryProfileHelper.ConvertCronExpToFrequency(jobProfile.CronExpresssion, jobProfile.Frequency);
 				return frequency.ToString();
 			}
 		}
