@@ -579,7 +579,7 @@ namespace ValteMex.NTM.Client
                     ResultTTL = TimeSpan.FromMinutes(30),
                     Timeout = TimeSpan.Zero,
                     TargetNode = new HostAddress("127.0.0.1",
-                                                 AddressType.IP),
+                                                 AddressType.IPV4),
                     Use64Bit = ConfigReader.ReadConfiguration("AlwaysUseSWJobEngineWorker2x64", bool.Parse, true)
                 };
 

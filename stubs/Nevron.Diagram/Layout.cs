@@ -109,6 +109,8 @@ namespace Nevron.Diagram.Layout
     {
         public bool MultiThreaded { get; set; }
 
+        public string Name { get; set; }
+
         /// <summary>Places the 2D shapes of the list row by row, a grid cell apart, from the area's corner.</summary>
         public void Layout(NNodeList nodes, NLayoutContext context)
         {

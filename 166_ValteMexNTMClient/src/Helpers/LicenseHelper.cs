@@ -24,7 +24,7 @@ namespace ValteMex.NTM.Client.Helpers
             }
 
             // license - no personal edition AND no trial
-            return license.LicenseType != Licensing.Gen4.Models.LicenseType.OBJECTLIMITED && license.LicenseType != Licensing.Gen4.Models.LicenseType.TRIAL;
+            return license.LicenseType != Licensing.Gen4.Models.LicenseType.FreeTool && license.LicenseType != Licensing.Gen4.Models.LicenseType.Evaluation;
         }
     }
 }

@@ -197,7 +197,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 JobDetailConfiguration = jobArguments.ToString(),
                 ResultTTL = TimeSpan.FromMinutes(30),
                 Timeout = TimeSpan.FromMilliseconds(ConfigReader.ReadConfiguration("CredentialsJobTimeout", int.Parse, 60000)),
-                TargetNode = new HostAddress("127.0.0.1", AddressType.IPv4Address),
+                TargetNode = new HostAddress("127.0.0.1", AddressType.IPV4),
                 Use64Bit = ConfigReader.ReadConfiguration("AlwaysUseSWJobEngineWorker2x64", bool.Parse, true)
             };
 

@@ -115,7 +115,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 JobDetailConfiguration = configBuilder.ToString(),
                 ResultTTL = TimeSpan.FromMinutes(30),
                 Timeout = TimeSpan.FromMilliseconds(ConfigReader.ReadConfiguration("NTMSeedJobTimeout", int.Parse, 300000)),
-                TargetNode = new JobEngine.HostAddress("127.0.0.1", JobEngine.AddressType.Hostname),
+                TargetNode = new JobEngine.HostAddress("127.0.0.1", JobEngine.AddressType.DnsHostName),
                 Use64Bit = ConfigReader.ReadConfiguration("AlwaysUseSWJobEngineWorker2x64", bool.Parse, true)
             };
 

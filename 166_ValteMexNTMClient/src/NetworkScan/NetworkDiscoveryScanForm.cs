@@ -523,7 +523,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 JobDetailConfiguration = discovery.ToXmlString(),
                 ResultTTL = TimeSpan.FromMinutes(30),
                 Timeout = TimeSpan.Zero,
-                TargetNode = new HostAddress("127.0.0.1", AddressType.IPv4),
+                TargetNode = new HostAddress("127.0.0.1", AddressType.IPV4),
                 Use64Bit = ConfigReader.ReadConfiguration("AlwaysUseSWJobEngineWorker2x64", Boolean.Parse, true)
             };
 

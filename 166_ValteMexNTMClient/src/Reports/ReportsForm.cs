@@ -205,8 +205,8 @@ namespace ValteMex.NTM.Client.Reports
                 // check below.
                 Environment.Exit(2);
             }
-            // True only when the licence type is neither Evaluation nor Paid.
-            return (license.LicenseType != LicenseType.Evaluation && license.LicenseType != LicenseType.Paid);
+            // True only when the licence type is neither Evaluation nor Commercial.
+            return (license.LicenseType != LicenseType.Evaluation && license.LicenseType != LicenseType.Commercial);
         }
 
         private void FormMenuItems()

@@ -365,7 +365,7 @@ namespace ValteMex.NTM.Client.NetworkScan.SchedulingFilters
                 }
                     
             }
-            return subnets.OrderBy(n => n.Item1.SubnetID);
+            return subnets.OrderBy(n => n.Item1.SubnetIP);
         }
     }
 }

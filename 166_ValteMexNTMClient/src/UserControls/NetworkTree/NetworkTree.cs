@@ -694,7 +694,7 @@ namespace ValteMex.NTM.Client.UserControls.NetworkTree
                         element.Item2.Add(ipAddress.NodeId);
                 }
             }
-            return lstSubnets.OrderBy(n => n.Item1.SubnetID);
+            return lstSubnets.OrderBy(n => n.Item1.SubnetIP);
         }
 
         /// <summary>
