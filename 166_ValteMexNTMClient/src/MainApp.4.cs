@@ -45,7 +45,7 @@ namespace ValteMex.NTM.Client
                 {
                     _copyPasteEventArgs = null;
 
-                    using (var providerOld = new SQLiteConnectionProvider(oldMapPath,  passwordProvider: () => Helpers.CredentialsCache.Instance.GetMapPassword(oldMapPath)))
+                    using (var providerOld = new SQLiteConnectionProvider(oldMapPath, getPassword: () => Helpers.CredentialsCache.Instance.GetMapPassword(oldMapPath)))
                     {
                         var factory = new DirectDataAccessorsFactory();
                         factory.Initialize(new DefaultStorage(providerOld));
@@ -55,7 +55,7 @@ namespace ValteMex.NTM.Client
 
                         // The password for the new results file is looked up by oldMapPath, not
                         // newMapPath, so both files must share the saved map's cached password.
-                        using (var providerNew = new SQLiteConnectionProvider(newMapPath, passwordProvider: () => Helpers.CredentialsCache.Instance.GetMapPassword(oldMapPath)))
+                        using (var providerNew = new SQLiteConnectionProvider(newMapPath, getPassword: () => Helpers.CredentialsCache.Instance.GetMapPassword(oldMapPath)))
                         {
                             var merging = new MergingDiscoveryResults(providerNew, providerOld);
                             merging.MergeMapFiles();
@@ -178,7 +178,7 @@ namespace ValteMex.NTM.Client
         /// </summary>
         private void SetNodesMergedStatusToKnown(string mapPath, string passMapPath)
         {
-            using (var providerNew = new SQLiteConnectionProvider(mapPath,  passwordProvider: () => Helpers.CredentialsCache.Instance.GetMapPassword(passMapPath)))
+            using (var providerNew = new SQLiteConnectionProvider(mapPath, getPassword: () => Helpers.CredentialsCache.Instance.GetMapPassword(passMapPath)))
             {
                 var factoryNew = new DirectDataAccessorsFactory();
                 factoryNew.Initialize(new DefaultStorage(providerNew));

@@ -105,7 +105,7 @@ namespace ValteMex.NTM.Client.Helpers
 
 			// The password is supplied as a callback, so it is requested from the cache only when
 			// the connection needs it.
-			using (var conProvider = new SQLiteConnectionProvider(mapData.MapPath, password: () => CredentialsCache.Instance.GetMapPassword(mapData.MapPath)))
+			using (var conProvider = new SQLiteConnectionProvider(mapData.MapPath, getPassword: () => CredentialsCache.Instance.GetMapPassword(mapData.MapPath)))
 			{
 				var daFactory = new DirectDataAccessorsFactory();
 				daFactory.Initialize(new DefaultStorage(conProvider));

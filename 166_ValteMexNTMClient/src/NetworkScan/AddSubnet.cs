@@ -98,7 +98,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                     return;
                 }
                 // The range is checked on the Subnet just built by TryCreateSubnet.
-                if (!SubnetHelper.ValidateSubnetIPRange(Subnet))
+                if (!SubnetHelper.ValidateSubnetIPRange(Subnet.SubnetIP, Subnet.SubnetMask))
                 {
                     subnetErrorLab.Text = Resources.LSGUICODE_AK0_97;
                     subnetErrorLab.Visible = true;

@@ -663,7 +663,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                             continue;
                         }
 
-                        if (SubnetHelper.ValidateSubnetIPRange(sunBnetIPRange))
+                        if (SubnetHelper.ValidateSubnetIPRange(sunBnetIPRange.SubnetIP, sunBnetIPRange.SubnetMask))
                         {
                             newlines.Add(strCidrRange);
                             continue;

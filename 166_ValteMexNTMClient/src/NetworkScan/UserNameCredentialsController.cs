@@ -37,7 +37,7 @@ namespace ValteMex.NTM.Client.NetworkScan
 						.Select(cred => new UiStoredCredentialItem
 						{
 							CredentialName = cred.Name,
-							Item = CopyCredential(cred),
+							Item = CopyCredential(cred, false),
 							IsStoredCredential = true,
 							IsAutomaticallyUsed = !string.IsNullOrEmpty(cred.Description) && cred.Description.Contains(AutomaticallyUsedCredential)
 						})

@@ -34,7 +34,7 @@ namespace ValteMex.NTM.Client.NevronLayout
             // Only straight lines with a Tag are converted; untagged lines are not device links
             // and keep their shape.
             var links =
-                component.GetAllLinks()
+                ((NNodeList)component.GetAllLinks())
                     .OfType<NLineShape>()
                     .Where(x => x.Tag != null)
                     .ToArray();
@@ -49,7 +49,7 @@ namespace ValteMex.NTM.Client.NevronLayout
 
         public List<Tuple<UndoRedoEdge, UndoRedoEdge>> PerformLayoutForSelectedNodes(IDrawingComponent component)
         {
-            var selectedLinks = component.GetSelectedLinks().OfType<NPathShape>().ToArray();
+            var selectedLinks = ((NNodeList)component.GetSelectedLinks()).OfType<NPathShape>().ToArray();
             // With no selected links, the whole map is arranged instead of nothing happening.
             if (selectedLinks.Count() != 0)
             {

@@ -45,7 +45,7 @@ namespace ValteMex.NTM.Client.NevronLayout
             // Only tagged step connectors need converting; links that are already straight lines
             // are left as they are.
             var links =
-                component.GetAllLinks()
+                ((NNodeList)component.GetAllLinks())
                     .OfType<NStep2Connector>()
                     .Where(x => x.Tag != null)
                     .ToArray();
@@ -63,7 +63,7 @@ namespace ValteMex.NTM.Client.NevronLayout
         {
             // The Tag filter runs before the empty check, so a selection of only untagged links
             // lays out the whole map.
-            var selectedLinks = component.GetSelectedLinks().OfType<NPathShape>().Where(x => x.Tag != null).ToArray();
+            var selectedLinks = ((NNodeList)component.GetSelectedLinks()).OfType<NPathShape>().Where(x => x.Tag != null).ToArray();
             if (selectedLinks.Count() != 0)
             {
                 var pairTuples =

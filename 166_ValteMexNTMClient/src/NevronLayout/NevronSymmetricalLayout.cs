@@ -45,7 +45,7 @@ namespace ValteMex.NTM.Client.NevronLayout
         public List<Tuple<UndoRedoEdge, UndoRedoEdge>> PerformLayout(IDrawingComponent component)
         {
             var links =
-                component.GetAllLinks()
+                ((NNodeList)component.GetAllLinks())
                     .OfType<NStep2Connector>()
                     .Where(x => x.Tag != null)
                     .ToArray();
@@ -61,7 +61,7 @@ namespace ValteMex.NTM.Client.NevronLayout
 
         public List<Tuple<UndoRedoEdge, UndoRedoEdge>> PerformLayoutForSelectedNodes(IDrawingComponent component)
         {
-            var selectedLinks = component.GetSelectedLinks().OfType<NPathShape>().Where(x => x.Tag != null).ToArray();
+            var selectedLinks = ((NNodeList)component.GetSelectedLinks()).OfType<NPathShape>().Where(x => x.Tag != null).ToArray();
 
             // An empty tagged selection falls back to arranging the whole map.
             if (selectedLinks.Count() != 0)

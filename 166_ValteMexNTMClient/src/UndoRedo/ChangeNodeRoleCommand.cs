@@ -82,7 +82,7 @@ namespace ValteMex.NTM.Client.UndoRedo
 
             // A fresh connection on the map file is opened per call and disposed before the UI is
             // notified, so the database write is finished first.
-            using (var connectionProvider = new SQLiteConnectionProvider(_nevron.MapEntity.MapPath, mapPasswordResolver: () => Helpers.CredentialsCache.Instance.GetMapPassword(_nevron.MapEntity.MapPath)))
+            using (var connectionProvider = new SQLiteConnectionProvider(_nevron.MapEntity.MapPath, getPassword: () => Helpers.CredentialsCache.Instance.GetMapPassword(_nevron.MapEntity.MapPath)))
             {
                 var dataAccessorsFactory = new DirectDataAccessorsFactory();
                 dataAccessorsFactory.Initialize(new DefaultStorage(connectionProvider));
