@@ -4,7 +4,6 @@ using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Data;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
-using ValteMex.NTM.Data;
 
 namespace ValteMex.NTM.Client
 {
@@ -124,11 +123,11 @@ namespace ValteMex.NTM.Client
         {
             if (IsChangePassword)
             {
-                // A map file's password is checked by SqlCeConnectionProvider; the default
+                // A map file's password is checked by SQLiteConnectionProvider; the default
                 // credential is compared with the cached password.
                 if (MapPath != CredentialsCache.DefaultCredName)
                 {
-                    return SqlCeConnectionProvider.ValidatePassword(MapPath, oldPwdTBox.Text);
+                    return SQLiteConnectionProvider.ValidatePassword(MapPath, oldPwdTBox.Text);
                 }
                 else
                 {

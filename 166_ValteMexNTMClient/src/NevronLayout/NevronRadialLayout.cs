@@ -6,6 +6,7 @@ using Nevron.Diagram.Layout;
 using ValteMex.NTM.Client.UndoRedo;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.MapModel.Interface;
+using Nevron.Dom;
 
 namespace ValteMex.NTM.Client.NevronLayout
 {
