@@ -1,0 +1,68 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.ServiceProcess;
+using ValteMex.NTM.Client.Helpers;
+using ValteMex.NTM.Data;
+
+namespace ValteMex.NTM.Client
+{
+    /// <summary>
+    /// The main window's handlers that keep the sidebar's custom properties in step with the
+    /// active map, and the check of the job scheduler service when the window opens.
+    /// </summary>
+    public partial class MainApp
+    {
+        private const string JobSchedulerServiceName = "SWNTMJobSchedulerSvc";
+
+        /// <summary>
+        /// The node display options list the custom properties the active map defines; with no
+        /// saved map the list holds none.
+        /// </summary>
+        private void UpdateCustomPropertiesTree()
+        {
+            var mapPath = UserControlNevron?.MapEntity?.MapPath;
+            if (string.IsNullOrEmpty(mapPath) || !File.Exists(mapPath))
+            {
+                nodeDisplayOptionsSidebarView.CleanCustomProperties();
+                return;
+            }
+            using (var provider = new SQLiteConnectionProvider(mapPath, null, () => CredentialsCache.Instance.GetMapPassword(mapPath)))
+            {
+                nodeDisplayOptionsSidebarView.FillCustomProperties(provider);
+            }
+        }
+
+        private void OnCustomPropertiesUpdated(object sender, EventArgs e)
+        {
+            UpdateCustomPropertiesTree();
+        }
+
+        /// <summary>
+        /// Scheduled discoveries need the job scheduler service: a stopped service is started, as
+        /// the scheduling client does; a machine without it is logged and the window still opens.
+        /// </summary>
+        private void ShowStartServiceDialog()
+        {
+            try
+            {
+                using (var service = new ServiceController(JobSchedulerServiceName))
+                {
+                    if (service.Status == ServiceControllerStatus.Stopped || service.Status == ServiceControllerStatus.StopPending)
+                    {
+                        Log.Warn(JobSchedulerServiceName + " service was stopped. Starting service ...");
+                        service.Start();
+                    }
+                }
+            }
+            catch (InvalidOperationException ex)
+            {
+                Log.Warn(JobSchedulerServiceName + " service is not available; scheduled discoveries can't run", ex);
+            }
+            catch (Win32Exception ex)
+            {
+                Log.Warn(JobSchedulerServiceName + " service can't be started", ex);
+            }
+        }
+    }
+}
