@@ -154,7 +154,7 @@ namespace Nevron.Diagram.Layout
 
         public RelativeAlignment NodeAlignment { get; set; }
 
-        public NPlugSpacing PlugSpacing { get; private set; }
+        public NPlugSpacing PlugSpacing { get; set; }
 
         public float LayerSpacing { get; set; }
 
@@ -176,7 +176,7 @@ namespace Nevron.Diagram.Layout
             PlugSpacing = new NPlugSpacing();
         }
 
-        public NPlugSpacing PlugSpacing { get; private set; }
+        public NPlugSpacing PlugSpacing { get; set; }
 
         public bool Compact { get; set; }
 

@@ -376,6 +376,10 @@ namespace Nevron.Diagram
 
     public class NStep2Connector : NPathShape
     {
+        public NStep2Connector()
+        {
+        }
+
         public NStep2Connector(bool firstHorizontal)
         {
         }

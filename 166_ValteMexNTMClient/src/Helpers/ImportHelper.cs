@@ -67,7 +67,7 @@ namespace ValteMex.NTM.Client.Helpers
                     DisableICMP = false,
                     Name = proxyMapData.MapName,
                     HopCount = 0,
-                    DiscoverySavingMode = DiscoverySavingMode.NewMap,
+                    DiscoverySavingMode = (int)DiscoverySavingMode.NewMap,
                     IPAddresses = proxyMapData.NodeCollection.Select(n => n.IPAddress).ToList()
                 },
                 DateModified = DateTime.Now,

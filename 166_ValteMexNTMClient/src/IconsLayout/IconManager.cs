@@ -133,7 +133,7 @@ namespace ValteMex.NTM.Client.IconsLayout
             Image icon = null;
             if (Rules != null)
             {
-                var rule = Rules.OfType<MachineTypeIconRule>().FirstOrDefault(x => x.IsValid(nodeData));
+                IIconRule rule = Rules.OfType<MachineTypeIconRule>().FirstOrDefault(x => x.IsValid(nodeData));
                 if (rule == null || string.IsNullOrWhiteSpace(rule.FileName) ||
                         !File.Exists(ImageHelper.GetImageFullPath(rule.FileName)))
                 {
@@ -258,7 +258,7 @@ namespace ValteMex.NTM.Client.IconsLayout
                 return ImageHelper.DefaultIconSize;
             }
 
-            var rule = Rules.OfType<MachineTypeIconRule>().FirstOrDefault(x => x.IsValid(nodeData));
+            IIconRule rule = Rules.OfType<MachineTypeIconRule>().FirstOrDefault(x => x.IsValid(nodeData));
             if (rule == null || string.IsNullOrWhiteSpace(rule.FileName) ||
                     !File.Exists(ImageHelper.GetImageFullPath(rule.FileName)))
             {

@@ -48,7 +48,7 @@ namespace ValteMex.NTM.Client.NevronForm {
 
 			bool multiMapEndpointNodeSelected = false;
 			foreach (NRectangleShape shape in rectangleShapes) {
-				MapEndPoint.MapEndPoint mapEndPoint = shape.MapEndPoint();
+				UserControls.MapEndPoint.MapEndPoint mapEndPoint = shape.MapEndPoint();
 				int node = shape.NodeData().Id;
 				// A shape counts for "summarize" when its node has an endpoint list and no summary
 				// panel yet, or when it has a panel and at least one of its endpoints is still
@@ -190,7 +190,7 @@ namespace ValteMex.NTM.Client.NevronForm {
 				RectangleShapes[Int32.Parse(node.Name)] = node;
 			}
 			else if (child is NWinFormControlHostShape nodeWin) {
-				WinFormControlHostShapes[((MapEndPoint.MapEndPoint)nodeWin.Control).ConnectedToNode.Id] = nodeWin;
+				WinFormControlHostShapes[((UserControls.MapEndPoint.MapEndPoint)nodeWin.Control).ConnectedToNode.Id] = nodeWin;
 			}
 			NDrawDocument.ActiveLayer.AddChild(child);
 		}
@@ -200,7 +200,7 @@ namespace ValteMex.NTM.Client.NevronForm {
 				RectangleShapes.Remove(Int32.Parse(node.Name));
 			}
 			else if (child is NWinFormControlHostShape nodeWin) {
-				WinFormControlHostShapes.Remove(((MapEndPoint.MapEndPoint)nodeWin.Control).ConnectedToNode.Id);
+				WinFormControlHostShapes.Remove(((UserControls.MapEndPoint.MapEndPoint)nodeWin.Control).ConnectedToNode.Id);
 			}
 			NDrawDocument.ActiveLayer.RemoveChild(child);
 		}
@@ -255,7 +255,7 @@ namespace ValteMex.NTM.Client.NevronForm {
 				SupressLabelMoving = true;
 				AdjustLabelPostion(nodeShape);
 				SupressLabelMoving = false;
-				MapEndPoint.MapEndPoint MapEndpoint = nodeShape.MapEndPoint();
+				UserControls.MapEndPoint.MapEndPoint MapEndpoint = nodeShape.MapEndPoint();
 				if (MapEndpoint != null)
 				{
 					AdjustMapEndPointConnector(nodeShape);

@@ -46,7 +46,7 @@ namespace ValteMex.NTM.Client.UndoRedo
         public void Undo()
         {
             string deviceRoleError = null;
-            if (_nevron.OnCheckIfNodeRoleCanBeUpdated(_nodeData.Id, out deviceRoleError))
+            if (_nevron.OnCheckIfNodeRoleCanBeUpdated(_nodeData.Id, ref deviceRoleError))
             {
                 DoCommand(RoleFrom, RoleTo);
                 _nevron.RaiseRecalculateEndPointsForAllTabs();
@@ -127,7 +127,7 @@ namespace ValteMex.NTM.Client.UndoRedo
         public void Redo()
         {
             string deviceRoleError = null;
-            if (_nevron.OnCheckIfNodeRoleCanBeUpdated(_nodeData.Id, out deviceRoleError))
+            if (_nevron.OnCheckIfNodeRoleCanBeUpdated(_nodeData.Id, ref deviceRoleError))
             {
                 DoCommand(RoleTo, RoleFrom);
                 _nevron.RaiseRecalculateEndPointsForAllTabs();

@@ -73,7 +73,7 @@ namespace ValteMex.NTM.Client.UndoRedo
         protected void AddConnection(NDocumentHistoryService historyService)
         {
             string error = null;
-            if (UserControlNevron.CheckIfManualConnectionDoesntContainSummarizedNodes(edgeData.SourceNodeId, edgeData.TargetNodeId, out error))
+            if (UserControlNevron.CheckIfManualConnectionDoesntContainSummarizedNodes(edgeData.SourceNodeId, edgeData.TargetNodeId, ref error))
             {
                 // Model and database are updated before the shape is re-added, so FixLinksForNodes
                 // sees the edge.
