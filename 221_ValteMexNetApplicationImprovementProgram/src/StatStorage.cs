@@ -21,6 +21,11 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
             reportShown
         }
 
+        public static void Write(string product, CommonAppEvents appEvent)
+        {
+            Write(product, appEvent.ToString(), string.Empty);
+        }
+
         public static void Write(string product, CommonAppEvents appEvent, string value)
         {
             Write(product, appEvent.ToString(), value);

@@ -474,7 +474,17 @@ namespace Nevron.Diagram
         /// <summary>Sets the bounds around the shapes, at least the given size, with the margins.</summary>
         public void SizeToContent(NSizeF minSize, NMargins margins)
         {
-            var shapes = ActiveLayer.Children().OfType<NShape>().Where(s => !(s is NPathShape)).ToList();
+            SizeToContent(ActiveLayer.Children().OfType<NShape>().Where(s => !(s is NPathShape)).ToList(), minSize, margins);
+        }
+
+        /// <summary>Sets the bounds around the shapes the filter passes, at least the given size, with the margins.</summary>
+        public void SizeToContent(NSizeF sizeConstraint, NMargins sizeMargins, NFilter filter)
+        {
+            SizeToContent(ActiveLayer.Children(filter).OfType<NShape>().ToList(), sizeConstraint, sizeMargins);
+        }
+
+        private void SizeToContent(List<NShape> shapes, NSizeF minSize, NMargins margins)
+        {
             if (shapes.Count == 0)
             {
                 _bounds = new NRectangleF(0, 0, minSize.Width, minSize.Height);

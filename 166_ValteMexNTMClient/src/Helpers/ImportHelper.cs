@@ -137,7 +137,7 @@ namespace ValteMex.NTM.Client.Helpers
                     Vendor = item.Vendor,
                     VendorIcon = item.VendorIcon,
                     SubType = subType,
-                    SnmpVersion = (SNMPVersion)(int)item.SnmpVersion,
+                    SnmpVersion = (Orion.Core.Models.Credentials.SNMPVersion)(int)item.SnmpVersion,
                     MachineType = item.MachineType,
                     Location = item.Location,
                     Contact = item.Contact,

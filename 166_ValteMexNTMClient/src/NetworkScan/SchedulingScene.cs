@@ -749,7 +749,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             {
                 result.Add(new Control[]
                 {
-                    SummaryHelper.GetSimpleLabel(GetiscoveryResultSavingDetails(data), padding,tags:SummaryHelper.GetTagString(1,2))
+                    SummaryHelper.GetSimpleLabel(GetiscoveryResultSavingDetails(data), padding, tag: SummaryHelper.GetTagString(1,2))
                 });
             }
 
