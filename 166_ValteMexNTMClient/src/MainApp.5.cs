@@ -720,7 +720,7 @@ namespace ValteMex.NTM.Client
 
             if (reportType.Equals(ScheduledDiscoveriesReportDataProvider.Name))
             {
-                var frm = new ReportsForm(reportType, string.Empty, null);
+                var frm = new ReportsForm(reportType, string.Empty, (MapData)null);
                 frm.ShowDialog();
                 return;
             }

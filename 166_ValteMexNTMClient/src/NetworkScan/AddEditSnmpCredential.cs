@@ -289,12 +289,12 @@ namespace ValteMex.NTM.Client.NetworkScan
                 // When editing, this compares against stored names other than the original name of
                 // this credential. The comparison is case sensitive.
                 if ((isEdit && 
-                    sharedCredsManager.GetCredentialsList<SnmpCredentialsV2>().Union(sharedCredsManager.GetCredentialsList<SnmpCredentialsV3>()) //get from both credentials
+                    sharedCredsManager.GetCredentialsList<SnmpCredentialsV2>().Cast<Credential>().Union(sharedCredsManager.GetCredentialsList<SnmpCredentialsV3>()) //get from both credentials
                                 .Where(c => !c.Name.Equals(this.editableCred.Name))                                                             //those which are not this cred
                                 .Any(c => c.Name.Equals(nameTb.Text.Trim())))                                                                   //are same as new name
                         ||
                     (!isEdit && sharedCredsComboBox.SelectedItem.Equals(dummy) &&                                                               //on 'new ctd' only 
-                    sharedCredsManager.GetCredentialsList<SnmpCredentialsV2>().Union(sharedCredsManager.GetCredentialsList<SnmpCredentialsV3>())//get from both credentials
+                    sharedCredsManager.GetCredentialsList<SnmpCredentialsV2>().Cast<Credential>().Union(sharedCredsManager.GetCredentialsList<SnmpCredentialsV3>())//get from both credentials
                                 .Any(c => c.Name.Equals(nameTb.Text.Trim()))))                                                                  //are same as new name        
                 {
                     credentialNameErrorLab.Visible = true;

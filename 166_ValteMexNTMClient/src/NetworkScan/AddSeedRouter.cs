@@ -338,7 +338,7 @@ namespace ValteMex.NTM.Client.NetworkScan
 			
             using (var svc = new SchedulingSvcClient())
             {
-				canceller.Cancel(svc, null, this.jobGuid);
+				canceller.Cancel(svc, null, this.jobGuid, 0, 0, false, false);
             }
 			
 			this.errorLab.Visible = false;

@@ -130,8 +130,8 @@ namespace ValteMex.NTM.Client.UserControls.IpAddress
             this.startIp.Text = firstAddress.ToString();
             this.endIp.Text = secondAddress.ToString();
 
-            uint f = BitConverter.ToUInt32(firstAddress.GetAddressBytes().Reverse().ToArray(), 0);
-            uint l = BitConverter.ToUInt32(secondAddress.GetAddressBytes().Reverse().ToArray(), 0);
+            uint f = BitConverter.ToUInt32(Enumerable.Reverse(firstAddress.GetAddressBytes()).ToArray(), 0);
+            uint l = BitConverter.ToUInt32(Enumerable.Reverse(secondAddress.GetAddressBytes()).ToArray(), 0);
             long size;
             if (f <= l)
             {
