@@ -1,6 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinTree;
+using Nevron.Diagram;
+using Nevron.Diagram.Filters;
 using System.ServiceProcess;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Data;
@@ -8,7 +13,7 @@ using ValteMex.NTM.Data;
 namespace ValteMex.NTM.Client
 {
     /// <summary>
-    /// The main window's handlers that keep the sidebar's custom properties in step with the
+    /// The main window's handlers that keep the sidebar's custom properties and node labels in step with the
     /// active map, and the check of the job scheduler service when the window opens.
     /// </summary>
     public partial class MainApp
@@ -62,6 +67,42 @@ namespace ValteMex.NTM.Client
             catch (Win32Exception ex)
             {
                 Log.Warn(JobSchedulerServiceName + " service can't be started", ex);
+            }
+        }
+
+        /// <summary>
+        /// The node labels show the fields checked in the node display options; run behind the
+        /// progress dialog (off the UI thread, so the drawing is changed on it) or directly with
+        /// no dialog while a map opens.
+        /// </summary>
+        private void SelectUnselectOption(WaitDialog dialog)
+        {
+            try
+            {
+                Action apply = () =>
+                {
+                    UserControlNevron.DisplayFieldsForNodeLabel = GetMapDisplayFields(nodeDisplayOptionsSidebarView.UltraTree.Nodes.Cast<UltraTreeNode>());
+                    UserControlNevron.UpdateNodeDetails(UserControlNevron.NDrawDocument.ActiveLayer.Children(NFilters.Shape2D).OfType<NRectangleShape>().ToList());
+                };
+                if (InvokeRequired)
+                {
+                    Invoke(apply);
+                }
+                else
+                {
+                    apply();
+                }
+            }
+            catch (Exception e)
+            {
+                Log.Error("Error has occurred during changing node options: ", e);
+            }
+            finally
+            {
+                if (dialog != null)
+                {
+                    BeginInvoke((MethodInvoker)(() => dialog.Close()));
+                }
             }
         }
     }
