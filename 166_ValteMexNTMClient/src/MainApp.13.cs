@@ -8,7 +8,9 @@ using Nevron.Diagram;
 using Nevron.Diagram.Filters;
 using System.ServiceProcess;
 using ValteMex.NTM.Client.Helpers;
+using ValteMex.NTM.Client.NevronForm;
 using ValteMex.NTM.Data;
+using ValteMex.NTM.Data.Storages;
 
 namespace ValteMex.NTM.Client
 {
@@ -103,6 +105,53 @@ namespace ValteMex.NTM.Client
                 {
                     BeginInvoke((MethodInvoker)(() => dialog.Close()));
                 }
+            }
+        }
+
+        /// <summary>
+        /// Custom connections that another tab of the same map file added or removed are drawn in
+        /// (or taken out of) this map view too; the other tab already stored them. Runs on the UI
+        /// thread.
+        /// </summary>
+        private void UpdateDirtyCustomConnections(UserControlNevron view)
+        {
+            if (view == null || (!view.CustomConnectionsToAdd.Any() && !view.CustomConnectionsToRemove.Any()))
+            {
+                return;
+            }
+            if (InvokeRequired)
+            {
+                Invoke((MethodInvoker)(() => UpdateDirtyCustomConnections(view)));
+                return;
+            }
+
+            view.HistoryService.Pause();
+            try
+            {
+                foreach (var edge in view.CustomConnectionsToRemove)
+                {
+                    view.MapEntityManager.DeleteEdge(edge, view.DisplayedEdges);
+                    view.MapEntity.Edges.RemoveAll(e => e.DataEquals(edge));
+                }
+
+                var mapPath = view.MapEntity.MapPath;
+                var toAdd = view.CustomConnectionsToAdd.Where(edge => !view.MapEntity.Edges.Any(e => e.DataEquals(edge))).ToList();
+                if (toAdd.Any())
+                {
+                    view.MapEntity.Edges.AddRange(toAdd);
+                    using (var provider = new SQLiteConnectionProvider(mapPath, null, () => CredentialsCache.Instance.GetMapPassword(mapPath)))
+                    {
+                        var factory = new DirectDataAccessorsFactory();
+                        factory.Initialize(new DefaultStorage(provider));
+                        view.MapEntityManager.AddEdges(toAdd, factory);
+                    }
+                }
+            }
+            finally
+            {
+                view.CustomConnectionsToAdd.Clear();
+                view.CustomConnectionsToRemove.Clear();
+                view.HistoryService.Resume();
             }
         }
     }
