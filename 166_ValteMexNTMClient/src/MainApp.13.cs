@@ -10,7 +10,9 @@ using System.ServiceProcess;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.NevronForm;
 using ValteMex.NTM.Data;
+using ValteMex.NTM.Data.DAL.Discovery.Contracts;
 using ValteMex.NTM.Data.Storages;
+using ValteMex.NTM.MapModel.DataAbstractionLayer;
 
 namespace ValteMex.NTM.Client
 {
@@ -152,6 +154,27 @@ namespace ValteMex.NTM.Client
                 view.CustomConnectionsToAdd.Clear();
                 view.CustomConnectionsToRemove.Clear();
                 view.HistoryService.Resume();
+            }
+        }
+
+        /// <summary>
+        /// The map's latest discovery (the newest history entry of its file) after a scan result
+        /// was merged into it; the status bar reads it.
+        /// </summary>
+        private void UpdateLatestHistory(MapData mapData)
+        {
+            var mapPath = mapData?.MapPath;
+            if (string.IsNullOrEmpty(mapPath) || !File.Exists(mapPath))
+            {
+                return;
+            }
+            using (var provider = new SQLiteConnectionProvider(mapPath, null, () => CredentialsCache.Instance.GetMapPassword(mapPath)))
+            {
+                var factory = new DirectDataAccessorsFactory();
+                factory.Initialize(new DefaultStorage(provider));
+                mapData.LastDiscoveryHistory = factory.GetDataAccessor<IDiscoveryHistoryDataAccessor>().GetAllDiscoveryHistory()
+                    .OrderByDescending(h => h.DateCreated)
+                    .FirstOrDefault();
             }
         }
     }
