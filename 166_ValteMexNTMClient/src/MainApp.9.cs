@@ -38,6 +38,7 @@ using ValteMex.Orion.Pollers.Framework;
 using ValteMex.NTM.Client.NevronForm;
 using ValteMex.NTM.MapModel.Interface;
 using ValteMex.NTM.Client.NetworkScan;
+using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 
 namespace ValteMex.NTM.Client
 {

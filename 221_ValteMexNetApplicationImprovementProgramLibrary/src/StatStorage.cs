@@ -12,6 +12,35 @@ namespace ValteMex.Net.ApplicationImprovementProgramLibrary
     {
         private static readonly object SyncRoot = new object();
 
+        /// <summary>The client's usage events.</summary>
+        public enum CommonAppEvents
+        {
+            DangerZone,
+            Edge,
+            EdgeLayerView,
+            ObjectGroupedByProperty,
+            Printing,
+            RunDiscovery,
+            VersionAndLicense,
+            VisioExportDone,
+            reportShown
+        }
+
+        public static void Write(string application, CommonAppEvents appEvent)
+        {
+            WriteFromService(application, appEvent.ToString(), null);
+        }
+
+        public static void Write(string application, CommonAppEvents appEvent, string value)
+        {
+            WriteFromService(application, appEvent.ToString(), value);
+        }
+
+        public static void Write(string application, string name, string value)
+        {
+            WriteFromService(application, name, value);
+        }
+
         public static void WriteFromService(string application, string name)
         {
             WriteFromService(application, name, null);

@@ -102,7 +102,7 @@ namespace ValteMex.NTM.Client.Controller
         public List<UiNodeData> GetAllUnderstoodUiNodes()
         {
             var nodes = Nodes.Where(
-                node => node.SortRoles().FirstOrDefault() != NodeRole.Unknown && node.SortRoles().FirstOrDefault() != NodeRole.ConnectedDevice).ToList();
+                node => node.SortRoles().FirstOrDefault() != NodeRole.None && node.SortRoles().FirstOrDefault() != NodeRole.ConnectedDevice).ToList();
             return ConvertToUiNodeData(nodes);
         }
         
@@ -254,7 +254,7 @@ namespace ValteMex.NTM.Client.Controller
             NodeRole.Switch,
             NodeRole.Firewall,
             NodeRole.WirelessAP,
-            NodeRole.Unknown,
+            NodeRole.None,
             NodeRole.LoadBalancer,
             NodeRole.WirelessController,
             NodeRole.Server

@@ -236,7 +236,7 @@ namespace ValteMex.NTM.Client.Helpers
                 case DiscoveredNodeSubType.WMI:
                     return NodeRole.Server;
                 default:
-                    return NodeRole.Unknown;
+                    return NodeRole.None;
             }
         }
 

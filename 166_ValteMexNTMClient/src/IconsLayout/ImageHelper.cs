@@ -125,7 +125,7 @@ namespace ValteMex.NTM.Client.IconsLayout
                     new NodeRoleIconRule
                         {
                             FileName = @"NTM__Generic_Nodes_Unknown.svg",
-                            Value = NodeRole.Unknown.ToString()
+                            Value = NodeRole.None.ToString()
                         },
                     new NodeRoleIconRule
                         {

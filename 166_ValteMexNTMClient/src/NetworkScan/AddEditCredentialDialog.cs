@@ -22,6 +22,7 @@ using System.Text;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 using Credential = ValteMex.Orion.Core.SharedCredentials.Credential;
+using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {
@@ -225,14 +226,14 @@ namespace ValteMex.NTM.Client.NetworkScan
             using (SchedulingSvcClient schedulingClient = new SchedulingSvcClient())
             {
                 JobStatus status = JobStatus.InProgress;
-                // Polls once per second. Only Failed or Completed ends the loop, and only
-                // Completed counts as success.
-                while (status != JobStatus.Failed && status != JobStatus.Completed)
+                // Polls once per second. Only Failed or Finished ends the loop, and only
+                // Finished counts as success.
+                while (status != JobStatus.Failed && status != JobStatus.Finished)
                 {
                     Thread.Sleep(1000);
                     status = schedulingClient.GetJobStatus(jobGuid);
                 }
-                testSuccessful = status == JobStatus.Completed;
+                testSuccessful = status == JobStatus.Finished;
             }
         }
 

@@ -18,6 +18,7 @@ using ValteMex.NTM.JobSchedulingService.Contract;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.Models.Discovery;
+using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {
@@ -198,18 +199,18 @@ namespace ValteMex.NTM.Client.NetworkScan
             {
                 using (var svc = new SchedulingSvcClient())
                 {
-                    JobStatus status = JobStatus.Scheduled;
-                    // Checks once per second until Finished or Error, so the first status request
+                    JobStatus status = JobStatus.Pending;
+                    // Checks once per second until Finished or Failed, so the first status request
                     // happens after one second.
-                    while (status != JobStatus.Finished && status != JobStatus.Error)
+                    while (status != JobStatus.Finished && status != JobStatus.Failed)
                     {
                         Thread.Sleep(1000);
                         status = svc.GetJobStatus(jobId);
                     }
                     this.isFailed = false;
-                    // Status is read again here. An errored job is removed from the service and
+                    // Status is read again here. A failed job is removed from the service and
                     // the inputs are restored before JobFinished is raised.
-                    if (JobStatus.Error == svc.GetJobStatus(jobId))
+                    if (JobStatus.Failed == svc.GetJobStatus(jobId))
                     {
 						svc.RemoveJobs(new [] { jobId });
                         this.isFailed = true;

@@ -18,6 +18,7 @@ using ValteMex.Orion.Common;
 namespace ValteMex.NTM.Client.NetworkScan
 {
     using JobSchedulingServiceContract = JobSchedulingService.Contract;
+    using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 
     public sealed partial class ScanProgressDialog : Form
     {

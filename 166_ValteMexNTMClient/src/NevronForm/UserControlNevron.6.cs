@@ -87,7 +87,7 @@ namespace ValteMex.NTM.Client.NevronForm
             List<string> changedProperties,
             DiscoveredNodeEntry node = null,
             UserControls.MapEndPoint.MapEndPoint mapEndPoint = null,
-            NodeRole prevNodeRole = NodeRole.Unknown)
+            NodeRole prevNodeRole = NodeRole.None)
         {
             var selectedNodes =
                 nDrawingView.Selection.Nodes.Filter(NFilters.Shape2D).OfType<NRectangleShape>().ToList();

@@ -7,6 +7,8 @@ using ValteMex.JobEngine;
 using ValteMex.Logging;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.JobSchedulingService.Contract;
+using ValteMex.NTM.JobSchedulingService.Contract.Enums;
+using ValteMex.NTM.JobSchedulingService.Contract.Faults;
 
 namespace ValteMex.NTM.Client.ServiceReferences
 {

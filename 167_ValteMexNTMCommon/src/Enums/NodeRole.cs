@@ -83,14 +83,12 @@ namespace ValteMex.NTM.Common.Enums
         [EnumMember]
         InterfaceMIB = 30,
         [EnumMember]
-        Unknown = 31,
+        ConnectedDevice = 31,
         [EnumMember]
-        ConnectedDevice = 32,
+        LoadBalancer = 32,
         [EnumMember]
-        LoadBalancer = 33,
+        MPLSCloud = 33,
         [EnumMember]
-        MPLSCloud = 34,
-        [EnumMember]
-        IndependentEndPoint = 35
+        IndependentEndPoint = 34
     }
 }

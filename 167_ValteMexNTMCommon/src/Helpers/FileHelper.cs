@@ -23,5 +23,24 @@ namespace ValteMex.NTM.Common.Helpers
                 return false;
             }
         }
+
+        /// <summary>
+        /// True while another process holds the file open (it cannot be opened for exclusive read
+        /// and write).
+        /// </summary>
+        public static bool IsFileLocked(string fileName)
+        {
+            try
+            {
+                using (new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                    return false;
+                }
+            }
+            catch (IOException)
+            {
+                return File.Exists(fileName);
+            }
+        }
     }
 }
