@@ -40,7 +40,6 @@ using ValteMex.Orion.Pollers.Framework;
 using ValteMex.Orion.Pollers.Framework.ICMP;
 using ValteMex.Orion.Pollers.Framework.SNMP;
 using ValteMex.Orion.Pollers.Framework.WMI;
-using ValteMex.Orion.Topology.Calculation.Models;
 
 using Configurator = ValteMex.NTM.Common.Configurator;
 using ConfigsLocationHolder = ValteMex.NTM.Common.ConfigsLocationHolder;
@@ -48,6 +47,8 @@ using ConfigsLocationHolder = ValteMex.NTM.Common.ConfigsLocationHolder;
 namespace ValteMex.NTM.Client
 {
     using NTM = ValteMex.NTM.Client.Properties.Resources;
+    using ValteMex.NTM.Topology.Calculation.Models;
+    using ValteMex.NTM.Common.Enums.Merging;
 
     public partial class MainApp : Form
     {
@@ -89,20 +90,20 @@ namespace ValteMex.NTM.Client
             var newCount = 0;
             var removedCount = 0;
 
-            // MergedStatus Unknown is counted as removed, meaning a node from the history that the
+            // MergedStatus Removed is counted as removed, meaning a node from the history that the
             // last merge no longer found. Any status outside the three cases is not counted at
             // all.
             foreach(var node in res.NodeResults)
             {
-                switch (node.MergedStatus)
+                switch ((MergedStatus)node.MergedStatus)
                 {
-                    case NodeResultStatus.Unknown:
+                    case MergedStatus.Removed:
                         removedCount++;
                         break;
-                    case NodeResultStatus.Known:
+                    case MergedStatus.Known:
                         knownCount++;
                         break;
-                    case NodeResultStatus.New:
+                    case MergedStatus.New:
                         newCount++;
                         break;
                 }
@@ -578,7 +579,7 @@ namespace ValteMex.NTM.Client
                     ResultTTL = TimeSpan.FromMinutes(30),
                     Timeout = TimeSpan.Zero,
                     TargetNode = new HostAddress("127.0.0.1",
-                                                 AddressType.IP),
+                                                 AddressType.IPV4),
                     Use64Bit = ConfigReader.ReadConfiguration("AlwaysUseSWJobEngineWorker2x64", bool.Parse, true)
                 };
 
@@ -719,7 +720,7 @@ namespace ValteMex.NTM.Client
 
             if (reportType.Equals(ScheduledDiscoveriesReportDataProvider.Name))
             {
-                var frm = new ReportsForm(reportType, string.Empty, null);
+                var frm = new ReportsForm(reportType, string.Empty, (MapData)null);
                 frm.ShowDialog();
                 return;
             }

@@ -8,12 +8,12 @@ using Nevron;
 using Nevron.Dom;
 using Nevron.Diagram;
 using Nevron.Diagram.Filters;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.Properties;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using MapEndPoint = ValteMex.NTM.Client.UserControls.MapEndPoint;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client
 {

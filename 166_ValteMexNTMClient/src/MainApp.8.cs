@@ -2,9 +2,6 @@ using Infragistics.Win;
 using Infragistics.Win.IGControls;
 using Infragistics.Win.UltraWinTabbedMdi;
 using ValteMex.Logging;
-using ValteMex.NTM.BusinessLayer.Controllers;
-using ValteMex.NTM.BusinessLayer.ExternalDataSources;
-using ValteMex.NTM.BusinessLayer.Json.DataMigration;
 using ValteMex.NTM.BusinessLayer.Models;
 using ValteMex.NTM.Client.Controller;
 using ValteMex.NTM.Client.Helpers;
@@ -18,7 +15,6 @@ using ValteMex.NTM.Common;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.DataBaseUpdater;
-using ValteMex.NTM.Data.Hooks;
 using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.JobSchedulingService.Contract;
@@ -411,7 +407,7 @@ namespace ValteMex.NTM.Client
                 dataAccessorsFactory.Initialize(new DefaultStorage(connectionProvider));
                 var profile = dataAccessorsFactory.GetDataAccessor<Data.DAL.Contracts.IJobProfileDataAccessor>().GetProfiles().FirstOrDefault();
 
-                return DiscoveryProfileHelper.ConvertCronExpToFrequency(profile.CronExpresssion, profile.Frequency) != TimeSpanSchedulingFrequency.Never;
+                return DiscoveryProfileHelper.ConvertCronExpToFrequency(profile.CronExpresssion, profile.Frequency) != MapModel.DiscoveryNetwork.Frequency.Once;
             }
 
         }
@@ -471,16 +467,16 @@ namespace ValteMex.NTM.Client
 
             switch (result)
             {
-                case VersionCheckResult.Ok:
+                case VersionCheckResult.Equals:
                     return true;
 
                 // A map from a newer version cannot be opened.
-                case VersionCheckResult.VersionTooHigh:
+                case VersionCheckResult.Newer:
                     MessageBox.Show(Resources.LSGUICODE_YP0_90, Resources.LSGUICODE_YP0_89,
                         MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
 
-                case VersionCheckResult.VersionTooLow:
+                case VersionCheckResult.Older:
                     if (MessageBox.Show(Resources.LSGUICODE_YP0_93, Resources.LSGUICODE_YP0_88,
                         MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     {
@@ -533,10 +529,10 @@ namespace ValteMex.NTM.Client
 
                                     // OnlyUncompleted saving mode is changed to SaveToExisting in
                                     // upgraded maps.
-                                    if (profile.DiscoverySavingMode == Common.Enums.Merging.DiscoverySavingMode.OnlyUncompleted)
+                                    if (profile.DiscoverySavingMode == Common.Enums.Merging.DiscoverySavingMode.Undefined)
                                     {
                                         profile.DiscoverySavingMode =
-                                            Common.Enums.Merging.DiscoverySavingMode.SaveToExisting;
+                                            Common.Enums.Merging.DiscoverySavingMode.Automatically;
                                         dataChanged = true;
                                     }
 

@@ -13,7 +13,6 @@ using System.Web;
 using System.Windows.Forms;
 using ValteMex.Licensing;
 using ValteMex.Logging;
-using ValteMex.Net.ApplicationImprovementProgram;
 using ValteMex.NTM.BusinessLayer;
 using ValteMex.NTM.BusinessLayer.Models;
 using ValteMex.NTM.Client.Helpers;
@@ -30,24 +29,16 @@ using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.DAL.Contracts;
 using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.Data.Storages;
-using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 using ValteMex.NTM.MapModel.DAL;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.MapModel.DiscoveryNetwork;
-using ValteMex.NTM.MapModel.Managers;
-using ValteMex.NTM.MapModel.Models;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Common.Helpers;
-using ValteMex.Orion.Common.Recurrence;
 using ValteMex.Orion.Pollers.Framework;
-using ValteMex.Orion.Pollers.Framework.Models;
-using ValteMex.Orion.Topology.Calculation.Models;
-using ValteMex.Orion.Topology.Credentials;
 using ValteMex.NTM.Client.NevronForm;
-using IVimProbeDataAccessor = ValteMex.VIM.Common.Abstractions.ReadAccess.IVimProbeDataAccessor;
-using lc = ValteMex.Licensing.Shared.License.V1;
 using ValteMex.NTM.MapModel.Interface;
 using ValteMex.NTM.Client.NetworkScan;
+using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 
 namespace ValteMex.NTM.Client
 {
@@ -491,9 +482,9 @@ namespace ValteMex.NTM.Client
                 // Switching away from manual saving mode with a run-now scan drops the job's
                 // pending results. This keeps results gathered under the old manual mode from
                 // being merged automatically.
-                if (profile.DiscoverySavingMode == DiscoverySavingMode.Manual &&
+                if (profile.DiscoverySavingMode == DiscoverySavingMode.Manually &&
                     networkDiscoveryScanForm.DiscoveredSettings.JobConfiguration.DiscoverySavingMode !=
-                    (int) DiscoverySavingMode.Manual &&
+                    (int) DiscoverySavingMode.Manually &&
                     networkDiscoveryScanForm.DiscoveredSettings.RunNow)
                 {
                     using (SchedulingSvcClient schedulingServiceClient = new SchedulingSvcClient())

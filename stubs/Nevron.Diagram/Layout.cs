@@ -109,6 +109,8 @@ namespace Nevron.Diagram.Layout
     {
         public bool MultiThreaded { get; set; }
 
+        public string Name { get; set; }
+
         /// <summary>Places the 2D shapes of the list row by row, a grid cell apart, from the area's corner.</summary>
         public void Layout(NNodeList nodes, NLayoutContext context)
         {
@@ -152,7 +154,7 @@ namespace Nevron.Diagram.Layout
 
         public RelativeAlignment NodeAlignment { get; set; }
 
-        public NPlugSpacing PlugSpacing { get; private set; }
+        public NPlugSpacing PlugSpacing { get; set; }
 
         public float LayerSpacing { get; set; }
 
@@ -174,7 +176,7 @@ namespace Nevron.Diagram.Layout
             PlugSpacing = new NPlugSpacing();
         }
 
-        public NPlugSpacing PlugSpacing { get; private set; }
+        public NPlugSpacing PlugSpacing { get; set; }
 
         public bool Compact { get; set; }
 

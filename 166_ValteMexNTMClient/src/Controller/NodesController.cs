@@ -59,7 +59,7 @@ namespace ValteMex.NTM.Client.Controller
 
         public IEnumerable<DiscoveredNodeEntry> GetReScannedNewNodes()
         {
-            return Nodes.Where(n => n.MergedStatus.HasValue && n.MergedStatus.Value == MergedStatus.NEW).ToList();
+            return Nodes.Where(n => n.MergedStatus.HasValue && n.MergedStatus.Value == MergedStatus.New).ToList();
         }
 
         public List<UiNodeData> ConvertToUiNodeData(IEnumerable<DiscoveredNodeEntry> nodes)
@@ -102,7 +102,7 @@ namespace ValteMex.NTM.Client.Controller
         public List<UiNodeData> GetAllUnderstoodUiNodes()
         {
             var nodes = Nodes.Where(
-                node => node.SortRoles().FirstOrDefault() != NodeRole.Unknown && node.SortRoles().FirstOrDefault() != NodeRole.ConnectedDevice).ToList();
+                node => node.SortRoles().FirstOrDefault() != NodeRole.None && node.SortRoles().FirstOrDefault() != NodeRole.ConnectedDevice).ToList();
             return ConvertToUiNodeData(nodes);
         }
         
@@ -253,8 +253,8 @@ namespace ValteMex.NTM.Client.Controller
             NodeRole.Router,
             NodeRole.Switch,
             NodeRole.Firewall,
-            NodeRole.AccessPoint,
-            NodeRole.Unknown,
+            NodeRole.WirelessAP,
+            NodeRole.None,
             NodeRole.LoadBalancer,
             NodeRole.WirelessController,
             NodeRole.Server

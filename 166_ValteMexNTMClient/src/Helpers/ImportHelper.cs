@@ -6,13 +6,11 @@ using ValteMex.MapEngine.Helpers.NTMIntegration.TransferModels;
 using ValteMex.NTM.Common;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Models.Discovery;
-using ValteMex.NTM.Data.Models.NodeSettings;
 using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.NTM.Common.Enums;
 using ValteMex.NTM.MapModel.DAL;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using System.Net;
-using ValteMex.Common.Models;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.MapModel.DiscoveryNetwork;
 using ValteMex.NTM.Discovery.Models;
@@ -20,6 +18,8 @@ using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.NAIntegrationLogic.Helpers;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Models.Enums;
+using ValteMex.Orion.Core.Models.DiscoveredObjects;
+using ValteMex.NTM.Common.Enums.Merging;
 
 namespace ValteMex.NTM.Client.Helpers
 {
@@ -67,11 +67,11 @@ namespace ValteMex.NTM.Client.Helpers
                     DisableICMP = false,
                     Name = proxyMapData.MapName,
                     HopCount = 0,
-                    DiscoverySavingMode = DiscoverySavingMode.NewMap,
+                    DiscoverySavingMode = (int)DiscoverySavingMode.NewMap,
                     IPAddresses = proxyMapData.NodeCollection.Select(n => n.IPAddress).ToList()
                 },
                 DateModified = DateTime.Now,
-                Frequency = Frequency.OneTime,
+                Frequency = Frequency.Once,
                 CronExpression = string.Empty
             };
             var jc = new BusinessLayer.Models.FullTopologyJobConfiguration
@@ -106,8 +106,8 @@ namespace ValteMex.NTM.Client.Helpers
                     },
                     PollingPlanners = new List<string> { Pollers.Planning.KnownPollingPlanners.NodePollingPlanner, Pollers.Planning.KnownPollingPlanners.InterfacePollingPlanner }
                 },
-                TopologyCalculationSettings = Orion.Topology.Calculation.Models.CalculationConfiguration.FromConfig(ConfigsLocationHolder.CalculationConfigPath),
-                TopologyLoggingConfiguration = Orion.Topology.Calculation.Models.TopologyLoggingConfiguration.FromConfig(ConfigsLocationHolder.TopologyLogginConfigPath)
+                TopologyCalculationSettings = NTM.Topology.Calculation.Models.CalculationConfiguration.FromConfig(ConfigsLocationHolder.CalculationConfigPath),
+                TopologyLoggingConfiguration = NTM.Topology.Calculation.Models.TopologyLoggingConfiguration.FromConfig(ConfigsLocationHolder.TopologyLogginConfigPath)
             };
             // SaveDiscoveryProfile fills this through ref. An empty Guid is passed in for a new
             // profile.
@@ -137,7 +137,7 @@ namespace ValteMex.NTM.Client.Helpers
                     Vendor = item.Vendor,
                     VendorIcon = item.VendorIcon,
                     SubType = subType,
-                    SnmpVersion = (SNMPVersion)(int)item.SnmpVersion,
+                    SnmpVersion = (Orion.Core.Models.Credentials.SNMPVersion)(int)item.SnmpVersion,
                     MachineType = item.MachineType,
                     Location = item.Location,
                     Contact = item.Contact,
@@ -189,7 +189,7 @@ namespace ValteMex.NTM.Client.Helpers
                     SourceInterfaceID = item.SourceInterfaceId,
                     MappedNodeID = item.TargetNodeId,
                     MappedInterfaceID = item.TargetInterfaceId,
-                    ConnectionType = TopologyDataType.MAC
+                    ConnectionType = ConnectionType.Layer2
                 });
             }
         }
@@ -236,7 +236,7 @@ namespace ValteMex.NTM.Client.Helpers
                 case DiscoveredNodeSubType.WMI:
                     return NodeRole.Server;
                 default:
-                    return NodeRole.Unknown;
+                    return NodeRole.None;
             }
         }
 

@@ -21,15 +21,11 @@ using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
 using ValteMex.NTM.Data.Models.Discovery;
-using ValteMex.NTM.Data.Models.Logging;
-using ValteMex.NTM.Data.Models.Mapping;
-using ValteMex.NTM.Data.Models.Node.Properties;
-using ValteMex.NTM.Data.Models.Nodes;
-using ValteMex.NTM.Data.Models.Resolvers;
 using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.NTM.Data.Models.Topology.Etherchannel;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
+using ConnectionType = ValteMex.NTM.Data.Models.ConnectionType;
 
 namespace ValteMex.NTM.Client.Helpers
 {
@@ -193,7 +189,7 @@ namespace ValteMex.NTM.Client.Helpers
             nshape.Tag = new NodeShapeTag(node, nodeText, textLink);
             nodeText.Tag = new object[] { node, nshape, textLink };
 
-            nodeText.Style.TextStyle.StringFormatStyle.HorzAlign = node.Label.TextAlignment;
+            nodeText.Style.TextStyle.StringFormatStyle.HorzAlign = (HorzAlign)node.Label.TextAlignment;
 
             nshape.MouseEnter += ShapeMouseEnter;
             nshape.MouseLeave += ShapeMouseLeave;

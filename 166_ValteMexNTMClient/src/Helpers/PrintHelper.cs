@@ -14,7 +14,6 @@ using Nevron.Diagram.Shapes;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
 using ValteMex.Logging;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 using ValteMex.NTM.BusinessLayer.Reports;
 using ValteMex.NTM.BusinessLayer.Reports.Contracts;
 using ValteMex.NTM.Client.Properties;
@@ -23,6 +22,7 @@ using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using PageSettings = System.Drawing.Printing.PageSettings;
 using PrintManager = Nevron.Diagram.Extensions.NPrintManager;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client.Helpers
 {

@@ -16,20 +16,19 @@ using ValteMex.NTM.Client.UserControls.MapEndPoint;
 using ValteMex.NTM.Client.Visio;
 using ValteMex.NTM.Common.Enums;
 using ValteMex.NTM.Data;
-using ValteMex.NTM.Data.Configuration;
 using ValteMex.NTM.Data.Filters;
-using ValteMex.NTM.Data.ListInclusionFiltering;
 using ValteMex.NTM.Data.Models.Topology.Etherchannel;
 using ValteMex.NTM.Data.Storages;
-using ValteMex.NTM.Data.Storages.SQLiteDB;
 using ValteMex.NTM.MapModel;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
-using ValteMex.NTM.Security.Cryptography;
 using ValteMex.NTM.Strings;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 using ValteMex.Logging;
 using Infragistics.Win.UltraWinTree;
 using Point = ValteMex.NTM.Client.Visio.Point;
+using Resources = ValteMex.NTM.Client.Properties.Resources;
+using ConnectionType = ValteMex.NTM.Data.Models.ConnectionType;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
+using ValteMex.NTM.Common.Helpers;
 
 namespace ValteMex.NTM.Client.Helpers
 {
@@ -191,8 +190,8 @@ namespace ValteMex.NTM.Client.Helpers
 
             // Non-wireless links touching an access point export no details at all.
             if (edge.ConnectionType != (int)ConnectionType.ConnectionType_Wireless &&
-                (sourceForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.AccessPoint) ||
-                 targetForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.AccessPoint)))
+                (sourceForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP) ||
+                 targetForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP)))
             {
                 return string.Empty;
             }
@@ -953,8 +952,8 @@ namespace ValteMex.NTM.Client.Helpers
                 return string.Empty;
 
             if (edge.ConnectionType != (int)ConnectionType.ConnectionType_Wireless &&
-                (sourceForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.AccessPoint) ||
-                 targetForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.AccessPoint)))
+                (sourceForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP) ||
+                 targetForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP)))
             {
                 return string.Empty;
             }

@@ -17,12 +17,12 @@ using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.JobEngine;
 using ValteMex.JobEngine.Security;
 using ValteMex.NTM.JobSchedulingService.Contract;
-using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 using ValteMex.Orion.Common;
 using System.Text;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 using Credential = ValteMex.Orion.Core.SharedCredentials.Credential;
+using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {
@@ -198,7 +198,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 JobDetailConfiguration = jobArguments.ToString(),
                 ResultTTL = TimeSpan.FromMinutes(30),
                 Timeout = TimeSpan.FromMilliseconds(ConfigReader.ReadConfiguration("CredentialsJobTimeout", int.Parse, 60000)),
-                TargetNode = new HostAddress("127.0.0.1", AddressType.IPv4Address),
+                TargetNode = new HostAddress("127.0.0.1", AddressType.IPV4),
                 Use64Bit = ConfigReader.ReadConfiguration("AlwaysUseSWJobEngineWorker2x64", bool.Parse, true)
             };
 
@@ -226,14 +226,14 @@ namespace ValteMex.NTM.Client.NetworkScan
             using (SchedulingSvcClient schedulingClient = new SchedulingSvcClient())
             {
                 JobStatus status = JobStatus.InProgress;
-                // Polls once per second. Only Failed or Completed ends the loop, and only
-                // Completed counts as success.
-                while (status != JobStatus.Failed && status != JobStatus.Completed)
+                // Polls once per second. Only Failed or Finished ends the loop, and only
+                // Finished counts as success.
+                while (status != JobStatus.Failed && status != JobStatus.Finished)
                 {
                     Thread.Sleep(1000);
                     status = schedulingClient.GetJobStatus(jobGuid);
                 }
-                testSuccessful = status == JobStatus.Completed;
+                testSuccessful = status == JobStatus.Finished;
             }
         }
 

@@ -15,11 +15,10 @@ using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.BusinessLayer.Jobs;
 using ValteMex.NTM.BusinessLayer.Models;
 using ValteMex.NTM.JobSchedulingService.Contract;
-using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.Models.Discovery;
-using StringExtension = ValteMex.NTM.Common.Helpers.StringExtension;
+using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {
@@ -117,7 +116,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 JobDetailConfiguration = configBuilder.ToString(),
                 ResultTTL = TimeSpan.FromMinutes(30),
                 Timeout = TimeSpan.FromMilliseconds(ConfigReader.ReadConfiguration("NTMSeedJobTimeout", int.Parse, 300000)),
-                TargetNode = new JobEngine.HostAddress("127.0.0.1", JobEngine.AddressType.Hostname),
+                TargetNode = new JobEngine.HostAddress("127.0.0.1", JobEngine.AddressType.DnsHostName),
                 Use64Bit = ConfigReader.ReadConfiguration("AlwaysUseSWJobEngineWorker2x64", bool.Parse, true)
             };
 
@@ -200,18 +199,18 @@ namespace ValteMex.NTM.Client.NetworkScan
             {
                 using (var svc = new SchedulingSvcClient())
                 {
-                    JobStatus status = JobStatus.Scheduled;
-                    // Checks once per second until Finished or Error, so the first status request
+                    JobStatus status = JobStatus.Pending;
+                    // Checks once per second until Finished or Failed, so the first status request
                     // happens after one second.
-                    while (status != JobStatus.Finished && status != JobStatus.Error)
+                    while (status != JobStatus.Finished && status != JobStatus.Failed)
                     {
                         Thread.Sleep(1000);
                         status = svc.GetJobStatus(jobId);
                     }
                     this.isFailed = false;
-                    // Status is read again here. An errored job is removed from the service and
+                    // Status is read again here. A failed job is removed from the service and
                     // the inputs are restored before JobFinished is raised.
-                    if (JobStatus.Error == svc.GetJobStatus(jobId))
+                    if (JobStatus.Failed == svc.GetJobStatus(jobId))
                     {
 						svc.RemoveJobs(new [] { jobId });
                         this.isFailed = true;
@@ -340,7 +339,7 @@ namespace ValteMex.NTM.Client.NetworkScan
 			
             using (var svc = new SchedulingSvcClient())
             {
-				canceller.Cancel(svc, null, this.jobGuid);
+				canceller.Cancel(svc, null, this.jobGuid, 0, 0, false, false);
             }
 			
 			this.errorLab.Visible = false;

@@ -36,11 +36,11 @@ using ValteMex.NTM.Pollers;
 using ValteMex.NTM.Pollers.Roles.VoIP;
 using ValteMex.Orion.Pollers.Framework.ICMP;
 using ValteMex.NTM.Pollers.Planning;
-using ValteMex.Orion.Topology.Calculation.Models;
 using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
 using ValteMex.NTM.MapModel.Interface;
 using ValteMex.Orion.Common;
 using ValteMex.Net.ApplicationImprovementProgramLibrary;
+using ValteMex.NTM.Topology.Calculation.Models;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {
@@ -452,7 +452,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             // With Frequency None the profile is always saved as ManualOnly, whatever merging mode
             // was chosen.
             DiscoveredSettings.JobConfiguration.DiscoverySavingMode =
-                (DiscoveredSettings.Frequency != Frequency.None) ? DiscoveredSettings.JobConfiguration.DiscoverySavingMode : (int)DiscoverySavingMode.ManualOnly;
+                (DiscoveredSettings.Frequency != Frequency.Once) ? DiscoveredSettings.JobConfiguration.DiscoverySavingMode : (int)DiscoverySavingMode.Manually;
             var discovery = new FullTopologyJobConfiguration
             {
                 DiscoveryPhaseConfiguration = DiscoveredSettings.JobConfiguration,
@@ -523,7 +523,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 JobDetailConfiguration = discovery.ToXmlString(),
                 ResultTTL = TimeSpan.FromMinutes(30),
                 Timeout = TimeSpan.Zero,
-                TargetNode = new HostAddress("127.0.0.1", AddressType.IPv4),
+                TargetNode = new HostAddress("127.0.0.1", AddressType.IPV4),
                 Use64Bit = ConfigReader.ReadConfiguration("AlwaysUseSWJobEngineWorker2x64", Boolean.Parse, true)
             };
 
@@ -531,12 +531,12 @@ namespace ValteMex.NTM.Client.NetworkScan
             // frequencies (neither OneTime nor None). None makes the job one-shot.
             var scheduledJob = new ScheduledJob
             {
-                InitialWait = DiscoveredSettings.Frequency == Frequency.OneTime ? DiscoveredSettings.InitialWait : TimeSpan.Zero,
+                InitialWait = DiscoveredSettings.Frequency == Frequency.Once ? DiscoveredSettings.InitialWait : TimeSpan.Zero,
                 State = "FullTopologyJob",
                 Frequency = DiscoveredSettings.FrequencyTime,
-                CronExpression = (DiscoveredSettings.Frequency != Frequency.OneTime && DiscoveredSettings.Frequency != Frequency.None) ? DiscoveredSettings.CronExpression : null,
+                CronExpression = (DiscoveredSettings.Frequency != Frequency.Once && DiscoveredSettings.Frequency != Frequency.Once) ? DiscoveredSettings.CronExpression : null,
                 Job = description,
-                IsOneShot = DiscoveredSettings.Frequency == Frequency.None
+                IsOneShot = DiscoveredSettings.Frequency == Frequency.Once
             };
             using (var proxy = new SchedulingSvcClient())
             {
@@ -564,7 +564,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                     }
                     // A non-recurring job that is not run now is removed from the scheduler, and
                     // only the profile is updated.
-                    if (DiscoveredSettings.Frequency == Frequency.None && !DiscoveredSettings.RunNow)
+                    if (DiscoveredSettings.Frequency == Frequency.Once && !DiscoveredSettings.RunNow)
                     {
                         proxy.RemoveJobs(new[] { DiscoveredSettings.ProfileId });
                         SaveUpdateProfile(false, builder);
@@ -727,7 +727,7 @@ namespace ValteMex.NTM.Client.NetworkScan
         {
             // With Frequency None a job is scheduled only for run now. Otherwise the profile is
             // saved with JobGuid's current value, which is Guid.Empty for a new profile.
-            if (DiscoveredSettings.Frequency == Frequency.None)
+            if (DiscoveredSettings.Frequency == Frequency.Once)
             {
                 if (DiscoveredSettings.RunNow)
                 {
@@ -767,11 +767,11 @@ namespace ValteMex.NTM.Client.NetworkScan
                 if (currProfile != null)
                 {
                     // True only when the new setting is AutoMerging and currProfile's mode is not.
-                    isChangedToAutoMerge = DiscoveredSettings.JobConfiguration.DiscoverySavingMode == (int)DiscoverySavingMode.AutoMerging
-                                                && currProfile.DiscoverySavingMode != DiscoverySavingMode.AutoMerging;
+                    isChangedToAutoMerge = DiscoveredSettings.JobConfiguration.DiscoverySavingMode == (int)DiscoverySavingMode.Automatically
+                                                && currProfile.DiscoverySavingMode != DiscoverySavingMode.Automatically;
                     // True only when both the new setting and currProfile's mode are AutoMerging.
-                    isChangedFromAutoMerge = DiscoveredSettings.JobConfiguration.DiscoverySavingMode == (int)DiscoverySavingMode.AutoMerging
-                                                && currProfile.DiscoverySavingMode == DiscoverySavingMode.AutoMerging;
+                    isChangedFromAutoMerge = DiscoveredSettings.JobConfiguration.DiscoverySavingMode == (int)DiscoverySavingMode.Automatically
+                                                && currProfile.DiscoverySavingMode == DiscoverySavingMode.Automatically;
                 }
             }
         }

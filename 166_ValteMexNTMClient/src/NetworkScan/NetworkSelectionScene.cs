@@ -15,12 +15,13 @@ using ValteMex.NTM.Client.UserControls.IpAddress;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.MapModel.DiscoveryNetwork;
 using ValteMex.NTM.MapModel.Interface;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Core.SharedCredentials.Credentials;
 using ValteMex.Orion.Topology.Common;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
+using IpAddressRange = ValteMex.NTM.Data.Models.IpAddressRange;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {
@@ -662,7 +663,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                             continue;
                         }
 
-                        if (SubnetHelper.ValidateSubnetIPRange(sunBnetIPRange))
+                        if (SubnetHelper.ValidateSubnetIPRange(sunBnetIPRange.SubnetIP, sunBnetIPRange.SubnetMask))
                         {
                             newlines.Add(strCidrRange);
                             continue;

@@ -12,13 +12,13 @@ using ValteMex.NTM.Client.ServiceReferences;
 using ValteMex.NTM.Common.Enums.Merging;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.Discovery.Models;
-using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 using ValteMex.NTM.Pollers;
 using ValteMex.Orion.Common;
 
 namespace ValteMex.NTM.Client.NetworkScan
 {
     using JobSchedulingServiceContract = JobSchedulingService.Contract;
+    using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 
     public sealed partial class ScanProgressDialog : Form
     {
@@ -399,7 +399,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 try
                 {
                     // Results are requested converted unless the saving mode is Database.
-                    var discoveryResultsConverted = !_discoverySavingMode.Equals(DiscoverySavingMode.Database);
+                    var discoveryResultsConverted = !_discoverySavingMode.Equals(DiscoverySavingMode.Undefined);
                     var result = client.GetJobResult(_trackedJobId, discoveryResultsConverted) as JobSchedulingServiceContract.ScheduledJobLocalResult;
                     if (result == null)
                     {

@@ -113,7 +113,7 @@ namespace ValteMex.NTM.Client.NevronForm
                         {
                             // Names of ESX hosts are appended without truncation. All other values
                             // are cut to the node length.
-                            if (node.DiscoveryResult.Roles.Contains(ValteMex.NTM.Common.Enums.NodeRole.ESX))
+                            if (node.DiscoveryResult.Roles.Contains(ValteMex.NTM.Common.Enums.NodeRole.VmWareHost))
                             {
                                 nodeLabel.Append(string.Format("{0} \n", value));
                                 continue;
@@ -181,7 +181,7 @@ namespace ValteMex.NTM.Client.NevronForm
             return label;
         }
 
-        public static string GetPollingMethodLabel(ValteMex.Orion.Core.Models.Enums.DiscoveredNodeSubType subType, ValteMex.Orion.Core.Models.Credentials.SNMPVersion snmpVersion)
+        public static string GetPollingMethodLabel(ValteMex.Orion.Core.Models.DiscoveredObjects.DiscoveredNodeSubType subType, ValteMex.Orion.Core.Models.Credentials.SNMPVersion snmpVersion)
 
         {
             var text = string.Empty;

@@ -21,30 +21,20 @@ namespace ValteMex.NTM.Client.NevronForm
     using Nevron.GraphicsCore;
 
     using ValteMex.Logging;
-    using ValteMex.Net.ApplicationImprovementProgramLibrary;
     using ValteMex.NTM.Client.Controller;
     using ValteMex.NTM.Client.Helpers;
     using ValteMex.NTM.Client.Properties;
     using ValteMex.NTM.Client.UndoRedo;
-    using ValteMex.NTM.Common.Configuration;
     using ValteMex.NTM.Common.Enums;
-    using ValteMex.NTM.Common.Models;
-    using ValteMex.NTM.Common.MyNetworkMap;
-    using ValteMex.NTM.Common.NetworkRole;
-    using ValteMex.NTM.Contracts.InformationService;
-    using ValteMex.NTM.Contracts.Topology;
-    using ValteMex.NTM.Contracts.WCF;
     using ValteMex.NTM.Data;
-    using ValteMex.NTM.Data.Helpers;
     using ValteMex.NTM.MapModel;
     using ValteMex.NTM.MapModel.DataAbstractionLayer;
-    using ValteMex.NTM.MapModel.Helper;
     using ValteMex.NTM.MapModel.Interface;
     using ValteMex.NTM.Strings;
 
-    using GraphicElements = ValteMex.NTM.MapModel.GraphicElements;
-    using InterfaceEntity = ValteMex.NTM.MapModel.DataAbstractionLayer.InterfaceEntity;
     using Model = ValteMex.NTM.MapModel.DataAbstractionLayer;
+    using Resources = ValteMex.NTM.Client.Properties.Resources;
+    using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
     public partial class UserControlNevron : UserControl, IMapLayout, IUndoRedo
     {
@@ -291,22 +281,22 @@ namespace ValteMex.NTM.Client.NevronForm
             // comparison matches and the fallback below is returned.
             if (min == topCenter)
             {
-                return LabelNearestCenterOfEdge.TopCenter;
+                return LabelNearestCenterOfEdge.Top;
             }
             if (min == topCenterDown)
             {
-                return LabelNearestCenterOfEdge.BottomCenter;
+                return LabelNearestCenterOfEdge.Bottom;
             }
             if (min == leftCenter)
             {
-                return LabelNearestCenterOfEdge.LeftCenter;
+                return LabelNearestCenterOfEdge.Left;
             }
             if (min == rightCenter)
             {
-                return LabelNearestCenterOfEdge.RightCenter;
+                return LabelNearestCenterOfEdge.Right;
             }
 
-            return LabelNearestCenterOfEdge.TopCenter;
+            return LabelNearestCenterOfEdge.Top;
         }
 
         private double CalculateDistanceBetweenTwoPoints(PointF point1, PointF point2)

@@ -6,21 +6,11 @@ using ValteMex.NTM.Client.UndoRedo;
 using ValteMex.NTM.Common.Enums;
 using ValteMex.NTM.Discovery;
 using ValteMex.NTM.Discovery.Models;
-using ValteMex.NTM.Discovery.Service;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.MapModel.Interface;
-using ConnectionType = ValteMex.NTM.Data.Models.ConnectionType;
 using DiscoveredNodeEntry = ValteMex.NTM.Data.Models.Discovery.DiscoveredNodeEntry;
-using IpAddressEntry = ValteMex.NTM.Common.Models.Discovery.IpAddressEntry;
-using NodeInterfaceEntry = ValteMex.NTM.Data.Models.Discovery.NodeInterfaceEntry;
-using NodeAggregateStatus = ValteMex.NTM.MapModel.DataAbstractionLayer.NodeAggregateStatus;
-using NodeStatus = ValteMex.NTM.MapModel.DataAbstractionLayer.NodeStatus;
-using PortChannelMemberEntry = ValteMex.NTM.Data.Models.PortChannelMemberEntry;
-using Route = ValteMex.NTM.MapModel.DataAbstractionLayer.Route;
-using VirtualLocationStatus = ValteMex.NTM.MapModel.DataAbstractionLayer.VirtualLocationStatus;
 using ResourceStrings = ValteMex.NTM.Client.Properties.Resources;
 using Timer = System.Windows.Forms.Timer;
-using NNodeController = Nevron.Diagram.NNodeController;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Microsoft.VisualBasic.Devices;
@@ -35,7 +25,6 @@ using Nevron.Dom;
 using Nevron.GraphicsCore;
 using Nevron.Diagram.Filters;
 using Nevron.Diagram.Shapes;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 using ValteMex.NTM.Client.NevronForm;
 using ValteMex.NTM.Data.Models.Discovery;
 using ValteMex.NTM.MapModel;
@@ -98,7 +87,7 @@ namespace ValteMex.NTM.Client.NevronForm
             List<string> changedProperties,
             DiscoveredNodeEntry node = null,
             UserControls.MapEndPoint.MapEndPoint mapEndPoint = null,
-            NodeRole prevNodeRole = NodeRole.Unknown)
+            NodeRole prevNodeRole = NodeRole.None)
         {
             var selectedNodes =
                 nDrawingView.Selection.Nodes.Filter(NFilters.Shape2D).OfType<NRectangleShape>().ToList();

@@ -14,13 +14,11 @@ namespace ValteMex.NTM.Client.NevronForm
     using Nevron.GraphicsCore;
 
     using ValteMex.Logging;
-    using ValteMex.NTM.Backup;
     using ValteMex.NTM.Client.Helpers;
     using ValteMex.NTM.Client.Properties;
     using ValteMex.NTM.Common.Enums;
     using ValteMex.NTM.MapModel.DataAbstractionLayer;
     using ValteMex.NTM.MapModel.Interface;
-    using ValteMex.NTM.MapModel.Util;
 
     using DrawingPoint = System.Drawing.Point;
     using FontStyle = System.Drawing.FontStyle;
@@ -283,7 +281,7 @@ namespace ValteMex.NTM.Client.NevronForm
             {
                 // Up puts the label under the node: it is centred horizontally and its top sits at
                 // the node's bottom plus the offset.
-                case LabelNearestCenterOfEdge.Up:
+                case LabelNearestCenterOfEdge.Top:
                     {
                         borderGap = node.Location.X + (node.Width / 2) + offset.X - (label.Width / 2);
                         labelTop = node.Location.Y + node.Height + offset.Y;
@@ -350,7 +348,7 @@ namespace ValteMex.NTM.Client.NevronForm
 
             switch (nodeData.Label.NearestCenterOfEdge)
             {
-                case LabelNearestCenterOfEdge.Up:
+                case LabelNearestCenterOfEdge.Top:
                     {
                         borderGap = node.Location.X + (node.Width / 2) + offset.X - (label.Width / 2);
                         labelTop = node.Location.Y + node.Height + offset.Y;

@@ -6,6 +6,7 @@ using Nevron.Diagram.Layout;
 using ValteMex.NTM.Client.UndoRedo;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using ValteMex.NTM.MapModel.Interface;
+using Nevron.Dom;
 
 namespace ValteMex.NTM.Client.NevronLayout
 {
@@ -45,7 +46,7 @@ namespace ValteMex.NTM.Client.NevronLayout
             // Only tagged step connectors need converting; links that are already straight lines
             // are left as they are.
             var links =
-                component.GetAllLinks()
+                ((NNodeList)component.GetAllLinks())
                     .OfType<NStep2Connector>()
                     .Where(x => x.Tag != null)
                     .ToArray();
@@ -63,7 +64,7 @@ namespace ValteMex.NTM.Client.NevronLayout
         {
             // The Tag filter runs before the empty check, so a selection of only untagged links
             // lays out the whole map.
-            var selectedLinks = component.GetSelectedLinks().OfType<NPathShape>().Where(x => x.Tag != null).ToArray();
+            var selectedLinks = ((NNodeList)component.GetSelectedLinks()).OfType<NPathShape>().Where(x => x.Tag != null).ToArray();
             if (selectedLinks.Count() != 0)
             {
                 var pairTuples =

@@ -46,7 +46,7 @@ namespace ValteMex.NTM.Client.UndoRedo
         public void Undo()
         {
             string deviceRoleError = null;
-            if (_nevron.OnCheckIfNodeRoleCanBeUpdated(_nodeData.Id, out deviceRoleError))
+            if (_nevron.OnCheckIfNodeRoleCanBeUpdated(_nodeData.Id, ref deviceRoleError))
             {
                 DoCommand(RoleFrom, RoleTo);
                 _nevron.RaiseRecalculateEndPointsForAllTabs();
@@ -82,7 +82,7 @@ namespace ValteMex.NTM.Client.UndoRedo
 
             // A fresh connection on the map file is opened per call and disposed before the UI is
             // notified, so the database write is finished first.
-            using (var connectionProvider = new SQLiteConnectionProvider(_nevron.MapEntity.MapPath, mapPasswordResolver: () => Helpers.CredentialsCache.Instance.GetMapPassword(_nevron.MapEntity.MapPath)))
+            using (var connectionProvider = new SQLiteConnectionProvider(_nevron.MapEntity.MapPath, getPassword: () => Helpers.CredentialsCache.Instance.GetMapPassword(_nevron.MapEntity.MapPath)))
             {
                 var dataAccessorsFactory = new DirectDataAccessorsFactory();
                 dataAccessorsFactory.Initialize(new DefaultStorage(connectionProvider));
@@ -127,7 +127,7 @@ namespace ValteMex.NTM.Client.UndoRedo
         public void Redo()
         {
             string deviceRoleError = null;
-            if (_nevron.OnCheckIfNodeRoleCanBeUpdated(_nodeData.Id, out deviceRoleError))
+            if (_nevron.OnCheckIfNodeRoleCanBeUpdated(_nodeData.Id, ref deviceRoleError))
             {
                 DoCommand(RoleTo, RoleFrom);
                 _nevron.RaiseRecalculateEndPointsForAllTabs();

@@ -81,6 +81,14 @@ namespace ValteMex.NTM.Common.Enums
         /// A node that answers the interface MIB but is not known to switch.
         /// </summary>
         [EnumMember]
-        InterfaceMIB = 30
+        InterfaceMIB = 30,
+        [EnumMember]
+        ConnectedDevice = 31,
+        [EnumMember]
+        LoadBalancer = 32,
+        [EnumMember]
+        MPLSCloud = 33,
+        [EnumMember]
+        IndependentEndPoint = 34
     }
 }

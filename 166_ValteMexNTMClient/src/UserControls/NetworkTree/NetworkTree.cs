@@ -21,15 +21,15 @@ using ValteMex.NTM.Data.Credentials;
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
 using ValteMex.NTM.Data.Extensions;
 using ValteMex.NTM.Data.Models;
-using ValteMex.NTM.Data.ValteMexDAL;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
-using ValteMex.Net.ApplicationImprovementProgramLibrary;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Licensing.Gen4;
 using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.Pollers.Topology.Results;
+using NodeStyle = Infragistics.Win.UltraWinTree.NodeStyle;
+using ValteMex.Net.ApplicationImprovementProgramLibrary;
 
 namespace ValteMex.NTM.Client.UserControls.NetworkTree
 {
@@ -694,7 +694,7 @@ namespace ValteMex.NTM.Client.UserControls.NetworkTree
                         element.Item2.Add(ipAddress.NodeId);
                 }
             }
-            return lstSubnets.OrderBy(n => n.Item1.SubnetID);
+            return lstSubnets.OrderBy(n => n.Item1.SubnetIP);
         }
 
         /// <summary>
