@@ -1,3 +1,4 @@
+using System.Data.SqlClient;
 using System.ServiceModel;
 using ValteMex.Netflow.Common;
 using ValteMex.Netflow.Contracts;
@@ -27,6 +28,14 @@ namespace Netflow.Tests
             {
                 proxy.ChannelFactory.Abort();
             }
+        }
+
+        [Fact]
+        public void Factory_LooksUpThePrimaryEngineInTheOrionDatabaseBeforeTheServiceDirectory()
+        {
+            // The engine ids come from the Engines table through DatabaseFunctions' provider (App.config):
+            // no SQL Server answers here, so the factory stops before it asks the service directory.
+            Assert.Throws<SqlException>(() => new BusinessLayerFactory().Create());
         }
     }
 }
