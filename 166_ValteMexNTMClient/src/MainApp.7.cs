@@ -340,7 +340,7 @@ namespace ValteMex.NTM.Client
 
                     // The sidebar state is saved while UserControlNevron still points at the
                     // outgoing map. Swapping it first would store the state under the new map.
-                    SaveSidebarStateToMapEntity();
+                    SaveSidebarStateToMapEntity(false);
                     UserControlNevron = mapForm.UserControlNevron;
                     UserControlNevron.SharedDiscoveryNodes = _sharedDiscoveryNodes;
                     mapNavigator.DrawingView = UserControlNevron.nDrawingView;

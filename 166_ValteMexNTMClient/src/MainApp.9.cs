@@ -16,6 +16,7 @@ using ValteMex.Logging;
 using ValteMex.NTM.BusinessLayer;
 using ValteMex.NTM.BusinessLayer.Models;
 using ValteMex.NTM.Client.Helpers;
+using ValteMex.NTM.Topology.Calculation.Models;
 using ValteMex.NTM.Client.MapDetails;
 using ValteMex.NTM.Client.MapFilesMapper;
 using ValteMex.NTM.Client.NetworkScan;

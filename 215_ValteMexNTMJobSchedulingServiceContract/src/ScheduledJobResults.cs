@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Runtime.Serialization;
 using System.ServiceModel;
 
@@ -15,6 +16,12 @@ namespace ValteMex.NTM.JobSchedulingService.Contract
     {
         [DataMember]
         public DateTime CreationDate { get; set; }
+
+        /// <summary>The job's serialized output, for results that carry it.</summary>
+        public virtual Stream GetJobResults()
+        {
+            throw new NotSupportedException(GetType().Name + " carries no job output.");
+        }
     }
 
     /// <summary>
@@ -59,5 +66,10 @@ namespace ValteMex.NTM.JobSchedulingService.Contract
     {
         [DataMember]
         public byte[] Output { get; set; }
+
+        public override Stream GetJobResults()
+        {
+            return new MemoryStream(Output ?? new byte[0], false);
+        }
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for the Nevron diagram extensions (Nevron.Diagram.Extensions): printing through a Windows
-// Forms PrintDocument, and a plain SVG writer for the shapes, connectors and text of a document.
+// Forms PrintDocument, a picture of the document, and a plain SVG writer for the shapes, connectors and text of a document.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -103,6 +103,30 @@ namespace Nevron.Diagram.Extensions
                 e.HasMorePages = false;
             };
             return printDocument;
+        }
+    }
+
+    /// <summary>Draws the whole document into a bitmap of its size.</summary>
+    public class NImageExporter
+    {
+        private readonly NDrawingDocument _document;
+
+        public NImageExporter(NDrawingDocument document)
+        {
+            _document = document;
+        }
+
+        public Bitmap CreateImage()
+        {
+            var bounds = _document.Bounds;
+            var bitmap = new Bitmap(Math.Max(1, (int)Math.Ceiling(bounds.Width)), Math.Max(1, (int)Math.Ceiling(bounds.Height)));
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.TranslateTransform(-bounds.X, -bounds.Y);
+                NDocumentPainter.Paint(graphics, _document);
+            }
+
+            return bitmap;
         }
     }
 

@@ -14,7 +14,7 @@ namespace ValteMex.NTM.Client.Helpers
         /// Groups nodes by the value of the DiscoveredNodeEntry property named after the filter and
         /// returns one representative node per group, ordered by that value.
         /// </summary>
-        public static IEnumerable<NodeData> GetDistinctGroups(MapData mapData, NodeFilterName nodeFilterName)
+        public static IEnumerable<NodeData> GetDistinctGroups(this MapData mapData, NodeFilterName nodeFilterName)
         {
             Type reflect = typeof(DiscoveredNodeEntry);
             PropertyInfo prop = reflect.GetProperty(nodeFilterName.ToString());

@@ -30,6 +30,12 @@ namespace ValteMex.NTM.Client.NevronForm
             }
         }
 
+        /// <summary>The map menu's recalculation (shown when ShowRecalculationOption is set) rebuilds the end points.</summary>
+        private void ReCalculateToolStripMenuItemClick(object sender, System.EventArgs e)
+        {
+            RecalculateEndpoints();
+        }
+
         /// <summary>
         /// Shows the given fields in the link labels: the labels of the given links (every drawn
         /// link when none are given) are rebuilt from their edges.

@@ -300,13 +300,13 @@ namespace ValteMex.NTM.Client.Reports
         {
             switch (value)
             {
-                case MergedStatus.NotMerged:
-                    // NotMerged shows light red, EdgeExists light yellow, and every other status
+                case MergedStatus.Removed:
+                    // Removed shows light red, Updated light yellow, and every other status
                     // white.
                     return Color.FromArgb(248, 205, 206);
-                case MergedStatus.EdgeExists:
+                case MergedStatus.Updated:
                     return Color.FromArgb(251, 249, 207);
-                case MergedStatus.Merged:
+                case MergedStatus.Known:
                     return Color.White;
                 default:
                     return Color.White;

@@ -6,6 +6,9 @@ using ValteMex.NTM.BusinessLayer.DuplicateDetectors.Interfaces;
 using System.Collections;
 using ValteMex.NTM.Common.Enums;
 using ValteMex.NTM.Data.Models;
+using System.Drawing;
+using ValteMex.NTM.Common.Enums.Merging;
+using ValteMex.NTM.Common.Helpers;
 
 namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
 {
@@ -138,6 +141,45 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
             history.SerializeDescription();
 
             return history;
+        }
+
+        /// <summary>The status as the scan results show it, read from the strings (MergedStatus_New, ...).</summary>
+        public static string GetStatusName(MergedStatus status)
+        {
+            return status.GetEnumText(Strings.Resources.ResourceManager);
+        }
+
+        /// <summary>Removed nodes show light red, updated or edited ones light yellow, the others white.</summary>
+        public static Color GetStatusColor(MergedStatus status)
+        {
+            switch (status)
+            {
+                case MergedStatus.Removed:
+                    return Color.FromArgb(248, 205, 206);
+                case MergedStatus.Updated:
+                case MergedStatus.Edited:
+                    return Color.FromArgb(251, 249, 207);
+                default:
+                    return Color.White;
+            }
+        }
+
+        /// <summary>What merging a node of this status does to the map.</summary>
+        public static string GetMergeActionDisplayName(MergedStatus status)
+        {
+            switch (status)
+            {
+                case MergedStatus.New:
+                    return "Add to the map";
+                case MergedStatus.Removed:
+                    return "Remove from the map";
+                case MergedStatus.Updated:
+                    return "Update on the map";
+                case MergedStatus.Edited:
+                    return "Keep the changes made on the map";
+                default:
+                    return "Keep on the map";
+            }
         }
     }
 

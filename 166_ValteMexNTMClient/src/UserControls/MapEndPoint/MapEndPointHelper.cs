@@ -246,6 +246,33 @@ namespace ValteMex.NTM.Client.UserControls.MapEndPoint
             return summaryControl.GetControlInNevronWrapper;
         }
 
+        /// <summary>
+        /// Links the node to its end point panel: a line from the node's centre to a triangle on
+        /// the side of the panel nearest the node; the node's tag keeps the line.
+        /// </summary>
+        private static void CreateConnector(NRectangleShape sourceShape, NDrawingDocument document, NWinFormControlHostShape nevronWrapper)
+        {
+            var triangle = new NPolygonShape
+            {
+                Bounds = new NRectangleF(GetConnectorEndPointLocation(nevronWrapper, sourceShape), new NSizeF(TriangleWidth, TriangleHeight)),
+                Tag = 0
+            };
+            var beginPort = new NBoundsPort { Type = PortType.Dynamic, Alignment = new NContentAlignment(ContentAlignment.MiddleCenter) };
+            var endPort = new NBoundsPort { Type = PortType.Dynamic, Alignment = new NContentAlignment(ContentAlignment.MiddleCenter) };
+            sourceShape.Ports.AddChild(beginPort);
+            triangle.Ports.AddChild(endPort);
+            document.ActiveLayer.AddChild(triangle);
+
+            var connector = new NLineShape();
+            document.ActiveLayer.AddChild(connector);
+            connector.StartPlug.Connect(beginPort);
+            connector.EndPlug.Connect(endPort);
+            connector.SendToBack();
+
+            SetConnectorEndPointPosition(nevronWrapper, sourceShape, triangle);
+            ((NodeShapeTag)sourceShape.Tag).MapEndPointConnector = connector;
+        }
+
         public static NPointF GetConnectorEndPointLocation(NWinFormControlHostShape nevronWrapper,NRectangleShape sourceShape)
         {
             // Aims the connector end at a point above the panel's top edge, shifted left of centre
