@@ -23,6 +23,11 @@ namespace ValteMex.NTM.Security.Credentials
             Target = target;
         }
 
+        public ManagedCredential(string target, string userName, string password)
+            : this(target, userName, password, null)
+        {
+        }
+
         public ManagedCredential(string target, string userName, string password, string description)
             : this(target)
         {
@@ -52,7 +57,7 @@ namespace ValteMex.NTM.Security.Credentials
                 var error = Marshal.GetLastWin32Error();
                 if (error == ERROR_NOT_FOUND)
                     return result;
-                throw new Win32Exception(error);
+                throw new CredentialsAPIException(error);
             }
             try
             {
@@ -91,7 +96,7 @@ namespace ValteMex.NTM.Security.Credentials
                     UserName = UserName
                 };
                 if (!CredWrite(ref credential, 0))
-                    throw new Win32Exception(Marshal.GetLastWin32Error());
+                    throw new CredentialsAPIException(Marshal.GetLastWin32Error());
             }
             finally
             {
@@ -105,7 +110,7 @@ namespace ValteMex.NTM.Security.Credentials
         public void Delete()
         {
             if (!CredDelete(Target, CRED_TYPE_GENERIC, 0))
-                throw new Win32Exception(Marshal.GetLastWin32Error());
+                throw new CredentialsAPIException(Marshal.GetLastWin32Error());
         }
 
         /// <summary>
@@ -119,20 +124,20 @@ namespace ValteMex.NTM.Security.Credentials
                 var error = Marshal.GetLastWin32Error();
                 if (error == ERROR_NOT_FOUND)
                     return false;
-                throw new Win32Exception(error);
+                throw new CredentialsAPIException(error);
             }
             CredFree(credentialPtr);
             return true;
         }
 
         /// <summary>
-        /// Loads user name and password of the stored entry; throws Win32Exception when there is none.
+        /// Loads user name and password of the stored entry; throws CredentialsAPIException when there is none.
         /// </summary>
         public void Read()
         {
             IntPtr credentialPtr;
             if (!CredRead(Target, CRED_TYPE_GENERIC, 0, out credentialPtr))
-                throw new Win32Exception(Marshal.GetLastWin32Error());
+                throw new CredentialsAPIException(Marshal.GetLastWin32Error());
             try
             {
                 var credential = (NativeCredential)Marshal.PtrToStructure(credentialPtr, typeof(NativeCredential));
