@@ -314,7 +314,7 @@ namespace Nevron.Diagram
 
     public class NStyleSheet : NDiagramElement
     {
-        public NStyle Style { get; set; }
+        public NStyle Style { get; set; } = new NStyle();
     }
 
     public class NStyleSheetCollection : NNodeCollection
