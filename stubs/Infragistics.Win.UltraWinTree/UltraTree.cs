@@ -302,6 +302,7 @@ namespace Infragistics.Win.UltraWinTree
         {
             _nodes = new TreeNodesCollection(base.Nodes, this);
             Override = new Override();
+            Appearance = new Appearance();
             HideSelection = false;
         }
 
