@@ -18,8 +18,8 @@ namespace ValteMex.NTM.Common
 			// CommonApplicationData is machine-wide, not per-user; the folder paths keep a
 			// trailing backslash so plain string concatenation works.
 			var etcDirPath          = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-			ConfigFolderPath        = $@"{etcDirPath}\Valtemex\Network Topology Mapper\Configs\";
-			LogsFolderPath          = $@"{etcDirPath}\Valtemex\Network Topology Mapper\Logs\";
+			ConfigFolderPath        = $@"{etcDirPath}\ValteMex\Network Topology Mapper\Configs\";
+			LogsFolderPath          = $@"{etcDirPath}\ValteMex\Network Topology Mapper\Logs\";
 			// Both the misspelled and the correct tools folder names are kept as separate paths;
 			// changing either spelling changes which folder on disk is used.
 			OldCustomToolsFolder    = Path.Combine(ConfigFolderPath, "CusotmTools");
@@ -30,8 +30,8 @@ namespace ValteMex.NTM.Common
 			CalculationConfigPath   = Path.Combine(ConfigFolderPath, "Calculation.cfg");
 			TopologyLogginConfigPath = Path.Combine(ConfigFolderPath, "TopologyLogging.cfg");
 			LayoutConfigFilePath    = Path.Combine(ConfigFolderPath, "Layout.cfg");
-			DataFolderPath          = $@"{etcDirPath}\Valtemex\Network Topology Mapper\Data\";
-			IconsFolderPath         = $@"{etcDirPath}\Valtemex\Network Topology Mapper\Icons\";
+			DataFolderPath          = $@"{etcDirPath}\ValteMex\Network Topology Mapper\Data\";
+			IconsFolderPath         = $@"{etcDirPath}\ValteMex\Network Topology Mapper\Icons\";
 			HelpTipsConfigFilePath  = Path.Combine(ConfigFolderPath, "HelpTips.xml");
 			// Built by concatenation onto LogsFolderPath, so it depends on that trailing
 			// backslash.

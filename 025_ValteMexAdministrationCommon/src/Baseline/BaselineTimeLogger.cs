@@ -108,7 +108,7 @@ namespace ValteMex.Administration.Common.Baseline
         {
             var folderPath = Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                "Valtemex",
+                "ValteMex",
                 "Logs",
                 "Installer");
 

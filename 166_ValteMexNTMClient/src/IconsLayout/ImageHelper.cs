@@ -52,7 +52,7 @@ namespace ValteMex.NTM.Client.IconsLayout
             var shapesFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             // The folder sits under the common application data folder, so icons are shared by all
             // users of the machine.
-            _directoryPath = string.Format(@"{0}\Valtemex\Network Topology Mapper\Icons\", shapesFolder);
+            _directoryPath = string.Format(@"{0}\ValteMex\Network Topology Mapper\Icons\", shapesFolder);
             // DefaultRules must be built in the static constructor after _directoryPath is set.
             // The rules and the SaveDefaultIcons list name the same files.
             DefaultRules = GetDefaultRules().AsReadOnly();

@@ -212,7 +212,7 @@ namespace ValteMex.NTM.Client.Tools
                                    : string.Format("\"{0}\"", tools); // Just the name of the thing that failed to launch.
 
                     var logPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                                               @"Valtemex\Network Topology Mapper\Logs\ValteMex.Client.log");
+                                               @"ValteMex\Network Topology Mapper\Logs\ValteMex.Client.log");
 
                     new CustomMessageBox
                     {
