@@ -177,6 +177,15 @@ namespace ValteMex.NTM.Client.NetworkScan
 
         private void ScheduleTestJob()
         {
+            jobGuid = ScheduleTestJob(testCredential, device);
+        }
+
+        /// <summary>
+        /// Schedules a credentials test job of the credential against the device and returns its id
+        /// (also used by CredentialsTestForm).
+        /// </summary>
+        internal static Guid ScheduleTestJob(Credential testCredential, string device)
+        {
             var jobArguments = new StringBuilder();
             var credentialsJobConfiguration = new CredentialsJobConfiguration
             {
@@ -217,11 +226,20 @@ namespace ValteMex.NTM.Client.NetworkScan
                 scheduledJob.Job.Credential = new ValteMex.JobEngine.Credential(jobCredential,
                     CryptographyHelper.GetRSA(schedulingClient.GetPublicKey()));
 
-                jobGuid = schedulingClient.ScheduleJob(scheduledJob);
+                return schedulingClient.ScheduleJob(scheduledJob);
             }
         }
 
         private void VerifyCredentials()
+        {
+            testSuccessful = WaitForTestJob(jobGuid);
+        }
+
+        /// <summary>
+        /// Waits for the credentials test job to end and tells whether it finished (also used by
+        /// CredentialsTestForm).
+        /// </summary>
+        internal static bool WaitForTestJob(Guid jobGuid)
         {
             using (SchedulingSvcClient schedulingClient = new SchedulingSvcClient())
             {
@@ -233,7 +251,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                     Thread.Sleep(1000);
                     status = schedulingClient.GetJobStatus(jobGuid);
                 }
-                testSuccessful = status == JobStatus.Finished;
+                return status == JobStatus.Finished;
             }
         }
 

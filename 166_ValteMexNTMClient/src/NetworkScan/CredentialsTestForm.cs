@@ -1,20 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
-using ValteMex.JobEngine;
-using ValteMex.JobEngine.Security;
-using ValteMex.NTM.BusinessLayer.Jobs;
-using ValteMex.NTM.BusinessLayer.Models;
 using ValteMex.NTM.Client.Helpers;
 using ValteMex.NTM.Client.ServiceReferences;
 using ValteMex.NTM.Common.Helpers;
-using ValteMex.NTM.Data.Credentials;
-using ValteMex.NTM.Data.Models.Discovery;
-using ValteMex.NTM.JobSchedulingService.Contract;
-using ValteMex.NTM.JobSchedulingService.Contract.Enums;
-using ValteMex.Orion.Common;
 using Credential = ValteMex.Orion.Core.SharedCredentials.Credential;
 
 namespace ValteMex.NTM.Client.NetworkScan
@@ -78,7 +68,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             try
             {
                 // Scheduled on the UI thread, so jobGuid is set before the polling thread starts.
-                ScheduleTestJob(device);
+                jobGuid = AddEditCredential.ScheduleTestJob(credential, device);
             }
             catch (Exception ex)
             {
@@ -87,7 +77,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             }
             testThread = new Thread(() =>
             {
-                VerifyCredentials();
+                testSuccessful = AddEditCredential.WaitForTestJob(jobGuid);
                 BeginInvoke(new MethodInvoker(() => ShowResult(testSuccessful, null)));
             }) { IsBackground = true };
             testThread.Start();
@@ -98,60 +88,6 @@ namespace ValteMex.NTM.Client.NetworkScan
             resultLabel.ForeColor = success ? Color.Green : Color.Red;
             resultLabel.Text = success ? "The credentials work on this device." : error ?? "The credentials failed on this device.";
             deviceTextBox.Enabled = testButton.Enabled = true;
-        }
-
-        private void ScheduleTestJob(string device)
-        {
-            var credentialsJobConfiguration = new CredentialsJobConfiguration
-            {
-                Credential = credential,
-                TargetDevice = device,
-                SelectedUris = credential is UsernameCredentials && ((UsernameCredentials)credential).IsVimCredential
-                    ? new List<ServiceUri> { new ServiceUri { Uri = "https://{0}/sdk" } }
-                    : null
-            };
-
-            var jobCredential = credentialsJobConfiguration.ExtractCredentials();
-            var job = new JobDescription
-            {
-                TypeName = typeof(CredentialsTestJob).AssemblyQualifiedName,
-                JobNamespace = typeof(CredentialsTestJob).Namespace,
-                JobDetailConfiguration = SerializationHelper.ToXmlString(credentialsJobConfiguration),
-                ResultTTL = TimeSpan.FromMinutes(30),
-                Timeout = TimeSpan.FromMilliseconds(ConfigReader.ReadConfiguration("CredentialsJobTimeout", int.Parse, 60000)),
-                TargetNode = new HostAddress("127.0.0.1", AddressType.IPV4),
-                Use64Bit = ConfigReader.ReadConfiguration("AlwaysUseSWJobEngineWorker2x64", bool.Parse, true)
-            };
-
-            var scheduledJob = new ScheduledJob
-            {
-                InitialWait = TimeSpan.Zero,
-                State = "CredentialsJob",
-                IsOneShot = true,
-                Job = job
-            };
-
-            using (var schedulingClient = new SchedulingSvcClient())
-            {
-                scheduledJob.Job.Credential = new ValteMex.JobEngine.Credential(jobCredential,
-                    CryptographyHelper.GetRSA(schedulingClient.GetPublicKey()));
-                jobGuid = schedulingClient.ScheduleJob(scheduledJob);
-            }
-        }
-
-        private void VerifyCredentials()
-        {
-            using (var schedulingClient = new SchedulingSvcClient())
-            {
-                // Only Finished counts as success.
-                var status = JobStatus.InProgress;
-                while (status != JobStatus.Failed && status != JobStatus.Finished)
-                {
-                    Thread.Sleep(1000);
-                    status = schedulingClient.GetJobStatus(jobGuid);
-                }
-                testSuccessful = status == JobStatus.Finished;
-            }
         }
 
         private void Cancel()
