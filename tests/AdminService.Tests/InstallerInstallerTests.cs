@@ -22,33 +22,13 @@ using ValteMex.Administration.Installer.Hubs;
 using ValteMex.Administration.Installer.Services;
 using ValteMex.Administration.Utils;
 using ValteMex.Administration.Utils.Logger;
+using Shared;
 using Xunit;
 
 namespace AdminService.Tests
 {
     public class InstallerInstallerTests
     {
-        // The services that the administration service itself (070's AdministrationInstaller and
-        // plug-ins) registers: interface proxies whose calls return defaults. Services that 068 and 084
-        // declare are not supplied: their installers must register them.
-        private class AdministrationServicesLoader : ILazyComponentLoader, IInterceptor
-        {
-            private readonly ProxyGenerator generator = new ProxyGenerator();
-            private readonly Assembly[] installed;
-
-            public AdministrationServicesLoader(Assembly[] installed) => this.installed = installed;
-
-            public IRegistration Load(string name, Type service, Arguments arguments) =>
-                service.IsInterface && service.Namespace.StartsWith("ValteMex") && !installed.Contains(service.Assembly)
-                    ? Component.For(service).Instance(generator.CreateInterfaceProxyWithoutTarget(service, this))
-                    : null;
-
-            public void Intercept(IInvocation invocation) =>
-                invocation.ReturnValue = invocation.Method.ReturnType.IsValueType && invocation.Method.ReturnType != typeof(void)
-                    ? Activator.CreateInstance(invocation.Method.ReturnType)
-                    : null;
-        }
-
         [Fact]
         public void AdministrationServiceContainerResolvesEveryInstallerAndDownloaderComponent()
         {
@@ -61,7 +41,7 @@ namespace AdminService.Tests
                 // catalog and registration hosts come from App.config.
                 container.AddFacility<TypedFactoryFacility>();
                 container.Kernel.Resolver.AddSubResolver(new CollectionResolver(container.Kernel));
-                container.Register(Component.For<ILazyComponentLoader>().Instance(new AdministrationServicesLoader(installed)));
+                container.Register(Component.For<ILazyComponentLoader>().Instance(new HostServicesLoader(installed)));
                 container.RegisterTransient<ILogger, ValteMexLogAdapter>();
                 container.RegisterInstanceSingleton<IOptions>(options);
                 container.RegisterInstanceSingleton<IHostConfiguration>(hostConfiguration);

@@ -37,6 +37,7 @@ using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.UpdateEngine;
 using ValteMex.Administration.Utils;
 using ValteMex.ReleaseManagement.Model;
+using Shared;
 using Xunit;
 
 namespace Administration.Tests
@@ -139,27 +140,6 @@ namespace Administration.Tests
             Assert.False(checker.CheckConnection());
         }
 
-        // The services that the installer host (068's InstallerInstaller) registers beside the update
-        // engine: interface proxies whose calls return defaults. Services that 051, 112 and 053 declare
-        // are not supplied: their own installers must register them.
-        private class InstallerHostServicesLoader : ILazyComponentLoader, IInterceptor
-        {
-            private readonly ProxyGenerator generator = new ProxyGenerator();
-            private readonly Assembly[] bootstrapped;
-
-            public InstallerHostServicesLoader(Assembly[] bootstrapped) => this.bootstrapped = bootstrapped;
-
-            public IRegistration Load(string name, Type service, Arguments arguments) =>
-                service.IsInterface && service.Namespace.StartsWith("ValteMex") && !bootstrapped.Contains(service.Assembly)
-                    ? Component.For(service).Instance(generator.CreateInterfaceProxyWithoutTarget(service, this))
-                    : null;
-
-            public void Intercept(IInvocation invocation) =>
-                invocation.ReturnValue = invocation.Method.ReturnType.IsValueType && invocation.Method.ReturnType != typeof(void)
-                    ? Activator.CreateInstance(invocation.Method.ReturnType)
-                    : null;
-        }
-
         [Fact]
         public void BootstrappedAdministrationServiceResolvesTheSystemInfoDataProviderAndUpdateEngineComponents()
         {
@@ -182,7 +162,7 @@ namespace Administration.Tests
                             Dependency.OnValue<string[]>(new string[0])),
                     Component.For<System.Reactive.Concurrency.IScheduler>().Instance(System.Reactive.Concurrency.Scheduler.Immediate),
                     Component.For<IInstallerPathsProvider>().ImplementedBy<InstallerPathsProvider>(),
-                    Component.For<ILazyComponentLoader>().Instance(new InstallerHostServicesLoader(bootstrapped)));
+                    Component.For<ILazyComponentLoader>().Instance(new HostServicesLoader(bootstrapped)));
 
                 UpdateEngineBootstrapper.AddRegistrations(container, isAdministrationService: true);
 
