@@ -11,10 +11,15 @@ namespace Netflow.Tests
         [Fact]
         public void Proxy_OpensItsChannelFactoryForTheEndpointOnThisMachine_WithTheHostsCredentials()
         {
-            var proxy = new NTABusinessLayerProxy("127.0.0.1", 17777);
+            // A port no one listens on (the admin service's tests open 17777 at the same time).
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var proxy = new NTABusinessLayerProxy("127.0.0.1", port);
             try
             {
-                Assert.Equal("net.tcp://127.0.0.1:17777/orion/nta/BusinessLayerService", proxy.Endpoint.Address.Uri.ToString());
+                Assert.Equal($"net.tcp://127.0.0.1:{port}/orion/nta/BusinessLayerService", proxy.Endpoint.Address.Uri.ToString());
                 Assert.Equal(CommunicationState.Opened, proxy.ChannelFactory.State);
                 Assert.Equal("127.0.0.1", proxy.ClientCredentials.UserName.UserName);
                 Assert.Equal(MessageUtilities.GetPassword("127.0.0.1"), proxy.ClientCredentials.UserName.Password);

@@ -13,6 +13,13 @@ namespace Tests.Shared
     {
         public static void Ensure()
         {
+            // Test assemblies run at once: one adds the certificate, the others find it.
+            using (global::Shared.MachineFileLock.Take(System.IO.Path.GetTempPath(), "orion-cert.test.lock"))
+                EnsureAdded();
+        }
+
+        private static void EnsureAdded()
+        {
             var store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
             store.Open(OpenFlags.ReadWrite);
             try
