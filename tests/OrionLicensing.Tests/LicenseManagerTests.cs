@@ -4,6 +4,7 @@ using ValteMex.Licensing.Gen4.Interfaces;
 using ValteMex.Licensing.Gen4.Models;
 using ValteMex.Orion.Licensing;
 using ValteMex.Orion.Licensing.Emulation;
+using ValteMex.Orion.Licensing.Services;
 using Xunit;
 using LeasedLicense = ValteMex.Orion.Licensing.LocalLeases.LicenseDetail;
 
@@ -23,6 +24,18 @@ namespace OrionLicensing.Tests
             var manager = new Gen3AdapterLicenseManager(services);
             Assert.Null(manager.GetLicense("Core", "2020.2", false, DateTime.Now));
             Assert.Null(manager.GetActiveLicenses(false));
+        }
+
+        [Fact]
+        public void OrionLicenceServicesWithoutTheOrionDatabase_AreNotValidAndImportNothing()
+        {
+            // The services Services() takes when the Orion database holds a licence store: the
+            // database is not there, so the store reads as corrupt, this machine's hardware is not
+            // remembered in it, and an import is refused before it starts.
+            var services = new OrionLicenseServiceSource().UsingGen4Only(new MachineConfiguration());
+            Assert.Equal(LicenseServicesStatus.ContentCorruption, services.GetStatus());
+            Assert.False(services.ValidateCurrentHardware());
+            Assert.False(new Gen4Import(services).Preflight());
         }
 
         private static License CommercialNpm() => new License(new LeasedLicense

@@ -29,6 +29,7 @@ namespace ValteMex.Orion.Licensing.ObjectsCreation
             container.Bind<ILicenseFiltersRepository, DatabaseLicenseFiltersRepository>();
             container.Bind<IDeactivationReceiptRepository, DeactivationReceiptRepository>();
             container.Bind<IRegistryReader, RegistryReader>();
+            container.Bind<IOrionLicenseServices, OrionLicenseServices>();
             container.Bind<ILicenseServicesInitiator<ILicenseServices>, StoreInitialization<ILicenseServices>>();
             container.Bind<ILicenseServicesInitiator<IOrionLicenseServices>, StoreInitialization<IOrionLicenseServices>>();
             return container;
