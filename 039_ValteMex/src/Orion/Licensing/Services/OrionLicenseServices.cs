@@ -65,10 +65,17 @@ namespace ValteMex.Orion.Licensing.Services
             _primaryStore.Initialize();
         }
 
+        /// <summary>
+        /// The repository clears its state only once the database rows are deleted, so a repository
+        /// still initialized afterwards (or one that could not be initialized) was not reset.
+        /// </summary>
         public bool ResetPersistentLicenseRepository()
         {
-            _primaryStore.Repository.SelfDestruct();
-            return !_primaryStore.Repository.Initialized;
+            var repository = _primaryStore.Repository;
+            if (!repository.Initialized && !repository.Initialize())
+                return false;
+            repository.SelfDestruct();
+            return !repository.Initialized;
         }
 
         public void InvalidateCachedModuleInventory()
