@@ -42,6 +42,31 @@ namespace LogMgmt.Tests
         }
 
         [Fact]
+        public void MessageServesTheFieldValuesAConditionNames()
+        {
+            var message = new LogEntryOrchestratorData(LogSourceType.Syslog) { Message = "Link down on Gi0/1" };
+            message.SetFieldValue("AdditionalInfo.ObjectId", "Gi0/1", DataFormat.JsonObject);
+            Assert.Equal("{\"ObjectId\":\"Gi0/1\"}", message.GetFieldValue("AdditionalInfo").TextValue);
+            message.SetFieldValue("Description", new FieldValue(new[] { "link", "down" }), DataFormat.JsonArray);
+
+            Assert.Equal("Link down on Gi0/1", message.GetFieldValue("Message").TextValue);
+            Assert.Equal("Syslog", message.GetFieldValue("SourceType").TextValue);
+            Assert.Equal("Gi0/1", message.GetFieldValue("AdditionalInfo.ObjectId").TextValue);
+            Assert.Equal("down", message.GetFieldValue("Description[1]").TextValue);
+            Assert.Null(message.GetFieldValue("Description[2]").TextValue);
+            Assert.Equal("[\"link\",\"down\"]", message.GetFieldValue("Description").TextValue);
+
+            // A sub field changed in place shows in the whole field's text as well.
+            message.SetFieldValue("AdditionalInfo.ObjectId", "Gi0/2", DataFormat.JsonObject);
+            message.SetFieldValue("Description[1]", "up", DataFormat.JsonArray);
+            Assert.Equal("{\"ObjectId\":\"Gi0/2\"}", message.GetFieldValue("AdditionalInfo").TextValue);
+            Assert.Equal("[\"link\",\"up\"]", message.GetFieldValue("Description").TextValue);
+
+            Assert.Throws<MissingFieldException>(() => message.SetFieldValue("Tags[0]", "x", DataFormat.JsonArray));
+            Assert.Throws<InvalidOperationException>(() => message.SetFieldValue("SourceType", "Traps"));
+        }
+
+        [Fact]
         public void DayOfWeekSharesTheDateComparisonsAndAFormatInNoKeyHasNone()
         {
             var mapper = new ComparisonFieldFormatMapper();
