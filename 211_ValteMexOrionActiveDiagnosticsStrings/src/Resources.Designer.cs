@@ -58,6 +58,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string LIBCODE_LH0_8 => ResourceManager.GetString("LIBCODE_LH0_8", Culture);
         public static string LIBCODE_LH0_9 => ResourceManager.GetString("LIBCODE_LH0_9", Culture);
         public static string LIBCODE_RB0_24 => ResourceManager.GetString("LIBCODE_RB0_24", Culture);
+        public static string MessageBus_Connection_Resolution => ResourceManager.GetString("MessageBus_Connection_Resolution", Culture);
         public static string MessageBusConnectionFailureMessage => ResourceManager.GetString("MessageBusConnectionFailureMessage", Culture);
         public static string MessageBusConnectionSuccessMessage => ResourceManager.GetString("MessageBusConnectionSuccessMessage", Culture);
         public static string MessageBusSuiteName => ResourceManager.GetString("MessageBusSuiteName", Culture);

@@ -49,7 +49,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                 // just that a socket opens.
                 using (var messageBusConnectionProvider = new MessageBusConnectionProvider())
                 using (var queueConnection = messageBusConnectionProvider.OpenConnection())
-                using (var testQueue = queueConnection.CreateQueue("ActiveDiagnosticsTestQueue", shared: false, autoDeleteTimeout: TimeSpan.FromSeconds(15.0)))
+                using (var testQueue = queueConnection.CreateQueue("ActiveDiagnosticsTestQueue", false, TimeSpan.FromSeconds(15.0)))
                 {
                     return Success(Strings.Resources.MessageBusConnectionSuccessMessage);
                 }
@@ -60,7 +60,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                 // diagnose connection failures.
                 return new DiagnosticResult
                 {
-                    CurrentStatus = DiagnosticStatus.CheckFailed,
+                    CurrentStatus = DiagnosticStatus.Failure,
                     Explanation = string.Format("{0} : {1}", Strings.Resources.MessageBusConnectionFailureMessage, ex),
                     KnowledgeBaseId = "SF6500",
                     Resolution = Strings.Resources.MessageBus_Connection_Resolution,
