@@ -119,7 +119,7 @@ namespace ActiveDiagnostics.Tests
 
             // The tests without scenario options in suites without them; the other tests name
             // options that hold none of the tool's scenario.
-            Assert.Equal(new[] { "Core/AntiVirusProductDiagnosticSuite.InstalledAntiVirusProducts", "Core/CRLDiagnosticSuite.IsSsl2Allowed", "Core/LicensingDiagnosticSuite.VerifyLicenseUsage", "Core/MessageBusDiagnosticSuite.CanConnectToMessageBus", "OrionLogManager/OlmSuite.CheckForLASchemeInOrionDB", "OrionLogManager/OlmSuite.CheckFullTextSearchStatusOfLaDatabase", "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
+            Assert.Equal(new[] { "Core/AntiVirusProductDiagnosticSuite.InstalledAntiVirusProducts", "Core/CRLDiagnosticSuite.IsSsl2Allowed", "Core/LicensingDiagnosticSuite.VerifyLicenseUsage", "Core/MessageBusDiagnosticSuite.CanConnectToMessageBus", "Core/MessageBusDiagnosticSuite.RabbitMqIsInstalledAndRunning", "Core/NetworkAtlasSuite.CheckLockedMaps", "OrionLogManager/OlmSuite.CheckForLASchemeInOrionDB", "OrionLogManager/OlmSuite.CheckFullTextSearchStatusOfLaDatabase", "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
                 selected.OrderBy(n => n, StringComparer.Ordinal));
 
             // The tool's import reads the exported file back; the results go into the result model (035).
@@ -144,6 +144,10 @@ namespace ActiveDiagnostics.Tests
             // The message-bus hosts are read from SQL Server (none here), so there is no host to connect to.
             Assert.Equal((int)DiagnosticStatus.Failure, nodes["CanConnectToMessageBus"].CurrentStatus);
             Assert.StartsWith("MessageBusConnectionFailureMessage : System.InvalidOperationException: No message bus host is known.", nodes["CanConnectToMessageBus"].Explanation);
+            // A main-engine check (its engine named OrionServer, the engine's copy's MainEngineOnly)
+            // reports its SQL failure.
+            Assert.Equal((int)DiagnosticStatus.Error, nodes["LIBCODE_MY_06"].CurrentStatus);
+            Assert.Equal("No connectionstring provider specified.", nodes["LIBCODE_MY_06"].Explanation);
         }
 
         [Fact]

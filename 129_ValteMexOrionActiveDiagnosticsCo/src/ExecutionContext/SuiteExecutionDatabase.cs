@@ -50,8 +50,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 
 		AnyDb = SqlServer | AnyAzureSql,
 
-		// Named by 015's suites.
-		RequiresOnPremDatabase = 8,
-		RequiresDatabaseSchemaOut = 16
+		// 015's names: its on-premises check is the engine's copy's SQL Server one, and its
+		// schema-out check is the Azure one (141's CheckTimeZoneSQLServer / CheckTimeZonesAzure).
+		RequiresOnPremDatabase = SqlServer,
+		RequiresDatabaseSchemaOut = AnyAzureSql
 	}
 }

@@ -76,18 +76,22 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		XmlFile = 1 << 13,
 
 		// Named by the engine (141) and its suites.
-		Primary = 1 << 14,
-		MainEngineOnly = 1 << 15,
 		ExecutedByAppServersOnly = 1 << 16,
 
 		// Named by 015's suites.
-		Web = 1 << 17,
-		Additional = 1 << 18,
-		CurrentEngine = 1 << 19,
-		OrionServer = 1 << 20,
 		ConfigurationWizard = 1 << 21,
 		SeverThreeOrNewer = 1 << 22,
-		RequiresPrimaryEngine = 1 << 23,
+
+		// The other names of the engines that the selector reads, as the two copies (141, 015) of
+		// the same checks set them: Primary/RequiresPrimaryEngine/MainEngineOnly/OrionServer/CurrentEngine
+		// where the other copy names Main, Additional for AdditionalPoller, Web for Website.
+		Primary = Main,
+		MainEngineOnly = Main,
+		RequiresPrimaryEngine = Main,
+		OrionServer = Main,
+		CurrentEngine = Main,
+		Additional = AdditionalPoller,
+		Web = AdditionalWebsite,
 		RequiresAllEngines = 1 << 24,
 		RequiresPolling = 1 << 25,
 		NotifyOrionServerEngineStateChange = 1 << 26,
