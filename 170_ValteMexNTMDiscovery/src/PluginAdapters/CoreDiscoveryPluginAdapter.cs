@@ -132,7 +132,7 @@ namespace ValteMex.NTM.Discovery.PluginAdapters
             foreach (var discDevice in coreResult.DiscoveredNodes)
             {
                 string Oid;
-                if (discDevice.SubType == DiscoveredNodeSubType.Wmi)
+                if (discDevice.SubType == DiscoveredNodeSubType.WMI)
                 {
                     try
                     {
@@ -156,7 +156,7 @@ namespace ValteMex.NTM.Discovery.PluginAdapters
                     discDevice.Vendor = NTMNodeDetailHelper.GetSWDiscoveryVendor(Oid);
                     discDevice.VendorIcon = NTMNodeDetailHelper.GetVendorIconByOID(Oid);
                 }
-                else if (discDevice.SubType == DiscoveredNodeSubType.Snmp &&
+                else if (discDevice.SubType == DiscoveredNodeSubType.SNMP &&
                          !string.IsNullOrEmpty(discDevice.SysObjectId))
                 {
                     Log.InfoFormat("SysObjectID {0} description {1}", discDevice.SysObjectId, discDevice.SysDescription);

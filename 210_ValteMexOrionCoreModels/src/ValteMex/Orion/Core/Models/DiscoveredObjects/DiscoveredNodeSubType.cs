@@ -11,9 +11,6 @@ namespace ValteMex.Orion.Core.Models.DiscoveredObjects
 		[EnumMember]
 		SNMP,
 		[EnumMember]
-		WMI,
-		/// <summary> The callers read SNMP and WMI under both spellings. </summary>
-		Snmp = SNMP,
-		Wmi = WMI
+		WMI
 	}
 }
