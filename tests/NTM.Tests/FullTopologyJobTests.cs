@@ -8,6 +8,8 @@ using System.Runtime.Serialization;
 using ValteMex.JobEngine;
 using ValteMex.JobEngine.Streaming;
 using ValteMex.NTM.BusinessLayer.Jobs;
+using ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults;
+using ValteMex.NTM.Common.Enums.Merging;
 using ValteMex.NTM.BusinessLayer.Models;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
@@ -57,7 +59,7 @@ namespace NTM.Tests
         }
 
         [Fact]
-        public void JobStoresTheAgentsNodeInterfacesAndPolledAddressesInItsMapFileThenReportsMonosFileAclLimit()
+        public void JobStoresTheAgentInItsMapFileThatMergesIntoTheUsersMapAndReportsMonosFileAclLimit()
         {
             var configuration = new FullTopologyJobConfiguration();
             configuration.DiscoveryPhaseConfiguration.IPRanges.Add(new IpAddressRange("127.0.0.1", "127.0.0.1"));
@@ -80,12 +82,14 @@ namespace NTM.Tests
             Assert.Equal(new[] { "DiscoveryJobOutStream", "DiscoveryJobOutStream" }, host.Streams.Select(s => s.Item1));
             Assert.Equal(new PlatformNotSupportedException().Message, Read<JobFailedResult>(host.Streams[1].Item2).ErrorMessage);
             var result = Read<FullTopologyJobResult>(host.Streams[0].Item2);
+            var userMap = Path.Combine(Path.GetTempPath(), "ntm-full-" + Guid.NewGuid().ToString("N") + ".ntm");
             try
             {
-                using (var provider = new SQLiteConnectionProvider(result.FullPath, () => null))
+                using (var jobMap = new SQLiteConnectionProvider(result.FullPath, () => null))
+                using (var user = new SQLiteConnectionProvider(userMap, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database", "NTMMap.sql"), () => null))
                 {
                     var factory = new DirectDataAccessorsFactory();
-                    factory.Initialize(new DefaultStorage(provider));
+                    factory.Initialize(new DefaultStorage(jobMap));
                     var node = Assert.Single(factory.GetDataAccessor<IDiscoveredNodesDataAccessor>().GetAllNodes());
                     Assert.Equal("127.0.0.1", node.IPAddress.ToString());
                     Assert.Equal(Directory.GetFileSystemEntries("/sys/class/net").Length,
@@ -96,11 +100,24 @@ namespace NTM.Tests
                     Assert.Equal(addresses, factory.GetDataAccessor<IIpAddressesDataAccessor>().FetchAll().Select(a => a.IPAddress).OrderBy(a => a));
                     // Calculated: one node gives no connection.
                     Assert.Empty(factory.GetDataAccessor<IConnectionsDataAccessor>().GetAllTopologyData());
+
+                    // The client merges the job's map into the user's map, with a history record of the node's first role.
+                    user.CreateTargetDatabase();
+                    var merging = new MergingDiscoveryResults(jobMap, user);
+                    merging.MergeMapFiles();
+                    merging.SaveResults(true, true, false);
+                    var userFactory = new DirectDataAccessorsFactory();
+                    userFactory.Initialize(new DefaultStorage(user));
+                    Assert.Equal(MergedStatus.New, Assert.Single(userFactory.GetDataAccessor<IDiscoveredNodesDataAccessor>().GetAllNodes()).MergedStatus);
+                    var history = Assert.Single(userFactory.GetDataAccessor<IDiscoveryHistoryDataAccessor>().GetAllDiscoveryHistory());
+                    history.DeSerializeDescription();
+                    Assert.Equal(node.Roles.Min(), Assert.Single(history.NodeResults).PrimaryRole);
                 }
             }
             finally
             {
                 File.Delete(result.FullPath);
+                File.Delete(userMap);
             }
         }
     }
