@@ -12,10 +12,11 @@ namespace AdministrationService.Tests
         [Fact]
         public void TheDiagnosticsServicePlugInOpensItsNetTcpEndpointOnThisMachine()
         {
+            var options = ServiceOptions.FromCommandLine("-noservice");
             // An installation has the ValteMex-Orion certificate that the service hosts present.
             global::Tests.Shared.OrionCertificate.Ensure();
             ServiceContainer.CreateContainer();
-            ServiceContainer.Initialize(() => { }, ServiceOptions.FromCommandLine("-noservice"), true);
+            ServiceContainer.Initialize(() => { }, options, true);
 
             // Services.Start's plug-in start after its wait for the database: each registered
             // factory creates its plug-in, which is started.

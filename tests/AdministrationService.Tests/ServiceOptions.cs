@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using Registry = Microsoft.Win32.Registry;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Utils.Logger;
 using ValteMex.Administration.Utils.Registry;
@@ -13,6 +15,20 @@ namespace AdministrationService.Tests
     [CollectionDefinition(nameof(ServiceOptions))]
     public class ServiceOptions
     {
+        static ServiceOptions()
+        {
+            // A registry store of this test run's own, set before this process first opens HKLM, with
+            // what a Windows machine where the service has run holds: the 32-bit software key, and the
+            // improvement program's source where it is read (Mono's registry refuses the bool that a
+            // first run writes as a string value).
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "administrationservice-registry-" + Guid.NewGuid().ToString("N")));
+            Registry.LocalMachine.CreateSubKey(@"Software\Wow6432Node").Dispose();
+            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\ValteMex\Orion\Improvement"))
+            {
+                key.SetValue("IsExternal", "False");
+            }
+        }
+
         /// <summary>
         /// The options as Program.Main builds them from the command line.
         /// </summary>
