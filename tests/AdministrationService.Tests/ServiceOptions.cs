@@ -15,13 +15,16 @@ namespace AdministrationService.Tests
     [CollectionDefinition(nameof(ServiceOptions))]
     public class ServiceOptions
     {
+        public static readonly string RegistryPath;
+
         static ServiceOptions()
         {
             // A registry store of this test run's own, set before this process first opens HKLM, with
             // what a Windows machine where the service has run holds: the 32-bit software key, and the
             // improvement program's source where it is read (Mono's registry refuses the bool that a
             // first run writes as a string value).
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "administrationservice-registry-" + Guid.NewGuid().ToString("N")));
+            RegistryPath = Path.Combine(Path.GetTempPath(), "administrationservice-registry-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", RegistryPath);
             Registry.LocalMachine.CreateSubKey(@"Software\Wow6432Node").Dispose();
             using (var key = Registry.LocalMachine.CreateSubKey(@"Software\ValteMex\Orion\Improvement"))
             {
