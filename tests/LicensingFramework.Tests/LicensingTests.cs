@@ -170,7 +170,14 @@ namespace LicensingFramework.Tests
                 () => ((CheckBox)Field(Scene(wizard), "confirmCheckBox")).Checked = true,
                 () => next.PerformClick(),
                 () => { },
-                () => result = Scene(wizard).GetType().Name + ": " + ((Control)Field(Scene(wizard), "failedPanel")).Visible);
+                () =>
+                {
+                    // The refusal comes back asynchronously: on a busy machine the panel shows a few ticks later.
+                    var failed = ((Control)Field(Scene(wizard), "failedPanel")).Visible;
+                    if (!failed)
+                        throw new InvalidOperationException("The deactivation has not failed yet.");
+                    result = Scene(wizard).GetType().Name + ": " + failed;
+                });
             Assert.Equal("DeactivationOnline: True", result);
         }
 
