@@ -61,6 +61,22 @@ namespace NTM.Tests
         [Fact]
         public void JobStoresTheAgentInItsMapFileThatMergesIntoTheUsersMapAndReportsMonosFileAclLimit()
         {
+            // The job engine runs a job on a thread of its own: the test thread may still carry an ambient
+            // transaction from an earlier test's WCF calls under Mono, which SQLite would enlist in.
+            Exception failure = null;
+            var thread = new System.Threading.Thread(() =>
+            {
+                try { RunJobAndReadItsMap(); }
+                catch (Exception ex) { failure = ex; }
+            });
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+        }
+
+        private static void RunJobAndReadItsMap()
+        {
             var configuration = new FullTopologyJobConfiguration();
             configuration.DiscoveryPhaseConfiguration.IPRanges.Add(new IpAddressRange("127.0.0.1", "127.0.0.1"));
             configuration.DiscoveryPhaseConfiguration.ValidCredentials.Add(new SnmpCredentialsV2 { Name = "lab", Community = "public" });
