@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ValteMex.NTM.MapModel.DataAbstractionLayer;
 using System.Linq;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Pollers.Results;
 using ValteMex.NTM.Data.Models.Topology;
 using System;
 

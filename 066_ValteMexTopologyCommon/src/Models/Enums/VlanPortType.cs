@@ -10,6 +10,8 @@ namespace ValteMex.Topology.Common.Models.Enums
         Trunk = 2,
         // The topology pollers (081) name a port by how it carries the VLAN's frames.
         Tagged = Trunk,
-        Untagged = Access
+        Untagged = Access,
+        // The NTM port pollers (174): the device does not tell.
+        Unsupported = 3
     }
 }

@@ -16,6 +16,9 @@ namespace ValteMex.Topology.Common.Models.Enums
         Inactive = Down,
         Unsupported = 5,
         Disconnected = 6,
-        Disabled = 7
+        Disabled = 7,
+        // The NTM VLAN pollers' (174) states: the device reports the VLAN operational, or no state.
+        Operational = Up,
+        NotAvailable = Unknown
     }
 }

@@ -9,7 +9,6 @@ using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.Pollers;
 using ValteMex.NTM.Pollers.ResultsProcessing;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
 using ValteMex.Topology.Pollers.Results;
 using ValteMex.NTM.Common.CodeStructures;
 

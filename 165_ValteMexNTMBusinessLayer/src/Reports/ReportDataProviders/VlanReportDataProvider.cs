@@ -59,7 +59,7 @@ namespace ValteMex.NTM.BusinessLayer.Reports.ReportDataProviders
 	    /// Returns the address of the node's interface whose index equals the VLAN's interface
 	    /// index, or an empty string when none matches.
 	    /// </summary>
-	    private string GetVlanIpAddress(int nodeId, ValteMex.Orion.Core.Pollers.Topology.Results.VlanItem vlanItem, List<Data.Models.Topology.NodeIPAddress> nodeIpAddresses)
+	    private string GetVlanIpAddress(int nodeId, ValteMex.Topology.Pollers.Results.VlanItem vlanItem, List<Data.Models.Topology.NodeIPAddress> nodeIpAddresses)
 	    {
 	        // Only the first match is used if several addresses share that interface index.
 	        var result = nodeIpAddresses.FirstOrDefault(interfaceAddress => interfaceAddress.NodeId == nodeId && interfaceAddress.InterfaceIndex == vlanItem.VlanIfIndex);

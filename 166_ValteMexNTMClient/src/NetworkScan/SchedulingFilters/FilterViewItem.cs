@@ -304,9 +304,9 @@ namespace ValteMex.NTM.Client.NetworkScan.SchedulingFilters
         /// Merges the VLANs of all entries, keeping the first occurrence of each ID and name pair
         /// in encounter order.
         /// </summary>
-        private List<Orion.Core.Pollers.Topology.Results.VlanItem> GetUniqueVlanItems(List<NTM.Data.Models.Topology.VlanEntry> vlanEntryList)
+        private List<ValteMex.Topology.Pollers.Results.VlanItem> GetUniqueVlanItems(List<NTM.Data.Models.Topology.VlanEntry> vlanEntryList)
         {
-            List<Orion.Core.Pollers.Topology.Results.VlanItem> vlanList = new List<Orion.Core.Pollers.Topology.Results.VlanItem>();
+            List<ValteMex.Topology.Pollers.Results.VlanItem> vlanList = new List<ValteMex.Topology.Pollers.Results.VlanItem>();
 
             foreach (var item in vlanEntryList)
             {
@@ -321,7 +321,7 @@ namespace ValteMex.NTM.Client.NetworkScan.SchedulingFilters
             return vlanList;
         }
         
-        private bool ContainsVlan(Orion.Core.Pollers.Topology.Results.VlanItem itemToCheck, List<Orion.Core.Pollers.Topology.Results.VlanItem> vlanList)
+        private bool ContainsVlan(ValteMex.Topology.Pollers.Results.VlanItem itemToCheck, List<ValteMex.Topology.Pollers.Results.VlanItem> vlanList)
         {
             foreach (var vlanEntry in vlanList)
             {

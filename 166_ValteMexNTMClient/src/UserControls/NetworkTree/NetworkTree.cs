@@ -27,7 +27,7 @@ using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Licensing.Gen4;
 using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.Orion.Core.Models.Discovery;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Pollers.Results;
 using NodeStyle = Infragistics.Win.UltraWinTree.NodeStyle;
 using ValteMex.Net.ApplicationImprovementProgramLibrary;
 

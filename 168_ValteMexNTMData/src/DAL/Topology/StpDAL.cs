@@ -4,7 +4,7 @@ using System.Linq;
 using System.Data;
 
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Pollers.Results;
 using ValteMex.NTM.Data.Models.Topology;
 
 namespace ValteMex.NTM.Data.DAL.Topology

@@ -6,8 +6,8 @@ using System.Linq;
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
 using ValteMex.NTM.Data.Extensions;
 using ValteMex.NTM.Data.Models.Topology;
-using ValteMex.Orion.Core.Models.Enums;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Common.Models.Enums;
+using ValteMex.Topology.Pollers.Results;
 
 namespace ValteMex.NTM.Data.DAL.Topology
 {

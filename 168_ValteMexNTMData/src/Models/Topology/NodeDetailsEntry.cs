@@ -14,13 +14,14 @@ using ValteMex.Orion.Core.Models;
 using ValteMex.Orion.Core.Models.DiscoveredObjects;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.Models.Credentials;
+using SNMPVersion = ValteMex.Orion.Core.Models.Credentials.SNMPVersion;
 using ValteMex.Orion.Core.Models.Enums;
 using ValteMex.Orion.Topology.Common.Interfaces;
 using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.VIM.Common;
 using ValteMex.Common.Snmp;
 using ValteMex.Orion.Common;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Pollers.Results;
 
 namespace ValteMex.NTM.Data.Models.Topology
 {

@@ -1,4 +1,4 @@
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Pollers.Results;
 
 namespace ValteMex.NTM.Data.Models.Topology
 {

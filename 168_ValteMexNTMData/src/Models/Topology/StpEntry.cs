@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Pollers.Results;
 
 namespace ValteMex.NTM.Data.Models.Topology
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.Serialization;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Pollers.Results;
 using ValteMex.Orion.Pollers.Framework;
 
 namespace ValteMex.NTM.Pollers.Topology.Results

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using ValteMex.Net.SNMP;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.Pollers.Topology.Results;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Pollers.Results;
 using ValteMex.Orion.Core.Pollers.Topology.SNMP;
 using ValteMex.Orion.Pollers.Framework;
 

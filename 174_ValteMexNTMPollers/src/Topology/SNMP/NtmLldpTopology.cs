@@ -6,11 +6,11 @@ using System.Text.RegularExpressions;
 using ValteMex.Net.SNMP;
 using ValteMex.NTM.Common.Helpers;
 using ValteMex.NTM.Pollers.Topology.Results;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Pollers.Results;
 using ValteMex.Orion.Core.Pollers.Topology.SNMP;
 using ValteMex.Orion.Pollers.Framework;
-using LldpTopologyItem = ValteMex.Orion.Core.Pollers.Topology.Results.LldpTopologyItem;
-using NodeLldpResult = ValteMex.Orion.Core.Pollers.Topology.Results.NodeLldpResult;
+using LldpTopologyItem = ValteMex.Topology.Pollers.Results.LldpTopologyItem;
+using NodeLldpResult = ValteMex.Topology.Pollers.Results.NodeLldpResult;
 
 namespace ValteMex.NTM.Pollers.Topology.SNMP
 {

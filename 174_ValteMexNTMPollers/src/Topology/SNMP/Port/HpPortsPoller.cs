@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using ValteMex.Orion.Core.Models.Enums;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Common.Models.Enums;
+using ValteMex.Topology.Pollers.Results;
 using ValteMex.Orion.Core.Pollers.Topology.SNMP;
 using ValteMex.Orion.Pollers.Framework;
 using ValteMex.Orion.Pollers.Framework.SNMP;

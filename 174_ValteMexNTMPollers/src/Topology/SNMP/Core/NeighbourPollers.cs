@@ -1,4 +1,4 @@
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Pollers.Results;
 using ValteMex.Orion.Pollers.Framework;
 
 namespace ValteMex.Orion.Core.Pollers.Topology.SNMP

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValteMex.Orion.Core.Pollers.Topology.Results;
+using ValteMex.Topology.Pollers.Results;
 using ValteMex.Orion.Core.Pollers.Topology.Settings;
 using ValteMex.Orion.Pollers.Framework;
 
