@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using ValteMex.Orion.Common;
@@ -19,10 +17,7 @@ namespace AdministrationService.Tests
             // The Orion configuration, in the test run's registry store, names a SQL Server on this
             // machine where nothing listens.
             string registry = ServiceOptions.RegistryPath;
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = global::Shared.FreePort.OnLoopback();
             OrionConfiguration.SetCoreSetting("ConnectionString", $"Data Source=127.0.0.1,{port};Initial Catalog=NetPerfMon;User ID=sa;Password=secret;Connect Timeout=1");
 
             // As its users start it: mono bin/ValteMex.Administration.exe -noservice (here at trace level).

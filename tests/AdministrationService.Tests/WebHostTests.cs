@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Web.Security;
 using ValteMex.Administration.Common.Host;
@@ -43,10 +42,7 @@ namespace AdministrationService.Tests
             // A sign-in ticket as the web downloader saves it.
             ServiceContainer.Resolve<IAuthenticationService>().SaveCookie("ticket-1", DateTime.Now.AddMinutes(5));
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = global::Shared.FreePort.OnLoopback();
 
             var hostConfiguration = ServiceContainer.Resolve<IHostConfiguration>();
             string site = $"http://127.0.0.1:{port}";

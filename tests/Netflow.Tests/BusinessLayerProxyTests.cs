@@ -12,10 +12,7 @@ namespace Netflow.Tests
         public void Proxy_OpensItsChannelFactoryForTheEndpointOnThisMachine_WithTheHostsCredentials()
         {
             // A port no one listens on (the admin service's tests open 17777 at the same time).
-            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = global::Shared.FreePort.OnLoopback();
             var proxy = new NTABusinessLayerProxy("127.0.0.1", port);
             try
             {
