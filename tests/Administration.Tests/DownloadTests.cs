@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Threading.Tasks;
@@ -26,7 +25,7 @@ namespace Administration.Tests
 
         public DownloadTests()
         {
-            prefix = $"http://127.0.0.1:{FreePort()}/";
+            prefix = $"http://127.0.0.1:{(global::Shared.FreePort.OnLoopback())}/";
             listener.Prefixes.Add(prefix);
             listener.Start();
             Task.Run(Serve);
@@ -67,15 +66,6 @@ namespace Administration.Tests
             var bytes = new byte[300 * 1024];
             new Random(7).NextBytes(bytes);
             return bytes;
-        }
-
-        private static int FreePort()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            return port;
         }
 
         private static string Sha256(byte[] bytes)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Castle.Facilities.TypedFactory;
@@ -28,10 +27,7 @@ namespace Administration.Tests
 
         public OipTests()
         {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            prefix = $"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/";
-            socket.Stop();
+            prefix = $"http://127.0.0.1:{(global::Shared.FreePort.OnLoopback())}/";
             listener.Prefixes.Add(prefix);
             listener.Start();
             Task.Run(Serve);

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Globalization;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -49,10 +48,7 @@ namespace Administration.Tests
 
         public UpdateEngineTests()
         {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            var prefix = $"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/";
-            socket.Stop();
+            var prefix = $"http://127.0.0.1:{(global::Shared.FreePort.OnLoopback())}/";
             catalogUri = new Uri(prefix + "catalog.json");
             listener.Prefixes.Add(prefix);
             listener.Start();

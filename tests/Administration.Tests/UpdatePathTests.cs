@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.IO;
 using System.Threading.Tasks;
 using ValteMex.Administration.UpdatePathResolver.Conditions.Exceptions;
@@ -18,10 +17,7 @@ namespace Administration.Tests
 
         public UpdatePathTests()
         {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
+            var port = global::Shared.FreePort.OnLoopback();
 
             var prefix = $"http://127.0.0.1:{port}/";
             catalogUri = new Uri(prefix + "catalog.json");

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using ValteMex.OrionImprovement.Client;
@@ -12,20 +11,11 @@ namespace Improvement.Tests
 {
     public class OipClientTests
     {
-        private static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
         // The upload server root setting points at a listener on 127.0.0.1 that keeps each posted body.
         [Fact]
         public void OptedInClientSendsSystemDescriptionAndEventsAndWritesTheCsvEventFile()
         {
-            int port = FreePort();
+            int port = global::Shared.FreePort.OnLoopback();
             var posted = new ConcurrentDictionary<string, string>();
             var listener = new HttpListener();
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -108,7 +107,7 @@ namespace Orchestrators.Tests
 
             public Orchestrator()
             {
-                var port = FreePort();
+                var port = global::Shared.FreePort.OnLoopback();
                 var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
                 Directory.CreateDirectory(folder);
                 certificateFiles = Path.Combine(folder, port.ToString());
@@ -162,15 +161,6 @@ namespace Orchestrators.Tests
                 {
                     return hits.TryGetValue(path, out var count) ? count : 0;
                 }
-            }
-
-            private static int FreePort()
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                return port;
             }
 
             private async Task Serve()

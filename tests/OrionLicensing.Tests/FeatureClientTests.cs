@@ -65,10 +65,7 @@ namespace OrionLicensing.Tests
             // the proxy the factory builds fails to open its channel and no feature comes back.
             // Mono's net.tcp transport reports the refusal as a SocketException, which the channel
             // proxy does not count as a channel failure, so it does not retry.
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = global::Shared.FreePort.OnLoopback();
             OrionCertificate.Ensure();
             using (var proxy = ProxyConfiguration.CreateProxy<IFeatureProviderService>(new Uri($"net.tcp://127.0.0.1:{port}/orion/licensing/featureserver")))
             {

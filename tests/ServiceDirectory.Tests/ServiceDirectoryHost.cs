@@ -50,15 +50,6 @@ namespace ServiceDirectory.Tests
             ((CustomBinding)channelFactory.Endpoint.Binding).Elements.Remove<TransactionFlowBindingElement>();
         }
 
-        public static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         public void Dispose()
         {
             Directory.Dispose();

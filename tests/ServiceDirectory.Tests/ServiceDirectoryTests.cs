@@ -95,7 +95,7 @@ namespace ServiceDirectory.Tests
         [Fact]
         public async Task Service_proxy_calls_the_service_found_in_the_directory_over_net_tcp()
         {
-            var port = ServiceDirectoryHost.FreePort();
+            var port = global::Shared.FreePort.OnLoopback();
             var echoHost = new ServiceHost(new EchoService());
             echoHost.AddServiceEndpoint(typeof(IEcho), ServiceDirectoryHost.PlainNetTcpBinding(), $"net.tcp://127.0.0.1:{port}/Test/Echo");
             echoHost.Open();

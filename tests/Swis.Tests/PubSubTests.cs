@@ -36,7 +36,7 @@ namespace Swis.Tests
         public void NotificationPublishedOverWcfReachesInformationServicePublisher()
         {
             var service = new PublisherHost();
-            string address = "net.tcp://127.0.0.1:" + SwisHost.FreePort() + "/ValteMex/InformationService/Orion/IndicationPublisher";
+            string address = "net.tcp://127.0.0.1:" + global::Shared.FreePort.OnLoopback() + "/ValteMex/InformationService/Orion/IndicationPublisher";
             var host = new ServiceHost(service);
             host.AddServiceEndpoint(typeof(IIndicationPublisher), new NetTcpBinding(), address);
             host.Open();

@@ -16,7 +16,7 @@ namespace Swis.Tests
         private readonly Process process;
         private readonly string directory;
 
-        public int Port { get; } = SwisHost.FreePort();
+        public int Port { get; } = global::Shared.FreePort.OnLoopback();
 
         public RabbitMqFixture()
         {
@@ -35,7 +35,7 @@ namespace Swis.Tests
             info.EnvironmentVariables["RABBITMQ_NODENAME"] = "swistest" + Port + "@localhost";
             info.EnvironmentVariables["RABBITMQ_NODE_IP_ADDRESS"] = "127.0.0.1";
             info.EnvironmentVariables["RABBITMQ_NODE_PORT"] = Port.ToString();
-            info.EnvironmentVariables["RABBITMQ_DIST_PORT"] = SwisHost.FreePort().ToString();
+            info.EnvironmentVariables["RABBITMQ_DIST_PORT"] = global::Shared.FreePort.OnLoopback().ToString();
             info.EnvironmentVariables["RABBITMQ_MNESIA_BASE"] = Path.Combine(directory, "mnesia");
             info.EnvironmentVariables["RABBITMQ_LOG_BASE"] = Path.Combine(directory, "log");
             info.EnvironmentVariables["RABBITMQ_PID_FILE"] = Path.Combine(directory, "pid");

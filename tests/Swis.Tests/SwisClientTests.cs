@@ -43,7 +43,7 @@ namespace Swis.Tests
         [Fact]
         public void PooledConnectionReconnectsAfterServiceRestart()
         {
-            int port = SwisHost.FreePort();
+            int port = global::Shared.FreePort.OnLoopback();
             var first = new SwisHost(port);
             using (var factory = new SwisConnectionProxyFactory(first.Address, SwisHost.Binding(), null, 1, 1))
             using (SwisConnectionProxy swis = factory.CreateConnection())

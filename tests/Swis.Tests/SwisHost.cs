@@ -26,7 +26,7 @@ namespace Swis.Tests
     {
         private readonly ServiceHost host;
 
-        public SwisHost() : this(FreePort())
+        public SwisHost() : this(global::Shared.FreePort.OnLoopback())
         {
         }
 
@@ -87,15 +87,6 @@ namespace Swis.Tests
         public void BulkUpdate(string[] uris, PropertyBag propertiesToUpdate) => throw new NotSupportedException();
         public void Delete(string uri) => throw new NotSupportedException();
         public void BulkDelete(string[] uris) => throw new NotSupportedException();
-
-        internal static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
 
         public void Dispose()
         {

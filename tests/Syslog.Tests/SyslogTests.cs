@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using log4net.Appender;
 using log4net.Config;
@@ -30,15 +29,6 @@ namespace Syslog.Tests
             Date = "2024-05-01", Time = "10:00:00", Priority = 13, Facility = 1, Level = 5, PeerName = "router1", CleanMessageText = text
         };
 
-        private static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
         /// <summary>The cloud log service's bulk endpoint, played by a listener on this machine.</summary>
         private sealed class BulkEndpoint : IDisposable
         {
@@ -48,7 +38,7 @@ namespace Syslog.Tests
 
             public BulkEndpoint()
             {
-                Url = $"http://127.0.0.1:{FreePort()}/";
+                Url = $"http://127.0.0.1:{(global::Shared.FreePort.OnLoopback())}/";
                 listener.Prefixes.Add(Url);
                 listener.Start();
                 new Thread(() =>
@@ -107,7 +97,7 @@ namespace Syslog.Tests
             var memory = new MemoryAppender();
             BasicConfigurator.Configure(memory);
             var uploader = new LogglyUploader();
-            uploader.Initialize(new[] { "token", "1", "60000", $"http://127.0.0.1:{FreePort()}/" });
+            uploader.Initialize(new[] { "token", "1", "60000", $"http://127.0.0.1:{(global::Shared.FreePort.OnLoopback())}/" });
 
             uploader.Add(Message("lost"));
             uploader.Dispose();
