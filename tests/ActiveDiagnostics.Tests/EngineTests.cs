@@ -28,6 +28,15 @@ namespace ActiveDiagnostics.Tests
                     .Select(s => s.RelatedModuleName + "/" + s.DiagnosticSuite.GetType().Name).ToArray();
             }
 
+            // A run of a chosen set of the listed suites (069's run, 021's run of selected suites):
+            // the tests that ran, each with its status.
+            public string[] RunListedSuites(string[] suiteNames)
+            {
+                var chosen = new DiagnosticLoader().LoadAllDiagnosticSuites().Where(s => suiteNames.Contains(s.DiagnosticSuite.GetType().Name)).ToList();
+                DiagnosticEngine.RunDiagnostics(chosen, new MainPollerContext());
+                return chosen.SelectMany(s => s.DiagnosticNodes.Select(n => s.RelatedModuleName + "/" + n.FullNameInternal + " " + n.CurrentStatus)).ToArray();
+            }
+
             // The tool's run (021 RunSilent): the tests its scenario selects run and are exported
             // (OutcomeViewModel's export); returns the selected tests.
             public string[] RunScenarioAndExport(string jsonFile, string htmlFile)
@@ -108,6 +117,25 @@ namespace ActiveDiagnostics.Tests
                 "ToolsetWeb/ToolsetDiagnosticSuite", "Toolset/ToolsetDiagnosticSuite", "Core/PendingWindowsRebootCheckSuite",
                 "Core/LocalesDiagnosticSuite", "Core/CRLDiagnosticSuite", "Core/MessageBusDiagnosticSuite", "Core/PollerAndWebsiteDiagnosticSuite", "OrionLogManager/OlmSuite", "NTA/NtaSuite",
             });
+        }
+
+        [Fact]
+        public void SuitesThatTheEngineAnd015BothHoldAreListedAndRunOnce()
+        {
+            var suites = InToolDomain(t => t.ListSuites());
+            Assert.Equal(suites.Distinct(), suites);
+
+            // No Orion key in the registry, no SQL connection string provider, no information
+            // service here.
+            var results = InToolDomain(t => t.RunListedSuites(new[] { "OgsSuite", "NotificationsAndSubscriptionsDiagnosticSuite", "ContainersDiagnosticSuite" }));
+            Assert.Equal(new[]
+            {
+                "Core/ContainersDiagnosticSuite.VerifyContainerMembers Error",
+                "Core/NotificationsAndSubscriptionsDiagnosticSuite.CheckFailedSubscriptions Error",
+                "Core/NotificationsAndSubscriptionsDiagnosticSuite.CheckOutdatedSubscriptions Error",
+                "Core/NotificationsAndSubscriptionsDiagnosticSuite.CheckPendingNotifications Error",
+                "Core/OgsSuite.VerifyOgsInstallation Success",
+            }, results.OrderBy(n => n, StringComparer.Ordinal));
         }
 
         [Fact]
