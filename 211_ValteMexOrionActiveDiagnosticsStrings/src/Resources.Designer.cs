@@ -227,6 +227,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string MsmqDiagnosticSuiteName => ResourceManager.GetString("MsmqDiagnosticSuiteName", Culture);
         public static string MsmqInstalledDiagnosticTestName => ResourceManager.GetString("MsmqInstalledDiagnosticTestName", Culture);
         public static string MsqmAccessRightsDiagnosticTestName => ResourceManager.GetString("MsqmAccessRightsDiagnosticTestName", Culture);
+        public static string AD_SelfCheck_SuiteName => ResourceManager.GetString("AD_SelfCheck_SuiteName", Culture);
+        public static string AD_SelfCheck_AutoUpdate_TestName => ResourceManager.GetString("AD_SelfCheck_AutoUpdate_TestName", Culture);
         public static string AD_SelfCheck_AutoUpdate_FailedExplanation => ResourceManager.GetString("AD_SelfCheck_AutoUpdate_FailedExplanation", Culture);
         public static string AD_SelfCheck_AutoUpdate_FailedResolution => ResourceManager.GetString("AD_SelfCheck_AutoUpdate_FailedResolution", Culture);
         public static string AD_SelfCheck_AutoUpdate_UpToDateExplanation => ResourceManager.GetString("AD_SelfCheck_AutoUpdate_UpToDateExplanation", Culture);

@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
 using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Contract;
@@ -35,6 +39,16 @@ namespace ActiveDiagnostics.Tests
                 var chosen = new DiagnosticLoader().LoadAllDiagnosticSuites().Where(s => suiteNames.Contains(s.DiagnosticSuite.GetType().Name)).ToList();
                 DiagnosticEngine.RunDiagnostics(chosen, new MainPollerContext());
                 return chosen.SelectMany(s => s.DiagnosticNodes.Select(n => s.RelatedModuleName + "/" + n.FullNameInternal + " " + n.CurrentStatus)).ToArray();
+            }
+
+            // The tool's self-check (015's SelfCheckSuite, whose UpdateChecker asks 085's Updater), as
+            // the engine runs it; 021's update notice makes the same UpdateChecker call.
+            public string RunSelfCheck()
+            {
+                var suite = new DiagnosticLoader().LoadAllDiagnosticSuites().Single(s => s.DiagnosticSuite.GetType().Name == "SelfCheckSuite");
+                DiagnosticEngine.RunDiagnostics(new[] { suite }, new MainPollerContext());
+                var node = suite.DiagnosticNodes.Single();
+                return node.CurrentStatus + ": " + node.Explanation;
             }
 
             // The tool's run (021 RunSilent): the tests its scenario selects run and are exported
@@ -92,9 +106,9 @@ namespace ActiveDiagnostics.Tests
             public void DebugFormat(string format, params object[] args) { }
         }
 
-        private static T InToolDomain<T>(Func<ToolDomain, T> call)
+        private static T InToolDomain<T>(Func<ToolDomain, T> call, string configurationFile = null)
         {
-            var domain = AppDomain.CreateDomain("tool", null, new AppDomainSetup { ApplicationBase = BinPath });
+            var domain = AppDomain.CreateDomain("tool", null, new AppDomainSetup { ApplicationBase = BinPath, ConfigurationFile = configurationFile });
             try
             {
                 var tool = (ToolDomain)domain.CreateInstanceFromAndUnwrap(typeof(ToolDomain).Assembly.Location, typeof(ToolDomain).FullName);
@@ -176,6 +190,59 @@ namespace ActiveDiagnostics.Tests
             // reports its SQL failure.
             Assert.Equal((int)DiagnosticStatus.Error, nodes["LIBCODE_MY_06"].CurrentStatus);
             Assert.Equal("No connectionstring provider specified.", nodes["LIBCODE_MY_06"].Explanation);
+        }
+
+        [Fact]
+        public void TheToolsSelfCheckFindsAnUpdateInTheCatalogServedFrom127001()
+        {
+            var port = Shared.FreePort.OnLoopback();
+            var baseUri = "http://127.0.0.1:" + port + "/";
+            var msi = "\"InstallType\": \"Msi\", \"Repository\": \"" + baseUri;
+            var current = "{ \"Id\": \"ACTIVEDIAGNOSTICS\", \"IsDefaultBranch\": true, \"Version\": \"2023.2.1.2035\", \"Installers\": [ { " + msi + "2023.2/ActiveDiagnostics.msi\" } ] }";
+            var newer = "{ \"Id\": \"ACTIVEDIAGNOSTICS\", \"IsDefaultBranch\": true, \"Version\": \"2024.1.0.100\", \"Installers\": [ { " + msi + "2024.1/ActiveDiagnostics.msi\" } ] }";
+            var catalog = "{ \"Version\": 8, \"Catalog\": [ " + current + ", " + newer + " ] }";
+
+            // The tool's settings (its .config's appSettings) point the updater at this machine.
+            var config = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".config");
+            File.WriteAllText(config, "<configuration><appSettings><add key=\"UpdateCatalogVersionUri\" value=\"" + baseUri + "version\" /><add key=\"UpdateCatalogUri\" value=\"" + baseUri + "catalog.gz\" /></appSettings></configuration>");
+            var listener = new HttpListener();
+            listener.Prefixes.Add(baseUri);
+            listener.Start();
+            var serving = Task.Run(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext request;
+                    try { request = listener.GetContext(); } catch (Exception) { return; }
+                    var body = Encoding.UTF8.GetBytes(request.Request.Url.AbsolutePath == "/version" ? "{ \"Version\": 8 }" : catalog);
+                    using (var response = request.Response.OutputStream)
+                    {
+                        if (request.Request.Url.AbsolutePath == "/catalog.gz")
+                        {
+                            using (var gzip = new GZipStream(response, CompressionMode.Compress)) gzip.Write(body, 0, body.Length);
+                        }
+                        else
+                        {
+                            response.Write(body, 0, body.Length);
+                        }
+                    }
+                }
+            });
+            try
+            {
+                Assert.Equal("Warning: AD_SelfCheck_AutoUpdate_UpdateAvailableExplanation " + baseUri + "2024.1/ActiveDiagnostics.msi",
+                    InToolDomain(t => t.RunSelfCheck(), config));
+
+                // The catalog's newest installer is the tool's own version (its file version).
+                catalog = "{ \"Version\": 8, \"Catalog\": [ " + current + " ] }";
+                Assert.Equal("Success: AD_SelfCheck_AutoUpdate_UpToDateExplanation", InToolDomain(t => t.RunSelfCheck(), config));
+            }
+            finally
+            {
+                listener.Close();
+                serving.Wait();
+                File.Delete(config);
+            }
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Deployment.WindowsInstaller;
+using ValteMex.Administration.ProductCatalog.Model.Metadata;
 using ValteMex.Logging;
 using ValteMex.Orion.ActiveDiagnostics.Update.Helpers;
 
@@ -17,24 +18,36 @@ namespace ValteMex.Orion.ActiveDiagnostics.Update
 
 		private const string ActiveDiagnosticsName = "ACTIVEDIAGNOSTICS";
 		private string _activeDiagnosticsInstallerPath;
+		private InstallerMetadata _latestUpdate;
 
 		/// <summary>
 		/// Check if update is available.
 		/// </summary>
-		/// <returns>Always false.</returns>
+		/// <returns>True if the catalog's newest Active Diagnostics installer is newer than this one.</returns>
 		public bool IsUpdateAvailable()
 		{
-			return false;
+			var catalogVersion = DownloadHelper.GetCatalogVersionContent();
+			var catalog = DownloadHelper.GetCatalogContent();
+			if (catalogVersion == null || catalog == null)
+			{
+				return false;
+			}
+
+			var metadataAccessor = new MetadataAccessor();
+			_latestUpdate = metadataAccessor.GetLatestMsi(metadataAccessor.TryGetProductCatalogVersion(catalogVersion), catalog, ActiveDiagnosticsName);
+
+			return _latestUpdate?.Version != null && _latestUpdate.Version > _currentVersion.Value;
 		}
 
 		/// <summary>
-		/// Check that the downloaded update is present.
+		/// Download the update found by the check.
 		/// </summary>
 		/// <returns>True if the update installer is present, otherwise false.</returns>
 		public bool DownloadUpdate()
 		{
 			try
 			{
+				_activeDiagnosticsInstallerPath = DownloadHelper.DownloadUpdate(GetUpdateUri());
 				EnsureActiveDiagnosticsInstallerPresent();
 
 				return true;
@@ -143,7 +156,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Update
 		/// </summary>
 		public string GetUpdateUri()
 		{
-			return null;
+			return _latestUpdate?.Uri?.AbsoluteUri;
 		}
 
 		/// <summary>
@@ -152,7 +165,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Update
 		/// <returns></returns>
 		public Version GetUpdateVersion()
 		{
-			return null;
+			return _latestUpdate?.Version;
 		}
 	}
 }
