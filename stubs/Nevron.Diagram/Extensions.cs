@@ -26,7 +26,9 @@ namespace Nevron.Diagram.Extensions
     {
         Png,
         Jpeg,
-        Bmp
+        Bmp,
+        Gif,
+        Tiff
     }
 
     public class NGraphicsSettings
@@ -225,7 +227,9 @@ namespace Nevron.Diagram.Extensions
         private string ToDataUri(Bitmap bitmap)
         {
             var format = EmbeddedImageFormat == SvgEmbeddedImageFormat.Jpeg ? ImageFormat.Jpeg
-                : EmbeddedImageFormat == SvgEmbeddedImageFormat.Bmp ? ImageFormat.Bmp : ImageFormat.Png;
+                : EmbeddedImageFormat == SvgEmbeddedImageFormat.Bmp ? ImageFormat.Bmp
+                : EmbeddedImageFormat == SvgEmbeddedImageFormat.Gif ? ImageFormat.Gif
+                : EmbeddedImageFormat == SvgEmbeddedImageFormat.Tiff ? ImageFormat.Tiff : ImageFormat.Png;
             using (var stream = new MemoryStream())
             {
                 bitmap.Save(stream, format);
