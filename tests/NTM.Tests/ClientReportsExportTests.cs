@@ -119,6 +119,31 @@ namespace NTM.Tests
         }
 
         /// <summary>
+        /// An evaluation licence's Visio export (the main window passes true when the licence does
+        /// not allow full use): a masked node's details stay out of the file, the background page
+        /// is protected and the file is left read-only.
+        /// </summary>
+        [Fact]
+        public void EvaluationVisioExportHidesMaskedNodesAndIsReadOnly()
+        {
+            var file = Path.Combine(_folder, "Office.vdx");
+            using (var tab = OpenMapTab())
+            {
+                tab.UserControlNevron.MapEntity.Nodes.ById[2].Masked = true;
+                VisioExportHelper.Export(file, tab.UserControlNevron.NDrawDocument, tab.UserControlNevron.MapEntity, SystemFonts.DefaultFont, new List<string>(), true);
+            }
+
+            Assert.True(File.GetAttributes(file).HasFlag(FileAttributes.ReadOnly));
+            File.SetAttributes(file, FileAttributes.Normal);
+            XNamespace v = "http://schemas.microsoft.com/visio/2003/core";
+            var document = XDocument.Load(file).Root;
+            Assert.Equal("1", (string)document.Element(v + "DocumentSettings").Element(v + "ProtectBkgnds"));
+            var comments = document.Descendants(v + "Comment").Select(c => c.Value).ToList();
+            Assert.Contains(comments, c => c.Contains("core-sw" + Environment.NewLine));
+            Assert.DoesNotContain(comments, c => c.Contains("edge-rt" + Environment.NewLine));
+        }
+
+        /// <summary>
         /// The map's SVG export (SvgExportNevronForm over the tab's document): a group per node,
         /// named by the node's id, and a line for the connection.
         /// </summary>
