@@ -4,6 +4,8 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using System.Xml.Linq;
 using ValteMex.NTM.BusinessLayer.Reports;
 using ValteMex.NTM.Client;
@@ -27,9 +29,19 @@ namespace NTM.Tests
 {
     /// <summary>
     /// The map tab's reports and exports over a map file with two nodes and one connection between them.
+    /// Run alone: the client's controls and its icon cache are made for one UI thread, and another
+    /// test class drawing a map tab at the same time shares them.
     /// </summary>
+    [Collection(Collection)]
     public class ClientReportsExportTests : IDisposable
     {
+        public const string Collection = "NTM client reports and exports";
+
+        [CollectionDefinition(Collection, DisableParallelization = true)]
+        public class RunAlone
+        {
+        }
+
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "ntm-client-" + Guid.NewGuid().ToString("N"));
         private readonly string _mapFile;
 
@@ -37,6 +49,29 @@ namespace NTM.Tests
         {
             Directory.CreateDirectory(_folder);
             _mapFile = Path.Combine(_folder, "Office.ntm");
+            OnOwnThread(CreateMapFile);
+        }
+
+        /// <summary>
+        /// The client runs on a thread of its own: the test thread may still carry an ambient
+        /// transaction from an earlier test's WCF calls under Mono, which SQLite would enlist in.
+        /// </summary>
+        private static void OnOwnThread(Action action)
+        {
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                try { action(); }
+                catch (Exception ex) { failure = ex; }
+            });
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+                ExceptionDispatchInfo.Capture(failure).Throw();
+        }
+
+        private void CreateMapFile()
+        {
             using (var provider = new SQLiteConnectionProvider(_mapFile, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database", "NTMMap.sql"), () => null))
             {
                 provider.CreateTargetDatabase();
@@ -102,20 +137,23 @@ namespace NTM.Tests
         [Fact]
         public void VisioExportWritesTheNodesAndTheirConnector()
         {
-            var file = Path.Combine(_folder, "Office.vdx");
-            using (var tab = OpenMapTab())
+            OnOwnThread(() =>
             {
-                VisioExportHelper.Export(file, tab.UserControlNevron.NDrawDocument, tab.UserControlNevron.MapEntity, SystemFonts.DefaultFont, new List<string>(), false);
-            }
+                var file = Path.Combine(_folder, "Office.vdx");
+                using (var tab = OpenMapTab())
+                {
+                    VisioExportHelper.Export(file, tab.UserControlNevron.NDrawDocument, tab.UserControlNevron.MapEntity, SystemFonts.DefaultFont, new List<string>(), false);
+                }
 
-            XNamespace v = "http://schemas.microsoft.com/visio/2003/core";
-            var page = XDocument.Load(file).Root.Element(v + "Pages").Elements(v + "Page").First();
-            var shapes = page.Descendants(v + "Shape").ToList();
-            string IdOf(string node) => shapes.Single(s => ((string)s.Element(v + "Misc")?.Element(v + "Comment") ?? string.Empty).Contains(node + Environment.NewLine)).Attribute("ID").Value;
-            var connects = page.Element(v + "Connects").Elements(v + "Connect").ToList();
-            Assert.Equal(2, connects.Count);
-            Assert.Single(connects.Select(c => (string)c.Attribute("FromSheet")).Distinct());
-            Assert.Equal(new[] { IdOf("core-sw"), IdOf("edge-rt") }.OrderBy(id => id), connects.Select(c => (string)c.Attribute("ToSheet")).OrderBy(id => id));
+                XNamespace v = "http://schemas.microsoft.com/visio/2003/core";
+                var page = XDocument.Load(file).Root.Element(v + "Pages").Elements(v + "Page").First();
+                var shapes = page.Descendants(v + "Shape").ToList();
+                string IdOf(string node) => shapes.Single(s => ((string)s.Element(v + "Misc")?.Element(v + "Comment") ?? string.Empty).Contains(node + Environment.NewLine)).Attribute("ID").Value;
+                var connects = page.Element(v + "Connects").Elements(v + "Connect").ToList();
+                Assert.Equal(2, connects.Count);
+                Assert.Single(connects.Select(c => (string)c.Attribute("FromSheet")).Distinct());
+                Assert.Equal(new[] { IdOf("core-sw"), IdOf("edge-rt") }.OrderBy(id => id), connects.Select(c => (string)c.Attribute("ToSheet")).OrderBy(id => id));
+            });
         }
 
         /// <summary>
@@ -126,21 +164,24 @@ namespace NTM.Tests
         [Fact]
         public void EvaluationVisioExportHidesMaskedNodesAndIsReadOnly()
         {
-            var file = Path.Combine(_folder, "Office.vdx");
-            using (var tab = OpenMapTab())
+            OnOwnThread(() =>
             {
-                tab.UserControlNevron.MapEntity.Nodes.ById[2].Masked = true;
-                VisioExportHelper.Export(file, tab.UserControlNevron.NDrawDocument, tab.UserControlNevron.MapEntity, SystemFonts.DefaultFont, new List<string>(), true);
-            }
+                var file = Path.Combine(_folder, "Office.vdx");
+                using (var tab = OpenMapTab())
+                {
+                    tab.UserControlNevron.MapEntity.Nodes.ById[2].Masked = true;
+                    VisioExportHelper.Export(file, tab.UserControlNevron.NDrawDocument, tab.UserControlNevron.MapEntity, SystemFonts.DefaultFont, new List<string>(), true);
+                }
 
-            Assert.True(File.GetAttributes(file).HasFlag(FileAttributes.ReadOnly));
-            File.SetAttributes(file, FileAttributes.Normal);
-            XNamespace v = "http://schemas.microsoft.com/visio/2003/core";
-            var document = XDocument.Load(file).Root;
-            Assert.Equal("1", (string)document.Element(v + "DocumentSettings").Element(v + "ProtectBkgnds"));
-            var comments = document.Descendants(v + "Comment").Select(c => c.Value).ToList();
-            Assert.Contains(comments, c => c.Contains("core-sw" + Environment.NewLine));
-            Assert.DoesNotContain(comments, c => c.Contains("edge-rt" + Environment.NewLine));
+                Assert.True(File.GetAttributes(file).HasFlag(FileAttributes.ReadOnly));
+                File.SetAttributes(file, FileAttributes.Normal);
+                XNamespace v = "http://schemas.microsoft.com/visio/2003/core";
+                var document = XDocument.Load(file).Root;
+                Assert.Equal("1", (string)document.Element(v + "DocumentSettings").Element(v + "ProtectBkgnds"));
+                var comments = document.Descendants(v + "Comment").Select(c => c.Value).ToList();
+                Assert.Contains(comments, c => c.Contains("core-sw" + Environment.NewLine));
+                Assert.DoesNotContain(comments, c => c.Contains("edge-rt" + Environment.NewLine));
+            });
         }
 
         /// <summary>
@@ -150,17 +191,20 @@ namespace NTM.Tests
         [Fact]
         public void SvgExportWritesTheNodesAndTheirConnector()
         {
-            var file = Path.Combine(_folder, "Office.svg");
-            using (var tab = OpenMapTab())
-            using (var form = new SvgExportNevronForm(tab.UserControlNevron.NDrawDocument))
+            OnOwnThread(() =>
             {
-                Assert.True(form.Export(file));
-            }
+                var file = Path.Combine(_folder, "Office.svg");
+                using (var tab = OpenMapTab())
+                using (var form = new SvgExportNevronForm(tab.UserControlNevron.NDrawDocument))
+                {
+                    Assert.True(form.Export(file));
+                }
 
-            XNamespace svg = "http://www.w3.org/2000/svg";
-            var root = XDocument.Load(file).Root;
-            Assert.Equal(new[] { "1", "2" }, root.Elements(svg + "g").Select(g => (string)g.Attribute("id")).Where(id => id == "1" || id == "2").OrderBy(id => id));
-            Assert.Single(root.Elements(svg + "line"));
+                XNamespace svg = "http://www.w3.org/2000/svg";
+                var root = XDocument.Load(file).Root;
+                Assert.Equal(new[] { "1", "2" }, root.Elements(svg + "g").Select(g => (string)g.Attribute("id")).Where(id => id == "1" || id == "2").OrderBy(id => id));
+                Assert.Single(root.Elements(svg + "line"));
+            });
         }
 
         /// <summary>
@@ -172,11 +216,14 @@ namespace NTM.Tests
         [Fact]
         public void ReportsFormOpensOverTheMapTitledWithItsDiscoveryJob()
         {
-            using (var tab = OpenMapTab())
-            using (var form = new ReportsForm(KnownReportTypes.InventoryReport, tab.UserControlNevron.MapEntity.MapPath, tab.UserControlNevron.MapEntity))
+            OnOwnThread(() =>
             {
-                Assert.Equal("Lab scan - Inventory", form.Text);
-            }
+                using (var tab = OpenMapTab())
+                using (var form = new ReportsForm(KnownReportTypes.InventoryReport, tab.UserControlNevron.MapEntity.MapPath, tab.UserControlNevron.MapEntity))
+                {
+                    Assert.Equal("Lab scan - Inventory", form.Text);
+                }
+            });
         }
     }
 }
