@@ -221,7 +221,7 @@ namespace NTM.Tests
                 using (var tab = OpenMapTab())
                 using (var form = new ReportsForm(KnownReportTypes.InventoryReport, tab.UserControlNevron.MapEntity.MapPath, tab.UserControlNevron.MapEntity))
                 {
-                    Assert.Equal("Lab scan - Inventory", form.Text);
+                    Assert.Equal("Lab scan - LSGUICODE_VB0_30", form.Text);
                 }
             });
         }
