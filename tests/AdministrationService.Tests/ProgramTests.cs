@@ -14,8 +14,9 @@ namespace AdministrationService.Tests
         [Fact]
         public void TheServiceStartedWithNoServiceLooksForItsLocalEngineInTheConfiguredDatabaseAndWaits()
         {
-            // The Orion configuration, in the test run's registry store, names a SQL Server on this
-            // machine where nothing listens.
+            // The test run's registry store is a fresh machine's (no 32-bit software key, no improvement
+            // program source) but for the Orion configuration, which names a SQL Server on this machine
+            // where nothing listens.
             string registry = ServiceOptions.RegistryPath;
             int port = global::Shared.FreePort.OnLoopback();
             OrionConfiguration.SetCoreSetting("ConnectionString", $"Data Source=127.0.0.1,{port};Initial Catalog=NetPerfMon;User ID=sa;Password=secret;Connect Timeout=1");
@@ -69,6 +70,7 @@ namespace AdministrationService.Tests
             {
                 log = output.ToString();
             }
+            Assert.Contains(@"Could not find registry key (view Default) LocalMachine\Software\ValteMex\Orion\Improvement\IsExternal", log);
             Assert.Contains("Checking local engine in DB", log);
             Assert.Contains("Error getting OrionServerId for machine '" + Environment.MachineName + "'", log);
             Assert.Contains("System.Data.SqlClient.SqlException", log);

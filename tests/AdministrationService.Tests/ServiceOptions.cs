@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Registry = Microsoft.Win32.Registry;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Utils.Logger;
 using ValteMex.Administration.Utils.Registry;
@@ -19,17 +18,10 @@ namespace AdministrationService.Tests
 
         static ServiceOptions()
         {
-            // A registry store of this test run's own, set before this process first opens HKLM, with
-            // what a Windows machine where the service has run holds: the 32-bit software key, and the
-            // improvement program's source where it is read (Mono's registry refuses the bool that a
-            // first run writes as a string value).
+            // A registry store of this test run's own, empty as on a fresh machine, set before this
+            // process first opens HKLM.
             RegistryPath = Path.Combine(Path.GetTempPath(), "administrationservice-registry-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", RegistryPath);
-            Registry.LocalMachine.CreateSubKey(@"Software\Wow6432Node").Dispose();
-            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\ValteMex\Orion\Improvement"))
-            {
-                key.SetValue("IsExternal", "False");
-            }
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace ValteMex.Administration.Common.OIP
 
         private void SetSourceRegistryValue(bool value)
         {
-            oipRegistry.SetKey(IsExternalKeyName, value, RegistryValueKind.String);
+            oipRegistry.SetKey(IsExternalKeyName, value.ToString(), RegistryValueKind.String);
         }
     }
 }
