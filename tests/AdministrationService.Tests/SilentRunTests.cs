@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using log4net.Appender;
+using log4net.Config;
 using ValteMex.Administration.Installer.Silent;
 using ValteMex.Administration.Utils;
 using Xunit;
@@ -35,6 +38,39 @@ namespace AdministrationService.Tests
             Assert.Equal(1, exitCode);
             Assert.Equal(new[] { "Repair initiated", "Repair failed. Orion is not installed", "", "Press any key..." },
                 console.ToString().TrimEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+        }
+
+        [Fact]
+        public void AnOfflinePreStageStartedFromTheCommandLineFindsNoPreparedInstallersAndLogsWhy()
+        {
+            // "-PreStageOffline" registers 074's pre-stage runner; the installer program's part as above.
+            var options = ServiceOptions.FromCommandLine("-PreStageOffline");
+            ServiceContainer.CreateContainer();
+            ServiceContainer.Initialize(() => { }, options, false);
+
+            // The runner puts only informational lines on the console; its error goes to the log.
+            var log = new MemoryAppender();
+            BasicConfigurator.Configure(log);
+            var console = new StringWriter();
+            var stdout = Console.Out;
+            Console.SetOut(console);
+            int exitCode;
+            try
+            {
+                exitCode = ServiceContainer.Resolve<ISilentOfflinePreStageRunner>().PreStage();
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+                ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root.RemoveAppender(log);
+            }
+
+            Assert.Equal(1, exitCode);
+            Assert.StartsWith("Starting pre-stage for offline environment", console.ToString());
+            Assert.EndsWith("Press any key...", console.ToString().TrimEnd());
+            var error = log.GetEvents().Single(e => e.RenderedMessage == "Error occured during pre-staging offline environment");
+            Assert.IsType<InvalidOperationException>(error.ExceptionObject);
+            Assert.StartsWith("The path to prepared installers does not exist.", error.ExceptionObject.Message);
         }
     }
 }

@@ -70,6 +70,13 @@ namespace AdministrationService.Tests
                     return client.SendAsync(signed).Result;
                 };
 
+                // A named service's start and stop answer at once, its restart once the stops are done;
+                // no such service is found here, and each failure is only logged.
+                foreach (var operation in new[] { "start", "stop", "restart" })
+                {
+                    Assert.Equal(HttpStatusCode.NoContent, get("services/" + operation + "?serviceName=ValteMexNoSuchService").StatusCode);
+                }
+
                 // The main poller is not in a centralized upgrade: the update page of this site.
                 var redirection = get("redirection/updatePageRedirection");
                 Assert.Equal(HttpStatusCode.Found, redirection.StatusCode);

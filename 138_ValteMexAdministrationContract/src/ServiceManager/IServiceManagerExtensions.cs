@@ -17,8 +17,8 @@ namespace ValteMex.Administration.Contract.ServiceManager
             Dictionary<string, Task<ServiceOperationResult>> serviceResults =
                 serviceManager.DoAsync(operation, DefaultTimeout, new[] { serviceName });
 
-            // Single() throws unless the manager returns exactly one entry.
-            return serviceResults.Single().Value;
+            // The named service's entry: a restart also returns the administration service's own.
+            return serviceResults.Single(r => r.Key.Equals(serviceName, StringComparison.InvariantCultureIgnoreCase)).Value;
         }
 
         public static Dictionary<string, Task<ServiceOperationResult>> DoAsync(this IServiceManager serviceManager, ServiceOperation operation, params string[] serviceNames)
