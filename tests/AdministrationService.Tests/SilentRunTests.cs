@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using log4net.Appender;
 using log4net.Config;
 using ValteMex.Administration.Installer.Silent;
@@ -38,6 +39,37 @@ namespace AdministrationService.Tests
             Assert.Equal(1, exitCode);
             Assert.Equal(new[] { "Repair initiated", "Repair failed. Orion is not installed", "", "Press any key..." },
                 console.ToString().TrimEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+        }
+
+        [Fact]
+        public void ASilentCentralizedUpgradeStartedFromTheCommandLineReportsThatNoAdministrationServiceAnswers()
+        {
+            // "-SilentCentralizedUpgrade" installs 074's centralized upgrade runner; the main poller, which
+            // the service reads from the database, is named on the command line. No administration
+            // service listens on this machine.
+            var options = ServiceOptions.FromCommandLine("-SilentCentralizedUpgrade", "-MainPollerHostname=127.0.0.1");
+            ServiceContainer.CreateContainer();
+            ServiceContainer.Initialize(() => { }, options, false);
+
+            var console = new StringWriter();
+            var stdout = Console.Out;
+            Console.SetOut(console);
+            SocketException refused;
+            try
+            {
+                // The first step's failure is reported on the console; the step that then logs the
+                // main poller's session state fails the same way, and its failure leaves Run.
+                refused = Assert.Throws<SocketException>(() => ServiceContainer.Resolve<ISilentRunner>().Run());
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+            }
+
+            Assert.Equal(SocketError.ConnectionRefused, refused.SocketErrorCode);
+            var lines = console.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Contains("Silent Centralized Upgrade installation started.", lines);
+            Assert.Contains(refused.Message, lines);
         }
 
         [Fact]
