@@ -14,9 +14,8 @@ namespace AdministrationService.Tests
         [Fact]
         public void TheServiceStartedWithNoServiceLooksForItsLocalEngineInTheConfiguredDatabaseAndWaits()
         {
-            // The test run's registry store is a fresh machine's (no 32-bit software key, no improvement
-            // program source) but for the Orion configuration, which names a SQL Server on this machine
-            // where nothing listens.
+            // The test run's registry store is a fresh machine's (no improvement program source) but for
+            // the Orion configuration, which names a SQL Server on this machine where nothing listens.
             string registry = ServiceOptions.RegistryPath;
             int port = global::Shared.FreePort.OnLoopback();
             OrionConfiguration.SetCoreSetting("ConnectionString", $"Data Source=127.0.0.1,{port};Initial Catalog=NetPerfMon;User ID=sa;Password=secret;Connect Timeout=1");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Registry = Microsoft.Win32.Registry;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Utils.Logger;
 using ValteMex.Administration.Utils.Registry;
@@ -18,10 +19,11 @@ namespace AdministrationService.Tests
 
         static ServiceOptions()
         {
-            // A registry store of this test run's own, empty as on a fresh machine, set before this
-            // process first opens HKLM.
+            // A registry store of this test run's own, set before this process first opens HKLM, with
+            // what a fresh 64-bit Windows machine holds: the 32-bit software key.
             RegistryPath = Path.Combine(Path.GetTempPath(), "administrationservice-registry-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", RegistryPath);
+            Registry.LocalMachine.CreateSubKey(@"Software\Wow6432Node").Dispose();
         }
 
         /// <summary>

@@ -124,14 +124,14 @@ namespace ValteMex.Administration.Utils.Registry
 
         /// <summary>
         /// Opens or creates the subkey under the bitness-specific Software key; if creation yields
-        /// null (or that Software key is missing) the write is silently skipped.
+        /// null the write is silently skipped.
         /// </summary>
         public void SetValue(string softwareSubKeyPath, string keyValue, object value, RegistryValueKind valueKind = RegistryValueKind.String)
         {
             IRegistryKey subKey;
             if (!TryGetSubKey(SoftwareKey, softwareSubKeyPath, out subKey))
             {
-                subKey = SoftwareKey?.CreateSubKey(softwareSubKeyPath);
+                subKey = SoftwareKey.CreateSubKey(softwareSubKeyPath);
             }
 
             using (subKey)
@@ -283,7 +283,7 @@ namespace ValteMex.Administration.Utils.Registry
         /// </summary>
         private IRegistryKey GetSubKey(IRegistryKey parent, string child)
         {
-            return parent?.OpenSubKey(child, RegistryKeyPermissionCheck.ReadWriteSubTree);
+            return parent.OpenSubKey(child, RegistryKeyPermissionCheck.ReadWriteSubTree);
         }
 
     }
