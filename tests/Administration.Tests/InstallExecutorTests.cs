@@ -70,7 +70,7 @@ namespace Administration.Tests
                 Component.For<IInstallerPathsProvider>().ImplementedBy<InstallerPathsProvider>(),
                 Component.For<IChecksumVerifier>().ImplementedBy<ChecksumVerifier>(),
                 Component.For<ILazyComponentLoader>().ImplementedBy<HostServicesLoader>());
-            // The improvement program's source as OipTests stores it (Mono's registry refuses the first run's write).
+            // The improvement program's source where it is read, as OipTests stores it.
             using (var key = Registry.LocalMachine.CreateSubKey(@"Software\ValteMex\Orion\Improvement"))
             {
                 key.SetValue("IsExternal", "False");

@@ -66,7 +66,7 @@ namespace Administration.Tests
             container.Register(Component.For<IOptions>().Instance(options), Component.For<IHostConfiguration>().Instance(hostConfiguration));
             container.Install(new UtilsInstaller(), new CommonInstaller(options, hostConfiguration, "example.local", false));
             // A source already stored where it is read (Windows redirects the 32-bit service's write there; Mono
-            // does not, and its registry refuses the bool that a first run writes as a string value).
+            // does not).
             using (var key = Registry.LocalMachine.CreateSubKey(@"Software\ValteMex\Orion\Improvement"))
             {
                 key.SetValue("IsExternal", "False");
