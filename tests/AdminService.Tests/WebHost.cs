@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Web.Http;
 using System.Web.Http.Filters;
 using Castle.Windsor;
@@ -22,10 +20,7 @@ namespace AdminService.Tests
 
         public WebHost(IWindsorContainer container)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = global::Shared.FreePort.OnLoopback();
 
             string address = "http://127.0.0.1:" + port + "/";
             app = WebApp.Start(address, builder =>
