@@ -30,7 +30,7 @@ namespace NTM.Tests
         /// <summary>
         /// The job engine's part for one job, keeping every result stream in the order the job writes them.
         /// </summary>
-        private sealed class RecordingJobHost : IJobExecutionHost, IJobDescriptionService, IJobProgressService, IJobResultStorage
+        internal sealed class RecordingJobHost : IJobExecutionHost, IJobDescriptionService, IJobProgressService, IJobResultStorage
         {
             public RecordingJobHost(JobDescription description)
             {

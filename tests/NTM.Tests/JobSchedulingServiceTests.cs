@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Threading;
 using ValteMex.JobEngine;
@@ -22,11 +23,15 @@ namespace NTM.Tests
 
         [OperationContract(Name = "CancelJob")]
         void CancelJob(Guid jobId);
+
+        [OperationContract(Name = "GetPublicKey")]
+        string GetPublicKey();
     }
 
     /// <summary>
     /// The job engine's scheduler (not in the tree) for the test: it takes the jobs that the
-    /// scheduling service adds, gives each an id, and notes the jobs it is asked to cancel.
+    /// scheduling service adds, gives each an id, notes the jobs it is asked to cancel and hands out
+    /// the public half of its key.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
     public class JobEngineScheduler : IJobEngineScheduler
@@ -44,6 +49,14 @@ namespace NTM.Tests
         public void CancelJob(Guid jobId)
         {
             Cancelled.Add(jobId);
+        }
+
+        /// <summary>The key whose public half protects the credentials a client sends with a job.</summary>
+        public RSACryptoServiceProvider Key { get; } = new RSACryptoServiceProvider();
+
+        public string GetPublicKey()
+        {
+            return Key.ToXmlString(false);
         }
     }
 

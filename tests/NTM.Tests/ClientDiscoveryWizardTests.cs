@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.ServiceModel;
+using System.Threading;
+using System.Windows.Forms;
+using ValteMex.JobEngine;
+using ValteMex.JobEngine.Security;
+using ValteMex.NTM.BusinessLayer.Jobs;
+using ValteMex.NTM.BusinessLayer.Models;
+using ValteMex.NTM.Client.Helpers;
+using ValteMex.NTM.Client.NetworkScan;
+using ValteMex.NTM.Client.ServiceReferences;
+using ValteMex.NTM.Client.UserControls.IpAddress;
+using ValteMex.NTM.Data;
+using ValteMex.NTM.Data.DAL.Discovery.Contracts;
+using ValteMex.NTM.Data.Storages;
+using ValteMex.NTM.JobSchedulingService;
+using ValteMex.NTM.JobSchedulingService.Contract;
+using ValteMex.NTM.JobSchedulingService.Contract.Enums;
+using ValteMex.NTM.MapModel.DiscoveryNetwork;
+using ValteMex.NTM.Topology.Calculation;
+using ValteMex.Orion.Core.Models.Credentials;
+using Xunit;
+
+namespace NTM.Tests
+{
+    /// <summary>
+    /// The client's discovery wizard (166): its network step, and the job that its finish builds and
+    /// hands to the job scheduling service (171) through SchedulingSvcClient. The wizard form itself
+    /// is not opened: its credential steps read the Windows credential store (Advapi32), which Mono
+    /// lacks, and SchedulingSvcClient() asks the Windows service controller, which Mono does not
+    /// implement; the client here takes the service's endpoint as its other constructors do.
+    /// </summary>
+    [Collection(SnmpdOnAgentPort.Collection)]
+    public class ClientDiscoveryWizardTests : IClassFixture<SnmpdOnAgentPort>
+    {
+        [Fact]
+        public void NetworkStepRefusesAnEmptyRange()
+        {
+            var scene = new NetworkSelectionScene();
+            var nextEnabled = new List<bool>();
+            scene.EnableSaveNextButtons += nextEnabled.Add;
+            scene.InitScene(new DiscoverySettingsWizardAdapter());
+
+            // The wizard's Next and Discover do nothing while the step is not valid, and the step
+            // tells the wizard to disable Next.
+            Assert.False(scene.IsValid);
+            Assert.False(scene.ValidateScene());
+            Assert.Equal(new[] { false }, nextEnabled);
+        }
+
+        [Fact]
+        public void DiscoveryTheWizardFinishesIsScheduledByTheClientAndTheEngineFindsTheAgent()
+        {
+            var scene = new NetworkSelectionScene();
+            scene.InitScene(new DiscoverySettingsWizardAdapter());
+            ((IpRangeEx)scene.Controls.Find("ipRange", true).Single()).FillIpRange("127.0.0.1", "127.0.0.1");
+            // The check by which the wizard enables Next (IsValid, which Next itself asks, ends by setting
+            // the empty do-not-scan box's Lines to null, which Mono's TextBoxBase does not take).
+            Assert.True(scene.ValidateScene());
+            var settings = (DiscoverySettingsWizardAdapter)scene.FillData(new DiscoverySettingsWizardAdapter());
+            // What the SNMP credentials step writes for a community picked there.
+            settings.JobConfiguration.ValidCredentials.Add(new SnmpCredentialsV2 { Name = "lab", Community = "public" });
+
+            // The job as the wizard's finish (Save) builds it for a one-time discovery run now; the
+            // calculation settings name the processors in 175's build (Save reads them from
+            // Calculation.cfg in the machine's configuration folder).
+            var discovery = new FullTopologyJobConfiguration { DiscoveryPhaseConfiguration = settings.JobConfiguration };
+            discovery.TopologyCalculationSettings.ResultProcessors.Add(KnownCalculationResultProcessors.CalculationNodesProcessor);
+            discovery.TopologyCalculationSettings.ResultProcessors.Add(KnownCalculationResultProcessors.L2LinksProcessor);
+            var credentials = discovery.ExtractCredentials();
+            var scheduledJob = new ScheduledJob
+            {
+                State = "FullTopologyJob",
+                IsOneShot = true,
+                Job = new JobDescription
+                {
+                    TypeName = typeof(FullTopologyJob).AssemblyQualifiedName,
+                    JobNamespace = typeof(FullTopologyJob).Namespace,
+                    JobDetailConfiguration = discovery.ToXmlString(),
+                    ResultTTL = TimeSpan.FromMinutes(30),
+                    TargetNode = new HostAddress("127.0.0.1", AddressType.IPV4)
+                }
+            };
+
+            var engine = new JobEngineScheduler();
+            Guid jobId;
+            WithSchedulingService(engine, () =>
+            {
+                using (var proxy = new SchedulingSvcClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://127.0.0.1:27790/NTM/JobScheduling")))
+                {
+                    scheduledJob.Job.Credential = new Credential(credentials, CryptographyHelper.GetRSA(proxy.GetPublicKey()));
+                    jobId = proxy.ScheduleJob(scheduledJob);
+                    Assert.Equal(JobStatus.UpToDate, proxy.GetJobStatus(jobId));
+                }
+            });
+
+            // The engine's part: it opens the credential with its private key and runs the job.
+            var received = Assert.Single(engine.Jobs).Job;
+            Assert.DoesNotContain("public", received.JobDetailConfiguration);
+            XmlEncryptionHelper.RSADecrypt(received.Credential.Data, "rsaKey", engine.Key);
+            var host = new FullTopologyJobTests.RecordingJobHost(received);
+            Directory.CreateDirectory("Maps");
+            // On a thread of its own, as the engine runs a job (the test thread keeps an ambient
+            // transaction from the WCF calls under Mono).
+            var thread = new Thread(() => new FullTopologyJob().Execute((IJobExecutionHost)host));
+            thread.Start();
+            thread.Join();
+
+            Assert.Equal("DiscoveryJobOutStream", host.Streams[0].Item1);
+            var result = (FullTopologyJobResult)new DataContractSerializer(typeof(FullTopologyJobResult)).ReadObject(new MemoryStream(host.Streams[0].Item2.ToArray()));
+            try
+            {
+                using (var map = new SQLiteConnectionProvider(result.FullPath, () => null))
+                {
+                    var factory = new DirectDataAccessorsFactory();
+                    factory.Initialize(new DefaultStorage(map));
+                    Assert.Equal("127.0.0.1", Assert.Single(factory.GetDataAccessor<IDiscoveredNodesDataAccessor>().GetAllNodes()).IPAddress.ToString());
+                }
+            }
+            finally
+            {
+                File.Delete(result.FullPath);
+            }
+        }
+
+        /// <summary>
+        /// 171's services started by their own start, as JobSchedulingServiceTests starts them, with
+        /// the job engine's scheduler for the test and its (empty) store of scheduled jobs.
+        /// </summary>
+        private static void WithSchedulingService(JobEngineScheduler engine, Action action)
+        {
+            var engineData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ValteMex", "JobEngine.v2", "Data");
+            using (Shared.MachineFileLock.Take(engineData, "jobengine.test.lock"))
+            {
+                var engineStore = Path.Combine(engineData, "JobEngine35.db");
+                SQLiteConnection.CreateFile(engineStore);
+                using (var connection = new SQLiteConnection("Data Source=" + engineStore))
+                using (var command = connection.CreateCommand())
+                {
+                    connection.Open();
+                    command.CommandText = "CREATE TABLE ScheduledJob (JobID GUID, NotificationAddress TEXT, Job TEXT, Frequency INTEGER, InitialWait INTEGER, IsOneShot INTEGER, State TEXT, RunAtTime DATETIME, CronExpression TEXT)";
+                    command.ExecuteNonQuery();
+                }
+
+                var engineHost = new ServiceHost(engine);
+                engineHost.AddServiceEndpoint(typeof(IJobEngineScheduler), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:27777/JobEngine/Scheduler");
+                engineHost.Open();
+                var hosts = Program.StartServices();
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    hosts.ForEach(h => h.Abort());
+                    engineHost.Abort();
+                    File.Delete(engineStore);
+                }
+            }
+        }
+    }
+}
