@@ -128,6 +128,53 @@ namespace NTM.Tests
             }
         }
 
+        [Fact]
+        public void DailyDiscoveryIsScheduledWithItsCronAndRunNowAsksTheEngineToRunItAtOnce()
+        {
+            var scene = new SchedulingScene();
+            var settings = new DiscoverySettingsWizardAdapter();
+            scene.InitScene(settings);
+            ((ComboBox)scene.Controls.Find("frequencyComBox", true).Single()).SelectedIndex = (int)Frequency.Daily;
+            var time = (ComboBox)scene.Controls.Find("dailyTimeComBox", true).Single();
+            time.SelectedIndex = 6;
+            settings = (DiscoverySettingsWizardAdapter)scene.FillData(settings);
+            // The step's 03:00 local time, written as the engine's cron in UTC.
+            var utc = DateTime.Today.AddHours(3).ToUniversalTime();
+            Assert.Equal($"{utc.Minute} {utc.Hour} * * *", settings.CronExpression);
+            Assert.True(settings.RunNow);
+
+            // A recurring job as the wizard's finish builds it; ScheduleJobInternal schedules it and
+            // then asks for the run now by updating it.
+            var scheduledJob = new ScheduledJob
+            {
+                State = "FullTopologyJob",
+                Frequency = settings.FrequencyTime,
+                CronExpression = settings.CronExpression,
+                IsOneShot = false,
+                Job = new JobDescription
+                {
+                    TypeName = typeof(FullTopologyJob).AssemblyQualifiedName,
+                    JobNamespace = typeof(FullTopologyJob).Namespace,
+                    JobDetailConfiguration = new FullTopologyJobConfiguration { DiscoveryPhaseConfiguration = settings.JobConfiguration }.ToXmlString()
+                }
+            };
+            var engine = new JobEngineScheduler();
+            WithSchedulingService(engine, () =>
+            {
+                using (var proxy = new SchedulingSvcClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://127.0.0.1:27790/NTM/JobScheduling")))
+                {
+                    var jobId = proxy.ScheduleJob(scheduledJob);
+                    proxy.UpdateJob(jobId, scheduledJob, settings.RunNow);
+
+                    Assert.Equal(JobStatus.Pending, proxy.GetJobStatus(jobId));
+                    Assert.Equal(new[] { Tuple.Create(jobId, true) }, engine.Updated);
+                }
+            });
+            var scheduled = Assert.Single(engine.Jobs);
+            Assert.Equal(settings.CronExpression, scheduled.CronExpression);
+            Assert.False(scheduled.IsOneShot);
+        }
+
         /// <summary>
         /// 171's services started by their own start, as JobSchedulingServiceTests starts them, with
         /// the job engine's scheduler for the test and its (empty) store of scheduled jobs.

@@ -26,12 +26,15 @@ namespace NTM.Tests
 
         [OperationContract(Name = "GetPublicKey")]
         string GetPublicKey();
+
+        [OperationContract(Name = "UpdateJob")]
+        void UpdateJob(Guid jobId, ScheduledJob job, bool executeImmediately);
     }
 
     /// <summary>
     /// The job engine's scheduler (not in the tree) for the test: it takes the jobs that the
-    /// scheduling service adds, gives each an id, notes the jobs it is asked to cancel and hands out
-    /// the public half of its key.
+    /// scheduling service adds, gives each an id, notes the jobs it is asked to update or cancel and
+    /// hands out the public half of its key.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
     public class JobEngineScheduler : IJobEngineScheduler
@@ -57,6 +60,13 @@ namespace NTM.Tests
         public string GetPublicKey()
         {
             return Key.ToXmlString(false);
+        }
+
+        public List<Tuple<Guid, bool>> Updated { get; } = new List<Tuple<Guid, bool>>();
+
+        public void UpdateJob(Guid jobId, ScheduledJob job, bool executeImmediately)
+        {
+            Updated.Add(Tuple.Create(jobId, executeImmediately));
         }
     }
 
