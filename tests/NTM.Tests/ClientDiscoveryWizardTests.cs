@@ -22,7 +22,7 @@ using ValteMex.NTM.JobSchedulingService;
 using ValteMex.NTM.JobSchedulingService.Contract;
 using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 using ValteMex.NTM.MapModel.DiscoveryNetwork;
-using ValteMex.NTM.Topology.Calculation;
+using ValteMex.NTM.Topology.Calculation.Models;
 using ValteMex.Orion.Core.Models.Credentials;
 using Xunit;
 
@@ -66,12 +66,13 @@ namespace NTM.Tests
             // What the SNMP credentials step writes for a community picked there.
             settings.JobConfiguration.ValidCredentials.Add(new SnmpCredentialsV2 { Name = "lab", Community = "public" });
 
-            // The job as the wizard's finish (Save) builds it for a one-time discovery run now; the
-            // calculation settings name the processors in 175's build (Save reads them from
-            // Calculation.cfg in the machine's configuration folder).
-            var discovery = new FullTopologyJobConfiguration { DiscoveryPhaseConfiguration = settings.JobConfiguration };
-            discovery.TopologyCalculationSettings.ResultProcessors.Add(KnownCalculationResultProcessors.CalculationNodesProcessor);
-            discovery.TopologyCalculationSettings.ResultProcessors.Add(KnownCalculationResultProcessors.L2LinksProcessor);
+            // The job as the wizard's finish (Save) builds it for a one-time discovery run now, with
+            // the calculation settings that ship (Save reads them from the Configs folder).
+            var discovery = new FullTopologyJobConfiguration
+            {
+                DiscoveryPhaseConfiguration = settings.JobConfiguration,
+                TopologyCalculationSettings = CalculationConfiguration.FromConfig(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Calculation.cfg"))
+            };
             var credentials = discovery.ExtractCredentials();
             var scheduledJob = new ScheduledJob
             {
