@@ -56,15 +56,31 @@ namespace NTM.Tests
         [Fact]
         public void DiscoveryTheWizardFinishesIsScheduledByTheClientAndTheEngineFindsTheAgent()
         {
-            var scene = new NetworkSelectionScene();
-            scene.InitScene(new DiscoverySettingsWizardAdapter());
-            ((IpRangeEx)scene.Controls.Find("ipRange", true).Single()).FillIpRange("127.0.0.1", "127.0.0.1");
+            // What the wizard's start (SetDefaultConfigurations) and its SNMP credentials step put
+            // into the settings: a default name and the community picked there.
+            var settings = new DiscoverySettingsWizardAdapter();
+            settings.JobConfiguration.Name = "Untitled";
+            settings.JobConfiguration.ValidCredentials.Add(new SnmpCredentialsV2 { Name = "lab", Community = "public" });
+            var network = new NetworkSelectionScene();
+            network.InitScene(settings);
+            ((IpRangeEx)network.Controls.Find("ipRange", true).Single()).FillIpRange("127.0.0.1", "127.0.0.1");
             // The check by which the wizard enables Next (IsValid, which Next itself asks, ends by setting
             // the empty do-not-scan box's Lines to null, which Mono's TextBoxBase does not take).
-            Assert.True(scene.ValidateScene());
-            var settings = (DiscoverySettingsWizardAdapter)scene.FillData(new DiscoverySettingsWizardAdapter());
-            // What the SNMP credentials step writes for a community picked there.
-            settings.JobConfiguration.ValidCredentials.Add(new SnmpCredentialsV2 { Name = "lab", Community = "public" });
+            Assert.True(network.ValidateScene());
+            settings = (DiscoverySettingsWizardAdapter)network.FillData(settings);
+            // The next steps as the wizard's Next passes through them, with their defaults (one
+            // discovery, run now), then the summary.
+            var steps = new BaseScene[] { network, new DiscoverySettingsScene(), new SchedulingScene() };
+            foreach (var step in steps.Skip(1))
+            {
+                step.InitScene(settings);
+                Assert.True(step.IsValid);
+                settings = (DiscoverySettingsWizardAdapter)step.FillData(settings);
+            }
+            new SummaryScene().BuildSummary(steps.OfType<ISummarySupportable>(), settings);
+            Assert.Equal(new[] { "127.0.0.1" }, settings.JobConfiguration.IPRanges.Select(r => r.Start));
+            Assert.Equal(Frequency.Once, settings.Frequency);
+            Assert.True(settings.RunNow);
 
             // The job as the wizard's finish (Save) builds it for a one-time discovery run now, with
             // the calculation settings that ship (Save reads them from the Configs folder).
@@ -77,7 +93,7 @@ namespace NTM.Tests
             var scheduledJob = new ScheduledJob
             {
                 State = "FullTopologyJob",
-                IsOneShot = true,
+                IsOneShot = settings.Frequency == Frequency.Once,
                 Job = new JobDescription
                 {
                     TypeName = typeof(FullTopologyJob).AssemblyQualifiedName,
