@@ -17,6 +17,7 @@ using ValteMex.NTM.Client.ServiceReferences;
 using ValteMex.NTM.Client.UserControls.IpAddress;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
+using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.JobSchedulingService;
 using ValteMex.NTM.JobSchedulingService.Contract;
@@ -89,6 +90,8 @@ namespace NTM.Tests
                 DiscoveryPhaseConfiguration = settings.JobConfiguration,
                 TopologyCalculationSettings = CalculationConfiguration.FromConfig(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Calculation.cfg"))
             };
+            // The profile keeps the configuration as it stands before the credentials are taken out.
+            var profileConfiguration = discovery.ToXmlString();
             var credentials = discovery.ExtractCredentials();
             var scheduledJob = new ScheduledJob
             {
@@ -105,7 +108,7 @@ namespace NTM.Tests
             };
 
             var engine = new JobEngineScheduler();
-            Guid jobId;
+            var jobId = Guid.Empty;
             WithSchedulingService(engine, () =>
             {
                 using (var proxy = new SchedulingSvcClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://127.0.0.1:27790/NTM/JobScheduling")))
@@ -115,6 +118,24 @@ namespace NTM.Tests
                     Assert.Equal(JobStatus.UpToDate, proxy.GetJobStatus(jobId));
                 }
             });
+            // The new profile is saved under the job's id (SaveUpdateProfile), here into a map of the
+            // test's. On a thread of its own: under Mono the WCF calls leave an active ambient
+            // transaction on the calling thread, which SQLite enlists in (seen; Save meets it too).
+            var mapPath = Path.Combine(Path.GetTempPath(), "ntm-wizard-" + Guid.NewGuid().ToString("N") + ".ntm");
+            try
+            {
+                JobProfile profile = null;
+                OnItsOwnThread(() =>
+                {
+                    DiscoveryProfileHelper.SaveDiscoveryProfile(jobId, settings, profileConfiguration, ref mapPath);
+                    profile = DiscoveryProfileHelper.GetProfile(mapPath);
+                });
+                Assert.Equal(jobId, profile.Id);
+            }
+            finally
+            {
+                File.Delete(mapPath);
+            }
 
             // The engine's part: it opens the credential with its private key and runs the job.
             var received = Assert.Single(engine.Jobs).Job;
@@ -122,11 +143,8 @@ namespace NTM.Tests
             XmlEncryptionHelper.RSADecrypt(received.Credential.Data, "rsaKey", engine.Key);
             var host = new FullTopologyJobTests.RecordingJobHost(received);
             Directory.CreateDirectory("Maps");
-            // On a thread of its own, as the engine runs a job (the test thread keeps an ambient
-            // transaction from the WCF calls under Mono).
-            var thread = new Thread(() => new FullTopologyJob().Execute((IJobExecutionHost)host));
-            thread.Start();
-            thread.Join();
+            // On a thread of its own, as the engine runs a job.
+            OnItsOwnThread(() => new FullTopologyJob().Execute((IJobExecutionHost)host));
 
             Assert.Equal("DiscoveryJobOutStream", host.Streams[0].Item1);
             var result = (FullTopologyJobResult)new DataContractSerializer(typeof(FullTopologyJobResult)).ReadObject(new MemoryStream(host.Streams[0].Item2.ToArray()));
@@ -190,6 +208,20 @@ namespace NTM.Tests
             var scheduled = Assert.Single(engine.Jobs);
             Assert.Equal(settings.CronExpression, scheduled.CronExpression);
             Assert.False(scheduled.IsOneShot);
+        }
+
+        private static void OnItsOwnThread(ThreadStart action)
+        {
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                try { action(); }
+                catch (Exception ex) { failure = ex; }
+            });
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
         /// <summary>

@@ -109,6 +109,11 @@ namespace ValteMex.NTM.Client.Helpers
             var path = mapPath;
             using (var provider = new SQLiteConnectionProvider(path, ConfigurationManager.AppSettings["DBScriptLocation"], () => CredentialsCache.Instance.GetMapPassword(path)))
             {
+                // A new profile's map is created with the map schema first.
+                if (!File.Exists(path))
+                {
+                    provider.CreateTargetDatabase();
+                }
                 var factory = new DirectDataAccessorsFactory();
                 factory.Initialize(new DefaultStorage(provider));
                 factory.GetDataAccessor<IJobProfileDataAccessor>().StoreProfiles(new List<JobProfile> { profile });
