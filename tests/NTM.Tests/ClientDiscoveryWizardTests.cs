@@ -119,8 +119,9 @@ namespace NTM.Tests
                 }
             });
             // The new profile is saved under the job's id (SaveUpdateProfile), here into a map of the
-            // test's. On a thread of its own: under Mono the WCF calls leave an active ambient
-            // transaction on the calling thread, which SQLite enlists in (seen; Save meets it too).
+            // test's. On a thread of its own: under Mono, opening a WCF channel or host leaves an active
+            // ambient transaction on the opening thread, which SQLite enlists in (seen; Save, which
+            // opens the client on the thread that then saves the profile, meets it too).
             var mapPath = Path.Combine(Path.GetTempPath(), "ntm-wizard-" + Guid.NewGuid().ToString("N") + ".ntm");
             try
             {
