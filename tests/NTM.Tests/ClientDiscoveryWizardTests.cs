@@ -30,11 +30,12 @@ using Xunit;
 namespace NTM.Tests
 {
     /// <summary>
-    /// The client's discovery wizard (166): its network step, and the job that its finish builds and
-    /// hands to the job scheduling service (171) through SchedulingSvcClient. The wizard form itself
-    /// is not opened: its credential steps read the Windows credential store (Advapi32), which Mono
-    /// lacks, and SchedulingSvcClient() asks the Windows service controller, which Mono does not
-    /// implement; the client here takes the service's endpoint as its other constructors do.
+    /// The client's discovery wizard (166): its steps as Next passes through them, and what its
+    /// finish does: the job it builds, handed to the job scheduling service (171) through
+    /// SchedulingSvcClient, and the discovery profile it saves. The wizard form itself is not opened:
+    /// its credential steps read the Windows credential store (Advapi32), which Mono lacks, and
+    /// SchedulingSvcClient() asks the Windows service controller, which Mono does not implement; the
+    /// client here takes the service's endpoint as its other constructors do.
     /// </summary>
     [Collection(SnmpdOnAgentPort.Collection)]
     public class ClientDiscoveryWizardTests : IClassFixture<SnmpdOnAgentPort>
