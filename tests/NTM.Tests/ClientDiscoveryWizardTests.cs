@@ -56,6 +56,19 @@ namespace NTM.Tests
         }
 
         [Fact]
+        public void NetworkStepRefusesAnUnreadableNodeLineAndNamesIt()
+        {
+            var scene = new NetworkSelectionScene();
+            scene.InitScene(new DiscoverySettingsWizardAdapter());
+
+            ((TextBox)scene.Controls.Find("ipAddressesTb", true).Single()).Text = "127.0.0.1\r\nnot a node!\r\nrouter-1";
+
+            Assert.False(scene.ValidateScene());
+            // The first unreadable line's number, and no others.
+            Assert.Contains(scene.Controls.Find("lblValidationMessage", true), label => label.Text == "2 ");
+        }
+
+        [Fact]
         public void DiscoveryTheWizardFinishesIsScheduledByTheClientAndTheEngineFindsTheAgent()
         {
             // What the wizard's start (SetDefaultConfigurations) and its SNMP credentials step put
