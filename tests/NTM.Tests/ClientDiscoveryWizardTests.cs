@@ -1,0 +1,278 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.ServiceModel;
+using System.Threading;
+using System.Windows.Forms;
+using ValteMex.JobEngine;
+using ValteMex.JobEngine.Security;
+using ValteMex.NTM.BusinessLayer.Jobs;
+using ValteMex.NTM.BusinessLayer.Models;
+using ValteMex.NTM.Client.Helpers;
+using ValteMex.NTM.Client.NetworkScan;
+using ValteMex.NTM.Client.ServiceReferences;
+using ValteMex.NTM.Client.UserControls.IpAddress;
+using ValteMex.NTM.Data;
+using ValteMex.NTM.Data.DAL.Discovery.Contracts;
+using ValteMex.NTM.Data.Models;
+using ValteMex.NTM.Data.Storages;
+using ValteMex.NTM.JobSchedulingService;
+using ValteMex.NTM.JobSchedulingService.Contract;
+using ValteMex.NTM.JobSchedulingService.Contract.Enums;
+using ValteMex.NTM.MapModel.DiscoveryNetwork;
+using ValteMex.NTM.Topology.Calculation.Models;
+using ValteMex.Orion.Core.Models.Credentials;
+using Xunit;
+
+namespace NTM.Tests
+{
+    /// <summary>
+    /// The client's discovery wizard (166): its steps as Next passes through them, and what its
+    /// finish does: the job it builds, handed to the job scheduling service (171) through
+    /// SchedulingSvcClient, and the discovery profile it saves. The wizard form itself is not opened:
+    /// its credential steps read the Windows credential store (Advapi32), which Mono lacks, and
+    /// SchedulingSvcClient() asks the Windows service controller, which Mono does not implement; the
+    /// client here takes the service's endpoint as its other constructors do.
+    /// </summary>
+    [Collection(SnmpdOnAgentPort.Collection)]
+    public class ClientDiscoveryWizardTests : IClassFixture<SnmpdOnAgentPort>
+    {
+        [Fact]
+        public void NetworkStepRefusesAnEmptyRange()
+        {
+            var scene = new NetworkSelectionScene();
+            var nextEnabled = new List<bool>();
+            scene.EnableSaveNextButtons += nextEnabled.Add;
+            scene.InitScene(new DiscoverySettingsWizardAdapter());
+
+            // The wizard's Next and Discover do nothing while the step is not valid, and the step
+            // tells the wizard to disable Next.
+            Assert.False(scene.IsValid);
+            Assert.False(scene.ValidateScene());
+            Assert.Equal(new[] { false }, nextEnabled);
+        }
+
+        [Fact]
+        public void NetworkStepRefusesAnUnreadableNodeLineAndNamesIt()
+        {
+            var scene = new NetworkSelectionScene();
+            scene.InitScene(new DiscoverySettingsWizardAdapter());
+
+            ((TextBox)scene.Controls.Find("ipAddressesTb", true).Single()).Text = "127.0.0.1\r\nnot a node!\r\nrouter-1";
+
+            Assert.False(scene.ValidateScene());
+            // The first unreadable line's number, and no others.
+            Assert.Contains(scene.Controls.Find("lblValidationMessage", true), label => label.Text == "2 ");
+        }
+
+        [Fact]
+        public void DiscoveryTheWizardFinishesIsScheduledByTheClientAndTheEngineFindsTheAgent()
+        {
+            // What the wizard's start (SetDefaultConfigurations) and its SNMP credentials step put
+            // into the settings: a default name and the community picked there.
+            var settings = new DiscoverySettingsWizardAdapter();
+            settings.JobConfiguration.Name = "Untitled";
+            settings.JobConfiguration.ValidCredentials.Add(new SnmpCredentialsV2 { Name = "lab", Community = "public" });
+            var network = new NetworkSelectionScene();
+            network.InitScene(settings);
+            ((IpRangeEx)network.Controls.Find("ipRange", true).Single()).FillIpRange("127.0.0.1", "127.0.0.1");
+            // The check by which the wizard enables Next (IsValid, which Next itself asks, ends by setting
+            // the empty do-not-scan box's Lines to null, which Mono's TextBoxBase does not take).
+            Assert.True(network.ValidateScene());
+            settings = (DiscoverySettingsWizardAdapter)network.FillData(settings);
+            // The next steps as the wizard's Next passes through them, with their defaults (one
+            // discovery, run now), then the summary.
+            var steps = new BaseScene[] { network, new DiscoverySettingsScene(), new SchedulingScene() };
+            foreach (var step in steps.Skip(1))
+            {
+                step.InitScene(settings);
+                Assert.True(step.IsValid);
+                settings = (DiscoverySettingsWizardAdapter)step.FillData(settings);
+            }
+            new SummaryScene().BuildSummary(steps.OfType<ISummarySupportable>(), settings);
+            Assert.Equal(new[] { "127.0.0.1" }, settings.JobConfiguration.IPRanges.Select(r => r.Start));
+            Assert.Equal(Frequency.Once, settings.Frequency);
+            Assert.True(settings.RunNow);
+
+            // The job as the wizard's finish (Save) builds it for a one-time discovery run now, with
+            // the calculation settings that ship (Save reads them from the Configs folder).
+            var discovery = new FullTopologyJobConfiguration
+            {
+                DiscoveryPhaseConfiguration = settings.JobConfiguration,
+                TopologyCalculationSettings = CalculationConfiguration.FromConfig(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Calculation.cfg"))
+            };
+            // The profile keeps the configuration as it stands before the credentials are taken out.
+            var profileConfiguration = discovery.ToXmlString();
+            var credentials = discovery.ExtractCredentials();
+            var scheduledJob = new ScheduledJob
+            {
+                State = "FullTopologyJob",
+                IsOneShot = settings.Frequency == Frequency.Once,
+                Job = new JobDescription
+                {
+                    TypeName = typeof(FullTopologyJob).AssemblyQualifiedName,
+                    JobNamespace = typeof(FullTopologyJob).Namespace,
+                    JobDetailConfiguration = discovery.ToXmlString(),
+                    ResultTTL = TimeSpan.FromMinutes(30),
+                    TargetNode = new HostAddress("127.0.0.1", AddressType.IPV4)
+                }
+            };
+
+            var engine = new JobEngineScheduler();
+            var jobId = Guid.Empty;
+            WithSchedulingService(engine, () =>
+            {
+                using (var proxy = new SchedulingSvcClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://127.0.0.1:27790/NTM/JobScheduling")))
+                {
+                    scheduledJob.Job.Credential = new Credential(credentials, CryptographyHelper.GetRSA(proxy.GetPublicKey()));
+                    jobId = proxy.ScheduleJob(scheduledJob);
+                    Assert.Equal(JobStatus.UpToDate, proxy.GetJobStatus(jobId));
+                }
+            });
+            // The new profile is saved under the job's id (SaveUpdateProfile), here into a map of the
+            // test's. On a thread of its own: under Mono, opening a WCF channel or host leaves an active
+            // ambient transaction on the opening thread, which SQLite enlists in (seen; Save, which
+            // opens the client on the thread that then saves the profile, meets it too).
+            var mapPath = Path.Combine(Path.GetTempPath(), "ntm-wizard-" + Guid.NewGuid().ToString("N") + ".ntm");
+            try
+            {
+                JobProfile profile = null;
+                OnItsOwnThread(() =>
+                {
+                    DiscoveryProfileHelper.SaveDiscoveryProfile(jobId, settings, profileConfiguration, ref mapPath);
+                    profile = DiscoveryProfileHelper.GetProfile(mapPath);
+                });
+                Assert.Equal(jobId, profile.Id);
+            }
+            finally
+            {
+                File.Delete(mapPath);
+            }
+
+            // The engine's part: it opens the credential with its private key and runs the job.
+            var received = Assert.Single(engine.Jobs).Job;
+            Assert.DoesNotContain("public", received.JobDetailConfiguration);
+            XmlEncryptionHelper.RSADecrypt(received.Credential.Data, "rsaKey", engine.Key);
+            var host = new FullTopologyJobTests.RecordingJobHost(received);
+            Directory.CreateDirectory("Maps");
+            // On a thread of its own, as the engine runs a job.
+            OnItsOwnThread(() => new FullTopologyJob().Execute((IJobExecutionHost)host));
+
+            Assert.Equal("DiscoveryJobOutStream", host.Streams[0].Item1);
+            var result = (FullTopologyJobResult)new DataContractSerializer(typeof(FullTopologyJobResult)).ReadObject(new MemoryStream(host.Streams[0].Item2.ToArray()));
+            try
+            {
+                using (var map = new SQLiteConnectionProvider(result.FullPath, () => null))
+                {
+                    var factory = new DirectDataAccessorsFactory();
+                    factory.Initialize(new DefaultStorage(map));
+                    Assert.Equal("127.0.0.1", Assert.Single(factory.GetDataAccessor<IDiscoveredNodesDataAccessor>().GetAllNodes()).IPAddress.ToString());
+                }
+            }
+            finally
+            {
+                File.Delete(result.FullPath);
+            }
+        }
+
+        [Fact]
+        public void DailyDiscoveryIsScheduledWithItsCronAndRunNowAsksTheEngineToRunItAtOnce()
+        {
+            var scene = new SchedulingScene();
+            var settings = new DiscoverySettingsWizardAdapter();
+            scene.InitScene(settings);
+            ((ComboBox)scene.Controls.Find("frequencyComBox", true).Single()).SelectedIndex = (int)Frequency.Daily;
+            var time = (ComboBox)scene.Controls.Find("dailyTimeComBox", true).Single();
+            time.SelectedIndex = 6;
+            settings = (DiscoverySettingsWizardAdapter)scene.FillData(settings);
+            // The step's 03:00 local time, written as the engine's cron in UTC.
+            var utc = DateTime.Today.AddHours(3).ToUniversalTime();
+            Assert.Equal($"{utc.Minute} {utc.Hour} * * *", settings.CronExpression);
+            Assert.True(settings.RunNow);
+
+            // A recurring job as the wizard's finish builds it; ScheduleJobInternal schedules it and
+            // then asks for the run now by updating it.
+            var scheduledJob = new ScheduledJob
+            {
+                State = "FullTopologyJob",
+                Frequency = settings.FrequencyTime,
+                CronExpression = settings.CronExpression,
+                IsOneShot = false,
+                Job = new JobDescription
+                {
+                    TypeName = typeof(FullTopologyJob).AssemblyQualifiedName,
+                    JobNamespace = typeof(FullTopologyJob).Namespace,
+                    JobDetailConfiguration = new FullTopologyJobConfiguration { DiscoveryPhaseConfiguration = settings.JobConfiguration }.ToXmlString()
+                }
+            };
+            var engine = new JobEngineScheduler();
+            WithSchedulingService(engine, () =>
+            {
+                using (var proxy = new SchedulingSvcClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://127.0.0.1:27790/NTM/JobScheduling")))
+                {
+                    var jobId = proxy.ScheduleJob(scheduledJob);
+                    proxy.UpdateJob(jobId, scheduledJob, settings.RunNow);
+
+                    Assert.Equal(JobStatus.Pending, proxy.GetJobStatus(jobId));
+                    Assert.Equal(new[] { Tuple.Create(jobId, true) }, engine.Updated);
+                }
+            });
+            var scheduled = Assert.Single(engine.Jobs);
+            Assert.Equal(settings.CronExpression, scheduled.CronExpression);
+            Assert.False(scheduled.IsOneShot);
+        }
+
+        private static void OnItsOwnThread(ThreadStart action)
+        {
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                try { action(); }
+                catch (Exception ex) { failure = ex; }
+            });
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+        }
+
+        /// <summary>
+        /// 171's services started by their own start, as JobSchedulingServiceTests starts them, with
+        /// the job engine's scheduler for the test and its (empty) store of scheduled jobs.
+        /// </summary>
+        private static void WithSchedulingService(JobEngineScheduler engine, Action action)
+        {
+            var engineData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ValteMex", "JobEngine.v2", "Data");
+            using (Shared.MachineFileLock.Take(engineData, "jobengine.test.lock"))
+            {
+                var engineStore = Path.Combine(engineData, "JobEngine35.db");
+                SQLiteConnection.CreateFile(engineStore);
+                using (var connection = new SQLiteConnection("Data Source=" + engineStore))
+                using (var command = connection.CreateCommand())
+                {
+                    connection.Open();
+                    command.CommandText = "CREATE TABLE ScheduledJob (JobID GUID, NotificationAddress TEXT, Job TEXT, Frequency INTEGER, InitialWait INTEGER, IsOneShot INTEGER, State TEXT, RunAtTime DATETIME, CronExpression TEXT)";
+                    command.ExecuteNonQuery();
+                }
+
+                var engineHost = new ServiceHost(engine);
+                engineHost.AddServiceEndpoint(typeof(IJobEngineScheduler), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:27777/JobEngine/Scheduler");
+                engineHost.Open();
+                var hosts = Program.StartServices();
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    hosts.ForEach(h => h.Abort());
+                    engineHost.Abort();
+                    File.Delete(engineStore);
+                }
+            }
+        }
+    }
+}
