@@ -371,8 +371,11 @@ namespace ValteMex.NTM.Client
             finally
             {
                 // Runs on every path, including failures and cancelled prompts, so the schedule
-                // check is not asked for again.
-                UserControlNevron.IsMapSchedulChecked = true;
+                // check is not asked for again; before the first tab exists there is no map to mark.
+                if (UserControlNevron != null)
+                {
+                    UserControlNevron.IsMapSchedulChecked = true;
+                }
             }
         }
 
