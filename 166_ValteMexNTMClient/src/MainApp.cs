@@ -103,7 +103,8 @@ namespace ValteMex.NTM.Client
                 // be called from a worker thread.
                 this.Invoke(new MethodInvoker(() =>
                 {
-                    UserControlNevron.DisableShapeFormEvents();
+                    // The current map's events are held while drawing; before the first map there is none.
+                    UserControlNevron?.DisableShapeFormEvents();
                     drawingMap = true;
                     Log.Trace("DrawMap: drawingMap = true successful");
 

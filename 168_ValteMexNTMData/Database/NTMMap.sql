@@ -8,6 +8,10 @@ CREATE TABLE MapDetails (
     Name NVARCHAR(255) NULL
 );
 GO
+-- A new map is of the map version the installer records (MapVersion under the product's registry key),
+-- which the client checks before it opens a map; the upgrade step rewrites this row.
+INSERT INTO MapDetails (MapVersion, CreationTime, Name) VALUES ('1.0', CURRENT_TIMESTAMP, '');
+GO
 CREATE TABLE MergingFilters (
     ID INTEGER PRIMARY KEY AUTOINCREMENT,
     Name NVARCHAR(255) NULL,

@@ -305,8 +305,14 @@ namespace Infragistics.Win.UltraWinTabbedMdi
         {
         }
 
+        /// <summary>A child gets its tab when it joins the parent's MDI area, before it is first activated.</summary>
         public void EndInit()
         {
+            var client = _mdiParent == null ? null : _mdiParent.Controls.OfType<MdiClient>().FirstOrDefault();
+            if (client != null)
+            {
+                client.ControlAdded += (s, e) => AddTab((Form)e.Control);
+            }
         }
 
         internal MdiTabGroup Group { get; private set; }
@@ -319,6 +325,12 @@ namespace Infragistics.Win.UltraWinTabbedMdi
                 return;
             }
 
+            var tab = AddTab(form);
+            Raise(TabActivated, tab);
+        }
+
+        private MdiTab AddTab(Form form)
+        {
             var tab = TabList.FirstOrDefault(t => t.Form == form);
             if (tab == null)
             {
@@ -331,7 +343,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
             }
 
             Sync();
-            Raise(TabActivated, tab);
+            return tab;
         }
 
         private void FormClosing(MdiTab tab, FormClosingEventArgs e)

@@ -23,6 +23,8 @@ namespace ValteMex.NTM.Client.Controller
             mapData.MapPath = mapPath;
             mapData.DiscoveryProfileId = profileId;
             mapData.VlanMap = vlanData ?? new List<VlanEntry>();
+            // A stored map is read without its constructor; its edge filters are built anew.
+            mapData.FiltersManager = mapData.FiltersManager ?? new ValteMex.NTM.Data.Filters.FiltersManager();
 
             var storedNodes = map?.Nodes?.ToDictionary(n => n.Id) ?? new Dictionary<int, NodeData>();
             var nodesOnMap = (discoveredNodes ?? new List<DiscoveredNodeEntry>())

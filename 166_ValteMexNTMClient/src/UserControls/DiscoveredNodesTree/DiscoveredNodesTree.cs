@@ -181,11 +181,18 @@ namespace ValteMex.NTM.Client.UserControls.DiscoveredNodesTree
         }
 
         /// <summary>
-        /// Height that shows every row without scrolling; the sidebar is asked to resize to it.
+        /// Height that shows every row without scrolling; the sidebar is asked to resize when it
+        /// changes (the sidebar's resize asks for it again while the tree does not fit).
         /// </summary>
         public void UpdateAndNotifyPreferredSize()
         {
-            CalculatedPreferredSize = (ultraTree.GetNodeCount(true) + 1) * ultraTree.ItemHeight;
+            var preferredSize = (ultraTree.GetNodeCount(true) + 1) * ultraTree.ItemHeight;
+            if (preferredSize == CalculatedPreferredSize)
+            {
+                return;
+            }
+
+            CalculatedPreferredSize = preferredSize;
             SizeChangeRequested?.Invoke(this, EventArgs.Empty);
         }
 
