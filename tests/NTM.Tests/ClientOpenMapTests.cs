@@ -26,8 +26,12 @@ using Xunit;
 
 namespace NTM.Tests
 {
+    // The client's windows share static caches (node icons) that the program fills on its one UI thread.
+    [Collection(Collection)]
     public class ClientOpenMapTests : IDisposable
     {
+        public const string Collection = "client windows";
+
         private readonly string _mapFile = Path.Combine(Path.GetTempPath(), "ntm-open-" + Guid.NewGuid().ToString("N") + ".ntm");
 
         public void Dispose()

@@ -9,6 +9,7 @@ using Xunit;
 
 namespace NTM.Tests
 {
+    [Collection(ClientOpenMapTests.Collection)]
     public class ClientTests
     {
         /// <summary>
