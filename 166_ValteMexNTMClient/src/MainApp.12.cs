@@ -108,8 +108,8 @@ namespace ValteMex.NTM.Client
         }
 
         /// <summary>
-        /// Draws the map's nodes, then the edges the sidebar filters leave shown (their labels, a
-        /// trunk's VLANs too, are read from the map file) and the summarized end points. The node
+        /// Draws the map's nodes, then the edges the sidebar filters leave shown (their labels are
+        /// read from the map file), the summarized end points and the VLAN labels. The node
         /// shapes drawn are added to addedNodes for the layout that follows.
         /// </summary>
         private void DrawData(UserControlNevron nevron, MapData mapData, List<NRectangleShape> addedNodes)
@@ -126,6 +126,7 @@ namespace ValteMex.NTM.Client
             }
 
             nevron.AddMapEndPointShapes();
+            nevron.AddMissingVlanLabels();
         }
 
         /// <summary>

@@ -106,6 +106,10 @@ namespace NTM.Tests
                     Assert.Equal(new[] { "1", "2" }, document.ActiveLayer.Children(NFilters.Shape2D).OfType<NRectangleShape>().Select(s => s.Name).OrderBy(n => n));
                     var connector = document.ActiveLayer.Children(NFilters.Shape1D).OfType<NPathShape>().Single(s => s.Tag is EdgeShapeTag);
                     Assert.Equal(new[] { "1", "2" }, new[] { connector.FromShape.Name, connector.ToShape.Name });
+
+                    // The scan results' VLAN pass over the drawn links: this trunk has no VLAN data, so it gains no label.
+                    tab.UserControlNevron.AddMissingVlanLabels();
+                    Assert.Null(connector.Labels.GetChildByName("VLAN"));
                 }
                 finally
                 {

@@ -1113,11 +1113,9 @@ namespace ValteMex.NTM.Client.Helpers
             {
                 var factory = new DirectDataAccessorsFactory();
                 factory.Initialize(new DefaultStorage(provider));
-                // This cast expects every path shape to be tagged with EdgeData[]. Lines tagged
-                // with EdgeShapeTag would throw here.
-                foreach (var item in NDrawDocument.ActiveLayer.Children(NFilters.Shape1D).OfType<NPathShape>())
+                foreach (var item in DisplayedEdges)
                 {
-                    var edgeData = (EdgeData[])item.Tag;
+                    var edgeData = ((EdgeShapeTag)item.Tag).Edges;
                     if (edgeData[0].ConnectionType == (int)ConnectionType.FullDuplexTrunk)
                     {
                         var vlanTuple = MapDisplayOptionsHelper.GetEdgeFieldValueByName("VLAN", edgeData[0], factory);
