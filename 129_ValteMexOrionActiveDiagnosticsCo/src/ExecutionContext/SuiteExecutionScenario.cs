@@ -99,8 +99,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		LocalPostInstallAndUpgrade = 1 << 22,
 
 		// Named by NTA.
-		UseConfigureInformation = 1 << 23,
-		TurnOnAllDiagnsotics = 1 << 24,
+		UseConfigureInformation = 1 << 14,
+		TurnOnAllDiagnsotics = 1 << 28,
 		RemotePostInstallAndUpgrade = 1 << 23,
 		Windows = 1 << 24,
 		OnPolling = 1 << 25,
