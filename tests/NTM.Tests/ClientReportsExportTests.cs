@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Xml.Linq;
@@ -222,6 +224,35 @@ namespace NTM.Tests
                 using (var form = new ReportsForm(KnownReportTypes.InventoryReport, tab.UserControlNevron.MapEntity.MapPath, tab.UserControlNevron.MapEntity))
                 {
                     Assert.Equal("Lab scan - LSGUICODE_VB0_30", form.Text);
+                }
+            });
+        }
+
+        /// <summary>
+        /// The inventory report over a map showing one of the map file's two nodes: ReportsForm's
+        /// load builds the report's rows from the map file as below (then binds their view, which
+        /// Mono's AsDataView does not give, and checks the licence: none on this machine), a row
+        /// per node named by its sysname and role; its sidebar filter keeps the map's own nodes.
+        /// </summary>
+        [Fact]
+        public void InventoryReportRowsNameTheMapFilesNodesAndTheFilterKeepsTheMapsOwn()
+        {
+            OnOwnThread(() =>
+            {
+                var map = new MapData { Name = "Office", MapPath = _mapFile, Nodes = { new NodeData { Id = 1 } } };
+                using (var form = new ReportsForm(KnownReportTypes.InventoryReport, _mapFile, map))
+                using (var provider = new SQLiteConnectionProvider(_mapFile, string.Empty, () => null))
+                {
+                    var factory = new DirectDataAccessorsFactory();
+                    factory.Initialize(new DefaultStorage(provider));
+                    var report = new ReportBase(new DefaultReportDataProviderFactory().GetReport(KnownReportTypes.InventoryReport, factory, null));
+                    report.GetReportData();
+
+                    var rows = report.DataContainer.Rows.Cast<DataRow>().OrderBy(r => (int)r["Node Id"]).ToList();
+                    Assert.Equal(new[] { "core-sw", "edge-rt" }, rows.Select(r => (string)r["Sysname"]));
+                    Assert.Equal(new[] { "Switch", "Router" }, rows.Select(r => (string)r["Primary Role"]));
+                    var filter = typeof(ReportsForm).GetMethod("ReportsNodeIdFilter", BindingFlags.NonPublic | BindingFlags.Instance);
+                    Assert.Equal(new[] { true, false }, rows.Select(r => (bool)filter.Invoke(form, new[] { r["Node Id"] })));
                 }
             });
         }
