@@ -4,6 +4,8 @@ using System.Linq;
 using System.Net.Sockets;
 using log4net.Appender;
 using log4net.Config;
+using Shared;
+using ValteMex.Administration.Contract.ObjectModel.Exceptions;
 using ValteMex.Administration.Installer.Silent;
 using ValteMex.Administration.Utils;
 using Xunit;
@@ -103,6 +105,54 @@ namespace AdministrationService.Tests
             var error = log.GetEvents().Single(e => e.RenderedMessage == "Error occured during pre-staging offline environment");
             Assert.IsType<InvalidOperationException>(error.ExceptionObject);
             Assert.StartsWith("The path to prepared installers does not exist.", error.ExceptionObject.Message);
+        }
+
+        [Fact]
+        public void AConfirmedUninstallStartedFromTheCommandLineStopsAtTheProductCatalogThatNoHostServes()
+        {
+            // "-Uninstall" registers 074's uninstall runner; the installer program's part as above. The
+            // catalog's host is the "ci" stage's, at the BitsURI given: a port where nothing listens.
+            var catalogHost = $"http://127.0.0.1:{FreePort.OnLoopback()}";
+            var options = ServiceOptions.FromCommandLine("-Uninstall", "-CatalogStage=ci", "-BitsURI=" + catalogHost);
+            ServiceContainer.CreateContainer();
+            ServiceContainer.Initialize(() => { }, options, false);
+
+            var root = ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root;
+            var log = new MemoryAppender();
+            BasicConfigurator.Configure(log);
+            var console = new StringWriter();
+            var stdout = Console.Out;
+            var stdin = Console.In;
+            Console.SetOut(console);
+            // The user confirms at the prompt.
+            Console.SetIn(new StringReader("y" + Environment.NewLine));
+            try
+            {
+                // The catalog's failure leaves the runner before its closing keypress.
+                Assert.Throws<FailedToGetProductCatalogException>(() => ServiceContainer.Resolve<ISilentUninstallRunner>().Uninstall(false));
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+                Console.SetIn(stdin);
+                // The test's log and the console appender that the run switched on after the prompt.
+                foreach (var appender in root.Appenders.Cast<IAppender>().Where(a => a == log || a is ConsoleAppender).ToList())
+                {
+                    root.RemoveAppender(appender);
+                }
+            }
+
+            // The console may also carry other components' log lines: the pre-stage run leaves its console appender on.
+            var lines = console.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Contains("Uninstallation started", lines);
+            Assert.Contains("Press (y) to proceed with the uninstallation or (n) to cancel.", lines);
+            Assert.Contains(lines, l => l.EndsWith("UninstallationManager - Uninstall initiated"));
+            Assert.DoesNotContain("Press any key to exit", lines);
+            var events = log.GetEvents();
+            Assert.Contains(events, e => e.RenderedMessage == "Downloading product catalog model from " + catalogHost + "/catalog.json");
+            // The download's failure is formatted into the message.
+            Assert.Contains(events, e => e.RenderedMessage.StartsWith("Product catalog download failed. System.Net.WebException: Error: ConnectFailure (Connection refused)"));
+            Assert.Contains(events, e => e.RenderedMessage == "Cannot retrieve Product Catalog from any source");
         }
     }
 }
