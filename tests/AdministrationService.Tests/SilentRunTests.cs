@@ -96,7 +96,12 @@ namespace AdministrationService.Tests
             finally
             {
                 Console.SetOut(stdout);
-                ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root.RemoveAppender(log);
+                // The test's log and the console appender that the run switches on.
+                var root = ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root;
+                foreach (var appender in root.Appenders.Cast<IAppender>().Where(a => a == log || a is ConsoleAppender).ToList())
+                {
+                    root.RemoveAppender(appender);
+                }
             }
 
             Assert.Equal(1, exitCode);
@@ -142,7 +147,7 @@ namespace AdministrationService.Tests
                 }
             }
 
-            // The console may also carry other components' log lines: the pre-stage run leaves its console appender on.
+            // The console also carries the lines of the console appender that the run switches on.
             var lines = console.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             Assert.Contains("Uninstallation started", lines);
             Assert.Contains("Press (y) to proceed with the uninstallation or (n) to cancel.", lines);
