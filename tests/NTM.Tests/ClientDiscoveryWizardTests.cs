@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.ServiceModel;
-using System.Threading;
 using System.Windows.Forms;
 using ValteMex.JobEngine;
 using ValteMex.JobEngine.Security;
@@ -19,7 +17,6 @@ using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
 using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.Data.Storages;
-using ValteMex.NTM.JobSchedulingService;
 using ValteMex.NTM.JobSchedulingService.Contract;
 using ValteMex.NTM.JobSchedulingService.Contract.Enums;
 using ValteMex.NTM.MapModel.DiscoveryNetwork;
@@ -123,7 +120,7 @@ namespace NTM.Tests
 
             var engine = new JobEngineScheduler();
             var jobId = Guid.Empty;
-            WithSchedulingService(engine, () =>
+            JobSchedulingServiceTests.WithSchedulingService(engine, () =>
             {
                 using (var proxy = new SchedulingSvcClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://127.0.0.1:27790/NTM/JobScheduling")))
                 {
@@ -140,7 +137,7 @@ namespace NTM.Tests
             try
             {
                 JobProfile profile = null;
-                OnItsOwnThread(() =>
+                ClientReportsExportTests.OnOwnThread(() =>
                 {
                     DiscoveryProfileHelper.SaveDiscoveryProfile(jobId, settings, profileConfiguration, ref mapPath);
                     profile = DiscoveryProfileHelper.GetProfile(mapPath);
@@ -159,7 +156,7 @@ namespace NTM.Tests
             var host = new FullTopologyJobTests.RecordingJobHost(received);
             Directory.CreateDirectory("Maps");
             // On a thread of its own, as the engine runs a job.
-            OnItsOwnThread(() => new FullTopologyJob().Execute((IJobExecutionHost)host));
+            ClientReportsExportTests.OnOwnThread(() => new FullTopologyJob().Execute((IJobExecutionHost)host));
 
             Assert.Equal("DiscoveryJobOutStream", host.Streams[0].Item1);
             var result = (FullTopologyJobResult)new DataContractSerializer(typeof(FullTopologyJobResult)).ReadObject(new MemoryStream(host.Streams[0].Item2.ToArray()));
@@ -209,7 +206,7 @@ namespace NTM.Tests
                 }
             };
             var engine = new JobEngineScheduler();
-            WithSchedulingService(engine, () =>
+            JobSchedulingServiceTests.WithSchedulingService(engine, () =>
             {
                 using (var proxy = new SchedulingSvcClient(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://127.0.0.1:27790/NTM/JobScheduling")))
                 {
@@ -223,56 +220,6 @@ namespace NTM.Tests
             var scheduled = Assert.Single(engine.Jobs);
             Assert.Equal(settings.CronExpression, scheduled.CronExpression);
             Assert.False(scheduled.IsOneShot);
-        }
-
-        private static void OnItsOwnThread(ThreadStart action)
-        {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { action(); }
-                catch (Exception ex) { failure = ex; }
-            });
-            thread.Start();
-            thread.Join();
-            if (failure != null)
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
-        }
-
-        /// <summary>
-        /// 171's services started by their own start, as JobSchedulingServiceTests starts them, with
-        /// the job engine's scheduler for the test and its (empty) store of scheduled jobs.
-        /// </summary>
-        private static void WithSchedulingService(JobEngineScheduler engine, Action action)
-        {
-            var engineData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ValteMex", "JobEngine.v2", "Data");
-            using (Shared.MachineFileLock.Take(engineData, "jobengine.test.lock"))
-            {
-                var engineStore = Path.Combine(engineData, "JobEngine35.db");
-                SQLiteConnection.CreateFile(engineStore);
-                using (var connection = new SQLiteConnection("Data Source=" + engineStore))
-                using (var command = connection.CreateCommand())
-                {
-                    connection.Open();
-                    command.CommandText = "CREATE TABLE ScheduledJob (JobID GUID, NotificationAddress TEXT, Job TEXT, Frequency INTEGER, InitialWait INTEGER, IsOneShot INTEGER, State TEXT, RunAtTime DATETIME, CronExpression TEXT)";
-                    command.ExecuteNonQuery();
-                }
-
-                var engineHost = new ServiceHost(engine);
-                engineHost.AddServiceEndpoint(typeof(IJobEngineScheduler), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:27777/JobEngine/Scheduler");
-                engineHost.Open();
-                var hosts = Program.StartServices();
-                try
-                {
-                    action();
-                }
-                finally
-                {
-                    hosts.ForEach(h => h.Abort());
-                    engineHost.Abort();
-                    File.Delete(engineStore);
-                }
-            }
         }
     }
 }

@@ -58,7 +58,7 @@ namespace NTM.Tests
         /// The client runs on a thread of its own: the test thread may still carry an ambient
         /// transaction from an earlier test's WCF calls under Mono, which SQLite would enlist in.
         /// </summary>
-        private static void OnOwnThread(Action action)
+        internal static void OnOwnThread(Action action)
         {
             Exception failure = null;
             var thread = new Thread(() =>

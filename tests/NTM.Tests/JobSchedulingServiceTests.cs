@@ -80,7 +80,54 @@ namespace NTM.Tests
         [Fact]
         public void ClientSchedulesAJobThatTheServiceMonitorsListsTheProgressTheEngineReportsAndCancels()
         {
-            // The engine's store of scheduled jobs, which the service reads when it starts monitoring.
+            var engine = new JobEngineScheduler();
+            WithSchedulingService(engine, () =>
+            {
+                var client = new ChannelFactory<IJobSchedulingService>(Binding, "net.tcp://127.0.0.1:27790/NTM/JobScheduling").CreateChannel();
+                var job = new ScheduledJob
+                {
+                    Job = new JobDescription
+                    {
+                        TypeName = typeof(CredentialsTestJob).AssemblyQualifiedName,
+                        JobNamespace = typeof(CredentialsTestJob).Namespace,
+                        JobDetailConfiguration = "<CredentialsJobConfiguration />"
+                    },
+                    State = "CredentialsTestJob",
+                    IsOneShot = true
+                };
+
+                var jobId = client.ScheduleJob(job);
+
+                // The engine got the job with the service's events address to report to.
+                Assert.Equal("net.tcp://127.0.0.1:27791/NTM/SchedulerEvents", Assert.Single(engine.Jobs).NotificationAddress);
+                Assert.Equal(JobStatus.UpToDate, client.GetJobStatus(jobId));
+                Assert.Equal(JobStatus.Unknown, client.GetJobStatus(Guid.NewGuid()));
+
+                var events = new ChannelFactory<IJobSchedulerEvents>(Binding, engine.Jobs[0].NotificationAddress).CreateChannel();
+                events.OnJobProgress(new[] { new JobProgress(jobId, "CredentialsTestJob", "testing 127.0.0.1") });
+                var records = new List<string>();
+                for (var i = 0; i < 50 && records.Count == 0; i++)
+                {
+                    Thread.Sleep(100);
+                    records = client.GetJobProgressRecords(jobId, 0).ToList();
+                }
+
+                Assert.Equal(new[] { "testing 127.0.0.1" }, records);
+                Assert.Equal(JobStatus.InProgress, client.GetJobStatus(jobId));
+
+                client.CancelJob(jobId);
+
+                Assert.Equal(new[] { jobId }, engine.Cancelled);
+                Assert.Equal(JobStatus.Unknown, client.GetJobStatus(jobId));
+            });
+        }
+
+        /// <summary>
+        /// 171's services started by their own start, with the job engine's scheduler for the test and
+        /// its (empty) store of scheduled jobs, which the service reads when it starts monitoring.
+        /// </summary>
+        internal static void WithSchedulingService(JobEngineScheduler engine, Action action)
+        {
             var engineData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ValteMex", "JobEngine.v2", "Data");
             using (Shared.MachineFileLock.Take(engineData, "jobengine.test.lock"))
             {
@@ -94,53 +141,17 @@ namespace NTM.Tests
                     command.ExecuteNonQuery();
                 }
 
-                var engine = new JobEngineScheduler();
                 var engineHost = new ServiceHost(engine);
                 engineHost.AddServiceEndpoint(typeof(IJobEngineScheduler), Binding, "net.tcp://127.0.0.1:27777/JobEngine/Scheduler");
                 engineHost.Open();
                 var hosts = Program.StartServices();
                 try
                 {
-                    var client = new ChannelFactory<IJobSchedulingService>(Binding, "net.tcp://127.0.0.1:27790/NTM/JobScheduling").CreateChannel();
-                    var job = new ScheduledJob
-                    {
-                        Job = new JobDescription
-                        {
-                            TypeName = typeof(CredentialsTestJob).AssemblyQualifiedName,
-                            JobNamespace = typeof(CredentialsTestJob).Namespace,
-                            JobDetailConfiguration = "<CredentialsJobConfiguration />"
-                        },
-                        State = "CredentialsTestJob",
-                        IsOneShot = true
-                    };
-
-                    var jobId = client.ScheduleJob(job);
-
-                    // The engine got the job with the service's events address to report to.
-                    Assert.Equal("net.tcp://127.0.0.1:27791/NTM/SchedulerEvents", Assert.Single(engine.Jobs).NotificationAddress);
-                    Assert.Equal(JobStatus.UpToDate, client.GetJobStatus(jobId));
-                    Assert.Equal(JobStatus.Unknown, client.GetJobStatus(Guid.NewGuid()));
-
-                    var events = new ChannelFactory<IJobSchedulerEvents>(Binding, engine.Jobs[0].NotificationAddress).CreateChannel();
-                    events.OnJobProgress(new[] { new JobProgress(jobId, "CredentialsTestJob", "testing 127.0.0.1") });
-                    var records = new List<string>();
-                    for (var i = 0; i < 50 && records.Count == 0; i++)
-                    {
-                        Thread.Sleep(100);
-                        records = client.GetJobProgressRecords(jobId, 0).ToList();
-                    }
-
-                    Assert.Equal(new[] { "testing 127.0.0.1" }, records);
-                    Assert.Equal(JobStatus.InProgress, client.GetJobStatus(jobId));
-
-                    client.CancelJob(jobId);
-
-                    Assert.Equal(new[] { jobId }, engine.Cancelled);
-                    Assert.Equal(JobStatus.Unknown, client.GetJobStatus(jobId));
+                    action();
                 }
                 finally
                 {
-                    hosts.ForEach(host => host.Abort());
+                    hosts.ForEach(h => h.Abort());
                     engineHost.Abort();
                     File.Delete(engineStore);
                 }
