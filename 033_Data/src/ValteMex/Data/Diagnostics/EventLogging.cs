@@ -191,8 +191,7 @@ namespace ValteMex.Data.Diagnostics
 
                 // The log is opened even when no source is confirmed to exist; a write may then
                 // fail on the EventLog call itself.
-                mSWEventLog = new EventLog();
-                mSWEventLog.Source = mEventSource;
+                mSWEventLog = new EventLog { Source = mEventSource };
 
                 return true;
             }
