@@ -14,6 +14,8 @@ using ValteMex.NTM.Client.NetworkScan;
 using ValteMex.NTM.Client.ServiceReferences;
 using ValteMex.NTM.Client.UserControls.IpAddress;
 using ValteMex.NTM.Data;
+using ValteMex.NTM.Data.Credentials;
+using ValteMex.NTM.Data.DAL.Credentials;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
 using ValteMex.NTM.Data.Models;
 using ValteMex.NTM.Data.Storages;
@@ -29,27 +31,61 @@ namespace NTM.Tests
     /// <summary>
     /// The client's discovery wizard (166): its steps as Next passes through them, and what its
     /// finish does: the job it builds, handed to the job scheduling service (171) through
-    /// SchedulingSvcClient, and the discovery profile it saves. The wizard form itself is not opened:
-    /// its credential steps read the Windows credential store (Advapi32), which Mono lacks, and
-    /// SchedulingSvcClient() asks the Windows service controller, which Mono does not implement; the
+    /// SchedulingSvcClient, and the discovery profile it saves. The wizard opens over the credential
+    /// store's stand-in (stubs/Advapi32); its finish is followed step by step, since
+    /// SchedulingSvcClient() asks the Windows service controller, which Mono does not implement: the
     /// client here takes the service's endpoint as its other constructors do.
     /// </summary>
     [Collection(SnmpdOnAgentPort.Collection)]
     public class ClientDiscoveryWizardTests : IClassFixture<SnmpdOnAgentPort>
     {
         [Fact]
-        public void NetworkStepRefusesAnEmptyRange()
+        public void WizardOpensOnTheStoredCredentialsAndRefusesAnEmptyRange()
         {
-            var scene = new NetworkSelectionScene();
-            var nextEnabled = new List<bool>();
-            scene.EnableSaveNextButtons += nextEnabled.Add;
-            scene.InitScene(new DiscoverySettingsWizardAdapter());
+            // A shared SNMP credential saved as the wizard's add dialog saves it, into the credential
+            // store (204, through the Advapi32 stand-in).
+            var store = new CredentialsManagerBuilder().Build(new SharedCredsAccessorsFactory());
+            var stored = new SnmpCredentialsV2 { Name = "lab", Community = "public" };
+            store.StoreCredentials(new List<ValteMex.Orion.Core.SharedCredentials.Credential> { stored });
+            try
+            {
+                ClientReportsExportTests.OnOwnThread(() =>
+                {
+                    // As the main window's New Network Discovery menu opens it.
+                    using (var form = new NetworkDiscoveryScanForm())
+                    {
+                        form.Show();
+                        Application.DoEvents();
+                        var steps = form.Controls.Find("Panel2", true).Single();
+                        var next = (Button)form.Controls.Find("nextBt", true).Single();
+                        // The first step lists the stored credentials by name.
+                        Assert.Contains(Descendants(steps).OfType<DataGridView>().SelectMany(g => g.Rows.Cast<DataGridViewRow>()), row => (string)row.Cells[1].Value == "lab");
+                        // Next through the credential steps to the network step.
+                        for (var step = 0; step < 3 && !(steps.Controls[0] is NetworkSelectionScene); step++)
+                            next.PerformClick();
+                        Assert.IsType<NetworkSelectionScene>(steps.Controls[0]);
 
-            // The wizard's Next and Discover do nothing while the step is not valid, and the step
-            // tells the wizard to disable Next.
-            Assert.False(scene.IsValid);
-            Assert.False(scene.ValidateScene());
-            Assert.Equal(new[] { false }, nextEnabled);
+                        // Next stays disabled on an empty range and is enabled once a range is given.
+                        Assert.False(next.Enabled);
+                        ((IpRangeEx)steps.Controls.Find("ipRange", true).Single()).FillIpRange("127.0.0.1", "127.0.0.1");
+                        Assert.True(next.Enabled);
+                    }
+                });
+            }
+            finally
+            {
+                store.DeleteCredential<SnmpCredentialsV2>(stored.ID.Value);
+            }
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (var descendant in Descendants(child))
+                    yield return descendant;
+            }
         }
 
         [Fact]
