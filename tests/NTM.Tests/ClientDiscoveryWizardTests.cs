@@ -104,28 +104,49 @@ namespace NTM.Tests
         [Fact]
         public void DiscoveryTheWizardFinishesIsScheduledByTheClientAndTheEngineFindsTheAgent()
         {
-            // What the wizard's start (SetDefaultConfigurations) and its SNMP credentials step put
-            // into the settings: a default name and the community picked there.
-            var settings = new DiscoverySettingsWizardAdapter();
-            settings.JobConfiguration.Name = "Untitled";
-            settings.JobConfiguration.ValidCredentials.Add(new SnmpCredentialsV2 { Name = "lab", Community = "public" });
-            var network = new NetworkSelectionScene();
-            network.InitScene(settings);
-            ((IpRangeEx)network.Controls.Find("ipRange", true).Single()).FillIpRange("127.0.0.1", "127.0.0.1");
-            // The check by which the wizard enables Next (IsValid, which Next itself asks, ends by setting
-            // the empty do-not-scan box's Lines to null, which Mono's TextBoxBase does not take).
-            Assert.True(network.ValidateScene());
-            settings = (DiscoverySettingsWizardAdapter)network.FillData(settings);
-            // The next steps as the wizard's Next passes through them, with their defaults (one
-            // discovery, run now), then the summary.
-            var steps = new BaseScene[] { network, new DiscoverySettingsScene(), new SchedulingScene() };
-            foreach (var step in steps.Skip(1))
+            // The wizard as a user fills it: an SNMP community through the first step's add dialog, a
+            // range, and one address not to scan (Next from the network step sets an empty do-not-scan
+            // box's Lines to null, which Mono's TextBoxBase does not take), then Next to the summary
+            // with the later steps' defaults (one discovery, run now).
+            DiscoverySettingsWizardAdapter settings = null;
+            ClientReportsExportTests.OnOwnThread(() =>
             {
-                step.InitScene(settings);
-                Assert.True(step.IsValid);
-                settings = (DiscoverySettingsWizardAdapter)step.FillData(settings);
-            }
-            new SummaryScene().BuildSummary(steps.OfType<ISummarySupportable>(), settings);
+                using (var form = new NetworkDiscoveryScanForm())
+                using (var dialogTimer = new Timer { Interval = 100 })
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    var steps = form.Controls.Find("Panel2", true).Single();
+                    var next = (Button)form.Controls.Find("nextBt", true).Single();
+                    dialogTimer.Tick += (sender, args) =>
+                    {
+                        var dialog = Application.OpenForms.OfType<AddEditCredential>().SingleOrDefault();
+                        if (dialog == null)
+                            return;
+                        dialogTimer.Stop();
+                        ((TextBox)dialog.Controls.Find("nameTextBox", true).Single()).Text = "lab";
+                        ((TextBox)dialog.Controls.Find("comunityTb", true).Single()).Text = "public";
+                        ((Button)dialog.Controls.Find("saveButton", true).Single()).PerformClick();
+                        if (dialog.DialogResult != DialogResult.OK)
+                            dialog.Close();
+                    };
+                    dialogTimer.Start();
+                    // The step's add button, the one of its buttons that is not an arrow or an edit or remove button.
+                    Descendants(steps).OfType<Button>().First(b => !new[] { ">>", "<<", "\u25B2", "\u25BC", "...", "X" }.Contains(b.Text)).PerformClick();
+                    for (var step = 0; step < 6 && !(steps.Controls[0] is SummaryScene); step++)
+                    {
+                        if (steps.Controls[0] is NetworkSelectionScene network)
+                        {
+                            ((IpRangeEx)network.Controls.Find("ipRange", true).Single()).FillIpRange("127.0.0.1", "127.0.0.1");
+                            network.Controls.Find("doNotScanIPs", true).Single().Text = "127.0.0.9";
+                        }
+                        next.PerformClick();
+                    }
+                    Assert.IsType<SummaryScene>(steps.Controls[0]);
+                    settings = form.DiscoveredSettings;
+                }
+            });
+            Assert.Equal("public", Assert.IsType<SnmpCredentialsV2>(Assert.Single(settings.JobConfiguration.ValidCredentials)).Community);
             Assert.Equal(new[] { "127.0.0.1" }, settings.JobConfiguration.IPRanges.Select(r => r.Start));
             Assert.Equal(Frequency.Once, settings.Frequency);
             Assert.True(settings.RunNow);
