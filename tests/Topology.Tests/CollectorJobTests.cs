@@ -48,7 +48,7 @@ namespace Topology.Tests
             {
                 Description = PollersPollingPlanHelper.CreateNodePollersDescription("Topology:N:1", node.ID, new[] { Layer3Topology.PollerType }),
                 Entities = new[] { node.ToEntity() },
-                Context = new DataContext { Data = new SnmpPollingDataContext { SnmpSettings = new SnmpGlobalSettings { RequestTimeout = 1000 } }.ToXmlString() },
+                Context = new DataContext { Data = new SnmpPollingDataContext { SnmpSettings = new SnmpGlobalSettings() }.ToXmlString() },
             };
 
             new Layer3PollingPlan().UpdatePolling(host);

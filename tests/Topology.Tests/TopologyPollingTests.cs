@@ -41,9 +41,8 @@ namespace Topology.Tests
         /// The host's part: the node's SNMP settings and credential, and the layer-3 wrapper poller's
         /// plan naming the route-table poller, as the planner assigns it.
         /// </summary>
-        private Layer3TopologyResults PollLayer3(string community)
+        private Layer3TopologyResults PollLayer3(string community, SnmpGlobalSettings globals)
         {
-            var globals = new SnmpGlobalSettings { RequestTimeout = 1000 };
             var node = new SnmpSettings { TargetIP = IPAddress.Loopback, AgentPort = snmpd.Port, ProtocolVersion = SNMPVersion.SNMP2c };
             var credentials = new SnmpCredentialsV2 { Community = community };
             var plan = new Layer3TopologyPollerSettings { Layer3IpRoutePollerType = Layer3IpRouteTable.PollerType };
@@ -55,7 +54,8 @@ namespace Topology.Tests
         [Fact]
         public void Layer3PlanPollsTheNodesRouteTableIntoItsSubnets()
         {
-            var result = PollLayer3("public");
+            // The default request timeout: a process's first poll can take seconds under Mono.
+            var result = PollLayer3("public", new SnmpGlobalSettings());
 
             Assert.Equal(ResultState.Success, result.Outcome);
             Assert.Null(result.Layer3Result);
@@ -66,7 +66,7 @@ namespace Topology.Tests
         [Fact]
         public void WrapperReportsTheRoutePollersSnmpTimeoutForAWrongCommunity()
         {
-            var result = PollLayer3("wrong");
+            var result = PollLayer3("wrong", new SnmpGlobalSettings { RequestTimeout = 1000 });
 
             Assert.Equal(ResultState.Error, result.Outcome);
             Assert.Equal(31040u, result.Error.ErrorNumber);
