@@ -20,6 +20,8 @@ namespace Topology.Tests
                 Assert.Equal(new[] { "Topology.L2", "Topology.L3", "Topology.Vlan" }, technologies.Keys.OrderBy(k => k));
                 Assert.IsType<TechnologyTopologyL2>(technologies["Topology.L2"]);
                 Assert.Equal("/Orion/images/TopologyItems/icon_indirect.png", technologies["Topology.L3"].Icon);
+                // Each names itself from 071's texts (each text its key).
+                Assert.Equal(new[] { "LIBCODE_YK0_6", "LIBCODE_YK0_7", "LIBCODE_YK0_5" }, technologies.Keys.OrderBy(k => k).Select(k => technologies[k].DisplayName));
             }
         }
     }
