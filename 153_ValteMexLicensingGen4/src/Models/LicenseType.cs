@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 namespace ValteMex.Licensing.Gen4.Models
 {
     /// <summary>
-    /// Values are explicit and not in order: Beta (6) is declared after
+    /// Values are explicit and not contiguous. 2 and 5 are unused, and Beta (6) is declared after
     /// VolumeCommercial (7). Keep existing numbers fixed when adding members.
     /// </summary>
     [DataContract(Namespace = "http://www.valtemex.com/2016/licensing")]
@@ -33,11 +33,12 @@ namespace ValteMex.Licensing.Gen4.Models
         [EnumMember]
         MSP             = 8,
 
+        // types the files read, numbered past the first commit's types: 164 ranks licences by this order
         [EnumMember]
-        Subscription    = 2,
+        Subscription    = 25,
 
         [EnumMember]
-        Transient       = 5,
+        Transient       = 26,
 
         // types the licensor programs (093, 164) read; no licence in this tree carries them
         [EnumMember]
