@@ -72,7 +72,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common
         public int EstimatedDuration { get; set; } = 0;
         public int Priority { get; set; } = 0;
         public int Timeout { get; set; } = 0;
-        public SuiteExecutionScenarioOptions ExecutionOptions { get; set; }
+        public SuiteExecutionScenarioOptions ExecutionOptions { get; set; } = SuiteExecutionScenarioOptions.None;
         public SuiteExecutionEngineOptions EngineOptions { get; set; }
         public SuiteExecutionDatabaseOptions DatabaseOptions { get; set; }
         public PreflightSuiteRole PreflightRole { get; set; }

@@ -67,7 +67,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common
         /// </summary>
         public Version MaxVersion => string.IsNullOrEmpty(MaxVersionString) ? new Version(int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue) : new Version(MaxVersionString);
 
-        public SuiteExecutionScenarioOptions ExecutionOptions { get; set; }
+        public SuiteExecutionScenarioOptions ExecutionOptions { get; set; } = SuiteExecutionScenarioOptions.None;
 
         public SuiteExecutionEngineOptions EngineOptions { get; set; }
 

@@ -74,7 +74,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		All = Common | Upgrade | Fresh | Maintenance | OrionHealthPage,
 		OrionTopologyDiagnosticsPage = 1 << 5,
 
-		None = 0,
+		None = 33,
 
 		// Options that the suite parts name (NCM, Alerts, DPA, ToolsetWeb, WPM).
 		RunOnAllNodes = 1 << 6,
