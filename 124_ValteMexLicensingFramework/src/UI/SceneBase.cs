@@ -47,10 +47,7 @@ namespace ValteMex.Licensing.Framework.UI
         {
         }
 
-        public virtual T GetNextScene()
-        {
-            throw new NotImplementedException();
-        }
+        public abstract T GetNextScene();
 
         protected override void Dispose(bool disposing)
         {

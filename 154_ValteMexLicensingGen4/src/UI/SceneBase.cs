@@ -29,7 +29,7 @@ namespace ValteMex.Licensing.Gen4.UI
         /// <summary>
         /// Returns the page to show after this one.
         /// </summary>
-        public virtual T GetNextScene() => null;
+        public abstract T GetNextScene();
 
         /// <summary>
         /// The empty virtual members are optional hooks that subclasses override as needed.

@@ -42,6 +42,12 @@ namespace ValteMex.Licensing.Framework.UI.ActivationWizardScenes
             }
         }
 
+        // The wizard's last scene: its Next stays disabled, and no scene follows it.
+        public override ActivationSceneBase GetNextScene()
+        {
+            return null;
+        }
+
         public override void InitializeScene()
         {
             // A result that is neither Failure nor Success leaves the designer texts in place and

@@ -3,7 +3,7 @@ using ValteMex.Logging;
 
 namespace ValteMex.Licensing.Framework.UI.ActivationWizardScenes
 {
-    public class ActivationSceneBase : SceneBase<ActivationSceneBase>
+    public abstract class ActivationSceneBase : SceneBase<ActivationSceneBase>
     {
         protected ActivationParameters activationParameters;
 

@@ -97,6 +97,12 @@ namespace ValteMex.Licensing.Framework.UI.DeactivationWizardScenes
             set;
         }
 
+        // The wizard's last scene: its Next stays disabled, and no scene follows it.
+        public override DeactivationSceneBase GetNextScene()
+        {
+            return null;
+        }
+
         public override void InitializeScene()
         {
             var deactivationFileDefaultLocation = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);

@@ -57,6 +57,12 @@ namespace ValteMex.Licensing.Framework.UI.DeactivationWizardScenes
             }
         }
 
+        // The wizard's last scene: its Next stays disabled, and no scene follows it.
+        public override DeactivationSceneBase GetNextScene()
+        {
+            return null;
+        }
+
         /// <summary>
         /// Initializes the scene.
         /// </summary>

@@ -5,7 +5,7 @@ using ValteMex.Licensing.Framework.Diagnostic;
 
 namespace ValteMex.Licensing.Framework.UI.DeactivationWizardScenes
 {
-	public partial class DeactivationSceneBase : SceneBase<DeactivationSceneBase>
+	public abstract partial class DeactivationSceneBase : SceneBase<DeactivationSceneBase>
 	{
 		protected DeactivationWizardForm Wizard { get; private set; }
 

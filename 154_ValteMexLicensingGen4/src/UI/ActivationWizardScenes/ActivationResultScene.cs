@@ -47,6 +47,9 @@ namespace ValteMex.Licensing.Gen4.UI.ActivationWizardScenes
             }
         }
 
+        // The wizard's last scene: its Next stays disabled, and no scene follows it.
+        public override ActivationSceneBase GetNextScene() => null;
+
         public override void InitializeScene()
         {
             if (!activationParameters.Success)

@@ -8,7 +8,7 @@ namespace ValteMex.Licensing.Gen4.UI.ActivationWizardScenes
     /// Base for the activation wizard scenes. It holds the services and the parameters shared
     /// between scenes.
     /// </summary>
-    internal class ActivationSceneBase : SceneBase<ActivationSceneBase>
+    internal abstract class ActivationSceneBase : SceneBase<ActivationSceneBase>
     {
         #region member variables
         /// <summary>

@@ -112,6 +112,9 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
         #endregion
         #region Scene Virtual Members
 
+        // The wizard's last scene: its Next stays disabled, and no scene follows it.
+        public override DeactivationSceneBase GetNextScene() => null;
+
         /// <summary>
         /// Is called by <see cref="DeactivationWizardForm"/> when this scene is becoming active.
         /// </summary>

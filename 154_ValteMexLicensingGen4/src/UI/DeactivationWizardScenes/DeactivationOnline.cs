@@ -49,6 +49,9 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
             }
         }
 
+        // The wizard's last scene: its Next stays disabled, and no scene follows it.
+        public override DeactivationSceneBase GetNextScene() => null;
+
         public override void InitializeScene()
         {
             base.InitializeScene();

@@ -10,7 +10,7 @@ using ValteMex.Licensing.Gen4.UI.Properties;
 
 namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
 {
-    internal class DeactivationSceneBase : SceneBase<DeactivationSceneBase>
+    internal abstract class DeactivationSceneBase : SceneBase<DeactivationSceneBase>
     {
         private IContainer components;
 
