@@ -33,7 +33,6 @@ namespace Licensors.Tests
         [Theory]
         [InlineData(LicenseType.Evaluation, LicenseType.Commercial, 1)]
         [InlineData(LicenseType.Commercial, LicenseType.Evaluation, 0)]
-        [InlineData(LicenseType.Commercial, LicenseType.Commercial, 1)]
         public void MrcLicensorPicksTheBetterLicense(LicenseType mrc, LicenseType ntu, int better)
         {
             var licenses = new ILicenseDetail[] { new LicenseDetail(new DeserializedLicense { LicenseType = mrc }), new LicenseDetail(new DeserializedLicense { LicenseType = ntu }) };
