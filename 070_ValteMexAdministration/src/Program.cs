@@ -9,6 +9,7 @@ namespace ValteMex.Administration
     using Common.Utils;
     using Common.Utils.Extensions;
     using ValteMex.Administration.Installer.Services;
+    using ValteMex.Administration.Installer.Silent;
     using SystemWrapper.Microsoft.Win32;
     using ValteMex.Administration.Utils;
     using ValteMex.Administration.Utils.Registry;
@@ -65,6 +66,13 @@ namespace ValteMex.Administration
 
             ServerCertificateUtils.SetValidationPolicy(options.RemoteCertificateValidationPolicy ?? 0);
 
+            // A silent run (-s, -SilentCentralizedUpgrade, -Uninstall, -Repair, -PreStageOffline) runs the
+            // runner the container registers for its option, and its result is the process's exit code.
+            if (options.IsSilentMode || options.IsSilentCentralizedUpgradeMode || options.Uninstall || options.Repair || options.PreStageOffline)
+            {
+                return RunSilent(options);
+            }
+
             // With -noservice, services run until a key is pressed and are disposed when the using
             // block exits; otherwise ServiceBase.Run blocks until the service stops.
             if (options.NoService)
@@ -87,6 +95,36 @@ namespace ValteMex.Administration
 
             log.Info("End");
             return 0;
+        }
+
+        private static int RunSilent(IOptions options)
+        {
+            Action closeAction = () => { log.Debug("Attempt to close Console App!"); };
+            if (options.IsSilentCentralizedUpgradeMode)
+            {
+                log.Info("Starting silent centralized upgrade");
+                ServiceBootstrapper.StartSilentCentralizedUpgrade(closeAction, options);
+                return ServiceContainer.Resolve<ISilentRunner>().Run();
+            }
+
+            log.Info("Starting silent run");
+            ServiceBootstrapper.StartSilent(closeAction, options);
+            if (options.Uninstall)
+            {
+                return ServiceContainer.Resolve<ISilentUninstallRunner>().Uninstall(options.LegacyMode);
+            }
+
+            if (options.Repair)
+            {
+                return ServiceContainer.Resolve<ISilentRepairRunner>().Repair();
+            }
+
+            if (options.PreStageOffline)
+            {
+                return ServiceContainer.Resolve<ISilentOfflinePreStageRunner>().PreStage();
+            }
+
+            return ServiceContainer.Resolve<ISilentRunner>().Run();
         }
 
         private static void LogOptions(string optionName, IDictionary<string, string> optionsToLog)

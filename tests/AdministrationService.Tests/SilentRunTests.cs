@@ -1,13 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Net.Sockets;
-using log4net.Appender;
-using log4net.Config;
 using Shared;
-using ValteMex.Administration.Contract.ObjectModel.Exceptions;
-using ValteMex.Administration.Installer.Silent;
-using ValteMex.Administration.Utils;
 using Xunit;
 
 namespace AdministrationService.Tests
@@ -18,29 +12,14 @@ namespace AdministrationService.Tests
         [Fact]
         public void ARepairStartedFromTheCommandLineReportsOnTheConsoleThatOrionIsNotInstalled()
         {
-            // "-Repair" makes the container (DiContainer) register 074's repair runner; the installer
-            // program that runs it is not in the tree: the test builds the container as the silent
-            // starts do (not as the administration service) and runs the repair.
-            var options = ServiceOptions.FromCommandLine("-Repair");
-            ServiceContainer.CreateContainer();
-            ServiceContainer.Initialize(() => { }, options, false);
-
-            var console = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(console);
-            int exitCode;
-            try
-            {
-                exitCode = ServiceContainer.Resolve<ISilentRepairRunner>().Repair();
-            }
-            finally
-            {
-                Console.SetOut(stdout);
-            }
+            // "-Repair" makes the container (DiContainer) register 074's repair runner, which Main runs.
+            var (exitCode, console, _) = Run("-Repair", Environment.NewLine);
 
             Assert.Equal(1, exitCode);
-            Assert.Equal(new[] { "Repair initiated", "Repair failed. Orion is not installed", "", "Press any key..." },
-                console.ToString().TrimEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+            var lines = console.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Contains("Repair initiated", lines);
+            Assert.Contains("Repair failed. Orion is not installed", lines);
+            Assert.EndsWith(Environment.NewLine + "Press any key...", console.TrimEnd());
         }
 
         [Fact]
@@ -48,116 +27,88 @@ namespace AdministrationService.Tests
         {
             // "-SilentCentralizedUpgrade" installs 074's centralized upgrade runner; the main poller, which
             // the service reads from the database, is named on the command line. No administration
-            // service listens on this machine.
-            var options = ServiceOptions.FromCommandLine("-SilentCentralizedUpgrade", "-MainPollerHostname=127.0.0.1");
-            ServiceContainer.CreateContainer();
-            ServiceContainer.Initialize(() => { }, options, false);
+            // service listens on this machine; the clients load the installation's certificate first.
+            global::Tests.Shared.OrionCertificate.Ensure();
+            var (exitCode, console, _) = Run("-SilentCentralizedUpgrade -MainPollerHostname=127.0.0.1", string.Empty);
 
-            var console = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(console);
-            SocketException refused;
-            try
-            {
-                // The first step's failure is reported on the console; the step that then logs the
-                // main poller's session state fails the same way, and its failure leaves Run.
-                refused = Assert.Throws<SocketException>(() => ServiceContainer.Resolve<ISilentRunner>().Run());
-            }
-            finally
-            {
-                Console.SetOut(stdout);
-            }
-
-            Assert.Equal(SocketError.ConnectionRefused, refused.SocketErrorCode);
-            var lines = console.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            // The first step's failure is reported on the console; the step that then logs the main
+            // poller's session state fails the same way, and its failure leaves the run.
+            Assert.Equal(1, exitCode);
+            var lines = console.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             Assert.Contains("Silent Centralized Upgrade installation started.", lines);
-            Assert.Contains(refused.Message, lines);
+            Assert.Contains("Connection refused", lines);
         }
 
         [Fact]
         public void AnOfflinePreStageStartedFromTheCommandLineFindsNoPreparedInstallersAndLogsWhy()
         {
-            // "-PreStageOffline" registers 074's pre-stage runner; the installer program's part as above.
-            var options = ServiceOptions.FromCommandLine("-PreStageOffline");
-            ServiceContainer.CreateContainer();
-            ServiceContainer.Initialize(() => { }, options, false);
-
-            // The runner puts only informational lines on the console; its error goes to the log.
-            var log = new MemoryAppender();
-            BasicConfigurator.Configure(log);
-            var console = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(console);
-            int exitCode;
-            try
-            {
-                exitCode = ServiceContainer.Resolve<ISilentOfflinePreStageRunner>().PreStage();
-            }
-            finally
-            {
-                Console.SetOut(stdout);
-                // The test's log and the console appender that the run switches on.
-                var root = ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root;
-                foreach (var appender in root.Appenders.Cast<IAppender>().Where(a => a == log || a is ConsoleAppender).ToList())
-                {
-                    root.RemoveAppender(appender);
-                }
-            }
+            // "-PreStageOffline" registers 074's pre-stage runner; its error goes to the log only.
+            var (exitCode, console, log) = Run("-PreStageOffline", Environment.NewLine);
 
             Assert.Equal(1, exitCode);
-            Assert.StartsWith("Starting pre-stage for offline environment", console.ToString());
-            Assert.EndsWith("Press any key...", console.ToString().TrimEnd());
-            var error = log.GetEvents().Single(e => e.RenderedMessage == "Error occured during pre-staging offline environment");
-            Assert.IsType<InvalidOperationException>(error.ExceptionObject);
-            Assert.StartsWith("The path to prepared installers does not exist.", error.ExceptionObject.Message);
+            Assert.Contains("Starting pre-stage for offline environment", console);
+            Assert.EndsWith("Press any key...", console.TrimEnd());
+            Assert.Contains("SilentOfflinePreStageRunner - Error occured during pre-staging offline environment" + Environment.NewLine +
+                "System.InvalidOperationException: The path to prepared installers does not exist.", log);
         }
 
         [Fact]
         public void AConfirmedUninstallStartedFromTheCommandLineStopsAtTheProductCatalogThatNoHostServes()
         {
-            // "-Uninstall" registers 074's uninstall runner; the installer program's part as above. The
-            // catalog's host is the "ci" stage's, at the BitsURI given: a port where nothing listens.
+            // "-Uninstall" registers 074's uninstall runner. The catalog's host is the "ci" stage's (the
+            // shipped config's), at the BitsURI given: a port where nothing listens. The user confirms.
             var catalogHost = $"http://127.0.0.1:{FreePort.OnLoopback()}";
-            var options = ServiceOptions.FromCommandLine("-Uninstall", "-CatalogStage=ci", "-BitsURI=" + catalogHost);
-            ServiceContainer.CreateContainer();
-            ServiceContainer.Initialize(() => { }, options, false);
+            var (exitCode, console, log) = Run("-Uninstall -CatalogStage=ci -BitsURI=" + catalogHost, "y" + Environment.NewLine);
 
-            var root = ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root;
-            var log = new MemoryAppender();
-            BasicConfigurator.Configure(log);
-            var console = new StringWriter();
-            var stdout = Console.Out;
-            var stdin = Console.In;
-            Console.SetOut(console);
-            // The user confirms at the prompt.
-            Console.SetIn(new StringReader("y" + Environment.NewLine));
-            try
-            {
-                // The catalog's failure leaves the runner before its closing keypress.
-                Assert.Throws<FailedToGetProductCatalogException>(() => ServiceContainer.Resolve<ISilentUninstallRunner>().Uninstall(false));
-            }
-            finally
-            {
-                Console.SetOut(stdout);
-                Console.SetIn(stdin);
-                // The test's log and the console appender that the run switched on after the prompt.
-                foreach (var appender in root.Appenders.Cast<IAppender>().Where(a => a == log || a is ConsoleAppender).ToList())
-                {
-                    root.RemoveAppender(appender);
-                }
-            }
-
-            // The console also carries the lines of the console appender that the run switches on.
-            var lines = console.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            // The catalog's failure leaves the runner before its closing keypress and ends the process.
+            Assert.Equal(1, exitCode);
+            var lines = console.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             Assert.Contains("Uninstallation started", lines);
             Assert.Contains("Press (y) to proceed with the uninstallation or (n) to cancel.", lines);
             Assert.Contains(lines, l => l.EndsWith("UninstallationManager - Uninstall initiated"));
             Assert.DoesNotContain("Press any key to exit", lines);
-            var events = log.GetEvents();
-            Assert.Contains(events, e => e.RenderedMessage == "Downloading product catalog model from " + catalogHost + "/catalog.json");
-            // The download's failure is formatted into the message.
-            Assert.Contains(events, e => e.RenderedMessage.StartsWith("Product catalog download failed. System.Net.WebException: Error: ConnectFailure (Connection refused)"));
-            Assert.Contains(events, e => e.RenderedMessage == "Cannot retrieve Product Catalog from any source");
+            Assert.Contains("Downloading product catalog model from " + catalogHost + "/catalog.json", log);
+            Assert.Contains("Product catalog download failed. System.Net.WebException: Error: ConnectFailure (Connection refused)", log);
+            Assert.Contains("Cannot retrieve Product Catalog from any source", log);
+        }
+
+        /// <summary>
+        /// Starts the program as its users do (mono bin/ValteMex.Administration.exe with the option) over
+        /// the test run's registry, types the input, and returns its exit code, its console and what it
+        /// added to its log file.
+        /// </summary>
+        private static (int, string, string) Run(string args, string input)
+        {
+            string bin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(SilentRunTests).Assembly.Location), "..", "..", "..", "bin"));
+            string logFile = Path.Combine(bin, "Logs", "ValteMex.Administration.log");
+            long logStart = File.Exists(logFile) ? new FileInfo(logFile).Length : 0;
+            var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "ValteMex.Administration.exe") + "\" " + args)
+            {
+                UseShellExecute = false,
+                WorkingDirectory = bin,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            };
+            psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = ServiceOptions.RegistryPath;
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (var program = Process.Start(psi))
+            {
+                var console = program.StandardOutput.ReadToEndAsync();
+                program.StandardInput.Write(input);
+                program.StandardInput.Close();
+                if (!program.WaitForExit(120000))
+                {
+                    program.Kill();
+                }
+                program.WaitForExit();
+
+                using (var stream = new FileStream(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+                {
+                    // A log that rolled over meanwhile is read from its start.
+                    stream.Position = stream.Length < logStart ? 0 : logStart;
+                    return (program.ExitCode, console.Result, new StreamReader(stream).ReadToEnd());
+                }
+            }
         }
     }
 }
