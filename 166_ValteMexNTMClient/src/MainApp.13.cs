@@ -49,7 +49,8 @@ namespace ValteMex.NTM.Client
 
         /// <summary>
         /// Scheduled discoveries need the job scheduler service: a stopped service is started, as
-        /// the scheduling client does; a machine without it is logged and the window still opens.
+        /// the scheduling client does; a machine without it, or whose services can't be queried (Mono),
+        /// is logged and the window still opens.
         /// </summary>
         private void ShowStartServiceDialog()
         {
@@ -71,6 +72,11 @@ namespace ValteMex.NTM.Client
             catch (Win32Exception ex)
             {
                 Log.Warn(JobSchedulerServiceName + " service can't be started", ex);
+            }
+            catch (NotImplementedException ex)
+            {
+                // Mono's service controller queries no service.
+                Log.Warn(JobSchedulerServiceName + " service can't be queried; scheduled discoveries can't run", ex);
             }
         }
 
