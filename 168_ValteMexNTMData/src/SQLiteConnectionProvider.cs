@@ -206,7 +206,9 @@ namespace ValteMex.NTM.Data
 
         private string GetConnectionString()
         {
-            var builder = new SQLiteConnectionStringBuilder { DataSource = DataSourceName, FailIfMissing = true };
+            // No store joins an ambient transaction (the code opens none): under Mono, WCF calls and ServiceHost.Open
+            // leave one active on their thread, and a store opened there never committed its writes.
+            var builder = new SQLiteConnectionStringBuilder { DataSource = DataSourceName, FailIfMissing = true, Enlist = false };
             var password = _getPassword();
             if (!string.IsNullOrEmpty(password))
             {
