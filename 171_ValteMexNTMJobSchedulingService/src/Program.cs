@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
 using System.ServiceModel;
+using ValteMex.NTM.Data;
 
 namespace ValteMex.NTM.JobSchedulingService
 {
@@ -23,6 +26,7 @@ namespace ValteMex.NTM.JobSchedulingService
 
         public static List<ServiceHost> StartServices()
         {
+            CreateResultsStore();
             var hosts = new List<ServiceHost>
             {
                 new ServiceHost(typeof(JobSchedulingService)),
@@ -35,6 +39,24 @@ namespace ValteMex.NTM.JobSchedulingService
             }
 
             return hosts;
+        }
+
+        /// <summary>
+        /// The results store that the ConnectionString setting names (table JobResults) is made from its
+        /// schema shipped beside the service, where it does not exist yet.
+        /// </summary>
+        private static void CreateResultsStore()
+        {
+            var connectionString = ConfigurationManager.AppSettings.Get("ConnectionString");
+            var dbPath = connectionString.Substring(connectionString.IndexOf('=') + 1);
+            if (!File.Exists(dbPath))
+            {
+                var script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database", "NTMJobScheduling.sql");
+                using (var connectionProvider = new SQLiteConnectionProvider(dbPath, script))
+                {
+                    connectionProvider.CreateTargetDatabase();
+                }
+            }
         }
     }
 }

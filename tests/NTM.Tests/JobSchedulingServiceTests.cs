@@ -3,14 +3,17 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Threading;
 using ValteMex.JobEngine;
 using ValteMex.NTM.BusinessLayer.Jobs;
+using ValteMex.NTM.BusinessLayer.Models;
 using ValteMex.NTM.JobSchedulingService;
 using ValteMex.NTM.JobSchedulingService.Contract;
 using ValteMex.NTM.JobSchedulingService.Contract.Enums;
+using ValteMex.Orion.Core.Models.Discovery;
 using Xunit;
 
 namespace NTM.Tests
@@ -122,6 +125,44 @@ namespace NTM.Tests
             });
         }
 
+        [Fact]
+        public void TheResultOfAJobThatTheEngineFinishesIsStoredAndGivenToTheClientOnce()
+        {
+            var engine = new JobEngineScheduler();
+            WithSchedulingService(engine, () =>
+            {
+                var client = new ChannelFactory<IJobSchedulingService>(Binding, "net.tcp://127.0.0.1:27790/NTM/JobScheduling").CreateChannel();
+                var jobId = client.ScheduleJob(new ScheduledJob
+                {
+                    Job = new JobDescription
+                    {
+                        TypeName = typeof(SeedRouterJob).AssemblyQualifiedName,
+                        JobNamespace = typeof(SeedRouterJob).Namespace,
+                        JobDetailConfiguration = "<SeedRouterJobConfiguration />"
+                    },
+                    State = "SeedRouterJob",
+                    IsOneShot = true
+                });
+                var serializer = new DataContractSerializer(typeof(SeedRouterJobResult));
+                var output = new MemoryStream();
+                serializer.WriteObject(output, new SeedRouterJobResult { Subnets = new List<Subnet> { new Subnet("10.0.0.0", "255.0.0.0") } });
+
+                var events = new ChannelFactory<IJobSchedulerEvents>(Binding, engine.Jobs[0].NotificationAddress).CreateChannel();
+                events.OnJobFinished(new[] { new FinishedJobInfo(jobId, DateTime.UtcNow, "SeedRouterJob", new JobResult(JobState.Finished, null, output.ToArray())) });
+                for (var i = 0; i < 50 && client.GetJobStatus(jobId) == JobStatus.UpToDate; i++)
+                {
+                    Thread.Sleep(100);
+                }
+
+                Assert.Equal(JobStatus.Finished, client.GetJobStatus(jobId));
+
+                // Read as the seed router dialog reads it: the result is cleaned from the store once taken.
+                var result = client.GetJobResult(jobId, true);
+                Assert.Equal("10.0.0.0", Assert.Single(((SeedRouterJobResult)serializer.ReadObject(result.GetJobResults())).Subnets).SubnetIP);
+                Assert.Null(client.GetJobResult(jobId, true));
+            });
+        }
+
         /// <summary>
         /// 171's services started by their own start, with the job engine's scheduler for the test and
         /// its (empty) store of scheduled jobs, which the service reads when it starts monitoring.
@@ -132,8 +173,9 @@ namespace NTM.Tests
             using (Shared.MachineFileLock.Take(engineData, "jobengine.test.lock"))
             {
                 var engineStore = Path.Combine(engineData, "JobEngine35.db");
+                // Enlist=False: the test thread may carry an ambient transaction from an earlier test's WCF calls under Mono.
                 SQLiteConnection.CreateFile(engineStore);
-                using (var connection = new SQLiteConnection("Data Source=" + engineStore))
+                using (var connection = new SQLiteConnection("Data Source=" + engineStore + ";Enlist=False"))
                 using (var command = connection.CreateCommand())
                 {
                     connection.Open();
@@ -154,6 +196,7 @@ namespace NTM.Tests
                     hosts.ForEach(h => h.Abort());
                     engineHost.Abort();
                     File.Delete(engineStore);
+                    File.Delete("NTMJobScheduling.test.db");
                 }
             }
         }
