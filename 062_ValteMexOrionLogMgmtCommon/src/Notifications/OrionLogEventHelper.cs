@@ -11,6 +11,7 @@ using ValteMex.Orion.Core.Common.Proxy.BusinessLayer;
 using ValteMex.Orion.Core.Common.i18n;
 using ValteMex.Orion.LogMgmt.Common.Location;
 using ValteMex.Orion.LogMgmt.Strings;
+using Resources = ValteMex.Orion.LogMgmt.Strings.Resources;
 
 
 namespace ValteMex.Orion.LogMgmt.Common.Notifications
@@ -468,14 +469,14 @@ namespace ValteMex.Orion.LogMgmt.Common.Notifications
 
                     var item = new NotificationItem(
                         Guid.NewGuid(),
-                        summary: message,
-                        notificationMessage: message,
-                        createdAtUtc: DateTime.UtcNow,
-                        isAcknowledged: false,
+                        title: message,
+                        description: message,
+                        createdAt: DateTime.UtcNow,
+                        ignored: false,
                         typeId: notificationId,
-                        detailsUrl: string.Format(NotificationToEventsUrl, eventId),
-                        readAtUtc: null,
-                        customData: null);
+                        url: string.Format(NotificationToEventsUrl, eventId),
+                        acknowledgedAt: null,
+                        acknowledgedBy: null);
                     coreBl.InsertNotificationItem(item);
                 }
             }

@@ -4,6 +4,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
     using System.Data.SqlClient;
     using Orion.Common;
     using Orion.Core.Common;
+    using ValteMex.Data.SQL;
 
     /// <summary>
     /// Adds the transaction-aware overloads to the shared SQL helper adapter.
