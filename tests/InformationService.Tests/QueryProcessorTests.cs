@@ -28,6 +28,16 @@ namespace InformationService.Tests
       <property name='ItemID' type='System.Int32' key='true' />
       <property name='Name' type='System.String' />
     </entity>
+    <entity name='Orion.Engines'>
+      <property name='EngineID' type='System.Int32' key='true' />
+      <property name='ServerName' type='System.String' />
+      <property name='ServerType' type='System.String' />
+    </entity>
+    <!-- No key in the model: the engine leaves the Uri of a keyless entity as the stored column. -->
+    <entity name='System.Subscription'>
+      <property name='EndpointAddress' type='System.String' />
+      <property name='Uri' type='System.String' />
+    </entity>
   </informationModel>
   <storageModel>
     <storage name='Items' type='Table' provider='Memory' tableName='Items'>
@@ -35,12 +45,36 @@ namespace InformationService.Tests
       <property name='ItemID' type='System.Int32' />
       <property name='Name' type='System.String' />
     </storage>
+    <storage name='Engines' type='Table' provider='Memory' tableName='Engines'>
+      <keys><propertyRef name='EngineID' /></keys>
+      <property name='EngineID' type='System.Int32' />
+      <property name='ServerName' type='System.String' />
+      <property name='ServerType' type='System.String' />
+    </storage>
+    <storage name='Subscriptions' type='Table' provider='Memory' tableName='Subscriptions'>
+      <keys><propertyRef name='EndpointAddress' /></keys>
+      <property name='EndpointAddress' type='System.String' />
+      <property name='Uri' type='System.String' />
+    </storage>
   </storageModel>
   <modelsMapping>
     <entityMapping entity='Test.Item'>
       <mappingFragment storage='Items'>
         <propertyMapping source='ItemID' destination='ItemID' />
         <propertyMapping source='Name' destination='Name' />
+      </mappingFragment>
+    </entityMapping>
+    <entityMapping entity='Orion.Engines'>
+      <mappingFragment storage='Engines'>
+        <propertyMapping source='EngineID' destination='EngineID' />
+        <propertyMapping source='ServerName' destination='ServerName' />
+        <propertyMapping source='ServerType' destination='ServerType' />
+      </mappingFragment>
+    </entityMapping>
+    <entityMapping entity='System.Subscription'>
+      <mappingFragment storage='Subscriptions'>
+        <propertyMapping source='EndpointAddress' destination='EndpointAddress' />
+        <propertyMapping source='Uri' destination='Uri' />
       </mappingFragment>
     </entityMapping>
   </modelsMapping>
@@ -102,9 +136,17 @@ namespace InformationService.Tests
     {
         private static readonly Dictionary<string, object[][]> Tables = new Dictionary<string, object[][]>
         {
-            { "Items", new[] { new object[] { 1, "Alpha" }, new object[] { 2, "Beta" }, new object[] { 3, "Gamma" } } }
+            { "Items", new[] { new object[] { 1, "Alpha" }, new object[] { 2, "Beta" }, new object[] { 3, "Gamma" } } },
+            // This machine is the primary engine; no subscription is stored.
+            { "Engines", new[] { new object[] { 1, Environment.MachineName, "Primary" } } },
+            { "Subscriptions", new object[0][] }
         };
-        private static readonly string[] Columns = { "ItemID", "Name" };
+        private static readonly Dictionary<string, string[]> Columns = new Dictionary<string, string[]>
+        {
+            { "Items", new[] { "ItemID", "Name" } },
+            { "Engines", new[] { "EngineID", "ServerName", "ServerType" } },
+            { "Subscriptions", new[] { "EndpointAddress", "Uri" } }
+        };
 
         public DataProviderInfo ProviderInfo => new DataProviderInfo();
         public bool SupportPassThrough => false;
@@ -125,7 +167,7 @@ namespace InformationService.Tests
                 var toople = factory.MakeToople(this, properties);
                 int i = 0;
                 foreach (var property in properties)
-                    toople[i++] = row[Array.IndexOf(Columns, property.Name)];
+                    toople[i++] = row[Array.IndexOf(Columns[entityRef.Table.TableName], property.Name)];
                 yield return toople;
             }
         }

@@ -8,6 +8,7 @@ using ValteMex.InformationService.Contract2.PubSub;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.PubSub;
 using ValteMex.Orion.PubSub.Implementation;
+using ValteMex.Orion.Swis.PubSub.InformationService;
 using ValteMex.Orion.Swis.PubSub.Publisher;
 using Xunit;
 
@@ -60,6 +61,24 @@ namespace Swis.Tests
             {
                 InformationServiceConnectionProvider.PublisherToMainHostV3Url = null;
                 host.Close();
+            }
+        }
+
+        [Fact]
+        public void LazySubscriptionManagerIsBuiltOverSwisOnItsFirstUse()
+        {
+            int port = global::Shared.FreePort.OnLoopback();
+            InformationServiceConnectionProvider.SwisConnectionPort = port;
+            using (var swis = new SwisHost(port, "/ValteMex/InformationService/v3/Orion/certificate"))
+            {
+                var manager = new SubscriptionManagerLazy();
+                Assert.Null(swis.LastUser);
+
+                // The first call builds the manager: the primary engine's name and this engine's id
+                // are read from the main poller's SWIS (the database fallback has no server here),
+                // then the stored subscriptions are asked for the id's endpoint addresses.
+                Assert.False(manager.SubscriptionExists(new SubscriptionId("Tests", "NodeCreated")));
+                Assert.Equal("SYSTEM", swis.LastUser);
             }
         }
     }

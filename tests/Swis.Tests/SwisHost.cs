@@ -30,9 +30,17 @@ namespace Swis.Tests
         {
         }
 
-        public SwisHost(int port)
+        public SwisHost(int port) : this(port, "/ValteMex/InformationService/v3/Orion")
         {
-            Address = "net.tcp://127.0.0.1:" + port + "/ValteMex/InformationService/v3/Orion";
+        }
+
+        /// <summary>
+        /// Served at the given path, e.g. the certificate endpoint that the pooled clients of
+        /// SwisConnectionProxyPool open on InformationServiceConnectionProvider.SwisConnectionPort.
+        /// </summary>
+        public SwisHost(int port, string path)
+        {
+            Address = "net.tcp://127.0.0.1:" + port + path;
             host = new ServiceHost(this);
             host.AddServiceEndpoint(typeof(IInformationService), Binding(), Address);
             host.Open();

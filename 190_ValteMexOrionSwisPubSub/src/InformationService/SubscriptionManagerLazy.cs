@@ -30,7 +30,8 @@ namespace ValteMex.Orion.Swis.PubSub.InformationService
 			// manager.
 			var notificationService = new NotificationDeliveryServiceProvider(engineHelper.GetPrimaryEngineName());
 
-			var subscriptionManager = new SubscriptionManager(
+			var subscriptionManager = new global::ValteMex.Orion.PubSub.Implementation.SubscriptionManager(
+				new SubscriptionManagerConfiguration(mbProvider),
 				new SubscriptionFactory(),
 				new SwisSubscriptionDal(swisPollerCreator),
 				new EndpointAddressGenerator(swisPollerCreator),
