@@ -1,4 +1,5 @@
 using System;
+using ExecutionScenario = ValteMex.Administration.ActiveDiagnosticsService.Contract.ExecutionScenario;
 using ValteMex.Administration.ActiveDiagnosticsService.Wrappers;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Contract.Logger;
@@ -68,6 +69,22 @@ namespace ValteMex.Administration.ActiveDiagnosticsService
             }
         }
 
+        /// <summary>
+        /// The one proxy this manager keeps is built over the health-page contract, so no other
+        /// scenario is served.
+        /// </summary>
+        public ActiveDiagnosticsProxy GetProxyForScenario(ExecutionScenario executionScenario)
+        {
+            if (executionScenario != ExecutionScenario.OrionHealthPage)
+                throw new NotSupportedException("Execution scenario " + executionScenario + " is not supported.");
+            return Proxy;
+        }
+
+        public void DisposeProxies()
+        {
+            Dispose();
+        }
+
         public void RecreateProxy()
         {
             lock (proxyLock)
@@ -117,7 +134,7 @@ namespace ValteMex.Administration.ActiveDiagnosticsService
 
                 // Assigning through the property takes proxyLock; the lock is reentrant when
                 // called from the getter.
-                Proxy = new ActiveDiagnosticsProxy(log, new ContractWrapper(contract), dataAccess);
+                Proxy = new ActiveDiagnosticsProxy(log, dataAccess, () => new ContractWrapper(contract));
 
                 log.Info("CreateContractInternal: ActiveDiagnosticsProxy created");
                 return true;
