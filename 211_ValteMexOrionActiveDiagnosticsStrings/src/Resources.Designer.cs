@@ -497,5 +497,14 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string Wizard_Upgrade_Not_Allowed_Caption => ResourceManager.GetString("Wizard_Upgrade_Not_Allowed_Caption", Culture);
         public static string Wizard_WindowCaption => ResourceManager.GetString("Wizard_WindowCaption", Culture);
         public static string Wizard_WindowTitle => ResourceManager.GetString("Wizard_WindowTitle", Culture);
+        public static string ReportsJobDisabledAccountFailedExplanation => ResourceManager.GetString("ReportsJobDisabledAccountFailedExplanation", Culture);
+        public static string ReportsJobDisabledAccountFailedResolution => ResourceManager.GetString("ReportsJobDisabledAccountFailedResolution", Culture);
+        public static string ReportsJobDisabledAccountSuccessExplanation => ResourceManager.GetString("ReportsJobDisabledAccountSuccessExplanation", Culture);
+        public static string ReportsJobExpiredAccountsTestName => ResourceManager.GetString("ReportsJobExpiredAccountsTestName", Culture);
+        public static string ReportsJobNonExistentAccountFailedExplanation => ResourceManager.GetString("ReportsJobNonExistentAccountFailedExplanation", Culture);
+        public static string ReportsJobNonExistentAccountFailedResolution => ResourceManager.GetString("ReportsJobNonExistentAccountFailedResolution", Culture);
+        public static string ReportsJobNonExistentAccountSuccessExplanation => ResourceManager.GetString("ReportsJobNonExistentAccountSuccessExplanation", Culture);
+        public static string ReportsJobNonExistentAccountsTestName => ResourceManager.GetString("ReportsJobNonExistentAccountsTestName", Culture);
+        public static string ReportsTestGroupName => ResourceManager.GetString("ReportsTestGroupName", Culture);
     }
 }

@@ -34,11 +34,11 @@ namespace ActiveDiagnostics.Tests
 
             // A run of a chosen set of the listed suites (069's run, 021's run of selected suites):
             // the tests that ran, each with its status.
-            public string[] RunListedSuites(string[] suiteNames)
+            public string[] RunListedSuites(string[] suiteNames, bool explained = false)
             {
                 var chosen = new DiagnosticLoader().LoadAllDiagnosticSuites().Where(s => suiteNames.Contains(s.DiagnosticSuite.GetType().Name)).ToList();
                 DiagnosticEngine.RunDiagnostics(chosen, new MainPollerContext());
-                return chosen.SelectMany(s => s.DiagnosticNodes.Select(n => s.RelatedModuleName + "/" + n.FullNameInternal + " " + n.CurrentStatus)).ToArray();
+                return chosen.SelectMany(s => s.DiagnosticNodes.Select(n => s.RelatedModuleName + "/" + n.FullNameInternal + " " + n.CurrentStatus + (explained ? ": " + n.Explanation : ""))).ToArray();
             }
 
             // The tool's self-check (015's SelfCheckSuite, whose UpdateChecker asks 085's Updater), as
@@ -150,6 +150,24 @@ namespace ActiveDiagnostics.Tests
                 "Core/NotificationsAndSubscriptionsDiagnosticSuite.CheckPendingNotifications Error",
                 "Core/OgsSuite.VerifyOgsInstallation Success",
             }, results.OrderBy(n => n, StringComparer.Ordinal));
+        }
+
+        // The engine's own suites run as the tool runs a chosen set: each test with its status and explanation.
+        private static string[] RunEngineSuite(string suiteName)
+        {
+            Assert.Contains("Core/" + suiteName, InToolDomain(t => t.ListSuites()));
+            return InToolDomain(t => t.RunListedSuites(new[] { suiteName }, true)).OrderBy(n => n, StringComparer.Ordinal).ToArray();
+        }
+
+        [Fact]
+        public void TheReportsSuiteReadsAFailedQueryAsNoReportJobsOnBadAccounts()
+        {
+            // No SQL Server here: the reports DAL logs the query's error and returns no jobs.
+            Assert.Equal(new[]
+            {
+                "Core/ReportsDiagnosticSuite.CheckIfReportJobsExistForExpiredAccounts Success: ReportsJobDisabledAccountSuccessExplanation",
+                "Core/ReportsDiagnosticSuite.CheckIfReportJobsExistForNonExistentAccounts Success: ReportsJobNonExistentAccountSuccessExplanation",
+            }, RunEngineSuite("ReportsDiagnosticSuite"));
         }
 
         [Fact]

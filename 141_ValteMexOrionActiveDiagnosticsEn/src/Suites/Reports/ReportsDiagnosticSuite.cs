@@ -39,7 +39,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Reports
 
                 return new DiagnosticResult()
                 {
-                    CurrentStatus = DiagnosticStatus.BadOutcomeMajor,
+                    CurrentStatus = DiagnosticStatus.Failure,
                     Resolution = string.Format(Resources.ReportsJobNonExistentAccountFailedResolution, string.Join(";", nameAccountIdMaps) ?? ""),
                     KnowledgeBaseId = "SF24418",
                     Explanation = Resources.ReportsJobNonExistentAccountFailedExplanation
@@ -48,7 +48,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Reports
 
             return new DiagnosticResult()
             {
-                CurrentStatus = DiagnosticStatus.GoodOutcome,
+                CurrentStatus = DiagnosticStatus.Success,
                 Explanation = Resources.ReportsJobNonExistentAccountSuccessExplanation,                
             };
         }
@@ -77,7 +77,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Reports
 
                 return new DiagnosticResult()
                 {
-                    CurrentStatus = DiagnosticStatus.BadOutcomeMajor,
+                    CurrentStatus = DiagnosticStatus.Failure,
                     Resolution = string.Format(Resources.ReportsJobDisabledAccountFailedResolution, string.Join(";", nameAccountIdMaps) ?? ""),
                     KnowledgeBaseId = "SF24418",
                     Explanation = Resources.ReportsJobDisabledAccountFailedExplanation
@@ -86,7 +86,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Reports
 
             return new DiagnosticResult()
             {
-                CurrentStatus = DiagnosticStatus.GoodOutcome,
+                CurrentStatus = DiagnosticStatus.Success,
                 Explanation = Resources.ReportsJobDisabledAccountSuccessExplanation,
             };
         }
