@@ -506,5 +506,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string ReportsJobNonExistentAccountSuccessExplanation => ResourceManager.GetString("ReportsJobNonExistentAccountSuccessExplanation", Culture);
         public static string ReportsJobNonExistentAccountsTestName => ResourceManager.GetString("ReportsJobNonExistentAccountsTestName", Culture);
         public static string ReportsTestGroupName => ResourceManager.GetString("ReportsTestGroupName", Culture);
+        public static string LIBCODE_YK0_38 => ResourceManager.GetString("LIBCODE_YK0_38", Culture);
+        public static string LIBCODE_YK0_39 => ResourceManager.GetString("LIBCODE_YK0_39", Culture);
+        public static string LIBCODE_YK0_40 => ResourceManager.GetString("LIBCODE_YK0_40", Culture);
+        public static string LIBCODE_YK0_41 => ResourceManager.GetString("LIBCODE_YK0_41", Culture);
+        public static string LIBCODE_YK0_42 => ResourceManager.GetString("LIBCODE_YK0_42", Culture);
     }
 }

@@ -171,6 +171,13 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
+        public void TheLegacyReportsSuiteReportsItsQuerysFailure()
+        {
+            Assert.Equal(new[] { "Core/LegacyReportsDiagnosticSuite.DetectLegacyReports Failure: LIBCODE_RB0_10 No connectionstring provider specified." },
+                RunEngineSuite("LegacyReportsDiagnosticSuite"));
+        }
+
+        [Fact]
         public void TheToolsScenarioSelectsItsTestsWhichRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
         {
             var json = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");

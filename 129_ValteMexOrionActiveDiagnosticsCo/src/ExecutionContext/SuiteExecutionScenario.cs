@@ -150,6 +150,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		UnmanageDelete = ServerApp | ConfigurationChecks,
 		ValteMex = ConfigurationChecks | PollerDependancyRepair,
 
+		// Named by the engine's legacy-reports and IIS suites (141); no scenario reads them either.
+		Web = AgentPollNow | PollerDependancyRepair,
+
 		// Named by OLM (064): its normal on-demand run, its pre-installation checks and the health-page (OHP) host.
 		OnMyEnvironmentNormal = Common,
 		PreInstallationConfiguration = UpgradeFresh,

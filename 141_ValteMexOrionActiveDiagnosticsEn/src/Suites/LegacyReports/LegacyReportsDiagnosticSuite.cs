@@ -20,7 +20,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.LegacyReports
 			{
 				result = new DiagnosticResult()
 				{
-					CurrentStatus = DiagnosticStatus.Ok
+					CurrentStatus = DiagnosticStatus.Success
 				};
 
 				// Any legacy report yields a warning; the resolution text depends on whether the
