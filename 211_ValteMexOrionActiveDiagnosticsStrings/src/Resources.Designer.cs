@@ -511,5 +511,37 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string LIBCODE_YK0_40 => ResourceManager.GetString("LIBCODE_YK0_40", Culture);
         public static string LIBCODE_YK0_41 => ResourceManager.GetString("LIBCODE_YK0_41", Culture);
         public static string LIBCODE_YK0_42 => ResourceManager.GetString("LIBCODE_YK0_42", Culture);
+        public static string HA_IISSettings_AnonymousAuthentication_Disabled => ResourceManager.GetString("HA_IISSettings_AnonymousAuthentication_Disabled", Culture);
+        public static string HA_IISSettings_AnonymousAuthentication_Enabled => ResourceManager.GetString("HA_IISSettings_AnonymousAuthentication_Enabled", Culture);
+        public static string HA_IISSettings_CheckAuthentication_DisplayName => ResourceManager.GetString("HA_IISSettings_CheckAuthentication_DisplayName", Culture);
+        public static string HA_IISSettings_CheckAuthentication_Explanation => ResourceManager.GetString("HA_IISSettings_CheckAuthentication_Explanation", Culture);
+        public static string HA_IISSettings_CheckAuthentication_Failure => ResourceManager.GetString("HA_IISSettings_CheckAuthentication_Failure", Culture);
+        public static string HA_IISSettings_CheckAuthentication_Resolution => ResourceManager.GetString("HA_IISSettings_CheckAuthentication_Resolution", Culture);
+        public static string HA_IISSettings_CheckBindings_DisplayName => ResourceManager.GetString("HA_IISSettings_CheckBindings_DisplayName", Culture);
+        public static string HA_IISSettings_CheckBindings_Explanation => ResourceManager.GetString("HA_IISSettings_CheckBindings_Explanation", Culture);
+        public static string HA_IISSettings_CheckBindings_Resolution => ResourceManager.GetString("HA_IISSettings_CheckBindings_Resolution", Culture);
+        public static string HA_IISSettings_CheckSSL_DisplayName => ResourceManager.GetString("HA_IISSettings_CheckSSL_DisplayName", Culture);
+        public static string HA_IISSettings_CheckSSL_Explanation => ResourceManager.GetString("HA_IISSettings_CheckSSL_Explanation", Culture);
+        public static string HA_IISSettings_CheckSSL_Failure => ResourceManager.GetString("HA_IISSettings_CheckSSL_Failure", Culture);
+        public static string HA_IISSettings_CheckSSL_Resolution => ResourceManager.GetString("HA_IISSettings_CheckSSL_Resolution", Culture);
+        public static string HA_IISSettings_ConsistencyCheck => ResourceManager.GetString("HA_IISSettings_ConsistencyCheck", Culture);
+        public static string HA_IISSettings_CouldNotRetrieveInfoFromWebsite => ResourceManager.GetString("HA_IISSettings_CouldNotRetrieveInfoFromWebsite", Culture);
+        public static string HA_IISSettings_DiagnosticsFailedForPool => ResourceManager.GetString("HA_IISSettings_DiagnosticsFailedForPool", Culture);
+        public static string HA_IISSettings_Failure => ResourceManager.GetString("HA_IISSettings_Failure", Culture);
+        public static string HA_IISSettings_FormsAuthentication_Disabled => ResourceManager.GetString("HA_IISSettings_FormsAuthentication_Disabled", Culture);
+        public static string HA_IISSettings_FormsAuthentication_Enabled => ResourceManager.GetString("HA_IISSettings_FormsAuthentication_Enabled", Culture);
+        public static string HA_IISSettings_NoHA => ResourceManager.GetString("HA_IISSettings_NoHA", Culture);
+        public static string HA_IISSettings_Success => ResourceManager.GetString("HA_IISSettings_Success", Culture);
+        public static string HA_IISSettings_Warning => ResourceManager.GetString("HA_IISSettings_Warning", Culture);
+        public static string HA_IISSettings_WindowsAuthentication_Disabled => ResourceManager.GetString("HA_IISSettings_WindowsAuthentication_Disabled", Culture);
+        public static string HA_IISSettings_WindowsAuthentication_Enabled => ResourceManager.GetString("HA_IISSettings_WindowsAuthentication_Enabled", Culture);
+        public static string HA_MainPooler_DuplicatesCheck => ResourceManager.GetString("HA_MainPooler_DuplicatesCheck", Culture);
+        public static string HA_MainPooler_DuplicatesCheck_Error => ResourceManager.GetString("HA_MainPooler_DuplicatesCheck_Error", Culture);
+        public static string HA_MainPooler_DuplicatesCheck_Resolution => ResourceManager.GetString("HA_MainPooler_DuplicatesCheck_Resolution", Culture);
+        public static string HA_MainPooler_DuplicatesCheck_Success => ResourceManager.GetString("HA_MainPooler_DuplicatesCheck_Success", Culture);
+        public static string LIBCODE_PS0_112 => ResourceManager.GetString("LIBCODE_PS0_112", Culture);
+        public static string LIBCODE_PS0_113 => ResourceManager.GetString("LIBCODE_PS0_113", Culture);
+        public static string LIBCODE_PS0_114 => ResourceManager.GetString("LIBCODE_PS0_114", Culture);
+        public static string LIBCODE_PS0_115 => ResourceManager.GetString("LIBCODE_PS0_115", Culture);
     }
 }

@@ -178,6 +178,18 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
+        public void TheHighAvailabilitySuitePassesAMachineWithoutHighAvailability()
+        {
+            // No HighAvailability RunType in the registry: the pools in SQL Server are not read.
+            Assert.Equal(new[]
+            {
+                "Core/HighAvailabilitySuite.CheckIfConsistentIISSettings Success: HA_IISSettings_NoHA",
+                "Core/HighAvailabilitySuite.CheckIfExistEnabledPool Success: ",
+                "Core/HighAvailabilitySuite.CheckIfPoolMemberTypeHasDuplicatesInDb Success: HA_MainPooler_DuplicatesCheck_Success",
+            }, RunEngineSuite("HighAvailabilitySuite"));
+        }
+
+        [Fact]
         public void TheToolsScenarioSelectsItsTestsWhichRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
         {
             var json = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");

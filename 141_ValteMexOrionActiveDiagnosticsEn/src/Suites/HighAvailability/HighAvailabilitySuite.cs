@@ -26,7 +26,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.HighAvailability
                 var url = poolDal.GetPrimaryWebSiteAddress();
                 return new DiagnosticResult() { CurrentStatus = DiagnosticStatus.Error, Explanation = Resources.LIBCODE_PS0_114, Resolution = string.Format(Resources.LIBCODE_PS0_115, url) };
             }
-            return new DiagnosticResult { CurrentStatus = DiagnosticStatus.OK };
+            return new DiagnosticResult { CurrentStatus = DiagnosticStatus.Success };
         }
 
         [Diagnostic(typeof(Resources), "HA_MainPooler_DuplicatesCheck", Priority = 3, ExecutionOptions = SuiteExecutionScenarioOptions.High_HA_Pooling_Configured_Would_Not_Solve_It_OR_Do_People_CareAboudA_SW_Services_Failing_Because_Installation_On_TOO_Slow_Storage | SuiteExecutionScenarioOptions.Low_HA_Pooling_Configured_Would_Solve_It,

@@ -6,7 +6,7 @@ using static System.Environment;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.HighAvailability
 {
-    using Common = ValteMex.Orion.Common;
+    using Common = ValteMex.Data.SQL;
 
     internal class PoolDal
     {

@@ -20,18 +20,18 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.HighAvailability.Websit
 
             // A default tuple from FirstOrDefault has both fields null, so a non-null field means
             // some member has no SSL flags recorded.
-            if (defaultSettings.member != null || defaultSettings.websiteSettings != null)
+            if (defaultSettings.poolMember != null || defaultSettings.websiteSettings != null)
             {
                 // A missing SSL setting is reported with Warning status, but the result is still
                 // wrapped as a failed validation.
-                return ValidationResult.Failure(CreateWarningResult(poolName, defaultSettings.member.PoolMemberType));
+                return ValidationResult.Failure(CreateWarningResult(poolName, defaultSettings.poolMember.PoolMemberType));
             }
 
             var mainPoller = settingsCollection.MainPollerOrDefault();
 
             // Only entries other than the main poller's own tuple are compared against it.
             var differences = settingsCollection
-                .Where(s => s.member != mainPoller.member || s.websiteSettings != mainPoller.websiteSettings);
+                .Where(s => s.poolMember != mainPoller.poolMember || s.websiteSettings != mainPoller.websiteSettings);
 
             foreach (var difference in differences)
             {
@@ -39,7 +39,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.HighAvailability.Websit
                 // mismatches go unreported.
                 if (difference.websiteSettings.SslFlags != mainPoller.websiteSettings.SslFlags)
                 {
-                    return ValidationResult.Failure(CreateFailureResult(poolName, difference.member.PoolMemberType, mainPoller.member.PoolMemberType));
+                    return ValidationResult.Failure(CreateFailureResult(poolName, difference.poolMember.PoolMemberType, mainPoller.poolMember.PoolMemberType));
                 }
             }
 
