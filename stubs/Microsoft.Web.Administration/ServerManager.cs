@@ -21,6 +21,30 @@ namespace Microsoft.Web.Administration
 
         public ApplicationPoolCollection ApplicationPools { get; } = new ApplicationPoolCollection();
 
+        private readonly Configuration applicationHostConfiguration = new Configuration();
+
+        /// <summary>
+        /// The web.config of the named site; a site that the server does not hold has none.
+        /// </summary>
+        public Configuration GetWebConfiguration(string siteName)
+        {
+            var site = Sites.Find(s => s.Name == siteName);
+            if (site == null)
+            {
+                throw new ArgumentException("The site '" + siteName + "' does not exist.");
+            }
+
+            return site.GetWebConfiguration();
+        }
+
+        /// <summary>
+        /// The server's applicationHost.config, kept in memory.
+        /// </summary>
+        public Configuration GetApplicationHostConfiguration()
+        {
+            return applicationHostConfiguration;
+        }
+
         public void CommitChanges()
         {
         }
@@ -36,11 +60,19 @@ namespace Microsoft.Web.Administration
 
     public class ApplicationPoolCollection : List<ApplicationPool>
     {
+        /// <summary>
+        /// Null when no pool has the name.
+        /// </summary>
+        public ApplicationPool this[string name] => Find(p => p.Name == name);
     }
 
     public class Site
     {
         public string Name { get; set; }
+
+        public long Id { get; set; }
+
+        public SiteLogFile LogFile { get; } = new SiteLogFile();
 
         public ObjectState State { get; private set; } = ObjectState.Stopped;
 
@@ -69,8 +101,15 @@ namespace Microsoft.Web.Administration
         }
     }
 
+    public class SiteLogFile
+    {
+        public string Directory { get; set; }
+    }
+
     public class Configuration
     {
+        public SectionGroup RootSectionGroup { get; } = new SectionGroup();
+
         private readonly Dictionary<string, ConfigurationSection> sections = new Dictionary<string, ConfigurationSection>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
@@ -87,7 +126,30 @@ namespace Microsoft.Web.Administration
         }
     }
 
-    public class ConfigurationSection
+    /// <summary>
+    /// Section declarations of a configuration file: groups of groups and sections.
+    /// </summary>
+    public class SectionGroup
+    {
+        public string Name { get; set; }
+
+        public List<SectionGroup> SectionGroups { get; } = new List<SectionGroup>();
+
+        public List<SectionDefinition> Sections { get; } = new List<SectionDefinition>();
+    }
+
+    public class SectionDefinition
+    {
+        public string Name { get; set; }
+
+        public string OverrideModeDefault { get; set; }
+    }
+
+    public class ConfigurationSection : ConfigurationElement
+    {
+    }
+
+    public class ConfigurationElement
     {
         private readonly Dictionary<string, ConfigurationAttribute> attributes = new Dictionary<string, ConfigurationAttribute>(StringComparer.OrdinalIgnoreCase);
 
@@ -104,6 +166,28 @@ namespace Microsoft.Web.Administration
         {
             attributes[attributeName] = new ConfigurationAttribute { Value = value };
         }
+
+        /// <summary>
+        /// Null when the attribute is not set.
+        /// </summary>
+        public object GetAttributeValue(string attributeName)
+        {
+            return GetAttribute(attributeName)?.Value;
+        }
+
+        /// <summary>
+        /// The element's child elements, such as the entries of a list section.
+        /// </summary>
+        public ConfigurationElementCollection GetCollection()
+        {
+            return collection;
+        }
+
+        private readonly ConfigurationElementCollection collection = new ConfigurationElementCollection();
+    }
+
+    public class ConfigurationElementCollection : List<ConfigurationElement>
+    {
     }
 
     public class ConfigurationAttribute
@@ -117,6 +201,8 @@ namespace Microsoft.Web.Administration
 
         public bool AutoStart { get; set; }
 
+        public ApplicationPoolProcessModel ProcessModel { get; } = new ApplicationPoolProcessModel();
+
         public ObjectState State { get; private set; } = ObjectState.Stopped;
 
         public ObjectState Start()
@@ -128,6 +214,27 @@ namespace Microsoft.Web.Administration
         {
             return State = ObjectState.Stopped;
         }
+    }
+
+    public enum ProcessModelIdentityType
+    {
+        LocalSystem,
+        LocalService,
+        NetworkService,
+        SpecificUser,
+        ApplicationPoolIdentity
+    }
+
+    /// <summary>
+    /// The worker processes of a pool: how many, and the account they run as.
+    /// </summary>
+    public class ApplicationPoolProcessModel
+    {
+        public long MaxProcesses { get; set; }
+
+        public ProcessModelIdentityType IdentityType { get; set; }
+
+        public string UserName { get; set; }
     }
 
     public class Application

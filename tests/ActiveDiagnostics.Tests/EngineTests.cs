@@ -190,6 +190,27 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
+        public void TheIisSuitesFindNoOrionWebsiteOnAMachineWithoutIis()
+        {
+            Assert.Equal(new[] { "Core/UrlScanDiagnosticSuite.UrlScanConflicts Success: UrlScanNotInstalledSuccessMessage" }, RunEngineSuite("UrlScanDiagnosticSuite"));
+
+            // IIS holds no site and no application pool here: the site checks report the missing
+            // site, the web.config checks and the pool check throw, which the engine reports.
+            const string noSite = "Error: DiagnosticExceptionErrorMessage The site 'ValteMex NetPerfMon' does not exist.";
+            Assert.Equal(new[]
+            {
+                "Core/IISAuthentication.CheckIpRestrictions Failure: LIBCODE_RB0_34",
+                "Core/IISAuthentication.CheckWebsiteBindings Failure: LIBCODE_RB0_34",
+                "Core/IISAuthentication.CheckWebsiteCertificates Failure: LIBCODE_RB0_34",
+                "Core/IISAuthentication.Web_AnonymousAuthenticationCheck " + noSite,
+                "Core/IISAuthentication.Web_FormAuthenticationCheck " + noSite,
+                "Core/IISAuthentication.Web_IISDefaultDocumentEnabledCheck " + noSite,
+                "Core/IISAuthentication.Web_MaxWorkerProcessesCheck Error: DiagnosticExceptionErrorMessage ValteMex Orion application pool not found!",
+                "Core/IISAuthentication.Web_WindowsAuthenticationCheck " + noSite,
+            }, RunEngineSuite("IISAuthentication"));
+        }
+
+        [Fact]
         public void TheToolsScenarioSelectsItsTestsWhichRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
         {
             var json = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");

@@ -60,6 +60,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 
 		// Severities the tool (021) sorts its issues by.
 		Preflight,
-		DependencyPreflight
+		DependencyPreflight,
+
+		// Named by the engine's IIS suite (141).
+		ProductLevel
 	}
 }

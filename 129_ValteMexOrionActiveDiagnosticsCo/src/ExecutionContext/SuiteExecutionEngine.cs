@@ -77,6 +77,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 
 		// Named by the engine (141) and its suites.
 		ExecutedByAppServersOnly = 1 << 16,
+		PrimaryRemote = 1 << 14,
 
 		// Named by 015's suites.
 		ConfigurationWizard = 1 << 21,

@@ -152,6 +152,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 
 		// Named by the engine's legacy-reports and IIS suites (141); no scenario reads them either.
 		Web = AgentPollNow | PollerDependancyRepair,
+		OnSilentMachine = ServerApp | PollerDependancyRepair,
+		OnProblemOrSper = AgentPollNow | DemoMode,
+		OnBasicBackupOrHigher = ServerApp | DemoMode,
 
 		// Named by OLM (064): its normal on-demand run, its pre-installation checks and the health-page (OHP) host.
 		OnMyEnvironmentNormal = Common,

@@ -316,12 +316,12 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Web
                     .Where(b => b != null)
                     .ToArray()
             };
-            if (result.GetComputedStatus() != DiagnosticStatus.Passed)
+            if (result.GetComputedStatus() != DiagnosticStatus.Success)
             {
                 // The bindings list is never empty here and ValidateBindingCert never returns
                 // null, so index 0 always exists. With a single binding, its own result is
                 // returned instead of a wrapper.
-                var diagResult = result.ChildResults.Length > 1 ? result : result.ChildResults[0];
+                var diagResult = result.ChildResults.Length > 1 ? result : (DiagnosticResult)result.ChildResults[0];
                 if (String.IsNullOrWhiteSpace(diagResult.Resolution))
                 {
                     // A resolution set by a child result is kept. The generic text only fills in
@@ -375,7 +375,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Web
                 {
                     return new DiagnosticResult
                     {
-                        CurrentStatus = DiagnosticStatus.Critical,
+                        CurrentStatus = DiagnosticStatus.Failure,
                         Explanation = string.Format(Resources.LIBCODE_MY0_08, appPoolUserName, bindingInfo),
                         Resolution = Resources.LIBCODE_MY0_34
                     };
@@ -391,7 +391,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Web
                 // Only a host-name mismatch warns. Other validation outcomes fall through to
                 // success.
                 if (CertificateHelper.ValidateForHost(cert, addressInfo.Item1, addressInfo.Item2)
-                    == CertificateHostValidationResult.HostNameDoesNotMatch)
+                    == CertificateHostValidationResult.NotMatch)
                 {
                     return Warning(string.Format(Resources.LIBCODE_RB0_49, bindingInfo));
                 }
@@ -581,9 +581,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Web
 
                 return new DiagnosticResult
                 {
-                    CurrentStatus = ipRestrictionResult.Any(r => r.Value)
-                        ? DiagnosticStatus.Failed
-                        : DiagnosticStatus.Critical,
+                    CurrentStatus = DiagnosticStatus.Failure,
                     Explanation = ipRestrictionResult.Any(r => r.Value)
                         ? Resources.LIBCODE_RB0_58
                         : Resources.LIBCODE_RB0_59,
