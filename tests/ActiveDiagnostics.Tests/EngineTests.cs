@@ -34,11 +34,11 @@ namespace ActiveDiagnostics.Tests
 
             // A run of a chosen set of the listed suites (069's run, 021's run of selected suites):
             // the tests that ran, each with its status.
-            public string[] RunListedSuites(string[] suiteNames)
+            public string[] RunListedSuites(string[] suiteNames, bool explained = false)
             {
                 var chosen = new DiagnosticLoader().LoadAllDiagnosticSuites().Where(s => suiteNames.Contains(s.DiagnosticSuite.GetType().Name)).ToList();
                 DiagnosticEngine.RunDiagnostics(chosen, new MainPollerContext());
-                return chosen.SelectMany(s => s.DiagnosticNodes.Select(n => s.RelatedModuleName + "/" + n.FullNameInternal + " " + n.CurrentStatus)).ToArray();
+                return chosen.SelectMany(s => s.DiagnosticNodes.Select(n => s.RelatedModuleName + "/" + n.FullNameInternal + " " + n.CurrentStatus + (explained ? ": " + n.Explanation : ""))).ToArray();
             }
 
             // The tool's self-check (015's SelfCheckSuite, whose UpdateChecker asks 085's Updater), as
@@ -150,6 +150,64 @@ namespace ActiveDiagnostics.Tests
                 "Core/NotificationsAndSubscriptionsDiagnosticSuite.CheckPendingNotifications Error",
                 "Core/OgsSuite.VerifyOgsInstallation Success",
             }, results.OrderBy(n => n, StringComparer.Ordinal));
+        }
+
+        // The engine's own suites run as the tool runs a chosen set: each test with its status and explanation.
+        private static string[] RunEngineSuite(string suiteName)
+        {
+            Assert.Contains("Core/" + suiteName, InToolDomain(t => t.ListSuites()));
+            return InToolDomain(t => t.RunListedSuites(new[] { suiteName }, true)).OrderBy(n => n, StringComparer.Ordinal).ToArray();
+        }
+
+        [Fact]
+        public void TheReportsSuiteReadsAFailedQueryAsNoReportJobsOnBadAccounts()
+        {
+            // No SQL Server here: the reports DAL logs the query's error and returns no jobs.
+            Assert.Equal(new[]
+            {
+                "Core/ReportsDiagnosticSuite.CheckIfReportJobsExistForExpiredAccounts Success: ReportsJobDisabledAccountSuccessExplanation",
+                "Core/ReportsDiagnosticSuite.CheckIfReportJobsExistForNonExistentAccounts Success: ReportsJobNonExistentAccountSuccessExplanation",
+            }, RunEngineSuite("ReportsDiagnosticSuite"));
+        }
+
+        [Fact]
+        public void TheLegacyReportsSuiteReportsItsQuerysFailure()
+        {
+            Assert.Equal(new[] { "Core/LegacyReportsDiagnosticSuite.DetectLegacyReports Failure: LIBCODE_RB0_10 No connectionstring provider specified." },
+                RunEngineSuite("LegacyReportsDiagnosticSuite"));
+        }
+
+        [Fact]
+        public void TheHighAvailabilitySuitePassesAMachineWithoutHighAvailability()
+        {
+            // No HighAvailability RunType in the registry: the pools in SQL Server are not read.
+            Assert.Equal(new[]
+            {
+                "Core/HighAvailabilitySuite.CheckIfConsistentIISSettings Success: HA_IISSettings_NoHA",
+                "Core/HighAvailabilitySuite.CheckIfExistEnabledPool Success: ",
+                "Core/HighAvailabilitySuite.CheckIfPoolMemberTypeHasDuplicatesInDb Success: HA_MainPooler_DuplicatesCheck_Success",
+            }, RunEngineSuite("HighAvailabilitySuite"));
+        }
+
+        [Fact]
+        public void TheIisSuitesFindNoOrionWebsiteOnAMachineWithoutIis()
+        {
+            Assert.Equal(new[] { "Core/UrlScanDiagnosticSuite.UrlScanConflicts Success: UrlScanNotInstalledSuccessMessage" }, RunEngineSuite("UrlScanDiagnosticSuite"));
+
+            // IIS holds no site and no application pool here: the site checks report the missing
+            // site, the web.config checks and the pool check throw, which the engine reports.
+            const string noSite = "Error: DiagnosticExceptionErrorMessage The site 'ValteMex NetPerfMon' does not exist.";
+            Assert.Equal(new[]
+            {
+                "Core/IISAuthentication.CheckIpRestrictions Failure: LIBCODE_RB0_34",
+                "Core/IISAuthentication.CheckWebsiteBindings Failure: LIBCODE_RB0_34",
+                "Core/IISAuthentication.CheckWebsiteCertificates Failure: LIBCODE_RB0_34",
+                "Core/IISAuthentication.Web_AnonymousAuthenticationCheck " + noSite,
+                "Core/IISAuthentication.Web_FormAuthenticationCheck " + noSite,
+                "Core/IISAuthentication.Web_IISDefaultDocumentEnabledCheck " + noSite,
+                "Core/IISAuthentication.Web_MaxWorkerProcessesCheck Error: DiagnosticExceptionErrorMessage ValteMex Orion application pool not found!",
+                "Core/IISAuthentication.Web_WindowsAuthenticationCheck " + noSite,
+            }, RunEngineSuite("IISAuthentication"));
         }
 
         [Fact]
