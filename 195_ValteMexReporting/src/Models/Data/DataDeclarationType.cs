@@ -29,6 +29,8 @@ namespace ValteMex.Reporting.Models.Data
         [EnumMember]
         CustomTransform = 9,
         [EnumMember]
-        Byte = 10
+        Byte = 10,
+        [EnumMember]
+        Selectable = 11
     }
 }
