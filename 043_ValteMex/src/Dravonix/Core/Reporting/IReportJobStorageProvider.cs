@@ -1,4 +1,4 @@
-using ValteMex.Dravonix.Core.Common.Models;
+using ValteMex.Orion.Core.Common.Models;
 using System;
 
 namespace ValteMex.Orion.Core.Reporting

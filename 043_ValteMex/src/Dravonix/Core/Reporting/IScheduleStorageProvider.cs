@@ -1,4 +1,4 @@
-using ValteMex.Dravonix.Core.Models.Interfaces;
+using ValteMex.Orion.Core.Models.Interfaces;
 using System;
 using System.Collections.Generic;
 

@@ -40,9 +40,9 @@ namespace ValteMex.Orion.Core.Reporting
         private bool IsSwisDataSource { 
             get
             {
-                // Only the OrionModules and OrionNPM source types are served; any other type finds
-                // no entities.
-                return DataSource.Type == ValteMex.Reporting.Models.Selection.DataSourceType.OrionModules || DataSource.Type == ValteMex.Reporting.Models.Selection.DataSourceType.OrionNPM;
+                // Only the Dynamic and Entities source types (those built on a master entity) are
+                // served; any other type finds no entities.
+                return DataSource.Type == ValteMex.Reporting.Models.Selection.DataSourceType.Dynamic || DataSource.Type == ValteMex.Reporting.Models.Selection.DataSourceType.Entities;
             }
         } 
 

@@ -402,8 +402,8 @@ namespace ValteMex.Orion.Core.Reporting
                                     // as well. Example: Interface->Node (many-to-one) followed by
                                     // Node->Volume (one-to-many) is rejected.
                                     bool badCardinality = false;
-                                    CardinalityType srcCardinality = CardinalityType.One;
-                                    CardinalityType trgCardinality = CardinalityType.One;
+                                    CardinalityType srcCardinality = CardinalityType.Single;
+                                    CardinalityType trgCardinality = CardinalityType.Single;
                                     bool nNRelationFound = false;
                                     foreach (SwisLink navigationPathItem in entry.NavigationPathItems)
                                     {
@@ -856,7 +856,7 @@ ORDER BY p.EntityName, p.Name";
                     case "defaultAggregation":
                         Aggregate aggregate;
                         // "avg" is accepted as an alias for Average. Other values are parsed
-                        // case-insensitively against the enum names; anything unknown becomes NONE
+                        // case-insensitively against the enum names; anything unknown becomes NotSpecified
                         // and is logged.
                         if (value.Equals("avg", StringComparison.OrdinalIgnoreCase))
                         {
@@ -864,7 +864,7 @@ ORDER BY p.EntityName, p.Name";
                         }
                         else if (!Enum.TryParse(value, true, out aggregate))
                         {
-                            aggregate = Aggregate.NONE;
+                            aggregate = Aggregate.NotSpecified;
                             log.ErrorFormat("Property '{0}:{1}' metadata '{2}' definition in SWIS schema is invalid. Cannot parse value '{3}'.", entityName, propertyName, name, value);
                         }
 
@@ -891,7 +891,7 @@ ORDER BY p.EntityName, p.Name";
 
         /// <summary>
         /// Sets the declaration type. The order of precedence, from lowest to highest, is: the type
-        /// derived from the data type, then CategoryEnum when the property has values, then the
+        /// derived from the data type, then Enumerated when the property has values, then the
         /// DeclarationType of a matching application type, which overrides both.
         /// </summary>
         private void DecorateProperty(SwisProperty property)
@@ -907,7 +907,7 @@ ORDER BY p.EntityName, p.Name";
 
             if (declaration.Values.Length > 0)
             {
-                declarationType = DataDeclarationType.CategoryEnum;
+                declarationType = DataDeclarationType.Enumerated;
             }
             // get additional information from displaytype definition
             ApplicationType displayType;

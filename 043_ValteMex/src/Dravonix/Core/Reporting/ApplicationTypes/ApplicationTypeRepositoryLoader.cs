@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using ValteMex.Logging;
-using ValteMex.Dravonix.Core.Common;
+using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Reporting.Presenters.Text;
 using ValteMex.Reporting.Models.Data;
 using ValteMex.Reporting.Models.Presentation;

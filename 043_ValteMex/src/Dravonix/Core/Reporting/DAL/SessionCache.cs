@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.SessionState;
-using ValteMex.Dravonix.Core.Common.Models;
-using ValteMex.Dravonix.Core.Models.Interfaces;
+using ValteMex.Orion.Core.Common.Models;
+using ValteMex.Orion.Core.Models.Interfaces;
 using ValteMex.Reporting.Models;
-using ReportJobConfiguration = ValteMex.Dravonix.Core.Common.Models.ReportJobConfiguration;
+using ReportJobConfiguration = ValteMex.Orion.Core.Common.Models.ReportJobConfiguration;
 
 namespace ValteMex.Orion.Core.Reporting.DAL
 {

@@ -19,7 +19,6 @@ public class Loader
 	public static IEnumerable<Type> GetKnownTypes()
 	{
 		yield return typeof(TableConfiguration);
-		yield return typeof(ChartConfiguration);
 		yield return typeof(WebResourceConfiguration);
 	}
 

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Reporting.Models.WebResource;
+using ValteMex.Reporting.Models.Data;
 using ValteMex.Reporting.Models.Layout;
 
 namespace ValteMex.Orion.Core.Reporting.DAL;

@@ -18,9 +18,11 @@ namespace ValteMex.Orion.Core.Reporting.Import
 	using ValteMex.Orion.Core.Strings;
 	using ValteMex.Reporting.Models;
 	using ValteMex.Reporting.Models.Data;
+	using ValteMex.Reporting.Models.Presentation;
 	using ValteMex.Reporting.Models.Selection;
 	using ValteMex.Reporting.Models.Styles;
 	using ValteMex.Reporting.Models.Tables;
+	using Resources = ValteMex.Orion.Core.Strings.Resources;
 
 	/// <summary>
 	/// The background import of selected reports from a single remote site, with progress,
@@ -285,7 +287,7 @@ namespace ValteMex.Orion.Core.Reporting.Import
 		{
 			foreach (DataSource source in report.DataSources)
 			{
-				if (source.Type == DataSourceType.Swis)
+				if (source.Type == DataSourceType.CustomSWQL)
 				{
 					// A SWIS query is converted from macros to parameters and back again, and the
 					// rewritten text is what gets serialized.
