@@ -7,12 +7,15 @@ using System.Web.UI;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.InformationService;
 using ValteMex.Orion.Core.Reporting;
+using ValteMex.Orion.Core.Reporting.Presenters.Text;
 using ValteMex.Reporting;
 using ValteMex.Reporting.Impl.Data.Transform;
+using ValteMex.Reporting.Impl.Presentation;
 using ValteMex.Reporting.Impl.Rendering;
 using ValteMex.Reporting.Models;
 using ValteMex.Reporting.Models.Data;
 using ValteMex.Reporting.Models.Layout;
+using ValteMex.Reporting.Models.Presentation;
 using ValteMex.Reporting.Models.Selection;
 using ValteMex.Reporting.Models.Tables;
 using Xunit;
@@ -27,15 +30,24 @@ namespace Reporting.Tests
         private sealed class NodesService : IInformationServiceProxy2
         {
             public string LastQuery;
+            private readonly DataTable table;
+
+            public NodesService(DataTable table = null)
+            {
+                if (table == null)
+                {
+                    table = new DataTable();
+                    table.Columns.Add("Caption");
+                    table.Columns.Add("Vendor");
+                    table.Rows.Add("core-sw1", "R&D Networks");
+                    table.Rows.Add("edge-rt2", "Acme");
+                }
+                this.table = table;
+            }
 
             public DataTable Query(string query, IDictionary<string, object> parameters)
             {
                 LastQuery = query;
-                var table = new DataTable();
-                table.Columns.Add("Caption");
-                table.Columns.Add("Vendor");
-                table.Rows.Add("core-sw1", "R&D Networks");
-                table.Rows.Add("edge-rt2", "Acme");
                 return table;
             }
 
@@ -62,11 +74,12 @@ namespace Reporting.Tests
             private readonly IInformationServiceProxy2 swis;
             public readonly List<string> Css = new List<string>();
 
-            public WebConsoleReport(Report report, IDataSourceFieldProvider fields, IInformationServiceProxy2 swis)
+            public WebConsoleReport(Report report, IDataSourceFieldProvider fields, IInformationServiceProxy2 swis, IDataPresenterRepository presenters = null)
             {
                 Configuration = report;
                 this.fields = fields;
                 this.swis = swis;
+                DataPresenterRepository = presenters;
             }
 
             public Report Configuration { get; }
@@ -79,13 +92,35 @@ namespace Reporting.Tests
             public IDataTableQuery GetQuerySource(Guid dataSourceId, Guid timeFrameId) =>
                 new DataTableQueryCustomSWQL(new InformationServiceProxyCreator(() => swis), fields, GetDataSource(dataSourceId));
             public IDataTransformRepository DataTransformationRepository { get; } = new DataTransformRepository();
-            // The report's columns name no presenter, so none is looked up.
-            public IDataPresenterRepository DataPresenterRepository => null;
+            public IDataPresenterRepository DataPresenterRepository { get; }
 
             public int? PageWidth => null;
             public void IncludeFile(string path) { }
             public void IncludeCssContent(string css) => Css.Add(css);
             public void IncludeJavascriptContent(string js) { }
+        }
+
+        private static Report OneTableReport(DataSource source, TableConfiguration table)
+        {
+            var cell = new SectionCell { RefId = Guid.NewGuid(), ConfigId = table.RefId, DataSelectionRefId = source.RefId, RenderProvider = TableRenderer.Moniker };
+            return new Report
+            {
+                Name = "Inventory",
+                Header = new Header { Visible = true, Title = "Inventory" },
+                DataSources = new[] { source },
+                Configs = new ConfigurationData[] { table },
+                Sections = new[] { new Section { RefId = Guid.NewGuid(), Columns = new[] { new SectionColumn { RefId = Guid.NewGuid(), Cells = new[] { cell } } } } }
+            };
+        }
+
+        private static string Render(WebConsoleReport context)
+        {
+            var renderer = new ReportRenderer(context, provider => provider == TableRenderer.Moniker ? new TableRenderer() : null, (c, state) => { });
+            renderer.Setup();
+            renderer.Initialize();
+            var html = new StringWriter();
+            renderer.Finish(new HtmlTextWriter(html));
+            return html.ToString().Replace(Environment.NewLine, "\n");
         }
 
         [Fact]
@@ -111,24 +146,10 @@ namespace Reporting.Tests
                     DisplayName = c
                 }).ToArray()
             };
-            var cell = new SectionCell { RefId = Guid.NewGuid(), ConfigId = table.RefId, DataSelectionRefId = source.RefId, RenderProvider = TableRenderer.Moniker };
-            var report = new Report
-            {
-                Name = "Inventory",
-                Header = new Header { Visible = true, Title = "Inventory" },
-                DataSources = new[] { source },
-                Configs = new ConfigurationData[] { table },
-                Sections = new[] { new Section { RefId = Guid.NewGuid(), Columns = new[] { new SectionColumn { RefId = Guid.NewGuid(), Cells = new[] { cell } } } } }
-            };
             var swis = new NodesService();
-            var context = new WebConsoleReport(report, fields, swis);
+            var context = new WebConsoleReport(OneTableReport(source, table), fields, swis);
 
-            var renderer = new ReportRenderer(context, provider => provider == TableRenderer.Moniker ? new TableRenderer() : null, (c, state) => { });
-            renderer.Setup();
-            renderer.Initialize();
-            var html = new StringWriter();
-            renderer.Finish(new HtmlTextWriter(html));
-            string page = html.ToString().Replace(Environment.NewLine, "\n");
+            string page = Render(context);
 
             Assert.Contains("FROM (SELECT N.Caption, N.Vendor FROM Orion.Nodes N) AS data", swis.LastQuery);
             Assert.Contains("<div class='sw-rpt-title'>Inventory</div>", page);
@@ -138,6 +159,51 @@ namespace Reporting.Tests
             Assert.Contains("<tr class='dataRow'><td class='qqp0_c0' >core-sw1</td>\n<td class='qqp0_c1' >R&amp;D Networks</td>", page);
             Assert.Contains("\"Headers\":[\"Caption\",\"Vendor\"],\"Rows\":[[\"core-sw1\",\"R&D Networks\"],[\"edge-rt2\",\"Acme\"]]", page);
             Assert.Equal(new[] { ".qqp0_c0, .qqp0_h0, .qqp0_c1, .qqp0_h1 { padding-top: 2px; padding-bottom: 2px; padding-left: 2px;  }" + Environment.NewLine }, context.Css);
+        }
+
+        /// <summary>
+        /// The factory that the presenters file names for the core text presenters: 043's own (CoreTextFactory) stays
+        /// out of the build, as it reaches ReportingRepository; this makes the date-time presenter as it does.
+        /// </summary>
+        public sealed class CoreTextPresenters : IDataPresenterFactory
+        {
+            private DataPresenter presenter;
+            public void Init(DataPresenter presenter) => this.presenter = presenter;
+            public IDataPresenter NewInstance(DataSource source, Field field, IEnumerable<ContextValue> configOverride) =>
+                field.DataTypeInfo.DeclType == DataDeclarationType.DateTime ? new DateTimeFormat(presenter.Config) : null;
+        }
+
+        [Fact]
+        public void DateTimePresenterShowsTheMonthOfADateCell()
+        {
+            var presenters = new DataPresenterRepository();
+            presenters.Register(new DataPresenter
+            {
+                PresenterId = DateTimeFormat.PresenterId,
+                CodeBase = "Reporting.Tests.dll#Reporting.Tests.ReportRenderingTests+CoreTextPresenters"
+            });
+            var fields = new CustomSwqlQueryTests.ColumnFields("Caption", "LastBoot");
+            fields.GetFields().Last().DataTypeInfo = new DataDeclaration { DataType = new DataType("System.DateTime"), DeclType = DataDeclarationType.DateTime };
+            var source = new DataSource { RefId = Guid.NewGuid(), Type = DataSourceType.CustomSWQL, MasterEntity = "Orion.Nodes", CommandText = "SELECT N.Caption, N.LastBoot FROM Orion.Nodes N" };
+            var table = new TableConfiguration
+            {
+                RefId = Guid.NewGuid(),
+                Columns = fields.GetFields().Select(f => new TableColumn { RefId = Guid.NewGuid(), Field = f, DisplayName = f.Name }).ToArray()
+            };
+            // The column's presenter as the column editor saves it: the date-time presenter showing the month.
+            table.Columns[1].Presenters = new[] { new PresenterRef
+            {
+                PresenterId = DateTimeFormat.PresenterId,
+                Values = new[] { new ContextValue { Name = "qqp0_DateTimeFormatDateFormatList", Value = "Month" } }
+            } };
+            var rows = new DataTable();
+            rows.Columns.Add("Caption");
+            rows.Columns.Add("LastBoot", typeof(DateTime));
+            rows.Rows.Add("core-sw1", new DateTime(2024, 3, 14, 12, 0, 0));
+
+            string page = Render(new WebConsoleReport(OneTableReport(source, table), fields, new NodesService(rows), presenters));
+
+            Assert.Contains("<tr class='dataRow'><td class='qqp0_c0' >core-sw1</td>\n<td class='qqp0_c1' >March</td>", page);
         }
     }
 }
