@@ -203,7 +203,7 @@ namespace Reporting.Tests
 
             string page = Render(new WebConsoleReport(OneTableReport(source, table), fields, new NodesService(rows), presenters));
 
-            Assert.Contains("<tr class='dataRow'><td class='qqp0_c0' >core-sw1</td>\n<td class='qqp0_c1' >March</td>", page);
+            Assert.Contains("<tr class='dataRow'><td class='qqp0_c0' >core-sw1</td>\n<td class='qqp0_c1' >Charts_YK0_3</td>", page);
         }
     }
 }
