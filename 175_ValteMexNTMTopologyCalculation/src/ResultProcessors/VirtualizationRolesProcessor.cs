@@ -9,7 +9,7 @@ using VirtualizationDeviceType = ValteMex.NTM.Topology.Calculation.Features.Virt
 namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
 {
     /// <summary>
-    /// Writes virtualization roles (host, manager, hypervisor, datacenter, cluster) of calculated
+    /// Writes virtualization roles (VMware data center, ESX host and guest, Hyper-V host and guest) of calculated
     /// nodes to the node roles store, adding only roles that are not already stored.
     /// </summary>
     class VirtualizationRolesProcessor : CalculationResultProcessorBase
@@ -69,29 +69,29 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
             {
                 switch (role.Type)
                 {
-                    case VirtualizationDeviceType.VMHost:
+                    case VirtualizationDeviceType.vmWareESX:
                         {
-                            res.Add(NodeRole.VirtualizationHost);
+                            res.Add(NodeRole.VmWareHost);
                             break;
                         }
-                    case VirtualizationDeviceType.VMManager:
+                    case VirtualizationDeviceType.vmWareDataCenter:
                         {
-                            res.Add(NodeRole.VirtualizationManager);
+                            res.Add(NodeRole.VmWareDataCenter);
                             break;
                         }
-                    case VirtualizationDeviceType.VMHypervisor:
+                    case VirtualizationDeviceType.vmWareGuest:
                         {
-                            res.Add(NodeRole.VirtualizationHypervisor);
+                            res.Add(NodeRole.VmWareGuest);
                             break;
                         }
-                    case VirtualizationDeviceType.VMDatacenter:
+                    case VirtualizationDeviceType.hyperVHost:
                     {
-                        res.Add(NodeRole.VirtualizationDatacenter);
+                        res.Add(NodeRole.HyperVHost);
                         break;
                     }
-                    case VirtualizationDeviceType.VMCluster:
+                    case VirtualizationDeviceType.hyperVGuest:
                         {
-                        res.Add(NodeRole.VirtualizationCluster);
+                        res.Add(NodeRole.HyperVGuest);
                         break;
                     }
                 }

@@ -55,17 +55,17 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
                 // Hosts without a discovered node are skipped, and their guests with them.
                 if (nodeInfo != null)
                 {
-                    if (vimNode.Platform == PlatformType.Esx)
+                    if (vimNode.Platform == VimPlatform.VMware)
                     {
                         // ESX plugin nodes with IsVMWareEsx true are hypervisors; false or null
                         // counts as a management device.
-                        virtualizationData.Add(vimNode.IsVMWareEsx == true ? new VirtualizationNodeInfo() { IPAddress = nodeInfo.IP, Type = VirtualizationDeviceType.VmwareHypervisor, GuestIPAddresses = vimNode.GuestAddresses } : new VirtualizationNodeInfo() { IPAddress = nodeInfo.IP, Type = VirtualizationDeviceType.VMwareManagementDevice, GuestIPAddresses = vimNode.GuestAddresses });
+                        virtualizationData.Add(vimNode.IsVMWareEsx == true ? new VirtualizationNodeInfo() { IPAddress = nodeInfo.IP, Type = VirtualizationDeviceType.vmWareESX, GuestIPAddresses = vimNode.GuestAddresses } : new VirtualizationNodeInfo() { IPAddress = nodeInfo.IP, Type = VirtualizationDeviceType.vmWareDataCenter, GuestIPAddresses = vimNode.GuestAddresses });
                         virtualizationData.AddRange(GetVmWareGuests(vimNode.GuestAddresses, vimNodes, nodes, vimNode.NodeId));
                     }
 
-                    if (vimNode.Platform == PlatformType.HyperV)
+                    if (vimNode.Platform == VimPlatform.HyperV)
                     {
-                        virtualizationData.Add(new VirtualizationNodeInfo() { IPAddress = nodeInfo.IP, Type = VirtualizationDeviceType.HyperVHypervisor, GuestIPAddresses = vimNode.GuestAddresses });
+                        virtualizationData.Add(new VirtualizationNodeInfo() { IPAddress = nodeInfo.IP, Type = VirtualizationDeviceType.hyperVHost, GuestIPAddresses = vimNode.GuestAddresses });
                         virtualizationData.AddRange(GetHyperVGuests(vimNode.GuestAddresses, vimNodes, nodes, vimNode.NodeId));
                     }
                 }
@@ -85,9 +85,9 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
             foreach (var guestAddress in guestAddresses)
             {
                 var node = nodes.FirstOrDefault(n => n.IPAddresses.Contains(guestAddress) && n.NodeID != parentNodeId);
-                if (node != null && !vimNodes.Any(v => v.NodeId == node.NodeID && v.Platform == PlatformType.HyperV))
+                if (node != null && !vimNodes.Any(v => v.NodeId == node.NodeID && v.Platform == VimPlatform.HyperV))
                 {
-                    list.Add(new VirtualizationNodeInfo() { IPAddress = node.IP, GuestIPAddresses = new List<string>(), Type = VirtualizationDeviceType.HyperVGuest });
+                    list.Add(new VirtualizationNodeInfo() { IPAddress = node.IP, GuestIPAddresses = new List<string>(), Type = VirtualizationDeviceType.hyperVGuest });
                 }
             }
 
@@ -104,9 +104,9 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
             foreach (var guestAddress in guestAddresses)
             {
                 var node = nodes.Where(n => n.IPAddresses.Contains(guestAddress) && n.NodeID != parentNodeId).FirstOrDefault();
-                if (node != null && !vimNodes.Any(v => v.NodeId == node.NodeID && v.Platform == PlatformType.Esx))
+                if (node != null && !vimNodes.Any(v => v.NodeId == node.NodeID && v.Platform == VimPlatform.VMware))
                 {
-                    list.Add(new VirtualizationNodeInfo() { IPAddress = node.IP, GuestIPAddresses = new List<string>(), Type = VirtualizationDeviceType.VmwareGuest });
+                    list.Add(new VirtualizationNodeInfo() { IPAddress = node.IP, GuestIPAddresses = new List<string>(), Type = VirtualizationDeviceType.vmWareGuest });
                 }
             }
 
