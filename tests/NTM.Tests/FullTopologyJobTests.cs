@@ -80,7 +80,7 @@ namespace NTM.Tests
             var configuration = new FullTopologyJobConfiguration();
             configuration.DiscoveryPhaseConfiguration.IPRanges.Add(new IpAddressRange("127.0.0.1", "127.0.0.1"));
             configuration.DiscoveryPhaseConfiguration.ValidCredentials.Add(new SnmpCredentialsV2 { Name = "lab", Community = "public" });
-            // Named processors: the default list names VirtualizationRolesProcessor, which is out of 175's build.
+            // Named processors: the default list's VM and segment link processors need a connection builder, which this configuration names none of.
             configuration.TopologyCalculationSettings.ResultProcessors.Add(KnownCalculationResultProcessors.CalculationNodesProcessor);
             configuration.TopologyCalculationSettings.ResultProcessors.Add(KnownCalculationResultProcessors.L2LinksProcessor);
             var host = new RecordingJobHost(new JobDescription

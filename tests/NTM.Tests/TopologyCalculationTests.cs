@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using ValteMex.NTM.Common.CodeStructures;
 using ValteMex.NTM.Common.Enums;
+using ValteMex.NTM.Data.DAL.Contracts;
 using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.DAL.Discovery.Contracts;
 using ValteMex.NTM.Data.DAL.Topology.Contracts;
@@ -20,6 +21,7 @@ using ValteMex.NTM.Topology.Calculation.Models;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Topology.Framework.Engine;
+using ValteMex.VIM.Common;
 using Xunit;
 
 namespace NTM.Tests
@@ -106,6 +108,55 @@ namespace NTM.Tests
                 Assert.Equal(new[] { 1, 2 }, new[] { connection.SourceNodeID, connection.MappedNodeID }.OrderBy(i => i));
                 Assert.Equal(connection.SourceNodeID == 1 ? 11 : 23, connection.SourceInterfaceID);
                 Assert.Equal(connection.SourceNodeID == 1 ? 23 : 11, connection.MappedInterfaceID);
+            }
+        }
+
+        /// <summary>
+        /// A map holding an ESX hypervisor whose VIM record names its two VMs' addresses: the shipped
+        /// Calculation.cfg's processors (the virtualization roles processor among them) store one
+        /// virtualization connection from the hypervisor to each VM and their host and guest roles.
+        /// </summary>
+        [Fact]
+        public void HypervisorAndItsVmsGetVirtualizationLinksAndRoles()
+        {
+            using (var provider = new SQLiteConnectionProvider(_mapFile, Schema, () => null))
+            {
+                provider.CreateTargetDatabase();
+                var storage = new DefaultStorage(provider);
+                var direct = new DirectDataAccessorsFactory();
+                direct.Initialize(storage);
+                direct.GetDataAccessor<IDiscoveredNodesDataAccessor>().StoreDiscoveredNodes(new[] { "esx", "vm-a", "vm-b" }.Select((name, i) =>
+                    new DiscoveredNodeEntry { NodeID = i + 1, IPAddress = IPAddress.Parse("127.0.0." + (i + 1)), SysName = name, Roles = { NodeRole.Server }, LastUpdateUtc = DateTime.UtcNow }).ToList());
+                direct.GetDataAccessor<IVimDataAccessor>().SaveVimDiscoveryPluginNode(new NtmVimDiscoveryPluginNode
+                {
+                    NodeId = 1, Platform = VimPlatform.VMware, IsVMWareEsx = true, GuestAddresses = { "127.0.0.2", "127.0.0.3" }
+                });
+
+                var config = CalculationConfiguration.FromConfig(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Calculation.cfg"));
+                config.PhaseConfigurations.Add(new PhaseConfiguration { Name = "Layer2", LinkProviders = new List<string> { KnownTopologyLinkProviders.InitProvider } });
+                config.PhaseConfigurations.Add(new PhaseConfiguration { Name = "Virtualization", LinkProviders = new List<string> { KnownTopologyLinkProviders.VirtualizationLinkProvider } });
+                config.Deduplicators.Add(KnownTopologyDeduplicators.IpAddressNodeIdDuplicateDetector);
+                config.DataProviderConfig.Add(new ProviderConfig { Key = KnownFeatureProviders.FeatureProvidersConfigKey, Value = KnownFeatureProviders.IpAddressListFeatureProviderByNodeId });
+                config.DataProviderConfig.Add(new ProviderConfig { Key = KnownFeatureProviders.FeatureProvidersConfigKey, Value = KnownFeatureProviders.VirtualizationRoleFeatureProvider });
+                foreach (var name in new[] { KnownDataLoaders.NodesDataLoader, KnownDataLoaders.IpAddressesDataLoader, KnownDataLoaders.VirtualizationLoader })
+                {
+                    config.DataProviderConfig.Add(new ProviderConfig { Key = name, Value = "true" });
+                }
+
+                var services = new GenericServiceContainer();
+                services.AddService<StoreBase>(storage);
+                services.AddService(config);
+                services.AddService(new NTMDiscoveryJobConfiguration());
+                var engine = CalculationEngineCreator.CreateNtmSpecificWithServices(services, new TopologyLoggingConfiguration());
+                engine.ProcessResult(engine.Calculate());
+
+                var stored = direct.GetDataAccessor<IConnectionsDataAccessor>().GetAllTopologyData();
+                Assert.All(stored, c => Assert.Equal(3, c.ConnectionType));
+                Assert.Equal(new[] { "1-2", "1-3" }, stored.Select(c => c.SourceNodeID + "-" + c.MappedNodeID).OrderBy(c => c));
+                var roles = direct.GetDataAccessor<INodeRolesDataAccessor>();
+                Assert.Contains(NodeRole.VmWareHost, roles.GetNodeRoles(1));
+                Assert.Contains(NodeRole.VmWareGuest, roles.GetNodeRoles(2));
+                Assert.Contains(NodeRole.VmWareGuest, roles.GetNodeRoles(3));
             }
         }
     }
