@@ -85,7 +85,7 @@ namespace ValteMex.Topology.Pollers.API
                 IEnumerable<Common.Models.TopologyInterface> interfaces = settings.NodesInterfaces ?? new List<Common.Models.TopologyInterface>();
 
                 var cacheTimeToLiveProvider = cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(
-                    CacheTimeToLiveType.PollingInterval,
+                    CacheTimeToLiveType.Polling,
                     settings.PollingInterval);
 
                 IClientAPI clientApi = clientApiFactory.CreateClientAPI(
@@ -185,7 +185,7 @@ namespace ValteMex.Topology.Pollers.API
 
             // Inventory uses the general caching lifetime rather than the polling interval,
             // because no polling interval is part of the inventory settings.
-            var cacheTimeToLiveProvider = cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Caching);
+            var cacheTimeToLiveProvider = cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Inventory);
 
             var clientApi = clientApiFactory.CreateClientAPI(
                 info.Orchestrator.Credential.Password,

@@ -81,7 +81,7 @@ namespace ValteMex.Topology.Pollers.API
                 IEnumerable<Common.Models.TopologyInterface> interfaces = settings.NodesInterfaces ?? new List<Common.Models.TopologyInterface>();
 
                 var cacheTimeToLiveProvider = cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(
-                    CacheTimeToLiveType.PollingInterval,
+                    CacheTimeToLiveType.Polling,
                     settings.PollingInterval);
 
                 IClientAPI clientApi = clientApiFactory.CreateClientAPI(
@@ -188,7 +188,7 @@ namespace ValteMex.Topology.Pollers.API
 
             var info = settings.NodeOrchestratorInfo;
 
-            var cacheTimeToLiveProvider = cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Caching);
+            var cacheTimeToLiveProvider = cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Inventory);
 
             var clientApi = clientApiFactory.CreateClientAPI(
                 info.Orchestrator.Credential.Password,

@@ -66,7 +66,7 @@ namespace ValteMex.Topology.Pollers.API
             var nodeOrchestratorInfo = topologyInventorySettings.NodeOrchestratorInfo;
             // Inventory uses the service-level cache lifetime, while polling uses a per-node
             // lifetime tied to the polling interval.
-            var cacheTimeToLiveProvider = cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Service);
+            var cacheTimeToLiveProvider = cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Inventory);
             var api = this.clientApiFactory.CreateClientAPI(nodeOrchestratorInfo.Orchestrator.Credential.Password, nodeOrchestratorInfo.Orchestrator.OrganizationId, cacheTimeToLiveProvider, nodeOrchestratorInfo.NodeId);
             var networkId = this.GetNetworkId(api, nodeOrchestratorInfo);
 
@@ -105,7 +105,7 @@ namespace ValteMex.Topology.Pollers.API
                 return pollerResult;
             }
 
-            var cacheTimeToLiveProvider = cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Node, vlanPollerSettings.PollingInterval);
+            var cacheTimeToLiveProvider = cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Polling, vlanPollerSettings.PollingInterval);
             var api = this.clientApiFactory.CreateClientAPI(nodeOrchestratorInfo.Orchestrator.Credential.Password, nodeOrchestratorInfo.Orchestrator.OrganizationId, cacheTimeToLiveProvider, nodeOrchestratorInfo.NodeId);
             // Unlike inventory, product types from the settings are passed when resolving the
             // network.

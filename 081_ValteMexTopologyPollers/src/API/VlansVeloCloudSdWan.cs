@@ -56,7 +56,7 @@ namespace ValteMex.Topology.Pollers.API
                 || topologyInventorySettings.NodeOrchestratorInfo?.Orchestrator?.Credential?.Password == null && topologyInventorySettings.NodeOrchestratorInfo?.Orchestrator?.ApiKey?.ApiKey == null)
                 return InventoryPollerResult.NotSupportedResult;
 
-            var cacheTimeToLiveProvider = this.cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Service);
+            var cacheTimeToLiveProvider = this.cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Inventory);
 
             // Inventory fetches the full VLAN list just to count it; an empty list or an HTTP
             // failure both mean not supported.
@@ -81,7 +81,7 @@ namespace ValteMex.Topology.Pollers.API
 
             // Per-node cache lifetime derived from the polling interval, so cached answers do not
             // outlive one poll cycle.
-            var cacheTimeToLiveProvider = this.cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Node, vlanPollerSettings.PollingInterval);
+            var cacheTimeToLiveProvider = this.cacheTimeToLiveProviderFactory.GetCacheTimeToLiveProvider(CacheTimeToLiveType.Polling, vlanPollerSettings.PollingInterval);
             pollerResult.Vlans = GetEdgeVlans(nodeOrchestratorInfo, cacheTimeToLiveProvider).Select(v => new VlanItem()
             {
                 VlanID = v.VlanId,
