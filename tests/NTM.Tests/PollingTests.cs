@@ -10,7 +10,9 @@ using ValteMex.NTM.Data;
 using ValteMex.NTM.Data.Credentials;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.Pollers;
+using ValteMex.NTM.Data.DAL.Topology.Contracts;
 using ValteMex.NTM.Pollers.Execution;
+using ValteMex.NTM.Pollers.ResultsProcessing;
 using ValteMex.NTM.Pollers.Roles.Router;
 using ValteMex.NTM.Pollers.Topology.Results;
 using ValteMex.NTM.Pollers.Topology.SNMP;
@@ -19,6 +21,8 @@ using ValteMex.Orion.Core.Pollers.Node.IPAddresses.Settings;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Pollers.Framework;
 using ValteMex.Orion.Pollers.Framework.SNMP;
+using ValteMex.Topology.Pollers.SNMP;
+using ValteMex.Topology.Pollers.Settings;
 using Xunit;
 
 namespace NTM.Tests
@@ -30,7 +34,7 @@ namespace NTM.Tests
     {
         public const string Collection = "snmpd on the agent port";
 
-        public SnmpdOnAgentPort() : base(161)
+        public SnmpdOnAgentPort() : base(161, BridgeTable)
         {
         }
     }
@@ -56,7 +60,8 @@ namespace NTM.Tests
             return PollLocalhost(community, progress, NtmSnmpIpAddressesPoller.PollerType, new IPAddressesPollerSettings { IpAddress = "127.0.0.1" });
         }
 
-        private List<NtmPollerResultWrapper> PollLocalhost(string community, List<PollingStatusArgs> progress, string pollerType, PollerSettingsBase pollerSettings)
+        private List<NtmPollerResultWrapper> PollLocalhost(string community, List<PollingStatusArgs> progress, string pollerType, PollerSettingsBase pollerSettings,
+            bool processResults = false)
         {
             using (var provider = new SQLiteConnectionProvider(_mapFile, Schema, () => null))
             {
@@ -83,6 +88,8 @@ namespace NTM.Tests
                 var results = new List<NtmPollerResultWrapper>();
                 NtmPollingPlanExecutorCreator.CreateDefaultWithServicesAndProgress(services, (sender, args) => progress.Add(args))
                     .Execute(new List<RemoteTarget> { target }, results);
+                if (processResults)
+                    NtmPollingResultsCreator.CreateDefaultWithServices(services).Process(results);
                 return results;
             }
         }
@@ -121,6 +128,24 @@ namespace NTM.Tests
             var routes = (NtmRouterPollerResult)result.Result;
             Assert.Equal(expected, routes.Subnets.Select(s => s.SubnetIP + "/" + s.SubnetMask).OrderBy(r => r));
             Assert.True(routes.RoutingData.Count >= routes.Subnets.Count);
+        }
+
+        [Fact]
+        public void Layer2WrappersPlanStoresTheBridgeTableInTheMapThroughTheL2Handler()
+        {
+            // The pair 165's planner gives a node whose stored pollers name the bridge table.
+            var plan = new Layer2TopologyPollerSettings { ItemsPollerType = Layer2Dot1dTpFdbNoVLANs.PollerType };
+
+            var result = Assert.Single(PollLocalhost("public", new List<PollingStatusArgs>(), Layer2Topology.PollerType, plan, processResults: true));
+
+            Assert.Equal(ResultState.Success, result.Outcome);
+            using (var map = new SQLiteConnectionProvider(_mapFile, () => null))
+            {
+                var factory = new DirectDataAccessorsFactory();
+                factory.Initialize(new DefaultStorage(map));
+                var entry = Assert.Single(factory.GetDataAccessor<IBridgeDataAccessor>().GetAllNodeL2Connections());
+                Assert.Equal((1, 3, "001122334455", 3), (entry.NodeId, entry.Port, entry.MacAddress, entry.Status));
+            }
         }
 
         [Fact]

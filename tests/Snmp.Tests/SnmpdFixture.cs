@@ -15,6 +15,15 @@ namespace Snmp.Tests
     {
         public const string User = "tester", AuthPassword = "authpass123", PrivacyPassword = "privpass123";
 
+        /// <summary>
+        /// A switch's bridge forwarding table (BRIDGE-MIB dot1dTpFdbTable, which Debian's snmpd lacks):
+        /// MAC 00:11:22:33:44:55 learned (3) on bridge port 3.
+        /// </summary>
+        public const string BridgeTable =
+            "override 1.3.6.1.2.1.17.4.3.1.1.0.17.34.51.68.85 octet_str 0x001122334455\n" +
+            "override 1.3.6.1.2.1.17.4.3.1.2.0.17.34.51.68.85 integer 3\n" +
+            "override 1.3.6.1.2.1.17.4.3.1.3.0.17.34.51.68.85 integer 3\n";
+
         private readonly Process process;
         private readonly string directory;
 
@@ -24,7 +33,7 @@ namespace Snmp.Tests
         {
         }
 
-        protected SnmpdFixture(int port)
+        protected SnmpdFixture(int port, string extraConfig = "")
         {
             using (var probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, port)))
                 Port = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
@@ -36,7 +45,7 @@ namespace Snmp.Tests
                 "rocommunity public 127.0.0.1\n" +
                 $"createUser {User} SHA \"{AuthPassword}\" AES \"{PrivacyPassword}\"\n" +
                 $"rouser {User} authpriv\n" +
-                $"[snmp] persistentDir {directory}\n");
+                $"[snmp] persistentDir {directory}\n" + extraConfig);
             var ready = new ManualResetEventSlim();
             var info = new ProcessStartInfo("/usr/sbin/snmpd", $"-f -Lo -C -c {conf}")
             {

@@ -15,11 +15,21 @@ using Xunit;
 
 namespace Topology.Tests
 {
-    public class TopologyPollingTests : IClassFixture<SnmpdFixture>
+    /// <summary>
+    /// snmpd with a switch's bridge forwarding table.
+    /// </summary>
+    public sealed class BridgeSnmpd : SnmpdFixture
+    {
+        public BridgeSnmpd() : base(0, BridgeTable)
+        {
+        }
+    }
+
+    public class TopologyPollingTests : IClassFixture<BridgeSnmpd>
     {
         private readonly SnmpdFixture snmpd;
 
-        public TopologyPollingTests(SnmpdFixture snmpd)
+        public TopologyPollingTests(BridgeSnmpd snmpd)
         {
             this.snmpd = snmpd;
         }
@@ -71,6 +81,28 @@ namespace Topology.Tests
             Assert.Equal(ResultState.Error, result.Outcome);
             Assert.Equal(31040u, result.Error.ErrorNumber);
             Assert.Same(result.Error, result.Layer3RouteResult.Error);
+        }
+
+        [Fact]
+        public void Layer2InventoryFindsTheBridgeTableThatTheWrappersPlanPolls()
+        {
+            var node = new SnmpSettings { TargetIP = IPAddress.Loopback, AgentPort = snmpd.Port, ProtocolVersion = SNMPVersion.SNMP2c };
+            var credentials = new SnmpCredentialsV2 { Community = "public" };
+
+            // The agent has no VLANs, so of the forwarding-table pollers only the VLAN-free bridge one fits.
+            var inventory = Assert.IsType<Layer2TopologyInventoryResult>(new Layer2TopologyInventory()
+                .DoInventory(new SnmpGlobalSettings(), node, new Layer2TopologyInventorySettings("1.3.6.1.4.1.8072.3.2.10", null, false), credentials));
+            Assert.Equal(ResultState.Success, inventory.Outcome);
+            Assert.Equal(new[] { Layer2Dot1dTpFdbNoVLANs.PollerType }, inventory.PollerTypes);
+
+            // The wrapper's plan, as 165's planner builds it from the stored pollers.
+            var wrapper = PollerFactory.GetInstance().CreatePoller(Layer2Topology.PollerType);
+            var plan = new Layer2TopologyPollerSettings { ItemsPollerType = inventory.PollerTypes[0] };
+            var result = Assert.IsType<Layer2TopologyResults>(wrapper.DoPoll(new SnmpGlobalSettings(), node, plan, credentials));
+
+            Assert.Equal(ResultState.Success, result.Outcome);
+            var entry = Assert.Single(result.Layer2Connections);
+            Assert.Equal((3, "001122334455", 3, (int?)null), (entry.Port, entry.MacAddress, entry.Status, entry.VlanId));
         }
     }
 }
