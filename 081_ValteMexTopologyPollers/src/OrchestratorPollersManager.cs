@@ -48,14 +48,15 @@ namespace ValteMex.Topology.Pollers
 
         /// <summary>
         /// The VLAN poller's inventory runs first: the VLANs it then polls are the ones the ports
-        /// inventory maps. A failure ends the inventory with UnableToDetectSupportedPollers.
+        /// inventory maps. A poller's failure ends the inventory with UnableToDetectSupportedPollers;
+        /// a failure to read the node's orchestrator goes to the caller.
         /// </summary>
         public InventoryPollersResult PerformInventory(int nodeId, string nodeSysObjectId)
         {
             var result = new InventoryPollersResult();
+            var info = orchestratorDal.GetNodeOrchestratorInfo(nodeId);
             try
             {
-                var info = orchestratorDal.GetNodeOrchestratorInfo(nodeId);
                 var vlanIds = new int[0];
 
                 var vlans = CreateVlansPoller();

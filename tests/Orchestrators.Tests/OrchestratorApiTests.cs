@@ -23,6 +23,7 @@ namespace Orchestrators.Tests
     /// The Meraki and VeloCloud API clients, resolved from their parts' containers as the pollers
     /// resolve them, against an HTTPS server on 127.0.0.1 that the settings store points them at.
     /// </summary>
+    [Collection(Orchestrator.Collection)]
     public class OrchestratorApiTests : IClassFixture<OrchestratorApiTests.Orchestrator>
     {
         private readonly Orchestrator server;
@@ -92,10 +93,13 @@ namespace Orchestrators.Tests
         /// <summary>
         /// The orchestrators' side: Meraki's cloud API and a VeloCloud orchestrator over HTTPS with a
         /// certificate made for this run (Mono's HttpListener takes it from its httplistener folder),
-        /// which this machine trusts while the tests run.
+        /// which this machine trusts while the tests run. Each test class has its own, on a port of its own;
+        /// the classes of the collection run one after the other (the settings store points at one).
         /// </summary>
-        public sealed class Orchestrator : IDisposable
+        public class Orchestrator : IDisposable
         {
+            public const string Collection = "orchestrators on 127.0.0.1";
+
             private readonly HttpListener listener = new HttpListener();
             private readonly Dictionary<string, int> hits = new Dictionary<string, int>();
             private readonly string settingsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ValteMex", "settings.json");
@@ -105,7 +109,11 @@ namespace Orchestrators.Tests
             private readonly string certificateFiles;
             private readonly IDisposable settingsLock = Shared.MachineFileLock.TakeSettings();
 
-            public Orchestrator()
+            public Orchestrator() : this(4)
+            {
+            }
+
+            protected Orchestrator(int veloCloudRequestsLimit)
             {
                 var port = global::Shared.FreePort.OnLoopback();
                 var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
@@ -131,7 +139,7 @@ namespace Orchestrators.Tests
                 settings["Orchestrators.Meraki.MerakiCloudHostname"] = "127.0.0.1";
                 settings["Orchestrators.Meraki.HttpPort"] = port.ToString();
                 settings["Orchestrators.VeloCloud.HttpPort"] = port.ToString();
-                settings["Orchestrators.VeloCloud.RequestsLimit"] = "4";
+                settings["Orchestrators.VeloCloud.RequestsLimit"] = veloCloudRequestsLimit.ToString();
                 settings["Orchestrators.VeloCloud.RequestsLimitationPeriod"] = "01:00:00";
                 settings["Orchestrators.VeloCloud.RequestRetries"] = "0";
                 File.WriteAllText(settingsFile, JsonConvert.SerializeObject(settings));
@@ -200,6 +208,19 @@ namespace Orchestrators.Tests
                         case "/api/v1/organizations/o1/devices":
                             return (200, request.Url.Query.Contains("startingAfter=0000-0000-0000")
                                 ? "[{\"serial\":\"Q2XX-0001\",\"model\":\"MX68\",\"networkId\":\"N_1\",\"lanIp\":\"10.0.0.1\"}]" : "[]");
+                        // Organization o2 (SdWanPollersTests): an MX64 appliance and its neighbour, an MX64 on 10.0.0.3.
+                        case "/api/v1/organizations/o2/devices/statuses":
+                            return (200, "[{\"serial\":\"Q2XX-0002\",\"model\":\"MX64\",\"networkId\":\"N_2\",\"name\":\"Branch\",\"mac\":\"00:18:0a:00:00:02\",\"lanIp\":\"10.0.0.1\"}," +
+                                "{\"serial\":\"Q2XX-0003\",\"model\":\"MX64\",\"networkId\":\"N_2\",\"name\":\"Hub\",\"mac\":\"aa:bb:cc:00:11:22\",\"lanIp\":\"10.0.0.3\"}]");
+                        case "/api/v1/networks/N_2/appliance/vlans": return (200, "[{\"id\":10,\"name\":\"Data\"},{\"id\":20,\"name\":\"Voice\"}]");
+                        case "/api/v1/networks/N_2/appliance/ports":
+                            return (200, "[{\"number\":3,\"enabled\":true,\"type\":\"access\",\"vlan\":10},{\"number\":4,\"enabled\":false,\"type\":\"access\",\"vlan\":10}," +
+                                "{\"number\":5,\"enabled\":true,\"type\":\"trunk\",\"vlan\":20}]");
+                        case "/api/v1/organizations/o2/appliance/uplink/statuses":
+                            return (200, "[{\"serial\":\"Q2XX-0002\",\"model\":\"MX64\",\"networkId\":\"N_2\",\"uplinks\":[{\"interface\":\"wan1\"}]}]");
+                        case "/api/v1/devices/Q2XX-0002/lldpCdp":
+                            return (200, "{\"ports\":{\"port3\":{\"cdp\":{\"sourcePort\":\"port3\",\"deviceId\":\"aabbcc001122\",\"portId\":\"port2\",\"address\":\"10.0.0.3\"}," +
+                                "\"lldp\":{\"sourcePort\":\"port3\",\"systemName\":\"Meraki MX64 - Hub\",\"portId\":\"port2\",\"managementAddress\":\"10.0.0.3\"}}}}");
                     }
                 }
                 else if (path == "/portal/rest/login/enterpriseLogin")
@@ -229,6 +250,9 @@ namespace Orchestrators.Tests
                         case "/portal/rest/enterprise/getEnterpriseEdges": return (200, "[{\"id\":7,\"enterpriseId\":42,\"activationState\":\"ACTIVATED\"}]");
                         case "/portal/rest/enterprise/getEnterprise": return (200, "{\"id\":42,\"logicalId\":\"e-42\"}");
                         case "/portal/rest/system/getVersionInfo": return (200, "{\"version\":\"4.5.0\"}");
+                        case "/portal/rest/edge/getEdgeConfigurationModules":
+                            return (200, "{\"deviceSettings\":{\"data\":{\"lan\":{\"networks\":[{\"vlanId\":10,\"name\":\"Corporate\",\"disabled\":false},{\"vlanId\":20,\"name\":\"Guest\",\"disabled\":true}]," +
+                                "\"interfaces\":[{\"name\":\"GE3\",\"type\":\"wired\",\"disabled\":false,\"portMode\":\"access\",\"vlanIds\":[10]},{\"name\":\"GE4\",\"type\":\"wired\",\"disabled\":true,\"portMode\":\"trunk\",\"vlanIds\":[10,20]}]}}}}");
                     }
                 }
 
