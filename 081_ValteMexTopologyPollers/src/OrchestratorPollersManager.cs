@@ -21,7 +21,7 @@ namespace ValteMex.Topology.Pollers
     public abstract class OrchestratorPollersManager : IPollersManager
     {
         private const string NodeNetObjectType = "N";
-        protected static readonly Log log = new Log();
+        private static readonly Log log = new Log();
 
         private readonly IPollersDAL pollersDal;
         private readonly IOrchestratorDAL orchestratorDal;
