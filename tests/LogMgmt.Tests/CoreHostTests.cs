@@ -27,7 +27,7 @@ namespace LogMgmt.Tests
     }
 
     // The monitoring core that loads these parts is not in the tree: each test does its part (the
-    // Windsor installer, 122's MEF loader over Plugins/*.plugins, 122's macro parser) and no more.
+    // Windsor installer, 122's MEF loader over Plugins/*.plugins (062's and 122's own), 122's macro parser) and no more.
     public class CoreHostTests
     {
         [Fact]
@@ -75,12 +75,13 @@ namespace LogMgmt.Tests
             });
             var parser = new MacroParser(MEFMacroParserPluginsProvider.Instance, MEFDataFormatterProvider.Instance, SwisConnectionProxyPool.GetSystemCreator()) { Context = context };
 
-            Assert.Contains(parser.AvailableMacroParserPlugins, p => p.PluginID == "OLM.AlertingMacros");
-            Assert.Equal("Link down on Gi0/1 (3 hits)",
-                parser.ParseMacros("${N=OLM.AlertingMacros;M=OLMAlertMessage.EventMessage} (${N=OLM.AlertingMacros;M=OLMAlertMessage.HitCount} hits)"));
+            // The core's own plug-ins, named by its Core.plugins beside LogMgmt.plugins, expand in the same message.
+            Assert.Equal("Link down on Gi0/1 (3 hits) on " + System.DateTime.Now.ToString("dddd", System.Globalization.CultureInfo.InvariantCulture),
+                parser.ParseMacros("${N=OLM.AlertingMacros;M=OLMAlertMessage.EventMessage} (${N=OLM.AlertingMacros;M=OLMAlertMessage.HitCount} hits) on ${N=Generic;M=DayOfWeek}"));
             // A macro that the entity does not carry stays as written.
             Assert.Equal("${N=OLM.AlertingMacros;M=OLMAlertMessage.VbData1}", parser.ParseMacros("${N=OLM.AlertingMacros;M=OLMAlertMessage.VbData1}"));
-            Assert.Contains(parser.GetMacros(context), m => m.ID == "OLMAlertMessage.Community");
+            // The plug-in lists its macros for a node (the parser's GetMacros also asks the core's group plug-in, which reads the SWIS schema).
+            Assert.Contains(parser.AvailableMacroParserPlugins.Single(p => p.PluginID == "OLM.AlertingMacros").GetAvailableMacroVariables(context), m => m.ID == "OLMAlertMessage.Community");
         }
 
         [Fact]
