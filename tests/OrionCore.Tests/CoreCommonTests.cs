@@ -17,6 +17,8 @@ namespace OrionCore.Tests
             using (var parser = new MacroParser())
             {
                 Assert.Contains(parser.AvailableMacroParserPlugins, p => p.PluginID == "Generic");
+                // The entity plug-in is composed too; it resolves through SWIS once it has read the web site address from the Orion database.
+                Assert.Contains(parser.AvailableMacroParserPlugins, p => p.PluginID == "SwisEntity");
 
                 var text = parser.ParseMacros("Day: ${N=Generic;M=DayOfWeek}. ${N=Generic;M=NoSuchMacro} ${N=NoSuchPlugin;M=Caption}");
 

@@ -26,7 +26,7 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
 
         public SwisEntityMacroParserPlugin()
             : this(new SwisConnectionProxyCreator(() =>
-                new SwisConnectionProxyFactory(isLong: true).CreateConnection()))
+                new SwisConnectionProxyFactory(true).CreateConnection()))
         {
         }
 

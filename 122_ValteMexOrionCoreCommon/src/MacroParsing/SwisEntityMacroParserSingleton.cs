@@ -131,7 +131,7 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
                 {
                     // The template name uses string.GetHashCode, which is stable only within one
                     // process on .NET Framework.
-                    SubscriptionId subscriptionTemplateId = new SubscriptionId("Core", $"{typeof(SwisEntityMacroParserСache).FullName}.{subscriptionQuery.GetHashCode()}", Scope.Parent);
+                    SubscriptionId subscriptionTemplateId = new SubscriptionId("Core", $"{typeof(SwisEntityMacroParserСache).FullName}.{subscriptionQuery.GetHashCode()}", Scope.Server);
 
                     SubscriberConfiguration configuration = new SubscriberConfiguration
                     {
