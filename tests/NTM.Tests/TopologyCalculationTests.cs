@@ -40,6 +40,17 @@ namespace NTM.Tests
             File.Delete(_mapFile);
         }
 
+        // The discovery job's calculation step: the engine over the map's store and the configuration, its result stored.
+        private static void Calculate(StoreBase storage, CalculationConfiguration config)
+        {
+            var services = new GenericServiceContainer();
+            services.AddService<StoreBase>(storage);
+            services.AddService(config);
+            services.AddService(new NTMDiscoveryJobConfiguration());
+            var engine = CalculationEngineCreator.CreateNtmSpecificWithServices(services, new TopologyLoggingConfiguration());
+            engine.ProcessResult(engine.Calculate());
+        }
+
         /// <summary>
         /// Two polled switches whose CDP tables name each other give one L2 connection between the interfaces
         /// that the tables name. The calculation runs through CalculationEngine as the program creates it,
@@ -95,12 +106,7 @@ namespace NTM.Tests
                     config.DataProviderConfig.Add(new ProviderConfig { Key = name, Value = "true" });
                 }
 
-                var services = new GenericServiceContainer();
-                services.AddService<StoreBase>(storage);
-                services.AddService(config);
-                services.AddService(new NTMDiscoveryJobConfiguration());
-                var engine = CalculationEngineCreator.CreateNtmSpecificWithServices(services, new TopologyLoggingConfiguration());
-                engine.ProcessResult(engine.Calculate());
+                Calculate(storage, config);
 
                 var stored = direct.GetDataAccessor<IConnectionsDataAccessor>().GetAllTopologyData();
                 var connection = Assert.Single(stored);
@@ -143,12 +149,7 @@ namespace NTM.Tests
                     config.DataProviderConfig.Add(new ProviderConfig { Key = name, Value = "true" });
                 }
 
-                var services = new GenericServiceContainer();
-                services.AddService<StoreBase>(storage);
-                services.AddService(config);
-                services.AddService(new NTMDiscoveryJobConfiguration());
-                var engine = CalculationEngineCreator.CreateNtmSpecificWithServices(services, new TopologyLoggingConfiguration());
-                engine.ProcessResult(engine.Calculate());
+                Calculate(storage, config);
 
                 var stored = direct.GetDataAccessor<IConnectionsDataAccessor>().GetAllTopologyData();
                 Assert.All(stored, c => Assert.Equal(3, c.ConnectionType));
