@@ -20,6 +20,7 @@ using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
 using PublisherCertificateRevocation = ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure.PublisherCertificateRevocation;
 using SecurityProtocols = ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure.SecurityProtocols;
+using CRLDiagnosticSuiteBase = ValteMex.Orion.ActiveDiagnostics.Engine.Suites.CRLDiagnosticSuiteBase;
 using TurnOffRootUpdates = ValteMex.Orion.ActiveDiagnostics.Engine.Suites.TurnOffRootUpdates;
 
 [assembly: DiagnosticPlugin("Core")]
@@ -27,7 +28,7 @@ using TurnOffRootUpdates = ValteMex.Orion.ActiveDiagnostics.Engine.Suites.TurnOf
 namespace ValteMex.Orion.ActiveDiagnostics.Core
 {
     [DiagnosticSuite(typeof(Resources), "LIBCODE_PS0_42")]
-	public class CRLDiagnosticSuite : DiagnosticSuite
+	public class CRLDiagnosticSuite : CRLDiagnosticSuiteBase
 	{
 		private const int OptOutDepSystemPolicy = 3;
 		private const string TLS1_0ServerRegistryKey = @"SYSTEM\CurrentControlSet\Control\SecurityProviders\SCHANNEL\Protocols\TLS 1.0\Server";
@@ -214,27 +215,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
 				}
 			}
 			return isInstalled;
-		}
-
-		/// <summary>
-		/// Any failure counts as inaccessible, whether DNS, timeout, proxy or HTTP error status.
-		/// The response is never disposed.
-		/// </summary>
-		private static bool IsWindowsUpdateAccessible()
-		{
-			bool isAccessible = true;
-
-			HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://www.download.windowsupdate.com");
-			request.Method = "HEAD";
-			try
-			{
-				request.GetResponse();
-			}
-			catch
-			{
-				isAccessible = false;
-			}
-			return isAccessible;
 		}
 
 		/// <summary>

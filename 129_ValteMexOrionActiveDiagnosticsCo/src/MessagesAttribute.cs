@@ -27,7 +27,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common
         /// read. A name with no matching property leaves null at that index, so the arrays keep the
         /// same length and order as the input. A null input array gives an empty array, never null.
         /// </summary>
-        public MessagesAttribute(Type displayNameResourceType, string[] failureMessagesResources, string[] warningMessagesResources, string[] successMessagesResources)
+        public MessagesAttribute(Type displayNameResourceType, string[] failureMessagesResources, string[] warningMessagesResources = null, string[] successMessagesResources = null)
         {
             if (failureMessagesResources != null)
             {

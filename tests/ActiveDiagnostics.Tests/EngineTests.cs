@@ -211,6 +211,23 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
+        public void ThePollersSuiteReportsItsMissingConfigAndNoExhaustedPorts()
+        {
+            // No PollersDiagnosticSuiteConfig.xml beside the plug-ins and no information service
+            // here; the CRL check asks the internet (Windows Update), so it is left out.
+            var results = RunEngineSuite("PollersDiagnosticSuite").Where(r => !r.Contains(".VerifyCRLIssues ")).ToArray();
+            Assert.StartsWith("Core/PollersDiagnosticSuite.CheckElementsLimitations Failure: LIBCODE_RB0_10 ", results[2]);
+            Assert.Equal(new[]
+            {
+                "Core/PollersDiagnosticSuite.CheckConnectionPortsExhaustedByAgents Success: CheckConnectionPortsExhausted_Passed",
+                "Core/PollersDiagnosticSuite.CheckConnectionPortsExhaustedByWmiIssues Success: CheckConnectionPortsExhausted_Passed",
+                "Core/PollersDiagnosticSuite.CheckLatencyBetweenPollingEngines Failure: LIBCODE_RB0_24 PollersDiagnosticSuite",
+                "Core/PollersDiagnosticSuite.CheckPollingCompletion Failure: LIBCODE_RB0_24 PollersDiagnosticSuite",
+                "Core/PollersDiagnosticSuite.CheckPollingRate Failure: LIBCODE_RB0_24 PollersDiagnosticSuite",
+            }, results.Where((r, i) => i != 2));
+        }
+
+        [Fact]
         public void TheToolsScenarioSelectsItsTestsWhichRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
         {
             var json = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");

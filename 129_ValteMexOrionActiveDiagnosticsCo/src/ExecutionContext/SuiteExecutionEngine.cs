@@ -78,6 +78,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		// Named by the engine (141) and its suites.
 		ExecutedByAppServersOnly = 1 << 16,
 		PrimaryRemote = 1 << 14,
+		// The pollers suite's names (141); no engine holds them, so no scenario selects it.
+		DiagnosticEngineOnly = 1 << 17,
+		WmiRequired = 1 << 18,
 
 		// Named by 015's suites.
 		ConfigurationWizard = 1 << 21,

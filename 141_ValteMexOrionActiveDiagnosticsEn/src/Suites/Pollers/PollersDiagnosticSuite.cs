@@ -12,13 +12,16 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using ValteMex.InformationService.InformationServiceClient;
+using ValteMex.Data.SQL;
 using ValteMex.Logging;
 using ValteMex.Orion.ActiveDiagnostics.Common;
+using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.DALs;
 using ValteMex.Orion.Core.Common.Models;
+using Resources = ValteMex.Orion.ActiveDiagnostics.Strings.Resources;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
 {
@@ -50,7 +53,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
                     var result = GetPollingCompletionResult(engine, config);
                     // Only non-passing engines are kept as children, so a fully passing run shows
                     // a single summary line.
-                    if (result.CurrentStatus != DiagnosticStatus.Passed) results.Add(result);
+                    if (result.CurrentStatus != DiagnosticStatus.Success) results.Add(result);
                 }
 
                 diagnosticResult = new DiagnosticResult { ChildResults = results.ToArray() };
@@ -58,7 +61,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
                 // status with no children.
                 if (engines.Count > 0 && results.Count == 0)
                 {
-                    diagnosticResult.CurrentStatus = DiagnosticStatus.Passed;
+                    diagnosticResult.CurrentStatus = DiagnosticStatus.Success;
                     diagnosticResult.Explanation = Resources.PollerCheckSuccess;
                 }
             }
@@ -98,17 +101,17 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
                 {
                     var result = GetPollingRateResult(engine, pollerSuiteConfig);
                     
-                    if (result.CurrentStatus != DiagnosticStatus.Passed)
+                    if (result.CurrentStatus != DiagnosticStatus.Success)
                         results.Add(result);
                 }
 
                 diagnosticResult = new DiagnosticResult { ChildResults = results.ToArray() };
                 if (engines.Count > 0 && results.Count == 0)
                 {
-                    diagnosticResult.CurrentStatus = DiagnosticStatus.Passed;
+                    diagnosticResult.CurrentStatus = DiagnosticStatus.Success;
                     diagnosticResult.Explanation = Resources.PollerCheckSuccess;
                 }
-                else if (diagnosticResult.GetComputedStatus() != DiagnosticStatus.Passed)
+                else if (diagnosticResult.GetComputedStatus() != DiagnosticStatus.Success)
                 {
                     diagnosticResult.KnowledgeBaseArticleNumber = PollingRateWarnKbNumber;
                 }
@@ -144,7 +147,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
                 foreach (Engine engine in engines)
                 {
                     var result = GetElementsPerPollerResult(engine, configs);
-                    if (result.CurrentStatus != DiagnosticStatus.Passed)
+                    if (result.CurrentStatus != DiagnosticStatus.Success)
                     {
                         results.Add(result);
                     }
@@ -166,7 +169,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
 
                 foreach (DiagnosticResult diagnosticResult in GetElementsPerModuleResults(totals, configs))
                 {
-                    if (diagnosticResult.CurrentStatus != DiagnosticStatus.Passed)
+                    if (diagnosticResult.CurrentStatus != DiagnosticStatus.Success)
                     {
                         results.Add(diagnosticResult);
                     }
@@ -277,10 +280,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
             // its default status and carries no children.
             if (count > 0 && results.Count == 0)
             {
-                diagnosticResult.CurrentStatus = DiagnosticStatus.Passed;
+                diagnosticResult.CurrentStatus = DiagnosticStatus.Success;
                 diagnosticResult.Explanation = Resources.PollerCheckSuccess;
             }
-            else if (diagnosticResult.GetComputedStatus() != DiagnosticStatus.Passed)
+            else if (diagnosticResult.GetComputedStatus() != DiagnosticStatus.Success)
             {
                 diagnosticResult.KnowledgeBaseId = ElementsLimitationKbId;
             }
@@ -405,7 +408,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
                 diagnosticResult.CurrentStatus = diagnosticResult.GetComputedStatus();
                 diagnosticResult.ChildResults = null;
 
-                if (diagnosticResult.CurrentStatus == DiagnosticStatus.Failed ||
+                if (diagnosticResult.CurrentStatus == DiagnosticStatus.Failure ||
                     diagnosticResult.CurrentStatus == DiagnosticStatus.Warning)
                 {
                     var explanation = new StringBuilder();
@@ -414,7 +417,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
 
                     foreach (IDiagnosticResult result in results)
                     {
-                        if (result.CurrentStatus == DiagnosticStatus.Failed ||
+                        if (result.CurrentStatus == DiagnosticStatus.Failure ||
                             result.CurrentStatus == DiagnosticStatus.Warning)
                         {
                             explanation.AppendLine(result.Explanation);
@@ -550,7 +553,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
             }
 
             DiagnosticResult diagnosticResult = LatencyResult(suiteConfig);
-            if (!diagnosticResult.CurrentStatus.Equals(DiagnosticStatus.Passed))
+            if (!diagnosticResult.CurrentStatus.Equals(DiagnosticStatus.Success))
             {
                 diagnosticResult.Resolution = Resources.LIBCODE_RB0_83;
                 // The elements-limitation article id is attached to any non-passing latency result
@@ -566,7 +569,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
             StringBuilder explanationComponentBuilder = new StringBuilder();
             explanationComponentBuilder.AppendLine(string.Empty);
 
-            DiagnosticResult diagnosticResult = new DiagnosticResult { CurrentStatus = DiagnosticStatus.Passed };
+            DiagnosticResult diagnosticResult = new DiagnosticResult { CurrentStatus = DiagnosticStatus.Success };
 
             // Check p-to-p packet latency
             List<PollingEngineLatency> pollingEngineLatencyList = GetPollingEngineLatencyList(suiteConfig);
@@ -574,7 +577,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
             // an empty report.
             if (pollingEngineLatencyList.Count == 0)
             {
-                diagnosticResult.CurrentStatus = DiagnosticStatus.Passed;
+                diagnosticResult.CurrentStatus = DiagnosticStatus.Success;
                 diagnosticResult.Explanation = Resources.LIBCODE_RB0_84;
                 return diagnosticResult;
             }
@@ -590,25 +593,25 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
                 {
                     // Failed is never downgraded: later engines may only set Failed again or add
                     // Warning when no failure was seen yet.
-                    diagnosticResult.CurrentStatus = DiagnosticStatus.Failed;
+                    diagnosticResult.CurrentStatus = DiagnosticStatus.Failure;
                     explanationComponentBuilder.AppendLine(string.Format(Resources.LIBCODE_RB0_80,
                         checkedPollingEngine.DestServerName,
                         checkedPollingEngine.ResponseTime,
-                        DiagnosticStatus.Failed.ToString().ToUpper(),
+                        DiagnosticStatus.Failure.ToString().ToUpper(),
                         checkedPollingEngine.ErrorMessage));
                 }
                 else if (checkedPollingEngine.IsFailure)
                 {
-                    diagnosticResult.CurrentStatus = DiagnosticStatus.Failed;
+                    diagnosticResult.CurrentStatus = DiagnosticStatus.Failure;
                     explanationComponentBuilder.AppendLine(string.Format(Resources.LIBCODE_RB0_82,
                         checkedPollingEngine.DestServerName,
                         checkedPollingEngine.ResponseTime,
-                        DiagnosticStatus.Failed.ToString().ToUpper()));
+                        DiagnosticStatus.Failure.ToString().ToUpper()));
                 }
                 else if (checkedPollingEngine.IsWarning)
                 {
                     // Only set response as warning if there has not been a failure.
-                    if (!diagnosticResult.CurrentStatus.Equals(DiagnosticStatus.Failed))
+                    if (!diagnosticResult.CurrentStatus.Equals(DiagnosticStatus.Failure))
                     {
                         diagnosticResult.CurrentStatus = DiagnosticStatus.Warning;
                     }
@@ -622,7 +625,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
                     explanationComponentBuilder.AppendLine(string.Format(Resources.LIBCODE_RB0_82,
                         checkedPollingEngine.DestServerName,
                         checkedPollingEngine.ResponseTime,
-                        DiagnosticStatus.Passed.ToString().ToUpper()));
+                        DiagnosticStatus.Success.ToString().ToUpper()));
                 }
                 // The explanation is rebuilt after every engine so it always holds all lines
                 // collected so far.

@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
 {
 	[Serializable]
-	public class ProductPollingDiagnosticConfig : PluginDiagnosticConfig
+	public class ProductPollingDiagnosticConfig : Common.PluginDiagnosticConfig
 	{
 		/// <summary>
 		/// Bound from XML attributes, so renaming either property breaks existing configs unless
