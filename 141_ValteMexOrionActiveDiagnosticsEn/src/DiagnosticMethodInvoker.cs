@@ -117,13 +117,14 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
             }
             finally
             {
-                // Success and Warning count as passed for later checks; Error and Skipped count as
-                // not run. None falls into neither and is not recorded.
+                // Success and Warning count as passed for later checks; Failure, Error and Skipped
+                // count as not run, so their dependents are skipped. None falls into neither and is
+                // not recorded.
                 if (diagnosticStatus == DiagnosticStatus.Success || diagnosticStatus == DiagnosticStatus.Warning)
                 {
                     _environmentCriteria.AddPassed(diagnosticNode.FullNameInternal);
                 }
-                else if (diagnosticStatus == DiagnosticStatus.Error || diagnosticStatus == DiagnosticStatus.Skipped)
+                else if (diagnosticStatus == DiagnosticStatus.Failure || diagnosticStatus == DiagnosticStatus.Error || diagnosticStatus == DiagnosticStatus.Skipped)
                 {
                     _environmentCriteria.AddNotRun(diagnosticNode.FullNameInternal);
                 }

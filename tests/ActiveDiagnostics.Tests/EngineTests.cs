@@ -228,6 +228,23 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
+        public void TheAgentSuiteSkipsTheChecksThatNeedTheMessagingServiceItCannotReach()
+        {
+            // No agent messaging service and no SQL connection string provider here; the web
+            // sockets port (17791) is free, which the port check accepts.
+            Assert.Equal(new[]
+            {
+                "Core/AgentInfrastructureDiagnosticsSuite.CheckConnections Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+                "Core/AgentInfrastructureDiagnosticsSuite.CheckNumberOfAgentsTest ParentFailed: ",
+                "Core/AgentInfrastructureDiagnosticsSuite.CheckPotentialAgentRebootRequirement Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+                "Core/AgentInfrastructureDiagnosticsSuite.PingAMS ParentFailed: ",
+                "Core/AgentInfrastructureDiagnosticsSuite.StandaloneWebSocketsPort Success: NetworkPortAvailableMessage PortTypeTcp 17791",
+                "Core/AgentInfrastructureDiagnosticsSuite.VerifyAgentsVersions ParentFailed: ",
+                "Core/AgentInfrastructureDiagnosticsSuite.VerifyMessagingConnection Failure: AgentInfrastructureVerifyMessagingConnectionFailure",
+            }, RunEngineSuite("AgentInfrastructureDiagnosticsSuite"));
+        }
+
+        [Fact]
         public void TheToolsScenarioSelectsItsTestsWhichRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
         {
             var json = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");

@@ -63,6 +63,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		DependencyPreflight,
 
 		// Named by the engine's IIS suite (141).
-		ProductLevel
+		ProductLevel,
+
+		// Named by the engine's agent suite (141).
+		PreDatabaseChanges
 	}
 }

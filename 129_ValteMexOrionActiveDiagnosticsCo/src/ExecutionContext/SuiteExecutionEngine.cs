@@ -81,6 +81,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		// The pollers suite's names (141); no engine holds them, so no scenario selects it.
 		DiagnosticEngineOnly = 1 << 17,
 		WmiRequired = 1 << 18,
+		// The agent suite's (141), beside OLM's Preflight below.
+		Scheduled = 1 << 19,
+		Ondemand = 1 << 20,
 
 		// Named by 015's suites.
 		ConfigurationWizard = 1 << 21,

@@ -155,6 +155,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		OnSilentMachine = ServerApp | PollerDependancyRepair,
 		OnProblemOrSper = AgentPollNow | DemoMode,
 		OnBasicBackupOrHigher = ServerApp | DemoMode,
+		// The agent suite's (141).
+		PostUpgrade = ConfigurationChecks | DemoMode,
+		ShortContext = PollerDependancyRepair | DemoMode,
 
 		// Named by OLM (064): its normal on-demand run, its pre-installation checks and the health-page (OHP) host.
 		OnMyEnvironmentNormal = Common,

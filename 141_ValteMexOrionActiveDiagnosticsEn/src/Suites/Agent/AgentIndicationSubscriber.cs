@@ -6,6 +6,7 @@ using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.Indications;
 using ValteMex.Orion.PubSub;
 using ValteMex.Orion.Swis.PubSub;
+using ValteMex.Orion.Swis.PubSub.Publisher;
 using InformationService = ValteMex.Orion.Swis.PubSub.InformationService;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Agent
@@ -22,7 +23,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Agent
 
         public event IndicationEventHandler Indication;
 
-        public AgentIndicationSubscriber() : this(InformationService.SubscriptionManager.Instance)
+        public AgentIndicationSubscriber() : this(InformationService::SubscriptionManager.Instance)
         {}
 
         public AgentIndicationSubscriber(ISubscriptionManager subscriptionManager)

@@ -5,13 +5,12 @@ using System.Data.SqlClient;
 using System.Linq;
 using ValteMex.AgentManagement.Messaging.Contract;
 using ValteMex.AgentManagement.Messaging.Contract.Exceptions;
-using ValteMex.AgentManagement.Messaging.Contract.Messages;
 using ValteMex.AgentManagement.Messaging.Contract.Subscriptions;
+using ValteMex.Data.SQL;
 using ValteMex.Logging;
 using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts;
-using ValteMex.Orion.ActiveDiagnostics.Engine.Messaging;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
 using ValteMex.Orion.Common;
 using ValteMex.Orion.Core.Common.DALs;
@@ -88,7 +87,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Agent
 
 		[Diagnostic(typeof(Resources), "AgentInfrastructureAgentVersionComparisonName", Priority = 2, MinVersionString = "2020.2.55120",
 			ExecutionOptions = SuiteExecutionScenarioOptions.Scheduled | SuiteExecutionScenarioOptions.Manual,
-			DependsOn = nameof(AgentInfrastructureDiagnosticsSuite) + "." + nameof(VerifyMessagingConnection) + ";" + nameof(DatabaseConnectionDiagnosticSuite) + "." + nameof(DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck), Timeout = 180000)]
+			DependsOn = nameof(AgentInfrastructureDiagnosticsSuite) + "." + nameof(VerifyMessagingConnection) + ";" + "DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck", Timeout = 180000)]
 		public IDiagnosticResult VerifyAgentsVersions()
 		{
 			var result = ExecuteInSubscriptionContext(VerifyAgentsVersions);
@@ -106,7 +105,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Agent
 		[Diagnostic(typeof(Resources), "AgentInfrastructureCheckPotentialAgentRebootRequirementName", Timeout = 20000,
 			ExecutionOptions = SuiteExecutionScenarioOptions.PostUpgrade,
 			PreflightRole = PreflightSuiteRole.PreDatabaseChanges,
-			KnowledgeBaseId = "MT35782", DependsOn = nameof(DatabaseConnectionDiagnosticSuite) + "." + nameof(DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck))]
+			KnowledgeBaseId = "MT35782", DependsOn = "DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck")]
 		public IDiagnosticResult CheckPotentialAgentRebootRequirement()
 		{
 			using (var cmd = SqlHelper.GetTextCommand(@"SELECT COUNT([AgentId])

@@ -42,7 +42,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Agent
         /// exception wrapped in an AggregateException gets the general connection resolution
         /// instead of the recipient-running one.
         /// </summary>
-        internal DiagnosticResult Ping(IMessagingServiceProxy proxy, IMessageSubscriber subscriber, string targetEndpoint, string recipient, IEnumerable<Orion.ActiveDiagnostics.Common.ExecutionContext.Agent> agents = null)
+        internal DiagnosticResult Ping(IMessagingServiceProxy proxy, IMessageSubscriber subscriber, string targetEndpoint, string recipient, IEnumerable<Agent> agents = null)
         {
             // Default display is the raw endpoint id in quotes, and the catch handlers use this
             // form even when the agent name was found.
@@ -71,7 +71,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Agent
         /// Replaces the display with the agent name and id when the endpoint matches an agent Guid,
         /// and appends " [local]" for the local endpoint.
         /// </summary>
-        private DiagnosticResult Ping(IMessagingServiceProxy proxy, IMessageSubscriber subscriber, string targetEndpoint, string recipient, IEnumerable<Orion.ActiveDiagnostics.Common.ExecutionContext.Agent> agents, string targetEndpointDisplay)
+        private DiagnosticResult Ping(IMessagingServiceProxy proxy, IMessageSubscriber subscriber, string targetEndpoint, string recipient, IEnumerable<Agent> agents, string targetEndpointDisplay)
         {
             if (agents != null)
             {
@@ -104,11 +104,11 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Agent
         /// </summary>
         private DiagnosticResult CreateResult(string recipient, string targetEndpointDisplay, Message response, bool responseIsTakingTooLong)
         {
-            if (response.ResponseStatus == MessageResponseStatus.TimedOut)
+            if (response.ResponseStatus == MessageResponseStatus.DeliveryTimeout)
             {
                 return CreateTimeoutResult(recipient, targetEndpointDisplay);
             }
-            if (response.ResponseStatus != MessageResponseStatus.Success)
+            if (response.ResponseStatus != MessageResponseStatus.ValidResponse)
             {
                 return CreateNonValidResult(recipient, targetEndpointDisplay, response);
             }

@@ -7,7 +7,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Agent
     /// </summary>
     internal class ExtendedAgentInfo
         :
-        Orion.ActiveDiagnostics.Common.ExecutionContext.Agent
+        Agent
     {
         public string NodeName { get; set; }
         public string EngineName { get; set; }

@@ -49,9 +49,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts
                     var row = new TcpRow
                     {
                         LocalAddress = new IPAddress(tcpRow.localAddr),
-                        LocalPort = BitConverter.ToUInt16(tcpRow.localPort.Reverse().ToArray(), 2),
+                        LocalPort = BitConverter.ToUInt16(Enumerable.Reverse(tcpRow.localPort).ToArray(), 2),
                         RemoteAddress = new IPAddress(tcpRow.remoteAddr),
-                        RemotePort = BitConverter.ToUInt16(tcpRow.remotePort.Reverse().ToArray(), 2),
+                        RemotePort = BitConverter.ToUInt16(Enumerable.Reverse(tcpRow.remotePort).ToArray(), 2),
                         ProcessId = (int) tcpRow.owningPid
                     };
                     yield return row;

@@ -49,7 +49,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts
                     var row = new UdpRow
                     {
                         LocalAddress = new IPAddress(udpRow.localAddr),
-                        LocalPort = BitConverter.ToUInt16(udpRow.localPort.Reverse().ToArray(), 2),
+                        LocalPort = BitConverter.ToUInt16(Enumerable.Reverse(udpRow.localPort).ToArray(), 2),
                         ProcessId = (int) udpRow.owningPid
                     };
                     yield return row;
