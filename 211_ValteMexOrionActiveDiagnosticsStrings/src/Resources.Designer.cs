@@ -684,5 +684,31 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string AgentInfrastructureDiagnosticsSuiteName => ResourceManager.GetString("AgentInfrastructureDiagnosticsSuiteName", Culture);
         public static string AgentInfrastructurePingAMSName => ResourceManager.GetString("AgentInfrastructurePingAMSName", Culture);
         public static string AgentInfrastructureVerifyMessagingConnectionName => ResourceManager.GetString("AgentInfrastructureVerifyMessagingConnectionName", Culture);
+        public static string LIBCODE_PS0_121 => ResourceManager.GetString("LIBCODE_PS0_121", Culture);
+        public static string LIBCODE_PS0_54 => ResourceManager.GetString("LIBCODE_PS0_54", Culture);
+        public static string LIBCODE_PS0_56 => ResourceManager.GetString("LIBCODE_PS0_56", Culture);
+        public static string LIBCODE_PS0_57 => ResourceManager.GetString("LIBCODE_PS0_57", Culture);
+        public static string LIBCODE_PS0_58 => ResourceManager.GetString("LIBCODE_PS0_58", Culture);
+        public static string LIBCODE_PS0_59 => ResourceManager.GetString("LIBCODE_PS0_59", Culture);
+        public static string LIBCODE_PS0_60 => ResourceManager.GetString("LIBCODE_PS0_60", Culture);
+        public static string LibCode_SO0_14 => ResourceManager.GetString("LibCode_SO0_14", Culture);
+        public static string LibCode_SO0_10 => ResourceManager.GetString("LibCode_SO0_10", Culture);
+        public static string LibCode_SO0_11 => ResourceManager.GetString("LibCode_SO0_11", Culture);
+        public static string LibCode_SO0_12 => ResourceManager.GetString("LibCode_SO0_12", Culture);
+        public static string LibCode_SO0_13 => ResourceManager.GetString("LibCode_SO0_13", Culture);
+        public static string LibCode_SO0_15 => ResourceManager.GetString("LibCode_SO0_15", Culture);
+        public static string NetworkPortNoAdditionalEnginesSuccessMessage => ResourceManager.GetString("NetworkPortNoAdditionalEnginesSuccessMessage", Culture);
+        public static string NetworkPortServiceNotFoundMessage => ResourceManager.GetString("NetworkPortServiceNotFoundMessage", Culture);
+        public static string NetworkPortServiceNotRunningWarningMessage => ResourceManager.GetString("NetworkPortServiceNotRunningWarningMessage", Culture);
+        public static string NetworkPortSwisServicesNotRunningWarningMessage => ResourceManager.GetString("NetworkPortSwisServicesNotRunningWarningMessage", Culture);
+        public static string NetworkPortSwisTcpConnectAdditionalEngineFailureMessage => ResourceManager.GetString("NetworkPortSwisTcpConnectAdditionalEngineFailureMessage", Culture);
+        public static string NetworkPortSwisTcpConnectAdditionalEngineSuccessMessage => ResourceManager.GetString("NetworkPortSwisTcpConnectAdditionalEngineSuccessMessage", Culture);
+        public static string NetworkPortSwisTcpConnectPrimaryEngineFailureMessage => ResourceManager.GetString("NetworkPortSwisTcpConnectPrimaryEngineFailureMessage", Culture);
+        public static string NetworkPortSwisTcpConnectPrimaryEngineSuccessMessage => ResourceManager.GetString("NetworkPortSwisTcpConnectPrimaryEngineSuccessMessage", Culture);
+        public static string NetworkPortWebSiteNotApplicableAdditionalPollerMessage => ResourceManager.GetString("NetworkPortWebSiteNotApplicableAdditionalPollerMessage", Culture);
+        public static string NetworkPortWebSiteRecordNotFoundWarningMessage => ResourceManager.GetString("NetworkPortWebSiteRecordNotFoundWarningMessage", Culture);
+        public static string ValteMexSyslogService => ResourceManager.GetString("ValteMexSyslogService", Culture);
+        public static string ValteMexTrapService => ResourceManager.GetString("ValteMexTrapService", Culture);
+        public static string WorldWideWebPublishingService => ResourceManager.GetString("WorldWideWebPublishingService", Culture);
     }
 }

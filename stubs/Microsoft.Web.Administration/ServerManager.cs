@@ -76,7 +76,7 @@ namespace Microsoft.Web.Administration
 
         public ObjectState State { get; private set; } = ObjectState.Stopped;
 
-        public List<Application> Applications { get; } = new List<Application>();
+        public ApplicationCollection Applications { get; } = new ApplicationCollection();
 
         public List<Binding> Bindings { get; } = new List<Binding>();
 
@@ -237,8 +237,21 @@ namespace Microsoft.Web.Administration
         public string UserName { get; set; }
     }
 
+    public class ApplicationCollection : List<Application>
+    {
+        /// <summary>
+        /// Null when no application has the path.
+        /// </summary>
+        public Application this[string path] => Find(a => a.Path == path);
+    }
+
     public class Application
     {
+        /// <summary>
+        /// The application's virtual path, "/" for the site's root.
+        /// </summary>
+        public string Path { get; set; }
+
         public string ApplicationPoolName { get; set; }
 
         public List<VirtualDirectory> VirtualDirectories { get; } = new List<VirtualDirectory>();

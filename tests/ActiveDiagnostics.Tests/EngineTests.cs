@@ -245,6 +245,22 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
+        public void TheNetworkPortSuiteFindsNoIisAndNoOrionInstallForItsPorts()
+        {
+            // No IIS version in the registry, no Orion install path (where the trap and syslog
+            // services' configs are) and no SQL connection string provider here; the service
+            // checks' outcome is Mono's service controller's, which is not asserted.
+            var results = RunEngineSuite("NetworkPortDiagnosticSuite");
+            Assert.Subset(new HashSet<string>(results), new HashSet<string>
+            {
+                "Core/NetworkPortDiagnosticSuite.OrionWebSiteRunning Warning: LibCode_SO0_13",
+                "Core/NetworkPortDiagnosticSuite.SnmpTrapsUdpPort Error: DiagnosticExceptionErrorMessage Orion is not installed on local macnhine.",
+                "Core/NetworkPortDiagnosticSuite.SyslogUdpPort Error: DiagnosticExceptionErrorMessage Orion is not installed on local macnhine.",
+                "Core/NetworkPortDiagnosticSuite.SwisTcpConnections Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+            });
+        }
+
+        [Fact]
         public void TheToolsScenarioSelectsItsTestsWhichRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
         {
             var json = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");

@@ -84,6 +84,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		// The agent suite's (141), beside OLM's Preflight below.
 		Scheduled = 1 << 19,
 		Ondemand = 1 << 20,
+		// The network-port suite's (141).
+		AdditionalPollerNoApolloServices = 1 << 15,
+		HighAvailabilityStandby = 1 << 23,
 
 		// Named by 015's suites.
 		ConfigurationWizard = 1 << 21,

@@ -9,12 +9,10 @@ using JetBrains.Annotations;
 
 using Microsoft.Win32;
 
-using ValteMex.Common.Securables;
 using ValteMex.Logging;
 using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts;
-using ValteMex.Orion.ActiveDiagnostics.Core.ValteMexConf;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
@@ -228,7 +226,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                 {
                     // A site that is starting counts as up, so a check during startup does not
                     // warn.
-                    if (website.Status == ServerState.ServerStarted || website.Status == ServerState.ServerStarting)
+                    if (website.Status == ServerState.Started || website.Status == ServerState.Starting)
                     {
                         return Success(Resources.LibCode_SO0_10, website.Status);
                     }
