@@ -261,15 +261,35 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
+        public void TheLocalSystemSuiteReadsTheRegistryAndProcessesOfAMachineWithoutOrion()
+        {
+            // No MaxUserPort, failover, FSM or APM entries and no .NET release in the registry, none
+            // of the tools running, no SQL connection string provider; the Active Directory check's
+            // outcome is Mono's WMI's, which is not asserted.
+            Assert.Equal(new[]
+            {
+                "Core/LocalSystemDiagnosticSuite.CheckAPMInstallation Success: APMAgentInstalled_Success",
+                "Core/LocalSystemDiagnosticSuite.CheckMaxPorts Success: CheckMaxPortsValue 5000",
+                "Core/LocalSystemDiagnosticSuite.CheckOfficeBitness Success: ",
+                "Core/LocalSystemDiagnosticSuite.DotNetFrameworkVersion Failure: DotNetVersionFailure 0.0",
+                "Core/LocalSystemDiagnosticSuite.IsFSMInstalled Success: LocalSystemSuite_FSMInstalled_Success",
+                "Core/LocalSystemDiagnosticSuite.IsFoEInstalled_V2 Success: LocalSystemSuite_FoEInstalled_Success",
+                "Core/LocalSystemDiagnosticSuite.MicrosoftDotNetUpdatesCheck Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+                "Core/LocalSystemDiagnosticSuite.RunningProcessesCheck Success: RunningProcessesCheckSuccessMessage",
+            }, RunEngineSuite("LocalSystemDiagnosticSuite").Where(r => !r.Contains(".ActiveDirectoryInstalled ")));
+        }
+
+        [Fact]
         public void TheToolsScenarioSelectsItsTestsWhichRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
         {
             var json = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
             var html = Path.ChangeExtension(json, "html");
             var selected = InToolDomain(t => t.RunScenarioAndExport(json, html));
 
-            // The tests without scenario options in suites without them; the other tests name
-            // options that hold none of the tool's scenario.
-            Assert.Equal(new[] { "Core/AntiVirusProductDiagnosticSuite.InstalledAntiVirusProducts", "Core/CRLDiagnosticSuite.IsSsl2Allowed", "Core/LicensingDiagnosticSuite.VerifyLicenseUsage", "Core/MessageBusDiagnosticSuite.CanConnectToMessageBus", "Core/MessageBusDiagnosticSuite.RabbitMqIsInstalledAndRunning", "Core/NetworkAtlasSuite.CheckLockedMaps", "OrionLogManager/OlmSuite.CheckForLASchemeInOrionDB", "OrionLogManager/OlmSuite.CheckFullTextSearchStatusOfLaDatabase", "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
+            // The tests without scenario options in suites without them, and the local-system
+            // checks that the tool runs (ToolsExecution); the other tests name options that hold
+            // none of the tool's scenario.
+            Assert.Equal(new[] { "Core/AntiVirusProductDiagnosticSuite.InstalledAntiVirusProducts", "Core/CRLDiagnosticSuite.IsSsl2Allowed", "Core/LicensingDiagnosticSuite.VerifyLicenseUsage", "Core/LocalSystemDiagnosticSuite.ActiveDirectoryInstalled", "Core/LocalSystemDiagnosticSuite.CheckAPMInstallation", "Core/LocalSystemDiagnosticSuite.CheckOfficeBitness", "Core/LocalSystemDiagnosticSuite.DotNetFrameworkVersion", "Core/LocalSystemDiagnosticSuite.IsFSMInstalled", "Core/LocalSystemDiagnosticSuite.IsFoEInstalled_V2", "Core/LocalSystemDiagnosticSuite.RunningProcessesCheck", "Core/MessageBusDiagnosticSuite.CanConnectToMessageBus", "Core/MessageBusDiagnosticSuite.RabbitMqIsInstalledAndRunning", "Core/NetworkAtlasSuite.CheckLockedMaps", "OrionLogManager/OlmSuite.CheckForLASchemeInOrionDB", "OrionLogManager/OlmSuite.CheckFullTextSearchStatusOfLaDatabase", "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
                 selected.OrderBy(n => n, StringComparer.Ordinal));
 
             // The tool's import reads the exported file back; the results go into the result model (035).

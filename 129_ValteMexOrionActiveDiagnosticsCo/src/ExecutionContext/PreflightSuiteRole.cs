@@ -66,6 +66,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		ProductLevel,
 
 		// Named by the engine's agent suite (141).
-		PreDatabaseChanges
+		PreDatabaseChanges,
+
+		// Named by the engine's local-system suite (141).
+		AgentManagement,
+		WMI
 	}
 }

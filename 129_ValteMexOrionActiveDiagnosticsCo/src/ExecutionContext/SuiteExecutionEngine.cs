@@ -87,6 +87,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		// The network-port suite's (141).
 		AdditionalPollerNoApolloServices = 1 << 15,
 		HighAvailabilityStandby = 1 << 23,
+		// The local-system suite's (141).
+		NetFrameworkRequired = 1 << 31,
 
 		// Named by 015's suites.
 		ConfigurationWizard = 1 << 21,

@@ -158,6 +158,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		// The agent suite's (141).
 		PostUpgrade = ConfigurationChecks | DemoMode,
 		ShortContext = PollerDependancyRepair | DemoMode,
+		// The local-system suite's (141); its run by the tool is the tool's scenario, Common.
+		Postflight = AgentPollNow | Network,
+		Polling = ServerApp | Network,
+		ToolsExecution = Common,
 
 		// Named by OLM (064): its normal on-demand run, its pre-installation checks and the health-page (OHP) host.
 		OnMyEnvironmentNormal = Common,
