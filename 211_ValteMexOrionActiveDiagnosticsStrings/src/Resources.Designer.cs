@@ -760,5 +760,19 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string MicrosoftAccessDriverCheck => ResourceManager.GetString("MicrosoftAccessDriverCheck", Culture);
         public static string MsUpdatesCheck => ResourceManager.GetString("MsUpdatesCheck", Culture);
         public static string RunningProcessesCheck => ResourceManager.GetString("RunningProcessesCheck", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForAgents_Failure => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForAgents_Failure", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForAgents_Success => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForAgents_Success", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForAgents_TimeFailureChild => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForAgents_TimeFailureChild", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForAgents_Warning => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForAgents_Warning", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForAgents_WarningChild => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForAgents_WarningChild", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForAgents_ZoneFailureChild => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForAgents_ZoneFailureChild", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForEngines_Failure => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForEngines_Failure", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForEngines_FailureChild => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForEngines_FailureChild", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForEngines_Success => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForEngines_Success", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForEngines_Warning => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForEngines_Warning", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForEngines_WarningChild => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForEngines_WarningChild", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForEngines_ZoneFailureChild => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForEngines_ZoneFailureChild", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForAgents_Name => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForAgents_Name", Culture);
+        public static string LocalesSuite_CheckTimeSettingsForEngines_Name => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForEngines_Name", Culture);
     }
 }

@@ -280,6 +280,21 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
+        public void TheEnginesLocalesSuiteIsTheOneListedAndReportsAMachineWithoutOrionAndSqlServer()
+        {
+            // The engine's copy (with the engines' and agents' time checks) is the one listed. No
+            // Orion key in the registry; the SQL Server time zone query fails, read as no time zone.
+            var results = RunEngineSuite("LocalesDiagnosticSuite");
+            Assert.Subset(new HashSet<string>(results), new HashSet<string>
+            {
+                "Core/LocalesDiagnosticSuite.Check3rdpartyLanguageInstalled Failure: TestResult_SO0_2",
+                "Core/LocalesDiagnosticSuite.CheckDbCollation Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+                "Core/LocalesDiagnosticSuite.CheckTimeSettingsForEngines Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+                "Core/LocalesDiagnosticSuite.CheckTimeZoneSQLServer Failure: LibCode_SO0_6",
+            });
+        }
+
+        [Fact]
         public void TheToolsScenarioSelectsItsTestsWhichRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
         {
             var json = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");

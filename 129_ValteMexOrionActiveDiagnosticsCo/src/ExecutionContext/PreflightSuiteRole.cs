@@ -70,6 +70,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 
 		// Named by the engine's local-system suite (141).
 		AgentManagement,
-		WMI
+		WMI,
+
+		// Named by the engine's locales suite (141).
+		RunIfSelected
 	}
 }

@@ -104,6 +104,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		CurrentEngine = Main,
 		Additional = AdditionalPoller,
 		Web = AdditionalWebsite,
+		// The engine's locales suite (141) names NonDistributed where 015's copy names RequiresPrimaryEngine.
+		NonDistributed = Main,
+		AdditionalWebServers = AdditionalWebsite,
 		RequiresAllEngines = 1 << 24,
 		RequiresPolling = 1 << 25,
 		NotifyOrionServerEngineStateChange = 1 << 26,

@@ -162,6 +162,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		Postflight = AgentPollNow | Network,
 		Polling = ServerApp | Network,
 		ToolsExecution = Common,
+		// The locales suite's (141).
+		ForegroundTest = ConfigurationChecks | Network,
+		ExecuteAsPreflight = PollerDependancyRepair | Network,
+		NpmWizardRun = DemoMode | Network,
 
 		// Named by OLM (064): its normal on-demand run, its pre-installation checks and the health-page (OHP) host.
 		OnMyEnvironmentNormal = Common,

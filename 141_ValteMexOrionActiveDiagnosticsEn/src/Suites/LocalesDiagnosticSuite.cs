@@ -6,12 +6,14 @@ using System.Globalization;
 using System.Linq;
 using System.Management;
 using Microsoft.Win32;
+using ValteMex.Data.SQL;
 using ValteMex.Logging;
 using ValteMex.Orion.ActiveDiagnostics.Common;
+using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
 using ValteMex.Orion.ActiveDiagnostics.Core.Helpers;
 using ValteMex.Orion.ActiveDiagnostics.Strings;
 using ValteMex.Orion.Common;
-using ValteMex.Orion.Models;
+using ValteMex.Orion.ActiveDiagnostics.Core;
 
 namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
 {

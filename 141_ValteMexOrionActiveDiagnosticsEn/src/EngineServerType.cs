@@ -7,6 +7,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
     {
         Primary,
         Additional,
-        WebServer
+        WebServer,
+        Remote
     }
 }
