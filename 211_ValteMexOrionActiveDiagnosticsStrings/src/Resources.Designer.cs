@@ -774,5 +774,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Strings
         public static string LocalesSuite_CheckTimeSettingsForEngines_ZoneFailureChild => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForEngines_ZoneFailureChild", Culture);
         public static string LocalesSuite_CheckTimeSettingsForAgents_Name => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForAgents_Name", Culture);
         public static string LocalesSuite_CheckTimeSettingsForEngines_Name => ResourceManager.GetString("LocalesSuite_CheckTimeSettingsForEngines_Name", Culture);
+        public static string DotNetInstalledAccessError_Resolution => ResourceManager.GetString("DotNetInstalledAccessError_Resolution", Culture);
+        public static string DotNetInstalledCheckAccessError_Info => ResourceManager.GetString("DotNetInstalledCheckAccessError_Info", Culture);
     }
 }

@@ -295,6 +295,16 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
+        public void ThePollerAndWebsiteSuiteReadsTheOrionServersFromSqlServer()
+        {
+            // Each of its nine checks first reads the Orion servers, engines or websites from SQL
+            // Server, which has no connection string provider here.
+            var results = RunEngineSuite("PollerAndWebsiteDiagnosticSuite");
+            Assert.Equal(9, results.Length);
+            Assert.All(results, r => Assert.EndsWith(" Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.", r));
+        }
+
+        [Fact]
         public void TheToolsScenarioSelectsItsTestsWhichRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
         {
             var json = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");

@@ -73,6 +73,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		WMI,
 
 		// Named by the engine's locales suite (141).
-		RunIfSelected
+		RunIfSelected,
+
+		// Named by the engine's poller-and-website suite (141).
+		OrionServer,
+		OrionServerUpgrade
 	}
 }

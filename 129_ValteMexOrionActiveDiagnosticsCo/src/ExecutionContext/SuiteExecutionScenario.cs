@@ -166,6 +166,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		ForegroundTest = ConfigurationChecks | Network,
 		ExecuteAsPreflight = PollerDependancyRepair | Network,
 		NpmWizardRun = DemoMode | Network,
+		// The poller-and-website suite's (141).
+		NewServer = AgentPollNow | CurrentServer,
 
 		// Named by OLM (064): its normal on-demand run, its pre-installation checks and the health-page (OHP) host.
 		OnMyEnvironmentNormal = Common,

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using System.Text;
 using System.Threading.Tasks;
+using ValteMex.Data.SQL;
 using ValteMex.Logging;
 using ValteMex.Orion.ActiveDiagnostics.Common;
 using ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext;
@@ -25,7 +26,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
     {
         [Diagnostic(typeof(Resources), "EngineIpCheck", EngineOptions = Common.ExecutionContext.SuiteExecutionEngineOptions.Main |
                                                                    Common.ExecutionContext.SuiteExecutionEngineOptions.AdditionalPoller |
-                                                                   Common.ExecutionContext.SuiteExecutionEngineOptions.Website,
+                                                                   Common.ExecutionContext.SuiteExecutionEngineOptions.AdditionalWebsite,
         ExecutionOptions = SuiteExecutionScenarioOptions.Install | SuiteExecutionScenarioOptions.Upgrade,
         Priority = 1)]
         public IDiagnosticResult EngineIpCheck()
@@ -65,7 +66,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                             {
                                 return new DiagnosticResult
                                 {
-                                    CurrentStatus = DiagnosticStatus.Fail,
+                                    CurrentStatus = DiagnosticStatus.Failure,
                                     Explanation = Resources.EngineIpCheckFailedIps + mainEngine.IpAddress,
                                     Resolution = Resources.EngineIpCheckFailure,
                                     KnowledgeBaseId = "MT109819"
@@ -81,7 +82,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                             {
                                 return new DiagnosticResult
                                 {
-                                    CurrentStatus = DiagnosticStatus.Fail,
+                                    CurrentStatus = DiagnosticStatus.Failure,
                                     Explanation = Resources.EngineIpCheckFailedMachineName + mainEngine.ServerName,
                                     Resolution = Resources.EngineIpCheckFailure,
                                     KnowledgeBaseId = "MT109819"
@@ -94,7 +95,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                 {
                     return new DiagnosticResult
                     {
-                        CurrentStatus = DiagnosticStatus.Fail,
+                        CurrentStatus = DiagnosticStatus.Failure,
                         Resolution = Resources.EngineIpCheckFailureError
                     };
                 }
@@ -104,7 +105,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
 
         [Diagnostic(typeof(Resources), "RtmOrBetaVersionInstalledCheck", EngineOptions = Common.ExecutionContext.SuiteExecutionEngineOptions.Main |
                                                                                        Common.ExecutionContext.SuiteExecutionEngineOptions.AdditionalPoller |
-                                                                                       Common.ExecutionContext.SuiteExecutionEngineOptions.Website,
+                                                                                       Common.ExecutionContext.SuiteExecutionEngineOptions.AdditionalWebsite,
         ExecutionOptions = SuiteExecutionScenarioOptions.Install | SuiteExecutionScenarioOptions.Upgrade)]
         public IDiagnosticResult RtmOrBetaVersionInstalledCheck(ISuiteExecutionContext context)
         {
@@ -117,8 +118,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             // so fails on a beta build.
             var updateScenario = (context.Scenario == SuiteExecutionScenario.Upgrade);
             if (context.Engine == SuiteExecutionEngine.Main) return GetRtmOrBetaCheckResult(updateScenario, Resources.ApAw_serverTypePrimary);
-            if (context.Engine == SuiteExecutionEngine.Additional) return GetRtmOrBetaCheckResult(updateScenario, Resources.ApAw_serverTypeAdditional);
-            if (context.Engine == SuiteExecutionEngine.Website) return GetRtmOrBetaCheckResult(updateScenario, Resources.ApAw_serverTypeWebsite);
+            if (context.Engine == SuiteExecutionEngine.AdditionalPoller) return GetRtmOrBetaCheckResult(updateScenario, Resources.ApAw_serverTypeAdditional);
+            if (context.Engine == SuiteExecutionEngine.AdditionalWebsite) return GetRtmOrBetaCheckResult(updateScenario, Resources.ApAw_serverTypeWebsite);
             // An engine role other than main, additional or website skips the check with a
             // Success.
             return Success(Resources.RTMorBetaVersionInstalledCheck_Skipped);
@@ -136,7 +137,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             // Servers are ordered by id so the protocol lists them in a stable order.
             var servers = OrionServerHelper.GetOrionServers().OrderBy(server => server.OrionServerId).ToList();
             if (servers.Count == 0) // just precaution, there should be always at least main poller
-                return new DiagnosticResult { CurrentStatus = DiagnosticStatus.Fail, Explanation = Resources.OSOnEnginesMatchCheck_Fail, KnowledgeBaseId = kbaId };
+                return new DiagnosticResult { CurrentStatus = DiagnosticStatus.Failure, Explanation = Resources.OSOnEnginesMatchCheck_Fail, KnowledgeBaseId = kbaId };
             // A single server has nothing to compare with, so it passes without any OS lookup.
             if (servers.Count == 1)
                 return Success(Resources.OSOnEnginesMatchCheck_OneEngine);
@@ -166,7 +167,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             // Unlike the OS check, a single server is still checked here, because the rule is an
             // exact version rather than agreement between servers.
             if (servers.Count == 0) // just precaution, there should be always at least main poller
-                return new DiagnosticResult { CurrentStatus = DiagnosticStatus.Fail, Explanation = Resources.OSOnEnginesMatchCheck_Fail };
+                return new DiagnosticResult { CurrentStatus = DiagnosticStatus.Failure, Explanation = Resources.OSOnEnginesMatchCheck_Fail };
 
             StringBuilder data = new StringBuilder();
             data.AppendLine();
@@ -427,7 +428,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             return (settingValue == 1);
         }
 
-        [Diagnostic(typeof(Resources), "QuantityOfPrimaryPollersCheck", EngineOptions = SuiteExecutionEngineOptions.All,
+        [Diagnostic(typeof(Resources), "QuantityOfPrimaryPollersCheck", EngineOptions = SuiteExecutionEngineOptions.AnyEngine,
             ExecutionOptions = SuiteExecutionScenarioOptions.Install | SuiteExecutionScenarioOptions.Upgrade,
             DependsOn = "DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck")]
         public IDiagnosticResult QuantityOfPrimaryPollersCheck()
@@ -442,7 +443,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                     {
                         return new DiagnosticResult
                         {
-                            CurrentStatus = DiagnosticStatus.Fail,
+                            CurrentStatus = DiagnosticStatus.Failure,
                             Explanation = Resources.QuantityOfPrimaryPollersCheck_Failure,
                             Resolution = Resources.QuantityOfPrimaryPollersCheck_Resolution,
                             KnowledgeBaseId = "MT34603"
@@ -454,7 +455,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             }
         }
 
-        [Diagnostic(typeof(Resources), "QuantityOfPrimaryWebsitesCheck", EngineOptions = SuiteExecutionEngineOptions.All,
+        [Diagnostic(typeof(Resources), "QuantityOfPrimaryWebsitesCheck", EngineOptions = SuiteExecutionEngineOptions.AnyEngine,
             ExecutionOptions = SuiteExecutionScenarioOptions.Install | SuiteExecutionScenarioOptions.Upgrade,
             DependsOn = "DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck")]
         public IDiagnosticResult QuantityOfPrimaryWebsitesCheck()
@@ -468,7 +469,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                     {
                         return new DiagnosticResult
                         {
-                            CurrentStatus = DiagnosticStatus.Fail,
+                            CurrentStatus = DiagnosticStatus.Failure,
                             Explanation = Resources.QuantityOfPrimaryWebsitesCheck_Failure,
                             Resolution = Resources.QuantityOfPrimaryWebsitesCheck_Resolution
                         };
@@ -479,7 +480,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             }
         }
 
-        [Diagnostic(typeof(Resources), "ApAwModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.Update, PreflightRole = PreflightSuiteRole.OrionServerUpgrade, DependsOn = "DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck", EngineOptions = SuiteExecutionEngineOptions.Main )]
+        [Diagnostic(typeof(Resources), "ApAwModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.Upgrade, PreflightRole = PreflightSuiteRole.OrionServerUpgrade, DependsOn = "DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck", EngineOptions = SuiteExecutionEngineOptions.Main )]
         public IDiagnosticResult ModuleMismatch(ISuiteExecutionContext context)
         {
             if (context == null)
@@ -490,7 +491,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             return VerifyModuleMismatchForAllPollersAndWebSites();
         }
 
-        [Diagnostic(typeof(Resources), "ApModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.Update, DependsOn = "DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck", EngineOptions = SuiteExecutionEngineOptions.Main | SuiteExecutionEngineOptions.AdditionalPoller)]
+        [Diagnostic(typeof(Resources), "ApModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.Upgrade, DependsOn = "DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck", EngineOptions = SuiteExecutionEngineOptions.Main | SuiteExecutionEngineOptions.AdditionalPoller)]
         public IDiagnosticResult ModuleMismatchPoller(ISuiteExecutionContext context)
         {
             if (context == null)
@@ -501,7 +502,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             return VerifyModulesMismatchForCurrentPoller();
         }
 
-        [Diagnostic(typeof(Resources), "AwModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.Update, DependsOn = "DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck", EngineOptions = SuiteExecutionEngineOptions.Website)]
+        [Diagnostic(typeof(Resources), "AwModuleMismatchTestName", Priority = 2, ExecutionOptions = SuiteExecutionScenarioOptions.Upgrade, DependsOn = "DatabaseConnectionDiagnosticSuite.DatabaseLatencyTimeCheck", EngineOptions = SuiteExecutionEngineOptions.AdditionalWebsite)]
         public IDiagnosticResult ModuleMismatchWebsite(ISuiteExecutionContext context)
         {
             if (context == null)
@@ -531,7 +532,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                 }
 
                 var mainModuleProvider = ModulesInfoProviderFactory.Create(mainEngine);
-                var mainEngineModules = mainModuleProvider.GetModulesInfo();
+                var mainEngineModules = mainModuleProvider.GetInstalledModulesInfo();
                 if (mainEngineModules == null)
                 {
                     var result = Failure(Resources.ApAw_FailedToObtainPrimaryModuleList, mainEngine.ServerName);
@@ -554,7 +555,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                     // overall result into Fail.
                     if (AnalyzeModuleDifferences(additionalServer.ServerName, EngineHelper.ServerTypeDescription(additionalServer), foundMismatches, desc) != DiagnosticStatus.Success)
                     {
-                        diagResult.CurrentStatus = DiagnosticStatus.Fail;
+                        diagResult.CurrentStatus = DiagnosticStatus.Failure;
                     }
                 }
 
@@ -564,12 +565,12 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                     var foundMismatches = CheckInstalledModules(moduleProvider, webSite.ServerName, primaryModuleCache);
                     if (AnalyzeModuleDifferences(webSite.ServerName, Resources.ApAw_serverTypeWebsite, foundMismatches, desc) != DiagnosticStatus.Success)
                     {
-                        diagResult.CurrentStatus = DiagnosticStatus.Fail;
+                        diagResult.CurrentStatus = DiagnosticStatus.Failure;
                     }
                 }
 
                 diagResult.Explanation = desc.ToString();
-                if (diagResult.CurrentStatus == DiagnosticStatus.Fail && string.IsNullOrEmpty(diagResult.Resolution))
+                if (diagResult.CurrentStatus == DiagnosticStatus.Failure && string.IsNullOrEmpty(diagResult.Resolution))
                 {
                     diagResult.Resolution = Resources.ApAw_EngineOutOfDateResolition;
                 }
@@ -592,7 +593,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             if (mainEngine != null)
             {
                 var mainModuleProvider = ModulesInfoProviderFactory.Create(mainEngine);
-                var mainEngineModules = mainModuleProvider.GetModulesInfo();
+                var mainEngineModules = mainModuleProvider.GetInstalledModulesInfo();
                 if (mainEngineModules != null)
                 {
                     var primaryModuleCache = mainEngineModules.ToDictionary(m => m.ModuleName, m => m.Version);
@@ -607,7 +608,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                         var diagStatus = AnalyzeModuleDifferences(currentEngine.ServerName, EngineHelper.ServerTypeDescription(currentEngine), foundMismatches, desc);
                         var result = new DiagnosticResult { DisplayName = Resources.ApAw_ModuleVersionMismatchHeader, Explanation = desc.ToString(), CurrentStatus = diagStatus };
 
-                        if (result.CurrentStatus == DiagnosticStatus.Fail && string.IsNullOrEmpty(result.Resolution))
+                        if (result.CurrentStatus == DiagnosticStatus.Failure && string.IsNullOrEmpty(result.Resolution))
                         {
                             result.Resolution = Resources.ApAw_EngineOutOfDateResolition;
                         }
@@ -640,7 +641,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             if (mainEngine != null)
             {
                 var mainModuleProvider = ModulesInfoProviderFactory.Create(mainEngine);
-                var mainEngineModules = mainModuleProvider.GetModulesInfo();
+                var mainEngineModules = mainModuleProvider.GetInstalledModulesInfo();
                 if (mainEngineModules != null)
                 {
                     var primaryModuleCache = mainEngineModules.ToDictionary(m => m.ModuleName, m => m.Version);
@@ -655,7 +656,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                         var diagStatus = AnalyzeModuleDifferences(webSite.ServerName, Resources.ApAw_serverTypeWebsite, foundMismatches, desc);
                         var result = new DiagnosticResult { DisplayName = Resources.ApAw_ModuleVersionMismatchHeader, Explanation = desc.ToString(), CurrentStatus = diagStatus };
 
-                        if (result.CurrentStatus == DiagnosticStatus.Fail && string.IsNullOrEmpty(result.Resolution))
+                        if (result.CurrentStatus == DiagnosticStatus.Failure && string.IsNullOrEmpty(result.Resolution))
                         {
                             result.Resolution = Resources.ApAw_EngineOutOfDateResolition;
                         }
@@ -691,7 +692,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                 Log.TraceFormat("Found poller/server for version check: (ServerName={0})", serverName);
             }
 
-            var modules = moduleInfoProvider.GetModulesInfo();
+            var modules = moduleInfoProvider.GetInstalledModulesInfo();
             if (modules != null)
             {
                 var foundMismatches = new List<Tuple<ModuleInfo, Version>>();
@@ -752,7 +753,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                     descBuilder.AppendFormat(Resources.ApAw_EngineModuleVersionMismatchRecord, mismatch.Item1.ModuleName, mismatch.Item1.Version, mismatch.Item2);
                     descBuilder.AppendLine();
                 }
-                dif = DiagnosticStatus.Fail;
+                dif = DiagnosticStatus.Failure;
             }
 
             return dif;
