@@ -211,15 +211,110 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
+        public void ThePollersSuiteReportsItsMissingConfigAndNoExhaustedPorts()
+        {
+            // No PollersDiagnosticSuiteConfig.xml beside the plug-ins and no information service
+            // here; the CRL check asks the internet (Windows Update), so it is left out.
+            var results = RunEngineSuite("PollersDiagnosticSuite").Where(r => !r.Contains(".VerifyCRLIssues ")).ToArray();
+            Assert.StartsWith("Core/PollersDiagnosticSuite.CheckElementsLimitations Failure: LIBCODE_RB0_10 ", results[2]);
+            Assert.Equal(new[]
+            {
+                "Core/PollersDiagnosticSuite.CheckConnectionPortsExhaustedByAgents Success: CheckConnectionPortsExhausted_Passed",
+                "Core/PollersDiagnosticSuite.CheckConnectionPortsExhaustedByWmiIssues Success: CheckConnectionPortsExhausted_Passed",
+                "Core/PollersDiagnosticSuite.CheckLatencyBetweenPollingEngines Failure: LIBCODE_RB0_24 PollersDiagnosticSuite",
+                "Core/PollersDiagnosticSuite.CheckPollingCompletion Failure: LIBCODE_RB0_24 PollersDiagnosticSuite",
+                "Core/PollersDiagnosticSuite.CheckPollingRate Failure: LIBCODE_RB0_24 PollersDiagnosticSuite",
+            }, results.Where((r, i) => i != 2));
+        }
+
+        [Fact]
+        public void TheAgentSuiteSkipsTheChecksThatNeedTheMessagingServiceItCannotReach()
+        {
+            // No agent messaging service and no SQL connection string provider here; the web
+            // sockets port (17791) is free, which the port check accepts.
+            Assert.Equal(new[]
+            {
+                "Core/AgentInfrastructureDiagnosticsSuite.CheckConnections Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+                "Core/AgentInfrastructureDiagnosticsSuite.CheckNumberOfAgentsTest ParentFailed: ",
+                "Core/AgentInfrastructureDiagnosticsSuite.CheckPotentialAgentRebootRequirement Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+                "Core/AgentInfrastructureDiagnosticsSuite.PingAMS ParentFailed: ",
+                "Core/AgentInfrastructureDiagnosticsSuite.StandaloneWebSocketsPort Success: NetworkPortAvailableMessage PortTypeTcp 17791",
+                "Core/AgentInfrastructureDiagnosticsSuite.VerifyAgentsVersions ParentFailed: ",
+                "Core/AgentInfrastructureDiagnosticsSuite.VerifyMessagingConnection Failure: AgentInfrastructureVerifyMessagingConnectionFailure",
+            }, RunEngineSuite("AgentInfrastructureDiagnosticsSuite"));
+        }
+
+        [Fact]
+        public void TheNetworkPortSuiteFindsNoIisAndNoOrionInstallForItsPorts()
+        {
+            // No IIS version in the registry, no Orion install path (where the trap and syslog
+            // services' configs are) and no SQL connection string provider here; the service
+            // checks' outcome is Mono's service controller's, which is not asserted.
+            var results = RunEngineSuite("NetworkPortDiagnosticSuite");
+            Assert.Subset(new HashSet<string>(results), new HashSet<string>
+            {
+                "Core/NetworkPortDiagnosticSuite.OrionWebSiteRunning Warning: LibCode_SO0_13",
+                "Core/NetworkPortDiagnosticSuite.SnmpTrapsUdpPort Error: DiagnosticExceptionErrorMessage Orion is not installed on local macnhine.",
+                "Core/NetworkPortDiagnosticSuite.SyslogUdpPort Error: DiagnosticExceptionErrorMessage Orion is not installed on local macnhine.",
+                "Core/NetworkPortDiagnosticSuite.SwisTcpConnections Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+            });
+        }
+
+        [Fact]
+        public void TheLocalSystemSuiteReadsTheRegistryAndProcessesOfAMachineWithoutOrion()
+        {
+            // No MaxUserPort, failover, FSM or APM entries and no .NET release in the registry, none
+            // of the tools running, no SQL connection string provider; the Active Directory check's
+            // outcome is Mono's WMI's, which is not asserted.
+            Assert.Equal(new[]
+            {
+                "Core/LocalSystemDiagnosticSuite.CheckAPMInstallation Success: APMAgentInstalled_Success",
+                "Core/LocalSystemDiagnosticSuite.CheckMaxPorts Success: CheckMaxPortsValue 5000",
+                "Core/LocalSystemDiagnosticSuite.CheckOfficeBitness Success: ",
+                "Core/LocalSystemDiagnosticSuite.DotNetFrameworkVersion Failure: DotNetVersionFailure 0.0",
+                "Core/LocalSystemDiagnosticSuite.IsFSMInstalled Success: LocalSystemSuite_FSMInstalled_Success",
+                "Core/LocalSystemDiagnosticSuite.IsFoEInstalled_V2 Success: LocalSystemSuite_FoEInstalled_Success",
+                "Core/LocalSystemDiagnosticSuite.MicrosoftDotNetUpdatesCheck Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+                "Core/LocalSystemDiagnosticSuite.RunningProcessesCheck Success: RunningProcessesCheckSuccessMessage",
+            }, RunEngineSuite("LocalSystemDiagnosticSuite").Where(r => !r.Contains(".ActiveDirectoryInstalled ")));
+        }
+
+        [Fact]
+        public void TheEnginesLocalesSuiteIsTheOneListedAndReportsAMachineWithoutOrionAndSqlServer()
+        {
+            // The engine's copy (with the engines' and agents' time checks) is the one listed. No
+            // Orion key in the registry; the SQL Server time zone query fails, read as no time zone.
+            var results = RunEngineSuite("LocalesDiagnosticSuite");
+            Assert.Subset(new HashSet<string>(results), new HashSet<string>
+            {
+                "Core/LocalesDiagnosticSuite.Check3rdpartyLanguageInstalled Failure: TestResult_SO0_2",
+                "Core/LocalesDiagnosticSuite.CheckDbCollation Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+                "Core/LocalesDiagnosticSuite.CheckTimeSettingsForEngines Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.",
+                "Core/LocalesDiagnosticSuite.CheckTimeZoneSQLServer Failure: LibCode_SO0_6",
+            });
+        }
+
+        [Fact]
+        public void ThePollerAndWebsiteSuiteReadsTheOrionServersFromSqlServer()
+        {
+            // Each of its nine checks first reads the Orion servers, engines or websites from SQL
+            // Server, which has no connection string provider here.
+            var results = RunEngineSuite("PollerAndWebsiteDiagnosticSuite");
+            Assert.Equal(9, results.Length);
+            Assert.All(results, r => Assert.EndsWith(" Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.", r));
+        }
+
+        [Fact]
         public void TheToolsScenarioSelectsItsTestsWhichRunAndTheirResultsAreExportedAndImportedIntoTheResultModel()
         {
             var json = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
             var html = Path.ChangeExtension(json, "html");
             var selected = InToolDomain(t => t.RunScenarioAndExport(json, html));
 
-            // The tests without scenario options in suites without them; the other tests name
-            // options that hold none of the tool's scenario.
-            Assert.Equal(new[] { "Core/AntiVirusProductDiagnosticSuite.InstalledAntiVirusProducts", "Core/CRLDiagnosticSuite.IsSsl2Allowed", "Core/LicensingDiagnosticSuite.VerifyLicenseUsage", "Core/MessageBusDiagnosticSuite.CanConnectToMessageBus", "Core/MessageBusDiagnosticSuite.RabbitMqIsInstalledAndRunning", "Core/NetworkAtlasSuite.CheckLockedMaps", "OrionLogManager/OlmSuite.CheckForLASchemeInOrionDB", "OrionLogManager/OlmSuite.CheckFullTextSearchStatusOfLaDatabase", "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
+            // The tests without scenario options in suites without them, and the local-system
+            // checks that the tool runs (ToolsExecution); the other tests name options that hold
+            // none of the tool's scenario.
+            Assert.Equal(new[] { "Core/AntiVirusProductDiagnosticSuite.InstalledAntiVirusProducts", "Core/CRLDiagnosticSuite.IsSsl2Allowed", "Core/LicensingDiagnosticSuite.VerifyLicenseUsage", "Core/LocalSystemDiagnosticSuite.ActiveDirectoryInstalled", "Core/LocalSystemDiagnosticSuite.CheckAPMInstallation", "Core/LocalSystemDiagnosticSuite.CheckOfficeBitness", "Core/LocalSystemDiagnosticSuite.DotNetFrameworkVersion", "Core/LocalSystemDiagnosticSuite.IsFSMInstalled", "Core/LocalSystemDiagnosticSuite.IsFoEInstalled_V2", "Core/LocalSystemDiagnosticSuite.RunningProcessesCheck", "Core/MessageBusDiagnosticSuite.CanConnectToMessageBus", "Core/MessageBusDiagnosticSuite.RabbitMqIsInstalledAndRunning", "Core/NetworkAtlasSuite.CheckLockedMaps", "OrionLogManager/OlmSuite.CheckForLASchemeInOrionDB", "OrionLogManager/OlmSuite.CheckFullTextSearchStatusOfLaDatabase", "SRM/SrmSuite.CheckArraysLicence", "SRM/SrmSuite.LastPollDateCheck", "VIM/VmanSuite.CheckIfVMHostOverProvisioned", "VIM/VmanSuite.VCenterOnVm" },
                 selected.OrderBy(n => n, StringComparer.Ordinal));
 
             // The tool's import reads the exported file back; the results go into the result model (035).

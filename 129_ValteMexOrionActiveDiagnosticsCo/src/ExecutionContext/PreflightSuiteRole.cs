@@ -63,6 +63,20 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		DependencyPreflight,
 
 		// Named by the engine's IIS suite (141).
-		ProductLevel
+		ProductLevel,
+
+		// Named by the engine's agent suite (141).
+		PreDatabaseChanges,
+
+		// Named by the engine's local-system suite (141).
+		AgentManagement,
+		WMI,
+
+		// Named by the engine's locales suite (141).
+		RunIfSelected,
+
+		// Named by the engine's poller-and-website suite (141).
+		OrionServer,
+		OrionServerUpgrade
 	}
 }

@@ -78,6 +78,17 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		// Named by the engine (141) and its suites.
 		ExecutedByAppServersOnly = 1 << 16,
 		PrimaryRemote = 1 << 14,
+		// The pollers suite's names (141); no engine holds them, so no scenario selects it.
+		DiagnosticEngineOnly = 1 << 17,
+		WmiRequired = 1 << 18,
+		// The agent suite's (141), beside OLM's Preflight below.
+		Scheduled = 1 << 19,
+		Ondemand = 1 << 20,
+		// The network-port suite's (141).
+		AdditionalPollerNoApolloServices = 1 << 15,
+		HighAvailabilityStandby = 1 << 23,
+		// The local-system suite's (141).
+		NetFrameworkRequired = 1 << 31,
 
 		// Named by 015's suites.
 		ConfigurationWizard = 1 << 21,
@@ -93,6 +104,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		CurrentEngine = Main,
 		Additional = AdditionalPoller,
 		Web = AdditionalWebsite,
+		// The engine's locales suite (141) names NonDistributed where 015's copy names RequiresPrimaryEngine.
+		NonDistributed = Main,
+		AdditionalWebServers = AdditionalWebsite,
 		RequiresAllEngines = 1 << 24,
 		RequiresPolling = 1 << 25,
 		NotifyOrionServerEngineStateChange = 1 << 26,

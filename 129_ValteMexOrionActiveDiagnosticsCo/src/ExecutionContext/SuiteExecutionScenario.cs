@@ -155,6 +155,19 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		OnSilentMachine = ServerApp | PollerDependancyRepair,
 		OnProblemOrSper = AgentPollNow | DemoMode,
 		OnBasicBackupOrHigher = ServerApp | DemoMode,
+		// The agent suite's (141).
+		PostUpgrade = ConfigurationChecks | DemoMode,
+		ShortContext = PollerDependancyRepair | DemoMode,
+		// The local-system suite's (141); its run by the tool is the tool's scenario, Common.
+		Postflight = AgentPollNow | Network,
+		Polling = ServerApp | Network,
+		ToolsExecution = Common,
+		// The locales suite's (141).
+		ForegroundTest = ConfigurationChecks | Network,
+		ExecuteAsPreflight = PollerDependancyRepair | Network,
+		NpmWizardRun = DemoMode | Network,
+		// The poller-and-website suite's (141).
+		NewServer = AgentPollNow | CurrentServer,
 
 		// Named by OLM (064): its normal on-demand run, its pre-installation checks and the health-page (OHP) host.
 		OnMyEnvironmentNormal = Common,
