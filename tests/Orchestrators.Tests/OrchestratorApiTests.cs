@@ -138,6 +138,8 @@ namespace Orchestrators.Tests
                 var settings = previousSettings != null ? JsonConvert.DeserializeObject<Dictionary<string, string>>(previousSettings) : new Dictionary<string, string>();
                 settings["Orchestrators.Meraki.MerakiCloudHostname"] = "127.0.0.1";
                 settings["Orchestrators.Meraki.HttpPort"] = port.ToString();
+                // Meraki's limiter (5 a second, 2 tries) gave up under load in a CI run, failing a poll: no test here counts its requests.
+                settings["Orchestrators.Meraki.RequestsLimit"] = "0";
                 settings["Orchestrators.VeloCloud.HttpPort"] = port.ToString();
                 settings["Orchestrators.VeloCloud.RequestsLimit"] = veloCloudRequestsLimit.ToString();
                 settings["Orchestrators.VeloCloud.RequestsLimitationPeriod"] = "01:00:00";
