@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.ServiceModel;
 using ValteMex.NTM.Data;
@@ -47,8 +46,7 @@ namespace ValteMex.NTM.JobSchedulingService
         /// </summary>
         private static void CreateResultsStore()
         {
-            var connectionString = ConfigurationManager.AppSettings.Get("ConnectionString");
-            var dbPath = connectionString.Substring(connectionString.IndexOf('=') + 1);
+            var dbPath = SchedulerEventsListenerService.DBPath;
             if (!File.Exists(dbPath))
             {
                 var script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database", "NTMJobScheduling.sql");

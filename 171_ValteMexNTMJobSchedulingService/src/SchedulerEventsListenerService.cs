@@ -40,7 +40,7 @@ namespace ValteMex.NTM.JobSchedulingService
         /// The DB path
         /// Needs to be stored with the instlalation, so it would not get wiped out when installing the new plugin
         /// </summary>
-        private static readonly string DBPath;
+        internal static readonly string DBPath;
         private static readonly string JobDbPath;
 
         /// <summary>
