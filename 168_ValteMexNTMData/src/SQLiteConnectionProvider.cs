@@ -206,8 +206,7 @@ namespace ValteMex.NTM.Data
 
         private string GetConnectionString()
         {
-            // No store joins an ambient transaction (the code opens none): under Mono, WCF calls and ServiceHost.Open
-            // leave one active on their thread, and a store opened there never committed its writes.
+            // No store joins an ambient transaction: the code opens none, and each write commits by itself.
             var builder = new SQLiteConnectionStringBuilder { DataSource = DataSourceName, FailIfMissing = true, Enlist = false };
             var password = _getPassword();
             if (!string.IsNullOrEmpty(password))
