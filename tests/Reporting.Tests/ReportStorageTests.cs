@@ -7,6 +7,7 @@ using System.Web.SessionState;
 using ValteMex.Orion.Core.Reporting.DAL;
 using ValteMex.Reporting.Extensions;
 using ValteMex.Reporting.Models;
+using ValteMex.Reporting.Models.Charts;
 using ValteMex.Reporting.Models.Data;
 using ValteMex.Reporting.Models.Selection;
 using ValteMex.Reporting.Models.Tables;
@@ -33,7 +34,7 @@ namespace Reporting.Tests
         {
             var source = new DataSource { RefId = Guid.NewGuid(), Name = "Nodes", Type = DataSourceType.CustomSQL, CommandText = "SELECT Caption FROM Nodes" };
             var table = new TableConfiguration { RefId = Guid.NewGuid(), DisplayTitle = "Nodes", Columns = new[] { new TableColumn { RefId = Guid.NewGuid(), DisplayName = "Caption" } } };
-            var report = new Report { Name = "Inventory", DataSources = new[] { source }, Configs = new ConfigurationData[] { table } };
+            var report = new Report { Name = "Inventory", DataSources = new[] { source }, Configs = new ConfigurationData[] { table, new ChartConfiguration { RefId = Guid.NewGuid(), DisplayTitle = "Availability" } } };
 
             // The report's definition as the reports table keeps it, read back as the report editor reads it.
             var definition = Loader.Serialize(report);
@@ -42,7 +43,8 @@ namespace Reporting.Tests
             // Custom SQL takes no advanced filters, so the source read back is signed by this process.
             Assert.True(read.DataSources.Single().IsDataSourceSignatureValid());
             Assert.Equal("SELECT Caption FROM Nodes", read.DataSources[0].CommandText);
-            Assert.Equal("Caption", Assert.IsType<TableConfiguration>(read.Configs.Single()).Columns.Single().DisplayName);
+            Assert.Equal("Caption", Assert.IsType<TableConfiguration>(read.Configs[0]).Columns.Single().DisplayName);
+            Assert.Equal("Availability", Assert.IsType<ChartConfiguration>(read.Configs[1]).DisplayTitle);
 
             try
             {

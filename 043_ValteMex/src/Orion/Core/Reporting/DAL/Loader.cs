@@ -19,6 +19,7 @@ public class Loader
 	public static IEnumerable<Type> GetKnownTypes()
 	{
 		yield return typeof(TableConfiguration);
+		yield return typeof(ChartConfiguration);
 		yield return typeof(WebResourceConfiguration);
 	}
 
