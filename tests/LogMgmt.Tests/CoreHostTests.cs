@@ -63,7 +63,7 @@ namespace LogMgmt.Tests
         public void CoreMacroParserExpandsTheLogAlertMacrosOfThePlugIn()
         {
             var context = new MacroContext();
-            context.Contexts.Add(new AlertingContext());
+            context.Contexts.Add(new AlertingContext { AlertName = "Interface flapping" });
             context.Contexts.Add(new SwisEntityContext
             {
                 EntityType = "Orion.Nodes",
@@ -76,8 +76,8 @@ namespace LogMgmt.Tests
             var parser = new MacroParser(MEFMacroParserPluginsProvider.Instance, MEFDataFormatterProvider.Instance, SwisConnectionProxyPool.GetSystemCreator()) { Context = context };
 
             // The core's own plug-ins, named by its Core.plugins beside LogMgmt.plugins, expand in the same message.
-            Assert.Equal("Link down on Gi0/1 (3 hits) on " + System.DateTime.Now.ToString("dddd", System.Globalization.CultureInfo.InvariantCulture),
-                parser.ParseMacros("${N=OLM.AlertingMacros;M=OLMAlertMessage.EventMessage} (${N=OLM.AlertingMacros;M=OLMAlertMessage.HitCount} hits) on ${N=Generic;M=DayOfWeek}"));
+            Assert.Equal("Interface flapping: Link down on Gi0/1 (3 hits)",
+                parser.ParseMacros("${N=Alerting;M=AlertName}: ${N=OLM.AlertingMacros;M=OLMAlertMessage.EventMessage} (${N=OLM.AlertingMacros;M=OLMAlertMessage.HitCount} hits)"));
             // A macro that the entity does not carry stays as written.
             Assert.Equal("${N=OLM.AlertingMacros;M=OLMAlertMessage.VbData1}", parser.ParseMacros("${N=OLM.AlertingMacros;M=OLMAlertMessage.VbData1}"));
             // The plug-in lists its macros for a node (the parser's GetMacros also asks the core's group plug-in, which reads the SWIS schema).

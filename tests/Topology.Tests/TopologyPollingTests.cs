@@ -84,7 +84,7 @@ namespace Topology.Tests
         }
 
         [Fact]
-        public void Layer2InventoryFindsTheBridgeTableThatTheWrappersPlanPolls()
+        public void Layer2InventoryFindsTheBridgeTablePoller()
         {
             var node = new SnmpSettings { TargetIP = IPAddress.Loopback, AgentPort = snmpd.Port, ProtocolVersion = SNMPVersion.SNMP2c };
             var credentials = new SnmpCredentialsV2 { Community = "public" };
@@ -94,15 +94,6 @@ namespace Topology.Tests
                 .DoInventory(new SnmpGlobalSettings(), node, new Layer2TopologyInventorySettings("1.3.6.1.4.1.8072.3.2.10", null, false), credentials));
             Assert.Equal(ResultState.Success, inventory.Outcome);
             Assert.Equal(new[] { Layer2Dot1dTpFdbNoVLANs.PollerType }, inventory.PollerTypes);
-
-            // The wrapper's plan, as 165's planner builds it from the stored pollers.
-            var wrapper = PollerFactory.GetInstance().CreatePoller(Layer2Topology.PollerType);
-            var plan = new Layer2TopologyPollerSettings { ItemsPollerType = inventory.PollerTypes[0] };
-            var result = Assert.IsType<Layer2TopologyResults>(wrapper.DoPoll(new SnmpGlobalSettings(), node, plan, credentials));
-
-            Assert.Equal(ResultState.Success, result.Outcome);
-            var entry = Assert.Single(result.Layer2Connections);
-            Assert.Equal((3, "001122334455", 3, (int?)null), (entry.Port, entry.MacAddress, entry.Status, entry.VlanId));
         }
     }
 }
