@@ -38,8 +38,7 @@ namespace ValteMex.Orion.Orchestrators.VeloCloud.Api
             // below.
             Cookie sessionCookie = await authCookieCache.GetDataAsync(GetSessionCookie).ConfigureAwait(false);
 
-            // A null cookie from a failed login would throw here.
-            if (sessionCookie.Expired)
+            if (sessionCookie == null || sessionCookie.Expired)
             {
                 Log.Debug($"Cached session cookie related to Client API to '{ClientApiEndpoint}' expired, relogging");
                 sessionCookie = await GetSessionCookie().ConfigureAwait(false);

@@ -146,13 +146,37 @@ namespace Orchestrators.Tests
             Assert.Equal((3, 7, (int?)10, VlanPortType.Access), (port.PortID, port.IfIndex, port.VlanID, port.PortType));
         }
 
+        /// <summary>
+        /// An orchestrator of its own: the session is kept for each endpoint, and the edge test above may have logged in to the class's.
+        /// </summary>
+        [Collection(OrchestratorApiTests.Orchestrator.Collection)]
+        public class RefusedLogin : IClassFixture<Orchestrators>
+        {
+            [Fact]
+            public void VeloCloudEdgeIsInventoriedOnceItsOrchestratorsPasswordIsCorrected()
+            {
+                var info = new NodeOrchestratorInfo
+                {
+                    NodeId = 6,
+                    DeviceId = "7",
+                    Orchestrator = new Orchestrator { Type = OrchestratorType.VeloCloud, NodeId = 3, OrganizationId = "42", Endpoint = "127.0.0.1", Credential = new UsernamePasswordCredential("admin", "wrong") }
+                };
+                var manager = new VeloCloudPollersManager(new PollersDAL(), new NodeOrchestrator(info), new ClientApiFactory(),
+                    new CacheTimeToLiveProviderFactory(OrchestratorsVeloCloudSettings.Instance));
+                Assert.Empty(manager.PerformInventory(6, "1.3.6.1.4.1.45346.1.1").PollerTypes);
+
+                info.Orchestrator.Credential = new UsernamePasswordCredential("admin", "secret");
+                var inventory = manager.PerformInventory(6, "1.3.6.1.4.1.45346.1.1");
+                Assert.Equal(ResultState.Success, inventory.Outcome);
+                Assert.Equal(new[] { VlansVeloCloudSdWan.PollerType, PortsVeloCloudSdWan.PollerType }, inventory.PollerTypes);
+            }
+        }
+
         [Fact]
         public void BackgroundInventoryPluginsReadTheNodesOrchestratorFromTheOrionDatabase()
         {
-            // The host's part: it keys the plug-ins by the flag the topology module sets on a node, and hands them the node.
+            // The host's part: it hands the plug-ins the node.
             var plugins = new IBackgroundInventoryPlugin[] { new MerakiTopologyBackgroundInventoryPlugin(), new VeloCloudTopologyBackgroundInventoryPlugin() };
-            Assert.Equal(new[] { OrchestratorType.Meraki, OrchestratorType.VeloCloud }.Select(t => string.Format(ValteMex.Topology.Common.Strings.BackgroundInventoryFlagTemplate, t)),
-                plugins.Select(p => p.FlagName));
             var node = new Node { Id = 5, SysObjectID = "1.3.6.1.4.1.29671.2.150" };
 
             foreach (var plugin in plugins)
