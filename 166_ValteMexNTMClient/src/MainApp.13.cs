@@ -49,8 +49,8 @@ namespace ValteMex.NTM.Client
 
         /// <summary>
         /// Scheduled discoveries need the job scheduler service: a stopped service is started, as
-        /// the scheduling client does; a machine without it, or whose services can't be queried (Mono),
-        /// is logged and the window still opens.
+        /// the scheduling client does; a machine without it, or whose service controller can't query
+        /// services, is logged and the window still opens.
         /// </summary>
         private void ShowStartServiceDialog()
         {
@@ -75,7 +75,7 @@ namespace ValteMex.NTM.Client
             }
             catch (NotImplementedException ex)
             {
-                // Mono's service controller queries no service.
+                // The service controller can't query the service's status.
                 Log.Warn(JobSchedulerServiceName + " service can't be queried; scheduled discoveries can't run", ex);
             }
         }

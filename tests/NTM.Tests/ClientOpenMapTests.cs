@@ -72,10 +72,10 @@ namespace NTM.Tests
 
         /// <summary>
         /// A stored map file opens as the command-line start and the open action open it (MainApp.OpenMap; the
-        /// window is not shown, as its load asks the licence first): its map control fills the tab, and the tab's
-        /// document holds a shape per node and the connector between them. The installer's part is done first:
-        /// the installed map version (the one NTMMap.sql writes) in the registry and the shipped Runtime.cfg in
-        /// the machine's config folder (put back afterwards).
+        /// window is not shown, as its load asks the licence first): its map control and its drawing view fill the
+        /// tab, and the tab's document holds a shape per node and the connector between them. The installer's part
+        /// is done first: the installed map version (the one NTMMap.sql writes) in the registry and the shipped
+        /// Runtime.cfg in the machine's config folder (put back afterwards).
         /// </summary>
         [Fact]
         public void StoredMapOpensInATabWithItsNodesAndConnector()
@@ -103,6 +103,7 @@ namespace NTM.Tests
                     var tab = main.MdiChildren.OfType<NTMTab>().Single();
                     Assert.Equal("Office", tab.Text);
                     Assert.Equal(tab.ClientRectangle, tab.UserControlNevron.Bounds);
+                    Assert.Equal(tab.ClientSize, tab.UserControlNevron.nDrawingView.Size);
                     var document = tab.UserControlNevron.NDrawDocument;
                     Assert.Equal(new[] { "1", "2" }, document.ActiveLayer.Children(NFilters.Shape2D).OfType<NRectangleShape>().Select(s => s.Name).OrderBy(n => n));
                     var connector = document.ActiveLayer.Children(NFilters.Shape1D).OfType<NPathShape>().Single(s => s.Tag is EdgeShapeTag);
