@@ -15,12 +15,9 @@ using ValteMex.NTM.Data.Models.Topology;
 using ValteMex.NTM.Data.Storages;
 using ValteMex.NTM.Discovery.Models;
 using ValteMex.NTM.Topology.Calculation;
-using ValteMex.NTM.Topology.Calculation.Data;
-using ValteMex.NTM.Topology.Calculation.Data.DataLoaders;
 using ValteMex.NTM.Topology.Calculation.Models;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.Models.Discovery;
-using ValteMex.Orion.Topology.Framework.Engine;
 using ValteMex.VIM.Common;
 using Xunit;
 
@@ -40,21 +37,21 @@ namespace NTM.Tests
             File.Delete(_mapFile);
         }
 
-        // The discovery job's calculation step: the engine over the map's store and the configuration, its result stored.
-        private static void Calculate(StoreBase storage, CalculationConfiguration config)
+        // The full topology job's calculation step (165 CalculationPhase): the engine from its creator over the map's
+        // store, the job's discovery configuration and the shipped Calculation.cfg, as the client reads it; its result stored.
+        private static void Calculate(StoreBase storage, NTMDiscoveryJobConfiguration job)
         {
             var services = new GenericServiceContainer();
             services.AddService<StoreBase>(storage);
-            services.AddService(config);
-            services.AddService(new NTMDiscoveryJobConfiguration());
+            services.AddService(CalculationConfiguration.FromConfig(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Calculation.cfg")));
+            services.AddService(job);
             var engine = CalculationEngineCreator.CreateNtmSpecificWithServices(services, new TopologyLoggingConfiguration());
             engine.ProcessResult(engine.Calculate());
         }
 
         /// <summary>
         /// Two polled switches whose CDP tables name each other give one L2 connection between the interfaces
-        /// that the tables name. The calculation runs through CalculationEngine as the program creates it,
-        /// over the services that it reads.
+        /// that the tables name, calculated from the shipped Calculation.cfg.
         /// </summary>
         [Fact]
         public void CdpNeighboursThatNameEachOtherGiveOneL2ConnectionInTheMap()
@@ -81,32 +78,7 @@ namespace NTM.Tests
                     new CdpEntry(2, 3, 1, "127.0.0.1", "core-sw", "1")
                 });
 
-                var config = new CalculationConfiguration
-                {
-                    PhaseConfigurations = new List<PhaseConfiguration>
-                    {
-                        new PhaseConfiguration
-                        {
-                            Name = "L2",
-                            LinkProviders = new List<string> { KnownTopologyLinkProviders.InitProvider, KnownTopologyLinkProviders.CdpDirectLinkProvider },
-                            LinkMappers = new List<string> { KnownTopologyLinkMappers.Layer2MapperIpToIp }
-                        }
-                    },
-                    Deduplicators = new List<string> { KnownTopologyDeduplicators.IpAddressNodeIdDuplicateDetector },
-                    ResultProcessors = new List<string> { KnownCalculationResultProcessors.L2LinksProcessor },
-                    DataProviderConfig = new List<ProviderConfig>
-                    {
-                        new ProviderConfig { Key = KnownFeatureProviders.FeatureProvidersConfigKey, Value = KnownFeatureProviders.IpAddressListFeatureProviderByNodeId },
-                        new ProviderConfig { Key = KnownFeatureProviders.FeatureProvidersConfigKey, Value = KnownFeatureProviders.CdpDeviceIDFeatureProvider }
-                    }
-                };
-
-                foreach (var name in new[] { KnownDataLoaders.NodesDataLoader, KnownDataLoaders.InterfacesLoader, KnownDataLoaders.IpAddressesDataLoader, KnownDataLoaders.CdpDataLoader, KnownDataLoaders.LldpDataLoader })
-                {
-                    config.DataProviderConfig.Add(new ProviderConfig { Key = name, Value = "true" });
-                }
-
-                Calculate(storage, config);
+                Calculate(storage, new NTMDiscoveryJobConfiguration());
 
                 var stored = direct.GetDataAccessor<IConnectionsDataAccessor>().GetAllTopologyData();
                 var connection = Assert.Single(stored);
@@ -119,8 +91,8 @@ namespace NTM.Tests
 
         /// <summary>
         /// A map holding an ESX hypervisor whose VIM record names its two VMs' addresses: the shipped
-        /// Calculation.cfg's processors (the virtualization roles processor among them) store one
-        /// virtualization connection from the hypervisor to each VM and their host and guest roles.
+        /// Calculation.cfg stores one virtualization connection from the hypervisor to each VM and
+        /// their host and guest roles.
         /// </summary>
         [Fact]
         public void HypervisorAndItsVmsGetVirtualizationLinksAndRoles()
@@ -138,18 +110,7 @@ namespace NTM.Tests
                     NodeId = 1, Platform = VimPlatform.VMware, IsVMWareEsx = true, GuestAddresses = { "127.0.0.2", "127.0.0.3" }
                 });
 
-                var config = CalculationConfiguration.FromConfig(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Calculation.cfg"));
-                config.PhaseConfigurations.Add(new PhaseConfiguration { Name = "Layer2", LinkProviders = new List<string> { KnownTopologyLinkProviders.InitProvider } });
-                config.PhaseConfigurations.Add(new PhaseConfiguration { Name = "Virtualization", LinkProviders = new List<string> { KnownTopologyLinkProviders.VirtualizationLinkProvider } });
-                config.Deduplicators.Add(KnownTopologyDeduplicators.IpAddressNodeIdDuplicateDetector);
-                config.DataProviderConfig.Add(new ProviderConfig { Key = KnownFeatureProviders.FeatureProvidersConfigKey, Value = KnownFeatureProviders.IpAddressListFeatureProviderByNodeId });
-                config.DataProviderConfig.Add(new ProviderConfig { Key = KnownFeatureProviders.FeatureProvidersConfigKey, Value = KnownFeatureProviders.VirtualizationRoleFeatureProvider });
-                foreach (var name in new[] { KnownDataLoaders.NodesDataLoader, KnownDataLoaders.IpAddressesDataLoader, KnownDataLoaders.VirtualizationLoader })
-                {
-                    config.DataProviderConfig.Add(new ProviderConfig { Key = name, Value = "true" });
-                }
-
-                Calculate(storage, config);
+                Calculate(storage, new NTMDiscoveryJobConfiguration());
 
                 var stored = direct.GetDataAccessor<IConnectionsDataAccessor>().GetAllTopologyData();
                 Assert.All(stored, c => Assert.Equal(3, c.ConnectionType));
@@ -158,6 +119,36 @@ namespace NTM.Tests
                 Assert.Contains(NodeRole.VmWareHost, roles.GetNodeRoles(1));
                 Assert.Contains(NodeRole.VmWareGuest, roles.GetNodeRoles(2));
                 Assert.Contains(NodeRole.VmWareGuest, roles.GetNodeRoles(3));
+            }
+        }
+
+        /// <summary>
+        /// The job's scan scope gives network segments: a subnet holding two nodes is stored as a segment node
+        /// with a connection to each of them; a range holding one node is stored neither as a segment nor as a
+        /// shadow node.
+        /// </summary>
+        [Fact]
+        public void ScannedSubnetWithTwoNodesIsStoredAsSegmentLinkedToThemAndSingleNodeRangeIsNot()
+        {
+            using (var provider = new SQLiteConnectionProvider(_mapFile, Schema, () => null))
+            {
+                provider.CreateTargetDatabase();
+                var storage = new DefaultStorage(provider);
+                var direct = new DirectDataAccessorsFactory();
+                direct.Initialize(storage);
+                direct.GetDataAccessor<IDiscoveredNodesDataAccessor>().StoreDiscoveredNodes(new[] { "127.0.0.1", "127.0.0.2", "127.0.1.1" }.Select((ip, i) =>
+                    new DiscoveredNodeEntry { NodeID = i + 1, IPAddress = IPAddress.Parse(ip), Roles = { NodeRole.Server }, LastUpdateUtc = DateTime.UtcNow }).ToList());
+                var job = new NTMDiscoveryJobConfiguration();
+                job.Subnets.Add(new Subnet("127.0.0.0", "255.255.255.0"));
+                job.IPRanges.Add(new IpAddressRange("127.0.1.1", "127.0.1.1"));
+
+                Calculate(storage, job);
+
+                var segment = Assert.Single(direct.GetDataAccessor<IDiscoveredNodesDataAccessor>().GetAllNodes(), n => n.NodeID > 3);
+                Assert.Contains(NodeRole.NetworkSegment, direct.GetDataAccessor<INodeRolesDataAccessor>().GetNodeRoles(segment.NodeID));
+                var stored = direct.GetDataAccessor<IConnectionsDataAccessor>().GetAllTopologyData();
+                Assert.All(stored, c => Assert.Equal(4, c.ConnectionType));
+                Assert.Equal(new[] { segment.NodeID + "-1", segment.NodeID + "-2" }, stored.Select(c => c.SourceNodeID + "-" + c.MappedNodeID).OrderBy(c => c));
             }
         }
     }

@@ -82,11 +82,11 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
         }
 
         /// <summary>
-        /// Nodes carrying connection parameters are skipped.
+        /// Nodes carrying connection parameters are skipped, and so are network segments, which the segment processor stores.
         /// </summary>
         protected override bool ShouldProcess(INode node)
         {
-            return !node.HasFeature(FeatureID.NODE_CONNECTION_PARAMETERS);
+            return !node.HasFeature(FeatureID.NODE_CONNECTION_PARAMETERS) && !node.HasFeature(NtmKnownTopologyFeatures.NetworkSegment);
         }
 
         public override string ProcessorName { get { return KnownCalculationResultProcessors.CalculationNodesProcessor; } }

@@ -219,12 +219,12 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
                 throw new ArgumentNullException("topologyConnectionBuilder");
             }
             // First throws if a link end is missing from Nodes. When single-link storing is off, a
-            // link is kept only if its target has more than one membership link.
+            // link is kept only if its segment has more than one membership link.
             result.AddRange(
                 edges.
                 Select(link => new { link, SrcNodeId = calculationResult.Nodes.First(n => n.Id == link.SourceNodeId).GetFeature<NodeID>().Value.Value }).
                 Select(a => new { a.link, src = a.SrcNodeId, target = calculationResult.Nodes.First(n => n.Id == a.link.TargetNodeId).GetFeature<NodeID>().Value.Value }).
-                Where(a => storeWithSingleLink || (!storeWithSingleLink && calculationResult.Nodes.First(n => n.Id == a.link.TargetNodeId).GetLinksOfType<NetworkSegmentMembershipLink>().Count() > 1)).
+                Where(a => storeWithSingleLink || (!storeWithSingleLink && calculationResult.Nodes.First(n => n.Id == a.link.SourceNodeId).GetLinksOfType<NetworkSegmentMembershipLink>().Count() > 1)).
                 Select(a =>
                     topologyConnectionBuilder.CreateTopologyEdge(TopologyConnectionType.NetworkSegment, a.src, a.target)
                     ));
