@@ -30,11 +30,13 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common
         /// </summary>
         Unknown = 4,
 
-        // Set by the engine (141): a test that threw or timed out, one skipped, one whose parent failed.
+        // A test that threw or timed out.
         Error = 5,
 
+        // A test that was skipped.
         Skipped = 6,
 
+        // A test whose parent test failed.
         ParentFailed = 7,
 
         FailedIgnorePassedState = 8

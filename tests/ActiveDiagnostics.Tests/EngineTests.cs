@@ -33,11 +33,13 @@ namespace ActiveDiagnostics.Tests
             }
 
             // A run of a chosen set of the listed suites (069's run, 021's run of selected suites):
-            // the tests that ran, each with its status.
-            public string[] RunListedSuites(string[] suiteNames, bool explained = false)
+            // the tests that ran, each with its status. A test left out is not handed to the engine,
+            // as 021 runs only its ticked tests.
+            public string[] RunListedSuites(string[] suiteNames, bool explained = false, string leftOut = null)
             {
                 var chosen = new DiagnosticLoader().LoadAllDiagnosticSuites().Where(s => suiteNames.Contains(s.DiagnosticSuite.GetType().Name)).ToList();
-                DiagnosticEngine.RunDiagnostics(chosen, new MainPollerContext());
+                if (leftOut == null) DiagnosticEngine.RunDiagnostics(chosen, new MainPollerContext());
+                else new DiagnosticEngine(new MainPollerContext(), new EnvironmentCriteria()).RunDiagnostics(chosen.SelectMany(s => s.DiagnosticNodes).Where(n => n.DiagnosticMethod.Name != leftOut).ToList());
                 return chosen.SelectMany(s => s.DiagnosticNodes.Select(n => s.RelatedModuleName + "/" + n.FullNameInternal + " " + n.CurrentStatus + (explained ? ": " + n.Explanation : ""))).ToArray();
             }
 
@@ -49,6 +51,14 @@ namespace ActiveDiagnostics.Tests
                 DiagnosticEngine.RunDiagnostics(new[] { suite }, new MainPollerContext());
                 var node = suite.DiagnosticNodes.Single();
                 return node.CurrentStatus + ": " + node.Explanation;
+            }
+
+            // The status the tool shows for a suite it ran (021's TaskSuiteViewModel.Status).
+            public DiagnosticStatus RunSuiteForItsStatus(string suiteName)
+            {
+                var suite = new DiagnosticLoader().LoadAllDiagnosticSuites().Single(s => s.DiagnosticSuite.GetType().Name == suiteName);
+                DiagnosticEngine.RunDiagnostics(new[] { suite }, new MainPollerContext());
+                return suite.GetComputedStatus();
             }
 
             // The tool's run (021 RunSilent): the tests its scenario selects run and are exported
@@ -153,10 +163,10 @@ namespace ActiveDiagnostics.Tests
         }
 
         // The engine's own suites run as the tool runs a chosen set: each test with its status and explanation.
-        private static string[] RunEngineSuite(string suiteName)
+        private static string[] RunEngineSuite(string suiteName, string leftOut = null)
         {
             Assert.Contains("Core/" + suiteName, InToolDomain(t => t.ListSuites()));
-            return InToolDomain(t => t.RunListedSuites(new[] { suiteName }, true)).OrderBy(n => n, StringComparer.Ordinal).ToArray();
+            return InToolDomain(t => t.RunListedSuites(new[] { suiteName }, true, leftOut)).OrderBy(n => n, StringComparer.Ordinal).ToArray();
         }
 
         [Fact]
@@ -214,8 +224,8 @@ namespace ActiveDiagnostics.Tests
         public void ThePollersSuiteReportsItsMissingConfigAndNoExhaustedPorts()
         {
             // No PollersDiagnosticSuiteConfig.xml beside the plug-ins and no information service
-            // here; the CRL check asks the internet (Windows Update), so it is left out.
-            var results = RunEngineSuite("PollersDiagnosticSuite").Where(r => !r.Contains(".VerifyCRLIssues ")).ToArray();
+            // here; the CRL check asks the internet (Windows Update), so it is left out of the run.
+            var results = RunEngineSuite("PollersDiagnosticSuite", "VerifyCRLIssues");
             Assert.StartsWith("Core/PollersDiagnosticSuite.CheckElementsLimitations Failure: LIBCODE_RB0_10 ", results[2]);
             Assert.Equal(new[]
             {
@@ -224,6 +234,7 @@ namespace ActiveDiagnostics.Tests
                 "Core/PollersDiagnosticSuite.CheckLatencyBetweenPollingEngines Failure: LIBCODE_RB0_24 PollersDiagnosticSuite",
                 "Core/PollersDiagnosticSuite.CheckPollingCompletion Failure: LIBCODE_RB0_24 PollersDiagnosticSuite",
                 "Core/PollersDiagnosticSuite.CheckPollingRate Failure: LIBCODE_RB0_24 PollersDiagnosticSuite",
+                "Core/PollersDiagnosticSuite.VerifyCRLIssues None: ",
             }, results.Where((r, i) => i != 2));
         }
 
@@ -295,13 +306,11 @@ namespace ActiveDiagnostics.Tests
         }
 
         [Fact]
-        public void ThePollerAndWebsiteSuiteReadsTheOrionServersFromSqlServer()
+        public void ASuiteWhoseTestsEndInErrorReadsAsError()
         {
-            // Each of its nine checks first reads the Orion servers, engines or websites from SQL
-            // Server, which has no connection string provider here.
-            var results = RunEngineSuite("PollerAndWebsiteDiagnosticSuite");
-            Assert.Equal(9, results.Length);
-            Assert.All(results, r => Assert.EndsWith(" Error: DiagnosticExceptionErrorMessage No connectionstring provider specified.", r));
+            // Its three checks throw here (no SQL connection string provider), which the engine
+            // records as Error; the suite reads as the worst of them.
+            Assert.Equal(DiagnosticStatus.Error, InToolDomain(t => t.RunSuiteForItsStatus("NotificationsAndSubscriptionsDiagnosticSuite")));
         }
 
         [Fact]

@@ -29,14 +29,12 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// </summary>
 		Confirmation,
 
-		// Roles that the suite parts name (DPA, ToolsetWeb, WPM).
 		UIInstallerPreRequisite,
 		WPM_VerifyWcfActivation,
 		WPM_VerifyNetFx35,
 		DefinitionsTest,
 		Check,
 
-		// Named by the engine (141) and its suites.
 		StopExecutionOnError,
 		StopExecutionOnSkip,
 		FocusServer,
@@ -47,7 +45,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		StatusGathering,
 		Main,
 
-		// Named by 015's suites.
 		Engine,
 		Manual,
 		Primary,
@@ -58,24 +55,15 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		RemoteCollector,
 		DisableAppServer,
 
-		// Severities the tool (021) sorts its issues by.
+		// Severities the tool sorts its issues by.
 		Preflight,
 		DependencyPreflight,
 
-		// Named by the engine's IIS suite (141).
 		ProductLevel,
-
-		// Named by the engine's agent suite (141).
 		PreDatabaseChanges,
-
-		// Named by the engine's local-system suite (141).
 		AgentManagement,
 		WMI,
-
-		// Named by the engine's locales suite (141).
 		RunIfSelected,
-
-		// Named by the engine's poller-and-website suite (141).
 		OrionServer,
 		OrionServerUpgrade
 	}

@@ -50,13 +50,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 
 		AnyDb = SqlServer | AnyAzureSql,
 
-		// 015's names: its on-premises check is the engine's copy's SQL Server one, and its
-		// schema-out check is the Azure one (141's CheckTimeZoneSQLServer / CheckTimeZonesAzure).
 		RequiresOnPremDatabase = SqlServer,
 		RequiresDatabaseSchemaOut = AnyAzureSql,
 
-		// The engine's locales suite's (141) names of the same: its SQL Server checks name the
-		// non-shared database, its Azure ones the shared or Azure database.
 		OrionServerNonSharedDatabase = SqlServer,
 		OrionServerSharedDatabase = AnyAzureSql,
 		AzureDatabase = AnyAzureSql

@@ -66,7 +66,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		/// </summary>
 		AnyEngine = AnyPoller | AnyWebSite | HotStandby | Basic,
 
-		// Options that the suite parts name (NCM, Alerts, DPA, ToolsetWeb, WPM).
 		RunOnOrion = 1 << 7,
 		RunOnAdditionalOrion = 1 << 8,
 		RunOnAPE = 1 << 9,
@@ -75,28 +74,19 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		KeyValue = 1 << 12,
 		XmlFile = 1 << 13,
 
-		// Named by the engine (141) and its suites.
 		ExecutedByAppServersOnly = 1 << 16,
 		PrimaryRemote = 1 << 14,
-		// The pollers suite's names (141); no engine holds them, so no scenario selects it.
 		DiagnosticEngineOnly = 1 << 17,
 		WmiRequired = 1 << 18,
-		// The agent suite's (141), beside OLM's Preflight below.
 		Scheduled = 1 << 19,
 		Ondemand = 1 << 20,
-		// The network-port suite's (141).
 		AdditionalPollerNoApolloServices = 1 << 15,
 		HighAvailabilityStandby = 1 << 23,
-		// The local-system suite's (141).
 		NetFrameworkRequired = 1 << 31,
 
-		// Named by 015's suites.
 		ConfigurationWizard = 1 << 21,
 		SeverThreeOrNewer = 1 << 22,
 
-		// The other names of the engines that the selector reads, as the two copies (141, 015) of
-		// the same checks set them: Primary/RequiresPrimaryEngine/MainEngineOnly/OrionServer/CurrentEngine
-		// where the other copy names Main, Additional for AdditionalPoller, Web for Website.
 		Primary = Main,
 		MainEngineOnly = Main,
 		RequiresPrimaryEngine = Main,
@@ -104,7 +94,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		CurrentEngine = Main,
 		Additional = AdditionalPoller,
 		Web = AdditionalWebsite,
-		// The engine's locales suite (141) names NonDistributed where 015's copy names RequiresPrimaryEngine.
 		NonDistributed = Main,
 		AdditionalWebServers = AdditionalWebsite,
 		RequiresAllEngines = 1 << 24,
@@ -113,14 +102,12 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		HasMessagingConnection = 1 << 27,
 		HasDBConnection = 1 << 28,
 
-		// Named by NTA.
 		DefaultEngine = 1 << 29,
 		EmergencyEngine = 1 << 30,
 
-		// Named by OLM (064): its preflight checks read the main engine's databases.
 		Preflight = Main,
 
-		// No engine restriction (read by the engine's selector, 141).
+		// No engine restriction.
 		None = 0
 	}
 }

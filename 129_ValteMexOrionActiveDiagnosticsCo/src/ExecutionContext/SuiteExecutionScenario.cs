@@ -76,7 +76,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 
 		None = 33,
 
-		// Options that the suite parts name (NCM, Alerts, DPA, ToolsetWeb, WPM).
 		RunOnAllNodes = 1 << 6,
 		RunOnConfigWizard = 1 << 7,
 		RunOnPrimaryNode = 1 << 8,
@@ -87,18 +86,15 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		Demand = 1 << 13,
 		Manual = 1 << 15,
 
-		// Named by NPM and SRM.
 		DefaultKnowledgebaseAsset = 1 << 16,
 		Measurement = 1 << 17,
 
-		// Named by the engine (141) and its suites.
 		Remote = 1 << 18,
 		Client = 1 << 19,
 		High_HA_Pooling_Configured_Would_Not_Solve_It_OR_Do_People_CareAboudA_SW_Services_Failing_Because_Installation_On_TOO_Slow_Storage = 1 << 20,
 		Low_HA_Pooling_Configured_Would_Solve_It = 1 << 21,
 		LocalPostInstallAndUpgrade = 1 << 22,
 
-		// Named by NTA.
 		UseConfigureInformation = 1 << 14,
 		TurnOnAllDiagnsotics = 1 << 28,
 		RemotePostInstallAndUpgrade = 1 << 23,
@@ -123,11 +119,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		ActiveDiagnostics = 1L << 43,
 		OnDemandClientScanForIssues = 1L << 44,
 
-		// Named by the suites of 015 and 127.
 		Standalone = 1L << 48,
 		Migration = 1L << 49,
 
-		// Named by 015's suites only (no scenario reads them); past the 64th bit the last names combine two before them.
 		AgentPollNow = 1L << 45,
 		ServerApp = 1L << 46,
 		ConfigurationChecks = 1L << 47,
@@ -150,32 +144,25 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		UnmanageDelete = ServerApp | ConfigurationChecks,
 		ValteMex = ConfigurationChecks | PollerDependancyRepair,
 
-		// Named by the engine's legacy-reports and IIS suites (141); no scenario reads them either.
 		Web = AgentPollNow | PollerDependancyRepair,
 		OnSilentMachine = ServerApp | PollerDependancyRepair,
 		OnProblemOrSper = AgentPollNow | DemoMode,
 		OnBasicBackupOrHigher = ServerApp | DemoMode,
-		// The agent suite's (141).
 		PostUpgrade = ConfigurationChecks | DemoMode,
 		ShortContext = PollerDependancyRepair | DemoMode,
-		// The local-system suite's (141); its run by the tool is the tool's scenario, Common.
 		Postflight = AgentPollNow | Network,
 		Polling = ServerApp | Network,
 		ToolsExecution = Common,
-		// The locales suite's (141).
 		ForegroundTest = ConfigurationChecks | Network,
 		ExecuteAsPreflight = PollerDependancyRepair | Network,
 		NpmWizardRun = DemoMode | Network,
-		// The poller-and-website suite's (141).
 		NewServer = AgentPollNow | CurrentServer,
 
-		// Named by OLM (064): its normal on-demand run, its pre-installation checks and the health-page (OHP) host.
+		// The normal on-demand run, the pre-installation checks and the health-page (OHP) host.
 		OnMyEnvironmentNormal = Common,
 		PreInstallationConfiguration = UpgradeFresh,
 		OHPHost = OrionHealthPage,
 
-		// The product's other names of two scenarios: the engine's copies of 015's checks name New as
-		// Install and Default as ALL, and 095 creates its "Fresh Installation" contract as CreateForInstall.
 		Install = Fresh,
 		ALL = All
 	}
