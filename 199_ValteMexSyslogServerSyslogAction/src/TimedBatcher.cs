@@ -98,11 +98,12 @@ namespace ValteMex.SyslogServer.SyslogAction
                         {
                             // Batches are started and not awaited, so the worker does not wait for
                             // batchAction to finish. Each list is new per pass, so running batches
-                            // never share one.
+                            // never share one. The action sees the default scheduler, so work it
+                            // waits on is not queued to the pair, which Complete closes.
                             Task.Factory.StartNew(
                                 () => this.batchAction.Invoke(itemsToFlush),
                                 default,
-                                TaskCreationOptions.DenyChildAttach,
+                                TaskCreationOptions.DenyChildAttach | TaskCreationOptions.HideScheduler,
                                 this.outputScheduler.ConcurrentScheduler);
                         }
                     } while (this.items.Count >= dequeueCountLimit);
