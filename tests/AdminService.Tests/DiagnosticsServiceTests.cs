@@ -64,7 +64,14 @@ namespace AdminService.Tests
         {
             var service = CreateService();
 
+            // Asked first on another thread that stays alive: the installation check made there must
+            // leave the installer mutex free for this thread's request.
+            var asked = new ManualResetEvent(false);
+            var release = new ManualResetEvent(false);
+            new Thread(() => { service.GetDataCollectionOptions(); asked.Set(); release.WaitOne(); }) { IsBackground = true }.Start();
+            asked.WaitOne();
             var options = service.GetDataCollectionOptions();
+            release.Set();
             var machine = Assert.Single(options, o => o.Name == "Machine");
             Assert.Contains(machine.Tasks, t => t.Name == "Host name" && t.IsChecked);
 

@@ -23,8 +23,9 @@ namespace ValteMex.Administration.Common.Utils
 
         /// <summary>
         /// Checks whether the named mutex is held elsewhere. If the call creates the mutex itself,
-        /// or it exists but is free, it owns the mutex and the wait succeeds, giving false. If
-        /// another thread or process holds it, the zero-timeout wait fails, giving true.
+        /// or it exists but is free, it owns the mutex and the wait succeeds, giving false; it then
+        /// releases what it took. If another thread or process holds it, the zero-timeout wait
+        /// fails, giving true.
         /// </summary>
         public static bool IsMutexCreated(string mutexName)
         {
@@ -34,7 +35,18 @@ namespace ValteMex.Administration.Common.Utils
             {
                 mutex = new Mutex(true, mutexName, out bool isMutexCreatedNow);
                 // A wait timeout of 0 returns at once and never blocks.
-                return mutex.WaitOne(0) == false;
+                if (mutex.WaitOne(0) == false)
+                {
+                    return true;
+                }
+
+                mutex.ReleaseMutex();
+                if (isMutexCreatedNow)
+                {
+                    mutex.ReleaseMutex();
+                }
+
+                return false;
             }
             finally
             {
