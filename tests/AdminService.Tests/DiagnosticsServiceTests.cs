@@ -23,9 +23,8 @@ namespace AdminService.Tests
 
         static DiagnosticsServiceTests()
         {
-            // The product's install path, in a registry store of this test's own (set before this
-            // process first opens HKLM); the engine ValteMex.Diags.exe and its plug-ins are built here.
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "adminservice-registry-" + Guid.NewGuid().ToString("N")));
+            // The product's install path, in this test run's own registry store (TestRegistry); the
+            // engine ValteMex.Diags.exe and its plug-ins are built here.
             using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\ValteMex\Orion\Core"))
             {
                 key.SetValue("InstallPath", InstallPath);

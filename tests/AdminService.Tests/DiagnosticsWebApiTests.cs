@@ -19,12 +19,8 @@ namespace AdminService.Tests
 
         static DiagnosticsWebApiTests()
         {
-            // A registry store of this test run's own (as DiagnosticsServiceTests; whichever runs
-            // first names it), holding the folder the diagnostics archives are saved to.
-            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
-            {
-                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "adminservice-registry-" + Guid.NewGuid().ToString("N")));
-            }
+            // This test run's own registry store (TestRegistry) holds the folder the diagnostics
+            // archives are saved to.
             using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\ValteMex\Orion\SWA\Diagnostics"))
             {
                 key.SetValue("SaveFolder", SaveFolder);
