@@ -1,4 +1,5 @@
 using System.Data.SqlClient;
+using System.Transactions;
 using Microsoft.Practices.TransientFaultHandling;
 using ValteMex.ApiProxyFactory;
 using ValteMex.Data;
@@ -35,19 +36,31 @@ namespace Netflow.Tests
         {
             var dal = new GlobalSettingsDAL(new NoRetryFactory());
 
-            var failure = Assert.Throws<ApiProxyException>(() => dal.GetSetting("DefaultSummaryTimePeriod"));
-            Assert.IsType<SqlException>(failure.InnerException);
+            using (NoAmbientTransaction())
+            {
+                var failure = Assert.Throws<ApiProxyException>(() => dal.GetSetting("DefaultSummaryTimePeriod"));
+                Assert.IsType<SqlException>(failure.InnerException);
 
-            // The cache logs the failed reload and stays empty, so the setting is not found.
-            var cached = new GlobalSettingsDALCached(dal);
-            Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => cached.DefaultSummaryTimePeriod);
+                // The cache logs the failed reload and stays empty, so the setting is not found.
+                var cached = new GlobalSettingsDALCached(dal);
+                Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => cached.DefaultSummaryTimePeriod);
+            }
         }
 
         [Fact]
         public void GlobalStates_ReadTheirKeyOnEachAccessFromTheConfiguredSqlServer()
         {
             // No cache: each read opens a connection through DatabaseFunctions' provider (the setting above).
-            Assert.Throws<SqlException>(() => new GlobalStatesDAL().IPGroupsModified);
+            using (NoAmbientTransaction())
+            {
+                Assert.Throws<SqlException>(() => new GlobalStatesDAL().IPGroupsModified);
+            }
         }
+
+        /// <summary>
+        /// The test thread may still carry the completed transaction scope that Mono's WCF left on it in
+        /// an earlier test (the proxy tests), which a connection's open refuses.
+        /// </summary>
+        private static TransactionScope NoAmbientTransaction() => new TransactionScope(TransactionScopeOption.Suppress);
     }
 }
