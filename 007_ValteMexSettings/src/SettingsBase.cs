@@ -71,7 +71,7 @@ namespace ValteMex.Settings
                 {
                     newValue = TypeHelper.Convert(newStrValue, pair.Value.SettingType);
                 }
-                catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is InvalidCastException)
+                catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is InvalidCastException || ex is ArgumentException)
                 {
                     Trace.TraceError($"Failed to convert provided value - '{newStrValue}' to '{pair.Value.SettingType}' type." +
                         $" Rolling back to default value - '{defaultValue}'.");

@@ -70,6 +70,19 @@ namespace Base.Tests
         }
 
         [Fact]
+        public void UnknownEnumNameInTheStoreFallsBackToTheDefault()
+        {
+            var dir = NewFolder();
+            File.WriteAllText(Path.Combine(dir, "settings.json"), "{\"Poller.Retries\":\"7\",\"Poller.Mode\":\"Medium\"}");
+            var manager = new SettingsManager(new JsonLocalSettingsDAL(dir, watch: false));
+            SettingsManager._instance = new Lazy<SettingsManager>(() => manager);
+
+            var settings = new PollerSettings();
+            Assert.Equal(PollMode.Fast, settings.Mode);
+            Assert.Equal(7, settings.Retries);
+        }
+
+        [Fact]
         public void CacheCreatorMergesMetadataWithDatabaseValues()
         {
             var metadata = NewFolder();
