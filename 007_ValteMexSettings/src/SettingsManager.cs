@@ -140,7 +140,12 @@ namespace ValteMex.Settings
 
             if (changed.Any())
             {
-                _settingsDAL.Save(settings);
+                var merged = new Dictionary<string, string>(_settings, _settings.Comparer);
+                foreach (var pair in settings)
+                {
+                    merged[pair.Key] = pair.Value;
+                }
+                _settingsDAL.Save(merged);
             }
 
             return changed;

@@ -83,6 +83,20 @@ namespace Base.Tests
         }
 
         [Fact]
+        public void UpdatingOneSettingKeepsTheOtherStoredSettings()
+        {
+            var dir = NewFolder();
+            File.WriteAllText(Path.Combine(dir, "settings.json"), "{\"Poller.Retries\":\"7\",\"Poller.Mode\":\"Slow\"}");
+            var manager = new SettingsManager(new JsonLocalSettingsDAL(dir, watch: false));
+
+            var updated = ((ISettingUpdater)manager).Update(new Dictionary<string, string> { ["Poller.Retries"] = "9" });
+
+            Assert.Equal(new[] { "Poller.Retries" }, updated);
+            Assert.Equal(new Dictionary<string, string> { ["Poller.Retries"] = "9", ["Poller.Mode"] = "Slow" },
+                JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(Path.Combine(dir, "settings.json"))));
+        }
+
+        [Fact]
         public void CacheCreatorMergesMetadataWithDatabaseValues()
         {
             var metadata = NewFolder();
