@@ -91,9 +91,8 @@ namespace ValteMex.Orion.FluentSqlClientProxy
 		/// </exception>
 		public IFluentSqlClientCommand WithParameter(string name, object value)
 		{
-			// A null value is passed as it is; SqlClient leaves the parameter without a value and
-			// does not send it as DBNull.
-			return WithParameter(new SqlParameter(name, value));
+			// A null value is replaced with DBNull, so it is sent as a database null.
+			return WithParameter(new SqlParameter(name, value ?? DBNull.Value));
 		}
 
 		/// <summary>
