@@ -15,6 +15,7 @@ using Castle.Windsor;
 using Microsoft.Win32;
 using ValteMex.Administration.Common;
 using ValteMex.Administration.Common.Installer;
+using ValteMex.Administration.Common.Installer.Session;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Common.Options;
 using ValteMex.Administration.Common.Utils.Extensions;
@@ -121,6 +122,61 @@ namespace Administration.Tests
                 Assert.Equal(new[] { InstallExecutorEventType.Progress, InstallExecutorEventType.Success }, messages.Select(m => m.EventType).ToArray());
                 Assert.All(messages, m => Assert.Equal(InstallExecutorType.MspExecutor, m.ExecutorType));
                 Assert.Equal("Installation finished", messages[1].Message);
+            }
+        }
+
+        // The installer session's variables: none stored, so a command line stays as written.
+        private class NoInstallerVariables : IInstallerVariablesStore
+        {
+            public void SetVariable(string name, string value) => throw new NotSupportedException();
+            public string GetVariable(string name) => null;
+            public string GetVariableOrNull(string name) => null;
+            public string ReplaceVariables(string template) => template;
+            public bool Contains(string key) => false;
+            public IReadOnlyDictionary<string, string> GetAllVariables() => new Dictionary<string, string>();
+        }
+
+        [Fact]
+        public void ExecutableInstallerThatExitsWithAnErrorCodeReportsTheFailure()
+        {
+            var installer = System.Text.Encoding.ASCII.GetBytes("#!/bin/sh\nexit 3\n");
+            string checksum;
+            using (var sha = SHA256.Create())
+            {
+                checksum = BitConverter.ToString(sha.ComputeHash(installer)).Replace("-", string.Empty).ToLowerInvariant();
+            }
+
+            var item = new InstallChainItem
+            {
+                ProductId = "CORE",
+                ProductName = "Core",
+                ProductVersion = new Version(2024, 1, 1),
+                InstallerName = "Core-Tool.exe",
+                InstallerRepository = new Uri("http://127.0.0.1/core/Core-Tool.exe"),
+                InstallerChecksum = checksum,
+                CommandLine = string.Empty,
+                ResourceType = ResourceType.Exe,
+                InstallerSource = InstallerSource.Cached
+            };
+
+            using (var container = CreateContainer())
+            {
+                container.Register(Component.For<IInstallerVariablesStore>().Instance(new NoInstallerVariables()));
+                patchPath = container.Resolve<IInstallerPathsProvider>().TransformToLocalInstallersPath(item.ToDownloadResource());
+                File.WriteAllBytes(patchPath, installer);
+                System.Diagnostics.Process.Start("chmod", "+x \"" + patchPath + "\"").WaitForExit();
+
+                var messages = new List<InstallExecutorMessage>();
+                var step = container.Resolve<IExecutorFactory>().CreateExecutableInstallerExecutor(item).Execute();
+                using (step.Subscribe(messages.Add))
+                {
+                    step.Connect();
+                    step.LastOrDefaultAsync().Wait();
+                }
+
+                // The installer ran and exited with 3: the step reports the failure with that code.
+                Assert.Equal(new[] { InstallExecutorEventType.Progress, InstallExecutorEventType.Error }, messages.Select(m => m.EventType).ToArray());
+                Assert.Equal("Failed to execute installer: " + Path.GetFileName(patchPath) + ", Exit Code: 3", messages[1].Message);
             }
         }
 

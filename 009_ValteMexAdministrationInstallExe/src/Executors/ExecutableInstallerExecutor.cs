@@ -185,6 +185,10 @@ namespace ValteMex.Administration.InstallExecutor.Executors
                 try
                 {
                     Execute(process);
+                    if (ExitCode != 0)
+                    {
+                        throw new InvalidOperationException(string.Format("Process exited with code {0}", ExitCode));
+                    }
                     this.overallInstallTimer.Stop(OipStrings.InstallationHeader,
                         string.Format(OipStrings.ProcessSuccess, localFilePath, arguments), operationSucceeded: true);
 
@@ -221,8 +225,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
             {
                 proc.WaitForExit((int) TimeSpan.FromSeconds(1).TotalMilliseconds);
             }
-            // A non-zero exit code is stored but not treated as failure here; only exceptions
-            // reach the failure path.
+            // The exit code is stored here; the caller treats a non-zero value as a failure.
             ExitCode = proc.ExitCode;
             try
             {

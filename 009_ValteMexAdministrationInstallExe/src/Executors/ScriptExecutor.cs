@@ -154,6 +154,10 @@ namespace ValteMex.Administration.InstallExecutor.Executors
                 try
                 {
                     Execute(process);
+                    if (ExitCode != 0)
+                    {
+                        throw new InvalidOperationException(string.Format("Process exited with code {0}", ExitCode));
+                    }
 
                     overallInstallTimer.Stop(OipStrings.InstallationHeader, string.Format(OipStrings.ProcessSuccess, localFilePath, commandLine));
                 }
@@ -197,8 +201,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
                 proc.WaitForExit((int)TimeSpan.FromSeconds(1).TotalMilliseconds);
             }
 
-            // A nonzero exit code is only recorded here; it does not throw, so the caller's
-            // success path still runs.
+            // The exit code is stored here; the caller treats a non-zero value as a failure.
             ExitCode = proc.ExitCode;
 
             try
