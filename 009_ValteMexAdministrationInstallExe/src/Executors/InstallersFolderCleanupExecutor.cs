@@ -107,7 +107,7 @@ namespace ValteMex.Administration.InstallExecutor.Executors
                                                                                 // An MSI file is kept only when it is strictly
                                                                                 // newer, e.g. MSI 2.1 over EXE 2.0 keeps the MSI,
                                                                                 // while EXE 2.1 over MSI 2.0 keeps the EXE.
-                                                                                return el.ProductVesrion == otherVersion || msiVersion > otherVersion && el.ProductVesrion == msiVersion;
+                                                                                return el.ProductVesrion == otherVersion || msiVersion != null && (otherVersion == null || msiVersion > otherVersion) && el.ProductVesrion == msiVersion;
                                                                             })
                                                                             .Select(p => p.InstallerPath)).Distinct();
 
