@@ -154,8 +154,15 @@ namespace ValteMex.Administration.InstallExecutor.Executors
                 return false;
             }
             // A continuation cancelled through the token makes this await throw
-            // TaskCanceledException rather than return.
-            await Task.WhenAll(tasksWithProgress).ConfigureAwait(false);
+            // TaskCanceledException, which is caught here and reported as an abort.
+            try
+            {
+                await Task.WhenAll(tasksWithProgress).ConfigureAwait(false);
+            }
+            catch (OperationCanceledException) when (cancellationTokenSource.IsCancellationRequested)
+            {
+                return false;
+            }
 
             if (cancellationTokenSource.IsCancellationRequested)
             {
