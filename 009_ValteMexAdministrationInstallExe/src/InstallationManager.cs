@@ -917,8 +917,8 @@ namespace ValteMex.Administration.InstallExecutor
                 return;
             }
             // The search runs over the unfiltered chain items. An item with a null InstallerName
-            // would throw here.
-            var vspChainItem = installChainItems.FirstOrDefault(x => x.InstallerName.IndexOf("Virsec", StringComparison.InvariantCultureIgnoreCase) > -1);
+            // is skipped.
+            var vspChainItem = installChainItems.FirstOrDefault(x => x.InstallerName?.IndexOf("Virsec", StringComparison.InvariantCultureIgnoreCase) > -1);
 
             if (vspChainItem == null)
             {
