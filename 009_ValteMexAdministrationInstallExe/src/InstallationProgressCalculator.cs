@@ -59,11 +59,11 @@ namespace ValteMex.Administration.InstallExecutor
         private void ComputeWeights()
         {
             // Sizes are in whole MB, so an MSI smaller than 1 MB adds 0. A chain with no MSI or a
-            // zero sum gives an infinite per-MB weight.
+            // zero sum gives a per-MB weight of 0.
             var sumOfMsiSizes = installChain.Where(executor => executor is MsiExecutor).Sum(x => GetCachedInstallerSize(x));
             var numberOfNonMsiSteps = installChain.Where(executor => !(executor is MsiExecutor)).Count();
             // Example: 90 / 450 MB = 0.2 per MB, so a 150 MB MSI weighs 30.
-            executorWeightPerMB = executorsPercentage / sumOfMsiSizes;
+            executorWeightPerMB = sumOfMsiSizes > 0 ? executorsPercentage / sumOfMsiSizes : 0f;
             // With no non-MSI steps this divides by zero and the float result is infinity.
             nonExecutorWeight = (100 - executorsPercentage) / numberOfNonMsiSteps;
         }
