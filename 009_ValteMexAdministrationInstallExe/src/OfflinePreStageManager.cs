@@ -55,8 +55,8 @@ namespace ValteMex.Administration.InstallExecutor
         private readonly IServerCertificateUpgradeService certificateUpgradeService;
         /// <summary>
         /// Set by any executor Error message or by a failed service update, and read once at the
-        /// end of PreStage to pick the final report. It is not reset at the start of PreStage, so a
-        /// failure from an earlier run on the same instance carries over.
+        /// end of PreStage to pick the final report. It is reset at the start of PreStage, so a
+        /// failure from an earlier run on the same instance does not carry over.
         /// </summary>
         private bool isPreStageFailed;
 
@@ -140,6 +140,7 @@ namespace ValteMex.Administration.InstallExecutor
         public void PreStage()
         {
             LastProgressResult = new OfflinePreStagingProgressResult();
+            isPreStageFailed = false;
             // Cleared before anything is downloaded, so a forced fallback from an earlier run does
             // not carry into this one.
             downloaderControlSource.ResetForceFallback();
@@ -220,7 +221,7 @@ namespace ValteMex.Administration.InstallExecutor
                 }
 
                 logger.Info("Updating ValteMex.Administration service ...");
-                isPreStageFailed = !UpdateSwa(swaMsiPath);
+                isPreStageFailed |= !UpdateSwa(swaMsiPath);
             }
 
             if (isPreStageFailed)
