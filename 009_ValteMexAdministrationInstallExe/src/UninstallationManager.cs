@@ -232,9 +232,9 @@ namespace ValteMex.Administration.InstallExecutor
                 }
                 finally
                 {
-                    // Result is only read after WaitAll succeeded or faulted. A faulted task
-                    // rethrows here from finally.
-                    var serviceStopResult = taskStop?.Result;
+                    // Result is only read when the task ran to completion. A faulted or
+                    // cancelled task is treated as a failed stop.
+                    var serviceStopResult = taskStop != null && taskStop.Status == TaskStatus.RanToCompletion ? taskStop.Result : null;
                     if (serviceStopResult == null ||
                         (serviceStopResult != null && serviceStopResult.Result != ServiceOperationResult.ResultType.Success))
                     {
