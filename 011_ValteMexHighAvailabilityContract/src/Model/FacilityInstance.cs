@@ -95,6 +95,12 @@ namespace ValteMex.HighAvailability.Contract.Model
 
         private object _locker = new object();
 
+        [OnDeserializing]
+        private void InitLockerOnDeserializing(StreamingContext context)
+        {
+            _locker = new object();
+        }
+
         public object GetLock()
         {
             return _locker;
