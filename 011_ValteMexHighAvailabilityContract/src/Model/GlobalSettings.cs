@@ -315,8 +315,8 @@ namespace ValteMex.HighAvailability.Contract.Model
 				hashCode = (hashCode * 397) ^ (defaultSmtpServerPassword != null ? defaultSmtpServerPassword.GetHashCode() : 0);
 				hashCode = (hashCode * 397) ^ (defaultEmailFrom != null ? defaultEmailFrom.GetHashCode() : 0);
 				hashCode = (hashCode * 397) ^ (defaultEmailSenderName != null ? defaultEmailSenderName.GetHashCode() : 0);
-				hashCode = (hashCode * 397) ^ (defaultEmailTo != null ? defaultEmailTo.GetHashCode() : 0);
-				hashCode = (hashCode * 397) ^ (defaultEmailCc != null ? defaultEmailCc.GetHashCode() : 0);
+				hashCode = (hashCode * 397) ^ (defaultEmailTo != null ? defaultEmailTo.Aggregate(0, (h, s) => unchecked(h + (s != null ? s.GetHashCode() : 0))) : 0);
+				hashCode = (hashCode * 397) ^ (defaultEmailCc != null ? defaultEmailCc.Aggregate(0, (h, s) => unchecked(h + (s != null ? s.GetHashCode() : 0))) : 0);
 				hashCode = (hashCode * 397) ^ emailMeOnServerStatusChange.GetHashCode();
 				hashCode = (hashCode * 397) ^ emailMeOnFacilityStatusChange.GetHashCode();
 				hashCode = (hashCode * 397) ^ emailMeOnResourceStatusChange.GetHashCode();
