@@ -246,9 +246,9 @@ namespace ValteMex.HighAvailability.Contract.Model
             {
                 var hashCode = (Owner != null ? Owner.GetHashCode() : 0);
                 hashCode = (hashCode * 397) ^ (PoolInfo != null ? PoolInfo.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (PoolMembers != null ? PoolMembers.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (ResourceInstances != null ? ResourceInstances.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (FacilityInstances != null ? FacilityInstances.GetHashCode() : 0);
+                hashCode = (hashCode * 397) ^ (PoolMembers != null ? PoolMembers.Count : 0);
+                hashCode = (hashCode * 397) ^ (ResourceInstances != null ? ResourceInstances.Count : 0);
+                hashCode = (hashCode * 397) ^ (FacilityInstances != null ? FacilityInstances.Count : 0);
                 hashCode = (hashCode * 397) ^ (GlobalSettings != null ? GlobalSettings.GetHashCode() : 0);
                 return hashCode;
             }
