@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using ValteMex.HighAvailability.Contract.Model;
 using ValteMex.Logging;
 
@@ -10,7 +13,47 @@ namespace ValteMex.HighAvailability.Contract
     public static class SerializationExtensions
     {
         private static Log _log = new Log();
-        static readonly JsonSerializerSettings _serializerSettings = new JsonSerializerSettings() {TypeNameHandling = TypeNameHandling.Objects};
+        static readonly JsonSerializerSettings _serializerSettings = new JsonSerializerSettings() {TypeNameHandling = TypeNameHandling.Objects, Binder = new ContractTypeBinder()};
+
+        private sealed class ContractTypeBinder : DefaultSerializationBinder
+        {
+            private static readonly Assembly ContractAssembly = typeof(ConfigParameters).Assembly;
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = base.BindToType(assemblyName, typeName);
+                if (!IsAllowed(type))
+                {
+                    throw new JsonSerializationException(StringExtensions.SafeFormat("Type {0} is not permitted for deserialization.", typeName));
+                }
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsAllowed(type.GetElementType());
+                }
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || (type.IsValueType && !type.IsGenericType && type.Assembly == typeof(object).Assembly))
+                {
+                    return true;
+                }
+                if (type.IsGenericType)
+                {
+                    var definition = type.GetGenericTypeDefinition();
+                    return (definition.Namespace == "System.Collections.Generic" || IsContractAssembly(definition.Assembly))
+                        && type.GetGenericArguments().All(IsAllowed);
+                }
+                return IsContractAssembly(type.Assembly);
+            }
+
+            private static bool IsContractAssembly(Assembly assembly)
+            {
+                return assembly == ContractAssembly
+                    || assembly.GetReferencedAssemblies().Any(a => a.FullName == ContractAssembly.FullName);
+            }
+        }
         
         public static T AsConfigParameters<T>(this ConfigParametersJson param)
             where T : ConfigParameters
