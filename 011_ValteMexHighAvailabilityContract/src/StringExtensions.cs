@@ -16,7 +16,7 @@ namespace ValteMex.HighAvailability.Contract
                     }
                     if (o is DateTime)
                     {
-                        return ((DateTime) o).ToString("dd-MM-yyyy hh:mm:ss.fff");
+                        return ((DateTime) o).ToString("dd-MM-yyyy HH:mm:ss.fff");
                     }
                     return o;
                 }).ToArray());
