@@ -5,6 +5,8 @@ using System.ServiceModel;
 using System.ServiceModel.Security;
 using ValteMex.Logging;
 using ValteMex.Netflow.Common;
+using ValteMex.Orion.Channels.Security;
+using ValteMex.Orion.Security;
 
 namespace ValteMex.Netflow.Contracts
 {
@@ -26,14 +28,10 @@ namespace ValteMex.Netflow.Contracts
             ChannelFactory.Credentials.UserName.UserName = server;
             ChannelFactory.Credentials.UserName.Password = MessageUtilities.GetPassword(server);
 
-            var chainPolicy = new X509ChainPolicy();
-            chainPolicy.VerificationFlags = X509VerificationFlags.IgnoreNotTimeValid |
-                                            X509VerificationFlags.AllowUnknownCertificateAuthority;
-
             ChannelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode =
                 X509CertificateValidationMode.Custom;
             ChannelFactory.Credentials.ServiceCertificate.Authentication.CustomCertificateValidator =
-                X509CertificateValidator.CreateChainTrustValidator(true, chainPolicy);
+                new X509CertificateEqualityValidator(new OrionCertificateProvider());
 
             ChannelFactory.Open();
         }
