@@ -15,9 +15,9 @@ namespace ValteMex.Netflow.Contracts
         [DataMember(Order = 3, Name = "Type", IsRequired = true)]
         public NetflowNotificationType Type { get; set; }
         /// <summary>
-        /// A null Message is not emitted, even though the member is marked IsRequired.
+        /// A null Message is not emitted.
         /// </summary>
-        [DataMember(Order = 4, Name = "Message", IsRequired = true, EmitDefaultValue = false)]
+        [DataMember(Order = 4, Name = "Message", IsRequired = false, EmitDefaultValue = false)]
         public string Message { get; set; }
         /// <summary>
         /// Progress of 0 is not emitted and reads back as 0, not as the -1 default.

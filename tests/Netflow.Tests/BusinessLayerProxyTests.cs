@@ -39,5 +39,23 @@ namespace Netflow.Tests
             // no SQL Server answers here, so the factory stops before it asks the service directory.
             Assert.Throws<SqlException>(() => new BusinessLayerFactory().Create());
         }
+
+        [Fact]
+        public void NotificationWithoutMessage_GoesOverTheWireWithoutIt_AndReadsBackAsNull()
+        {
+            // The proxy's NetflowNotifications() carries these items; an item made without a message.
+            var item = new NetflowNotificationItem { Type = NetflowNotificationType.Info };
+            var serializer = new System.Runtime.Serialization.DataContractSerializer(typeof(NetflowNotificationItem));
+            using (var stream = new System.IO.MemoryStream())
+            {
+                serializer.WriteObject(stream, item);
+                stream.Position = 0;
+                var back = (NetflowNotificationItem)serializer.ReadObject(stream);
+
+                Assert.Equal(item.Code, back.Code);
+                Assert.Equal(NetflowNotificationType.Info, back.Type);
+                Assert.Null(back.Message);
+            }
+        }
     }
 }
