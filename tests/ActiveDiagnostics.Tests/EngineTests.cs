@@ -420,5 +420,20 @@ namespace ActiveDiagnostics.Tests
             // The health-page load first detects the install type, which this machine lacks.
             Assert.Equal("InvalidOperationException: Unknown execution engine 'Unknown' detected!", InToolDomain(t => t.LoadHealthPageScenario()));
         }
+
+        [Fact]
+        public void WebsitePortCheck_PassesOverASiteWithoutWebBinding_AndFindsTheSiteOnTheSamePort()
+        {
+            // A site with only non-web bindings (e.g. FTP) is listed with no address and port 0.
+            var orion = new ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts.Website { Name = "Orion", Address = "0.0.0.0", Port = 80, Status = ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts.ServerState.Started };
+            var sites = new List<ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts.Website>
+            {
+                new ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts.Website { Name = "FtpOnly", Status = ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts.ServerState.Started },
+                orion,
+                new ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts.Website { Name = "Default Web Site", Address = "0.0.0.0", Port = 80, Status = ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts.ServerState.Started }
+            };
+
+            Assert.Equal("Default Web Site", ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts.WebSitePortHelper.DuplicationCheck(10, orion, sites));
+        }
     }
 }

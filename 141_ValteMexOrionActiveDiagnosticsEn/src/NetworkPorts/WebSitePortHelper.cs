@@ -141,10 +141,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts
 		        foreach (var site in list)
 		        {
 			        // Check the website if it is different than the checked one
-			        if (!site.Name.Equals(s.Name) || !site.Address.Equals(s.Address))
+			        if (!site.Name.Equals(s.Name) || !string.Equals(site.Address, s.Address))
 			        {
 				        // Test port, if the address and the port is the same and it´s actived.
-				        if (site.Address.Equals(s.Address) && site.Port == s.Port)
+				        if (site.Address != null && site.Address.Equals(s.Address) && site.Port == s.Port)
 				        {
 					        // Stopped sites never count as conflicts on newer IIS. The ADSI branch
 					        // below ignores state entirely.
@@ -199,13 +199,13 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts
 					}
 				}
 				// Here sites are compared by name only. If s is not found, s.Address stays null
-				// and this throws.
+				// and no site matches.
 				foreach (var site in websiteList)
 				{
 					// Check the website if it is different than the checked one
 					if (!site.Name.Equals(s.Name))
 					{
-						if (s.Address.Equals(site.Address))
+						if (s.Address != null && s.Address.Equals(site.Address))
 						{
 							if (s.Port.Equals(site.Port))
 							{
