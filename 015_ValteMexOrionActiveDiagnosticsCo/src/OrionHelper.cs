@@ -161,7 +161,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
                 {
                     if (key != null)
                     {
-                        return (int) key.GetValue("Enabled") != 1040;
+                        return (int) key.GetValue("Enabled") != 0;
                     }
                 }
             }

@@ -17,9 +17,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common
         private static readonly Log Log = new Log();
         private const string CoreModuleName = "observability";
         private const string CoreModuleNameOnSE = "core";
-        /// <summary>
-        /// The key's Enabled value is compared against 1040 in CheckIfSHAEnabled.
-        /// </summary>
         private const string SHARegistrySubKey = @"SYSTEM\CurrentControlSet\Control\SecurityProviders\SCHANNEL\Hashes\SHA";
 
         /// <summary>
@@ -145,7 +142,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common
 
         /// <summary>
         /// Null when the key is missing, the value is absent or it is not a DWORD. Otherwise true
-        /// unless Enabled equals 1040.
+        /// unless Enabled equals 0.
         /// </summary>
         public static bool? CheckIfSHAEnabled()
         {
@@ -155,7 +152,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common
                 {
                     if (subKey != null)
                     {
-                        return (int)subKey.GetValue("Enabled") != 1040;
+                        return (int)subKey.GetValue("Enabled") != 0;
                     }
                 }
             }
