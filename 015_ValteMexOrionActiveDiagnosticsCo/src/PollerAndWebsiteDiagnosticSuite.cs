@@ -281,6 +281,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
                             var version = DotNetHelper.GetVersionFromRegistry(server.ServerName);
                             lock (syncRoot)
                             {
+                                if (serverNetVersionMap.ContainsKey(server) || serversWithNetMajorZero.Contains(server))
+                                {
+                                    return;
+                                }
                                 // A version with Major 0 is how an unreadable registry value shows
                                 // up, so it is listed as undetected and not as a version.
                                 if(version.Major != 0)
@@ -300,7 +304,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
                         {
                             lock (syncRoot)
                             {
-                                serversWithNetMajorZero.Add(server);
+                                if (!serverNetVersionMap.ContainsKey(server) && !serversWithNetMajorZero.Contains(server))
+                                {
+                                    serversWithNetMajorZero.Add(server);
+                                }
                             }
                         }
                     }
@@ -315,14 +322,17 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
             // This sweep lists every server that the parallel pass neither resolved nor marked,
             // for example one whose lookup threw, as undetected. That way no server silently drops
             // out of the report.
-            foreach (var engine in engines)
+            lock (syncRoot)
             {
-                if (serverNetVersionMap.ContainsKey(engine) || serversWithNetMajorZero.Contains(engine))
+                foreach (var engine in engines)
                 {
-                    continue;
-                }
+                    if (serverNetVersionMap.ContainsKey(engine) || serversWithNetMajorZero.Contains(engine))
+                    {
+                        continue;
+                    }
 
-                serversWithNetMajorZero.Add(engine);
+                    serversWithNetMajorZero.Add(engine);
+                }
             }
 
             // Only Major 4 with Minor 8 passes, and later parts are ignored. For example, 4.8.1
@@ -399,6 +409,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
 
                             lock (syncRoot)
                             {
+                                if (serverOsMap.ContainsKey(server) || serversWithoutVersion.Contains(server))
+                                {
+                                    return;
+                                }
                                 if(!string.IsNullOrEmpty(version))
                                 {
                                     serverOsMap.Add(server, version);
@@ -415,7 +429,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
                         {
                             lock (syncRoot)
                             {
-                                serversWithoutVersion.Add(server);
+                                if (!serverOsMap.ContainsKey(server) && !serversWithoutVersion.Contains(server))
+                                {
+                                    serversWithoutVersion.Add(server);
+                                }
                             }
                         }
                     }
@@ -447,13 +464,16 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core
 
             // This guarantees that every queried server appears exactly once, even when its lookup
             // threw before recording anything.
-            foreach (var engine in serversUsingNodesData)
+            lock (syncRoot)
             {
-                if(serverOsMap.ContainsKey(engine) || serversWithoutVersion.Contains(engine))
+                foreach (var engine in serversUsingNodesData)
                 {
-                    continue;
+                    if(serverOsMap.ContainsKey(engine) || serversWithoutVersion.Contains(engine))
+                    {
+                        continue;
+                    }
+                    serversWithoutVersion.Add(engine);
                 }
-                serversWithoutVersion.Add(engine);
             }
             
             // The report lists detected servers first, then queried-but-undetected servers, then

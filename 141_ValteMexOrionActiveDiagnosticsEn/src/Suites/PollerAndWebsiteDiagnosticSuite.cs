@@ -218,6 +218,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                                 // so every change to them is made under the same lock.
                                 lock (dict)
                                 {
+                                    if (dict.ContainsKey(server) || serversWithNetMajorZero.Contains(server))
+                                        return;
                                     // A major version of 0 means the registry gave no usable
                                     // version.
                                     if (version.Major != 0)
@@ -242,7 +244,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
 
                             }).Wait(timeout))
                         {
-                            lock (dict) serversWithNetMajorZero.Add(server);
+                            lock (dict)
+                                if (!dict.ContainsKey(server) && !serversWithNetMajorZero.Contains(server))
+                                    serversWithNetMajorZero.Add(server);
                         }
                     }
                     catch (Exception)
@@ -335,6 +339,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
 
 							lock (dict)
 							{
+								if (dict.ContainsKey(server) || serversWithoutVersion.Contains(server))
+									return;
 								if (!string.IsNullOrEmpty(osVersion))
 								{
 									dict.Add(server, osVersion);
@@ -348,7 +354,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
 						}).Wait(timeout))
                         {
                             // A lookup that times out lists the server as having no version.
-                            lock (dict) serversWithoutVersion.Add(server);
+                            lock (dict)
+                                if (!dict.ContainsKey(server) && !serversWithoutVersion.Contains(server))
+                                    serversWithoutVersion.Add(server);
                         }
                     }
                     catch (Exception)
