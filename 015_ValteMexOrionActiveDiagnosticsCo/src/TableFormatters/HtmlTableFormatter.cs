@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Text;
 using ValteMex.Administration.Contract.Utils.Extensions;
@@ -85,9 +86,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.TableFormatters
                 c =>
                 {
                     // Null property values show as the literal "NULL", and values are written
-                    // without HTML encoding.
+                    // HTML-encoded.
                     string value = c.GetValue(record, null)?.ToString() ?? "NULL";
-                    builder.Append($"<td>{value}</td>");
+                    builder.Append($"<td>{WebUtility.HtmlEncode(value)}</td>");
                 });
             builder.Append("</tr>");
             return builder.ToString();
