@@ -112,10 +112,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.WindowsSecurityInfrastructure
             // Verify that each of EKU extension OIDs has the required one.
             return cert.Extensions
                        .Cast<X509Extension>()
-                       .Where(extension => extension.Oid.FriendlyName == "Enhanced Key Usage")
+                       .Where(extension => extension.Oid.Value == "2.5.29.37")
                        .Select(extension => (X509EnhancedKeyUsageExtension)extension)
                        .Select(ext => ext.EnhancedKeyUsages)
-                       .Any(oids => oids.Cast<Oid>().Any(oid => oid.Equals(keyUsageOid)));
+                       .Any(oids => oids.Cast<Oid>().Any(oid => oid.Value == keyUsageOid.Value));
         }
 
         public static bool IsRevokedCert(X509Certificate2 cert)

@@ -154,10 +154,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure
 
 			return cert.Extensions
 				.Cast<X509Extension>()
-				.Where(@extension => @extension.Oid.FriendlyName == "Enhanced Key Usage")
+				.Where(@extension => @extension.Oid.Value == "2.5.29.37")
 				.Select(@extension => (X509EnhancedKeyUsageExtension)@extension)
 				.Select(ext => ext.EnhancedKeyUsages)
-				.Any(oids => oids.Cast<Oid>().Any(oid => oid.Equals(keyUsageOid)));
+				.Any(oids => oids.Cast<Oid>().Any(oid => oid.Value == keyUsageOid.Value));
 		}
 
 		/// <summary>
