@@ -21,9 +21,14 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.WindowsSecurityInfrastructure
 
         public static long MeasureLookupTimeInSepareteThreadInDomain(AppDomain domain)
         {
-            // The proxy is created only to load the type into the domain; the measurement itself
-            // runs on a thread of the calling domain.
+            // The measurement is invoked through the proxy, so it runs on a thread of the given
+            // domain.
             OidLookup lookup = (OidLookup)domain.CreateInstanceFromAndUnwrap(typeof(OidLookup).Assembly.CodeBase, typeof(OidLookup).FullName);
+            return lookup.MeasureInOwnDomain();
+        }
+
+        public long MeasureInOwnDomain()
+        {
             return MeasureLookupTimeInSepateThread();
         }
 

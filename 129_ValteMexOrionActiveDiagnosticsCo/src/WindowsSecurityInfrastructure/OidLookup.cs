@@ -25,6 +25,11 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure
 				typeof(OidLookup).Assembly.CodeBase,
 				typeof(OidLookup).FullName);
 
+			return lookup.MeasureInOwnDomain();
+		}
+
+		public long MeasureInOwnDomain()
+		{
 			return MeasureLookupTimeInSepateThread();
 		}
 
