@@ -89,7 +89,7 @@ namespace ValteMex.Database.Shared
                 // swaps the catalog.
                 var testDbConnectionString = new SqlConnectionStringBuilder(conn.ConnectionString)
                 {
-                    InitialCatalog = quotedIdentifier
+                    InitialCatalog = databaseName
                 };
                 return testDbConnectionString.ToString();
             }
