@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -42,7 +43,8 @@ namespace ValteMex.Database.Shared.Helpers
 
             foreach (PropertyInfo propertyInfo in propertyInfoCollection)
             {
-                recordsTable.Columns.Add(propertyInfo.Name, propertyInfo.PropertyType);
+                recordsTable.Columns.Add(propertyInfo.Name,
+                    Nullable.GetUnderlyingType(propertyInfo.PropertyType) ?? propertyInfo.PropertyType);
             }
 
             foreach (T value in _values)
