@@ -736,9 +736,10 @@ namespace ValteMex.Interfaces.Discovery
             var ifaces = type == "vlan" ? filtered.Where(i => i.VLANs.Count > 1) : filtered.Where(i => i.PortType.Length > 1);
             foreach (var i in ifaces)
             {
-                i.VLANs.ForEach(vlan =>
+                var keys = type == "vlan" ? i.VLANs.Select(vlan => vlan.ID.ToString(CultureInfo.InvariantCulture)) : i.PortType.Select(pt => InterfaceFiltering.GetPortTypeDescription(pt));
+                keys.ToList().ForEach(key =>
                 {
-                    string g = InterfaceFiltering.GroupNameToID(vlan.ID.ToString(CultureInfo.InvariantCulture));
+                    string g = InterfaceFiltering.GroupNameToID(key);
                     if (g != value)
                     {
                         if (!groups.ContainsKey(g))
