@@ -70,7 +70,7 @@ namespace ValteMex.Net.SNMP
 			_buffer = new byte[bufIn.BufferSize];
 			// Only DataSize bytes are copied, but the new array keeps the source's full capacity
 			// so later appends need not grow it at once.
-			System.Buffer.BlockCopy(bufIn._buffer, 0, _buffer, 0, bufIn.DataSize);
+			System.Buffer.BlockCopy(bufIn.Buffer, 0, _buffer, 0, bufIn.DataSize);
 			_dataSize = bufIn.DataSize;
 			// The read position is carried over, so the copy resumes reading where the source
 			// stood.
@@ -244,9 +244,8 @@ namespace ValteMex.Net.SNMP
 
 		public bool AppendToBuffer(ByteBuffer sourceBuffer, int startPosition)
 		{
-			// Length is taken from the whole backing array, not DataSize, so bytes past the data
-			// are appended too.
-			int length = sourceBuffer.Buffer.Length - startPosition;
+			// Length is taken from DataSize, so bytes past the data are not appended.
+			int length = sourceBuffer.DataSize - startPosition;
 			return AppendToBuffer(sourceBuffer.Buffer, startPosition, length);
 		}
 
@@ -449,9 +448,9 @@ namespace ValteMex.Net.SNMP
 			}
 			else if (fromBack)
 			{
-				if (CurrentPos >= _dataSize)
+				if (CurrentPos >= _dataSize - count)
 				{
-					CurrentPos = _dataSize - 1;
+					CurrentPos = _dataSize - count - 1;
 				}
 			}
 			else
