@@ -60,6 +60,9 @@ namespace ValteMex.Net.SNMP
 			PrivacyParams = sec.PrivacyParams;
 			EncodedLen = sec.EncodedLen;
 			Encoded = sec.Encoded;
+			_lenOfEncodedTLVs = sec._lenOfEncodedTLVs;
+			_structureLen = sec._structureLen;
+			_totalLen = sec._totalLen;
 			if (sec.Buffer != null)
 			{
 				Buffer = new ByteBuffer(sec.Buffer);
