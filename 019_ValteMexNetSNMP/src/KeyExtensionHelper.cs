@@ -10,8 +10,8 @@ namespace ValteMex.Net.SNMP
 		internal static readonly SNMPv3KeyExtensionAlgorithm DefaultAlgorithm = SNMPv3KeyExtensionAlgorithm.KeyChaining;
 		internal static readonly int RetryTimeout;
 		/// <summary>
-		/// Cached per engine ID; this is a plain Dictionary with no locking, so concurrent callers
-		/// can collide.
+		/// Cached per engine ID; every access locks on the Dictionary itself, so concurrent callers
+		/// are serialized.
 		/// </summary>
 		private static readonly Dictionary<string, SNMPv3KeyExtensionAlgorithm> CacheExtensionAlgorithm = new Dictionary<string, SNMPv3KeyExtensionAlgorithm>();
 
@@ -60,7 +60,8 @@ namespace ValteMex.Net.SNMP
 			// are never extended.
 			if (privType == SNMPPriv.AES192 || privType == SNMPPriv.AES256)
 			{
-				return CacheExtensionAlgorithm.ContainsKey(engineID) ? CacheExtensionAlgorithm[engineID] : DefaultAlgorithm;
+				lock (CacheExtensionAlgorithm)
+					return CacheExtensionAlgorithm.ContainsKey(engineID) ? CacheExtensionAlgorithm[engineID] : DefaultAlgorithm;
 			}
 			return SNMPv3KeyExtensionAlgorithm.None;
 		}
@@ -72,7 +73,8 @@ namespace ValteMex.Net.SNMP
 				// None is never cached, so a cached entry always names a real extension method.
 				if (algorithm != SNMPv3KeyExtensionAlgorithm.None)
 				{
-					CacheExtensionAlgorithm[engineID] = algorithm;
+					lock (CacheExtensionAlgorithm)
+						CacheExtensionAlgorithm[engineID] = algorithm;
 				}
 			}
 		}
@@ -89,6 +91,7 @@ namespace ValteMex.Net.SNMP
 					// one fallback per engine.
 					if (algorithm == DefaultAlgorithm)
 					{
+						lock (CacheExtensionAlgorithm)
 						switch (DefaultAlgorithm)
 						{
 							case SNMPv3KeyExtensionAlgorithm.KeyChaining:
@@ -106,7 +109,8 @@ namespace ValteMex.Net.SNMP
 					else // Second attempt with different algorithm failed too.
 					{
 						// Removing the entry sends the next request back to the default algorithm.
-						CacheExtensionAlgorithm.Remove(engineID);
+						lock (CacheExtensionAlgorithm)
+							CacheExtensionAlgorithm.Remove(engineID);
 					}
 				}
 			}
@@ -115,7 +119,8 @@ namespace ValteMex.Net.SNMP
 
 		internal static void ClearCache()
 		{
-			CacheExtensionAlgorithm.Clear();
+			lock (CacheExtensionAlgorithm)
+				CacheExtensionAlgorithm.Clear();
 		}
 
 		/// <summary>
