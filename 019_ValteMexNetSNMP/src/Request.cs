@@ -633,6 +633,15 @@ namespace ValteMex.Net.SNMP
 			this._v3Fields.ContextEngineID.SetContentsFromBuffer(ref buf);
 			this._v3Fields.ContextName.SetContentsFromBuffer(ref buf);
 			this.PDU.SetContentsFromBuffer(ref buf);
+			// Once a session with authentication is established, an unauthenticated reply is
+			// accepted only when it carries a report.
+			if ((Flags & AUTH_BIT) == 0 && ((byte)this._session.Flags & AUTH_BIT) != 0 && this._session.State == SNMPv3SessionState.DiscoveryComplete && !this.CheckForSNMPv3Error())
+			{
+				if (SNMPLog.IsLogEnabled("Error"))
+					SNMPLog.LogMessage("Error", "DecodeV3 Error, reply is not authenticated");
+				this.Error = 31211;
+				return false;
+			}
 			// Missing boots or time fields count as 0. Zero for both is how the discovery
 			// handshake tells stages apart.
 			uint AuthEngineTime = 0;
@@ -689,7 +698,7 @@ namespace ValteMex.Net.SNMP
 					// The reply's varbinds belong to discovery, not to the caller's request, so
 					// they are cleared.
 					this.PDU.ClearVarBinds();
-					this._session.LocalTime = (uint)TimeSpan.FromTicks(DateTime.Now.Ticks).TotalSeconds;
+					this._session.LocalTime = Request.GetLocalSeconds();
 				}
 			}
 			else
@@ -717,7 +726,7 @@ namespace ValteMex.Net.SNMP
 			this.PDU.ClearVarBinds();
 			if (((byte)this._session.Flags & AUTH_BIT) != 0)
 			{
-				this._session.LocalTime = (uint)TimeSpan.FromTicks(DateTime.Now.Ticks).TotalSeconds;
+				this._session.LocalTime = Request.GetLocalSeconds();
 				this._session.EngineBoots = authEngineBoots;
 				this._session.EngineTime = authEngineTime;
 			}
@@ -752,7 +761,7 @@ namespace ValteMex.Net.SNMP
 			KeyExtensionHelper.SaveAlgorithmToCache(this._session.SNMPEngineID, this._session.ExtensionAlgorithm, this._session.PrivType);
 			if (((byte)this._session.Flags & AUTH_BIT) != 0)
 			{
-				this._session.LocalTime = (uint)TimeSpan.FromTicks(DateTime.Now.Ticks).TotalSeconds;
+				this._session.LocalTime = Request.GetLocalSeconds();
 				this._session.EngineBoots = authEngineBoots;
 				this._session.EngineTime = authEngineTime;
 			}
@@ -1222,10 +1231,11 @@ namespace ValteMex.Net.SNMP
 					}
 					this._v3Fields.SecParms.AuthParams.HexValue = this.GetAuthHexValue();
 				}
-				double seconds = TimeSpan.FromTicks(DateTime.Now.Ticks).TotalSeconds;
+				uint seconds = Request.GetLocalSeconds();
 				// Advances the agent's engine time by the seconds elapsed since LocalTime was
-				// captured at discovery.
-				this._session.EngineTime += (uint)seconds - this._session.LocalTime;
+				// last captured, then moves LocalTime forward to now.
+				this._session.EngineTime += seconds - this._session.LocalTime;
+				this._session.LocalTime = seconds;
 				this._v3Fields.SecParms.AuthEngineBoots.StringValue = this._session.EngineBoots.ToString();
 				this._v3Fields.SecParms.AuthEngineTime.StringValue = this._session.EngineTime.ToString();
 			}
@@ -1530,5 +1540,10 @@ namespace ValteMex.Net.SNMP
 		static internal byte AUTH_BIT = 0x1;
 		static internal byte PRIV_BIT = 0x2;
 		static internal byte REPORTABLE_BIT = 0x4;
+
+		private static uint GetLocalSeconds()
+		{
+			return (uint)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+		}
 	}
 }
