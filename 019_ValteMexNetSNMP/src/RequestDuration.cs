@@ -31,6 +31,7 @@ namespace ValteMex.Net.SNMP
             if(duration.MeasuringEnabled)
                 this.timer = new Stopwatch();
             this.ticks = duration.ticks;
+            this.ticksExplicitlySet = duration.ticksExplicitlySet;
             this.RestartedCount = duration.RestartedCount;
         }
 

@@ -41,6 +41,7 @@ namespace ValteMex.Net.SNMP
         timer = new System.Diagnostics.Stopwatch();
 
       this.ticks = duration.ticks;
+      this.ticksExplicitlySet = duration.ticksExplicitlySet;
       this.RestartedCount = duration.RestartedCount;
     }
 
@@ -57,8 +58,8 @@ namespace ValteMex.Net.SNMP
     {
       get
       {
-        // A duration copied from one that had measuring disabled still reports its copied ticks
-        // only if they were set explicitly afterwards; otherwise reading throws.
+        // With measuring disabled, reading throws unless the ticks were set explicitly (on this
+        // duration or on the one it was copied from).
         if (!MeasuringEnabled && !ticksExplicitlySet)
           throw new InvalidOperationException("Duration measuring wasn't enabled.");
 
