@@ -78,14 +78,18 @@ namespace ValteMex.Net.SNMP
             
             if (File.Exists(GetPath()))
             {
-                var doc = new XmlDocument();
-                // A null resolver stops the document from loading external entities or DTDs.
-                doc.XmlResolver = null;
-                doc.Load(GetPath());
-                XmlNode encoderNode = doc.DocumentElement.SelectSingleNode(encodingMoniker + "/encoder");
-                if (encoderNode != null)
-                    return encoderNode.InnerText;
-                _log.Error("sw.snmp.encoding.config does not contain sw.snmp.encoding/encoder node"); 
+                try
+                {
+                    var doc = new XmlDocument();
+                    // A null resolver stops the document from loading external entities or DTDs.
+                    doc.XmlResolver = null;
+                    doc.Load(GetPath());
+                    XmlNode encoderNode = doc.DocumentElement?.SelectSingleNode(encodingMoniker + "/encoder");
+                    if (encoderNode != null)
+                        return encoderNode.InnerText;
+                    _log.Error("sw.snmp.encoding.config does not contain sw.snmp.encoding/encoder node"); 
+                }
+                catch (Exception ex) { _log.Error("Unable to read " + GetPath(), ex); }
             }
             else
                 _log.Error(GetPath() + " not found");
