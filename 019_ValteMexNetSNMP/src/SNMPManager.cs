@@ -995,9 +995,15 @@ namespace ValteMex.Net.SNMP
                 if (KeyExtensionHelper.ShouldTryDifferentAlgorithm(resp.request.Error, resp.request.Session.SNMPEngineID, resp.request.Session.ExtensionAlgorithm, resp.request.Session.PrivType))
                 {
                     snmpRequestCopy.request.Timeout = KeyExtensionHelper.RetryTimeout;
-                    // The retried copy keeps the caller's original delegate, so its reply goes to
-                    // that delegate, not to this task.
-                    Query(snmpRequestCopy, false, true);
+                    // The retried copy reports its reply to this task.
+                    snmpRequestCopy.SetCallbackDelegate((SNMPResponse retryResp) =>
+                    {
+                        InspectErrors(request, retryResp);
+                        task.SetResult(retryResp);
+                    });
+                    SNMPResponse retryResult = Query(snmpRequestCopy, false, true);
+                    if (retryResult != null && retryResult.ErrorNumber != 0u)
+                        task.SetResult(retryResult);
                 }
                 else
                 {
@@ -1209,38 +1215,44 @@ namespace ValteMex.Net.SNMP
 								DisposeOrphanSockets(DateTime.MaxValue);
 							}
 
+						}
+					}
+					if (disposing)
+					{
+						// Setting quit and then pulsing wakes the manager thread so it can see
+						// the flag. The timeout thread wakes from its WaitOne on the same
+						// token.
+						_quitCancelationTokenSource.Cancel();
+						lock (_eventQueue)
+						{
+							Monitor.Pulse(_eventQueue);
+						}
+
+						if (_managerThread != null && _managerThread.ThreadState != System.Threading.ThreadState.Unstarted)
+						{
+							_managerThread.Join();
+						}
+						if (_timeoutThread != null && _timeoutThread.ThreadState != System.Threading.ThreadState.Unstarted)
+						{
+							_timeoutThread.Join();
+						}
+
+						lock (this)
+						{
 							if (_socket != null)
 							{
 								_socket.Dispose();
 								_socket = null;
 							}
-
-							// Setting quit and then pulsing wakes the manager thread so it can see
-							// the flag. The timeout thread wakes from its WaitOne on the same
-							// token.
-							_quitCancelationTokenSource.Cancel();
-							lock (_eventQueue)
-							{
-								Monitor.Pulse(_eventQueue);
-							}
-
-							if (_managerThread != null && _managerThread.ThreadState != System.Threading.ThreadState.Unstarted)
-							{
-								_managerThread.Join();
-							}
-							if (_timeoutThread != null && _timeoutThread.ThreadState != System.Threading.ThreadState.Unstarted)
-							{
-								_timeoutThread.Join();
-							}
-
-							_quitCancelationTokenSource.Dispose();
-							_cancelCancelationTokenSource.Dispose();
-
-							_colRequests = null;
-							_colV3Multis = null;
-							_eventQueue = null;
-							_timeoutQueue = null;
 						}
+
+						_quitCancelationTokenSource.Dispose();
+						_cancelCancelationTokenSource.Dispose();
+
+						_colRequests = null;
+						_colV3Multis = null;
+						_eventQueue = null;
+						_timeoutQueue = null;
 					}
 				}
 				finally
