@@ -111,6 +111,10 @@ namespace ValteMex.Net.SNMP
             _hexValue = tlv._hexValue;
             _numberValue = tlv._numberValue;
             _isNumberValue = tlv._isNumberValue;
+            if (tlv._lenBuffer != null)
+                LenBuffer.CopyIntoBuffer(tlv._lenBuffer);
+            if (tlv._dataBuffer != null)
+                DataBuffer.CopyIntoBuffer(tlv._dataBuffer);
             InitEncoding(snmpEncodingSettings);
         }
 
@@ -465,7 +469,7 @@ namespace ValteMex.Net.SNMP
                 byte[] tmpByteArray = BitConverter.GetBytes(tmpValue);
                 Array.Reverse(tmpByteArray);
                 int i = 0;
-                for (i = 0; i < 4; i++)
+                for (i = 0; i < 3; i++)
                 {
                     if (tmpByteArray[i] != 0) break;
                 }
@@ -485,7 +489,7 @@ namespace ValteMex.Net.SNMP
                 byte[] tmpByteArray = BitConverter.GetBytes(tmpValue);
                 Array.Reverse(tmpByteArray);
                 int i = 0;
-                for (i = 0; i < 8; i++)
+                for (i = 0; i < 7; i++)
                 {
                     if (tmpByteArray[i] != 0) break;
                 }

@@ -146,6 +146,24 @@ namespace Snmp.Tests
         }
 
         [Fact]
+        public void Set_of_a_zero_timeticks_value_is_parsed_and_refused_by_the_agent()
+        {
+            using (var manager = new SNMPManager())
+            {
+                SNMPRequest request = Request(2, SNMPQueryType.Set);
+                request.OIDs.Add("1.3.6.1.2.1.1.3.0", "0", SNMPValueType.OID_TYPE_TIMETICKS);
+                request.Timeout = TimeSpan.FromMilliseconds(1000);
+                request.Retries = 0;
+
+                SNMPResponse response = manager.Query(request);
+
+                // The agent parses the value and refuses the set for the read-only community:
+                // noAccess (6), not a dropped packet.
+                Assert.Equal(31006u, response.ErrorNumber);
+            }
+        }
+
+        [Fact]
         public void Unanswered_request_times_out_after_its_retries()
         {
             using (var manager = new SNMPManager())
