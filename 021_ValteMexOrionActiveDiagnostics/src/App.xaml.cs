@@ -43,6 +43,7 @@ namespace ValteMex.Orion.ActiveDiagnostics
 			ProcessCommandlineParameters(e.Args, out var isSilent);
 			if (isSilent)
 			{
+				Shutdown();
 				return;
 			}
 			RenderOptions.ProcessRenderMode = RenderMode.SoftwareOnly;
