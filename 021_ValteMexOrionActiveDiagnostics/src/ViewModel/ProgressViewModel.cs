@@ -401,7 +401,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
             catch ( Exception ex )
             {
                 ClearSuiteEngines();
-                throw ex;
+                _log.Error("Exception occurred during running diagnostic suites", ex);
+                return null;
             }
             finally
             {
