@@ -9,5 +9,5 @@ public static class DefaultJsonSerializerSettings
     /// it afterwards.
     /// </summary>
     public static readonly JsonSerializerSettings Instance =
-        new() { DateFormatString = "dd-mm-yyyy" };
+        new() { DateFormatString = "dd-MM-yyyy" };
 }

@@ -67,6 +67,16 @@ namespace Administration.Tests
         }
 
         [Fact]
+        public void DayMonthYearReleaseDateReadsItsMonth()
+        {
+            var json = "{ \"Catalog\": [ { \"Id\": \"A\", \"ReleaseDate\": \"15-03-2021\" } ] }";
+
+            var product = CreateParser().Parse(json).Catalog.Single();
+
+            Assert.Equal(new DateTime(2021, 3, 15), product.ReleaseDate);
+        }
+
+        [Fact]
         public void UnknownConditionTypeReadsAsNoCondition()
         {
             var json = "{ \"Catalog\": [ { \"Id\": \"X\", \"Installers\": [ { \"Conditions\": [ { \"Type\": \"Telepathy\" } ] } ] } ] }";
