@@ -73,11 +73,11 @@ namespace ValteMex.ReleaseManagement.Model.Security
         /// <returns>resulting code signing configuration</returns>
         public virtual CodeSigningConfig AddDefaults()
         {
-            // Certificate and PasswordFile defaults are built from DefaultStore, not SecureStore.
-            // Setting a custom SecureStore does not move them.
+            // Certificate and PasswordFile defaults are built from SecureStore.
+            // Setting a custom SecureStore moves them.
             this.SecureStore = this.SecureStore ?? DefaultStore;
-            this.Certificate = this.Certificate ?? Path.Combine(DefaultStore, "valtemex.pfx");
-            this.PasswordFile = this.PasswordFile ?? Path.Combine(DefaultStore, "private key.txt");
+            this.Certificate = this.Certificate ?? Path.Combine(this.SecureStore, "valtemex.pfx");
+            this.PasswordFile = this.PasswordFile ?? Path.Combine(this.SecureStore, "private key.txt");
             this.TimestampServer = this.TimestampServer ?? "http://timestamp.digicert.com";
             return this;
         }
