@@ -94,7 +94,7 @@ namespace ValteMex.Administration.ProductCatalog.Model.JsonConverters {
             if (value != null)
             {
                 var conversionEnabled = serializer.Context.Context == Enabled;
-                serializer.Serialize(writer, conversionEnabled ? value.ToString().ToUpperInvariant() : value);
+                writer.WriteValue(conversionEnabled ? value.ToString().ToUpperInvariant() : value);
             }
         }
     }
