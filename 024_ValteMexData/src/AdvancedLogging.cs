@@ -32,7 +32,7 @@ namespace ValteMex.Data
 
             lock (lockObj)
             {
-                if (++activeRequests == 1 || originalLevel != repo.Value.Root.Level)
+                if (++activeRequests == 1)
                 {
                     originalLevel = repo.Value.Root.Level;
                     repo.Value.Root.Level = requestedLevel;
@@ -65,7 +65,7 @@ namespace ValteMex.Data
                     return true;
                 }
 
-                return originalLevel >= Level.Verbose || repo.Value.Root.Level >= requestedLevel;
+                return originalLevel <= Level.Verbose || repo.Value.Root.Level <= requestedLevel;
             }
         }
     }
