@@ -101,7 +101,7 @@ namespace ValteMex.Data.Entity.Mapping
 
                 // Every mappingFragment child is read through the same context, so its errors are
                 // reported there; a partition with none still yields an empty partition.
-                return new Internal(element.GetElements("mappingFragment").Select(f => MappingFragment.Internal.Read(context, f)));
+                return new Internal(element.GetElements("mappingFragment").Select(f => MappingFragment.Internal.Read(context, f)).Where(f => f != null));
             }
         }
     }
