@@ -132,11 +132,16 @@ namespace ValteMex.Data.Entity.Mapping
 
             if (_entityType != null)
             {
-                // Assumes at least one partition with at least one fragment. ProcessMapping always
-                // supplies one partition, but that partition may hold zero fragments, in which
-                // case this indexing throws.
+                // Assumes at least one partition. ProcessMapping always supplies one partition,
+                // but that partition may hold zero fragments, which is reported as an error.
                 var partition = _partitions[0];
                 var fragments = partition.MappingFragments;
+                if (fragments.Count == 0)
+                {
+                    string message = string.Format("Entity '{0}' has no mapping fragments", Identity);
+                    context.AddError(ErrorCode.InvalidMapping, SchemaErrorSeverity.Error, SourceFile, LineNumber, LinePosition, message);
+                    return;
+                }
                 // The first fragment of the first partition is treated as the primary table;
                 // argument and key-column checks all measure against it.
                 MappingFragment primaryTableFragment = fragments[0];
