@@ -359,11 +359,11 @@ namespace ValteMex.Data.Entity.Mapping
             }
 
             /// <summary>
-            /// Returns a copy carrying the new property mappings. It goes through the short
-            /// constructor, so the copy has no key mappings and no source position.
+            /// Returns a copy carrying the new property mappings. The copy keeps this fragment's
+            /// key mappings and source position.
             /// </summary>
             internal Internal Update(IEnumerable<PropertyMapping.Internal> newMappings)
-                => new Internal(this.Identity, newMappings, _argumentMappings, _conditions, _joinType, _optional, _transient);
+                => new Internal(this.Identity, newMappings, _argumentMappings, _conditions, _keyMappings, _sourcePositionInfo, _joinType, _optional, _transient);
         }
     }
 }
