@@ -100,11 +100,11 @@ namespace ValteMex.Data.Entity.Mapping
                     message);
             }
 
-            // Uses the cached field rather than the Transform property, so a transform that was
-            // never read before Resolve is not resolved here.
-            if (_transform != null)
+            // Uses the Transform property rather than the cached field, so a transform that was
+            // never read before Resolve is still resolved here.
+            if (this.Transform != null)
             {
-                _transform.Resolve(context);
+                this.Transform.Resolve(context);
             }
         }
 
