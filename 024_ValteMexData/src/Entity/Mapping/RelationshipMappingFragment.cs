@@ -66,7 +66,8 @@ namespace ValteMex.Data.Entity.Mapping
 
                 IEnumerable<RelatedStorageElement.Internal> relatedStorageElements =
                     element.GetElements("relatedStorage")
-                           .Select(r => RelatedStorageElement.Internal.Read(context, r));
+                           .Select(r => RelatedStorageElement.Internal.Read(context, r))
+                           .Where(r => r != null);
 
                 return new InternalRelationshipMapping(entityName, propertyMappings, relatedStorageElements);
             }
