@@ -184,10 +184,11 @@ namespace ValteMex.Data.Entity.SchemaModel
                 }
 
                 // The Select is lazy. Rules are read, and their errors reported, only when the
-                // list wrapper enumerates the sequence. A rule that failed to read comes through
-                // as null.
+                // list wrapper enumerates the sequence. A rule that failed to read is left
+                // out.
                 var rules = element.GetElements("allow")
-                                .Select(e => AccessControlRule.Internal.Read(context, e));
+                                .Select(e => AccessControlRule.Internal.Read(context, e))
+                                .Where(r => r != null);
                 return new Internal(rules);
             }
         }
