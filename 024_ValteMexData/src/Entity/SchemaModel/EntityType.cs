@@ -1066,6 +1066,7 @@ namespace ValteMex.Data.Entity.SchemaModel
                     _verbs, _arguments, _accessControl,
                     _baseType, DisplayName, Description,
                     _displayNamePlural, _obsolescenceReason, _attributes,
+                    aliases: _aliases, metaData: _metaData,
                     sourcePositionInfo: _sourcePositionInfo, events: _events, definingQuery: _definingQuery, features: _features);
             }
 
