@@ -29,9 +29,19 @@ namespace ValteMex.Data.Entity.SchemaModel
             }
 
             // The global-filtering route is tried first, and the hosting chain only when that
-            // fails. Fragments added by a failed branch are not removed.
-            return IsGlobalFilteringFound(hostedEntity, hostEntity, pathFragments)
-                   || IsEntityHostedBy(hostedEntity, hostEntity, pathFragments);
+            // fails. Fragments added by a failed global-filtering branch are removed.
+            var fragmentCount = pathFragments.Count;
+            if (IsGlobalFilteringFound(hostedEntity, hostEntity, pathFragments))
+            {
+                return true;
+            }
+
+            while (pathFragments.Count > fragmentCount)
+            {
+                pathFragments.RemoveAt(pathFragments.Count - 1);
+            }
+
+            return IsEntityHostedBy(hostedEntity, hostEntity, pathFragments);
         }
 
         /// <summary>
