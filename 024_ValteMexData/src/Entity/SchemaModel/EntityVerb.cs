@@ -136,6 +136,7 @@ namespace ValteMex.Data.Entity.SchemaModel
                 if (String.IsNullOrEmpty(codebehind))
                 {
                     context.AddError(ErrorCode.InvalidName, SchemaErrorSeverity.Error, element, Errors.MissingAttribute("codebehind", element.Name.LocalName));
+                    return null;
                 }
                 var displayName = element.Attribute("displayName", String.Empty);
                 var description = element.Attribute("description", String.Empty);
