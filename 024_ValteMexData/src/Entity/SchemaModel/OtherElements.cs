@@ -453,9 +453,8 @@ namespace ValteMex.Data.Entity.SchemaModel
 			}
 
 			/// <summary>
-			/// Returns null when the name is missing or the events are invalid. A missing type is
-			/// reported, but parsing goes on, so the constructor's check on typeName decides what
-			/// happens next.
+			/// Returns null when the name or type is missing or the events are invalid. A missing
+			/// name or type is reported before null is returned.
 			/// </summary>
 			internal static Internal Read(ParserContext context, XElement element, bool isParentInternal = false, IEnumerable<string> parentFeatures = null)
 			{
@@ -590,7 +589,7 @@ namespace ValteMex.Data.Entity.SchemaModel
 
 				// The missing name and missing type are both reported before returning, so one
 				// pass shows every missing required attribute.
-				if (name == null)
+				if (name == null || type == null)
 				{
 					return null;
 				}
