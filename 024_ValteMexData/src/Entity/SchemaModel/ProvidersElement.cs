@@ -84,9 +84,9 @@ namespace ValteMex.Data.Entity.SchemaModel
 
         internal override void Resolve(ResolveContext context)
         {
-            // Resolve and serialization touch the dictionary directly, so they need at least one
-            // parsed or added provider; with none, the field is still null.
-            _providers.ForEach(provider => provider.Resolve(context));
+            // Resolve and serialization go through Providers, which creates the dictionary when
+            // no provider was parsed or added.
+            Providers.ForEach(provider => provider.Resolve(context));
         }
 
         #region IEnumerable<ProviderElement> Members
@@ -113,7 +113,7 @@ namespace ValteMex.Data.Entity.SchemaModel
 
         protected override void SerializeContent(XmlWriter writer)
         {
-            _providers.ForEach(provider => provider.Serialize(writer));
+            Providers.ForEach(provider => provider.Serialize(writer));
         }
 
         protected override void SerializeStartElementAttributes(XmlWriter writer)
