@@ -21,9 +21,11 @@ namespace ValteMex.Data.Query.Expressions
                 throw new ArgumentException("Invalid value for part", "part");
             }
 
-            // WeekDay and Second are rejected when the expression is built, so a bad query fails
-            // before any row is read.
-            if (_part == DatePart.WeekDay || _part == DatePart.Second)
+            // Parts that Evaluate cannot truncate to, such as WeekDay, are rejected when the expression
+            // is built, so a bad query fails before any row is read.
+            if (!(_part == DatePart.Year || _part == DatePart.Quarter || _part == DatePart.Month
+                || _part == DatePart.Week || _part == DatePart.Day || _part == DatePart.DayOfYear
+                || _part == DatePart.Hour || _part == DatePart.Minute || _part == DatePart.Second))
             {
                 throw new ArgumentException(string.Format("{0} is not supported for DATETRUNC", _part));
             }
@@ -71,6 +73,9 @@ namespace ValteMex.Data.Query.Expressions
                     break;
                 case DatePart.Minute:
                     result = new DateTime(result.Year, result.Month, result.Day, result.Hour, result.Minute, 0);
+                    break;
+                case DatePart.Second:
+                    result = new DateTime(result.Year, result.Month, result.Day, result.Hour, result.Minute, result.Second);
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();

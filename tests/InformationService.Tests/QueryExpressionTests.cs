@@ -1,0 +1,23 @@
+using System;
+using ValteMex.Data.Query.Expressions;
+using ValteMex.Data.Utility;
+using Xunit;
+
+namespace InformationService.Tests
+{
+    // Expressions the engine evaluates on each row, built as the query compiler builds them.
+    public class QueryExpressionTests
+    {
+        private static ScalarExpression<string> Text(string value) => new ScalarExpression<string>(value, TypeInformation.String);
+
+        [Fact]
+        public void DateTruncToSecondDropsMilliseconds()
+        {
+            var date = new ScalarExpression<DateTime>(new DateTime(2024, 5, 6, 7, 8, 9, 123), TypeInformation.DateTime);
+
+            var result = new DateTruncFunctionExpression(Text("second"), date).Evaluate(null);
+
+            Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), result);
+        }
+    }
+}
