@@ -243,8 +243,8 @@ namespace ValteMex.Data.Query.Expressions
             Utility.ArgumentCheck.IsOfTypeOrNull<Expression>(input, "input");
             Utility.ArgumentCheck.IsOfTypeOrNull<Expression>(elseExpression, "elseExpression");
 
-            // The type parameter is not used; the node is always given TypeInformation.Type.
-            return new SimpleCaseExpression(input as Expression, whens.Cast<SearchedCaseExpression.WhenClause>(), elseExpression as Expression, Utility.TypeInformation.Type);
+            // The node is given the caller's result type.
+            return new SimpleCaseExpression(input as Expression, whens.Cast<SearchedCaseExpression.WhenClause>(), elseExpression as Expression, type);
         }
 
         /// <summary>
@@ -258,9 +258,8 @@ namespace ValteMex.Data.Query.Expressions
         {
             Utility.ArgumentCheck.IsOfTypeOrNull<Expression>(elseExpression, "elseExpression");
 
-            // As with the simple case, the result type is fixed to TypeInformation.Type and the
-            // type argument is ignored.
-            return new SearchedCaseExpression(whens.Cast<SearchedCaseExpression.WhenClause>(), elseExpression as Expression, Utility.TypeInformation.Type);
+            // As with the simple case, the node is given the caller's result type.
+            return new SearchedCaseExpression(whens.Cast<SearchedCaseExpression.WhenClause>(), elseExpression as Expression, type);
         }
 
         /// <summary>
