@@ -19,5 +19,15 @@ namespace InformationService.Tests
 
             Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), result);
         }
+
+        [Fact]
+        public void SearchedCaseTakesElseWhenConditionIsNull()
+        {
+            var when = new SearchedCaseExpression.WhenClause(new ScalarExpression<DBNull>(DBNull.Value, TypeInformation.Boolean), Text("yes"));
+
+            var result = new SearchedCaseExpression(new[] { when }, Text("no"), TypeInformation.String).Evaluate(null);
+
+            Assert.Equal("no", result);
+        }
     }
 }

@@ -209,8 +209,9 @@ namespace ValteMex.Data.Query.Expressions
             public override object Evaluate(IToople tuple)
             {
                 // Convert.ToBoolean throws on values it cannot convert, such as DBNull, so a NULL
-                // condition fails evaluation instead of counting as false.
-                if (Convert.ToBoolean(this.WhenExpression.Evaluate(tuple)))
+                // condition is checked first and counts as false.
+                object condition = this.WhenExpression.Evaluate(tuple);
+                if (!(condition is DBNull) && Convert.ToBoolean(condition))
                 {
                     return this.ResultExpression.Evaluate(tuple);
                 } else {
