@@ -61,10 +61,9 @@ namespace ValteMex.Data.Query.Expressions
             foreach (WhenClause clause in whenClauses) {
                 object when = clause.WhenExpression.Evaluate(tuple);
 
-                // Object.Equals compares type as well as value, so a boxed Int32 5 does not equal
-                // a boxed Int64 5. A DBNull input equals a DBNull WHEN value, unlike SQL NULL
-                // semantics. A null input would throw here.
-                if (input.Equals(when)) {
+                // Numbers of different types are compared by value. A NULL input or WHEN value
+                // never matches, following SQL NULL semantics.
+                if (ValuesEqual(input, when)) {
                     return clause.ResultExpression.Evaluate(tuple);
                 }
             }
@@ -74,6 +73,43 @@ namespace ValteMex.Data.Query.Expressions
                 return DBNull.Value;
             } else {
                 return elseExpression.Evaluate(tuple);
+            }
+        }
+
+        private static bool ValuesEqual(object left, object right)
+        {
+            if (left == null || right == null || left is DBNull || right is DBNull) {
+                return false;
+            }
+            if (IsNumeric(left) && IsNumeric(right)) {
+                if (left is float || left is double || right is float || right is double) {
+                    return Convert.ToDouble(left) == Convert.ToDouble(right);
+                }
+                return Convert.ToDecimal(left) == Convert.ToDecimal(right);
+            }
+            return left.Equals(right);
+        }
+
+        private static bool IsNumeric(object value)
+        {
+            if (value.GetType().IsEnum) {
+                return false;
+            }
+            switch (System.Type.GetTypeCode(value.GetType())) {
+                case TypeCode.SByte:
+                case TypeCode.Byte:
+                case TypeCode.Int16:
+                case TypeCode.UInt16:
+                case TypeCode.Int32:
+                case TypeCode.UInt32:
+                case TypeCode.Int64:
+                case TypeCode.UInt64:
+                case TypeCode.Single:
+                case TypeCode.Double:
+                case TypeCode.Decimal:
+                    return true;
+                default:
+                    return false;
             }
         }
 
