@@ -29,5 +29,13 @@ namespace InformationService.Tests
 
             Assert.Equal("no", result);
         }
+
+        [Fact]
+        public void LikeMatchesWholeValueNotOneOfItsLines()
+        {
+            var like = new TextExpression(TextOperator.Like, Text("first line\nabc"), Text("abc"));
+
+            Assert.Equal(false, like.Evaluate(null));
+        }
     }
 }

@@ -135,11 +135,11 @@ namespace ValteMex.Data.Query.Expressions
             }
             sb.Append('$');
 
-            // IgnoreCase makes LIKE case-insensitive. With Multiline, ^ and $ also match at line
-            // breaks, so a single line of a multi-line value can satisfy the pattern.
+            // IgnoreCase makes LIKE case-insensitive. Without Multiline, ^ and $ anchor to the
+            // whole value rather than to each line of it.
             return new Regex(
                 sb.ToString(),
-                RegexOptions.Compiled | RegexOptions.Multiline | RegexOptions.IgnoreCase
+                RegexOptions.Compiled | RegexOptions.IgnoreCase
             );
         }
 
