@@ -53,6 +53,8 @@ namespace ValteMex.Data.Query.Expressions
 			{
 				// we can assume that these are site-relative URIs, they must be exact except for case
 				// find the third '/'
+				if (lhs.Length < 7 || rhs.Length < 7)
+					return 0;
 				var lhslen = lhs.IndexOf('/', 7); 
 				var rhslen = rhs.IndexOf('/', 7);
 				var lhssub = lhs.Length - lhslen;
@@ -74,6 +76,8 @@ namespace ValteMex.Data.Query.Expressions
 		/// <returns>An int that is the salted hash</returns>
 		internal static int UriGetHashCode(string uri)
 		{
+			if (uri.Length < 7)
+				return 0;
 			var start = uri.IndexOf('/', 7); // position of the 3rd slash in the URI
 			var hash = 0;
 				for (var i = start + 1; i < uri.Length; i++) // for each character after the 3rd slash
