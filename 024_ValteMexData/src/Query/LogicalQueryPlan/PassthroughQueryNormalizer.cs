@@ -108,7 +108,7 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
                 if (expression.Parameters[0].ExpressionKind == ExpressionKind.FunctionCall)
                 {
                     var leafFunction = GetRecursiveFunctionCallExpression((FunctionCallExpression) expression.Parameters[0], argumentExpression);
-                    return new FunctionCallExpression(expression.FunctionName, new[] { leafFunction }, leafFunction.ResultType);
+                    return new FunctionCallExpression(expression.FunctionName, new[] { leafFunction }, expression.ResultType);
                 }
 
                 return new FunctionCallExpression(expression.FunctionName, new[] { argumentExpression }, expression.ResultType);
