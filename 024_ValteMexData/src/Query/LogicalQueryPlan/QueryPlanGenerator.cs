@@ -143,8 +143,8 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
               ComputedPropertyRef prefRef = new ComputedPropertyRef("_HavingClauseExpr");
               // The having column needs a parent entity: the root entity itself when it is
               // storage, otherwise its first table, which assumes at least one table exists.
-              prefRef.Parent = preProcessorState.RootEntity.IsStorage ?
-                                  preProcessorState.RootEntity : preProcessorState.RootEntity.Tables.First();
+              prefRef.Parent = state.RootEntity.IsStorage ?
+                                  state.RootEntity : state.RootEntity.Tables.First();
               prefRef.ConceptualPropertyType = TypeInformation.Boolean;
 
               //Add computed field for having clause expression in select list
@@ -230,8 +230,8 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
           projectionNode.AddChild(node);
           node = projectionNode;
 
-          // OrderBy is dereferenced without a null check here, unlike the branch above.
-          if (statement.OrderBy.IsDefined)
+          // OrderBy is optional here, as in the branch above.
+          if (statement.OrderBy != null && statement.OrderBy.IsDefined)
           {
             node = VisitOrderBy(statement.OrderBy, node);
             if (statement.OrderBy.RowWindow != null)
@@ -602,9 +602,8 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
         {
           Node sourceNode = source.Accept(this);
           productNode.AddChild(sourceNode);
-          // This copies the product's outputs, still empty, into the source op, so the product
-          // node gets no outputs of its own.
-          ForwardOutputs(productOp, sourceNode.Op);
+          // The product's outputs are those of all its sources, in order.
+          ForwardOutputs(sourceNode.Op, productOp);
         }
 
         node = productNode;
@@ -880,7 +879,10 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
           return;
         }
 
+        // Aggregates inside a nested select belong to that select, not to the outer one.
+        bool found = this.hasAggregates;
         base.Visit(statement);
+        this.hasAggregates = found;
       }
     }
 #endregion
