@@ -115,9 +115,10 @@ namespace ValteMex.Data.Query.Optimizer
         {
             // Set only while the union's children are visited; GetProject reads it to search
             // upward rather than downward.
+            bool wasInsideUnion = insideUnion;
             insideUnion = true;
             Node result = base.Visit(op, node);
-            insideUnion = false;
+            insideUnion = wasInsideUnion;
             return result;
         }
 
