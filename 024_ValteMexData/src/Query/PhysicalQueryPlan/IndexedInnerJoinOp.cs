@@ -111,7 +111,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 						tuple.Tooples[outerSource] = t;
 
 						for (int i = keyValueGetterPairs.Count - 1; i >= 0; i--)
-							outerKey[i] = keyValueGetterPairs[i][outerSource](t);
+							outerKey[i] = keyValueGetterPairs[i][outerSource](tuple);
 
 						EnumerableBuffer<IToople> joinedTuples;
 						if (index.TryGetValue(outerKey, out joinedTuples))
