@@ -170,7 +170,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 			{
 				throw new QueryExecutionException(string.Format("Unknown provider {0} for entity {1}", rel.EntityRef.Table.ProviderName, rel.EntityRef.Table.Identity));
 			}
-			if (node.Parent != null && node.Parent.Op is LogicalQueryPlan.JoinOp joinOp)
+			if (node.Parent != null && node.Parent.Op is LogicalQueryPlan.JoinOp joinOp && !(joinOp is LogicalQueryPlan.FullOuterJoinOp))
 			{
 				EntityRef entityRef = rel.EntityRef;
 				BinaryExpression binaryExpression = null;
