@@ -191,10 +191,10 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
                     {
                         JoinOp h = parent.Op as JoinOp;
                         JoinOp l = nodeh.Op as JoinOp;
-                        // The two conditions are ORed so that the collapsed join keeps rows
-                        // matched by either the parent's condition or the surviving join's
+                        // The two conditions are ANDed so that the collapsed join keeps only rows
+                        // matched by both the parent's condition and the surviving join's
                         // condition.
-                        l.Condition = new BinaryExpression(ExpressionKind.Or, l.Condition, h.Condition);
+                        l.Condition = new BinaryExpression(ExpressionKind.And, l.Condition, h.Condition);
                     }
                     // Collapses a parent that was left with one child by lifting that child's op
                     // and children into the parent node.
