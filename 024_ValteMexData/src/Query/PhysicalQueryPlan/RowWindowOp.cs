@@ -62,7 +62,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 			if (WithTotalRows)
 			{
 				int count = 0;
-				List<IToople> window = new List<IToople>(to - from + 1);
+				List<IToople> window = new List<IToople>();
 				foreach (IToople t in Op)
 				{
 					count++;
