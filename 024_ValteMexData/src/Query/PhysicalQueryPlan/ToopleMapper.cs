@@ -163,10 +163,10 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
         }
 
         /// <summary>
-        /// The ordinal is a mapper index but is used directly on the wrapped tuple without mapping,
-        /// unlike the int indexer.
+        /// The ordinal is a mapper index and is mapped to the wrapped tuple index,
+        /// like the int indexer.
         /// </summary>
-        object IDataRecord.this[string name] { get { return WrappedToople[GetOrdinal(name)]; } }
+        object IDataRecord.this[string name] { get { return WrappedToople[GetToopleIndex(GetOrdinal(name))]; } }
 
         public string GetDataTypeName(int i)
         {
