@@ -1166,8 +1166,8 @@ namespace ValteMex.Data.Query.Processor
                 var source = select.FromClause.GetSourceForAlias(sourceAlias);
                 if (source == null)
                 {
-                    // This leaves the loop, so the remaining aliases are not processed.
-                    return;
+                    // Aliases that are not sources of this statement are skipped.
+                    continue;
                 }
 
                 var aggregateData = AddOrGetExistingAggregateData(source);
