@@ -186,7 +186,7 @@ namespace ValteMex.Data.Query.Processor
 			foreach (var expr in list.Expressions)
 			{
 				var result = expr.Accept(this);
-				if (result.Exclusive != null)
+				if (result.Exclusive != null && result.Remaining == null)
 				{
 					exclusive.Add(result.Exclusive);
 				}
