@@ -108,6 +108,7 @@ namespace ValteMex.Data.Query.Processor
 			}
 			processingSelect = true;
 			SelectStatement expanded = (SelectStatement)base.Visit(statement);
+			processingSelect = false;
 			// Check to see which entities are being selected and if all of them are federated.
 			FederatedEntityAggregator entityFinder = new FederatedEntityAggregator();
 			HashSet<EntityType> targetEntities = entityFinder.FindEntities(expanded);
@@ -466,6 +467,7 @@ namespace ValteMex.Data.Query.Processor
 
 		private SelectStatement GetPrunedStatement(SelectStatement statement, IEnumerable<EntityRef> entityRefs, bool aggregatesDefined, bool topDefined, bool multipleTargetProviders)
 		{
+			prunedColumnPropertiesToAlias.Clear();
 			SelectClause selectClause = statement.SelectClause;
 
 			// The select list is replaced by the referenced properties whenever the outer query or
@@ -740,9 +742,9 @@ namespace ValteMex.Data.Query.Processor
 				{
 					return obj.Identity.GetHashCode();
 				}
-				if (prop is InheritedProperty ip)
+				while (prop is InheritedProperty ip)
 				{
-					return GetHashCode(ip.OriginalProperty);
+					prop = ip.OriginalProperty;
 				}
 				return GetHashCode(prop);
 			}
