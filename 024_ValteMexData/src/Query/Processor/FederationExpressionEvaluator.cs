@@ -19,7 +19,7 @@ namespace ValteMex.Data.Query.Processor
             // Registered sites are keyed by provider name first, so a schema provider with the
             // same name keeps its site entry and is not replaced by a local one. ToDictionary
             // throws if two sites share a provider name.
-            serverList = siteRegistry.Sites.ToDictionary(s => s.ProviderName);
+            serverList = siteRegistry.Sites.ToDictionary(s => s.ProviderName, StringComparer.OrdinalIgnoreCase);
             foreach (IProviderElement provider in schema.Providers)
             {
                 if (!serverList.ContainsKey(provider.Name))
