@@ -19,7 +19,7 @@ namespace ValteMex.Data.Query.Processor
             var newColumn = new ColumnExpression(column.Expression.Accept(this), column.AliasDefined ? column.Alias : null);
             
             // The "*" in a "SELECT *" is not a real EntityExpression, and thus has no PropertyRef.
-      if (newColumn.Expression.ExpressionKind != ExpressionKind.Entity)
+      if (newColumn.Expression.ExpressionKind == ExpressionKind.Entity)
       {
         // Resolved metadata is not rebuilt by the copy, so it is carried over by reference;
         // without it the copied column would lose its binding.
