@@ -60,9 +60,9 @@ namespace ValteMex.Data.Query.Processor
                 if (clone.Expression.ExpressionKind != ExpressionKind.Entity)
 				{
 					// the clone wont have a property ref - copy the relevant bits from the original column expression.
-					normalized.PropertyRef = new ComputedPropertyRef(clone.PropertyRef.FullName);
+					normalized.PropertyRef = new ComputedPropertyRef(column.PropertyRef.FullName);
 					normalized.PropertyRef.ConceptualPropertyType = normalized.Expression.ResultType;
-					normalized.PropertyRef.Parent = clone.PropertyRef.Parent;
+					normalized.PropertyRef.Parent = column.PropertyRef.Parent;
 				}
 
 				normalized.ResultType = normalized.Expression.ResultType;
