@@ -218,11 +218,13 @@ namespace ValteMex.Data.Query.Processor
             // alias, the nearest one wins.
             for (; state != null; state = state.OuterQuery)
             {
-                foreach (var source in state.Sources)
+                foreach (var entry in state.referencedEntities)
                 {
-                    // Compares with ordinal case-sensitive string equality against
-                    // EntityRef.Alias, unlike the case-insensitive lookup of local sources.
-                    if (source.Alias == sourceAlias)
+                    var source = entry.Value;
+                    // Compares without regard to case against the query alias and against
+                    // EntityRef.Alias, like the lookup of local sources.
+                    if (string.Equals(entry.Key, sourceAlias, StringComparison.OrdinalIgnoreCase)
+                        || string.Equals(source.Alias, sourceAlias, StringComparison.OrdinalIgnoreCase))
                     {
                         // Records the outer entity so that IsInDerivedAliasCollection can report
                         // the alias as borrowed; later lookups of the same alias are not recorded
