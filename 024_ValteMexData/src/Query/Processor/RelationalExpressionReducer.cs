@@ -46,8 +46,9 @@ namespace ValteMex.Data.Query.Processor {
 
 			// If we got back a UnaryExpression with a null expression, we pulled
 			// out all of its bits.  Return null so its caller knows to ignore
-			// it.
-			if (result.Expression == null) {
+			// it.  If only part of the operand came back, dropping part of a
+			// negated condition would narrow it, so drop the whole unary too.
+			if (result.Expression == null || result.Expression != unary.Expression) {
 				return null;
 			}
 
