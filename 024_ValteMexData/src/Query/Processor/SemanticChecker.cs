@@ -593,9 +593,9 @@ namespace ValteMex.Data.Query.Processor
 
                             entityExpression.PropertyRef.Alias = alias;
                             entityExpression.PropertyRef.OutputName = inferredAlias;
-                            // Add throws on a duplicate key here, unlike the indexer assignment
-                            // used in the plain property branch above.
-                            entityExpression.PropertyRef.Parent.ComputedPropertyRefs.Add(alias, entityExpression.PropertyRef);
+                            // The indexer assignment replaces any entry under the alias, as in the
+                            // plain property branch above.
+                            entityExpression.PropertyRef.Parent.ComputedPropertyRefs[alias] = entityExpression.PropertyRef;
                         }
                      );
                 }
