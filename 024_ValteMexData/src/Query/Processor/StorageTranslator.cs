@@ -390,10 +390,9 @@ namespace ValteMex.Data.Query.Processor
             // if there are additional filter expressions don't forget to combine then with the existing filter expressions
             if (this.additionalFilterExpressions != null)
             {
-                // This assumes a where clause object exists whenever type-condition filters were
-                // produced. A statement with no where clause reaches this point with whereClause
-                // null, and dereferencing it would throw.
-                if (whereClause.Expression == null)
+                // A statement with no where clause, or an empty one, takes the type-condition
+                // filters as its whole where clause.
+                if (whereClause == null || whereClause.Expression == null)
                 {
                     whereClause = new WhereClause(this.additionalFilterExpressions);
                 }
