@@ -94,9 +94,9 @@ namespace ValteMex.Data.Query.Processor
                         if (expr != null && expr.FunctionName.Equals(FunctionToRemove, StringComparison.OrdinalIgnoreCase))
                         {
                             // The new column keeps the visited column's alias and wraps the
-                            // original reference, e.g. a subquery column MAX(x) read as s.c
+                            // visited reference, e.g. a subquery column MAX(x) read as s.c
                             // becomes MAX(s.c) outside while the subquery yields plain x.
-                            return new ColumnExpression(result, new FunctionCallExpression(FunctionToRemove, new[] { column.Expression }));
+                            return new ColumnExpression(result, new FunctionCallExpression(FunctionToRemove, new[] { result.Expression }));
                         }
                     }
                 }
