@@ -218,7 +218,7 @@ namespace ValteMex.Data.Query.Processor
                         new[] {entityType}.Concat(entityType.GetDerivedTypes(true))
                         .Select(t => ConstantExpression.Make(ValueType.String, t.FullName)));
 
-                    return new BinaryExpression(ExpressionKind.In, binary.Left, list, binary.Negate);
+                    return new BinaryExpression(ExpressionKind.In, binary.Left.Accept(this), list, binary.Negate);
                 }
             }
 
