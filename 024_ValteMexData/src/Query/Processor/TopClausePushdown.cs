@@ -575,7 +575,7 @@ namespace ValteMex.Data.Query.Processor
 
 			// create a new top statement with a TOP top clause over a processed subquery,
 			return new SelectStatement(
-				new SelectClause(currentStatement.SelectClause.Top, currentStatement.SelectClause.Distinct, selectColumns),
+				new SelectClause(currentStatement.SelectClause.Top, statement.SelectClause.Distinct || currentStatement.SelectClause.Distinct, selectColumns),
 				statement.FromClause,
 				statement.WhereClause,
 				groupBy,
