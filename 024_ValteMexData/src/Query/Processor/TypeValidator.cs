@@ -213,14 +213,17 @@ namespace ValteMex.Data.Query.Processor
             // When the column's property already carries the merged type, the column is returned
             // unchanged and nothing is rebuilt.
             PropertyRef propertyRef = columnExpression.PropertyRef;
-            if (topType == propertyRef.ConceptualPropertyType)
+            if (topType == (propertyRef == null ? columnExpression.ResultType : propertyRef.ConceptualPropertyType))
             {
                 return columnExpression;
             }
 
             // The shared PropertyRef is changed in place, so anything else holding this
             // PropertyRef sees the new type as well.
-            columnExpression.PropertyRef.ConceptualPropertyType = topType;
+            if (propertyRef != null)
+            {
+                columnExpression.PropertyRef.ConceptualPropertyType = topType;
+            }
             TypeChanger typeChanger = new TypeChanger
             {
                 NewType = topType
@@ -365,7 +368,7 @@ namespace ValteMex.Data.Query.Processor
                                                      subselect.Withs,
                                                      subselect.Return,
                                                      subselect.Tag,
-                                                     subselect.SelectClause.Columns[0].PropertyRef.ConceptualPropertyType);
+                                                     subselect.SelectClause.Columns[0].ResultType);
                 }
 
                 // For non-entity columns the shared PropertyRef is updated in place to the
