@@ -240,7 +240,7 @@ namespace ValteMex.Data.Query.Processor
                     {
                         // Non-array parameter values go through ToString(), so a non-string value
                         // is treated as Uri text.
-                        uriTargets.Add(GetUriTarget(value.ToString(), schema));
+                        uriTargets.Add(GetUriTarget(value == null ? null : value.ToString(), schema));
                     }
                     // The rewrite now embeds parameter values in the query structure, so a cached
                     // plan would be wrong for other values.
@@ -342,7 +342,7 @@ namespace ValteMex.Data.Query.Processor
                             var select = statement.Unions[0].Select;
                             var rewrittenSelect =
                                 new SelectStatement(select.SelectClause, select.FromClause, select.WhereClause,
-                                                    select.GroupBy, select.OrderBy, select.Unions.Skip(1), select.Withs, statement.Return, select.Tag);
+                                                    select.GroupBy, select.OrderBy, statement.Unions.Skip(1), select.Withs, statement.Return, select.Tag);
                             return rewrittenSelect.Accept(this);
                         }
                         else if (statements.Count == 1 && statement == statements[0])
