@@ -133,9 +133,8 @@ namespace ValteMex.Data.Query.Processor
 		{
 			var rewrittenExpression = joinClause.OnFragment.Accept(this);
 			var rewrittenSource = joinClause.Source.Accept(this) as SourceExpression;
-			// Both flags require the source to have changed, so a join whose only change is a
-			// rewritten ON fragment is returned unchanged.
-			var onChanged = !ReferenceEquals(joinClause.Source, rewrittenSource) && !ReferenceEquals(joinClause.OnFragment, rewrittenExpression);
+			// The join is rebuilt when either its source or its ON fragment has changed.
+			var onChanged = !ReferenceEquals(joinClause.OnFragment, rewrittenExpression);
 			var onlyOnChanged = !ReferenceEquals(joinClause.Source, rewrittenSource) && ReferenceEquals(joinClause.OnFragment, rewrittenExpression);
 			if (onChanged || onlyOnChanged)
 				return new JoinClause(rewrittenSource, joinClause.Type, rewrittenExpression, joinClause.Tag);
