@@ -367,7 +367,7 @@ namespace ValteMex.Data.Query.Swql
 
         internal override void Visit(ConstantExpression literal)
         {
-            Write(literal.ToString());
+            Write("{0}", literal.ToString());
         }
 
         internal override void Visit(BinaryExpression binary)
