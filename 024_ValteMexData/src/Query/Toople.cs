@@ -314,8 +314,8 @@ namespace ValteMex.Data.Query
                 else
                 if (e1.GetType().IsArray)
                 {
-                    object[] array1 = (object[])e1;
-                    object[] array2 = other[i] as object[];
+                    object[] array1 = ((Array)e1).Cast<object>().ToArray();
+                    object[] array2 = (other[i] as Array)?.Cast<object>().ToArray();
 
                     if (array2 == null)
                     {
@@ -377,7 +377,7 @@ namespace ValteMex.Data.Query
                     {
                         if (t.GetType().IsArray)
                         {
-                            object[] t1 = (object[])t;
+                            object[] t1 = ((Array)t).Cast<object>().ToArray();
                             for (int k = 0; k < t1.Length; ++k)
                             {
                                 if (t1[k] != null)
