@@ -92,7 +92,7 @@ namespace ValteMex.Data.SWQL.AST
         }
 
         public ConstantExpression(ConstantExpression expression)
-            : this(expression._type, expression._value)
+            : this(expression._type, expression._value, expression.ResultType)
         {
         }
 
