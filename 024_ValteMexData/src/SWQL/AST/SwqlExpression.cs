@@ -73,13 +73,13 @@ namespace ValteMex.Data.SWQL.AST
 			{
 				return false;
 			}
-			// Result type is not compared, although GetHashCode mixes it in.
+			// Result type is not compared, and GetHashCode leaves it out as well.
 			return _expressionType == other._expressionType;
 		}
 
 		public override int GetHashCode()
 		{
-			return _expressionType.GetHashCode() * 397 ^ _type.GetHashCode();
+			return _expressionType.GetHashCode();
 		}
 	}
 }
