@@ -138,8 +138,7 @@ namespace ValteMex.Data.SWQL
                 }
 
                 // WHERE, GROUP BY and ORDER BY are passed even when they are absent, so overrides
-                // must accept null. ORDER BY columns are read without a check, so OrderBy must not
-                // be null.
+                // must accept null. ORDER BY columns are walked only when OrderBy is present.
                 if (! visitor.Visit (selectStatement.WhereClause))
                 {
                     return false;
@@ -155,7 +154,7 @@ namespace ValteMex.Data.SWQL
                     return false;
                 }
 
-                if (! Enumerate<OrderByColumn>(selectStatement.OrderBy.Columns, visitor.Visit))
+                if (selectStatement.OrderBy != null && ! Enumerate<OrderByColumn>(selectStatement.OrderBy.Columns, visitor.Visit))
                 {
                     return false;
                 }
