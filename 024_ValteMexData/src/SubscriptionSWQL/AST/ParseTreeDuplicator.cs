@@ -23,14 +23,28 @@ namespace ValteMex.Data.SubscriptionSWQL.AST
                 changed |= (eventSubscriptionQuery.Condition != condition);
             }
 
+            List<IncludeExpression> includeExpressions = null;
+            if (eventSubscriptionQuery.IncludeExpressions != null)
+            {
+                includeExpressions = new List<IncludeExpression>();
+                foreach (IncludeExpression include in eventSubscriptionQuery.IncludeExpressions)
+                {
+                    var includeExpression = include.Accept(this) as IncludeExpression;
+                    changed |= (includeExpression != include);
+                    if (includeExpression != null)
+                    {
+                        includeExpressions.Add(includeExpression);
+                    }
+                }
+            }
+
             if (!changed)
             {
                 return eventSubscriptionQuery;
             }
 
-            // Only the condition is visited here; the include expressions are passed through as
-            // they are.
-            return new EventSubscriptionQuery(eventSubscriptionQuery.IndicationType, condition, eventSubscriptionQuery.IncludeExpressions);
+            // Both the condition and the include expressions are visited here.
+            return new EventSubscriptionQuery(eventSubscriptionQuery.IndicationType, condition, includeExpressions);
         }
 
         public override Expression Visit(ChangeSubscriptionQuery changeSubscriptionQuery)
