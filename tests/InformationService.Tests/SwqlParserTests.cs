@@ -84,6 +84,18 @@ namespace InformationService.Tests
         }
 
         [Theory]
+        [InlineData("core", false)]
+        [InlineData("core-_", true)]
+        public void SubscriptionLike_MatchesTheWholeText(string pattern, bool expected)
+        {
+            var query = (ConditionSubscriptionQuery)SubscriptionSWQLParser.Parse(
+                "SUBSCRIBE ON Orion.Nodes N WHERE N.Caption LIKE '" + pattern + "'");
+            var properties = new Dictionary<string, object> { { "N.Caption", "core-1" } };
+
+            Assert.Equal(expected, ConditionEvaluator.Evaluate(query.ConditionClause.Filter, properties, null, null));
+        }
+
+        [Theory]
         [InlineData("SUBSCRIBE ON Test.Item I WHERE Name = 'a'", null)]
         [InlineData("SUBSCRIBE ON Test.Item I WHERE Missing = 'a'", "Entity Test.Item does not have property Missing.")]
         [InlineData("SUBSCRIBE ON Test.Missing M WHERE Name = 'a'", "Entity Test.Missing does not exists.")]

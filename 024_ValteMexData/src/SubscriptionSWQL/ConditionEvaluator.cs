@@ -205,11 +205,11 @@ namespace ValteMex.Data.SubscriptionSWQL
             if (input == null)
                 return false;
 
-            // After escaping, % becomes any run of characters and _ becomes one character. Only
-            // the start is anchored, so "ab%" matches "abc" and "ab" also matches "abc".
+            // After escaping, % becomes any run of characters and _ becomes one character, and
+            // both ends are anchored, so "ab%" matches "abc" but "ab" does not.
             pattern = "^" + Regex.Escape(pattern)
                 .Replace("%", ".*")
-                .Replace("_", ".");
+                .Replace("_", ".") + "$";
 
             // With Multiline, ^ may also match after a newline inside the text.
             return Regex.IsMatch(input, pattern, RegexOptions.Multiline | RegexOptions.IgnorePatternWhitespace);
