@@ -567,7 +567,7 @@ namespace ValteMex.Data.SubscriptionSWQL
                 buffer.AppendFormat("'{0}'", formattedValue);
             }
             else
-                buffer.Append(value);
+                buffer.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
         }
 
         /// <summary>
