@@ -402,7 +402,7 @@ namespace ValteMex.Data.Utility
 
 			// Array types map by their element type with the array flag set, so int[] gives an
 			// Int32 array.
-			if (type.IsArray)
+			if (type.IsArray && !TypeHelper.clrTypes.ContainsKey(type))
 				return new TypeInformation(GetTypeInformation(type.GetElementType()).DataType, true);
 
 			if (!TypeHelper.clrTypes.TryGetValue(type, out TypeInformation result))
