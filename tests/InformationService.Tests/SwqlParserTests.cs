@@ -95,6 +95,15 @@ namespace InformationService.Tests
             Assert.Equal(expected, ConditionEvaluator.Evaluate(query.ConditionClause.Filter, properties, null, null));
         }
 
+        [Fact]
+        public void SwisUri_QuotedValueKeepsAnEscapedQuoteBeforeASlash()
+        {
+            var uri = ValteMex.Data.Utility.SwisUri.Parse("swis://host/Orion/Orion.Nodes/Caption=\"a\"\"/b\",NodeID=1");
+
+            Assert.Equal("a\"/b", uri.Filter["Caption"].Value);
+            Assert.Equal("1", uri.Filter["NodeID"].Value);
+        }
+
         [Theory]
         [InlineData("SUBSCRIBE ON Test.Item I WHERE Name = 'a'", null)]
         [InlineData("SUBSCRIBE ON Test.Item I WHERE Missing = 'a'", "Entity Test.Item does not have property Missing.")]

@@ -489,7 +489,7 @@ namespace ValteMex.Data.Utility
                         inQuotedString = false;
                         TransitionToState(ParserState.End);
                     }
-                    else if (uri[i + 1] == '/' || uri[i + 1] == ',')
+                    else if (!skipNextQuote && (uri[i + 1] == '/' || uri[i + 1] == ','))
                     {
                         // quoted string ends here...
                         inQuotedString = false;
