@@ -386,8 +386,7 @@ namespace ValteMex.Data
 
             foreach (var attr in Attributes)
             {
-                hash = hash * 61 + attr.Key.GetHashCode();
-                hash = hash * 61 + attr.Value.GetHashCode();
+                hash += attr.Key.GetHashCode() * 61 + attr.Value.GetHashCode();
             }
 
             return hash;
