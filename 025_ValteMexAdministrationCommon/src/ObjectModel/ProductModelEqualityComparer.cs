@@ -23,8 +23,8 @@ namespace ValteMex.Administration.Common.ObjectModel
 		}
 
 		/// <summary>
-		/// Hashes Id and Version with the same pattern as PackageReferenceComparer, but Id is
-		/// hashed without lowercasing.
+		/// Hashes Id and Version with the same pattern as PackageReferenceComparer, with Id
+		/// lowercased before hashing.
 		/// </summary>
 		public int GetHashCode(ProductModel obj)
 		{
@@ -32,7 +32,7 @@ namespace ValteMex.Administration.Common.ObjectModel
 			{
 				// Unchecked lets the arithmetic wrap on overflow. A null Id or Version contributes
 				// 0.
-				return ((13 * 7) + (obj.Id != null ? obj.Id.GetHashCode() : 0)) * 7 + (obj.Version != null ? obj.Version.GetHashCode() : 0);
+				return ((13 * 7) + (obj.Id != null ? obj.Id.ToLowerInvariant().GetHashCode() : 0)) * 7 + (obj.Version != null ? obj.Version.GetHashCode() : 0);
 			}
 		}
 	}
