@@ -53,15 +53,17 @@ namespace ValteMex.Administration.Common.Options
             string optionName = optionInfo.Name;
             PropertyInfo propertyToSet = optionInfo.PropertyInfo;
 
-            // An option that was not supplied counts as valid and is still resolved, so resolvers
-            // must give a default when the key is missing.
+            // An option that was not supplied counts as valid and, unless another name of the same
+            // property was supplied, is still resolved, so resolvers must give a default when the key is missing.
             var validationResult = options.Values.ContainsKey(optionName)
                 ? Validate(optionInfo, options.Values)
                 : new ValidationRuleResult(optionInfo.Name, string.Empty, true);
 
             // A value that fails validation is never assigned, and the property keeps whatever it
             // held before.
-            if (validationResult.IsValid)
+            if (validationResult.IsValid
+                && (options.Values.ContainsKey(optionName)
+                    || !registeredOptions.Any(other => other.PropertyInfo == propertyToSet && options.Values.ContainsKey(other.Name))))
             {
                 SetOptionProperty(optionInfo, propertyToSet);
             }
@@ -120,9 +122,12 @@ namespace ValteMex.Administration.Common.Options
                 registeredOptions.Add(aliasOption);
             }
 
-            // The main name is always added after the alias, even when it is null or empty.
-            var option = new OptionInfoWrapper(optionPropertyAttribute.OptionName, validationRule, resolver, propertyInfo);
-            registeredOptions.Add(option);
+            // The main name is added after the alias, unless it is null or empty and an alias stands in for it.
+            if (!string.IsNullOrEmpty(optionPropertyAttribute.OptionName) || string.IsNullOrEmpty(optionPropertyAttribute.Alias))
+            {
+                var option = new OptionInfoWrapper(optionPropertyAttribute.OptionName, validationRule, resolver, propertyInfo);
+                registeredOptions.Add(option);
+            }
         }
 
         /// <summary>
