@@ -181,7 +181,7 @@ namespace ValteMex.InformationService.Linq.Core
                 foreach (XElement el in innerElements)
                 {
                     var masterProperty = el.Name.LocalName;
-                    if (this.propertiesPerEntity[name].Contains(masterProperty))
+                    if (this.propertiesPerEntity.ContainsKey(name) && this.propertiesPerEntity[name].Contains(masterProperty))
                     {
                         PropertyInfo property = null;
                         // If no property matches, characters are trimmed from the end of the name
@@ -195,6 +195,9 @@ namespace ValteMex.InformationService.Linq.Core
 
                             masterProperty = masterProperty.Substring(0, masterProperty.Length - 1);
                         }
+
+                        if (property == null)
+                            continue;
 
                         // A leaf element is one value; an element with children is converted as an
                         // array of its decoded child values.
