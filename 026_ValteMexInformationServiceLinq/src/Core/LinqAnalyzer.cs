@@ -816,6 +816,11 @@ namespace ValteMex.InformationService.Linq.Core
 
         protected override Expression VisitMember(MemberExpression m)
         {
+            if (m.Expression == null)
+            {
+                return m;
+            }
+
             Expression source = m.Expression.Accept(this);
 
             MemberInitExpression memberInit = null;
