@@ -60,7 +60,7 @@ namespace ValteMex.InformationService.Linq.Core
             {
                 return enumerable.GetEnumerator();
             }
-            return ((IEnumerable<T>)queryProvider.Execute(expression)).GetEnumerator();
+            return ((IEnumerable<T>)queryProvider.Execute(GetExpression())).GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -70,7 +70,7 @@ namespace ValteMex.InformationService.Linq.Core
             {
                 return enumerable.GetEnumerator();
             }
-            return ((IEnumerable)queryProvider.Execute(expression)).GetEnumerator();
+            return ((IEnumerable)queryProvider.Execute(GetExpression())).GetEnumerator();
         }
 
         #endregion IQueryable
