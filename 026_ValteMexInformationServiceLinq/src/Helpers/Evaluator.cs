@@ -64,7 +64,7 @@ namespace ValteMex.InformationService.Linq.Helpers
 
             internal Expression Eval(Expression exp)
             {
-                return exp.Accept(this);
+                return base.Visit(exp);
             }
 
             public override Expression Visit(Expression exp)
