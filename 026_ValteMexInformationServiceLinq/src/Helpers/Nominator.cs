@@ -25,7 +25,7 @@ namespace ValteMex.InformationService.Linq.Helpers
         internal HashSet<Expression> Nominate(Expression expression)
         {
             candidates = new HashSet<Expression>();
-            expression.Accept(this);
+            this.Visit(expression);
             return candidates;
         }
 
