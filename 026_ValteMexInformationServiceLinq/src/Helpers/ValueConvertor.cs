@@ -97,7 +97,7 @@ namespace ValteMex.InformationService.Linq.Helpers
                     // TypeDescriptor.GetConverter picks up converters registered through
                     // RegisterTypeConverter, including the bool converter added in the static
                     // constructor.
-                    propertyValue = TypeDescriptor.GetConverter(t).ConvertFrom(value);
+                    propertyValue = TypeDescriptor.GetConverter(t).ConvertFrom(null, cultureInfo, value);
                 }
 
                 // Every DateTime result is turned into UTC before it is returned.
