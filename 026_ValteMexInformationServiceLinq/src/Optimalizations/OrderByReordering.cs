@@ -76,6 +76,9 @@ internal class OrderByReordering : SwqlTreeVisitor
 					Top = selectClause.Top,
 					WithRows = selectClause.WithRows,
 					WithLimitation = selectClause.WithLimitation,
+					Count = selectClause.Count,
+					Any = selectClause.Any,
+					AsLeftJoin = selectClause.AsLeftJoin,
 					OrderBy = orderBy?.ToList().AsReadOnly()
 				};
 			}
@@ -98,7 +101,7 @@ internal class OrderByReordering : SwqlTreeVisitor
 			return new JoinClause
 			{
 				Type = join.Type,
-				Join = join.Join,
+				Join = expr,
 				Condition = expression,
 				ResultType = join.ResultType,
 				Alias = join.Alias,
@@ -150,14 +153,14 @@ internal class OrderByReordering : SwqlTreeVisitor
 					ColumnExpression columnExpression2 = existingColumn.Expression as ColumnExpression;
 					if (existingColumn.Expression == ordering.Expr || (columnExpression != null && columnExpression2 != null && columnExpression.TableAlias == columnExpression2.TableAlias && columnExpression.Name == columnExpression2.Name))
 					{
-						expression = new ColumnExpression(columnExpression.Type, alias, columnExpression.ColumnAlias, existingColumn.Name, num)
+						expression = new ColumnExpression(ordering.Expr.Type, alias, columnExpression?.ColumnAlias ?? existingColumn.Name, existingColumn.Name, num)
 						{
-							NavigationPath = columnExpression.NavigationPath
+							NavigationPath = columnExpression?.NavigationPath
 						};
 						break;
 					}
+					num++;
 				}
-				num++;
 				if (expression == ordering.Expr)
 				{
 					if (list == null)
@@ -171,7 +174,7 @@ internal class OrderByReordering : SwqlTreeVisitor
 					list.Add(new ColumnsClause(text, ordering.Expr));
 					expression = new ColumnExpression(expression.Type, alias, text, text, num)
 					{
-						NavigationPath = columnExpression.NavigationPath
+						NavigationPath = columnExpression?.NavigationPath
 					};
 				}
 				list2.Add(new OrderByClause
