@@ -148,7 +148,7 @@ public class SwqlTreeVisitor : ExpressionVisitor
 	protected override Expression VisitBinary(BinaryExpression node)
 	{
 		// A bare member operand of && or || becomes an explicit comparison with true. When both
-		// sides are member accesses, only the left one is rewritten here.
+		// sides are member accesses, both are rewritten.
 		if ((node.NodeType == ExpressionType.AndAlso || node.NodeType == ExpressionType.OrElse) && node.Left.NodeType == ExpressionType.MemberAccess)
 		{
 			return CreateBinaryExpressionForSingleProperty(node, leftSide: true);
@@ -210,7 +210,12 @@ public class SwqlTreeVisitor : ExpressionVisitor
 		BinaryExpression left = Expression.Equal(expression2, Expression.Convert(Expression.Constant(true), propertyType));
 		if (leftSide)
 		{
-			return base.VisitBinary(Expression.MakeBinary(node.NodeType, left, node.Right));
+			BinaryExpression binary = Expression.MakeBinary(node.NodeType, left, node.Right);
+			if (node.Right.NodeType == ExpressionType.MemberAccess)
+			{
+				return CreateBinaryExpressionForSingleProperty(binary, leftSide: false);
+			}
+			return base.VisitBinary(binary);
 		}
 		return base.VisitBinary(Expression.MakeBinary(node.NodeType, node.Left, left));
 	}
