@@ -249,7 +249,7 @@ namespace ValteMex.InformationService.Linq
 				null);
 			var instance = result.GetResult() as IList;
 			if (!singleValueResult) return instance;
-			// First and ElementAt throw on an empty result; the other single-value operators
+			// First, Single, Last and ElementAt throw on an empty result; the other single-value operators
 			// return the default of the element type.
 			if ((instance == null ? 0 : instance.Count) <= 0)
 			{
@@ -374,7 +374,7 @@ namespace ValteMex.InformationService.Linq
 		{
 			// Only these operators require an element; the "OrDefault" variants have different
 			// names and so fall through to returning the default.
-			var requiredMethods = new[] {"First", "ElementAt"};
+			var requiredMethods = new[] {"First", "Single", "Last", "ElementAt"};
 			var method = expression as MethodCallExpression;
 			if (method == null) return false;
 			return requiredMethods.Contains(method.Method.Name);
