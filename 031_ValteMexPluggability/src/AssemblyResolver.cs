@@ -24,6 +24,7 @@ namespace ValteMex.Pluggability
 
         public virtual Assembly AssemblyResolutionFailed(object sender, ResolveEventArgs args)
         {
+            if (args.RequestingAssembly == null) return null;
             var requestingAssemblyPath = Path.GetDirectoryName(args.RequestingAssembly.Location);
             Log.LogInformation("Assembly " + args.Name + " failed to load.  Attempting assembly resolution. pathToPlugins = " + pathToPlugins + " pathOfRequestingAssembly = " + requestingAssemblyPath);
             // A trailing backslash on the plug-in path is appended to the requesting directory
