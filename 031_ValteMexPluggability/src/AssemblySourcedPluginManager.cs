@@ -44,7 +44,18 @@ namespace ValteMex.Pluggability
             Log.LogInformation($"Loading referenced assemblies of {assembly.FullName}");
 
             // Load all referenced assemblies into context
-            var referencedAssemblies = assembly.GetReferencedAssemblies().Select(an => Assembly.Load(an));
+            var referencedAssemblies = assembly.GetReferencedAssemblies().Select(an =>
+            {
+                try
+                {
+                    return Assembly.Load(an);
+                }
+                catch (FileNotFoundException)
+                {
+                    Log.LogWarning($"Referenced assembly {an.FullName} could not be found");
+                    return null;
+                }
+            });
 
             foreach (var childAssembly in referencedAssemblies)
             {
@@ -71,7 +82,7 @@ namespace ValteMex.Pluggability
             // The root is yielded last, and only if includeAssembly accepts it.
             providedAssemblies.Add(assembly);
             bool includeParentAssembly = includeAssembly(assembly);
-            if (includeParentAssembly)
+            if (includeParentAssembly && assembly == rootAssembly)
             {
                 yield return assembly;
             }
