@@ -52,9 +52,9 @@ namespace ValteMex.Pluggability.IoC
                                 builder.AddConfiguration(configuration);
                             }).BuildServiceProvider();
                         var instance = serviceProvider.GetService<ILoggerFactory>();
-                        // LoggerProviders must be set before the first logger is resolved, or the
-                        // foreach throws on null.
-                        foreach (var loggerProvider in LoggerProviders)
+                        // LoggerProviders should be set before the first logger is resolved; if it
+                        // is null, no extra providers are added.
+                        foreach (var loggerProvider in LoggerProviders ?? Array.Empty<ILoggerProvider>())
                         {
                             instance.AddProvider(loggerProvider);
                         }
