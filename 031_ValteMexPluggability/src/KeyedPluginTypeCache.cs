@@ -46,7 +46,7 @@ namespace ValteMex.Pluggability
 
             var pluginManagerRegistration = pluginManager as IPluginManager;
             // The default type is registered so the container can build it as a fallback.
-            if (pluginManagerRegistration != null && !pluginManagerRegistration.IsRegistered(defaultPluginType))
+            if (pluginManagerRegistration != null && defaultPluginType != null && !pluginManagerRegistration.IsRegistered(defaultPluginType))
                 pluginManagerRegistration.Register(Castle.MicroKernel.Registration.Component.For(defaultPluginType).ImplementedBy(defaultPluginType));
         }
 

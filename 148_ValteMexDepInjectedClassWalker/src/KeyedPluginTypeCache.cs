@@ -22,8 +22,8 @@ namespace ValteMex.DepInjectedClassWalker
             this.pluginManager = pluginManager ?? throw new ArgumentNullException(nameof(pluginManager));
             this.defaultPluginType = defaultPluginType;
             // Registration of the default type only happens when the provider also implements
-            // IPluginManager; a plain IPluginProvider must already be able to create it.
-            if (pluginManager is IPluginManager manager) //Check to see if plugin manager also provides the registration fuction.
+            // IPluginManager and a default type is given; a plain IPluginProvider must already be able to create it.
+            if (pluginManager is IPluginManager manager && defaultPluginType != null) //Check to see if plugin manager also provides the registration fuction.
             {
                 if (!manager.IsRegistered(defaultPluginType))
                 {
