@@ -34,9 +34,9 @@ namespace ValteMex.Orion.Feature.Client.Filtering
                 return input;
             }
 
-            // Intersect removes duplicates from the output. Matching uses the set's comparer,
+            // Distinct removes duplicates from the output. Matching uses the set's comparer,
             // which ignores case.
-            return input.Intersect(allowedFeatures);
+            return input.Where(allowedFeatures.Contains).Distinct();
         }
 
         private readonly Lazy<Dictionary<FeatureContext, IReadOnlySet<string>>> _contextToFeatureMapLazy;
