@@ -29,7 +29,7 @@ namespace ValteMex.Orion.Feature.Client.Filtering
 
             try
             {
-                using (var fileStream = new FileStream(FilePath, FileMode.Open))
+                using (var fileStream = new FileStream(FilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     var filterSettings = SerializationHelper.Deserialize<FeatureFilterFile>(fileStream);
                     // ToDictionary throws on two user keys that differ only in case, since
