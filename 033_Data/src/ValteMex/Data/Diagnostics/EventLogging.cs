@@ -180,12 +180,19 @@ namespace ValteMex.Data.Diagnostics
                 }
                 catch(Exception ex)
                 {
-                    // This second SourceExists call is outside a try, so a registry access error
-                    // here escapes to the caller of WriteEntry.
-                    if (EventLog.SourceExists(mEventSource) == false)
+                    // This second SourceExists call can fail with the same registry access error,
+                    // so it is wrapped as well and the current source is kept.
+                    try
                     {
-                        mLog.Error("Failed to create EventSource " + mEventSource + ". It would be used default EventSource " + DEFAULT_EVENT_SOURCE, ex);
-                        mEventSource = DEFAULT_EVENT_SOURCE;
+                        if (EventLog.SourceExists(mEventSource) == false)
+                        {
+                            mLog.Error("Failed to create EventSource " + mEventSource + ". It would be used default EventSource " + DEFAULT_EVENT_SOURCE, ex);
+                            mEventSource = DEFAULT_EVENT_SOURCE;
+                        }
+                    }
+                    catch (Exception checkEx)
+                    {
+                        mLog.Error("Failed to check EventSource " + mEventSource + ".", checkEx);
                     }
                 }
 
