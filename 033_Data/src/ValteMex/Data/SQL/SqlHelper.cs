@@ -163,7 +163,17 @@ namespace ValteMex.Data.SQL
 
             DateTime timeStarted = DateTime.Now;
 
-            IDataReader result = command.ExecuteReader(connectionOpenedInternally ? CommandBehavior.CloseConnection : CommandBehavior.Default);
+            IDataReader result;
+            try
+            {
+                result = command.ExecuteReader(connectionOpenedInternally ? CommandBehavior.CloseConnection : CommandBehavior.Default);
+            }
+            catch
+            {
+                if (connectionOpenedInternally)
+                    command.Connection.Dispose();
+                throw;
+            }
 
             SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
 
@@ -195,7 +205,17 @@ namespace ValteMex.Data.SQL
 
             DateTime timeStarted = DateTime.Now;
 
-            IDataReader result = command.ExecuteReader(behavior);
+            IDataReader result;
+            try
+            {
+                result = command.ExecuteReader(behavior);
+            }
+            catch
+            {
+                if (connection == null)
+                    command.Connection.Dispose();
+                throw;
+            }
 
             SqlLogging.LogLongRunningQuery(timeStarted, SqlLogging.GetQueryLogString(command));
             LogToStatistics(command.CommandText, TimeSpan.FromMilliseconds(stopwatch.ElapsedMilliseconds), 0, command);
