@@ -40,7 +40,7 @@ namespace ValteMex.Orion.Core.Common
                     // from the readable files only, and is empty if none load.
                     try
                     {
-                        using (var reader = new FileStream(schemaFile, FileMode.Open))
+                        using (var reader = new FileStream(schemaFile, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {
                             var xmlSerializer = new XmlSerializer(typeof(NetObjectTypes));
                             using (var textReader = new System.Xml.XmlTextReader(reader))

@@ -79,7 +79,7 @@ namespace ValteMex.Orion.Core.Common
                     // before the failure stay in the list.
                     try
                     {
-                        using (var fs = new FileStream(netObjectTypeFileName, FileMode.Open))
+                        using (var fs = new FileStream(netObjectTypeFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {
                             XmlSerializer xmlSerializer = new XmlSerializer(typeof(NetObjectTypes));
                             // External resolution is turned off so schema files cannot pull in
