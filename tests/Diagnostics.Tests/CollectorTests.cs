@@ -164,5 +164,27 @@ namespace Diagnostics.Tests
             }
             Directory.Delete(engine, true);
         }
+
+        [Fact]
+        public void ASecondStartWhileRunningLeavesTheRunRunningAndCancellable()
+        {
+            string engine = EngineFolder("<Diagnostics Description='Slow'><exec Description='Wait' Command='sleep' Arguments='60' /></Diagnostics>");
+            var log = new Log();
+            using (var contract = ContractFactory.Create(engine, log))
+            {
+                string zip = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".zip");
+                contract.RunDiagnostics(new ExecutionParameters { ZipFilePath = zip, IncludedTasks = new List<string> { "Wait" } });
+                Assert.Equal(DiagnosticsState.Running, contract.GetProgress().State);
+
+                contract.RunDiagnostics(new ExecutionParameters { ZipFilePath = zip, IncludedTasks = new List<string> { "Wait" } });
+                Assert.Equal(DiagnosticsState.Running, contract.GetProgress().State);
+
+                var cancel = new Thread(() => contract.CancelDiagnostics(DiagnosticsState.Cancelled));
+                cancel.Start();
+                Assert.True(cancel.Join(TimeSpan.FromSeconds(30)), "cancel did not return");
+                Assert.Equal(DiagnosticsState.Cancelled, contract.GetProgress().State);
+            }
+            Directory.Delete(engine, true);
+        }
     }
 }

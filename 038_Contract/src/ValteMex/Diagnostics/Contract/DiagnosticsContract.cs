@@ -49,12 +49,14 @@ namespace ValteMex.Diagnostics.Contract
 
         public void RunDiagnostics(ExecutionParameters p)
         {
+            bool alreadyRunning = false;
             try
             {
                 // Only one run at a time; a finished, failed, timed-out or cancelled run may be
                 // started again.
                 if (progress.State == DiagnosticsState.Running)
                 {
+                    alreadyRunning = true;
                     throw new InvalidOperationException("Diagnostics has already been started");
                 }
 
@@ -71,10 +73,10 @@ namespace ValteMex.Diagnostics.Contract
 
                 log.DebugFormat("Diagnostics will be generated to {0}, ignoring log files older than {1} days.", filePath, executionParameters.IgnoreFilesOlderThanDays);
                 
+                progress.State = DiagnosticsState.Running;
                 currentThread = new Thread(StartDiagnostics) { IsBackground = true };
                 currentThread.Start();
                 
-                progress.State = DiagnosticsState.Running;
                 // Ticks recur every check interval on a thread-pool thread until Cancel disposes
                 // the timer.
                 timer = new Timer(timeoutCheckInterval.TotalMilliseconds ) { AutoReset = true };
@@ -84,7 +86,7 @@ namespace ValteMex.Diagnostics.Contract
             catch (Exception exception)
             {
                 // A Timeout already recorded is kept rather than replaced by Error.
-                if (progress.State != DiagnosticsState.Timeout)
+                if (!alreadyRunning && progress.State != DiagnosticsState.Timeout)
                 {
                     progress.State = DiagnosticsState.Error;
                 }
