@@ -105,13 +105,15 @@ SELECT [Id]
             {
                 cmd.Parameters.AddWithValue("@id", receiptToken);
 
-                var rdr = SqlHelper.ExecuteReader(cmd);
-                if (!rdr.Read())
+                using (var rdr = SqlHelper.ExecuteReader(cmd))
                 {
-                    return null;
-                }
+                    if (!rdr.Read())
+                    {
+                        return null;
+                    }
 
-                return ReadOne(rdr);
+                    return ReadOne(rdr);
+                }
             }
         }
 
