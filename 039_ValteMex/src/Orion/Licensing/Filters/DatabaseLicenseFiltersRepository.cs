@@ -46,10 +46,9 @@ SELECT [Id]
                     var filters = LoadAll(dataReader).ToArray();
                     if (Log.IsTraceEnabled)
                     {
-                        // String.Join returns one string, and DefaultIfEmpty on a string works
-                        // over its characters, so with no filters the printout is empty and not
-                        // "NONE".
-                        string printout = String.Join(Environment.NewLine, filters.AsEnumerable()) .DefaultIfEmpty("NONE");
+                        // DefaultIfEmpty is applied to the filter texts before joining, so with no
+                        // filters the printout is "NONE".
+                        string printout = String.Join(Environment.NewLine, filters.Select(f => f.ToString()).DefaultIfEmpty("NONE"));
                         Log.Trace("Loaded license filters:" + Environment.NewLine + printout);
                     }
                     return filters;
@@ -77,7 +76,7 @@ SELECT [Id]
                     Log.Trace($"Inserting new license filter for productname={licenseFamilyIdentity.ProductName} and version={licenseFamilyIdentity.LicenseVersion}. tag={tag ?? "null"}] type={licenseType?.ToString() ?? "null"}, applicationMode={applicationMode}");
                     // With SET NOCOUNT off the count can be -1 or higher, so the check means "no
                     // exception" and says nothing about whether a row was added.
-                    var result = SqlHelper.ExecuteNonQuery(sqlCommand) >= 0; //Insert, however doesn't return number of rows effected (because of the IF NOT EXISTS)
+                    var result = SqlHelper.ExecuteNonQuery(sqlCommand) >= -1; //Insert, however doesn't return number of rows effected (because of the IF NOT EXISTS)
                     return result;
                 }
             }
