@@ -119,7 +119,7 @@ namespace ValteMex.Orion.Security.Certificates
 			store.Open(OpenFlags.ReadWrite);
 			try
 			{
-				X509Certificate2Collection certificateCollection = store.Certificates.Find(X509FindType.FindBySubjectName, finalCertificate.SubjectName.Name.Replace("CN=", string.Empty), false);
+				X509Certificate2Collection certificateCollection = store.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, finalCertificate.SubjectName.Name, false);
 				if (certificateCollection.Count > 0)
 				{
 					store.RemoveRange(certificateCollection);
