@@ -677,7 +677,7 @@ namespace ValteMex.Orion.Security
         ///</summary>
         public static void ClearCertificateCache()
         {
-            _orionCertificate2 = new Lazy<X509Certificate2>(GetCertificateFromSystem);
+            _orionCertificate2 = new Lazy<X509Certificate2>(GetCertificateFromSystem, LazyThreadSafetyMode.PublicationOnly);
         }
 
         internal static string DecryptXml(string encryptedText)
