@@ -101,6 +101,20 @@ namespace Credentials.Tests
         }
 
         [Fact]
+        public void StoredContentCredentialNoLongerMatchesOnceItsContentChanges()
+        {
+            var credential = new UsernamePasswordCredentialWithContent("admin", "secret", "key-one") { Name = "api" };
+            Manager.AddCredential("Orion", credential);
+            ICredentialMatch edited = new UsernamePasswordCredentialWithContent("admin", "secret", "key-two");
+            ICredentialMatch unchanged = new UsernamePasswordCredentialWithContent("admin", "secret", "key-one");
+
+            var stored = Manager.GetCredential<UsernamePasswordCredentialWithContent>(credential.ID.Value);
+
+            Assert.False(edited.Match(stored));
+            Assert.True(unchanged.Match(stored));
+        }
+
+        [Fact]
         public void UndecryptableSecretFailsTheReadUnlessErrorsAreIgnored()
         {
             var credential = new UsernamePasswordCredential { Name = "proxy", Username = "u", Password = "p" };

@@ -24,8 +24,7 @@ namespace ValteMex.Orion.Core.SharedCredentials.Credentials
         public string Password { get; set; }
 
         /// <summary>
-        /// Virtual, but the derived content class hides it with a new method instead of overriding
-        /// it.
+        /// Virtual; the derived content class overrides it to compare Content too.
         /// </summary>
         public virtual bool Match(Credential otherCredential)
         {

@@ -20,10 +20,10 @@ namespace ValteMex.Orion.Core.SharedCredentials.Credentials
         public string Content { get; set; }
 
         /// <summary>
-        /// Hides the base Match; a call through a UsernamePasswordCredential reference ignores
+        /// Overrides the base Match; a call through a UsernamePasswordCredential reference also compares
         /// Content.
         /// </summary>
-        public bool Match(Credential otherCredential)
+        public override bool Match(Credential otherCredential)
         {
             var cred = otherCredential as UsernamePasswordCredentialWithContent;
             if (cred == null)

@@ -29,10 +29,9 @@ namespace ValteMex.Orion.Core.SharedCredentials.Credentials
         public string Password { get; set; }
 
         /// <summary>
-        /// Any subclass instance with equal username and password matches here, even if its extra
-        /// fields differ.
+        /// Virtual, so a subclass with extra fields compares them too.
         /// </summary>
-        public bool Match(Credential otherCredential)
+        public virtual bool Match(Credential otherCredential)
         {
             var tmp = otherCredential as UsernamePasswordCredential;
             if (tmp == null)

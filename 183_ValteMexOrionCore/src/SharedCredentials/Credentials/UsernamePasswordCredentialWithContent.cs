@@ -25,10 +25,10 @@ namespace ValteMex.Orion.Core.SharedCredentials.Credentials
         public string Content { get; set; }
 
         /// <summary>
-        /// "new" hides the base Match, so a call through ICredentialMatch or a base-class reference
-        /// runs the base version and ignores Content.
+        /// Overrides the base Match, so a call through ICredentialMatch or a base-class reference
+        /// also compares Content.
         /// </summary>
-        public new bool Match(Credential otherCredential)
+        public override bool Match(Credential otherCredential)
         {
             var tmp = otherCredential as UsernamePasswordCredentialWithContent;
             if (tmp == null)
