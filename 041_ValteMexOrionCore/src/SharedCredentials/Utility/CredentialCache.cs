@@ -23,7 +23,17 @@ namespace ValteMex.Orion.Core.SharedCredentials.Utility
             // AddOrGetExisting returns null when the new Lazy was stored, so our own Lazy is used.
             // Otherwise the one already cached is used. Wrapping the factory in Lazy means that
             // threads sharing one cached entry run the database load at most once.
-            return (value as Lazy<T> ?? newValue).Value;
+            var lazy = value as Lazy<T> ?? newValue;
+            try
+            {
+                return lazy.Value;
+            }
+            catch
+            {
+                // A failed load is not kept, so the next call tries the load again.
+                Cache.Remove(key);
+                throw;
+            }
         }
 
         internal static CredentialEntity[] GetAllCredentials()

@@ -19,7 +19,7 @@ namespace ValteMex.Orion.Core.SharedCredentials.Utility
 		private static T AddOrGetExisting<T>(string key, Func<T> newValueFactory)
 		{
 			// The Lazy wrapper makes concurrent callers share whichever entry was stored first. A
-			// factory exception is kept by the Lazy and rethrown until the entry expires.
+			// failed load is removed, so the next call tries the load again.
 			var lazyValue = new Lazy<T>(newValueFactory);
 			// AddOrGetExisting returns null when this call inserted the entry, hence the fallback
 			// to the local Lazy.
@@ -28,7 +28,15 @@ namespace ValteMex.Orion.Core.SharedCredentials.Utility
 			        AbsoluteExpiration = 
 			               new DateTimeOffset(DateTime.Now + SharedCredentialsSettings.Instance.SharedCredentialCacheRefreshInterval)
 			    }) as Lazy<T> ?? lazyValue;
-			return result.Value;
+			try
+			{
+				return result.Value;
+			}
+			catch
+			{
+				Cache.Remove(key);
+				throw;
+			}
 		}
 
 	    internal static CredentialEntity[] GetAllCredentials()
