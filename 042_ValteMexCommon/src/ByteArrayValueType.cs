@@ -121,6 +121,13 @@ namespace ValteMex.Common
             // Compares encoded bytes, so two values match only if their byte forms are identical.
             // A null value matches only null storage.
             var otherBytes = other != null ? GetBytes(other) : null;
+            if (FixedLength > 0 && otherBytes != null && otherBytes.Length != FixedLength)
+            {
+                var fixedBytes = new byte[FixedLength];
+                var copyLength = Math.Min(otherBytes.Length, FixedLength);
+                Array.Copy(otherBytes, otherBytes.Length - copyLength, fixedBytes, FixedLength - copyLength, copyLength);
+                otherBytes = fixedBytes;
+            }
 
             if (otherBytes == null && _data == null) return true;
 
