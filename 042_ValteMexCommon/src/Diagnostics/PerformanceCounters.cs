@@ -143,9 +143,9 @@ namespace ValteMex.Common.Diagnostics
             // Inactive.
             ThreadPool.QueueUserWorkItem(this.RegisterCounters, waitForInitialization);
 
-            waitForInitialization.WaitOne(waitTimeout);
+            bool completed = waitForInitialization.WaitOne(waitTimeout);
 
-            return this.initialized;
+            return completed && PerformanceCounterCategory.Exists(this.categoryName);
         }
 
         public void Dispose()
