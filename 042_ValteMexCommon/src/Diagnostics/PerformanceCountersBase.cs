@@ -250,18 +250,25 @@ namespace ValteMex.Common.Diagnostics
         }
 
         /// <summary>
-        /// This path calls InternalInstallCounters without taking PerformanceCounterCategoryLock,
-        /// unlike DoInstallCounters.
+        /// This path goes through DoInstallCounters, so it takes PerformanceCounterCategoryLock
+        /// like the other overloads.
         /// </summary>
         private void InstallCountersProc(object state)
         {
             var threadPackage = (ThreadStateData)state;
 
-            InternalInstallCounters(threadPackage.InstanceName);
+            DoInstallCounters(threadPackage.InstanceName);
 
             // Set is called even when the install fails, because InternalInstallCounters catches
             // and logs its own exceptions.
-            threadPackage.WorkCompletionEvent.Set();
+            try
+            {
+                threadPackage.WorkCompletionEvent.Set();
+            }
+            catch (ObjectDisposedException)
+            {
+                // The owner was disposed after the wait timed out; nobody is waiting any more.
+            }
         }
 
         //Entry point for installing thru met0hod calls
