@@ -111,9 +111,14 @@ namespace ValteMex.Common.Net
                         {
                             return;
                         }
-                        // No try/catch here, so an exception from EndGetIPv4HostEntry ends this
-                        // background thread without calling SetComplete.
-                        dnsAsync.HostEntry = DnsHelper.EndGetIPv4HostEntry(dnsAsync.Handle);
+                        // A failed IPv4 lookup completes the request with no host entry.
+                        try
+                        {
+                            dnsAsync.HostEntry = DnsHelper.EndGetIPv4HostEntry(dnsAsync.Handle);
+                        }
+                        catch (Exception)
+                        {
+                        }
                         dnsAsync.SetComplete();
                     }
                 }
