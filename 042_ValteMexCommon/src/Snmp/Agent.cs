@@ -258,20 +258,23 @@ namespace ValteMex.Common.Snmp
 				}
 			}
 			// The query runs on one static COM instance shared by every Agent, and the result is
-			// read back from snmp.Response afterwards, so concurrent Send calls can read each
-			// other's responses.
-			snmp.Query( r, false );
-			DetermSNMPErrorType();
+			// read back from snmp.Response afterwards, so the query and the read are done under
+			// one lock on that instance.
 			Response response = new Response();
-			// Values are copied out in the library's index order, so the response keeps the order
-			// the library returns.
-			foreach ( DA.OID oid in EnumerateOIDs( snmp.Response.OIDs ) )
+			lock ( snmp )
 			{
-				Instance instance = new Instance();
-				instance.OID = oid.OID;
-				instance.Value = oid.Value;
-				instance.ValueType = ( ValueType ) oid.ValueType;
-				response.OIDs.Add( instance );
+				snmp.Query( r, false );
+				DetermSNMPErrorType();
+				// Values are copied out in the library's index order, so the response keeps the order
+				// the library returns.
+				foreach ( DA.OID oid in EnumerateOIDs( snmp.Response.OIDs ) )
+				{
+					Instance instance = new Instance();
+					instance.OID = oid.OID;
+					instance.Value = oid.Value;
+					instance.ValueType = ( ValueType ) oid.ValueType;
+					response.OIDs.Add( instance );
+				}
 			}
 			if ( log.IsDebugEnabled )
 			{
