@@ -59,6 +59,7 @@ namespace ValteMex.Common.Synchronization
             catch (Exception ex)
             {
                 log.Error("Error EnterLock", ex);
+                throw;
             }
 
             return LockAcquired;
@@ -147,6 +148,7 @@ namespace ValteMex.Common.Synchronization
             catch (Exception ex)
             {
                 log.Error("Error EnterLock", ex);
+                throw;
             }
 
             return LockAcquired;
