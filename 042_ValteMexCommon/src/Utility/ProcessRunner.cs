@@ -115,6 +115,8 @@ namespace ValteMex.Common.Utility
                         if (proc.WaitForExit(250))
                         {
                             exited = true;
+                            // The untimed wait lets the asynchronous output handlers finish.
+                            proc.WaitForExit();
                             break;
                         }
                     } while (!options.RunCancelled.WaitOne(0));
