@@ -138,8 +138,8 @@ namespace ValteMex.Common.Utility
                 RegistryHelperEx.SafeRegistryHandle key = ParsePath(ref tempPath);
                 int[] rootKeys = ParseOptions(options, false);
                 // Only the first computed flag is used, so with KeyBoth the process's own view is
-                // listed. Write access is requested even though the method only reads.
-                int result = NativeMethods.RegOpenKeyEx(key, tempPath, 0, KEY_WRITE | rootKeys[0], out RegistryHelperEx.SafeRegistryHandle subKey);
+                // listed. Only read access is requested, as the method only reads.
+                int result = NativeMethods.RegOpenKeyEx(key, tempPath, 0, KEY_READ | rootKeys[0], out RegistryHelperEx.SafeRegistryHandle subKey);
                 if (result == ERROR_SUCCESS && !subKey.IsInvalid)
                 {
                     return GetSubKeyNames(subKey);
@@ -160,7 +160,7 @@ namespace ValteMex.Common.Utility
                 string tempPath = path;
                 RegistryHelperEx.SafeRegistryHandle key = ParsePath(ref tempPath);
                 int[] rootKeys = ParseOptions(options, false);
-                int result = NativeMethods.RegOpenKeyEx(key, tempPath, 0, KEY_WRITE | rootKeys[0], out RegistryHelperEx.SafeRegistryHandle subKey);
+                int result = NativeMethods.RegOpenKeyEx(key, tempPath, 0, KEY_READ | rootKeys[0], out RegistryHelperEx.SafeRegistryHandle subKey);
                 if (result == ERROR_SUCCESS && !subKey.IsInvalid)
                 {
                     return GetValueNames(subKey);
@@ -182,9 +182,8 @@ namespace ValteMex.Common.Utility
             if (NativeMethods.SystemInfo.dwNumberOfProcessors == 0)
             {
                 // Uses the native system info when the version test passes, so a 32-bit process on
-                // a 64-bit OS still sees the OS architecture rather than its emulated one. Because
-                // Minor is tested on its own, a version such as 6.0 falls back to GetSystemInfo.
-                if (Environment.OSVersion.Version.Major >= 5 && Environment.OSVersion.Version.Minor >= 1)
+                // a 64-bit OS still sees the OS architecture rather than its emulated one.
+                if (Environment.OSVersion.Version >= new Version(5, 1))
                     NativeMethods.GetNativeSystemInfo(ref NativeMethods.SystemInfo);
                 else
                     NativeMethods.GetSystemInfo(ref NativeMethods.SystemInfo);
@@ -305,9 +304,8 @@ namespace ValteMex.Common.Utility
         private static int[] ParseOptions(Options options, bool writeAccess)
         {
             // Returns a single zero flag whenever the OS is not 64-bit or the version check fails,
-            // so every caller loops exactly once with no view flag. The minor-version test means a
-            // version like 6.0 also takes this branch.
-            if (!IsOS64bit() || Environment.OSVersion.Version.Major < 5 || Environment.OSVersion.Version.Minor < 1)
+            // so every caller loops exactly once with no view flag.
+            if (!IsOS64bit() || Environment.OSVersion.Version < new Version(5, 1))
             {
                 return new int[] {0};   // Win9x platforms ignore WOW_64 options
             }
@@ -483,10 +481,9 @@ namespace ValteMex.Common.Utility
                         charCount += s.Length + 1;
                     }
                     byte[] byteArray = Encoding.Unicode.GetBytes(valueMSZ);
-                    // charCount now leaves out the final terminator, so the byte count stops one
-                    // character before the end of the array. With {"ab","c"} that is 10 bytes of
-                    // the 12.
-                    result = NativeMethods.RegSetValueEx(hkey, valueName, 0, valueKind, byteArray, charCount * 2);
+                    // The byte count covers the whole array, final terminator included. With
+                    // {"ab","c"} that is all 12 bytes.
+                    result = NativeMethods.RegSetValueEx(hkey, valueName, 0, valueKind, byteArray, byteArray.Length);
                     break;
                 default:
                     string valueSZ = value.ToString();      // According CLR's behavior - call value object's overridden ToString method
