@@ -68,5 +68,22 @@ namespace Reporting.Tests
                 HttpContext.Current = null;
             }
         }
+
+        [Fact]
+        public void ReportUpdatedUnderNoIdIsStoredInTheSession()
+        {
+            var report = new Report { Name = "Inventory" };
+            try
+            {
+                SignedInRequest("admin");
+                SessionCache.Instance.Update(Guid.Empty, report);
+
+                Assert.Same(report, SessionCache.Instance.Where(e => e.Config == report).Single().Config);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+        }
     }
 }

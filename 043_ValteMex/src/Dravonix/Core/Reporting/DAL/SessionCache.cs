@@ -327,19 +327,18 @@ namespace ValteMex.Orion.Core.Reporting.DAL
 					JobConfig = data,
 					LastAccess = DateTime.Now
 				};
-				// The result is not checked, so without a session the new entry is never stored
-				// yet its id is still returned.
-				WithinCache(list =>
+				// Without a session the new entry is not stored and the check below throws.
+				entry = WithinCache(list =>
 				{
 					entry.ResourceDalKey = (list.Max(x => (int?)x.ResourceDalKey) ?? 0) + 1;
 					list.Add(entry);
 					return entry;
 				});
 			}
-			entry.JobConfig = data;
-
 			if (entry == null)
 				throw new NotSupportedException("No session exists to store this job");
+			entry.JobConfig = data;
+
 			return entry.CacheId;
 		}
 
@@ -389,8 +388,8 @@ namespace ValteMex.Orion.Core.Reporting.DAL
 			if (entry == null)
 			{
 				// Store keeps the given id only when it is not Guid.Empty; with Guid.Empty a fresh
-				// id is made and the reload finds nothing.
-				Store(id, report);
+				// id is made and used for the reload.
+				id = Store(id, report);
 				// Need to load entry again for update config properties
 				entry = WithinCache(x => x.FirstOrDefault(y => y.CacheId == id));
 			}
