@@ -62,5 +62,14 @@ namespace Reporting.Tests
             Assert.DoesNotContain("${", swql);
             Assert.Matches(@"N\.LastBoot < '\d{4}-\d\d-\d\dT\d\d:\d\d:\d\d'\) AS data", swql);
         }
+
+        [Fact]
+        public void NotInOperatorKeepsOnlyValuesOutsideTheList()
+        {
+            var notIn = new OperatorNotIn();
+
+            Assert.Equal(true, notIn.Evaluate("Cisco", "Juniper"));
+            Assert.Equal(false, notIn.Evaluate("Cisco", "Cisco"));
+        }
     }
 }

@@ -331,7 +331,7 @@ namespace ValteMex.Orion.Core.Reporting
 		public override void ParseQuery(Expr ex, IQueryBuilderContext context)
 		{
 			context.ProcessExpression(ex.Child[0]);
-			context.Append("IN (");
+			context.Append(" IN (");
 			context.Append(ex.Child[1].Value);
 			context.Append(")");
 		}
@@ -357,14 +357,14 @@ namespace ValteMex.Orion.Core.Reporting
 		public override void ParseQuery(Expr ex, IQueryBuilderContext context)
 		{
 			context.ProcessExpression(ex.Child[0]);
-			context.Append("NOT IN (");
+			context.Append(" NOT IN (");
 			context.Append(ex.Child[1].Value);
 			context.Append(")");
 		}
 
 		public object Evaluate(object left, object right)
 		{
-			return object.Equals(left, right);
+			return !object.Equals(left, right);
 		}
 
 		public object EvaluateInvariant(object left, object right)
