@@ -12,31 +12,49 @@ public class DraftCache
     /// </summary>
     private static Dictionary<string, DraftEntry> reportDrafts = new Dictionary<string, DraftEntry>();
 
+    private static readonly object reportDraftsLock = new object();
+
     public static DraftEntry GetCurrentUserDraft()
     {
         // Only the latest wizard id per user is kept; setting a draft replaces any earlier one.
-        return reportDrafts.TryGetValue(HttpContext.Current.User.Identity.Name, out var result) ? result : null;
+        lock (reportDraftsLock)
+        {
+            return reportDrafts.TryGetValue(HttpContext.Current.User.Identity.Name, out var result) ? result : null;
+        }
     }
 
     public static void SetCurrentUserDraft(Guid reportWizardId)
     {
-        reportDrafts[HttpContext.Current.User.Identity.Name] = new DraftEntry
+        var entry = new DraftEntry
         {
             ReportId = reportWizardId,
             LastChange = DateTime.Now
         };
+        lock (reportDraftsLock)
+        {
+            reportDrafts[HttpContext.Current.User.Identity.Name] = entry;
+        }
     }
 
     public static void CleanDraftForCurrentUser()
     {
-        reportDrafts.Remove(HttpContext.Current.User.Identity.Name);
+        lock (reportDraftsLock)
+        {
+            reportDrafts.Remove(HttpContext.Current.User.Identity.Name);
+        }
     }
 
     public static bool DraftExists()
     {
         // A draft counts only while its report is still present in the session cache, so a stale
         // entry reads as absent.
-        if (reportDrafts.TryGetValue(HttpContext.Current.User.Identity.Name, out var value) && SessionCache.Instance.Fetch(value.ReportId) != null)
+        DraftEntry value;
+        bool found;
+        lock (reportDraftsLock)
+        {
+            found = reportDrafts.TryGetValue(HttpContext.Current.User.Identity.Name, out value);
+        }
+        if (found && SessionCache.Instance.Fetch(value.ReportId) != null)
         {
             return true;
         }
