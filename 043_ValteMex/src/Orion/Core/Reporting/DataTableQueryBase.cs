@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Configuration;
+using System.Globalization;
 using ValteMex.InformationService.Contract2;
 using ValteMex.Logging;
 using ValteMex.Orion.Core.Common.InformationService;
@@ -428,7 +429,7 @@ namespace ValteMex.Orion.Core.Reporting
 
             if (keyFieldName != null && this.InstanceSiteId != null)
             {
-                context.AppendFormat(" AND {0}.InstanceSiteId = {1}", context.FromAlias, context.GetFullFieldName("InstanceSiteId"));
+                context.AppendFormat(" AND {0}.InstanceSiteId = {1}", context.FromAlias, string.Join(".", originalFromAlias, this.NormalizeFieldName("InstanceSiteId")));
             }
 
             context.MasterEntityJoins.Add(context.Builder.ToString());
@@ -899,11 +900,10 @@ namespace ValteMex.Orion.Core.Reporting
                 {
                     if (((DateTime)value).Kind == DateTimeKind.Local || ((DateTime)value).Kind == DateTimeKind.Unspecified)
                     {
-                        // The current UTC offset is applied to local or unspecified dates, with
-                        // seconds dropped. For example, in a zone at UTC+02:00 the correction is
-                        // -2 hours, so 10:00 local becomes 08:00 and is then marked as UTC.
-                        var correction = DateTime.UtcNow - DateTime.Now;
-                        value = (DateTime)value + new TimeSpan(correction.Hours, correction.Minutes, 0 /*sec*/);
+                        // Local or unspecified dates are converted with the offset valid at that
+                        // date. For example, in a zone at UTC+02:00, 10:00 local becomes 08:00 and
+                        // is then marked as UTC.
+                        value = ((DateTime)value).ToUniversalTime();
                         value = DateTime.SpecifyKind((DateTime)value, DateTimeKind.Utc);
                     }
                     else
@@ -1345,7 +1345,7 @@ namespace ValteMex.Orion.Core.Reporting
                     }
                     else
                     {
-                        return value.ToString();
+                        return Convert.ToString(value, CultureInfo.InvariantCulture);
                     }
                 }
 
