@@ -92,9 +92,9 @@ namespace ValteMex.Orion.Core.Reporting
                     column = string.Format("DATEADD(day, DATEDIFF(day, 0, {0}), 0)", columnName);
                     break;
                 case DataSummarizeMode.ByDayOfWeek:
-                    // Day-of-week grouping only truncates to the day here; the weekday itself is
-                    // not extracted in this expression.
-                    column = string.Format("DATEADD(day, DATEDIFF(day, 0, {0}), 0)", columnName);
+                    // Day-of-week grouping maps each date onto the first week from day 0
+                    // (1900-01-01, a Monday), so all dates sharing a weekday fall together.
+                    column = string.Format("DATEADD(day, DATEDIFF(day, 0, {0}) % 7, 0)", columnName);
                     break;
                 case DataSummarizeMode.NoDataSummarization:
                     column = columnName;
@@ -109,18 +109,22 @@ namespace ValteMex.Orion.Core.Reporting
         {
             // The pass-through query returns every column of the user's SQL, so columns that are
             // not selected fields are dropped and the rest are reordered to match the field order.
-            // A selected field missing from the result makes the indexer return null and
-            // SetOrdinal throws.
+            // A selected field missing from the result is skipped; names match ignoring case.
             if (PassThruMode && Fields.Any())
             {
                 var columnsNames = table.Columns.OfType<DataColumn>().Select(n => n.ColumnName).ToList();
                 var fn = Fields.Select(n => n.FieldRef.PropertyName).ToList();
                 foreach (var columnsName in columnsNames)
-                    if (!fn.Contains(columnsName))
+                    if (!fn.Contains(columnsName, StringComparer.OrdinalIgnoreCase))
                         table.Columns.Remove(columnsName);
 
+                var ordinal = 0;
                 for (int i = 0; i < fn.Count; i++)
-                    table.Columns[fn[i]].SetOrdinal(i);
+                {
+                    var column = table.Columns[fn[i]];
+                    if (column != null)
+                        column.SetOrdinal(ordinal++);
+                }
             }
 
             return base.PostProcessing(table);
