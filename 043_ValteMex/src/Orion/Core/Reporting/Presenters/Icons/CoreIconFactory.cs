@@ -254,8 +254,8 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Icons
 			}
 			else
 			{
-				// DataTypeInfo is read without a null check here, unlike in TryStatus.
-				if (field.DataTypeInfo.DataType == DataType.String || isIntegerField(field))
+				// DataTypeInfo is null-checked here, as in TryStatus.
+				if (field.DataTypeInfo != null && (field.DataTypeInfo.DataType == DataType.String || isIntegerField(field)))
 				{
 					if (source.Type == DataSourceType.DataTable)
 					{
@@ -321,7 +321,7 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Icons
 			}
 			else
 			{
-				if (field.DataTypeInfo.DataType == DataType.String)
+				if (field.DataTypeInfo != null && field.DataTypeInfo.DataType == DataType.String)
 				{
 					if (source.Type == DataSourceType.DataTable)
 					{
@@ -383,7 +383,7 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Icons
 			{
 				// Only Integer is accepted here, not Integer16 or Integer64 as isIntegerField
 				// would allow.
-				if (field.DataTypeInfo.DataType == DataType.String || field.DataTypeInfo.DataType == DataType.Integer)
+				if (field.DataTypeInfo != null && (field.DataTypeInfo.DataType == DataType.String || field.DataTypeInfo.DataType == DataType.Integer))
 				{
 					if (source.Type == DataSourceType.DataTable)
 					{
@@ -429,7 +429,8 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Icons
 			string imgFormat = formatNameValue == null ? null : formatNameValue.Value;
 
 			// only run if the field is setup with the following datatype
-			if (field.DataTypeInfo.DataType != DataType.Guid
+			if (field.DataTypeInfo != null
+			    && field.DataTypeInfo.DataType != DataType.Guid
 			    && field.DataTypeInfo.DataType != DataType.Boolean
 			    && field.DataTypeInfo.DataType != DataType.DateTime
 			    && field.DataTypeInfo.DataType != DataType.Double)
