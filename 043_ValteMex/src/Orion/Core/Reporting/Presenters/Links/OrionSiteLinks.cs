@@ -29,8 +29,10 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Links
 
 			// The required value must be a boxed int; any other type throws here.
 			var instanceSiteId = (int)values.GetRequiredValue(0);
-			// If no site has this id, site is null and the Name access below throws.
+			// If no site has this id, site is null and the cell is left as it is.
 			var site = sites.Where(o => o.SiteID == instanceSiteId).FirstOrDefault();
+			if (site == null)
+				return;
 
 						// The cell text is replaced by an encoded site name, so the original text
 						// is discarded whatever its encoding.
