@@ -173,7 +173,7 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Text
 
 				control.WriteBeginTag("a");
 				control.WriteAttribute("href", "#");
-				control.WriteAttribute("onclick", string.Format("var elm = $('#{0}_HideDetails'); elm.value('false'); elm[0].form.submit(); return false;", prefix));
+				control.WriteAttribute("onclick", string.Format("var elm = $('#{0}_HideDetails'); elm.val('false'); elm[0].form.submit(); return false;", prefix));
 				control.WriteAttribute("class",   "sw-link-tiny");
 				control.Write('>');
 
@@ -379,6 +379,7 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Text
 
 				if(null == _scaleFrom)
 				{
+					_scaler = null;
 					return;
 				}
 
