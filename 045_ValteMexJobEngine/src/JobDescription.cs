@@ -492,8 +492,8 @@ namespace ValteMex.JobEngine
             // otherwise a compressed and an uncompressed copy of the same text are not equal.
             if (String.IsNullOrEmpty(jobDetailConfiguration) && String.IsNullOrEmpty(jd.jobDetailConfiguration))
             {
-                // Equality uses only type name, timeout and configuration, while GetHashCode mixes
-                // in many more fields.
+                // Equality uses only type name, timeout and configuration, and GetHashCode uses
+                // the same fields.
                 return typeName == jd.typeName
                        && timeout == jd.timeout
                        && ByteArraysEqual(compressedJobDetailConfiguration, jd.compressedJobDetailConfiguration);
@@ -524,27 +524,29 @@ namespace ValteMex.JobEngine
 
         public override int GetHashCode()
         {
-            // Multiply by 397 then XOR at each step, so field order matters; the byte array and
-            // credential contribute reference hashes.
-            return ((((((((((((((((
-                (jobNamespace != null ? jobNamespace.GetHashCode() : 0) * 397 ^
-                (typeName != null ? typeName.GetHashCode() : 0)) * 397 ^
-                timeout.GetHashCode()) * 397 ^
-                resultTTL.GetHashCode()) * 397 ^
-                runas.GetHashCode()) * 397 ^
-                (jobCredential != null ? jobCredential.GetHashCode() : 0)) * 397 ^
-                (credential != null ? credential.GetHashCode() : 0)) * 397 ^
-                (node != null ? node.GetHashCode() : 0)) * 397 ^
-                (targetNode != null ? targetNode.GetHashCode() : 0)) * 397 ^
-                (legacyEngine != null ? legacyEngine.GetHashCode() : 0)) * 397 ^
-                priority.GetHashCode()) * 397 ^
-                (jobDetailConfiguration != null ? jobDetailConfiguration.GetHashCode() : 0)) * 397 ^
-                (compressedJobDetailConfiguration != null ? compressedJobDetailConfiguration.GetHashCode() : 0)) * 397 ^
-                use64Bit.GetHashCode()) * 397 ^
-                (endpointAddress != null ? endpointAddress.GetHashCode() : 0)) * 397 ^
-                workerType.GetHashCode()) * 397 ^
-                (customWorkerCommandLine != null ? customWorkerCommandLine.GetHashCode() : 0)) * 397 ^
-                (customWorkerCommandArgs != null ? customWorkerCommandArgs.GetHashCode() : 0);
+            // Multiply by 397 then XOR at each step over the fields Equals compares; the byte
+            // array contributes a content hash.
+            int hash = (typeName != null ? typeName.GetHashCode() : 0) * 397 ^ timeout.GetHashCode();
+            if (String.IsNullOrEmpty(jobDetailConfiguration))
+            {
+                hash = hash * 397 ^ ByteArrayHash(compressedJobDetailConfiguration);
+            }
+            else
+            {
+                hash = hash * 397 ^ jobDetailConfiguration.GetHashCode();
+            }
+            return hash;
+        }
+
+        private static int ByteArrayHash(byte[] bytes)
+        {
+            if (bytes == null) return 0;
+            int hash = 17;
+            foreach (byte b in bytes)
+            {
+                hash = hash * 31 + b;
+            }
+            return hash;
         }
 
         [OnDeserializing]

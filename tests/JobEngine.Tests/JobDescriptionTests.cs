@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using ValteMex.JobEngine;
 using Xunit;
 
@@ -25,6 +26,24 @@ namespace JobEngine.Tests
             Assert.Equal("localhost", received.TargetNode.Address);
             received.Decompress();
             Assert.Equal(configuration, received.JobDetailConfiguration);
+        }
+
+        [Fact]
+        public void ReceivedCopyOfACompressedDescriptionIsFoundInASet()
+        {
+            var description = new JobDescription
+            {
+                TypeName = "Pollers.Job, Pollers",
+                JobDetailConfiguration = "<poll node=\"5\" />",
+                Timeout = TimeSpan.FromMinutes(2),
+            };
+            description.Compress();
+            var sent = new HashSet<JobDescription> { description };
+
+            var received = JobDescription.FromXml(JobDescription.ToXml(description));
+
+            Assert.Equal(description, received);
+            Assert.True(sent.Contains(received));
         }
     }
 }
