@@ -65,7 +65,7 @@ namespace ValteMex.JobEngine.Security
 			var decryptedXML = new EncryptedXml(protectedElement.OwnerDocument);
 			decryptedXML.AddKeyNameMapping(keyName, rsa);
 			decryptedXML.DecryptDocument();
-			return (XmlElement)protectedElement.OwnerDocument.FirstChild;
+			return protectedElement.OwnerDocument.DocumentElement;
 		}
 
 		public static XmlElement TripleDESEncrypt(XmlElement elementToProtect, TripleDES symmetricAlgorithm)
@@ -80,7 +80,7 @@ namespace ValteMex.JobEngine.Security
 			encryptedData.CipherData.CipherValue = encryptedElement;
 			EncryptedXml.ReplaceElement(elementToProtect, encryptedData, false);
 
-			return (XmlElement)elementToProtect.OwnerDocument.FirstChild;
+			return elementToProtect.OwnerDocument.DocumentElement;
 		}
 
 		public static XmlElement TripleDESDecrypt(XmlElement protectedElement, TripleDES symmetricAlgorithm)
@@ -90,7 +90,7 @@ namespace ValteMex.JobEngine.Security
 			var encryptedXml = new EncryptedXml();
 			var decryptedData = encryptedXml.DecryptData(data, symmetricAlgorithm);
 			encryptedXml.ReplaceData(protectedElement, decryptedData);
-			return (XmlElement)protectedElement.OwnerDocument.FirstChild;
+			return protectedElement.OwnerDocument.DocumentElement;
 		}
 	}
 
