@@ -269,10 +269,9 @@ namespace ValteMex.JobEngine
 
         public override int GetHashCode()
         {
-            // Hashes the ciphertext arrays by reference, so instances that Equals treats as equal
-            // usually get different hash codes.
-            return this.userName.GetHashCode() ^ 
-                this.password.GetHashCode() ^ 
+            // Hashes the decrypted values, matching Equals, so equal instances get equal hash codes.
+            return this.UserName.GetHashCode() ^ 
+                this.Password.GetHashCode() ^ 
                 this.securityType.GetHashCode();
         }
     }
