@@ -45,7 +45,7 @@ namespace ValteMex.Orion.TopologyDiagnostics.WebApi.Attributes
 		public override async Task OnActionExecutedAsync(HttpActionExecutedContext context, CancellationToken cancellationToken)
 		{
 			// The Exception check comes first because Response can be null when the action threw.
-			if (context.Exception != null || context.Response.Content == null)
+			if (context.Exception != null || context.Response.Content == null || !context.Response.IsSuccessStatusCode)
 			{
 				return;
 			}
