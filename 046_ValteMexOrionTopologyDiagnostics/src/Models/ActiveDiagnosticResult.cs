@@ -26,10 +26,10 @@ namespace ValteMex.Orion.TopologyDiagnostics.WebApi.Models
         public DateTime EndDate { get; set; }
 
         /// <summary>
-        /// The value is fixed to Orion and has no setter, so deserialization can't change it.
+        /// The value is fixed to Orion and its setter ignores input, so deserialization can't change it.
         /// </summary>
         [DataMember]
-        public string Category { get; } = "Orion";
+        public string Category { get { return "Orion"; } private set { } }
 
         [DataMember]
         public TimeSpan Duration { get; set; }
