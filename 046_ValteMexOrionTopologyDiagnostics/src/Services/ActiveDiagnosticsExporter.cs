@@ -15,7 +15,7 @@ namespace ValteMex.Orion.TopologyDiagnostics.WebApi.Services
             // across the day; an example is 2024-03-05_02-07-09-PM-12-34.
             var fileName = $"{DateTime.Now:yyyy-MM-dd_hh-mm-ss-tt}-{sourceNodeId}-{destinationNodeId}";
 
-            using (var memoryStream = new MemoryStream())
+            var memoryStream = new MemoryStream();
             {
                 // leaveOpen is true so disposing the archive writes the central directory without
                 // closing memoryStream.
