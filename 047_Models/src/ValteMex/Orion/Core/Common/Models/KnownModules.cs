@@ -97,14 +97,13 @@ namespace ValteMex.Orion.Core.Common.Models
             if (Directory.Exists(ModuleSettingInfoPath))
             {
                 // The search pattern is matched case-insensitively on Windows, so a file ending
-                // ".settinginfo.xml" can be returned. The case-sensitive LastIndexOf then gives -1
-                // and Substring throws.
+                // ".settinginfo.xml" can be returned. The suffix is therefore located ignoring case.
                 var settingFiles = Directory.GetFiles(ModuleSettingInfoPath, "*.SettingInfo.xml");
                 foreach (var file in settingFiles)
                  { 
                      string filename = Path.GetFileName(file);
                      // "Core.SettingInfo.xml" gives the tag "Core".
-                     string moduleTag = filename.Substring(0, filename.LastIndexOf(".SettingInfo.xml"));
+                     string moduleTag = filename.Substring(0, filename.LastIndexOf(".SettingInfo.xml", StringComparison.OrdinalIgnoreCase));
 
                      SettingInfo settingInfo;
                      try
