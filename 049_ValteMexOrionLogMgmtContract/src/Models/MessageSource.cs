@@ -42,7 +42,7 @@ namespace ValteMex.Orion.LogMgmt.Contract.Models
             // only in letter case hash alike. Null strings hash to 0.
             return HashCodeHelper.GetHashCode(
                 this.EngineId.GetHashCode(),
-                StringComparer.OrdinalIgnoreCase.GetHashCode(IpAddress),
+                IpAddress != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(IpAddress) : 0,
                 NodeId.GetHashCode(),
                 MachineType != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(MachineType) : 0,
                 Vendor != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(Vendor) : 0,
