@@ -368,6 +368,7 @@ namespace ValteMex.Orion.Collector.Plugins.Pollers
             }
 
             // signal waitAsync for AsyncWaitHangle if created
+            Thread.MemoryBarrier();
             if (this.waitAsync.IsValueCreated)
             {
                 ((ManualResetEvent)this.waitAsync.Value).Set();
@@ -415,9 +416,13 @@ namespace ValteMex.Orion.Collector.Plugins.Pollers
                     int firstSettingID = activeExecutor.PollerConfigs.First().SettingID;
 
                     var nodeSettings = this.Description.Settings[firstSettingID];
-                    // Credential is only assigned when the job has a non-empty credential, so this
-                    // lookup requires one.
-                    var credentials = this.Credential.Credentials[firstSettingID];
+                    // Credential is only assigned when the job has a non-empty credential, so the
+                    // lookup yields null when there is none.
+                    Credential credentials = null;
+                    if (this.Credential != null)
+                    {
+                        this.Credential.Credentials.TryGetValue(firstSettingID, out credentials);
+                    }
                     var pollerSettings = activeExecutor.PollerConfigs.Select(n => n.Settings);
                     if (activeExecutor.Poller.IsAsync)
                     {
@@ -507,11 +512,13 @@ namespace ValteMex.Orion.Collector.Plugins.Pollers
             }
 
             // Wait until background execution is completed
+            // Forces creation of the wait handle before IsCompleted is read, so a finish that
+            // skipped the event is seen here instead of waiting on an event that was never set.
+            WaitHandle handle = result.AsyncWaitHandle;
+            Thread.MemoryBarrier();
             if (!result.IsCompleted)
             {
-                // Forces creation of the wait handle; if completion already passed, IsCompleted
-                // prevents waiting on an event that was never set.
-                result.AsyncWaitHandle.WaitOne();
+                handle.WaitOne();
             }
 
             FinalizeCompletion();
