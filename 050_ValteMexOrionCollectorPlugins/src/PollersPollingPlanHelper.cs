@@ -111,19 +111,17 @@ namespace ValteMex.Orion.Collector.Plugins
                     // IDs 0 and 1; a key change resets the ID to 0.
                     if (curGroupSize >= maxGroupSize || isDifferentGroupKey)
                     {
-                        // The lists are handed over before being cleared below, and OrderBy is
-                        // deferred. Pollers is sorted when it is read, so the group must be
-                        // consumed before the iterator moves on.
+                        // The lists are handed over before being replaced below, and OrderBy is
+                        // deferred. Pollers is sorted when it is read.
                         curGroup.NetObjectIDs = groupEntityIDs;
                         curGroup.Pollers = groupPollers.OrderBy(pa => pa.NetObjectType).ThenBy(pa => pa.NetObjectID).ThenBy(pa => pa.PollerType);
 
                         yield return curGroup;
 
                         curGroupSize = 0;
-                        // These clear the same list instances just given to the yielded group, so
-                        // its NetObjectIDs are emptied once enumeration continues.
-                        groupEntityIDs.Clear();
-                        groupPollers.Clear();
+                        // Fresh lists are used so the yielded group keeps its own contents.
+                        groupEntityIDs = new List<int>();
+                        groupPollers = new List<PollerAssignment>();
                         curGroupID = isDifferentGroupKey ? 0: curGroupID + 1;
                         curGroup = new GroupNetObjectPollers
                                    {

@@ -184,4 +184,21 @@ namespace Topology.Tests
             public Stream CreateStream(string streamName) => Streams[streamName] = new MemoryStream();
         }
     }
+
+    public class PollingPlanGroupingTests
+    {
+        [Fact]
+        public void EachGroupOfTheSameKeyKeepsItsOwnEntities()
+        {
+            var key = new object[] { "model-a" };
+            var assignments = new[] { 1, 2, 3 }.Select(id => new ValteMex.Orion.Core.Common.Models.GroupPollerAssignment { NetObjectID = id, NetObjectType = "N", PollerType = "P", GroupKeyValues = key });
+
+            var groups = PollersPollingPlanHelper.GroupPollersByNetObjectGroups(assignments, 2).ToList();
+
+            Assert.Equal(2, groups.Count);
+            Assert.Equal(new[] { 1, 2 }, groups[0].NetObjectIDs);
+            Assert.Equal(new[] { 1, 2 }, groups[0].Pollers.Select(p => p.NetObjectID));
+            Assert.Equal(new[] { 3 }, groups[1].NetObjectIDs);
+        }
+    }
 }
