@@ -31,6 +31,7 @@ namespace ValteMex.Orion.Collector.Plugins
 
         public SinglePropertyAccessor<T> AddColumn(string column, Func<T, object> convert)
         {
+            while (_convers.Count < _columns.Count) _convers.Add(null);
             _columns.Add(column);
             _convers.Add(convert);
             return this;

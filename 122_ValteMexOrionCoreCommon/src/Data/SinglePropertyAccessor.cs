@@ -52,6 +52,7 @@ namespace ValteMex.Orion.Core.Common.Data
         /// </summary>
         public SinglePropertyAccessor<T> AddColumn(string column, SinglePropertyAcccessorConvert convert)
         {
+            while (_convers.Count < _columns.Count) _convers.Add(null);
             _columns.Add(column);
             _convers.Add(convert);
             return this;
