@@ -24,26 +24,30 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProduct
 
             OrionModule result = new OrionModule();
 
-            while (reader.Read())
+            bool positioned = false;
+            while (positioned || reader.Read())
             {
+                positioned = false;
                 if (reader.NodeType == XmlNodeType.Element)
                 {
                     switch (reader.Name)
                     {
                         case DisplayNameTag:
-                            // ReadElementString moves the reader past the element. The next Read
-                            // then skips the node after it, so two adjacent recognised elements
-                            // with no whitespace between them can lose the second one.
+                            // ReadElementString moves the reader past the element, onto the next
+                            // node, so the loop does not call Read again before handling it.
                             result.DisplayName = reader.ReadElementString();
+                            positioned = true;
                             break;
                         case ModuleNameTag:
                             result.ModuleName = reader.ReadElementString();
+                            positioned = true;
                             break;
                         case ModuleVersionTag:
                             // A version that cannot be parsed is rethrown as a
                             // ModuleXmlParsingException. The original exception is not kept as the
                             // inner exception.
                             ParseVersion(reader, result);
+                            positioned = true;
                             break;
                         case ServicePackTag:
                             // Only the presence of the element matters. Its content is not read,
