@@ -531,15 +531,17 @@ namespace ValteMex.Administration.SystemInfoCollector
                 "delete from HA_PoolMemberInterfacesInfo where PoolMemberId = (select PoolMemberId from HA_PoolMembers where HostName=@HostName)",
                 new SqlParameter("HostName", hostName));
             
-            // Deletes the whole pool this host belongs to, not just this member.
-            ExecuteNonQuery(
-                "delete from HA_Pools where PoolId = (select PoolId from HA_PoolMembers where HostName=@HostName)",
-                new SqlParameter("HostName", hostName));
+            var poolId = ExecuteScalar("select PoolId from HA_PoolMembers where HostName=@HostName", new SqlParameter("HostName", hostName)) ?? DBNull.Value;
             
             // Clear FK before deleting from referenced table
             ExecuteNonQuery(
-                "update HA_PoolMembers set PoolId = NULL where PoolId = (select PoolId from HA_PoolMembers where HostName=@HostName)",
-                new SqlParameter("HostName", hostName));
+                "update HA_PoolMembers set PoolId = NULL where PoolId = @PoolId",
+                new SqlParameter("PoolId", poolId));
+            
+            // Deletes the whole pool this host belongs to, not just this member.
+            ExecuteNonQuery(
+                "delete from HA_Pools where PoolId = @PoolId",
+                new SqlParameter("PoolId", poolId));
             
             // Last step: the member row itself, which is no longer referenced.
             ExecuteNonQuery(
