@@ -241,9 +241,9 @@ namespace ValteMex.Administration.UpdateEngine.Features
 
         private IEnumerable<ProductModel> FindProductModels(IEnumerable<PackageReference> packageReferences)
         {
-            // Find can return null for packages missing from the catalog, so the resulting
-            // sequence may contain nulls.
-            return packageReferences.Select(x => packagesProvider.Find(x));
+            // Find can return null for packages missing from the catalog, so those are left
+            // out of the resulting sequence.
+            return packageReferences.Select(x => packagesProvider.Find(x)).Where(x => x != null);
         }
 
         private bool TryCreateFeatureDetails(Feature feature, out FeatureDetails featureDetails)
