@@ -511,7 +511,10 @@ namespace ValteMex.Administration.UpdateEngine
             {
                 // When the selection already holds this product, it is replaced with the first
                 // applicable update and marked as an update.
-                ReplaceMatchingSelectedProductWithApplicableUpdate(additionalUpdate);
+                if (additionalUpdate != null)
+                {
+                    ReplaceMatchingSelectedProductWithApplicableUpdate(additionalUpdate);
+                }
 
                 var calculationState = CalculateUpdateState(ManuallySelectedProducts, productsAvailableToInstall, token);
 
