@@ -64,9 +64,10 @@ namespace ValteMex.Administration.UpdateEngine
                 .Requirements
                 .Select(requirement =>
                 {
-                    // GetModel may return null for a requirement not in the catalog, and
-                    // GetOrionPlatform then dereferences it.
-                    ProductModel result = GetOrionPlatform(GetModel(requirement));
+                    // GetModel may return null for a requirement not in the catalog; such
+                    // requirements are skipped.
+                    ProductModel required = GetModel(requirement);
+                    ProductModel result = required == null ? null : GetOrionPlatform(required);
 
                     return result;
                 })
