@@ -100,12 +100,12 @@ namespace ValteMex.Administration.UpdateEngine
                 // products have been selected yet.
                 if (!installationConfigurator.IsConfigured)
                 {
-                    availableProducts.Where(product => !product.IsHidden).ToArray();
+                    ProductAvailableToInstall[] visibleProducts = availableProducts.Where(product => !product.IsHidden).ToArray();
                     if (!(installationConfigurator.SelectedProducts?.Any()).GetValueOrDefault())
                     {
                         if (!currentSetupInfo.Products.Any(x => x.Id.EqualsIgnoreCase("EOC")))
                         {
-                            SetDefaultProductsToInstall(availableProducts);
+                            SetDefaultProductsToInstall(visibleProducts);
                         }
                     }
                 }
