@@ -160,7 +160,7 @@ namespace ValteMex.Orion.Core.Common.Configuration
                 return null;
 
             if (UseSystemDefaultProxy)
-                return WebRequest.DefaultWebProxy ?? System.Net.WebRequest.GetSystemWebProxy();
+                return System.Net.WebRequest.GetSystemWebProxy();
 
             var webProxy = new WebProxy(Uri, BypassOnLocal, BypassOnLocalExceptions);
             if (!CredentialId.HasValue)

@@ -59,7 +59,7 @@ namespace ValteMex.Orion.Core.Common.Configuration
 				return null;
 
 			if (UseSystemDefaultProxy)
-				return WebRequest.DefaultWebProxy ?? WebRequest.GetSystemWebProxy();
+				return WebRequest.GetSystemWebProxy();
 
 			var proxy = new WebProxy(Uri, BypassOnLocal, BypassOnLocalExceptions);
 			// Without a stored credential, the proxy authenticates with the process's default
