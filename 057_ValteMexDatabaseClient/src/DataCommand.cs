@@ -96,7 +96,7 @@ public class DataCommand : IEquatable<DataCommand>, IComparable, IComparable<Dat
 		if (ReferenceEquals(this, other)) return 0;
 		if (other is null) return 1;
 		if (other.GetType() != GetType())
-			return 0 - other.CompareTo(this);
+			return GetType().IsAssignableFrom(other.GetType()) ? 0 - other.CompareTo(this) : DataCommand_CompareTo(other);
 		return DataCommand_CompareTo(other);
 	}
 	protected int DataCommand_CompareTo(DataCommand other)
@@ -124,7 +124,7 @@ public class DataCommand : IEquatable<DataCommand>, IComparable, IComparable<Dat
 		if (ReferenceEquals(this, other)) return true;
 		if (other is null) return false;
 		if (other.GetType() != GetType())
-			return other.Equals(this);
+			return GetType().IsAssignableFrom(other.GetType()) && other.Equals(this);
 		return DataCommand_Equals(other);
 	}
 
