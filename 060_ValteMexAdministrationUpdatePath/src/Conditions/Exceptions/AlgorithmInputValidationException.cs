@@ -48,7 +48,13 @@ namespace ValteMex.Administration.UpdatePathResolver.Conditions.Exceptions
             this.ReportProducts = info.GetBoolean("ReportProducts");
             if (this.ReportProducts)
             {
-                this.ProductsWithErrors = (ProductModel[])info.GetValue("ProductsWithErrors", typeof(ProductModel[]));
+                foreach (SerializationEntry entry in info)
+                {
+                    if (entry.Name == "ProductsWithErrors")
+                    {
+                        this.ProductsWithErrors = (ProductModel[])info.GetValue("ProductsWithErrors", typeof(ProductModel[]));
+                    }
+                }
             }
         }
 
@@ -62,7 +68,7 @@ namespace ValteMex.Administration.UpdatePathResolver.Conditions.Exceptions
 
             info.AddValue("ReportProducts", this.ReportProducts);
             // Nothing is written for an empty list even with ReportProducts true, so
-            // deserialization then asks for a missing "ProductsWithErrors" entry.
+            // deserialization then leaves ProductsWithErrors unset.
             if (this.ReportProducts && !ProductsWithErrors.IsNullOrEmpty())
             {
                 info.AddValue("ProductsWithErrors", this.ProductsWithErrors.ToArray());
