@@ -32,11 +32,11 @@ namespace ValteMex.Administration.UpdatePathResolver
         {
             var inputPackages = detectedPackages.ToArray();
             // Hotfixes are keyed by the base package they require, so a hotfix and its base
-            // collapse to one entry; two inputs with the same resulting name make ToDictionary
-            // throw.
+            // collapse to one entry; two inputs with the same resulting name are kept once.
             var packagesVersionsToUninstall = inputPackages
                 .Select(GetBasePackageOrSelf)
-                .ToDictionary(x => x.Name, x => x);
+                .GroupBy(x => x.Name)
+                .ToDictionary(g => g.Key, g => g.First());
 
             logger.Info("Calculating uninstall chain for products/components: " +
                         string.Join(", ", inputPackages.Select(x => $"{x.Name}:{x.Version}")));

@@ -3,7 +3,11 @@ using System.Linq;
 using System.Net;
 using System.IO;
 using System.Threading.Tasks;
+using ValteMex.Administration.DataProviders;
+using ValteMex.Administration.ProductCatalog.Model;
+using ValteMex.Administration.UpdatePathResolver;
 using ValteMex.Administration.UpdatePathResolver.Conditions.Exceptions;
+using ValteMex.Administration.Utils.Logger;
 using ValteMex.Administration.UpdatePathResolver.WebPua;
 using ValteMex.ReleaseManagement.Model;
 using Xunit;
@@ -73,6 +77,23 @@ namespace Administration.Tests
             var ex = Assert.Throws<OsDowngradeErrorException>(() => Calculate("2023.1.0.0", "2024.1.0.0", OsVersions.WindowsServer2019));
 
             Assert.Equal(new Version(2024, 1, 0, 0), Assert.Single(ex.ProductsWithErrors).Version);
+        }
+
+        private class Catalog : ProductCatalogQueryProvider, IUnfilteredCatalogPackagesProvider
+        {
+            public Catalog(params ProductModel[] packages) : base(packages) { }
+        }
+
+        [Fact]
+        public void UninstallChainOfAReleaseWithItsHotfixHoldsTheReleaseOnce()
+        {
+            var release = new ProductModel { Id = "CORE", Version = new Version(2023, 2, 0, 0) };
+            var hotfix = new ProductModel { Id = "CORE", Version = new Version(2023, 2, 1, 0), Stage = ProductStage.Hf, Requirements = new[] { new PackageReference("CORE", release.Version) } };
+            var resolver = new UninstallPathResolver(new Catalog(release, hotfix), new LoggerFactory());
+
+            var chain = resolver.GetUninstallChain(new[] { new PackageReference("CORE", release.Version), new PackageReference("CORE", hotfix.Version) });
+
+            Assert.Same(release, Assert.Single(chain));
         }
 
         public void Dispose() => listener.Close();
