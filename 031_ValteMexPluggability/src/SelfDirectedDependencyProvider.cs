@@ -13,7 +13,10 @@ namespace ValteMex.Pluggability
     public class SelfDirectedDependencyProvider<TPluginInterface> : DependencyProvider<Type> where TPluginInterface: class
     {
         protected override IEnumerable<Type> FindChildren(Type type) {
-            var attributes = type.GetCustomAttributes(typeof(DependsOnAttribute), true).Select(obj => obj as DependsOnAttribute);
+            // A class's own DependsOn attributes replace those of its base classes; it inherits them only when it has none.
+            var owner = type;
+            while (owner.BaseType != null && !owner.IsDefined(typeof(DependsOnAttribute), false)) owner = owner.BaseType;
+            var attributes = owner.GetCustomAttributes(typeof(DependsOnAttribute), false).Select(obj => obj as DependsOnAttribute);
             foreach (var attr in attributes)
             {
                 // Checked lazily as the children are enumerated, so one bad attribute aborts the

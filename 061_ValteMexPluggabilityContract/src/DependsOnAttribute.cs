@@ -5,7 +5,7 @@ namespace ValteMex.Pluggability.Contract
     /// <summary>
     /// An attribute that can be used to indicate dependency on another plugin
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class DependsOnAttribute : Attribute
     {
         /// <summary>
