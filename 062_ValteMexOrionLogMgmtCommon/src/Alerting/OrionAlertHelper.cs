@@ -58,8 +58,8 @@ namespace ValteMex.Orion.LogMgmt.Common.Alerting
                 return Enumerable.Empty<Common.Models.OrionAlert>();
             }
 
-            // The query is deferred and returned from inside the using block, so it is enumerated
-            // only after the context has been disposed.
+            // The query is materialized inside the using block, so it runs before the context is
+            // disposed.
             using (var logSwisLinqContext = this.swis.CreateContext())
             {
                 // Matching is a substring search for the rule GUID text within the trigger or
@@ -71,7 +71,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Alerting
                         AlertRefId = n.AlertRefID.Value,
                         Name = n.Name
                     });
-                return query;
+                return query.ToList();
             }
         }
 
