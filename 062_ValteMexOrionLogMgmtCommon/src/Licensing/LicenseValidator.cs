@@ -173,7 +173,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Licensing
                     return task1;
                 // The continuation also runs when the load faults, so a failed load never blocks
                 // later ones; it does not run after cancellation.
-                Task task2 = Task.Run(() => runOnceAction(cancellationToken), cancellationToken).ContinueWith(_ => { loadingTask = null; }, cancellationToken);
+                Task task2 = Task.Run(() => runOnceAction(cancellationToken), cancellationToken).ContinueWith(_ => { lock (syncObject) { loadingTask = null; } }, cancellationToken);
                 task2.ConfigureAwait(false);
                 loadingTask = task2;
                 task = task2;
