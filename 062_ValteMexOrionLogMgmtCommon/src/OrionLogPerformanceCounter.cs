@@ -14,8 +14,6 @@ namespace ValteMex.Orion.LogMgmt.Common
     {
         private readonly ReaderWriterLockSlim singleCounterQueueLock = new ReaderWriterLockSlim();
 
-        private readonly ReaderWriterLockSlim aggregateCounterQueueLock = new ReaderWriterLockSlim();
-
         private readonly bool includeAverageDuration;
         private readonly bool includeQueueLength;
 
@@ -30,6 +28,8 @@ namespace ValteMex.Orion.LogMgmt.Common
 
         private bool singleCounterInitialized;
         private bool aggregateCounterInitialized;
+
+        private long lastQueueLength;
 
         public OrionLogPerformanceCounter(string name)
             : this(name, true)
@@ -139,7 +139,7 @@ namespace ValteMex.Orion.LogMgmt.Common
 
                 if (includeQueueLength)
                 {
-                    long singleCounterQueueLength = singleCounterInitialized ? singleCounter.GetValue(queueLengthName) : 0;
+                    long singleCounterQueueLength = Interlocked.Exchange(ref lastQueueLength, 0);
                     aggregateCounter.SetValue(queueLengthName, aggregateCounter.GetValue(queueLengthName) - singleCounterQueueLength);
                 }
 
@@ -200,8 +200,9 @@ namespace ValteMex.Orion.LogMgmt.Common
         }
 
         /// <summary>
-        /// The queue length is set, not incremented, and the counters are written only when the
-        /// value actually changes.
+        /// The single counter's queue length is set, not incremented, and written only when the
+        /// value actually changes; the aggregate gets only this process's change, so it holds the sum
+        /// over processes.
         /// </summary>
         public void SetQueueLength(int value)
         {
@@ -212,7 +213,11 @@ namespace ValteMex.Orion.LogMgmt.Common
 
             if (aggregateCounterInitialized && includeQueueLength)
             {
-                CompareExchangeValue(aggregateCounter, queueLengthName, value, aggregateCounterQueueLock, (last, actual) => last != actual);
+                long delta = value - Interlocked.Exchange(ref lastQueueLength, value);
+                if (delta != 0)
+                {
+                    aggregateCounter.IncrementBy(queueLengthName, delta);
+                }
             }
         }
 
