@@ -350,7 +350,8 @@ namespace ValteMex.Orion.LogMgmt.Common.Settings
 
         /// <summary>
         /// Outbound forwarding checks, where this service is the client. Unlike the inbound side, a
-        /// missing server certificate is rejected by default.
+        /// server certificate with chain errors or a name mismatch, or a missing one, is rejected by
+        /// default.
         /// </summary>
         [Setting(
             Name = "Secure Syslog Forwarding TCP TLS Setting CheckRevocationErrors",
@@ -363,7 +364,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Settings
 
         [Setting(
             Name = "Secure Syslog Forwarding TCP TLS Setting IgnoreCertificateChainErrors",
-            Default = true,
+            Default = false,
             Description = "If true, a server certificate with chain errors is still validated.",
             AllowServerOverride = true,
             ServiceRestartDependencies = new[] { "ValteMexSyslogService" }
@@ -372,7 +373,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Settings
 
         [Setting(
             Name = "Secure Syslog Forwarding TCP TLS Setting IgnoreCertificateNameMismatch",
-            Default = true,
+            Default = false,
             Description = "If true, a server certificate name that does not match the server certificate is still validated.",
             AllowServerOverride = true,
             ServiceRestartDependencies = new[] { "ValteMexSyslogService" }
