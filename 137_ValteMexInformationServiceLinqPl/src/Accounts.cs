@@ -32,6 +32,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
                 { "AllowReportManagement", "dbo.Accounts.AllowReportManagement" },
                 { "AllowUnmanage", "dbo.Accounts.AllowUnmanage" },
                 { "AllowUploadImagesToOrionMaps", "dbo.Accounts.AllowUploadImagesToOrionMaps" },
+                { "AllowViewCopCheck", "dbo.Accounts.AllowViewCopCheck" },
                 { "BadPwdCount", "dbo.Accounts.BadPwdCount" },
                 { "CanClearEvents", "dbo.Accounts.AllowEventClear" },
                 { "DefaultNetObjectID", "dbo.Accounts.DefaultNetObjectID" },
@@ -416,10 +417,6 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
             }
         }
 
-        /// <summary>
-        /// This property has no entry in propertyMapping, unlike every other scalar property in
-        /// this class.
-        /// </summary>
         string _AllowViewCopCheck;
 
         [PropertyAttribute("AllowViewCopCheck")]

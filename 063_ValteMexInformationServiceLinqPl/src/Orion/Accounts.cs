@@ -80,6 +80,7 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion {
             , {"AllowReportManagement", "dbo.Accounts.AllowReportManagement"}
             , {"AllowUnmanage", "dbo.Accounts.AllowUnmanage"}
             , {"AllowUploadImagesToOrionMaps", "dbo.Accounts.AllowUploadImagesToOrionMaps"}
+            , {"AllowViewCopCheck", "dbo.Accounts.AllowViewCopCheck"}
             , {"BadPwdCount", "dbo.Accounts.BadPwdCount"}
             , {"CanClearEvents", "dbo.Accounts.AllowEventClear"}
             , {"DefaultNetObjectID", "dbo.Accounts.DefaultNetObjectID"}
