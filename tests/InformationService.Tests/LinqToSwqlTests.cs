@@ -83,5 +83,22 @@ namespace InformationService.Tests
             Assert.Equal("Node Down", rows[0].Name);
             Assert.Null(rows[1].Name);
         }
+
+        [Fact]
+        public void ContainerUnmanageDatesComeBackAsDates()
+        {
+            var from = new DateTime(2024, 3, 1, 8, 0, 0);
+            var table = new DataTable();
+            table.Columns.Add("ContainerID", typeof(int));
+            table.Columns.Add("UnManageFrom", typeof(DateTime));
+            table.Columns.Add("UnManageUntil", typeof(DateTime));
+            table.Rows.Add(1, from, from.AddHours(4));
+            var ctx = new SwisContext(new TableProxy(table));
+
+            var row = ctx.Entity<Container>().Select(c => new { c.ContainerID, c.UnManageFrom, c.UnManageUntil }).ToList().Single();
+
+            Assert.Equal(from, row.UnManageFrom);
+            Assert.Equal(from.AddHours(4), row.UnManageUntil);
+        }
     }
 }

@@ -111,19 +111,19 @@ namespace ValteMex.InformationService.Linq.Plugins.Core.Orion {
 		}
 
 		/// <summary>
-		/// UnManageFrom and UnManageUntil are typed bool? here and have no entry in the property
+		/// UnManageFrom and UnManageUntil are typed DateTime? here and have no entry in the property
 		/// mapping above, unlike the other stored properties.
 		/// </summary>
-		private bool? _UnManageFrom;
+		private DateTime? _UnManageFrom;
 		[PropertyAttribute("UnManageFrom")]
-		public bool? UnManageFrom {
+		public DateTime? UnManageFrom {
 			get { return _UnManageFrom; }
 			set { base.SetValue("UnManageFrom", value); _UnManageFrom = value; }
 		}
 
-		private bool? _UnManageUntil;
+		private DateTime? _UnManageUntil;
 		[PropertyAttribute("UnManageUntil")]
-		public bool? UnManageUntil {
+		public DateTime? UnManageUntil {
 			get { return _UnManageUntil; }
 			set { base.SetValue("UnManageUntil", value); _UnManageUntil = value; }
 		}
