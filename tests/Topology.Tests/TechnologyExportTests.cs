@@ -1,6 +1,8 @@
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
+using ValteMex.Orion.Core.Models.Discovery;
 using ValteMex.Orion.Core.Models.Interfaces;
+using ValteMex.Topology.Common.Models.Discovery;
 using ValteMex.Topology.Common.Models.Technology;
 using Xunit;
 
@@ -23,6 +25,26 @@ namespace Topology.Tests
                 // Each names itself from 071's texts (each text its key).
                 Assert.Equal(new[] { "LIBCODE_YK0_6", "LIBCODE_YK0_7", "LIBCODE_YK0_5" }, technologies.Keys.OrderBy(k => k).Select(k => technologies[k].DisplayName));
             }
+        }
+
+        [Fact]
+        public void MergedL2AndL3ItemsMoveToTheNodeTheyAreMappedTo()
+        {
+            // Node 5 of the other scan is node 12 of this one.
+            var other = new TopologyDiscoveryPluginResult();
+            other.DiscoveredLayer2Objects[5] = new DiscoveredLayer2 { ParentNodeId = 5 };
+            other.DiscoveredLayer3Objects[5] = new DiscoveredLayer3 { ParentNodeId = 5 };
+            var mapping = new DiscoveryPluginResultObjectMapping();
+            mapping.MappedObjects.Add(new MappedObjectInfo { ObjectType = "N", OriginalId = 5, Id = 12 });
+
+            var result = new TopologyDiscoveryPluginResult();
+            result.MergeResults(other, mapping, null);
+
+            Assert.Equal(new[] { 12 }, result.DiscoveredLayer2Objects.Keys);
+            Assert.Equal(12, result.DiscoveredLayer2Objects[12].ParentNodeId);
+            Assert.Equal(new[] { 12 }, result.DiscoveredLayer3Objects.Keys);
+            Assert.Equal(12, result.DiscoveredLayer3Objects[12].ParentNodeId);
+            Assert.Equal(5, other.DiscoveredLayer2Objects[5].ParentNodeId);
         }
     }
 }

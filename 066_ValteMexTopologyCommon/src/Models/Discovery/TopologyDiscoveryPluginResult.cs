@@ -164,13 +164,22 @@ namespace ValteMex.Topology.Common.Models.Discovery
             if (results == null)
                 return;
 
-            // The items are stored as the same instances, not copies, and the node ids are not
-            // remapped as they are for VLANs.
+            // The items are stored as copies, and the node ids are remapped as they are for VLANs.
             foreach (var l2Item in results.DiscoveredLayer2Objects.Values)
-                DiscoveredLayer2Objects[l2Item.ParentNodeId] = l2Item;
+            {
+                DiscoveredLayer2 l2 = new DiscoveredLayer2(l2Item);
+                var mappedL2Info = objectMapping.GetMappedObjectInfo("N", l2Item.ParentNodeId);
+                l2.ParentNodeId = mappedL2Info != null ? mappedL2Info.Id : l2.ParentNodeId;
+                DiscoveredLayer2Objects[l2.ParentNodeId] = l2;
+            }
 
             foreach (var l3Item in results.DiscoveredLayer3Objects.Values)
-                DiscoveredLayer3Objects[l3Item.ParentNodeId] = l3Item;
+            {
+                DiscoveredLayer3 l3 = new DiscoveredLayer3(l3Item);
+                var mappedL3Info = objectMapping.GetMappedObjectInfo("N", l3Item.ParentNodeId);
+                l3.ParentNodeId = mappedL3Info != null ? mappedL3Info.Id : l3.ParentNodeId;
+                DiscoveredLayer3Objects[l3.ParentNodeId] = l3;
+            }
 
             foreach (var vlan in results.DiscoveredVlans)
             {
