@@ -23,7 +23,10 @@ namespace ValteMex.Topology.Common
 
     public void InvalidateCache()
     {
-      Cache.Clear();
+      lock (Cache)
+      {
+        Cache.Clear();
+      }
     }
 
     /// <summary>
