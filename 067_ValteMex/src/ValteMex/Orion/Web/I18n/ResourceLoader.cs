@@ -96,13 +96,18 @@ namespace ValteMex.Orion.Web.I18n
     }
 
     /// <summary>
-    /// Each manifest resource is loaded for every available culture; "X.resources" becomes base
-    /// name "X".
+    /// Each ".resources" manifest resource is loaded for every available culture; "X.resources"
+    /// becomes base name "X". Other manifest resources, such as images, are skipped.
     /// </summary>
     private void LoadResourcesInternal(_Assembly asm)
     {
       foreach (var baseName in asm.GetManifestResourceNames())
       {
+        if (!baseName.EndsWith(".resources", StringComparison.Ordinal))
+        {
+          continue;
+        }
+
         var resm = resourceManagerProvider.GetResourceManager(baseName.Replace(".resources", ""), asm);
 
         foreach (var culture in _availableCultures)
