@@ -45,7 +45,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
 
         public override string DisplayName => translator.Translate(SuiteName);
 
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Uninstall;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Update;
 
         protected override Func<InstallChainModel, ICustomerIssue[]> GetAction()
         {
