@@ -108,7 +108,7 @@ namespace ValteMex.Administration.Installer
 
         private string FormatUsername(string providedUsername)
         {
-            if (!providedUsername.StartsWith(@".\"))
+            if (providedUsername?.StartsWith(@".\") != true)
             {
                 return providedUsername;
             }
