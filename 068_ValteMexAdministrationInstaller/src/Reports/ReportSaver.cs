@@ -216,7 +216,7 @@ namespace ValteMex.Administration.Installer.Reports
             var issues = customerIssues
                 .Where(IsGeneralIssue)
                 .Where(issue => issue.Severity == IssueSeverity.Confirmation)
-                .Cast<CustomerIssue>()
+                .OfType<CustomerIssue>()
                 .ToArrayIfNeeded();
 
             if (!issues.Any())
