@@ -77,7 +77,7 @@ namespace ValteMex.Administration.Installer.Services
             }
 
             var targetVersion = new Version(4,4);
-            var currentVersion = new Version(fastbitNtaUpgradedTo.ProductVersion.Major, fastbitNtaUpgradedTo.ProductVersion.Minor, fastbitNtaUpgradedTo.ProductVersion.Build, 0);
+            var currentVersion = GetVersionWithoutRevision(fastbitNtaUpgradedTo.ProductVersion);
             if (currentVersion < targetVersion)
             {
                 logger.Debug("Upgrade scenario between NTA versions both using FastBit.");
