@@ -22,6 +22,7 @@ namespace ValteMex.Administration.Installer.Utils
                 {
                     using (var dest = file.OpenWrite(destinationPath))
                     {
+                        dest.StreamInstance.SetLength(0);
                         injectedSrc.CopyTo(dest.StreamInstance);
                     }
                 }
