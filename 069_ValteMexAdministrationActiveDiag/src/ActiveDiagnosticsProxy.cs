@@ -122,7 +122,10 @@ namespace ValteMex.Administration.ActiveDiagnosticsService
         /// </summary>
         private void EnqueueTasks(Guid jobId, TestRunInfo[] runInfos)
         {
-            queue.Enqueue(new KeyValuePair<Guid, TestRunInfo[]>(jobId, runInfos));
+            lock (isRunningLock)
+            {
+                queue.Enqueue(new KeyValuePair<Guid, TestRunInfo[]>(jobId, runInfos));
+            }
 
             Task.Factory.StartNew(ProcessTaskQueue);
         }
@@ -144,15 +147,23 @@ namespace ValteMex.Administration.ActiveDiagnosticsService
 
             // The same loop takes requests enqueued while it runs, so several jobs can run back to
             // back on one thread.
-            while (0 < queue.Count)
+            while (true)
             {
-                var request = queue.Dequeue();
+                KeyValuePair<Guid, TestRunInfo[]> request;
+                lock (isRunningLock)
+                {
+                    if (0 == queue.Count)
+                    {
+                        isRunning = false;
+                        break;
+                    }
+                    request = queue.Dequeue();
+                }
                 foreach (var runInfo in request.Value)
                 {
                     RunTask(request.Key, runInfo);
                 }
             }
-            isRunning = false;
         }
 
         /// <summary>
