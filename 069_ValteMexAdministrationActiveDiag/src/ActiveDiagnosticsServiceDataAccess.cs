@@ -88,8 +88,8 @@ namespace ValteMex.Administration.ActiveDiagnosticsService
         }
 
         /// <summary>
-        /// The logger is set only by this constructor; the other one leaves log null, so errors
-        /// logged in the catch blocks would throw.
+        /// The logger is set only by this constructor; the other one leaves log null, and errors
+        /// are then not logged.
         /// </summary>
         public ActiveDiagnosticsServiceDataAccess(Func<Type, ILogger> loggerFactory, IEngineIdProvider engineIdProvider) : this(engineIdProvider)
         {
@@ -109,7 +109,7 @@ namespace ValteMex.Administration.ActiveDiagnosticsService
             }
             catch (Exception ex)
             {
-                log.Error($"DeleteOld: {ex}");
+                log?.Error($"DeleteOld: {ex}");
             }
         }
 
@@ -124,7 +124,7 @@ namespace ValteMex.Administration.ActiveDiagnosticsService
             }
             catch (Exception ex)
             {
-                log.Error("DeleteOldTopology: ", ex);
+                log?.Error("DeleteOldTopology: ", ex);
             }
         }
 
@@ -144,7 +144,7 @@ namespace ValteMex.Administration.ActiveDiagnosticsService
             }
             catch (Exception ex)
             {
-                log.Error($"Save exception for {jobId}: {ex}");
+                log?.Error($"Save exception for {jobId}: {ex}");
                 return false;
             }
             return true;
@@ -243,7 +243,7 @@ namespace ValteMex.Administration.ActiveDiagnosticsService
             }
             catch (Exception ex)
             {
-                log.Error($"GetBoolValue: {ex}, sql: {sql}");
+                log?.Error($"GetBoolValue: {ex}, sql: {sql}");
             }
 
             return res;
