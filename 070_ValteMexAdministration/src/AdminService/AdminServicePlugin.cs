@@ -112,6 +112,8 @@ namespace ValteMex.Administration.AdminService
 
             while (true)
             {
+                try
+                {
                 switch (idx)
                 {
                     case 0:
@@ -146,6 +148,11 @@ namespace ValteMex.Administration.AdminService
                     default:
                         log.ErrorFormat("Unexpected handle with index '{0}' ended.", idx);
                         break;
+                }
+                }
+                catch (Exception ex)
+                {
+                    log.Error(string.Format("Handling of waited event with index '{0}' failed.", idx), ex);
                 }
 
                 idx = WaitHandle.WaitAny(h, waitingInMS);
