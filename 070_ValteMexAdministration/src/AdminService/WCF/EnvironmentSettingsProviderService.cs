@@ -53,7 +53,7 @@ namespace ValteMex.Administration.AdminService.WCF
                     return new WebsiteSettings
                     {
                         Name = site.Name,
-                        Bindings = site.Bindings.Select(ToWebsiteBinding),
+                        Bindings = site.Bindings.Select(ToWebsiteBinding).ToList(),
                         AnonymousAuthenticationState = TryGetAnonymousAuthenticationState(config),
                         FormsAuthenticationState = TryGetFormsAuthenticationState(config),
                         WindowsAuthenticationState = TryGetWindowsAuthenticationState(config),
@@ -87,10 +87,19 @@ namespace ValteMex.Administration.AdminService.WCF
                 // address "*" and port 80.
                 var values = binding.BindingInformation.Split(':');
 
-                ipAddress = values.Length >= 1 ? values[0] : string.Empty;
-                // A port part that is not numeric throws FormatException, which the caller turns
-                // into a fault.
-                port = values.Length >= 2 ? int.Parse(values[1]) : 0;
+                if (values.Length == 2 && int.TryParse(values[0], out var portFirst))
+                {
+                    // Form "port:host", for example "808:*", carries no address.
+                    ipAddress = string.Empty;
+                    port = portFirst;
+                }
+                else
+                {
+                    ipAddress = values.Length >= 1 ? values[0] : string.Empty;
+                    // A port part that is not numeric throws FormatException, which the caller turns
+                    // into a fault.
+                    port = values.Length >= 2 ? int.Parse(values[1]) : 0;
+                }
             }
 
             return new WebsiteBinding
