@@ -180,7 +180,7 @@ namespace ValteMex.Administration.AdminService.WCF
                 // Servers are checked in parallel; Parallel.ForEach wraps failures in
                 // AggregateException, handled by the first catch below.
                 Parallel.ForEach(
-                    session.OrionServers,
+                    session.OrionServers.Where(x => x.PreInstallState != OrionServerPreInstallState.Excluded),
                     server => { GetOrionServerUpdateStatus(session, server, sessionRepository); });
 
                 logger.Info($"Checking for updates invoked for all servers.");
