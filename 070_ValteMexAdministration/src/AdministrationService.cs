@@ -81,6 +81,7 @@ namespace ValteMex.Administration
             while (serviceController.Status.Equals(ServiceControllerStatus.StartPending))
             {
                 Thread.Sleep(0);
+                serviceController.Refresh();
             }
 
             this.InternalStop();
