@@ -63,7 +63,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
 
             // Only known upgrade issues block; this includes the issue added when a check fails to
             // finish, but that issue is added only on the extraction path, not here.
-            return GetProgress(server).CustomerIssues.Any(issue => issue.IsKnownUpgradeIssue);
+            return GetProgress(server).CustomerIssues?.Any(issue => issue.IsKnownUpgradeIssue) == true;
         }
 
         public Dictionary<string, DiagnosticsProgress> GetPreflightCheckResults()
@@ -91,7 +91,7 @@ namespace ValteMex.Administration.CentralizedUpgrade
             // FirstOrDefault on a dictionary returns a default pair with a null key when nothing
             // matches; comparing against that default tells "no primary poller" apart from a real
             // entry.
-            if (!orionServer.Equals(default(KeyValuePair<InstallationSessionOrionServer, DiagnosticsProgress>)))
+            if (!orionServer.Equals(default(KeyValuePair<InstallationSessionOrionServer, DiagnosticsProgress>)) && orionServer.Value != null)
             {
                 preflightChecks[orionServer.Key].IsMainPollerIssue = true;
             }
@@ -148,14 +148,14 @@ namespace ValteMex.Administration.CentralizedUpgrade
             => new CustomerIssueEqualityComparer().Equals(serverIssue, commonIssue);
 
         private bool DoesServerHasIssue(KeyValuePair<InstallationSessionOrionServer, DiagnosticsProgress> server, ICustomerIssue commonIssue)
-            => server.Value != null && server.Value.CustomerIssues.Any(serverIssue => AreIssuesEquals(serverIssue, commonIssue));
+            => server.Value?.CustomerIssues != null && server.Value.CustomerIssues.Any(serverIssue => AreIssuesEquals(serverIssue, commonIssue));
 
         private ICustomerIssue[] GetCommonIssuesNames(Dictionary<InstallationSessionOrionServer, DiagnosticsProgress> preflightChecks)
         {
             var accessibleServers = preflightChecks.Where(server => server.Key.PreInstallState == OrionServerPreInstallState.Updatable).ToArray();
             return accessibleServers
                 .Where(server => server.Key.PreInstallState == OrionServerPreInstallState.Updatable)
-                .SelectMany(server => server.Value == null ? Enumerable.Empty<ICustomerIssue>() : server.Value.CustomerIssues)
+                .SelectMany(server => server.Value?.CustomerIssues ?? Enumerable.Empty<ICustomerIssue>())
                 .GroupBy(issue => issue.Name)
                 .SelectMany(group => IssuesAreCommon(group, accessibleServers.Length))
                 .Select(issueGroup => issueGroup.Key)
