@@ -126,6 +126,7 @@ namespace ValteMex.Administration.InstalledProducts
         private IDictionary<string, IEnumerable<InstalledModuleInfo>> GetInstalledModulesOnAllServers()
         {
             var installedModulesOnServers = new Dictionary<string, IEnumerable<InstalledModuleInfo>>();
+            serverVersions.Clear();
             try
             {
                 foreach (var installedModules in GetInstalledModulesFromDatabase())
