@@ -72,8 +72,9 @@ namespace ValteMex.Administration.Update
                 var relativePath = GetPathRelativeToDirectory(filePath, sourceDirectory);
                 var destinationFilePath = Path.Combine(destinationDirectory, relativePath);
                 var fileInfo = fileInfoFactory.Create(filePath);
-                // Overwrites existing files; a missing subfolder in the destination is not
-                // created, so CopyTo throws for nested paths.
+                // Overwrites existing files; a missing subfolder in the destination is
+                // created first for nested paths.
+                directory.CreateDirectory(Path.GetDirectoryName(destinationFilePath));
                 fileInfo.CopyTo(destinationFilePath, true);
             }
         }
