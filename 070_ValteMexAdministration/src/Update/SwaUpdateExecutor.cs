@@ -42,9 +42,7 @@ namespace ValteMex.Administration.Update
             string installationPackageLocation = installerDownloader.Download();
 
             // The updater is started with no extra arguments.
-            var args = Array.Empty<string>();
-
-            updaterProcessExecutor.Start(installationPackageLocation, args);
+            updaterProcessExecutor.Start(installationPackageLocation);
         }
     }
 }
