@@ -22,16 +22,31 @@ namespace ValteMex.Serialization.Json.Converters
             switch (json.Type)
             {
                 case JTokenType.Object:
-                    // Each property yields one "name=value" pair per leaf beneath it, so nested
-                    // objects repeat the parent name; property names are not escaped.
+                    // Each property yields one "name=value" pair per leaf beneath it, with nested
+                    // names in brackets after the parent name; property names are escaped.
                     return json.Children<JProperty>()
-                        .SelectMany(ConvertJsonToQueryStringRecursive, (child, nested) => $"{child.Name}={nested}");
+                        .SelectMany(child => ConvertJsonToQueryStringRecursive(child.Value, Uri.EscapeDataString(child.Name)));
                 case JTokenType.Array:
                     return json.Children()
-                        .SelectMany(ConvertJsonToQueryStringRecursive, (child, nested) => $"[]={nested}");
+                        .SelectMany(child => ConvertJsonToQueryStringRecursive(child, "[]"));
                 default:
                     // Only leaf values are escaped, by their ToString text.
                     return new[] { Uri.EscapeDataString(json.ToString()) };
+            }
+        }
+
+        private static IEnumerable<string> ConvertJsonToQueryStringRecursive(JToken json, string prefix)
+        {
+            switch (json.Type)
+            {
+                case JTokenType.Object:
+                    return json.Children<JProperty>()
+                        .SelectMany(child => ConvertJsonToQueryStringRecursive(child.Value, $"{prefix}[{Uri.EscapeDataString(child.Name)}]"));
+                case JTokenType.Array:
+                    return json.Children()
+                        .SelectMany(child => ConvertJsonToQueryStringRecursive(child, prefix + "[]"));
+                default:
+                    return new[] { $"{prefix}={Uri.EscapeDataString(json.ToString())}" };
             }
         }
     }
