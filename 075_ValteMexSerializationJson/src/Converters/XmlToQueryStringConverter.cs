@@ -29,7 +29,7 @@ namespace ValteMex.Serialization.Json.Converters
                                 ConvertXmlToQueryStringRecursive(element, GetElementKey(parentKey, element.Name.LocalName)) :
                                 new string[] { Uri.EscapeDataString(GetElementKey(parentKey, element.Name.LocalName)) + "=" + Uri.EscapeDataString(element.Value) };
                 })
-                .Concat(xml.Attributes().Select(attribute => $"{attribute.Name}={attribute.Value}"))
+                .Concat(xml.Attributes().Select(attribute => Uri.EscapeDataString(GetElementKey(parentKey, attribute.Name.LocalName)) + "=" + Uri.EscapeDataString(attribute.Value)))
                 .ToArray();
         }
 
