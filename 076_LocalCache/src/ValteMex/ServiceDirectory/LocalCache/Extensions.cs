@@ -18,10 +18,18 @@ namespace ValteMex.ServiceDirectory.LocalCache
                 throw new ArgumentNullException(nameof(selector));
             if (comparer == null)
                 throw new ArgumentNullException(nameof(comparer));
-            // The set lives in the closure, so enumerating the result a second time yields
-            // nothing, as every key is already recorded.
+            // Each enumeration of the result starts with its own empty set of keys.
+            return DistinctByIterator(items, selector, comparer);
+        }
+
+        private static IEnumerable<T> DistinctByIterator<T, TSelector>(IEnumerable<T> items, Func<T, TSelector> selector, IEqualityComparer<TSelector> comparer)
+        {
             HashSet<TSelector> observedKeys = new HashSet<TSelector>(comparer);
-            return items.Where<T>(item => observedKeys.Add(selector(item)));
+            foreach (T item in items)
+            {
+                if (observedKeys.Add(selector(item)))
+                    yield return item;
+            }
         }
     }
 }
