@@ -337,17 +337,29 @@ namespace ValteMex.Netflow.FastBit.Contract
 					log.WarnFormat("File: '{0}' doesn't exist, loading defaults.", FastBitConfigFilename);					
 				}
 				
-				// A conversion error in one item aborts the loop, so later items are left unset,
-				// which means null, 0 or false rather than their defaults.
+				// A conversion error in one item leaves that item at its default; later items
+				// are still loaded.
 				foreach (var item in propertyItems)
 				{
-					item.LoadFromXmlElement(fastBitConfiguration);
+					try
+					{
+						item.LoadFromXmlElement(fastBitConfiguration);
+					}
+					catch (Exception itemError)
+					{
+						log.ErrorFormat("Error loading configuration key '{0}', using default value. {1}", item.XmlElementName, itemError);
+						item.LoadFromXmlElement(null);
+					}
 				}
 
 				log.Info("FastBit Server Configuration has been loaded.");
 			} catch (Exception x)
 			{
 				log.ErrorFormat("Error during configuration loading. {0}", x);
+				foreach (var item in propertyItems)
+				{
+					item.LoadFromXmlElement(null);
+				}
 			}
 		}
 
