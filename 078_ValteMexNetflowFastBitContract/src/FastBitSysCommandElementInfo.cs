@@ -18,14 +18,25 @@ namespace ValteMex.Netflow.FastBit.Contract
 
         /// <summary>
         /// Only the full type name crosses the wire; the getter resolves it again with
-        /// Type.GetType, which yields null for types outside mscorlib and the calling assembly.
+        /// Type.GetType, falling back to the assemblies loaded in the current domain.
         /// </summary>
-        public Type ElementType { get{ return Type.GetType(ElementTypeName);}
+        public Type ElementType { get{ return Type.GetType(ElementTypeName) ?? FindLoadedType(ElementTypeName);}
             private set { ElementTypeName = value.FullName; }
         }
         
         [DataMember]
         public string ElementTypeName { get; private set; }
+
+        private static Type FindLoadedType(string typeName)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var type = assembly.GetType(typeName);
+                if (type != null)
+                    return type;
+            }
+            return null;
+        }
 
         [DataMember]
         public string Description { get; private set; }
