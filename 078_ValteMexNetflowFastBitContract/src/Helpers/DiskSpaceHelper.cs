@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Runtime.InteropServices;
 
 namespace ValteMex.Netflow.FastBit.Contract.Helpers
 {
@@ -12,6 +13,28 @@ namespace ValteMex.Netflow.FastBit.Contract.Helpers
 	{
 		private const long FastBitFlowSizeRatio = 2;
 
+		[DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		private static extern bool GetDiskFreeSpaceEx(string lpDirectoryName, out ulong lpFreeBytesAvailable, out ulong lpTotalNumberOfBytes, out ulong lpTotalNumberOfFreeBytes);
+
+		private static void QueryVolume(string path, out long totalSize, out long totalFreeSpace)
+		{
+			var root = Path.GetPathRoot(Path.GetFullPath(path));
+			if (!root.EndsWith(Path.DirectorySeparatorChar.ToString(CultureInfo.InvariantCulture), StringComparison.Ordinal))
+			{
+				root += Path.DirectorySeparatorChar;
+			}
+
+			ulong available, total, free;
+			if (!GetDiskFreeSpaceEx(root, out available, out total, out free))
+			{
+				Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
+			}
+
+			totalSize = (long)total;
+			totalFreeSpace = (long)free;
+		}
+
 		public static bool CheckEnoughDiskSpace(string path, long flows,out long size, out long missing)
 		{
 			if (String.IsNullOrEmpty(path))
@@ -19,10 +42,10 @@ namespace ValteMex.Netflow.FastBit.Contract.Helpers
 				path = Environment.CurrentDirectory;
 			}
 
-			// Only the first character of the path picks the drive, so UNC and relative paths do
-			// not resolve to their real volume.
-			var driveInfo = new DriveInfo(path[0].ToString(CultureInfo.InvariantCulture));
-			var freeSpace = driveInfo.TotalFreeSpace;
+			// The full path's root picks the volume, so UNC and relative paths resolve to their
+			// real volume.
+			long totalSize, freeSpace;
+			QueryVolume(path, out totalSize, out freeSpace);
 
 			// Estimated storage is two bytes per flow, e.g. 1,000,000 flows need 2,000,000 bytes.
 			size = flows* FastBitFlowSizeRatio;
@@ -40,9 +63,7 @@ namespace ValteMex.Netflow.FastBit.Contract.Helpers
 				path = Environment.CurrentDirectory;
 			}
 
-			var driveInfo = new DriveInfo(path[0].ToString(CultureInfo.InvariantCulture));
-			totalFreeSpace = driveInfo.TotalFreeSpace;
-			totalSize = driveInfo.TotalSize;
+			QueryVolume(path, out totalSize, out totalFreeSpace);
 		}
 	}
 }
