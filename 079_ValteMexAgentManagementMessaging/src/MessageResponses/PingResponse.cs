@@ -69,7 +69,7 @@ namespace ValteMex.AgentManagement.Messaging.Contract.MessageResponses
             set
             {
                 _version = value;
-                _versionString = _version.ToString(4);
+                _versionString = _version == null ? null : _version.ToString();
             }
         }
 
