@@ -197,6 +197,10 @@ namespace ValteMex.AgentManagement.Messaging.Contract
                 return true;
             }
             _log.DebugFormat("Connecting to messaging service at '{0}'", _endpointAddress);
+            // Tears down any channel, keep-alive loop and factory left over from a faulted
+            // connection before building new ones.
+            CloseChannel();
+            CloseChannelFactory();
             try
             {
                 lock (_channelLock)
@@ -757,9 +761,9 @@ namespace ValteMex.AgentManagement.Messaging.Contract
 
         public bool IsAgentConnected(string agentGuid)
         {
-            // This call bypasses MakeCall, so there is no connection check, no delegate call and
-            // no fault translation.
-            return _messagingService.IsAgentConnected(agentGuid);
+            // Goes through MakeCall, so it gets the connection check, the delegate call and
+            // fault translation.
+            return MakeCall(() => _messagingService.IsAgentConnected(agentGuid));
         }
 
         private void TryUnsubscribe(IMessageSubscriber subscriber)
