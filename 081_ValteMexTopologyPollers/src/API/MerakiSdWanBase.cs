@@ -43,7 +43,7 @@ namespace ValteMex.Topology.Pollers.API
 
         /// <summary>
         /// With no product types given, only appliances are searched. If the serial matches
-        /// nothing, FirstOrDefault gives null and reading NetworkId throws.
+        /// nothing, FirstOrDefault gives null and null is returned.
         /// </summary>
         protected string GetNetworkId(IClientAPI clientApi, NodeOrchestratorInfo nodeOrchestratorInfo, string[] productTypes = null)
         {
@@ -53,7 +53,7 @@ namespace ValteMex.Topology.Pollers.API
                 nodeOrchestratorInfo.Orchestrator.OrganizationId,
                 productTypes ?? ProductTypes)
                 .Result.FirstOrDefault(
-                    d => string.Equals(nodeOrchestratorInfo.DeviceId, d.Serial, StringComparison.OrdinalIgnoreCase)).NetworkId;
+                    d => string.Equals(nodeOrchestratorInfo.DeviceId, d.Serial, StringComparison.OrdinalIgnoreCase))?.NetworkId;
 
             return networkId;
         }
