@@ -161,9 +161,13 @@ namespace ValteMex.Topology.Pollers.API
 
             log.DebugFormat("Getting appliance uplinks info for Meraki node [IP:{0}]...", this.Settings.TargetIP);
             // Uplink statuses cover the whole organization; the node's own entry is picked by
-            // serial, ignoring case. If no serial matches, the null result fails at the next line.
+            // serial, ignoring case. If no serial matches, polling returns the Fail result.
             var uplinks = clientApi.GetOrganizationApplianceUplinkStatusesAsync(orchestratorInfo.Orchestrator.OrganizationId).Result
                 .FirstOrDefault(a => string.Equals(a.Serial, orchestratorInfo.DeviceId, StringComparison.OrdinalIgnoreCase));
+            if (uplinks == null)
+            {
+                return result;
+            }
 
             var networkId = uplinks.NetworkId;
             // Interface indexes for LAN ports start right after the WAN ports: the configured
