@@ -230,13 +230,14 @@ namespace ValteMex.Topology.Pollers.SNMP
 
             if (result != null)
             {
-                // A null result set is the only case that records the "no entries" error, but the
-                // code below still overwrites it with success.
+                // A null result set is the only case that records the "no entries" error, and it
+                // returns before the code below.
                 if (resultSet == null)
                 {
                     result.Error = new ResultError(
                                                    4000,
                                                    "No L3 route entries were collected from device");
+                    return result;
                 }
                 else if (resultSet.Count > 0) //WE HAVE A ROUTE TABLE
                 {
@@ -257,8 +258,7 @@ namespace ValteMex.Topology.Pollers.SNMP
                     result.RoutingData = arr.ToArray();
                 }
 
-                // GetSubnets runs with a null RoutingData when the result set was null, since only
-                // the other two branches set it.
+                // GetSubnets only runs once one of the two branches above has set RoutingData.
                 result.Subnets = GetSubnets(result.RoutingData).ToArray();
                 result.Outcome = ResultState.Success;
                 result.Error = ResultError.NoErrorInstance;
