@@ -124,7 +124,7 @@ namespace ValteMex.Topology.Pollers.SNMP
 		{
 			// Keyed by local port only. When a port has several remote indexes, the entry
 			// enumerated last wins.
-			return PortToIPAddressMapByLocalPortNumberRemIndex(oids).ToDictionary(it => it.Key.Item1, it => it.Value);
+			return PortToIPAddressMapByLocalPortNumberRemIndex(oids).GroupBy(it => it.Key.Item1).ToDictionary(g => g.Key, g => g.Last().Value);
 		}
 
 		private static Dictionary<Tuple<int, int>, LldpRemoteManAddrEntry> PortToIPAddressMapByLocalPortNumberRemIndex(COID[][] oids)

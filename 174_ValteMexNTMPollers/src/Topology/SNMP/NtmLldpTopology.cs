@@ -116,13 +116,13 @@ namespace ValteMex.NTM.Pollers.Topology.SNMP
         }
 
         /// <summary>
-        /// Keyed by local port only, so ToDictionary throws when one port has more than one remote
-        /// index.
+        /// Keyed by local port only. When a port has several remote indexes, the entry enumerated
+        /// last wins.
         /// </summary>
         public static Dictionary<int, LldpRemoteManAddrEntry> PortToIPAddressMap(COID[][] oids)
         {
             return
-                PortToIPAddressMapByLocalPortNumberRemIndex(oids).ToDictionary(it => it.Key.Item1, it => it.Value);
+                PortToIPAddressMapByLocalPortNumberRemIndex(oids).GroupBy(it => it.Key.Item1).ToDictionary(g => g.Key, g => g.Last().Value);
 
         }
 
