@@ -155,6 +155,7 @@ namespace ValteMex.Topology.Pollers.SNMP
                 !finalMappings.Exists(q => q.PortID == p.PortID || q.IfIndex == p.IfIndex)));
 
             _result.Map = finalMappings.ToArray();
+            _result.Outcome = ResultState.Success;
             return _result;
         }
 
