@@ -175,9 +175,10 @@ namespace ValteMex.Topology.Pollers.SNMP
                     if (allPorts[index] != '0')
                     {
                         var value = "0123456789ABCDEF".IndexOf(char.ToUpper(allPorts[index]));
-                        // The untagged string must be at least as long as the egress string, or
-                        // indexing throws and is logged and rethrown.
-                        var vindex = "0123456789ABCDEF".IndexOf(char.ToUpper(untaggedPorts[index]));
+                        // Positions beyond the end of the untagged string are treated as tagged.
+                        var vindex = index < untaggedPorts.Length
+                            ? "0123456789ABCDEF".IndexOf(char.ToUpper(untaggedPorts[index]))
+                            : 0;
 
                         if ((value & (0x08)) != 0)
                         {
