@@ -66,9 +66,9 @@ namespace ValteMex.Topology.Pollers.SNMP
                     // to a partial entry.
                     if (tableData[1][idx] != null && tableData[2][idx] != null)
                     {
-                        // The key comes from column two, the jnxExVlanTag OID, and the value from
-                        // column one; a repeated key keeps the last row.
-                        vlanToTag[(int) tableData[2][idx].NumberValue] = (int) tableData[1][idx].NumberValue;
+                        // The key comes from the index column and the value from column two, the
+                        // jnxExVlanTag OID; a repeated key keeps the last row.
+                        vlanToTag[SnmpHelper.GetIndexFromOid(tableData[0][idx])] = (int) tableData[2][idx].NumberValue;
                     }
                 }
             }
