@@ -66,9 +66,9 @@ namespace ValteMex.Topology.Pollers.SNMP
             {
                 for (int rowIdx = 0; rowIdx < resultTable[0].Length; rowIdx++)
                 {
-                    // The VLAN ID comes from the OID index of the state cell; a null state cell is
-                    // read before its null check below.
-                    int vlanId = SnmpHelper.GetIndexFromOid(resultTable[1][rowIdx]);
+                    // The VLAN ID comes from the row's index cell, which is there even when the
+                    // state cell is missing.
+                    int vlanId = SnmpHelper.GetIndexFromOid(resultTable[0][rowIdx]);
                     // Rows for VLANs not collected above are ignored.
                     VlanItem vlanItem = resultList.Find(p => p.VlanID == vlanId);
 
