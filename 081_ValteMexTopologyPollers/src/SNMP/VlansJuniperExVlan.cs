@@ -74,7 +74,7 @@ namespace ValteMex.Topology.Pollers.SNMP
 							});
 							// Maps the row index to the VLAN ID so the second table can be joined
 							// to the items.
-							dictionary[SnmpHelper.GetIndexFromOid(table[1][index])] = (int) table[2][index].NumberValue;
+							dictionary[SnmpHelper.GetIndexFromOid(table[2][index])] = (int) table[2][index].NumberValue;
 						}
 					}
 				}
