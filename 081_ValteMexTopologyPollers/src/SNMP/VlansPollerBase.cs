@@ -19,8 +19,8 @@ namespace ValteMex.Topology.Pollers.SNMP
 	{
 		private string pollerType;
 		/// <summary>
-		/// This list is reused for the life of the instance, so items from earlier polls stay in
-		/// it.
+		/// This list is reused for the life of the instance and is cleared at the start of each
+		/// poll.
 		/// </summary>
 		private readonly List<VlanItem> _vlans;
 
@@ -64,6 +64,7 @@ namespace ValteMex.Topology.Pollers.SNMP
 				Outcome = ResultState.Fail
 			};
 			Globals.MaxReplies = 5;
+			_vlans.Clear();
 			DoPollInternal(_vlans);
 
 			// Without CollectAll, only the first valid VLAN is returned.
