@@ -222,6 +222,7 @@ namespace ValteMex.Administration.Downloader
 				catch (Exception ex)
 				{
 					logger.ErrorFormat("HandleSuccededTransfer, Unable to move file from {0} to {1}, ex: {2}", DownloadLocation, FinalDestination, ex);
+					throw;
 				}
 				// Forces progress to 100 percent even if the last progress event came earlier.
 				DownloadedSize = TotalSize;
