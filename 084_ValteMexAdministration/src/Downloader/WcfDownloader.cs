@@ -373,8 +373,8 @@ namespace ValteMex.Administration.Downloader
                     finally
                     {
                         // Pending writes are awaited before the source and proxy are disposed,
-                        // even when the loop throws. Write errors are caught in EndWriteBuffer, so
-                        // they do not fault these tasks.
+                        // even when the loop throws. Write errors are logged in EndWriteBuffer and
+                        // fault these tasks.
                         var tasks = writers.Values;
                         if (tasks.Count > 0)
                         {
@@ -414,6 +414,7 @@ namespace ValteMex.Administration.Downloader
             catch (Exception x)
             {
                 writeState.Downloader.logger.ErrorFormat("Destionation Write ({0}) {1}", writeState.DestinationName, x);
+                throw;
             }
             finally
             {
