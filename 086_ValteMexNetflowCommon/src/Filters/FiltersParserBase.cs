@@ -11,11 +11,14 @@ namespace ValteMex.Netflow.Common.Filters
     {
         public IEnumerable<INetflowFilter> ParseFilterString(string filterString, IFiltersNameProvider filtersNameProvider)
         {
-            // Empty segments, such as after a trailing ';', reach CreateFilter and throw there on
-            // Substring(0, 2).
+            // Segments too short to carry a type prefix, such as after a trailing ';', are skipped.
             string[] filters = filterString.Split(";".ToCharArray());
             for (int i = 0; i < filters.Length; i++)
             {
+                if (filters[i].Length < 2)
+                {
+                    continue;
+                }
                 INetflowFilter netflowFilter = CreateFilter(filters[i], filtersNameProvider);
                 // A null result only comes from the "SF" prefix, which yields no filter.
                 if (netflowFilter != null)
