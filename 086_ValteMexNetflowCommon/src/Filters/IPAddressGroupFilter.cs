@@ -30,7 +30,7 @@ namespace ValteMex.Netflow.Common.Filters
 	    /// Allows only digits, so every stored item can be passed to Convert.ToInt32 when its name
 	    /// is looked up.
 	    /// </summary>
-	    private const string regexPattern = "^(\\d+)*$";
+	    private const string regexPattern = "^\\d+$";
         protected override string RegexPatternForOneFilterItem
         {
             get { return regexPattern; }
