@@ -7,7 +7,7 @@ namespace ValteMex.Netflow.Common.Filters
 		/// <summary>
 		/// Digits only, yet the item stays a string and is never parsed.
 		/// </summary>
-		private const string RegexPattern = @"^(\d+)*$";
+		private const string RegexPattern = @"^(\d*)$";
 
 		public AdvancedApplicationFilter(string newFilterID, IFiltersNameProvider filtersNameProvider)
 			: base(newFilterID, filtersNameProvider)

@@ -14,7 +14,7 @@ namespace ValteMex.Netflow.Common.Filters
         /// <summary>
         /// Digits only, so GetProtocolName always receives a number from Convert.ToInt32.
         /// </summary>
-        private const string regexPattern = "^(\\d+)*$";
+        private const string regexPattern = "^\\d+$";
         protected override string RegexPatternForOneFilterItem 
         {
             get { return regexPattern; }
