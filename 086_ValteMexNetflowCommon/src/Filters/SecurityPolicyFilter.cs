@@ -27,8 +27,8 @@ namespace ValteMex.Netflow.Common.Filters
 
 		protected override string RegexPatternForOneFilterItem
 		{
-			// Accepts any non-empty item, so policy names are not limited to digits.
-			get { return @"^(.+)*$"; }
+			// Accepts any item, so policy names are not limited to digits.
+			get { return @"^(.*)$"; }
 		}
 
 		protected override void GetFilterTitleSingleAndPlural(out string singleTitle, out string pluralTitle)
