@@ -5,9 +5,9 @@ namespace ValteMex.Netflow.Common.Filters
 	public class AccessPointFilter : NetflowFilterWithNameAndIdsBase<int>
 	{
 		/// <summary>
-		/// Empty ids match too, and int.Parse would then throw.
+		/// Digits only and not empty, so int.Parse gets a number.
 		/// </summary>
-		private const string RegexPattern = @"^(\d+)*$";
+		private const string RegexPattern = @"^\d+$";
 
 		public AccessPointFilter(string newFilterId, IFiltersNameProvider filtersNameProvider)
 			: base(newFilterId, filtersNameProvider)

@@ -8,7 +8,7 @@ namespace ValteMex.Netflow.Common.Filters
     /// </summary>
     public class AutonomousSystemFilter : NetflowFilterWithNameAndIdsBase<string>
     {
-        private const string regedPattern = @"^(\d+)*$";
+        private const string regedPattern = @"^\d+$";
 
         protected override string RegexPatternForOneFilterItem => regedPattern;
 

@@ -29,7 +29,7 @@ namespace ValteMex.Netflow.Common.Filters
 	    /// Digits only, so Convert.ToInt32 in GetFilterItemName gets a number, though a value too
 	    /// large for Int32 still throws.
 	    /// </summary>
-	    private const string regexPattern = "^(\\d+)*$";
+	    private const string regexPattern = "^\\d+$";
 		protected override string RegexPatternForOneFilterItem
 		{
 			get { return regexPattern; }
