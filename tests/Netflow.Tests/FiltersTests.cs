@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using ValteMex.Netflow.Common.Filters;
 using ValteMex.Netflow.Common.LocalizedExceptions;
 using Xunit;
@@ -34,6 +36,25 @@ namespace Netflow.Tests
             var failure = Assert.Throws<ArgumentExceptionLocalized>(() => new WebFiltersParser().CreateFilter("P:tcp", null));
 
             Assert.Contains("NTA_FilterParser_WrongItemFormat", failure.Message);
+        }
+
+        [Fact]
+        public void FilterString_WithoutTimePeriod_GivesItsFilters()
+        {
+            var filters = new UniversalFilterCollection("P:6,17", null, new WebFiltersParser());
+
+            Assert.Equal(new[] { "6", "17" }, filters.GetFilter<ProtocolFilter>(true).Protocols.ToArray());
+        }
+
+        [Fact]
+        public async Task LongNumberWithAStrayLetter_IsRefusedAtOnce()
+        {
+            var parse = Task.Run(() => Assert.Throws<ArgumentExceptionLocalized>(() =>
+                new WebFiltersParser().CreateFilter("P:" + new string('1', 40) + "x", null)));
+
+            // Still matching after ten seconds means the pattern backtracks over the digits.
+            Assert.Same(parse, await Task.WhenAny(parse, Task.Delay(TimeSpan.FromSeconds(10))));
+            await parse;
         }
     }
 }

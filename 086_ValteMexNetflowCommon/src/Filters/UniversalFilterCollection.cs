@@ -65,7 +65,7 @@ namespace ValteMex.Netflow.Common.Filters
         /// </summary>
         public TFilterType GetFilter<TFilterType>(bool throwExceptionIfNotFound = false)
         {
-            if (this.PeriodFilter != null && this.PeriodFilter.GetType().IsAssignableFrom(typeof(TFilterType)))
+            if (this.periodFilter != null && this.periodFilter is TFilterType)
             {
                 return (TFilterType)(object)PeriodFilter;
             }
