@@ -170,10 +170,10 @@ WHEN NOT MATCHED THEN
 	                    dataReader.GetValue<string>(1))).ToDictionary(m => m.Key, m => m.Value);
 	        }
 
-			// Add throws ArgumentException if NetFlowGlobalSettings also has a row for this key.
+			// The core value replaces any NetFlowGlobalSettings row for this key.
 			foreach (var setting in GetCoreChartsDataSeriesLimit())
 			{
-				settings.Add(setting.Key, setting.Value);
+				settings[setting.Key] = setting.Value;
 			}
 
 			// Defaults run last and only fill gaps, so stored values and the core chart limit take
