@@ -207,6 +207,10 @@ namespace ValteMex.Netflow.Common
 		{
 		    // An unknown key is added as default(TValue) first, so setting a new key to the
 		    // default value is treated as no change and is not persisted.
+		    if (!settingsCache.Any())
+		    {
+		        Reload();
+		    }
 		    var oldValue = settingsCache.GetOrAdd(key, _ => default(TValue));
 
             if (!Compare(oldValue, value))
