@@ -191,7 +191,7 @@ namespace ValteMex.Netflow.Common.IPGroupSynchronization.ExternalSynchronizers
 
 			// A string is spliced into the SQL, so only this fixed fragment may go there, never
 			// input values.
-			var additionalJoin = filtered ? "AND e.ExternalIPGroupID = a.IPGroupID" : string.Empty;
+			var additionalJoin = filtered ? "AND b.IPGroupID IN (SELECT t.IPGroupID FROM #tmp t)" : string.Empty;
 
 			using (var syncCommand = SqlHelper.GetTextCommand($@"
 DECLARE @count INT
