@@ -93,13 +93,12 @@ namespace ValteMex.Netflow.Common.IPGroupSynchronization.NetFlowIPGroupManagers
 
 		public IPGroupsRelation GetRelation(int relationId)
 		{
-			// The inner join drops relations whose IPGroupID has no matching group, so such a
-			// relation yields null here.
+			// The left join keeps a relation whose IPGroupID is null or has no matching group.
 			const string query =
 				"\r\n" +
 				"SELECT L.RelationID, L.IPGroupID, g.Name, L.ExternalIPGroupID\r\n" +
 				"FROM Orion.Netflow.IPGroupExternalRelation L\r\n" +
-				"INNER JOIN Orion.Netflow.IPAddressGroups g on L.IPGroupID = g.IPAddressGroupId\r\n" +
+				"LEFT JOIN Orion.Netflow.IPAddressGroups g on L.IPGroupID = g.IPAddressGroupId\r\n" +
 				"WHERE L.RelationID = @relationId\r\n" +
 				"WITH NOLOCK\r\n";
 
@@ -119,7 +118,7 @@ namespace ValteMex.Netflow.Common.IPGroupSynchronization.NetFlowIPGroupManagers
 				"\r\n" +
 				"SELECT L.RelationID, L.IPGroupID, g.Name, L.ExternalIPGroupID\r\n" +
 				"FROM Orion.Netflow.IPGroupExternalRelation L\r\n" +
-				"INNER JOIN Orion.Netflow.IPAddressGroups g on L.IPGroupID = g.IPAddressGroupId\r\n" +
+				"LEFT JOIN Orion.Netflow.IPAddressGroups g on L.IPGroupID = g.IPAddressGroupId\r\n" +
 				"WITH NOLOCK\r\n";
 
 			DataTable resultTable;
