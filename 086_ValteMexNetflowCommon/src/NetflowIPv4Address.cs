@@ -73,7 +73,9 @@ namespace ValteMex.Netflow.Common
 
         public bool GreaterThanEqual(INetflowIpAddress ip)
         {
-            return Value >= Cast(ip).Value;
+            var o = Cast(ip);
+
+            return o != null && Value >= o.Value;
         }
     }
 }
