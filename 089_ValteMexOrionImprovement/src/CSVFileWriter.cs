@@ -29,7 +29,7 @@ namespace ValteMex.OrionImprovement
         {
             var folder = Path.GetDirectoryName(this.path);
 
-            if (!Directory.Exists(folder))
+            if (!string.IsNullOrEmpty(folder) && !Directory.Exists(folder))
             {
                 Directory.CreateDirectory(folder);
             }
