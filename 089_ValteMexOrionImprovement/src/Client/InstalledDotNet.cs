@@ -36,9 +36,14 @@ namespace ValteMex.OrionImprovement.Client
                 return new InstalledDotNet[0];
             }
 
+            if (ndpKey == null)
+            {
+                return new InstalledDotNet[0];
+            }
+
             var versions = new List<InstalledDotNet>();
 
-            // ndpKey may be null when the key is absent, which would make GetSubKeyNames throw.
+            // ndpKey is known to be present here; an absent key returned an empty array above.
             using (ndpKey)
             {
                 // Only subkeys starting with "v" are version keys, e.g. "v4.0".
