@@ -43,9 +43,10 @@ namespace DatabaseConnectionStringBuilder.Controls
 
             if (ConnectionProperties.Contains("Integrated Security"))
             {
-                // Only the value SSPI, compared without regard to case, selects Windows sign-in.
+                // The values SSPI, true and yes, compared without regard to case, select Windows sign-in.
                 // Any other value selects name and password.
-                rdbUseWindowsIntegratedSecurity.Checked = ConnectionProperties["Integrated Security"].ToString().ToUpper() == "SSPI";
+                var integratedSecurity = ConnectionProperties["Integrated Security"].ToString().ToUpper();
+                rdbUseWindowsIntegratedSecurity.Checked = integratedSecurity == "SSPI" || integratedSecurity == "TRUE" || integratedSecurity == "YES";
                 rdbUseSpecificUserNamePassword.Checked = !rdbUseWindowsIntegratedSecurity.Checked;
             }
             else
