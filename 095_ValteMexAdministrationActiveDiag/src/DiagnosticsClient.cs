@@ -85,10 +85,9 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 		public void Cancel()
 		{
 			logger.Info("Cancelling preflight checks");
-			// Cancel is called before Dispose because tasks that already hold the old source only
-			// see its cancelled state.
+			// The old source is cancelled but not disposed, because tasks that already hold it
+			// still read its token and only see its cancelled state.
 			cts.Cancel();
-			cts.Dispose();
 			cts = new CancellationTokenSource();
 		}
 
@@ -96,6 +95,8 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 		{
 			errorsCount = 0;
 			warningsCount = 0;
+			// Cancel may swap the field while this run goes on, so the run keeps its own source.
+			CancellationTokenSource runCts = cts;
 
 			// When preflight checks are disabled, only mandatory suites run, and no "Initializing"
 			// status is sent.
@@ -105,7 +106,7 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 				if (preflightCheckDisabled)
 				{
 					IActiveDiagnosticsSuiteContract[] mandatorySuites = auxiliarySuiteRepository.GetMandatorySuites(installChain).ToArrayIfNeeded();
-					RunSuites(statusObserver, mandatorySuites, cts);
+					RunSuites(statusObserver, mandatorySuites, runCts);
 				}
 				else
 				{
@@ -125,7 +126,7 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 							suites = activeDiagnosticsContract.Suites.ToArray();
 						}
 
-						RunSuites(statusObserver, suites, cts);
+						RunSuites(statusObserver, suites, runCts);
 					}
 				}
 			}
@@ -135,14 +136,17 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 				logger.Error(message, ex);
 				statusObserver.OnError(new InvalidOperationException(message, ex));
 				// Cancelling here stops tasks that already started.
-				cts.Cancel();
+				runCts.Cancel();
 			}
 			finally
 			{
 				// A fresh source is created after every run, so a later run never starts already
-				// cancelled.
-				cts.Dispose();
-				cts = new CancellationTokenSource();
+				// cancelled; one that Cancel already put in place for a newer run is kept.
+				runCts.Dispose();
+				if (cts == runCts)
+				{
+					cts = new CancellationTokenSource();
+				}
 			}
 		}
 
@@ -173,6 +177,11 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 				LogDiagnosticsSuiteResult(results);
 			}
 			catch (OperationCanceledException)
+			{
+				// A cancelled run ends as a normal completion, not an error.
+				statusObserver.OnCompleted();
+			}
+			catch (AggregateException ex) when (ex.Flatten().InnerExceptions.All(inner => inner is OperationCanceledException))
 			{
 				// A cancelled run ends as a normal completion, not an error.
 				statusObserver.OnCompleted();
@@ -287,7 +296,10 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 				ICustomerIssue[] issues = suite.GetIssues().ToArrayIfNeeded();
 
 				LogIssues(issues);
-				EmitTaskProgress(statusObserver, issues);
+				lock (progressLock)
+				{
+					EmitTaskProgress(statusObserver, issues);
+				}
 			}
 			catch (Exception exception)
 			{
@@ -360,5 +372,6 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 		private int errorsCount;
 		private int warningsCount;
 		private CancellationTokenSource cts = new CancellationTokenSource();
+		private readonly object progressLock = new object();
 	}
 }
