@@ -20,6 +20,11 @@ namespace ValteMex.Administration.ActiveDiagnosticsManager
             return objectType == typeof(DiagnosticsProgress);
         }
 
+        public override bool CanWrite
+        {
+            get { return false; }
+        }
+
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             serializer.Serialize(writer, value);
