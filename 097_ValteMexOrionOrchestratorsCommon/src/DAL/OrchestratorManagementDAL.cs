@@ -306,10 +306,10 @@ WHERE NodeID = @nodeId";
 
             if (existedOrchestrator != null)
             {
-                // Type is not part of this check, so a change of type alone returns here without
-                // writing anything.
+                // Nothing is written when every stored field already matches.
                 if (existedOrchestrator.OrganizationId == orchestrator.OrganizationId &&
                     existedOrchestrator.EnableMetricsPolling == orchestrator.EnableMetricsPolling &&
+                    existedOrchestrator.Type == orchestrator.Type &&
                     existedOrchestrator.Credential?.ID == orchestrator.Credential?.ID &&
                     existedOrchestrator.ApiKey?.ID == orchestrator.ApiKey?.ID)
                 {
@@ -473,14 +473,6 @@ WHERE NodeID = @orchestratorNodeId";
                 else
                 {
                     this.credentialManager.AddCredential("Orion.Orchestrators", credential);
-
-                    // The old credential is deleted only after the new one is added, so the
-                    // controller is never left without a stored credential in between.
-                    if (existingCredential != null)
-                    {
-                        Log.InfoFormat($"Reassignment of a credential detected - deleting old credential ID {existingCredential.ID.Value}");
-                        this.credentialManager.DeleteCredential(existingCredential.Owner, existingCredential.ID.Value);
-                    }
                 }
 
                 // Add or Update is expected to set the ID; a missing ID or a broken credential
@@ -488,6 +480,14 @@ WHERE NodeID = @orchestratorNodeId";
                 if (credential.IsBroken || !credential.ID.HasValue)
                 {
                     throw new ApplicationException("Credential is broken");
+                }
+
+                // The old credential is deleted only after the new one is added, so the
+                // controller is never left without a stored credential in between.
+                if (storedCredential == null && existingCredential != null)
+                {
+                    Log.InfoFormat($"Reassignment of a credential detected - deleting old credential ID {existingCredential.ID.Value}");
+                    this.credentialManager.DeleteCredential(existingCredential.Owner, existingCredential.ID.Value);
                 }
             }
         }
