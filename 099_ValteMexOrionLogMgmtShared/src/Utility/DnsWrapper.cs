@@ -118,9 +118,9 @@ namespace ValteMex.Orion.LogMgmt.Shared.Utility
 
 		private void CacheResult(string hostNameOrAddress, IpAddressResults ret, TimeSpan cacheInterval)
 		{
-			// MemoryCache.Add keeps an existing entry under the same key rather than replacing it,
-			// so a cached result stays until it expires.
-			this.memoryCache.Add(hostNameOrAddress, ret, new CacheItemPolicy() { SlidingExpiration = cacheInterval });
+			// MemoryCache.Set replaces any existing entry under the same key, so the latest
+			// result is the one kept.
+			this.memoryCache.Set(hostNameOrAddress, ret, new CacheItemPolicy() { SlidingExpiration = cacheInterval });
 		}
 
 	    /// <summary>
