@@ -52,8 +52,8 @@ namespace ValteMex.Orion.Diagnostics.WebApi.Hubs
 
         public bool IsRunning { get; private set; }
         /// <summary>
-        /// The read-only wrapper still views the live list, so callers can see it cleared and
-        /// refilled by a later tick; the lock covers only creating the wrapper.
+        /// Returns a read-only copy of the list and of each option's task list, taken under the
+        /// lock, so a later tick or merge does not change what callers enumerate.
         /// </summary>
         public IReadOnlyList<DataCollectionOption> Options
         {
@@ -61,7 +61,7 @@ namespace ValteMex.Orion.Diagnostics.WebApi.Hubs
             {
                 lock (this.dataCollectionOptionsList)
                 {
-                    return this.dataCollectionOptionsList.AsReadOnly();
+                    return this.dataCollectionOptionsList.Select(o => new DataCollectionOption { Name = o.Name, Tasks = o.Tasks.ToList() }).ToList().AsReadOnly();
                 }
             }
         }
