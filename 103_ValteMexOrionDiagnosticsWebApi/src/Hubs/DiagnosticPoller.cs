@@ -64,8 +64,8 @@ namespace ValteMex.Orion.Diagnostics.WebApi.Hubs
                     return null;
                 }
                 this.IsPolling = true;
-                // Servers start in parallel, but they all share one executionParameters instance,
-                // whose EntityId and EntityType are overwritten for each entity.
+                // Servers start in parallel from one executionParameters instance; each entity is
+                // run with its own copy that carries its EntityId and EntityType.
                 Parallel.ForEach(this.diagObjectsByServers.Keys, server =>
                 {
                     this.Start(server, diagObjectsByServers[server], executionParameters);
@@ -110,12 +110,20 @@ namespace ValteMex.Orion.Diagnostics.WebApi.Hubs
             {
                 try
                 {
+                    var parameters = executionParameters;
                     if (diagObject.IsEntity)
                     {
-                        executionParameters.EntityId = diagObject.Id.Id;
-                        executionParameters.EntityType = diagObject.Id.Type.GetSwisEntity();
+                        parameters = new ExecutionParameters
+                        {
+                            IgnoreFilesOlderThanDays = executionParameters.IgnoreFilesOlderThanDays,
+                            ZipFilePath = executionParameters.ZipFilePath,
+                            IncludedGroups = executionParameters.IncludedGroups,
+                            IncludedTasks = executionParameters.IncludedTasks,
+                            EntityId = diagObject.Id.Id,
+                            EntityType = diagObject.Id.Type.GetSwisEntity()
+                        };
                     }
-                    if (diagObject.InitCollection(this.diagFactory.Get(server).RunDiagnostics(executionParameters)))
+                    if (diagObject.InitCollection(this.diagFactory.Get(server).RunDiagnostics(parameters)))
                     {
                         log.Info(string.Format("Started diagnostics object with ID= {0} on server ID = {1}", diagObject.Id, server.ServerId));
                         // Only objects that started are tracked; failures are reported as Error
