@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
@@ -228,8 +229,7 @@ namespace ValteMex.Netflow.Utils
 		}
 
 		/// <summary>
-		/// Copies only the host name; aliases and the address list from the native entry are left
-		/// empty.
+		/// Copies the host name, aliases and the address list from the native entry.
 		/// </summary>
 		private static IPHostEntry NativeToHostEntry(IntPtr nativePointer)
 		{
@@ -239,6 +239,28 @@ namespace ValteMex.Netflow.Utils
 			{
 				iPHostEntry.HostName = Marshal.PtrToStringAnsi(hostent.h_name);
 			}
+			List<string> aliases = new List<string>();
+			if (hostent.h_aliases != IntPtr.Zero)
+			{
+				IntPtr alias;
+				for (int i = 0; (alias = Marshal.ReadIntPtr(hostent.h_aliases, i * IntPtr.Size)) != IntPtr.Zero; i++)
+				{
+					aliases.Add(Marshal.PtrToStringAnsi(alias));
+				}
+			}
+			iPHostEntry.Aliases = aliases.ToArray();
+			List<IPAddress> addresses = new List<IPAddress>();
+			if (hostent.h_addr_list != IntPtr.Zero)
+			{
+				IntPtr addr;
+				for (int i = 0; (addr = Marshal.ReadIntPtr(hostent.h_addr_list, i * IntPtr.Size)) != IntPtr.Zero; i++)
+				{
+					byte[] bytes = new byte[hostent.h_length];
+					Marshal.Copy(addr, bytes, 0, bytes.Length);
+					addresses.Add(new IPAddress(bytes));
+				}
+			}
+			iPHostEntry.AddressList = addresses.ToArray();
 			return iPHostEntry;
 		}
 
@@ -294,6 +316,17 @@ namespace ValteMex.Netflow.Utils
 		private static string IPAddressToDnsName(IPAddress ipAddress)
 		{
 			byte[] addressBytes = ipAddress.GetAddressBytes();
+			if (ipAddress.AddressFamily == AddressFamily.InterNetworkV6)
+			{
+				StringBuilder sb = new StringBuilder();
+				for (int i = addressBytes.Length - 1; i >= 0; i--)
+				{
+					sb.Append((addressBytes[i] & 0xF).ToString("x")).Append('.');
+					sb.Append((addressBytes[i] >> 4).ToString("x")).Append('.');
+				}
+				sb.Append("ip6.arpa");
+				return sb.ToString();
+			}
 			return $"{addressBytes[3]}.{addressBytes[2]}.{addressBytes[1]}.{addressBytes[0]}.in-addr.arpa";
 		}
 	}
