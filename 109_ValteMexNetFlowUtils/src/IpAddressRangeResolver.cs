@@ -24,6 +24,7 @@ namespace ValteMex.Netflow.Utils
                 // byte, so the big-endian value is byte-swapped first. For example, 0x0A000001
                 // becomes 0x0100000A, which gives 10.0.0.1.
                 yield return new IPAddress(reverseBytesArray(ip));
+                if (ip == eIP) break;
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using ValteMex.Database.Entities.Contracts;
 using ValteMex.Database.Entities.Contracts.Attributes;
 using ValteMex.Database.Entities.Contracts.Models;
@@ -78,6 +79,14 @@ namespace Data.Tests
             average.Clock = average.Clock.AddSeconds(6);
             Assert.Equal(30, average.Average);
             Assert.Equal(60, average.RunningTotal);
+        }
+
+        [Fact]
+        public void IpRange_EndingAtTheBroadcastAddress_Ends()
+        {
+            var range = IpAddressRangeResolver.GetIPRange(IPAddress.Parse("255.255.255.254"), IPAddress.Parse("255.255.255.255"));
+
+            Assert.Equal(new[] { "255.255.255.254", "255.255.255.255" }, range.Take(3).Select(ip => ip.ToString()));
         }
 
         [Fact]
