@@ -94,9 +94,20 @@ namespace ValteMex.Netflow.Utils
 
                 if (timeout > 0)
                 {
-                    // If the wait times out the process is still running, and reading ExitCode
-                    // below throws InvalidOperationException.
-                    process.WaitForExit(timeout);
+                    // If the wait times out the process is still running, so it is killed and
+                    // waited on before ExitCode is read below.
+                    if (!process.WaitForExit(timeout))
+                    {
+                        try
+                        {
+                            process.Kill();
+                        }
+                        catch (InvalidOperationException)
+                        {
+                            // The process exited between the wait and the kill.
+                        }
+                        process.WaitForExit();
+                    }
                 }
                 else
                 {
