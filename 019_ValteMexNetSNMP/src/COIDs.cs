@@ -169,7 +169,7 @@ namespace ValteMex.Net.SNMP
 		/// </example>
 		public void Add(string OID, string value)
 		{
-			this.Add(OID, value, SNMPValueType.SNMPNull);
+			this.Add(OID, value, string.IsNullOrEmpty(value) ? SNMPValueType.SNMPNull : SNMPValueType.OctetString);
 		}
 
 		/// <summary>

@@ -1127,7 +1127,8 @@ namespace ValteMex.Net.SNMP
     /// <param name="value">The value to associate with the OID</param>
     public void Add(string OID, string value)
     {
-      this.Add(OID, value, SNMPValueType.Null);
+      // An empty value is sent as Null, like the one-argument Add; any other value as an octet string.
+      this.Add(OID, value, string.IsNullOrEmpty(value) ? SNMPValueType.Null : SNMPValueType.OctetString);
     }
 
     /// <summary>
