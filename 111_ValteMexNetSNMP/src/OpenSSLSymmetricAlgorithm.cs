@@ -18,7 +18,7 @@ namespace ValteMex.Net.SNMP
         private readonly byte[] iv;
         private readonly bool encrypt;
 
-        private byte[] depadBuffer;  // last decrypted block while decrypting to get proper depad
+        private byte[] depadBuffer;  // last ciphertext block kept back while decrypting to get proper depad
         private int feedbackSize;   // unuzed yet
 
         // cipher related parameters
@@ -36,7 +36,7 @@ namespace ValteMex.Net.SNMP
         #region Properties
         public bool CanReuseTransform
         {
-            get { return true; }
+            get { return false; }
         }
 
         public bool CanTransformMultipleBlocks
@@ -127,10 +127,14 @@ namespace ValteMex.Net.SNMP
         private int DecryptBlocks(byte[] inputBuffer, int inputOffset, int inputCount, byte[] outputBuffer, int outputOffset)
         {
             int res;
-            // inputOffset and outputOffset are not passed on, so OpenSSL reads from index 0 of
-            // inputBuffer and writes from index 0 of outputBuffer.
-            if (OpenSSLWrapper.EVP_DecryptUpdate(cipherCtxDecPtr, outputBuffer, out res, inputBuffer, inputCount) !=1)
+            // OpenSSL reads and writes from index 0 of the arrays it is given, so the requested
+            // ranges are copied through temporary arrays.
+            byte[] input = new byte[inputCount];
+            Buffer.BlockCopy(inputBuffer, inputOffset, input, 0, inputCount);
+            byte[] output = new byte[inputCount + InputBlockSize];
+            if (OpenSSLWrapper.EVP_DecryptUpdate(cipherCtxDecPtr, output, out res, input, inputCount) !=1)
                 HandleOpenSSLError();
+            Buffer.BlockCopy(output, 0, outputBuffer, outputOffset, res);
             return res;
         }
 
@@ -138,11 +142,13 @@ namespace ValteMex.Net.SNMP
         private int EncryptBlocks(byte[] buffer, int offset, int count)
         {
             int res;
-            // The whole buffer is encrypted in place, from index 0 to buffer.Length, whatever
-            // offset and count say. TransformBlock copies into outputBuffer first, so that entire
-            // array is encrypted, not only the requested range.
-            if (OpenSSLWrapper.EVP_EncryptUpdate(cipherCtxEncPtr, buffer, out res, buffer, buffer.Length) != 1)
+            // Only count bytes from offset are encrypted, through a temporary array, and the
+            // result is written back to the same range of buffer.
+            byte[] block = new byte[count];
+            Buffer.BlockCopy(buffer, offset, block, 0, count);
+            if (OpenSSLWrapper.EVP_EncryptUpdate(cipherCtxEncPtr, block, out res, block, count) != 1)
                 HandleOpenSSLError();
+            Buffer.BlockCopy(block, 0, buffer, offset, res);
             return res;
         }
 
@@ -307,6 +313,19 @@ namespace ValteMex.Net.SNMP
                 Buffer.BlockCopy(inputBuffer, inputOffset, outputBuffer, outputOffset, inputCount);
                 result = EncryptBlocks(outputBuffer, outputOffset, inputCount);
             }
+            else if (paddingMode == PaddingMode.PKCS7 || paddingMode == PaddingMode.ANSIX923)
+            {
+                // The last ciphertext block is kept back so TransformFinalBlock can remove its padding.
+                byte[] cipherBuffer = new byte[(depadBuffer == null ? 0 : depadBuffer.Length) + inputCount];
+                if (depadBuffer != null)
+                    Buffer.BlockCopy(depadBuffer, 0, cipherBuffer, 0, depadBuffer.Length);
+                Buffer.BlockCopy(inputBuffer, inputOffset, cipherBuffer, cipherBuffer.Length - inputCount, inputCount);
+                int toDecrypt = cipherBuffer.Length - InputBlockSize;
+                depadBuffer = new byte[InputBlockSize];
+                Buffer.BlockCopy(cipherBuffer, toDecrypt, depadBuffer, 0, InputBlockSize);
+                if (toDecrypt > 0)
+                    result = DecryptBlocks(cipherBuffer, 0, toDecrypt, outputBuffer, outputOffset);
+            }
             else
             {
                 result = DecryptBlocks(inputBuffer, inputOffset, inputCount, outputBuffer, outputOffset);
@@ -362,7 +381,7 @@ namespace ValteMex.Net.SNMP
                 }
 
                 byte[] cipherBuffer;
-                // depadBuffer is never assigned anywhere here, so this branch always runs.
+                // depadBuffer holds the ciphertext block kept back by TransformBlock, if any.
                 if (depadBuffer == null)
                 {
                     cipherBuffer = new byte[inputCount];
