@@ -494,6 +494,8 @@ namespace ValteMex.Net.SNMP
                     req.ReleaseSyncCall();
                     return;
                 }
+                // the walk goes on, so this query is still outstanding
+                Interlocked.Increment(ref mgr._outstandingQueries);
                 // Still walkin' 
                 Request req4 = new Request(req);
                 req4.PDU.ClearVarBinds();

@@ -549,6 +549,8 @@ namespace ValteMex.Net.SNMP
                     req.ReleaseSyncCall();
                     return;
                 }
+                // the walk goes on, so this query is still outstanding
+                Interlocked.Increment(ref mgr.outstandingQueries);
 
                 Request newReq = new Request(req);
                 newReq.PDU.ClearVarBinds();
@@ -1305,7 +1307,6 @@ namespace ValteMex.Net.SNMP
                                 this.socket.Dispose();
                             }
                             this.socket = null;
-                            this.msgsWaitingEvent.Close();
                             if (this.quitEvent != null)
                             {
                                 this.quitEvent.Set();
@@ -1314,6 +1315,7 @@ namespace ValteMex.Net.SNMP
                             {
                                 this.managerThread.Join();
                             }
+                            this.msgsWaitingEvent.Close();
                             this.quitEvent.Close();
                             this.colTimeouts = null;
                             this.colRequests = null;
