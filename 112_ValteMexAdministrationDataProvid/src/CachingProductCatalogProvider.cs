@@ -144,9 +144,9 @@ namespace ValteMex.Administration.DataProviders
             InvalidateCache();
             logger.Info("Force Product catalog reload");
             GetProductCatalogModel();
-            // ReadLegacyCatalogFromCache clears allowLegacyPc before it returns, so this assigns
-            // false to Legacy. That holds even when a legacy catalog was requested.
-            productCatalog.Legacy = allowLegacyPc;
+            // ReadLegacyCatalogFromCache clears allowLegacyPc before it returns, so the parameter
+            // is what marks the loaded model as legacy.
+            productCatalog.Legacy = allowLegacyProductCatalog;
         }
 
         public ProductCatalogModel GetProductCatalogModel()
