@@ -77,9 +77,11 @@ namespace ValteMex.Administration.DataProviders
 			}
 
 			ProductCatalogModel catalog = this.LoadProductCatalog(version);
-			// Stored under the version carried by the loaded catalog, not the requested one; when
-			// they differ, the next call misses the cache and Add throws on the duplicate key.
-			this.productCatalogModels.Add(catalog.Version, catalog);
+			// Stored under the requested version so the next call for it hits the cache.
+			if (catalog != null)
+			{
+				this.productCatalogModels.Add(version, catalog);
+			}
 
 			return catalog;
 		}
