@@ -78,27 +78,32 @@ namespace ValteMex.Administration.DataProviders.EvaluationLead
             }
         }
 
+        private EvaluationLeadInfo ReadForUpdate()
+        {
+            return this.sqlDatabase.Read<EvaluationLeadInfo>(new GetEvaluationLeadInfoSqlQuery(cryptoHelper)) ?? new EvaluationLeadInfo();
+        }
+
         /// <summary>
-        /// Read-modify-write: the whole record is rewritten with one part replaced. If Get failed
-        /// and returned an empty record, the other fields are written back empty.
+        /// Read-modify-write: the whole record is rewritten with one part replaced. If the read
+        /// fails, the error propagates and nothing is written.
         /// </summary>
         public void SetCustomerPersonalInfo(CustomerPersonalInfo info)
         {
-            EvaluationLeadInfo eval = Get();
+            EvaluationLeadInfo eval = ReadForUpdate();
             eval.CustomerPersonalInfo = info;
             Set(eval);
         }
 
         public void SetDLUID(string DLUID)
         {
-            EvaluationLeadInfo eval = Get();
+            EvaluationLeadInfo eval = ReadForUpdate();
             eval.DLUID = DLUID;
             Set(eval);
         }
 
         public void SetDetails(string details)
         {
-            EvaluationLeadInfo eval = Get();
+            EvaluationLeadInfo eval = ReadForUpdate();
             eval.Details = details;
             Set(eval);
         }
