@@ -26,7 +26,7 @@ namespace ValteMex.Administration.DataProviders.EvaluationLead
 
         /// <summary>
         /// Order matters: a file still on disk takes priority because it may hold data written
-        /// before the table existed. The web setting comes next, and the table is read last.
+        /// before the table existed. The web setting is used only while the table holds no lead row.
         /// </summary>
         public EvaluationLeadInfo GetAndSyncStorage()
         {
@@ -39,19 +39,17 @@ namespace ValteMex.Administration.DataProviders.EvaluationLead
                 return eval;
             }
 
+            // A table without a lead row reads as a record with no CustomerPersonalInfo.
+            var stored = databaseRepository.TableExists() ? databaseRepository.Get() : null;
+
             // Data from the web setting holds only CustomerPersonalInfo and is not copied into the
             // table here.
-            if (webSettingDatabaseRepository.SettingExists())
+            if (stored?.CustomerPersonalInfo == null && webSettingDatabaseRepository.SettingExists())
             {
                 return webSettingDatabaseRepository.GetEvaluationLeadInfoFromWebSettings();
             }
 
-            if (databaseRepository.TableExists())
-            {
-                return databaseRepository.Get();
-            }
-
-            return new EvaluationLeadInfo();
+            return stored ?? new EvaluationLeadInfo();
         }
 
         /// <summary>
