@@ -141,9 +141,9 @@ namespace ValteMex.Administration.DataProviders
                 var packagesForInjection = GetPackagesForInjection(full, installedPackages);
                 var injector = productCatalogQueryProviderFactory.Create(packagesForInjection);
                 var products = customProducts.Union(
-                    offlineProducts.Where(x => x.IsProduct() || x.IsBundle())).ToArrayIfNeeded();
+                    offlineProducts.Where(x => x != null && (x.IsProduct() || x.IsBundle()))).ToArrayIfNeeded();
                 var components = customComponents.Union(
-                    offlineProducts.Where(x => x.IsComponent() || x.Type == PackageType.Addon)).ToArrayIfNeeded();
+                    offlineProducts.Where(x => x != null && (x.IsComponent() || x.Type == PackageType.Addon))).ToArrayIfNeeded();
 
                 requirementsInjector.ReplaceRequirements(injector, products);
                 requirementsInjector.ReplaceRequirements(injector, components);
