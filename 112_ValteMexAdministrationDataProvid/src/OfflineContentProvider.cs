@@ -52,7 +52,14 @@ namespace ValteMex.Administration.DataProviders
                 var fullPath = Path.Combine(options.SubInstallersPath, OfflineContentFileName);
                 // The summary is copied to the log folder once, and an existing copy is never
                 // overwritten.
-                CopyOfflineContentToLog(fullPath);
+                try
+                {
+                    CopyOfflineContentToLog(fullPath);
+                }
+                catch (Exception copyException)
+                {
+                    logger.Error("Could not copy Offline Bundle Summary to log location", copyException);
+                }
                 logger.Debug($"Starting Reading summary file from {fullPath}");
                 var fileNames = file.ReadAllLines(fullPath);
                 foreach (var cell in fileNames)
