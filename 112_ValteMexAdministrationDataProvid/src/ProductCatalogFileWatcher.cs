@@ -91,6 +91,10 @@ namespace ValteMex.Administration.DataProviders
                 logger.Info($"Product catalog file {e.Name} was changed. Reloading.");
                 productCatalogRefreshService.Refresh();
             }
+            catch (Exception ex)
+            {
+                logger.Error($"Failed to reload product catalog after {e.Name} was changed", ex);
+            }
             finally
             {
                 EnableRaisingEvents();
@@ -100,9 +104,15 @@ namespace ValteMex.Administration.DataProviders
         private void OnPcCreated(object sender, FileSystemEventArgs e)
         {
             logger.Info($"Product catalog file {e.Name} was created. Loading.");
-            // Unlike the change handler, this one leaves events on and does not catch exceptions
-            // from Refresh.
-            productCatalogRefreshService.Refresh();
+            // Unlike the change handler, this one leaves events on.
+            try
+            {
+                productCatalogRefreshService.Refresh();
+            }
+            catch (Exception ex)
+            {
+                logger.Error($"Failed to load product catalog after {e.Name} was created", ex);
+            }
         }
 
         private void OnPcDeleted(object sender, FileSystemEventArgs e)
