@@ -190,7 +190,7 @@ namespace ValteMex.Administration.DataProviders
                                     // Rewind before decompressing; the parser reads the gzip data
                                     // from the start.
                                     catalogStream.Position = 0;
-                                    using (GZipStream decompressor = new GZipStream(catalogStream, CompressionMode.Decompress))
+                                    using (GZipStream decompressor = new GZipStream(catalogStream, CompressionMode.Decompress, true))
                                     {
                                         productCatalog = productCatalogParser.Parse(decompressor);
                                     }
