@@ -83,9 +83,16 @@ namespace ValteMex.Administration.DataProviders
             // exists. The stop flag is read after each sleep.
             while (!isStopped)
             {
-                if (haRegistryValueChecker.CheckIfCoreConfigurationExists())
+                try
                 {
-                    haRegistryValueChecker.RefreshServerRoleIfHaRegistryChanged();
+                    if (haRegistryValueChecker.CheckIfCoreConfigurationExists())
+                    {
+                        haRegistryValueChecker.RefreshServerRoleIfHaRegistryChanged();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    logger.Warn("Registry value checking pass failed: " + ex.Message);
                 }
 
                 Thread.Sleep(sleepInterval);
