@@ -91,8 +91,13 @@ namespace ValteMex.Administration.DataProviders.Session
                     }
                 }
 
-                // A server is built for every row, including the all-NULL row that a session with
+                // A server is built for every row except the all-NULL row that a session with
                 // no servers returns.
+                if (dataReader.IsDBNull(dataReader.GetOrdinal("ServerId")))
+                {
+                    continue;
+                }
+
                 var orionServer = new InstallationSessionOrionServer
                 {
                     SessionId = dataReader.GetInt32("SessionId"),
