@@ -45,7 +45,7 @@ namespace ValteMex.Administration.DataProviders.Session
 
         public override string GetSqlQuery()
         {
-            // The two CAST calls make ISNULL return nvarchar(max), so long values are not cut to
+            // The three CAST calls make ISNULL return nvarchar(max), so long values are not cut to
             // the parameter's declared type. UpdatedOn changes on every call even if no other
             // column does. A row that does not match updates nothing and raises no error.
             return @"
@@ -57,7 +57,7 @@ namespace ValteMex.Administration.DataProviders.Session
                     [KeepAlive] = ISNULL(@KeepAlive, KeepAlive),
                     [PreflightChecks] = ISNULL(CAST(@PreflightChecks AS nvarchar(max)), PreflightChecks),
                     [Download] = ISNULL(CAST(@Download AS nvarchar(max)), Download),
-                    [Installation] = ISNULL(@Installation, Installation),
+                    [Installation] = ISNULL(CAST(@Installation AS nvarchar(max)), Installation),
                     [UpdatedOn] = SYSDATETIMEOFFSET()
                 WHERE [SessionId] = @SessionId AND [Hostname] = @Hostname
             ";
