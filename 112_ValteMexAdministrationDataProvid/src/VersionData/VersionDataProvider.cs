@@ -46,11 +46,11 @@ namespace ValteMex.Administration.DataProviders.VersionData
         {
             try
             {
-                // Takes the installer from the highest-versioned catalog entry of any product, not
-                // specifically the SWA product; throws if that entry lacks a "SWA" product
-                // installer, and the error is logged and rethrown.
+                // Takes the installer from the highest-versioned catalog entry that has a "SWA"
+                // product installer; throws if no entry has one, and the error is logged and rethrown.
                 var swa = catalogProvider.GetProductCatalogModel(GetVersionData())
-                    .Catalog.OrderBy(v => v.Version).Last().Installers.First(installer => installer.Name == "SWA" && installer.InstallType == ReleaseManagement.Model.ResourceType.Product);
+                    .Catalog.Where(v => v.Installers.Any(installer => installer.Name == "SWA" && installer.InstallType == ReleaseManagement.Model.ResourceType.Product))
+                    .OrderBy(v => v.Version).Last().Installers.First(installer => installer.Name == "SWA" && installer.InstallType == ReleaseManagement.Model.ResourceType.Product);
 
                 if(swa.Repository.TryFormatUri(options.BitsURI, out var uri))
                 {
@@ -87,7 +87,7 @@ namespace ValteMex.Administration.DataProviders.VersionData
 
         private void LogVersionData(ProductCatalogVersion data)
         {
-            logger.Info($"VersionData: {data.DataVersion}");
+            logger.Info($"VersionData: {data?.DataVersion}");
         }
     }
 }
