@@ -239,11 +239,12 @@ namespace ValteMex.Administration.Utils
             {
                 knownFiles.Remove(fileInfo.FullName);
 
-                // Signed types skip the hash check and stay listed as verified. Since they were
-                // removed from knownFiles, the Authenticode pass will not see them.
+                // Signed types skip the hash check and get their Authenticode check here. Since
+                // they were removed from knownFiles, the Authenticode pass will not see them.
                 if (signedFileTypes.Contains(fileInfo.Extension))
                 {
                     this.log.InfoFormat("Verify Signature \"{0}\": Deferred.", relative);
+                    this.authentiCode.VerifyAuthenticodeSignature(fileInfo);
                     return true;
                 }
 
