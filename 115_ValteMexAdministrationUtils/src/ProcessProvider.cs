@@ -19,6 +19,10 @@ namespace ValteMex.Administration.Utils
                 process.OutputDataReceived += (sender, args) => output.AppendLine(args.Data);
                 process.Start();
                 process.BeginOutputReadLine();
+                if (startInfo.RedirectStandardError)
+                {
+                    process.BeginErrorReadLine();
+                }
                 // The parameterless WaitForExit also waits for the asynchronous output to drain,
                 // so the buffer is complete when it returns.
                 process.WaitForExit();
