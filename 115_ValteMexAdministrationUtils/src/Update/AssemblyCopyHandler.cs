@@ -73,6 +73,7 @@ namespace ValteMex.Administration.Utils.Update
 				string relativeFilePath = GetPathRelativeToDirectory(file, sourceDirectory);
 				string fileCopyDestination = Path.Combine(destinationDirectory, relativeFilePath);
 
+				directory.CreateDirectory(Path.GetDirectoryName(fileCopyDestination));
 				fileInfoFactory.Create(file).CopyTo(fileCopyDestination, true);
 			}
 		}
