@@ -67,17 +67,17 @@ namespace ValteMex.Administration.Utils.Update
 		}
 
 		/// <summary>
-		/// Example: a path "x.msi" with params "/a" gives "/a /InstallerPath=x.msi". The path is
-		/// not quoted, so a path containing spaces splits into separate arguments.
+		/// Example: a path "x.msi" with params "/a" gives "/a /InstallerPath="x.msi"". The path is
+		/// quoted, so a path containing spaces stays a single argument.
 		/// </summary>
 		private string GetArguments(string swaMsiInstallerPath, string[] optionalParams)
 		{
 			if (optionalParams.Length == 0)
 			{
-				return string.Format("/InstallerPath={0}", swaMsiInstallerPath);
+				return string.Format("/InstallerPath=\"{0}\"", swaMsiInstallerPath);
 			}
 
-			return string.Join(" ", optionalParams) + " /InstallerPath=" + swaMsiInstallerPath;
+			return string.Join(" ", optionalParams) + " /InstallerPath=\"" + swaMsiInstallerPath + "\"";
 		}
 	}
 }
