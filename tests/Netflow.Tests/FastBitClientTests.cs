@@ -108,6 +108,13 @@ namespace Netflow.Tests
         }
 
         [Fact]
+        public void IPWithEmptyOctet_MatchesAnyValueOfThatOctet()
+        {
+            Assert.Equal("(SourceIP BETWEEN 167772160 AND 184549375) AND ((SourceIP & 65535) BETWEEN 1280 AND 1535)",
+                QueryHelper.BuildIPAddressWhereCondition(FastBitTables.Flows.SourceIP, "10..5").ToString());
+        }
+
+        [Fact]
         public void StringCondition_IsQuotedAndEscaped()
         {
             var where = new FastBitWhereClause().AddCondition("ApplicationName", ConditionOperator.Like, @"O'Neil\%");

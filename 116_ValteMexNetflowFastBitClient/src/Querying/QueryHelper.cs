@@ -125,7 +125,7 @@ namespace ValteMex.Netflow.FastBit.Client.Querying {
                         }
                     } else {
                         // An empty part such as in "10..5" matches any octet value.
-                        notWildcard = false;
+                        notWildcard = true;
                     }
 
                     if (!notWildcard) {
