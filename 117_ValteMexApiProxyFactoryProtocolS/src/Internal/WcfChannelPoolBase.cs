@@ -139,14 +139,18 @@ namespace ValteMex.ApiProxyFactory.ProtocolSupport.Wcf.Internal
         }
 
         /// <summary>
-        /// Channels already handed out stay open; only the cached factory is shut down.
+        /// Closing a factory closes the channels made from it, so only a faulted factory is shut
+        /// down; one that still works is dropped and its channels already handed out stay open.
         /// </summary>
         private void RecycleChannelFactory()
         {
             lock (_channelFactoryLock)
             {
                 Log.Debug("Recycling cached WCF channel factory due to a communication error observed.");
-                _channelFactory?.SafeShutdown();
+                if (_channelFactory?.State == CommunicationState.Faulted)
+                {
+                    _channelFactory.SafeShutdown();
+                }
                 _channelFactory = null;
             }
         }
