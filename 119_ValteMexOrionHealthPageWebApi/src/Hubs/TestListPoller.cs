@@ -177,7 +177,16 @@ namespace ValteMex.Orion.HealthPage.WebApi.Hubs
         private void Pool()
         {
             this.log.Trace("TestListPoller.Pool");
-            var servers = this.serverProvider.GetAllServers().ToList();
+            IList<OrionServer> servers;
+            try
+            {
+                servers = this.serverProvider.GetAllServers().ToList();
+            }
+            catch (Exception ex)
+            {
+                this.log.Warn($"Pool: {ex.Message}");
+                return;
+            }
             // Drops cached lists for servers no longer in the database before polling the rest;
             // Except is evaluated lazily against All while it is being changed, which
             // ConcurrentDictionary allows.
