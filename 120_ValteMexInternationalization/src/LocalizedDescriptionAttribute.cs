@@ -17,7 +17,7 @@ namespace ValteMex.Internationalization
         /// </summary>
         /// <see cref="Description"/>
         [NotNull]
-        public string KeyPrefix => Description;
+        public string KeyPrefix => DescriptionValue;
 
         internal Type ResourceT => resourceT;
 
