@@ -76,6 +76,10 @@ namespace ValteMex.Internationalization.Tokens
         public void Parse(TextReader textIn, TextWriter textOut)
         {
             StringBuilder terminatorSeek = new StringBuilder();
+            this._currentLine = null;
+            this._lineNumber = 0;
+            this._linePos = 0;
+            this._lineCharacters = null;
             using (IEnumerator<Line> lineFeed = ReadLines(textIn).GetEnumerator())
             {
                 // Points are processed in document order; positions are 1-based line and column,

@@ -69,6 +69,10 @@ namespace ValteMex.Orion.Core.Common.i18n
         public void Parse(TextReader textIn, TextWriter textOut)
         {
             var accumulator = new StringBuilder();
+            this._currentLine = null;
+            this._lineNumber = 0;
+            this._linePos = 0;
+            this._lineCharacters = null;
             using (var read = ReadLines(textIn).GetEnumerator())
             {
                 // Points are processed in file order because the reader only moves forward; two
