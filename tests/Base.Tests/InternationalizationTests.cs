@@ -66,6 +66,14 @@ namespace Base.Tests
         }
 
         [Fact]
+        public void TextAfterTokenWhoseUnquotedValueHoldsAQuoteIsKept()
+        {
+            RegisterCoreStrings();
+
+            Assert.Equal("Up, then the rest", Tokens.Run("@{R=Core;K=StatusDesc_Up;0=5\"}, then the rest"));
+        }
+
+        [Fact]
         public void BadTokenDataReportsValueSpecAndCause()
         {
             RegisterCoreStrings();

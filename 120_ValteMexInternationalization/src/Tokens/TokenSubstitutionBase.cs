@@ -270,12 +270,14 @@ namespace ValteMex.Internationalization.Tokens
         /// <summary>
         /// Copies characters into tokenHolder until an unquoted } closes the token, pulling more
         /// blocks from textIn when the current one runs out. An unquoted @ after the first one ends
-        /// the token early and is pushed back, so the next scan starts at it. Backslash escapes are
-        /// honoured only so that an escaped quote or } does not change the quote state.
+        /// the token early and is pushed back, so the next scan starts at it. As in ParseToken, a
+        /// quote opens a quoted value only as the value's first character, and a backslash escapes
+        /// the next character only inside quotes.
         /// </summary>
         private static void LocateEndOfToken(char[] block, ref int pos, ref int read, StringBuilder tokenHolder, TextReader textIn)
         {
-            bool quoteState = false, escaped = false, isFirst = true;
+            bool quoteState = false, escaped = false, isFirst = true, inValue = false;
+            int valueStart = -1;
             do
             {
                 // read becomes 0 at end of input. The caller checks that to tell an unterminated
@@ -322,10 +324,26 @@ namespace ValteMex.Internationalization.Tokens
 
                             break;
                         case escape:
-                            escaped = true;
+                            escaped = quoteState;
+                            break;
+                        case datastart:
+                            if (!quoteState && !inValue)
+                            {
+                                inValue = true;
+                                valueStart = tokenHolder.Length;
+                            }
+                            break;
+                        case repeat:
+                            if (!quoteState)
+                            {
+                                inValue = false;
+                            }
                             break;
                         case quote:
-                            quoteState = !quoteState;
+                            if (quoteState || tokenHolder.Length == valueStart + 1)
+                            {
+                                quoteState = !quoteState;
+                            }
                             break;
                     }
                 }
