@@ -318,8 +318,9 @@ namespace ValteMex.ApiProxyFactory {
       private void HandleAsync(IInvocation invocation, RetryPolicy retryPolicy)
       {
         Task task = retryPolicy.ExecuteAsync(new Func<Task>(new ApiProxy<TApi, TServiceDescriptor>.ApiCallInterceptor.CallWrapper(invocation, this.apiProxy).ExecuteAsync));
-        // Cleanup runs after the retried task ends. A cancelled task skips the continuation, so
-        // its channel stays registered as in use, and the returned task is itself cancelled.
+        // Cleanup runs after the retried task ends. A cancelled task skips the continuation; its
+        // channel is released to the pool separately, and the returned task is itself cancelled.
+        task.ContinueWith((Action<Task>) (t => this.apiProxy.ReleaseChannelIfNotDoneYet(invocation)), TaskContinuationOptions.OnlyOnCanceled);
         invocation.ReturnValue = (object) task.ContinueWith((Action<Task>) (t => this.EnsureChannelIsCachedBackOrReleased(invocation, (Action) (() =>
         {
           // Rethrows the original exception, not the AggregateException, so the channel is
@@ -332,6 +333,9 @@ namespace ValteMex.ApiProxyFactory {
       private void HandleAsyncWithResult<T>(IInvocation invocation, RetryPolicy retryPolicy)
       {
         Task<T> task = retryPolicy.ExecuteAsync<T>(new Func<Task<T>>(new ApiProxy<TApi, TServiceDescriptor>.ApiCallInterceptor.CallWrapper(invocation, this.apiProxy).ExecuteAsync<T>));
+        // As in HandleAsync, a cancelled task skips the continuation below, so its channel is
+        // released here.
+        task.ContinueWith((Action<Task<T>>) (t => this.apiProxy.ReleaseChannelIfNotDoneYet(invocation)), TaskContinuationOptions.OnlyOnCanceled);
         invocation.ReturnValue = (object) task.ContinueWith<T>((Func<Task<T>, T>) (t =>
         {
           this.EnsureChannelIsCachedBackOrReleased(invocation, (Action) (() =>
