@@ -43,12 +43,10 @@ namespace ValteMex.Orion.Core.Common
 			if (obj is TimePeriodSchedule)
 			{
 				return obj.FrequencyId.GetHashCode()
-				       ^ obj.CronExpression.GetHashCode()
+				       ^ (String.IsNullOrEmpty(obj.CronExpression) ? 0 : obj.CronExpression.GetHashCode())
 				       ^ obj.StartTime.GetHashCode()
 				       ^ obj.EndTime.GetHashCode()
-				       ^ obj.DisplayName.GetHashCode()
-				       ^ (obj as TimePeriodSchedule).Duration.GetHashCode()
-				       ^ (obj as TimePeriodSchedule).EnabledDuringTimePeriod.GetHashCode();
+				       ^ obj.DisplayName.GetHashCode();
 			}
 
 			// With an empty cron expression the cron hash is left out, so a null expression does
