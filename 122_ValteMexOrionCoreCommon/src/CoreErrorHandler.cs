@@ -126,9 +126,9 @@ namespace ValteMex.Orion.Core.Common
 
 			message.AppendFormat("{0}{1}: '{2}'", indent, name, value);
 
-			// This checks whether the source object, not the value, overrides ToString; when it
-			// does, the value is logged only in quoted form.
-			if (value is string || new Func<string>(source.ToString).Method.ReflectedType != typeof(object))
+			// This checks whether the value overrides ToString; when it does, the value is
+			// logged only in quoted form.
+			if (value == null || value is string || new Func<string>(value.ToString).Method.ReflectedType != typeof(object))
 			{
 				message.AppendLine();
 				return;
