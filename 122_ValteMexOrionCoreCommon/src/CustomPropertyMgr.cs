@@ -195,6 +195,7 @@ namespace ValteMex.Orion.Core.Common
 			catch (Exception exception)
 			{
 				CustomPropertyMgr._myLog.Error("Error loading schema", exception);
+				CustomPropertyMgr.retryTimer = new System.Threading.Timer(new TimerCallback(CustomPropertyMgr.RetryLoadCustomProperties), null, (int)CustomPropertyMgr.retryInterval.TotalMilliseconds, -1);
 			}
 		}
 
@@ -628,6 +629,7 @@ namespace ValteMex.Orion.Core.Common
 		private static void VerifyCustomPropertiesLoaded(bool delaySchemaChangeEvent = false, bool forceLoad = false)
 		{
 			bool flag = false;
+			Dictionary<string, DateTime> changedFiles = new Dictionary<string, DateTime>();
 			lock (CustomPropertyMgr._syncRoot)
 			{
 				string[] array = CustomPropertyMgr._lastModified.Keys.ToArray<string>();
@@ -647,10 +649,9 @@ namespace ValteMex.Orion.Core.Common
 						if (CustomPropertyMgr._lastModified[str] < fileInfo.LastWriteTimeUtc)
 						{
 							CustomPropertyMgr._myLog.DebugFormat("Schema file changed: {0}, loading custom properties ", str);
-							// The timestamp is recorded before the load, so if the load throws,
-							// later checks will not see this change again; only the retry timer
-							// reloads it.
-							CustomPropertyMgr._lastModified[str] = fileInfo.LastWriteTimeUtc;
+							// The timestamp is recorded only after the load succeeds, so if the
+							// load throws, later checks see this change again.
+							changedFiles[str] = fileInfo.LastWriteTimeUtc;
 							flag = true;
 						}
 					}
@@ -664,6 +665,10 @@ namespace ValteMex.Orion.Core.Common
 					if (!forceLoad)
 					{
 						CustomPropertyMgr.LoadCustomProperties();
+					}
+					foreach (KeyValuePair<string, DateTime> changedFile in changedFiles)
+					{
+						CustomPropertyMgr._lastModified[changedFile.Key] = changedFile.Value;
 					}
 					if (!delaySchemaChangeEvent)
 					{
