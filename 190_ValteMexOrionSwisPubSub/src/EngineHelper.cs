@@ -39,6 +39,6 @@ internal class EngineHelper : IEngineHelper
 		using SqlCommand textCommand = SqlHelper.GetTextCommand("\r\nSELECT ServerName FROM Engines WITH(NOLOCK) WHERE Engines.ServerType = 'Primary'");
 		object value = SqlHelper.ExecuteScalar(textCommand);
 		// A missing row or a NULL ServerName gives null rather than the string form of DBNull.
-		return DBNull.Value.Equals(value) ? null : value.ToString();
+		return (value == null || DBNull.Value.Equals(value)) ? null : value.ToString();
 	}
 }

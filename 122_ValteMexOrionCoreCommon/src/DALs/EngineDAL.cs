@@ -112,9 +112,9 @@ namespace ValteMex.Orion.Core.Common.DALs
             using (var cmd = SqlHelper.GetTextCommand("Select ServerName From Engines WITH(NOLOCK) WHERE Engines.ServerType = 'Primary'"))
             {
                 var result = SqlHelper.ExecuteScalar(cmd);
-                // A null is also returned when there is no primary row, since ExecuteScalar then
-                // yields null and null is not DBNull.
-                return DBNull.Value.Equals(result) ? null : result.ToString();
+                // A null is also returned when there is no primary row, in which case ExecuteScalar
+                // yields null.
+                return (result == null || DBNull.Value.Equals(result)) ? null : result.ToString();
             }
         }
 
@@ -640,7 +640,7 @@ END"))
 
             // A remote collector resolves to its master engine; other types, or a collector
             // without a master, are returned as is.
-            if (string.Equals(engine.ServerType, nonOrionServerType, StringComparison.InvariantCultureIgnoreCase) && engine.MasterEngineID != null)
+            if (engine != null && string.Equals(engine.ServerType, nonOrionServerType, StringComparison.InvariantCultureIgnoreCase) && engine.MasterEngineID != null)
             {
                 engine = GetEngine(engine.MasterEngineID.Value);
             }
