@@ -30,9 +30,9 @@ namespace ValteMex.Orion.Core.Common.DALs
         /// </summary>
         public bool UpsertExpandedLimitation(ExpandedLimitation expandedLimitation)
         {
-            // SET NOCOUNT OFF keeps the affected-row count that the == 1 check depends on. The <>
-            // comparisons are false when either side is NULL, so a change to or from NULL in a
-            // compared column does not trigger the update.
+            // SET NOCOUNT OFF keeps the affected-row count that the == 1 check depends on. The
+            // EXCEPT comparison treats two NULLs as equal, so a change to or from NULL in a
+            // compared column also triggers the update.
             var query = @"SET NOCOUNT OFF;
 SET TRANSACTION ISOLATION LEVEL READ COMMITTED;
 IF NOT EXISTS(SELECT TOP 1 * FROM [dbo].[ExpandedLimitations]
@@ -62,9 +62,8 @@ UPDATE [dbo].[ExpandedLimitations]
       ,[OwnerEntityType]=@OwnerEntityType
       ,[LimitationTypeID]=@LimitationTypeID
 WHERE ([LimitationID]=@LimitationID AND [TableName]=@TableName)
-   AND([Definition]<>@Definition OR [WhereClause]<>@WhereClause
-    OR [OwnerEntityID]<>@OwnerEntityID OR [OwnerEntityType]<>@OwnerEntityType
-    OR [LimitationTypeID]<>@LimitationTypeID)
+   AND EXISTS(SELECT [Definition], [WhereClause], [OwnerEntityID], [OwnerEntityType], [LimitationTypeID]
+    EXCEPT SELECT @Definition, @WhereClause, @OwnerEntityID, @OwnerEntityType, @LimitationTypeID)
 OPTION (OPTIMIZE FOR UNKNOWN);";
 
             using (var cmd = SqlHelper.GetTextCommand(query))
