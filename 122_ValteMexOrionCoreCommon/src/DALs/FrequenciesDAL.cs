@@ -45,6 +45,11 @@ namespace ValteMex.Orion.Core.Common.DALs
                 throw new ArgumentNullException("frequencies");
             }
 
+            if (frequencies.Count == 0)
+            {
+                return new List<int>();
+            }
+
             if (log.IsDebugEnabled)
             {
                 log.Debug("Saving frequencies ...");
