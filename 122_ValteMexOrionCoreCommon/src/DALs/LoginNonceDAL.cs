@@ -27,7 +27,7 @@ namespace ValteMex.Orion.Core.Common.DALs
         /// Search database for record with match on [LoginNonceID].
         /// Delete record after search even when there is no match.
         /// </summary>
-        private const string TryNonceAuthenticationQuery = @"SELECT [AccountID] FROM [LoginNonces] WITH(NOLOCK)
+        private const string TryNonceAuthenticationQuery = @"DELETE FROM [LoginNonces] OUTPUT DELETED.[AccountID]
                                                              WHERE [LoginNonceID] = @nonceID AND [Expiration] > GETDATE()
 
                                                              DELETE FROM [LoginNonces]
