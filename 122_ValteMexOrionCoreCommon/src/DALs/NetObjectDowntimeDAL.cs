@@ -249,7 +249,7 @@ SELECT COUNT(*) FROM @mergeOutput WHERE MergeAction IN (1,2)"))
             // already ended before the window starts.
             sql.Append(finalDateTime.HasValue ?
                             " AND NOT (DateTimeFrom > @DateTimeUntil OR (DateTimeUntil IS NOT NULL AND DateTimeUntil < @DateTimeFrom))" :
-                            " AND (DateTimeFrom >= @DateTimeFrom OR DateTimeUntil > @DateTimeFrom)");
+                            " AND (DateTimeFrom >= @DateTimeFrom OR DateTimeUntil IS NULL OR DateTimeUntil > @DateTimeFrom)");
 
             sql.Append(" ORDER BY DateTimeFrom ASC");
 
@@ -264,6 +264,9 @@ SELECT COUNT(*) FROM @mergeOutput WHERE MergeAction IN (1,2)"))
                     cmd.Parameters.Add("@DateTimeUntil", SqlDbType.DateTime).Value = finalDateTime.Value.ToUniversalTime();
                 }
 
+                DateTime startUtc = startDateTime.ToUniversalTime();
+                DateTime? finalUtc = finalDateTime.HasValue ? finalDateTime.Value.ToUniversalTime() : (DateTime?)null;
+
                 using (var reader = SqlHelper.ExecuteReader(cmd))
                 {
                     while (reader.Read())
@@ -271,13 +274,13 @@ SELECT COUNT(*) FROM @mergeOutput WHERE MergeAction IN (1,2)"))
                         // An open period ends at the window end, or stays null without one. A
                         // later end is clipped, for example from 12:00 down to a window end of
                         // 10:00.
-                        DateTime? downtimeFinal = reader.IsDBNull(3) ? finalDateTime : (finalDateTime.HasValue && reader.GetDateTime(3) > finalDateTime.Value ? finalDateTime.Value : reader.GetDateTime(3));
+                        DateTime? downtimeFinal = reader.IsDBNull(3) ? finalUtc : (finalUtc.HasValue && reader.GetDateTime(3) > finalUtc.Value ? finalUtc.Value : reader.GetDateTime(3));
 
                         result.Add(new NetObjectDowntime
                         {
                             EntityID = reader.GetString(0),
                             NodeID = reader.GetInt32(1),
-                            DateTimeFrom = reader.GetDateTime(2) < startDateTime ? startDateTime : reader.GetDateTime(2),
+                            DateTimeFrom = reader.GetDateTime(2) < startUtc ? startUtc : reader.GetDateTime(2),
                             DateTimeUntil = downtimeFinal,
                             StatusID = reader.GetByte(4),
                             EntityType = reader.GetString(5)
@@ -335,8 +338,8 @@ SELECT COUNT(*) FROM @mergeOutput WHERE MergeAction IN (1,2)"))
             return new SinglePropertyAccessor<NetObjectDowntime>().
                 AddColumn("EntityId", state => state.EntityID).
                 AddColumn("NodeId", state => state.NodeID).
-                AddColumn("DateTimeFrom", state => state.DateTimeFrom).
-                AddColumn("DateTimeUntil", state => state.DateTimeUntil).
+                AddColumn("DateTimeFrom", state => state.DateTimeFrom.ToUniversalTime()).
+                AddColumn("DateTimeUntil", state => state.DateTimeUntil.HasValue ? state.DateTimeUntil.Value.ToUniversalTime() : (DateTime?)null).
                 AddColumn("State", state => state.StatusID).
                 AddColumn("EntityType", state => state.EntityType);
         }
