@@ -391,11 +391,15 @@ UPDATE [dbo].[ReportDefinitions]
 				cmd.Parameters.AddWithValue("@ReportHash", reportHash);
 				cmd.Parameters.AddWithValue("@OrionFeatureName", !string.IsNullOrEmpty(report.OrionFeatureName) ? (object)report.OrionFeatureName : DBNull.Value);
 				cmd.Parameters.AddWithValue("@LicenseFeatureName", !string.IsNullOrEmpty(report.LicenseFeatureName) ? (object)report.LicenseFeatureName : DBNull.Value);
-				// @ReportGuid is added only for a non-empty guid, yet both statements reference
-				// it. An empty-guid report reaches this point with that parameter undeclared.
+				// @ReportGuid is always declared because both statements reference it. An empty
+				// guid is sent as NULL, which matches no stored row.
 				if (report.ReportGuid != Guid.Empty)
 				{
 					cmd.Parameters.Add("@ReportGuid", SqlDbType.VarChar).Value = report.ReportGuid.ToString();
+				}
+				else
+				{
+					cmd.Parameters.Add("@ReportGuid", SqlDbType.VarChar).Value = DBNull.Value;
 				}
 				return SqlHelper.ExecuteNonQuery(cmd);
 			}
