@@ -454,8 +454,8 @@ WHERE s.Address=@smtpAddress ORDER BY s.SMTPServerID";
             using (var cmd = SqlHelper.GetTextCommand(DeleteSmtpServerSql))
             {
                 cmd.Parameters.AddWithValue("@serverID", id);
-                var returnValue = SqlHelper.ExecuteNonQuery(cmd) == 1;
-                // The deleted-instance event is raised only when the command reports exactly one
+                var returnValue = SqlHelper.ExecuteNonQuery(cmd) > 0;
+                // The deleted-instance event is raised only when the command reports at least one
                 // affected row.
                 if (returnValue)
                 {
