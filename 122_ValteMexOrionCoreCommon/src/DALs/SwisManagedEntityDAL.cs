@@ -16,7 +16,7 @@ namespace ValteMex.Orion.Core.Common.DALs
 		private readonly IInformationServiceProxyCreator swisProxyCreator;
 		private readonly object syncRoot = new object();
 
-		private HashSet<string> managedEntityTypes;
+		private volatile HashSet<string> managedEntityTypes;
 
 		public SwisManagedEntityDAL(IInformationServiceProxyCreator swisProxyCreator)
 		{
@@ -55,15 +55,16 @@ namespace ValteMex.Orion.Core.Common.DALs
 								var dt = proxy.Query("SELECT FullName FROM Metadata.Entity WHERE Type ISA 'System.ManagedEntity'");
 								// Type names are matched ignoring case, so "orion.nodes" and
 								// "Orion.Nodes" count as the same type.
-								managedEntityTypes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+								var loadedTypes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 								foreach (var row in dt.Rows.Cast<System.Data.DataRow>())
 								{
 									var type = row[0].ToString();
-									managedEntityTypes.Add(type);
+									loadedTypes.Add(type);
 								}
+								managedEntityTypes = loadedTypes;
 								if (log.IsDebugEnabled)
 								{
-									log.DebugFormat("Loaded managed entities list: {0}", string.Join(", ", managedEntityTypes.ToArray()));
+									log.DebugFormat("Loaded managed entities list: {0}", string.Join(", ", loadedTypes.ToArray()));
 								}
 							}
 						}
