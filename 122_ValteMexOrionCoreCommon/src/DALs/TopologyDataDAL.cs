@@ -65,14 +65,15 @@ namespace ValteMex.Orion.Core.Common.DALs
         {
             if (topologyData != null)
             {
-                var sql = @"INSERT INTO [dbo].[Topologydata] VALUES (0, @SourceNodeID, @SourceInterfaceID, @MappedNodeID, @MappedInterfaceID, @SrcType, @DestType, @DataSourceNodeID, @LastUpdateUtc)";
+                var sql = @"INSERT INTO [dbo].[Topologydata] VALUES (@DiscoveryProfileID, @SourceNodeID, @SourceInterfaceID, @MappedNodeID, @MappedInterfaceID, @SrcType, @DestType, @DataSourceNodeID, @LastUpdateUtc)";
 
                 using (var command = SqlHelper.GetTextCommand(sql))
                 {
+                    command.Parameters.Add("@DiscoveryProfileID", SqlDbType.Int).Value = (object)topologyData.DiscoveryProfileID ?? DBNull.Value;
                     command.Parameters.Add("@SourceNodeID", SqlDbType.Int).Value = topologyData.SourceNodeID;
-                    command.Parameters.Add("@SourceInterfaceID", SqlDbType.Int).Value = topologyData.SourceInterfaceID;
+                    command.Parameters.Add("@SourceInterfaceID", SqlDbType.Int).Value = (object)topologyData.SourceInterfaceID ?? DBNull.Value;
                     command.Parameters.Add("@MappedNodeID", SqlDbType.Int).Value = topologyData.MappedNodeID;
-                    command.Parameters.Add("@MappedInterfaceID", SqlDbType.Int).Value = topologyData.MappedInterfaceID;
+                    command.Parameters.Add("@MappedInterfaceID", SqlDbType.Int).Value = (object)topologyData.MappedInterfaceID ?? DBNull.Value;
                     command.Parameters.Add("@SrcType", SqlDbType.NVarChar).Value = topologyData.SrcType;
                     command.Parameters.Add("@DestType", SqlDbType.NVarChar).Value = topologyData.DestType;
                     command.Parameters.Add("@DataSourceNodeID", SqlDbType.Int).Value = topologyData.DataSourceNodeID;
