@@ -2,8 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reactive.Concurrency;
+using System.Reactive.Subjects;
+using Castle.DynamicProxy;
+using ValteMex.Data.Query;
+using ValteMex.InformationService.Addons;
+using ValteMex.Orion.Core.Common;
+using ValteMex.Orion.Core.Common.Dynamic;
 using ValteMex.Orion.Core.Common.ExpressionEvaluator;
 using ValteMex.Orion.Core.Common.ExpressionEvaluator.Functions;
+using ValteMex.Orion.Core.Common.Extensions;
 using ValteMex.Orion.Core.Common.MacroParsing;
 using Xunit;
 
@@ -63,6 +71,61 @@ namespace OrionCore.Tests
             var unknown = Assert.Throws<InvalidInputException>(() => evaluator.Run("Foo(1) + ${y}"));
             Assert.Contains(unknown.Errors, e => e.Type == ExprEvalErrorType.UnknownFunction && e.InvalidText == "Foo");
             Assert.Contains(unknown.Errors, e => e.Type == ExprEvalErrorType.UnknownVariable && e.InvalidText == "y");
+        }
+
+        [Fact]
+        public void LambdaHelperKeepsExpressionsThatDifferOnlyInCaseApart()
+        {
+            Assert.True(LambdaHelper.GetLambda<string, bool>("it == \"up\"")("up"));
+            Assert.False(LambdaHelper.GetLambda<string, bool>("it == \"UP\"")("up"));
+        }
+
+        private sealed class Clock : HistoricalScheduler
+        {
+            public bool HasPendingWork => GetNext() != null;
+        }
+
+        [Fact]
+        public void BufferUntilCalmStopsItsTimersWhenUnsubscribed()
+        {
+            var clock = new Clock();
+            var source = new Subject<int>();
+            var subscription = source.BufferUntilCalm(TimeSpan.FromSeconds(1), null, TimeSpan.FromSeconds(5), clock).Subscribe(_ => { });
+            source.OnNext(1);
+
+            subscription.Dispose();
+
+            Assert.False(clock.HasPendingWork);
+        }
+
+        /// <summary>
+        /// Records the calls made on a generated interface; queries answer an empty result.
+        /// </summary>
+        private sealed class Recorder : IInterceptor
+        {
+            public readonly List<IInvocation> Calls = new List<IInvocation>();
+
+            public void Intercept(IInvocation invocation)
+            {
+                Calls.Add(invocation);
+                var type = invocation.Method.ReturnType;
+                invocation.ReturnValue = type == typeof(IQueryResultReader)
+                    ? new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IQueryResultReader>(new Recorder())
+                    : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+            }
+        }
+
+        [Fact]
+        public void InProcessSwisProxyPassesTheQueryParametersOn()
+        {
+            var swis = new Recorder();
+            var parameters = new Dictionary<string, object> { { "id", 1 } };
+#pragma warning disable 618
+            new InProcessInformationServiceProxy(new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IInProcessInformationService>(swis))
+                .Query("SELECT Caption FROM Orion.Nodes WHERE NodeID = @id", parameters);
+#pragma warning restore 618
+
+            Assert.Contains(parameters, swis.Calls.Single().Arguments);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace ValteMex.Orion.Core.Common.Dynamic
         /// Shared across all instances; the key includes both type names so one expression text
         /// compiled for different types gets separate entries.
         /// </summary>
-        private static readonly Dictionary<string, object> Lambdas = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Dictionary<string, object> Lambdas = new Dictionary<string, object>(StringComparer.Ordinal);
         private static readonly object Gate = new object();
         private readonly bool _ignoreCache;
 
@@ -44,7 +44,7 @@ namespace ValteMex.Orion.Core.Common.Dynamic
             }
 
             // Example: int to bool with "it > 5" keys as "System.Int32;System.Boolean;it > 5";
-            // case is ignored by the dictionary.
+            // case is significant to the dictionary.
             var key = typeof(T).FullName + ";" + typeof(TR).FullName + ";" + value;
 
             // Parsing and compiling happen inside the lock, so concurrent callers serialize on a
