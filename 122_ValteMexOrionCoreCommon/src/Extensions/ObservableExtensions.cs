@@ -43,13 +43,16 @@ namespace ValteMex.Orion.Core.Common.Extensions
                 {
                     // Swaps in a fresh list before emitting, so items added while the observer
                     // runs go to the next batch and not to the list just handed out.
-                    var dump = Interlocked.Exchange(ref buffer, new List<T>());
-                    observer.OnNext(dump);
+                    lock (syncLock)
+                    {
+                        var dump = Interlocked.Exchange(ref buffer, new List<T>());
+                        observer.OnNext(dump);
 
-                    // Every dump restarts both timers, so an emitted batch starts a new calm
-                    // window and a new max-duration window.
-                    calmTimeoutSchedule.Disposable = scheduler.Schedule(calmDuration, dumpBufferAndReschedule);
-                    scheduleMaxDurationTimeout();
+                        // Every dump restarts both timers, so an emitted batch starts a new calm
+                        // window and a new max-duration window.
+                        calmTimeoutSchedule.Disposable = scheduler.Schedule(calmDuration, dumpBufferAndReschedule);
+                        scheduleMaxDurationTimeout();
+                    }
                 };
 
 
@@ -75,7 +78,7 @@ namespace ValteMex.Orion.Core.Common.Extensions
                 // start scheduling maximal duration timeouts
                 scheduleMaxDurationTimeout();
 
-                return source.Subscribe(
+                var subscription = source.Subscribe(
                     t =>
                     {
                         lock (syncLock)
@@ -115,6 +118,8 @@ namespace ValteMex.Orion.Core.Common.Extensions
                         }
                         observer.OnCompleted();
                     });
+
+                return new CompositeDisposable(subscription, calmTimeoutSchedule, maxDurationTmeoutSchedule ?? Disposable.Empty);
             });
         }
 
