@@ -209,7 +209,14 @@ namespace ValteMex.Orion.Core.Common
             }
             finally
             {
-                input.Waiter.Set();
+                try
+                {
+                    input.Waiter.Set();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // the waiting caller has already timed out and released the handle
+                }
             }
         }
 
