@@ -122,7 +122,10 @@ namespace ValteMex.Orion.Core.Common
 		{
 			if (queryExecutionContext == null)
 			{
-				return swis.Query(query);
+				if (parameters == null)
+					return swis.Query(query);
+
+				return swis.Query(query, parameters, null, null);
 			}
 
 			return swis.Query(query, parameters, queryExecutionContext.LimitationProvider, queryExecutionContext.PrimaryIdentity);

@@ -154,7 +154,7 @@ namespace ValteMex.Orion.Core.Common
 
 		private IQueryResultReader QueryProxy(string query, IDictionary<string, object> parameters, IQueryExecutionContext queryExecutionContext)
 		{
-			return this.OnSwis<IQueryResultReader>((IInProcessInformationService swis) => (queryExecutionContext != null) ? swis.Query(query, parameters, queryExecutionContext.LimitationProvider, queryExecutionContext.PrimaryIdentity) : swis.Query(query));
+			return this.OnSwis<IQueryResultReader>((IInProcessInformationService swis) => (queryExecutionContext != null) ? swis.Query(query, parameters, queryExecutionContext.LimitationProvider, queryExecutionContext.PrimaryIdentity) : (parameters != null ? swis.Query(query, parameters, null, null) : swis.Query(query)));
 		}
 
 		private void OnSwis(Action<IInProcessInformationService> func)
