@@ -26,11 +26,11 @@ namespace ValteMex.Orion.Core.Common.Indications
 		}
 
 		/// <summary>
-		/// Only the message is sent, without the base indication properties.
+		/// The message is sent along with the base indication properties.
 		/// </summary>
 		public override PropertyBag GetIndicationProperties()
 		{
-			var indicationProperties = new PropertyBag();
+			var indicationProperties = base.GetIndicationProperties();
 			indicationProperties.Add("Message", _executionDetails);
 			return indicationProperties;
 		}
