@@ -72,9 +72,9 @@ namespace ValteMex.Orion.Core.Common.Indications
 
                 using (var reader = new StreamReader( stream ))
                 {
-                    // ASCII encoding replaces any character outside the 7-bit range with '?', so
-                    // non-ASCII names inside the XML will not survive the round trip.
-                    properties.Add( "HostNodes", Convert.ToBase64String( Encoding.ASCII.GetBytes( reader.ReadToEnd() ) ) );
+                    // UTF-8 encoding keeps any character outside the 7-bit range, so
+                    // non-ASCII names inside the XML survive the round trip.
+                    properties.Add( "HostNodes", Convert.ToBase64String( Encoding.UTF8.GetBytes( reader.ReadToEnd() ) ) );
                 }
             }
 
