@@ -23,5 +23,19 @@ namespace OrionCore.Tests
 
             Assert.Equal("System.InstanceModified", IndicationHelper.GetIndicationType(IndicationType.System_InstanceModified));
         }
+
+        [Fact]
+        public void NodeIndicationFromPropertiesWithoutOriginListsEveryPropertyAsChanged()
+        {
+            var current = new PropertyBag { { "NodeId", "5" }, { "IP_Address", "10.0.0.5" }, { "Caption", "core-sw" }, { "Status", "1" } };
+
+            var properties = new NodeIndication(IndicationType.Modified, current, null).GetSourceInstanceProperties();
+
+            Assert.Equal(5, properties["NodeId"]);
+            Assert.Equal("core-sw", properties["Caption"]);
+            var previous = (PropertyBag)properties["PreviousProperties"];
+            Assert.Equal(4, previous.Count);
+            Assert.Null(previous["NodeId"]);
+        }
     }
 }

@@ -378,10 +378,13 @@ namespace ValteMex.Orion.Core.Common.Indications
 
             // Each changed key gets its current value at the top level and its previous value
             // inside "PreviousProperties". A changed key with the same name as one of the fixed
-            // keys above would make Add fail.
+            // keys above keeps the fixed value at the top level.
             foreach( var kvp in this.ChangedProperties )
             {
-                properties.Add( kvp.Key, kvp.Value );
+                if( !properties.ContainsKey( kvp.Key ) )
+                {
+                    properties.Add( kvp.Key, kvp.Value );
+                }
 
                 if( this.OldNodeProperties == null )
                 {
