@@ -126,8 +126,7 @@ namespace ValteMex.Orion.Core.Common.InformationService
             }
 
             /// <summary>
-            /// Equal FullNames that differ only in case can get different hashes, so hashed
-            /// collections may keep them apart.
+            /// FullNames that differ only in case get the same hash, in line with Equals.
             /// </summary>
             public int GetHashCode(SwisEntityLink obj)
             {
@@ -137,7 +136,7 @@ namespace ValteMex.Orion.Core.Common.InformationService
                 }
                 
                 // Throws when Entity is set but its FullName is null.
-                return obj.Entity.FullName.GetHashCode();
+                return StringComparer.OrdinalIgnoreCase.GetHashCode(obj.Entity.FullName);
             }
         }
 	}
