@@ -25,8 +25,9 @@ namespace ValteMex.Orion.Core.Common
 
         /// <summary>
         /// The comparer only relates two items when one directly lists the other, and List.Sort is
-        /// not stable, so items linked only through other items can still end up in any order;
-        /// detectComplexCycles catches that afterwards.
+        /// not stable, so the sorted list is then reordered so that every item follows its
+        /// prerequisites; items caught in a cycle keep their sorted order at the end, where
+        /// detectComplexCycles catches them.
         /// </summary>
         public static List<T> Linearize<T>(IEnumerable<Input<T>> items, bool detectSimpleCycles, bool detectComplexCycles)
         {
@@ -34,11 +35,38 @@ namespace ValteMex.Orion.Core.Common
 
 			var sortedList = items.ToList();
             sortedList.Sort(comparer.Compare);
+            sortedList = OrderByPrerequisites(sortedList);
 
             if (detectComplexCycles)
                 DetectComplexCycles(sortedList);
 
             return sortedList.Select(item => item.Element).ToList();
+        }
+
+        private static List<Input<T>> OrderByPrerequisites<T>(List<Input<T>> items)
+        {
+            var elements = new HashSet<T>(items.Select(item => item.Element));
+            var placed = new HashSet<T>();
+            var remaining = new List<Input<T>>(items);
+            var result = new List<Input<T>>(items.Count);
+
+            while (remaining.Count > 0)
+            {
+                var next = remaining.FirstOrDefault(item => item.Prerequisities.All(
+                    p => placed.Contains(p) || !elements.Contains(p) || Equals(p, item.Element)));
+
+                if (next == null)
+                {
+                    result.AddRange(remaining);
+                    break;
+                }
+
+                placed.Add(next.Element);
+                remaining.Remove(next);
+                result.Add(next);
+            }
+
+            return result;
         }
 
         internal class Comparer
