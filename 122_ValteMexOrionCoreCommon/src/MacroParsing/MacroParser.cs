@@ -398,7 +398,8 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
         {
             // Backslashes must be doubled before quotes are escaped, otherwise the backslash added
             // for a quote would be doubled too. For example, a"b\ becomes a\"b\\.
-            return value.Replace("\\", "\\\\").Replace("\"", "\\\"");
+            return Regex.Replace(value.Replace("\\", "\\\\").Replace("\"", "\\\""), @"[\x00-\x1F]",
+                m => "\\u" + ((int)m.Value[0]).ToString("x4"));
         }
 
         private bool TryGetVariable(string macroFormat, out KeyValuePair<string, MacroVariable> variable)
