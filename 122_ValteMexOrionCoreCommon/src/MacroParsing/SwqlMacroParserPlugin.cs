@@ -62,7 +62,7 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
                     catch (Exception ex)
                     {
                         log.Error($"Error during resolving SWQL Macros : {sqwlExpression}", ex);
-                        return results;
+                        continue;
                     }
                 }
             }
