@@ -40,7 +40,19 @@ namespace ValteMex.Orion.Core.Common.Models
 
 			public int GetHashCode(GroupPollerAssignment obj)
 			{
-				return obj.GetHashCode();
+				if (obj.GroupKeyValues == null)
+				{
+					return 0;
+				}
+				unchecked
+				{
+					int hash = 17;
+					foreach (object value in obj.GroupKeyValues)
+					{
+						hash = hash * 31 + (value != null ? value.GetHashCode() : 0);
+					}
+					return hash;
+				}
 			}
 		}
 
