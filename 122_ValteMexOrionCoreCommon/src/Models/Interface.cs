@@ -26,6 +26,18 @@ namespace ValteMex.Orion.Core.Common.Models
             get { return customProperties; }
         }
 
+        [OnDeserialized]
+        private void RestoreCustomPropertiesComparer(StreamingContext context)
+        {
+            if (customProperties != null)
+            {
+                // Binary deserialization fills the dictionary only in its own callback, which runs
+                // after this one; run it first so there are entries to copy.
+                customProperties.OnDeserialization(this);
+                customProperties = new Dictionary<string, object>(customProperties, StringComparer.InvariantCultureIgnoreCase);
+            }
+        }
+
         /// <summary>
         /// This field carries no DataMember attribute, so the data contract serializer never writes
         /// it and it comes back null after a round trip.

@@ -177,6 +177,18 @@ namespace ValteMex.Orion.Core.Common.Models
         {
             get { return this.customProperties; }
         }
+
+        [OnDeserialized]
+        private void RestoreCustomPropertiesComparer(StreamingContext context)
+        {
+            if (customProperties != null)
+            {
+                // Binary deserialization fills the dictionary only in its own callback, which runs
+                // after this one; run it first so there are entries to copy.
+                customProperties.OnDeserialization(this);
+                customProperties = new Dictionary<string, object>(customProperties, StringComparer.InvariantCultureIgnoreCase);
+            }
+        }
         /// <summary>
         /// Node settings which influence node behavior
         /// </summary>

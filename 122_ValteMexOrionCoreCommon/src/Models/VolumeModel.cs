@@ -20,9 +20,8 @@ namespace ValteMex.Orion.Core.Common.Models
 	{
         /// <summary>
         /// Keys compare case-insensitively in the invariant culture, so "Owner" and "OWNER" name
-        /// the same custom property. Only this initializer sets that comparer.
-        /// DataContractSerializer skips field initializers and fills the field with a dictionary it
-        /// builds itself, so on a volume read from the wire key lookups are ordinal.
+        /// the same custom property. Deserialization skips field initializers, so the comparer is
+        /// set again once a volume has been read.
         /// </summary>
         [DataMember(Name = "CustomProperties", Order = 1)]
         private Dictionary<string, object> customProperties = new Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase);
@@ -33,6 +32,18 @@ namespace ValteMex.Orion.Core.Common.Models
         public IDictionary<string, object> CustomProperties
         {
             get { return customProperties; }
+        }
+
+        [OnDeserialized]
+        private void RestoreCustomPropertiesComparer(StreamingContext context)
+        {
+            if (customProperties != null)
+            {
+                // Binary deserialization fills the dictionary only in its own callback, which runs
+                // after this one; run it first so there are entries to copy.
+                customProperties.OnDeserialization(this);
+                customProperties = new Dictionary<string, object>(customProperties, StringComparer.InvariantCultureIgnoreCase);
+            }
         }
 
         /// <summary>
