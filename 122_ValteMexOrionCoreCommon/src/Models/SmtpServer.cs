@@ -116,16 +116,13 @@ namespace ValteMex.Orion.Core.Common.Models
 
         public override int GetHashCode()
         {
-            // Credentials contribute to the hash only when present; the other parts are combined
-            // with XOR.
+            // Credentials and the protection fields contribute to the hash only when credentials
+            // are present; the other parts are combined with XOR.
             if (Credentials == null)
             {
                 return Address.GetHashCode() ^
                        Port.GetHashCode() ^
-                       EnableSSL.GetHashCode() ^
-                       (ProtectionHash != null ? ProtectionHash.GetHashCode() : 0) ^
-                       (ProtectionIV != null ? ProtectionIV.GetHashCode() : 0) ^
-                       (ProtectionData != null ? ProtectionData.GetHashCode() : 0);
+                       EnableSSL.GetHashCode();
             }
             return Address.GetHashCode() ^
                    Port.GetHashCode() ^
@@ -133,7 +130,7 @@ namespace ValteMex.Orion.Core.Common.Models
                    Credentials.GetHashCode() ^
                    (ProtectionHash != null ? ProtectionHash.GetHashCode() : 0) ^
                    (ProtectionIV != null ? ProtectionIV.GetHashCode() : 0) ^
-                   (ProtectionData != null ? ProtectionData.GetHashCode() : 0);
+                   (ProtectionData != null ? ProtectionData.Count.GetHashCode() : 0);
         }
     }
 }
