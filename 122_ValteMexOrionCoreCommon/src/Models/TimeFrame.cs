@@ -103,8 +103,8 @@ namespace ValteMex.Orion.Core.Common.Models
 					bool inTimeFrame = false;
 					// Start after end means the window wraps past midnight, e.g. 22:00 to 06:00
 					// includes 23:30 and 05:00 but not 12:00. Only TimeOfDay is compared here,
-					// while the order test uses the full dates.
-					if (StartTime.Value <= EndTime.Value)
+					// including in the order test.
+					if (StartTime.Value.TimeOfDay <= EndTime.Value.TimeOfDay)
 					{
 						// Both ends are inclusive.
 						inTimeFrame = currentTime >= StartTime.Value.TimeOfDay && currentTime <= EndTime.Value.TimeOfDay;
