@@ -144,7 +144,8 @@ namespace ValteMex.Orion.Core.Common.ModuleQueries.Providers
 			FROM APM_ExBbMailboxAlertsData  AS data WITH(NOLOCK)
 			INNER JOIN APM_ExBBCurrentMailboxDatabaseCopies AS dc ON dc.DatabaseID = data.DatabaseID  AND dc.IsActive = 1
 			INNER JOIN APM_Application AS a ON a.ID = dc.ApplicationID
-			INNER JOIN Nodes AS n ON n.NodeID = a.NodeID"),
+			INNER JOIN Nodes AS n ON n.NodeID = a.NodeID
+			WHERE data.ID = {0}"),
 
                 queryFactory.CreateAlertQueryDefinition("AppInsight for Exchange: Replication Status", "ABXR", @"SELECT APM_ExBbReplicationStatusAlertsData.ID AS ActiveNetObject, 'ABXR' as NetObjectPrefix, Nodes.NodeID AS NodeID
 			  FROM AlertStatus WITH(NOLOCK)
