@@ -83,7 +83,8 @@ namespace ValteMex.Orion.Core.Common.ModuleQueries.Queries
 			FROM APM_ExBbMailboxAlertsData  AS data WITH(NOLOCK)
 			INNER JOIN APM_ExBBCurrentMailboxDatabaseCopies AS dc ON dc.DatabaseID = data.DatabaseID  AND dc.IsActive = 1
 			INNER JOIN APM_Application AS a ON a.ID = dc.ApplicationID
-			INNER JOIN Nodes AS n ON n.NodeID = a.NodeID";
+			INNER JOIN Nodes AS n ON n.NodeID = a.NodeID
+			WHERE data.ID = {0}";
 
             public const string ReplicationStatusTriggeredAlerts = @"SELECT APM_ExBbReplicationStatusAlertsData.ID AS ActiveNetObject, 'ABXR' as NetObjectPrefix, Nodes.NodeID AS NodeID
 			  FROM AlertStatus WITH(NOLOCK)
