@@ -17,7 +17,7 @@ namespace ValteMex.Serialization.Json.Converters
             return string.Join("&", ConvertJsonToQueryStringRecursive(json));
         }
 
-        private static IEnumerable<string> ConvertJsonToQueryStringRecursive(JToken json)
+        private static IEnumerable<string> ConvertJsonToQueryStringRecursive(JToken json, string prefix = null)
         {
             switch (json.Type)
             {
@@ -25,28 +25,17 @@ namespace ValteMex.Serialization.Json.Converters
                     // Each property yields one "name=value" pair per leaf beneath it, with nested
                     // names in brackets after the parent name; property names are escaped.
                     return json.Children<JProperty>()
-                        .SelectMany(child => ConvertJsonToQueryStringRecursive(child.Value, Uri.EscapeDataString(child.Name)));
-                case JTokenType.Array:
-                    return json.Children()
-                        .SelectMany(child => ConvertJsonToQueryStringRecursive(child, "[]"));
-                default:
-                    // Only leaf values are escaped, by their ToString text.
-                    return new[] { Uri.EscapeDataString(json.ToString()) };
-            }
-        }
-
-        private static IEnumerable<string> ConvertJsonToQueryStringRecursive(JToken json, string prefix)
-        {
-            switch (json.Type)
-            {
-                case JTokenType.Object:
-                    return json.Children<JProperty>()
-                        .SelectMany(child => ConvertJsonToQueryStringRecursive(child.Value, $"{prefix}[{Uri.EscapeDataString(child.Name)}]"));
+                        .SelectMany(child => ConvertJsonToQueryStringRecursive(child.Value, prefix == null
+                            ? Uri.EscapeDataString(child.Name)
+                            : $"{prefix}[{Uri.EscapeDataString(child.Name)}]"));
                 case JTokenType.Array:
                     return json.Children()
                         .SelectMany(child => ConvertJsonToQueryStringRecursive(child, prefix + "[]"));
                 default:
-                    return new[] { $"{prefix}={Uri.EscapeDataString(json.ToString())}" };
+                    // Only leaf values are escaped, by their ToString text; a bare top-level value
+                    // has no name.
+                    var value = Uri.EscapeDataString(json.ToString());
+                    return new[] { prefix == null ? value : $"{prefix}={value}" };
             }
         }
     }
