@@ -66,9 +66,10 @@ namespace ValteMex.Orion.Core.Common.ModuleQueries.Providers
           INNER JOIN AlertDefinitions WITH(NOLOCK) ON AlertStatus.AlertDefID = AlertDefinitions.AlertDefID AND AlertStatus.ObjectType='Polling Engines'
           INNER JOIN Engines WITH(NOLOCK) ON Engines.EngineID = AlertStatus.ActiveObject
           LEFT JOIN Nodes WITH(NOLOCK) ON Engines.EngineID = Nodes.EngineID AND Nodes.NodeID = 0",
-                    @"SELECT n.NodeID AS NodeID, n.Caption AS NodeName, n.NodeID AS NetObjectID, n.Caption AS NetObjectName
-          FROM Nodes AS n WITH(NOLOCK)
-          WHERE n.NodeID = {0}"),
+                    @"SELECT n.NodeID AS NodeID, n.Caption AS NodeName, e.EngineID AS NetObjectID, e.ServerName AS NetObjectName
+          FROM Engines AS e WITH(NOLOCK)
+          LEFT JOIN Nodes AS n WITH(NOLOCK) ON e.EngineID = n.EngineID AND n.NodeID = 0
+          WHERE e.EngineID = {0}"),
                 queryFactory.CreateAlertQueryDefinition("Auditing Events", string.Empty,
                     @"SELECT AlertStatus.ActiveObject AS ActiveNetObject, '' as NetObjectPrefix, Nodes.NodeID AS NodeID
           FROM AlertStatus WITH(NOLOCK)

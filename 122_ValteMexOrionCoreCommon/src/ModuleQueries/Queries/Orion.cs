@@ -87,9 +87,10 @@ namespace ValteMex.Orion.Core.Common.ModuleQueries.Queries
 			"          INNER JOIN Engines WITH(NOLOCK) ON Engines.EngineID = AlertStatus.ActiveObject\r\n" +
             "          LEFT JOIN Nodes WITH(NOLOCK) ON Engines.EngineID = Nodes.EngineID AND Nodes.NodeID = 0";
 
-		public const string PollingEnginesActiveObjectInfo = "SELECT n.NodeID AS NodeID, n.Caption AS NodeName, n.NodeID AS NetObjectID, n.Caption AS NetObjectName\r\n" +
-			"          FROM Nodes AS n WITH(NOLOCK)\r\n" +
-			"          WHERE n.NodeID = {0}";
+		public const string PollingEnginesActiveObjectInfo = "SELECT n.NodeID AS NodeID, n.Caption AS NodeName, e.EngineID AS NetObjectID, e.ServerName AS NetObjectName\r\n" +
+			"          FROM Engines AS e WITH(NOLOCK)\r\n" +
+			"          LEFT JOIN Nodes AS n WITH(NOLOCK) ON e.EngineID = n.EngineID AND n.NodeID = 0\r\n" +
+			"          WHERE e.EngineID = {0}";
 
 		public const string AuditingEventsTriggeredAlerts = "SELECT AlertStatus.ActiveObject AS ActiveNetObject, '' as NetObjectPrefix, Nodes.NodeID AS NodeID\r\n" +
 			"          FROM AlertStatus WITH(NOLOCK)\r\n" +
