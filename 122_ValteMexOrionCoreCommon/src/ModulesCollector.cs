@@ -174,8 +174,9 @@ namespace ValteMex.Orion.Core.Common
 		public static string GetObservabilityVersion()
 		{
 			// Reads the file version of the process entry assembly; GetEntryAssembly can return
-			// null when the code is hosted from unmanaged code.
-			return FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).FileVersion;
+			// null when the code is hosted from unmanaged code, so this assembly is used then.
+			var assembly = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
+			return FileVersionInfo.GetVersionInfo(assembly.Location).FileVersion;
 		}
 
 		private static void WatchPath(string path, Action fileChanged)
