@@ -78,7 +78,9 @@ namespace ValteMex.Orion.Core.Common
 					result = netObject.Substring(2, netObject.Length - 2);
 				else if (netObjectType.StartsWith(Application))
 					result = netObject.Substring(3, netObject.Length - 3);
-				else if (netObjectType.StartsWith(UCSChassis) || IsAppInsight4LettersLongPrefix(netObjectType))
+				else if (netObjectType.StartsWith(UCSChassis))
+					result = netObject.Substring(UCSChassis.Length, netObject.Length - UCSChassis.Length);
+				else if (IsAppInsight4LettersLongPrefix(netObjectType))
 					result = netObject.Substring(5, netObject.Length - 5);
 				else if (IsAppInsight5LettersLongPrefix(netObjectType))
 					result = netObject.Substring(6, netObject.Length - 6);
