@@ -18,6 +18,18 @@ namespace ValteMex.Orion.Core.Common.Indications
         private int nodeId;
         private string origin = DEFAULT_ORIGIN;
 
+        // Credential values that are never copied into the published source instance properties.
+        private static readonly HashSet<string> SecretPropertyKeys = new HashSet<string>
+            {
+                "WMIPassword",
+                "SNMPV3AuthPassword",
+                "SNMPV3PrivacyPassword",
+                "RWSNMPV3AuthPassword",
+                "RWSNMPV3PrivacyPassword",
+                "Community",
+                "RWCommunity"
+            };
+
         /// <summary>
         /// Creates new NodeIndication instance
         /// </summary>
@@ -376,11 +388,16 @@ namespace ValteMex.Orion.Core.Common.Indications
             // Add the current changed properties with previous values and also prepare the 'previous' property bag for that
             PropertyBag previousProperties = new PropertyBag();
 
-            // Each changed key gets its current value at the top level and its previous value
+            // Each changed key but a credential gets its current value at the top level and its previous value
             // inside "PreviousProperties". A changed key with the same name as one of the fixed
             // keys above keeps the fixed value at the top level.
             foreach( var kvp in this.ChangedProperties )
             {
+                if( SecretPropertyKeys.Contains( kvp.Key ) )
+                {
+                    continue;
+                }
+
                 if( !properties.ContainsKey( kvp.Key ) )
                 {
                     properties.Add( kvp.Key, kvp.Value );

@@ -22,6 +22,18 @@ namespace ValteMex.Orion.Core.Common.Notification
         private readonly string origin = DefaultOrigin;
         private readonly int nodeId;
 
+        // Credential values that are never copied into the published source instance properties.
+        private static readonly HashSet<string> SecretPropertyKeys = new HashSet<string>
+            {
+                "WMIPassword",
+                "SNMPV3AuthPassword",
+                "SNMPV3PrivacyPassword",
+                "RWSNMPV3AuthPassword",
+                "RWSNMPV3PrivacyPassword",
+                "Community",
+                "RWCommunity"
+            };
+
         public NodeNotification(string indicationType, Node node, string origin, string accountId)
             : base(indicationType, accountId)
         {
@@ -390,6 +402,11 @@ namespace ValteMex.Orion.Core.Common.Notification
             var previousProperties = new PropertyBag();
             foreach (var changedProperty in this.ChangedProperties)
             {
+                if (SecretPropertyKeys.Contains(changedProperty.Key))
+                {
+                    continue;
+                }
+
                 // Changed values overwrite the base keys above, so the new value wins when, for
                 // example, Caption changed.
                 sourceInstanceProperties[changedProperty.Key] = changedProperty.Value;                
