@@ -106,7 +106,7 @@ namespace ValteMex.Orion.Core.Common
                 {
                     T[] newArray = new T[value];
                     if (size > 0)
-                        array.CopyTo(newArray, 0);
+                        Array.Copy(array, newArray, size);
                     array = newArray;
                 }
                 else
