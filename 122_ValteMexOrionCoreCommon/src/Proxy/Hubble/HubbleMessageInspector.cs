@@ -42,6 +42,7 @@ namespace ValteMex.Orion.Core.Common.Proxy.Hubble
 				// add the request header when sending the request
 				MessageHeader requestHeader = MessageHeader.CreateHeader("HubbleRequest", "http://schemas.valtemex.com/2008/Core", new HubbleRequestHeader());
 				request.Headers.Add(requestHeader);
+				return new Tuple<string, Stopwatch>(operationName, operationTimer);
 			}
 			return null;
 		}
@@ -104,14 +105,16 @@ namespace ValteMex.Orion.Core.Common.Proxy.Hubble
 		{
 			HubbleReplyHeader replyHeader = HubbleReplyHeader.GetHeaderFromMessage(reply);
 
-			if (replyHeader != null && HubbleDataReceived != null)
+			var state = correlationState as Tuple<string, Stopwatch>;
+
+			if (replyHeader != null && HubbleDataReceived != null && state != null)
 			{
-				operationTimer.Stop();
+				state.Item2.Stop();
 				HubbleDataReceived(this, new HubbleDataEventArgs()
 				{
 					Queries = replyHeader.Queries,
-					ElapsedTime = operationTimer.Elapsed,
-					OperationName = operationName
+					ElapsedTime = state.Item2.Elapsed,
+					OperationName = state.Item1
 				});
 			}
 		}
