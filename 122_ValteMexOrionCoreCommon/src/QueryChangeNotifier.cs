@@ -132,6 +132,8 @@ namespace ValteMex.Orion.Core.Common
         // handler on the polling thread would block forever.
         thread.Join();
         thread = null;
+        stopFlag = false;
+        stopEvent.Reset();
       }
     }
 
