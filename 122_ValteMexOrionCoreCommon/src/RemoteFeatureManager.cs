@@ -109,7 +109,7 @@ namespace ValteMex.Orion.Core.Common
 
         public override IEnumerable<string> ValidElementTypes => cached.Value.Features.ElementCounts.Keys;
 
-        public override bool IsFederationEnabled => IsEOCEnabled();
+        public override bool IsFederationEnabled => GetIsEOCEnabled();
 
         /// <summary>
         /// Feature names are compared ignoring case, so "traps" matches "Traps".
