@@ -109,7 +109,7 @@ namespace ValteMex.Orion.Core.Common
             }
             if (sysOID.ValueType != SNMPValueType.OID)
             {
-                if (sysOID.ValueType == SNMPValueType.STRING && Regex.IsMatch(sysOID.Value, @"^((\.)?\d+(\.\d+)*)+$"))
+                if (sysOID.ValueType == SNMPValueType.STRING && Regex.IsMatch(sysOID.Value, @"^\.?\d+(\.\d+)*$"))
                     return true;
 
                 _log.DebugFormat("Response has wrong data type {0} - {1}", sysOID.ValueType, sysOID.Value);
