@@ -244,6 +244,11 @@ namespace ValteMex.Orion.Core.Common
 							row.Field<short>("CanConvert"));
 						// A repeated EntityType keeps the last row read.
 						output[netObj.EntityType] = netObj;
+						var shortName = row.Field<string>("Name");
+						if (shortName != null && !output.ContainsKey(shortName))
+						{
+							output[shortName] = netObj;
+						}
 					}
 				}
 				catch (Exception ex)
