@@ -370,7 +370,7 @@ namespace ValteMex.Orion.Core.Common.Upgrade
 			}
 
 			//handle when all tasks should be finished in one short step
-			int shortestSleep = upgradeTasks.Max(item => item.Item1.Info.IntervalBetweenChunks);
+			int shortestSleep = upgradeTasks.Any() ? upgradeTasks.Max(item => item.Item1.Info.IntervalBetweenChunks) : 0;
 			while (!upgradeState.Stopped && upgradeTasks.Any())
 			{
 				log.DebugFormat("Next cycle for remaining tasks - actual count is {0}.", upgradeTasks.Count());
