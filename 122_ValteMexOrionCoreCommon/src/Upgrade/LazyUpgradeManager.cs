@@ -38,26 +38,25 @@ namespace ValteMex.Orion.Core.Common.Upgrade
 				.ToArray();
 			log.InfoFormat("Number of valid files: {0}", filenames.Length);
 			if (log.IsDebugEnabled) {
-				allFilenames.Iterate(item => log.Debug(item));
+				filenames.Iterate(item => log.Debug(item));
 			}
 
 			log.InfoFormat("End loading configuration files for lazy upgrade.");
-			// The unfiltered list is what gets returned, so files failing IsValidConfigurationFile
-			// are still parsed later.
-			return allFilenames;
+			// Only files passing IsValidConfigurationFile are returned and parsed later.
+			return filenames;
 		}
 		#endregion
 
 
 		/// <summary>
-		/// Compares the root's text content, not its name, with "LazyUpgrade"; any load error is
-		/// logged and the file counts as invalid.
+		/// Valid when the root holds a LazyUpgradeInfo element, which ParseItems reads; any load
+		/// error is logged and the file counts as invalid.
 		/// </summary>
 		static bool IsValidConfigurationFile(string filename)
 		{
 			try
 			{
-				return XDocument.Load(filename).Root.Value == "LazyUpgrade";
+				return XDocument.Load(filename).Root.Elements("LazyUpgradeInfo").Any();
 			}
 			catch (Exception ex)
 			{
