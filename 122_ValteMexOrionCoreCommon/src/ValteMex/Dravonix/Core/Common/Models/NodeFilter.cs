@@ -40,10 +40,15 @@ namespace ValteMex.Orion.Core.Common.Models
 		{
 			StringBuilder builder = new StringBuilder();
 			builder.Append("{'__type':'Dependent+Expression',");
-			builder.AppendFormat("'Prop':'{0}',", this.Attribute);
-			builder.AppendFormat("'Op':'{0}',", this.Operator);
-			builder.AppendFormat("'Val':'{0}'}}", this.Value);
+			builder.AppendFormat("'Prop':'{0}',", Escape(this.Attribute));
+			builder.AppendFormat("'Op':'{0}',", Escape(this.Operator));
+			builder.AppendFormat("'Val':'{0}'}}", Escape(this.Value));
 			return builder.ToString();
+		}
+
+		private static string Escape(string text)
+		{
+			return text == null ? null : text.Replace("\\", "\\\\").Replace("'", "\\'");
 		}
 	}
 }
