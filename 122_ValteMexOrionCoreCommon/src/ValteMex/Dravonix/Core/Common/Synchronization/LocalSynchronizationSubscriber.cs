@@ -134,7 +134,14 @@ namespace ValteMex.Orion.Core.Common.Synchronization
                     return;
                 }
 
-                _callbackSubject.OnNext(Unit.Default);
+                try
+                {
+                    _callbackSubject.OnNext(Unit.Default);
+                }
+                catch (ObjectDisposedException)
+                {
+                    // Subscription was disposed while this callback was in flight.
+                }
             }
 
             private void OnNotification()
