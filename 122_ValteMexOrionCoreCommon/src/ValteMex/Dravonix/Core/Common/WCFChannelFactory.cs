@@ -53,7 +53,11 @@ namespace ValteMex.Orion.Core.Common
 				throw new ArgumentException("channel");
 			}
 
-			clientChannel.Dispose();
+			if (clientChannel.State == CommunicationState.Faulted) {
+				clientChannel.Abort();
+			} else {
+				clientChannel.Dispose();
+			}
 		}
 
 		public void Dispose()
