@@ -134,7 +134,7 @@ namespace ValteMex.Orion.Core.Common.i18n
                     // ending; otherwise the CR is put back into the content.
                     if (lastIsCr)
                         currentLine.Append('\r');   // \r isn't always followed by \n
-                    else if (ch != '\r')
+                    if (ch != '\r')
                         currentLine.Append(ch);     // we don't append \r if it is followed by a \n
 
                     lastIsCr = ch == '\r';
