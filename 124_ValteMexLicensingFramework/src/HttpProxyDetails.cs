@@ -153,7 +153,7 @@ namespace ValteMex.Licensing.Framework
             var port = split[split.Length - 1];
             int outPort = 0;
             
-            if (int.TryParse(port, out outPort))
+            if (split.Length > 1 && int.TryParse(port, out outPort))
             {
                 Hostname = address.Substring(0, address.Length - port.Length - 1);
                 Port = outPort;

@@ -117,7 +117,7 @@ namespace ValteMex.Licensing.Framework
             string portString = strings[strings.Length - 1];
 
             int port = 0;
-            if (int.TryParse(portString, out port))
+            if (strings.Length > 1 && int.TryParse(portString, out port))
             {
                 Hostname = address.Substring(0, address.Length - portString.Length - 1);
                 Port = port;
