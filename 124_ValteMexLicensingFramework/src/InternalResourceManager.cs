@@ -98,7 +98,9 @@ namespace ValteMex.Licensing.Framework
 
                     // Passing false for tryParents keeps the suggested-locale swap from running
                     // again and restarting the lookup.
-                    res = GetResourceSet(culture.Parent, createIfNotExists, false);
+                    res = culture.Equals(CultureInfo.InvariantCulture)
+                        ? base.InternalGetResourceSet(culture, createIfNotExists, false)
+                        : GetResourceSet(culture.Parent, createIfNotExists, false);
                     // The result is cached under the requested culture too, so the fallback is
                     // resolved once per culture.
                     AddResourceSet(ResourceSets, culture, ref res);

@@ -144,7 +144,9 @@ namespace ValteMex.Licensing.Framework
 				{ 
 					Logger.Log.Debug("Unable to load resource from assembly. Try default resource manager.");
 					// Missing resource file, fall back to the default lookup for the parent culture
-					resourceSet = GetResourceSet(culture.Parent, createIfNotExists, false);
+					resourceSet = culture.Equals(CultureInfo.InvariantCulture)
+						? base.InternalGetResourceSet(culture, createIfNotExists, false)
+						: GetResourceSet(culture.Parent, createIfNotExists, false);
 					AddResourceSet(this.ResourceSets, culture, ref resourceSet);
 				}
 				#endregion SEARCH FOR THE RESOURCE AND CREATE THE RESOURCE SET
