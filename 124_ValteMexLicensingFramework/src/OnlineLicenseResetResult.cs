@@ -76,7 +76,8 @@ namespace ValteMex.Licensing.Framework
          }
 
          if (result.Result == ResetResult.Failed && Result == ResetResult.Successful ||
-            result.Result == ResetResult.Successful && Result == ResetResult.Failed)
+            result.Result == ResetResult.Successful && Result == ResetResult.Failed ||
+            result.Result == ResetResult.PartiallyFailed)
          {
             Result = ResetResult.PartiallyFailed;
          }
