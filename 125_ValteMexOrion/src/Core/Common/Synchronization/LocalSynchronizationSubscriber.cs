@@ -134,7 +134,14 @@ namespace ValteMex.Orion.Core.Common.Synchronization
 					return;
 				}
 
-				_callbackSubject.OnNext(Unit.Default);
+				try
+				{
+					_callbackSubject.OnNext(Unit.Default);
+				}
+				catch (ObjectDisposedException)
+				{
+					// The subscription was disposed while the wait callback was running.
+				}
 			}
 
 			/// <summary>
