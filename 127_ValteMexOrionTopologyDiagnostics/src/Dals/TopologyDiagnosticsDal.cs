@@ -100,6 +100,7 @@ namespace ValteMex.Orion.TopologyDiagnostics.Dals
                         AND ncdp.NodeID != ipAddressTargetNode.NodeID
                 LEFT JOIN Interfaces intByTargetIpAddressIndex
                     ON ipAddressTargetNode.InterfaceIndex = intByTargetIpAddressIndex.InterfaceIndex
+                        AND ipAddressTargetNode.NodeID = intByTargetIpAddressIndex.NodeID
                 LEFT JOIN Interfaces deviceIdByTargetInterface
                     ON ncdp.DeviceId = deviceIdByTargetInterface.PhysicalAddress
                         AND ncdp.NodeID != deviceIdByTargetInterface.NodeID
