@@ -328,7 +328,7 @@ namespace ValteMex.Administration.WindowsServices
 
 			try
 			{
-				knownServiceProcessId = knownServiceProcess.Id;
+				knownServiceProcessId = knownServiceProcess?.Id ?? 0;
 				// Ids 0 and -1 mean no usable process and are skipped.
 				if (knownServiceProcessId != 0 && knownServiceProcessId != -1)
 				{
@@ -664,8 +664,8 @@ namespace ValteMex.Administration.WindowsServices
 			{
 				using (var managementObject = this.CreateManagementObject(serviceController.ServiceName))
 				{
-					// Enabling sets the start mode to delayed automatic, not plain automatic.
-					var result = managementObject.InvokeMethod("ChangeStartMode", new object[] { "Automatic (Delayed Start)" });
+					// Enabling sets the start mode to automatic.
+					var result = managementObject.InvokeMethod("ChangeStartMode", new object[] { "Automatic" });
 					return new ServiceOperationResult(ServiceOperationResult.ResultType.Success, Convert.ToString(result));
 				}
 			}
