@@ -74,7 +74,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.ExecutionContext
 		All = Common | Upgrade | Fresh | Maintenance | OrionHealthPage,
 		OrionTopologyDiagnosticsPage = 1 << 5,
 
-		None = 33,
+		None = 0,
 
 		RunOnAllNodes = 1 << 6,
 		RunOnConfigWizard = 1 << 7,
