@@ -27,7 +27,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure
 				using (SqlCommand cmd = SqlHelper.GetTextCommand(query))
 				{
 					cmd.Parameters.Add("@CurrentEngineID", SqlDbType.NVarChar).Value = currentEngineId;
-					IDataReader reader = SqlHelper.ExecuteReader(cmd);
+					using (IDataReader reader = SqlHelper.ExecuteReader(cmd))
 					if (reader.Read())
 					{
 						return reader["FIPSModeEnabled"] != DBNull.Value ? Convert.ToBoolean(reader["FIPSModeEnabled"]) : false;
