@@ -14,8 +14,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure
 				{
 					var val = rk.GetValue("Enabled");
 					// A missing key or a non-DWORD Enabled counts as allowed. A DWORD Enabled
-					// allows SSL 2.0 only when it is 1.
-					return !(val is int) || (int) val == 1;
+					// allows SSL 2.0 when it is nonzero.
+					return !(val is int) || (int) val != 0;
 				}
 				return true;
 			}
