@@ -67,8 +67,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.VMAN.Service
                         host.HostName = reader["HostName"].ToString();
                         host.CPUCoreCount = Convert.ToInt32(reader["CPUCoreCount"]);
                         host.MemoryUsage = Convert.ToDouble(reader["MemUsage"]);
-                        // A host with no VMs gives a NULL sum, which Convert.ToInt32 turns into 0.
-                        host.CPUUsage = Convert.ToInt32(reader["TotalVMCPU"]);
+                        // A host with no VMs gives a NULL sum, which is read as 0.
+                        host.CPUUsage = reader["TotalVMCPU"] is DBNull ? 0 : Convert.ToInt32(reader["TotalVMCPU"]);
                         results.Add(host);
                     }
                 }
