@@ -91,7 +91,7 @@ set
                 { "ObjectType", "dbo.ActiveAlerts.ObjectType" },
                 { "ResetValue", "dbo.ActiveAlerts.ResetValue" },
                 { "TriggerValue", "dbo.ActiveAlerts.TriggerValue" },
-                { "propertyID", "dbo.ActiveAlerts.propertyID" }
+                { "PropertyID", "dbo.ActiveAlerts.propertyID" }
             };
         }
 
