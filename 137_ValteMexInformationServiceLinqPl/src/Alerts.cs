@@ -48,7 +48,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 			    {"Trigger",  "dbo.Alerts.Trigger" },
 			    {"TriggerMessageTemplate",  "dbo.Alerts.TriggerMessageTemplate" },
 			    {"TriggerSubjectTemplate",  "dbo.Alerts.TriggerSubjectTemplate" },
-			    {"propertyID",  "dbo.Alerts.propertyID" }
+			    {"PropertyID",  "dbo.Alerts.propertyID" }
 			};
         }
 
