@@ -58,15 +58,20 @@ namespace ValteMex.Administration.Contract.AdminService
 
         private static EventWaitHandle GetRequestEvent(string name)
         {
-            // Create a security object that grants access to everyone.
+            // Create a security object that grants access to administrators and the local system account.
             var rule = new EventWaitHandleAccessRule(
-                new SecurityIdentifier(WellKnownSidType.WorldSid, null),
+                new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null),
                 EventWaitHandleRights.FullControl,
                 AccessControlType.Allow
             );
             
             var security = new EventWaitHandleSecurity();
             security.AddAccessRule(rule);
+            security.AddAccessRule(new EventWaitHandleAccessRule(
+                new SecurityIdentifier(WellKnownSidType.LocalSystemSid, null),
+                EventWaitHandleRights.FullControl,
+                AccessControlType.Allow
+            ));
 
             bool createdNew;
             // Create the EventWaitHandle with the desired security
