@@ -29,7 +29,10 @@ namespace ValteMex.Administration.Contract.Internationalization
 
         public string Translate(string input, params object[] args)
         {
-            return string.Format(translationProvider.Translate(input, GetCurrentCulture()), args);
+            var translation = translationProvider.Translate(input, GetCurrentCulture());
+            if (args == null || args.Length == 0)
+                return translation;
+            return string.Format(translation, args);
         }
 
 
