@@ -51,6 +51,16 @@ namespace ValteMex.Administration.Contract.WCF
                 {
                     throw new SecurityTokenValidationException("The service certificate is not trusted.");
                 }
+
+                // The self-signed certificate is installed on every server: the service must present that one.
+                using (var store = new X509Store(StoreName.My, StoreLocation.LocalMachine))
+                {
+                    store.Open(OpenFlags.ReadOnly);
+                    if (store.Certificates.Find(X509FindType.FindByThumbprint, certificate.Thumbprint, false).Count == 0)
+                    {
+                        throw new SecurityTokenValidationException("The service certificate is not trusted.");
+                    }
+                }
             }
         }
     }
