@@ -94,7 +94,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Contract
         public void Run(object[] args)
         {
             if (isCancelRequested)
+            {
+                isCancelRequested = false;
                 return;
+            }
             var methodInvoker = new DiagnosticMethodInvoker(_context, new EnvironmentCriteriaNotTracked());
             // Nodes that are not DiagnosticNode are passed on as null.
             methodInvoker.RunDiagnostic(_node as DiagnosticNode, null, args);
