@@ -45,9 +45,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Contract
 
         public void Run()
         {
-            // OrderBy on a bool puts false first, so nodes with dependencies run before nodes
-            // without; the sort is stable.
-            IEnumerable<IDiagnosticNode> sorted = _suite.DiagnosticNodes.OrderBy(n => n.DependsOn == null);
+            // OrderBy on a bool puts false first, so nodes without dependencies run before nodes
+            // with; the sort is stable.
+            IEnumerable<IDiagnosticNode> sorted = _suite.DiagnosticNodes.OrderBy(n => n.DependsOn != null);
             foreach (IDiagnosticNode diagnosticNode in sorted)
             {
                 // Looking at the isCancelRequested here saves us from wasting time for executing all the methods
