@@ -73,8 +73,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common
                     childResults = value;
                 }
 
-                // This is the count after trimming, not the length of the array passed in.
-                TotalChildResults = childResults != null ? childResults.Length : 0;
+                // This is the length of the array passed in, not the count after trimming.
+                TotalChildResults = value != null ? value.Length : 0;
             }
         }
 

@@ -38,8 +38,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
             {
 
                 // Above 6 results, only results that are not Success are kept, up to 6. For
-                // example 10 results with 3 failures keep those 3, so TotalChildResults then
-                // counts what was kept, not what was returned.
+                // example 10 results with 3 failures keep those 3, while TotalChildResults
+                // still counts what was returned, not what was kept.
                 if (value != null && value.Length > 6)
                 {
                     childResults = value.Where(v => v.CurrentStatus != DiagnosticStatus.Success).Take(6).ToArray();
@@ -49,7 +49,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine
                     childResults = value;
                 }
 
-                TotalChildResults = childResults != null ? childResults.Length : 0;
+                TotalChildResults = value != null ? value.Length : 0;
             }
         }
 
