@@ -388,8 +388,9 @@ SELECT @TimeZone";
                 Log.InfoFormat("Failed to query SQL Server time zone.\r\n{0}", exception);
             }
 
-            // A null or DBNull result gives null, which the caller reports as a Failure.
-            return sqlTimeZoneId != null && sqlTimeZoneId != DBNull.Value ? sqlTimeZoneId.ToString() : null;
+            // The key name from the first query is returned when present, as it is the zone id;
+            // otherwise a null or DBNull result gives null, which the caller reports as a Failure.
+            return timeZoneId ?? (sqlTimeZoneId != null && sqlTimeZoneId != DBNull.Value ? sqlTimeZoneId.ToString() : null);
         }
         #endregion
 
