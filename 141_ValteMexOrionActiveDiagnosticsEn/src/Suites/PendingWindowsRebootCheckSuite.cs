@@ -133,9 +133,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             {
                 if (key != null)
                 {
-                    // The explicit cast throws if the value is stored as a type other than string;
-                    // IsPendingReboot catches that and stops checking.
-                    returnValue = (string)key.GetValue(value);
+                    // A value of any stored type counts as present; non-string data is returned
+                    // in its text form.
+                    object rawValue = key.GetValue(value);
+                    returnValue = rawValue == null ? null : (rawValue as string ?? rawValue.ToString());
                 }
 
                 // True only when the key exists and the value is present; a value missing under an
