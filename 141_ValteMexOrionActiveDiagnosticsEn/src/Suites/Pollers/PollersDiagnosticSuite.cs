@@ -514,11 +514,11 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
                             float rate;
                             // PollingRate and ScaleLicenses come from property strings; values
                             // that do not parse keep the default of zero.
-                            if (float.TryParse(reader.GetString(4), out rate))
+                            if (float.TryParse(reader.IsDBNull(4) ? null : reader.GetString(4), out rate))
                                 engine.PollingRate = rate;
                             
                             int scale;
-                            if (int.TryParse(reader.GetString(5), out scale))
+                            if (int.TryParse(reader.IsDBNull(5) ? null : reader.GetString(5), out scale))
                                 engine.ScaleLicenses = scale;
                             
                             // A missing, unparsable or non-positive license scale falls back to 1,
@@ -711,7 +711,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
                         if (taskConnectTCP != await Task.WhenAny(taskConnectTCP, cancellationCompletionSource.Task))
                         {
                             connectWatch.Stop();
-                            client.EndConnect(taskConnectTCP);
+                            client.Close();
                             throw new OperationCanceledException(ctsCancelTCPConnect.Token);
                         }
 
@@ -721,7 +721,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Pollers
                         if (taskConnectTCP.Exception?.InnerException != null)
                         {
                             connectWatch.Stop();
-                            client.EndConnect(taskConnectTCP);
+                            client.Close();
                             throw taskConnectTCP.Exception.InnerException;
                         }
                     }
