@@ -288,10 +288,16 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             {
                 for (int i = 0; i < constCountOfQueries; i++)
                 {
+                    int resultLengthBefore = result.Length;
                     string strSelect = PrepareSelectStmt(swis, entityName, result, i == 0, swisConnectionDelegate);
                     // An empty statement moves on to the next attempt. The failure reason has
                     // already been added to result.
-                    if (strSelect == string.Empty) continue;
+                    if (strSelect == string.Empty)
+                    {
+                        if (i == constCountOfQueries - 1 && result.Length > resultLengthBefore)
+                            bErrorOccurred = true;
+                        continue;
+                    }
                     Exception ex = ExecuteQuery2(swis, strSelect);
                     if (ex == null)
                     {
