@@ -58,11 +58,23 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Web
 
 		public bool MatchIp(IPAddress ipAddress)
 		{
-			uint ipAddressI = BitConverter.ToUInt32(IpAddress.GetAddressBytes(), 0);
-			uint subnetMaskI = BitConverter.ToUInt32(SubnetMask.GetAddressBytes(), 0);
-			uint ipv4AddressI = BitConverter.ToUInt32(ipAddress.GetAddressBytes(), 0);
+			byte[] ipAddressBytes = IpAddress.GetAddressBytes();
+			byte[] subnetMaskBytes = SubnetMask.GetAddressBytes();
+			byte[] clientAddressBytes = ipAddress.GetAddressBytes();
+			if (ipAddressBytes.Length != clientAddressBytes.Length)
+			{
+				return false;
+			}
             // The addresses match when they agree on every bit the mask keeps.
-            return (subnetMaskI & ipAddressI) == (subnetMaskI & ipv4AddressI);
+            for (int i = 0; i < ipAddressBytes.Length; i++)
+            {
+                byte maskByte = i < subnetMaskBytes.Length ? subnetMaskBytes[i] : (byte)0xFF;
+                if ((ipAddressBytes[i] & maskByte) != (clientAddressBytes[i] & maskByte))
+                {
+                    return false;
+                }
+            }
+            return true;
         }
     }
 }
