@@ -82,6 +82,28 @@ namespace ServiceDirectory.Tests
         }
 
         [Fact]
+        public async Task Registering_no_endpoints_on_one_server_keeps_the_instance_of_the_other_server()
+        {
+            var folder = NewFolder();
+            using (var host = new ServiceDirectoryHost(folder))
+            {
+                var endpoint = new ValteMex.ServiceDirectory.Contract.ServiceEndpointDescriptor
+                {
+                    ServiceEndpointProperties = new Dictionary<string, object> { ["role"] = "main" },
+                    ConnectionType = "NetTcp",
+                    ConnectionProperties = new Dictionary<string, object>()
+                };
+                await host.Directory.RegisterAsync("1", "Test.Shared", "A", new Version(1, 0), new[] { endpoint });
+                await host.Directory.RegisterAsync("2", "Test.Shared", "A", new Version(1, 0), new[] { endpoint });
+
+                await host.Directory.RegisterAsync("2", "Test.Shared", "A", new Version(1, 0), new ValteMex.ServiceDirectory.Contract.ServiceEndpointDescriptor[0]);
+
+                var cache = new ServiceDirectoryLocalCache(new JsonServiceDirectoryLocalCacheDal(folder, "serviceDirectory.json", true));
+                Assert.Equal("1", Assert.Single(cache.Query("Test.Shared", "A", null)).ServerId);
+            }
+        }
+
+        [Fact]
         public async Task Directory_refuses_a_registration_without_service_id()
         {
             var folder = NewFolder();

@@ -305,8 +305,8 @@ namespace ValteMex.ServiceDirectory
                 var deduplicatedEndpoints = serviceEndpointDescriptors.Reverse().DistinctBy(descriptor => descriptor.ServiceEndpointProperties, DictionaryEqualityComparer<string, object>.Instance).ToList();
                 await this.primaryDal.InsertServiceEntriesAsync(serviceId, serviceLogicalInstanceId, serverId, serviceInstanceVersion, deduplicatedEndpoints).ConfigureAwait(false);
 
-                // With no endpoints left the instance is dropped from the cache across all
-                // servers, since the server ID passed is null.
+                // With no endpoints left the instance is dropped from the cache for this
+                // server only.
                 if (deduplicatedEndpoints.Count > 0)
                 {
                     var entries = deduplicatedEndpoints.Select(descriptor => new LocalCache.ServiceDirectoryEntry
@@ -323,8 +323,8 @@ namespace ValteMex.ServiceDirectory
                 }
                 else
                 {
-                    // Null server ID here removes the instance on every server, not only serverId.
-                    this.localCache.Unregister(serviceId, serviceLogicalInstanceId, null);
+                    // Removes the instance only for serverId, matching the primary store.
+                    this.localCache.Unregister(serviceId, serviceLogicalInstanceId, serverId);
                 }
             }
             catch (Exception ex)
