@@ -48,7 +48,7 @@ namespace ValteMex.Diagnostics.SendDiagnostics
 
         [DllImport("urlmon.dll", CharSet = CharSet.Auto)]
         private static extern uint FindMimeFromData(uint pBC, [MarshalAs(UnmanagedType.LPStr)] String pwzUrl, [MarshalAs(UnmanagedType.LPArray)] byte[] pBuffer, uint cbSize,
-                                            [MarshalAs(UnmanagedType.LPStr)] String pwzMimeProposed, uint dwMimeFlags, out uint ppwzMimeOut, uint dwReserverd);
+                                            [MarshalAs(UnmanagedType.LPStr)] String pwzMimeProposed, uint dwMimeFlags, out IntPtr ppwzMimeOut, uint dwReserverd);
 
         private static readonly ASCIIEncoding AsciiEncoder = new ASCIIEncoding();
 
@@ -538,11 +538,11 @@ namespace ValteMex.Diagnostics.SendDiagnostics
             var mimeTypePtr = IntPtr.Zero;
             try
             {
-                uint mimeType;
+                IntPtr mimeType;
                 FindMimeFromData(0, null, buffer, 256, null, 0, out mimeType, 0);
                 // The out value is treated as a pointer to a Unicode string allocated by the
                 // native call. It is freed with CoTaskMem in finally only when non-zero.
-                mimeTypePtr = new IntPtr(mimeType);
+                mimeTypePtr = mimeType;
                 var mime = Marshal.PtrToStringUni(mimeTypePtr);
 
                 Log.LogDebug($"LeapFileUploadClient::GetMimeFromFile: Successfully retrieved mime type: {mime}. File: {filename}.");
