@@ -302,8 +302,8 @@ namespace ValteMex.Diagnostics.ViewModel
          if (!File.Exists(FileName) || ConfirmFileOverwrite())
          {
 
-            // Only an issue time earlier than now lets collection start. A declined overwrite and
-            // a time that is not in the past both fall through to the date error dialog below.
+            // Only an issue time earlier than now lets collection start. A time that is not in the
+            // past falls through to the date error dialog below.
             if (IssueDateTime < DateTime.Now)
             {
                // With the option off, the saved selection file is deleted, so the next start falls
@@ -326,6 +326,8 @@ namespace ValteMex.Diagnostics.ViewModel
                return;
             }
          }
+         else
+            return;
          MessageBox.Show(Strings.Resources.Diagnostics_Date_Error_Dialog_Message, Strings.Resources.Diagnostics_Date_Error_Dialog_Caption, MessageBoxButton.OK, MessageBoxImage.Hand);
       }
 
