@@ -219,9 +219,16 @@ namespace ValteMex.Diagnostics.Tasks.Extension
             {
                 // counterName is used as a regular expression, so an unanchored pattern also
                 // matches counter names that only contain it.
-                if (Regex.IsMatch(item.CounterName, counterName))
+                try
                 {
-                    ProcessCounter(item);
+                    if (Regex.IsMatch(item.CounterName, counterName))
+                    {
+                        ProcessCounter(GetPeformanceCounter(category.CategoryName, item.CounterName, instanceName));
+                    }
+                }
+                finally
+                {
+                    item.Dispose();
                 }
             }
         }

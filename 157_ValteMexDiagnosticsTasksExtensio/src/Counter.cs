@@ -226,9 +226,16 @@ namespace ValteMex.Diagnostics.Tasks.Extension
             // matches "% Processor Time".
             foreach (PerformanceCounter counter in category.GetCounters(instanceName))
             {
-                if (Regex.IsMatch(counter.CounterName, counterName))
+                try
                 {
-                    ProcessCounter(counter);
+                    if (Regex.IsMatch(counter.CounterName, counterName))
+                    {
+                        ProcessCounter(GetPeformanceCounter(category.CategoryName, counter.CounterName, instanceName));
+                    }
+                }
+                finally
+                {
+                    counter.Dispose();
                 }
             }
         }
