@@ -199,9 +199,9 @@ namespace ValteMex.Diagnostics.Tasks.Extension
 					pinfo.Add("ProcessOwner", GetProcessOwner(child));
 					firstRun = false;
 
-					// Parsing ProcessId throws if that property was removed from the list, which
-					// aborts the whole collection through the catch in Run.
-					pinfo.Add("CPUUsage", GetProcessesCPUUsage(Int32.Parse(pinfo["ProcessId"])).ToString());
+					// ProcessId is read from the WMI object itself, so it is available even when
+					// that property is not in the requested list.
+					pinfo.Add("CPUUsage", GetProcessesCPUUsage(Convert.ToInt32(child["ProcessId"])).ToString());
 					info.Add(pinfo);
 				}
 			}
@@ -242,7 +242,7 @@ namespace ValteMex.Diagnostics.Tasks.Extension
 		{
 			try
 			{
-				var cpuProcess = new PerformanceCounter("Process", "% Processor Time", Process.GetProcessById(id).ProcessName);
+				var cpuProcess = new PerformanceCounter("Process", "% Processor Time", GetProcessInstanceName(id));
 				// The first sample of a CPU counter is always 0, so a second sample one second
 				// later gives the real rate; this costs a second per listed process.
 				cpuProcess.NextValue();
@@ -259,6 +259,27 @@ namespace ValteMex.Diagnostics.Tasks.Extension
 				return 0;
 			}
 					
+		}
+
+		private static string GetProcessInstanceName(int id)
+		{
+			var processName = Process.GetProcessById(id).ProcessName;
+			var category = new PerformanceCounterCategory("Process");
+			foreach (var instance in category.GetInstanceNames())
+			{
+				if (instance != processName && !instance.StartsWith(processName + "#"))
+				{
+					continue;
+				}
+				using (var idCounter = new PerformanceCounter("Process", "ID Process", instance, true))
+				{
+					if ((int)idCounter.RawValue == id)
+					{
+						return instance;
+					}
+				}
+			}
+			return processName;
 		}
 
 		public class TaskMetadata : TaskMetadata<RunningProcessesTask>

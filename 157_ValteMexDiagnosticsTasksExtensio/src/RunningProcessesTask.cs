@@ -214,9 +214,9 @@ namespace ValteMex.Diagnostics.Tasks.Extension
                     info.Add("ProcessOwner", GetProcessOwner(processInfo));
                     processFirst = false;
 
-                    // Requires ProcessId among the selected properties; without it, the indexer
-                    // throws and the whole task fails.
-                    info.Add("CPUUsage", GetProcessesCPUUsage(int.Parse(info["ProcessId"])).ToString());
+                    // ProcessId is read from the WMI object itself, so it is available even when
+                    // that property is not in the requested list.
+                    info.Add("CPUUsage", GetProcessesCPUUsage(Convert.ToInt32(processInfo["ProcessId"])).ToString());
 
                     result.Add(info);
                 }
@@ -263,10 +263,7 @@ namespace ValteMex.Diagnostics.Tasks.Extension
             try
             {
                 const string counter = "% Processor Time";
-                var process = Process.GetProcessById(id);
-                // Counter instances are looked up by process name; when several processes share a
-                // name, this may read a different instance than the one with this id.
-                var processCounter = new PerformanceCounter("Process", counter, process.ProcessName);
+                var processCounter = new PerformanceCounter("Process", counter, GetProcessInstanceName(id));
                 processCounter.NextValue();
                 Thread.Sleep(1000);
                 return processCounter.NextValue() / Environment.ProcessorCount;
@@ -276,6 +273,27 @@ namespace ValteMex.Diagnostics.Tasks.Extension
                 log.LogError($"Failed to get CPU usage of {id}.  Error: {e}");
                 return 0.0f;
             }
+        }
+
+        private static string GetProcessInstanceName(int id)
+        {
+            var processName = Process.GetProcessById(id).ProcessName;
+            var category = new PerformanceCounterCategory("Process");
+            foreach (var instance in category.GetInstanceNames())
+            {
+                if (instance != processName && !instance.StartsWith(processName + "#"))
+                {
+                    continue;
+                }
+                using (var idCounter = new PerformanceCounter("Process", "ID Process", instance, true))
+                {
+                    if ((int)idCounter.RawValue == id)
+                    {
+                        return instance;
+                    }
+                }
+            }
+            return processName;
         }
     }
     
