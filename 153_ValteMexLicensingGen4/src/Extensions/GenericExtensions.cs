@@ -10,7 +10,7 @@ namespace ValteMex.Licensing.Gen4.Extensions
 	{
 		internal static string ToInvariantDateTime(this DateTime dateTime)
 		{
-			return dateTime.ToString(GeneralDateTimeMilisecondsPattern);
+			return dateTime.ToString(GeneralDateTimeMilisecondsPattern, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		//This function allows tests to plugin a DateTime.Now function so that we don't have to set the system time
