@@ -56,7 +56,7 @@ namespace ValteMex.Licensing.Gen4.Store
             for (int i = 0; i < this.features.Count; i++)
             {
                 //since the array passed in is one-based we must fix the index MCS:111680
-                array.SetValue(this.features[i], index + 1);
+                array.SetValue(this.features[i], index + i + 1);
             }
         }
 
