@@ -26,6 +26,7 @@ namespace ValteMex.Licensing.Gen4.UI
         internal ProxyDetails ProxySettings { get; set; }
 
         readonly Stack<DeactivationSceneBase> sceneStack = new Stack<DeactivationSceneBase>();
+        Mutex instanceMutex;
 
         internal bool IsOfflineMode { get; set; }
         internal ILicenseDetail[] LicensesToDeactivate { get; private set; }
@@ -90,6 +91,11 @@ namespace ValteMex.Licensing.Gen4.UI
                 {
                     MessageBox.Show(Resources.LICFCODE_DAK0_1);
                     Close();
+                }
+                else
+                {
+                    instanceMutex = m;
+                    m = null;
                 }
 
                 Text = Resources.DeactivationWizard_Title;
@@ -246,6 +252,11 @@ namespace ValteMex.Licensing.Gen4.UI
         void wizardForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             //close regardless
+            if(instanceMutex != null)
+            {
+                instanceMutex.Close();
+                instanceMutex = null;
+            }
         }
 
         void nextButton_Click(object sender, EventArgs e)
