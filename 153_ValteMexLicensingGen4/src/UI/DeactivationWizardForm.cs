@@ -91,6 +91,7 @@ namespace ValteMex.Licensing.Gen4.UI
                 {
                     MessageBox.Show(Resources.LICFCODE_DAK0_1);
                     Close();
+                    return;
                 }
                 else
                 {
@@ -105,6 +106,7 @@ namespace ValteMex.Licensing.Gen4.UI
                 {
                     MessageBox.Show(Resources.LICFCODE_AK0_3);
                     Close();
+                    return;
                 }
 
                 // A null export becomes an empty ProxyDetails.

@@ -34,6 +34,7 @@ namespace ValteMex.Licensing.Gen4.UI
         private readonly ActivationParameters activationParams;
 
         private CloseButtonModes closeButtonMode;
+        private Mutex instanceMutex;
         private ActivationSceneBase currentScene;
 
         private IContainer components = null;
@@ -114,7 +115,12 @@ namespace ValteMex.Licensing.Gen4.UI
                 {
                     MessageBox.Show(Resources.LICFCODE_AK0_2);
                     Close();
+                    return;
                 }
+
+                // Held until the form closes so that a second wizard sees it.
+                instanceMutex = m;
+                m = null;
 
                 // Replaces the generic title that UpdateTexts set in the constructor.
                 Text = string.Format(Resources.ActivationWizard_Title_Format, activationParams.ProductName);
@@ -123,6 +129,7 @@ namespace ValteMex.Licensing.Gen4.UI
                 {
                     MessageBox.Show(Resources.LICFCODE_AK0_3);
                     Close();
+                    return;
                 }
 
                 ProxySettings = GetProxySettings(licServices);
@@ -278,6 +285,11 @@ namespace ValteMex.Licensing.Gen4.UI
         void wizardForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             //close regardless
+            if(instanceMutex != null)
+            {
+                instanceMutex.Close();
+                instanceMutex = null;
+            }
             
         }
 
