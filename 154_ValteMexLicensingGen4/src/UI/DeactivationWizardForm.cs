@@ -40,6 +40,8 @@ namespace ValteMex.Licensing.Gen4.UI
 
         private FlowLayoutPanel flowPanel;
 
+        private Mutex singleInstanceMutex;
+
         internal ILicenseServices LicServices { get; }
 
         /// <summary>
@@ -111,6 +113,10 @@ namespace ValteMex.Licensing.Gen4.UI
                     MessageBox.Show(Resources.LICFCODE_DAK0_1);
                     Close();
                 }
+                else
+                {
+                    singleInstanceMutex = activationWizardSingleMutex;
+                }
 
                 Text = Resources.DeactivationWizard_Title;
 
@@ -127,7 +133,7 @@ namespace ValteMex.Licensing.Gen4.UI
             }
             finally
             {
-                if (activationWizardSingleMutex != null)
+                if (activationWizardSingleMutex != null && activationWizardSingleMutex != singleInstanceMutex)
                 {
                     activationWizardSingleMutex.Close();
                 }
@@ -266,6 +272,11 @@ namespace ValteMex.Licensing.Gen4.UI
 
         private void wizardForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (singleInstanceMutex != null)
+            {
+                singleInstanceMutex.Close();
+                singleInstanceMutex = null;
+            }
         }
 
         private void nextButton_Click(object sender, EventArgs e)
