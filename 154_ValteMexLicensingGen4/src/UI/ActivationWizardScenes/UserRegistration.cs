@@ -164,11 +164,22 @@ namespace ValteMex.Licensing.Gen4.UI.ActivationWizardScenes
 				// activationParameters and then sets done, which ends the polling loop below.
 				onlineManagement.Activate(product, activationParameters.ActivationKey, amount).ContinueWith(t =>
 				{
-					var result = t.Result;
-					activationParameters.Success = result.Success;
-					activationParameters.ActivationResultErrorMessage = result.LastError?.Message;
-					activationParameters.ProductFriendlyName = result.NewLicense?.GetString(WellKnownStrings.BaseProductNameKey);
-					done = true;
+					try
+					{
+						var result = t.Result;
+						activationParameters.Success = result.Success;
+						activationParameters.ActivationResultErrorMessage = result.LastError?.Message;
+						activationParameters.ProductFriendlyName = result.NewLicense?.GetString(WellKnownStrings.BaseProductNameKey);
+					}
+					catch (Exception)
+					{
+						activationParameters.Success = false;
+						activationParameters.ActivationResultErrorMessage = Resources.LICFCODE_AK0_30;
+					}
+					finally
+					{
+						done = true;
+					}
 				});
 				// Polling with DoEvents keeps the UI thread pumping messages, so the wait image
 				// and label stay painted while the activation is in progress.

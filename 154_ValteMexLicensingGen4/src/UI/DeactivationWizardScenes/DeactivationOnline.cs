@@ -126,8 +126,19 @@ namespace ValteMex.Licensing.Gen4.UI.DeactivationWizardScenes
             om.ResetLicenses(licensesToDeactivate)
               .ContinueWith(t =>
                             {
-                                results = t.Result;
-                                done = true;
+                                try
+                                {
+                                    results = t.Result;
+                                }
+                                catch (Exception ex)
+                                {
+                                    _log.Error("Online deactivation did not complete.", ex);
+                                    results = licensesToDeactivate.Select(l => new OnlineResult { License = l, LastError = ex.GetBaseException() }).ToList();
+                                }
+                                finally
+                                {
+                                    done = true;
+                                }
                             });
 
             while (!done)
