@@ -112,6 +112,7 @@ namespace ValteMex.Licensing.Gen4.UI
                 {
                     MessageBox.Show(Resources.LICFCODE_DAK0_1);
                     Close();
+                    return;
                 }
                 else
                 {
@@ -124,6 +125,7 @@ namespace ValteMex.Licensing.Gen4.UI
                 {
                     MessageBox.Show(Resources.LICFCODE_AK0_3);
                     Close();
+                    return;
                 }
 
                 // A null Export result becomes empty settings.

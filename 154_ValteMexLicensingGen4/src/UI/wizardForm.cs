@@ -53,6 +53,8 @@ namespace ValteMex.Licensing.Gen4.UI
 
         private FlowLayoutPanel flowPanel;
 
+        private Mutex singleInstanceMutex;
+
         /// <summary>
         /// Static, so SaveProxySettings can read it without a form instance. Initialize fills it.
         /// It stays null only when reading the proxy settings threw.
@@ -116,6 +118,7 @@ namespace ValteMex.Licensing.Gen4.UI
                 {
                     MessageBox.Show(Resources.LICFCODE_AK0_2);
                     Close();
+                    return;
                 }
 
                 // Replaces the generic title set by UpdateTexts in the constructor with one naming
@@ -126,11 +129,15 @@ namespace ValteMex.Licensing.Gen4.UI
                 {
                     MessageBox.Show(Resources.LICFCODE_AK0_3);
                     Close();
+                    return;
                 }
 
                 // A null result here turns SaveProxySettings into a no-op.
                 ProxySettings = GetProxySettings(licServices);
                 DisplayScene(new ActivationEntry(licServices, activationParams));
+                // Held until the form closes, so another wizard sees the existing name.
+                singleInstanceMutex = activationWizardSingleMutex;
+                activationWizardSingleMutex = null;
             }
             finally
             {
@@ -278,6 +285,17 @@ namespace ValteMex.Licensing.Gen4.UI
 
         private void wizardForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            if (singleInstanceMutex != null)
+            {
+                singleInstanceMutex.Close();
+                singleInstanceMutex = null;
+            }
+
+            base.OnFormClosed(e);
         }
 
         private void nextButton_Click(object sender, EventArgs e)
