@@ -120,8 +120,8 @@ namespace ValteMex.Compatibility.Framework.Evaluators
 
             foreach (ProductTypeRule rule in applicableRules)
             {
-                // Reset for every rule, so only the last applicable rule decides the outcome, and
-                // a failure from an earlier rule is overwritten.
+                // Reset for every rule; the first failing rule ends the loop, so a later rule
+                // cannot overwrite its failure.
                 result = null;
 
                 // AllowInstallTo is enforced only for AppMain callers. When nothing is installed,
@@ -153,6 +153,11 @@ namespace ValteMex.Compatibility.Framework.Evaluators
                 {
                     result = FailedResult(compareTwoProducts, compareOnlyProductFamily, currentlyInstalledProductFamily,
                                           currentlyInstalledServerRole);
+                }
+
+                if (result != null)
+                {
+                    return result;
                 }
             }
             return result ?? SuccessfulResult();
