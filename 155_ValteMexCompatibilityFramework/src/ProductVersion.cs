@@ -46,7 +46,7 @@ namespace ValteMex.Compatibility.Framework
         public static bool operator ==(ProductVersion v1, ProductVersion v2)
         {
             if (ReferenceEquals(v1, null) || ReferenceEquals(v2, null))
-                return false;
+                return ReferenceEquals(v1, v2);
             return v1.NormalizedVersion == v2.NormalizedVersion;
         }
 
