@@ -107,9 +107,8 @@ namespace ValteMex.Diagnostics.Tasks.Extension
                 DiagnosticsHelper.AddCsvEntry(csvFile, entry.Message);
                 csvFile.WriteLine();
 
-                // The check runs after the write, so maxEntryCount + 1 entries are written; with
-                // the default 0, only one entry is written.
-                if (++entries > maxEntryCount)
+                // A limit of 0 means no limit; otherwise at most maxEntryCount entries are written.
+                if (++entries >= maxEntryCount && maxEntryCount > 0)
                 {
                     break;
                 }
