@@ -364,12 +364,12 @@ internal sealed class SWEventLogging
             // invariant culture, so the file's date format depends on the machine's regional
             // settings.
             string strLogMessage = (DateTime.Now.ToString(CultureInfo.CurrentCulture) + " - ");
-            // The FileStream is created outside the try, so a failure to open the file (bad path,
-            // access denied) is not caught here and reaches the caller. FileShare.ReadWrite lets
+            // The FileStream is created inside the try, so a failure to open the file (bad path,
+            // access denied) is caught and reported here. FileShare.ReadWrite lets
             // other readers and writers open the log at the same time.
-            fsFileStream = new FileStream(mErrorLogFileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
             try
             {
+                fsFileStream = new FileStream(mErrorLogFileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                 if (fsFileStream.CanWrite)
                 {
                     {
@@ -383,6 +383,7 @@ internal sealed class SWEventLogging
                     }
                 }
                 Trace.WriteLine(DateTime.Now.ToString(CultureInfo.InvariantCulture) + " " + EventMessage);
+                functionReturnValue = true;
             }
             catch (Exception ex)
             {
