@@ -62,7 +62,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             if (!bInitialized)
             {
                 PushError(new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical));
-                functionReturnValue = true;
+                functionReturnValue = false;
                 return functionReturnValue;
             }
 
@@ -138,7 +138,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 
             if (AD_Groups.Trim() != "")
             {
-                dsearch.Filter = "(sAMAccountName=" + LdapFilterEscape(strUsername.Split('\\')[1]) + ")";
+                dsearch.Filter = "(sAMAccountName=" + LdapFilterEscape(strUsername.Substring(strUsername.IndexOf('\\') + 1)) + ")";
                 dsearch.PropertiesToLoad.Add("memberOf");
             }
 

@@ -107,6 +107,46 @@ namespace WebAccess.Tests
             Assert.StartsWith("51: Authentication Failed.  Incorrect user name or password.", core.FormatError());
         }
 
+        // Without its system database file the core stays uninitialized.
+        [Fact]
+        public void SignInIsRefusedWithoutTheSystemDatabase()
+        {
+            var core = new app_Core(Path.Combine(folder, "Event.db"), Path.Combine(folder, "Missing.db"), folder);
+
+            uint uid = 0;
+            Assert.False(core.AuthUser("admin", Sha1Hex("Str0ng!Pass"), ref uid));
+        }
+
+        // A user table without any user, e.g. after the administrator was deleted.
+        [Fact]
+        public void FirstUserInAnEmptyTableGetsUidOne()
+        {
+            using (var connection = new SQLiteConnection("data source=" + systemDb))
+            {
+                connection.Open();
+                new SQLiteCommand("DELETE FROM [User]", connection).ExecuteNonQuery();
+            }
+            app_Core core = CreateCore();
+
+            var first = new user { Name = "operator", Password = "Str0ng!Pass", UGID = 2 };
+            Assert.Equal(0u, core.AddUser(ref first));
+            Assert.Equal(1u, first.UID);
+        }
+
+        // With AD_Groups set, a user name given without a DOMAIN\ prefix.
+        [Fact]
+        public void DirectorySignInWithGroupsAndNoDomainFailsWhereNoDirectoryAnswers()
+        {
+            app_Core core = CreateCore();
+            core.WriteSetting("AD_URL", "127.0.0.1");
+            core.WriteSetting("AD_Groups", "Operators");
+            core.ClearErrors();
+
+            uint uid = 0;
+            Assert.False(core.ADAuthenticate("operator", "secret", ref uid));
+            Assert.StartsWith("51: Authentication Failed.  Incorrect user name or password.", core.FormatError());
+        }
+
         [Fact]
         public void DatabaseErrorsGoOnTheErrorStack()
         {
