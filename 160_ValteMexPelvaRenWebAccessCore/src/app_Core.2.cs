@@ -119,6 +119,16 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     ProjectData.SetProjectError(ERR2);
                     app_exception argerr4 = ERR2;
                     PushError(argerr4);
+                    try
+                    {
+                        dbSystem.RollbackTrans();
+                    }
+                    catch (app_exception ERR2R)
+                    {
+                        ProjectData.SetProjectError(ERR2R);
+                        PushError(ERR2R);
+                    }
+
                     FLTR = null;
                     dt = null;
                     err_return = 1u;
