@@ -61,6 +61,24 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 {
                     app_exception ex1 = ex;
                     PushError(ex1);
+                    try
+                    {
+                        dbSystem.RollbackTrans();
+                    }
+                    catch (app_exception exRollback)
+                    {
+                        app_exception ex2 = exRollback;
+                        PushError(ex2);
+                        try
+                        {
+                            dbSystem.Reset();
+                        }
+                        catch (app_exception exReset)
+                        {
+                            app_exception ex3 = exReset;
+                            PushError(ex3);
+                        }
+                    }
                     retVal = 1;
                     return retVal;
 
