@@ -142,6 +142,25 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     app_exception e = DBErr;
                     PushError(e);
 
+                    try
+                    {
+                        dbSystem.RollbackTrans();
+                    }
+                    catch (app_exception DBErr1)
+                    {
+                        ProjectData.SetProjectError(DBErr1);
+                        PushError(DBErr1);
+                        try
+                        {
+                            dbSystem.Reset();
+                        }
+                        catch (app_exception DBErr1ResetError)
+                        {
+                            ProjectData.SetProjectError(DBErr1ResetError);
+                            PushError(DBErr1ResetError);
+                        }
+                    }
+
                     HHLT = null;
                     HIDTable = null;
                     AddHighlightRet = 1U;
