@@ -638,7 +638,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 return 1;
             }
 
-            if (_UIDDT.Rows.Count == 0)
+            if (_UIDDT.Rows.Count == 0 || _UIDDT.Rows[0].IsNull(0))
                 UID = 1u;
             else
                 UID = Conversions.ToUInteger(Operators.AddObject(_UIDDT.Rows[0][0], 1));
@@ -744,6 +744,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 
                 PushError(appException);
                 USR = null;
+                RollbackAddUser();
 
                 return 1;
             }
@@ -810,7 +811,10 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             
             // add some default highlights
             if (CreateDefaultHighlight(UID, ref USRHighlight) != 0)
+            {
+                RollbackAddUser();
                 return 1;
+            }
 
             try
             {
@@ -852,6 +856,18 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 
             USR.UID = UID;
             return 0;
+        }
+
+        private void RollbackAddUser()
+        {
+            try
+            {
+                dbSystem.RollbackTrans();
+            }
+            catch (app_exception ex)
+            {
+                PushError(ex);
+            }
         }
 
         public UInt32 GetUserList(ref UInt32[] UID)
