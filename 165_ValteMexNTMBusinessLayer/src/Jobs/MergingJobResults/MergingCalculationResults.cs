@@ -52,10 +52,10 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
             foreach (var oldItem in oldTopologyData)
             {
                 Log.Debug($"Looking for similar connection to: [SrcN:{oldItem.SourceNodeID};SrcI:{oldItem.SourceInterfaceID};TrgN:{oldItem.MappedNodeID};TrgI:{oldItem.MappedInterfaceID};Type:{oldItem.ConnectionType}]");
-                // Each old entry takes the first similar entry still in the result, whichever way
-                // round it was recorded. An entry already matched stays in the result and can
-                // match again for a later old entry.
-                var similarItem = mergedResult.FirstOrDefault(newItem => IsSimilar(newItem, oldItem));
+                // Each old entry takes the first similar new entry not yet matched, whichever way
+                // round it was recorded. An entry already matched is removed from newTopologyData
+                // and cannot match again for a later old entry.
+                var similarItem = newTopologyData.FirstOrDefault(newItem => IsSimilar(newItem, oldItem));
 
                 if (similarItem != null)
                 {
