@@ -500,10 +500,9 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
                 {
                     Log.Debug("No match found marking as removed...");
                     dInterface.MergedStatus = MergedStatus.Removed;
-                    // When the new scan has no unmatched interfaces left, the removed interface
-                    // keeps its old id and no remapping is recorded for it. Note that this test
-                    // counts unmatched new interfaces, not the size of the result list.
-                    if (this.newDInterfaces.Count > 0)
+                    // When the result list is empty, the removed interface keeps its old id and
+                    // no remapping is recorded for it, because there is nothing to collide with.
+                    if (this.lstDInterfacesResult.Count > 0)
                     {
                         var oldDiscoveredInterfaceId = dInterface.DiscoveredInterfaceId;
                         // Ids are reused as keys in changedOldInterfaceIds, so a removed interface
