@@ -73,6 +73,7 @@ namespace ValteMex.NTM.BusinessLayer.Models
         /// </summary>
         public NTMJobCredential ExtractCredentials()
         {
+            DiscoveryPhaseConfiguration = ValidateProperties(DiscoveryPhaseConfiguration);
             var cred = new NTMJobCredential();
             foreach (var credential in DiscoveryPhaseConfiguration.ValidCredentials)
             {
