@@ -50,7 +50,7 @@ namespace ValteMex.NTM.BusinessLayer.Reports.ReportDataProviders
             {
                 // The per-address rows are used only when the node's own IPAddress is among its
                 // stored addresses; otherwise the node falls back to a single row.
-                if (!allIps.ContainsKey(node.NodeID) || allIps[node.NodeID].All(ip => !ip.IPAddress.Equals(node.IPAddress.ToString())))
+                if (node.IPAddress == null || !allIps.ContainsKey(node.NodeID) || allIps[node.NodeID].All(ip => !ip.IPAddress.Equals(node.IPAddress.ToString())))
                 {
                     // The fallback row is dropped when the node has no address.
                     if (node.IPAddress != null)
