@@ -60,6 +60,7 @@ namespace ValteMex.NTM.BusinessLayer.SWISIntegration
                 catch (Exception ex)
                 {
                     Log.Error("Unexpected exception when trying to fill DataTable during obtaining data from SWIS: ", ex);
+                    return null;
                 }
 
                 return result;
