@@ -118,8 +118,8 @@ namespace ValteMex.NTM.Client.Controller
 
         public void RefreshPlaceholder()
         {
-            // Restarts at maxX without adding RightSpace, using the bounds from construction.
-            this.currentPlaceholderLocation = new PointF(this.maxX, this.minY);
+            // Restarts RightSpace past maxX, using the bounds from construction.
+            this.currentPlaceholderLocation = new PointF(this.maxX + this.RightSpace, this.minY);
         }
     }
 }
