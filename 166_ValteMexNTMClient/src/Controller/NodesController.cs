@@ -147,13 +147,13 @@ namespace ValteMex.NTM.Client.Controller
         {
             if (nodes.Count > 0)
             {
-                // Sorts roles in place on the passed list. First() throws if any node has an empty
-                // role list.
+                // Sorts roles in place on the passed list. Nodes with an empty role list are
+                // skipped.
                 nodes.ForEach(n => { n.Roles = n.SortRoles(); });
 
                 var nodesOrderd =
                     nodes.Where(
-                            p => p.Roles.First().Equals(role)).
+                            p => p.Roles.Any() && p.Roles.First().Equals(role)).
                         OrderBy(p => p.DisplayName);
                 return ConvertToUiNodeData(nodesOrderd);
             }

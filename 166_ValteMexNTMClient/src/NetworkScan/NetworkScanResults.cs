@@ -303,11 +303,11 @@ namespace ValteMex.NTM.Client.NetworkScan
             {
                 // The node is looked up by display name and address text, with a null address
                 // compared as empty, the same way FillData built the row. First() needs one
-                // matching node with at least one role, or it throws.
-                var role = mergeManager.DNodesResult.First(n => n.DisplayName == node.Name && (n.IPAddress == null ? string.Empty : n.IPAddress.ToString()) == node.IpAddress).Roles.SortRoles().First();
+                // matching node, or it throws; a node with no role gets the generic node icon.
+                var roles = mergeManager.DNodesResult.First(n => n.DisplayName == node.Name && (n.IPAddress == null ? string.Empty : n.IPAddress.ToString()) == node.IpAddress).Roles.SortRoles();
                 var row = GenerateRow(node);
                 gridResults.Rows.Add(row);
-                ((TextAndImageCell)gridResults.Rows[gridResults.Rows.IndexOf(row)].Cells[1]).Image = IconManager.Instance.GetIcon(role);
+                ((TextAndImageCell)gridResults.Rows[gridResults.Rows.IndexOf(row)].Cells[1]).Image = IconManager.Instance.GetIcon(roles, ImageHelper.XtraSmallIconSize);
             }
             // Matches the initial selection: all rows are selected only when UpdatedMap rows were
             // preselected.
