@@ -81,6 +81,7 @@ namespace ValteMex.NTM.Client.CustomCells
             TextAndImageCell cell = (TextAndImageCell)base.Clone();
             cell.imageValue = this.imageValue;
             cell.imageSize = this.imageSize;
+            cell.IsImagePositionLeft = this.IsImagePositionLeft;
             return cell;
         }
 
@@ -99,13 +100,12 @@ namespace ValteMex.NTM.Client.CustomCells
                 }
                 else
                 {
-                    // This is set to the width alone, not offset from cellBounds.X.
-                    point.X = cellBounds.Width;
+                    // Placed against the right edge of the cell.
+                    point.X = cellBounds.Right - this.Image.Width;
                     point.Y += 2;
                 }
-                // Drawn with imageSize, which is set only by the cell's own setter; an image from
-                // the column is drawn at that stored size.
-                graphics.DrawImage(this.Image, point.X, point.Y, this.imageSize.Width, this.imageSize.Height);
+                // Drawn at the size of the image in use, whether the cell's own or the column's.
+                graphics.DrawImage(this.Image, point.X, point.Y, this.Image.Width, this.Image.Height);
                 graphics.EndContainer(container);
             }
         }
