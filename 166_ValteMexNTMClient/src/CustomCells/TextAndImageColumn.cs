@@ -22,11 +22,11 @@ namespace ValteMex.NTM.Client.CustomCells
             }
             set
             {
-                // A null value would throw at value.Size.
+                // A null value clears the image and its size.
                 if (this.Image != value)
                 {
                     this.imageValue = value;
-                    this.imageSize = value.Size;
+                    this.imageSize = value != null ? value.Size : Size.Empty;
                     if (this.InheritedStyle != null)
                     {
                         Padding inheritedPadding = this.InheritedStyle.Padding;
