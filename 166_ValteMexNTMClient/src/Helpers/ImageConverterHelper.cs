@@ -25,14 +25,17 @@ namespace ValteMex.NTM.Client.Helpers
         {
             // Read all bytes from the base64 string
             byte[] imageBytes = Convert.FromBase64String(base64String);
-            // The stream is disposed on return, while GDI+ expects the source stream of
-            // Image.FromStream to stay open for the bitmap's life.
+            // The stream is disposed on return, so the decoded image is copied into a new
+            // Bitmap that does not depend on the source stream of Image.FromStream.
             using (MemoryStream ms = new MemoryStream(imageBytes, 0, imageBytes.Length))
             {
                 // Write byte[] to memory stream
                 ms.Write(imageBytes, 0, imageBytes.Length);
                 // Convert memory stream to image
-                return (Bitmap)Image.FromStream(ms, true);
+                using (Image img = Image.FromStream(ms, true))
+                {
+                    return new Bitmap(img);
+                }
             }
         }
     }
