@@ -49,7 +49,14 @@ namespace ValteMex.NTM.Client.Helpers
 
                         if (abortApp)
                         {
-                            proxy.Close();
+                            try
+                            {
+                                proxy.Close();
+                            }
+                            catch (Exception)
+                            {
+                                proxy.Abort();
+                            }
                             // This exits with code 1 after the proxy is closed, so the false
                             // return is reached only when abortApp is false.
                             Environment.Exit(1);
