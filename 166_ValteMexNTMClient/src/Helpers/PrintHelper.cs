@@ -464,10 +464,9 @@ namespace ValteMex.NTM.Client.Helpers
                 // this form.
                 var edgeName = string.Format("{0}_{1}", edge.SourceNodeId, edge.TargetNodeId);
                 
-                // The loop variable is cast to NPathShape, so this assumes every child of the
-                // layer can be cast to it; the exception such a cast raises is caught below and
-                // only logged.
-                foreach (NPathShape connection in nLayer.Children(null))
+                // Only the children of the layer that are NPathShape are visited; other shapes on
+                // the layer are skipped.
+                foreach (NPathShape connection in nLayer.Children(null).OfType<NPathShape>())
                 {
                     if (connection != null)
                     {
