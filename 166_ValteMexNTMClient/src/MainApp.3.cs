@@ -71,6 +71,7 @@ namespace ValteMex.NTM.Client
 			// Nothing to update when neither a selection nor an explicit node is given.
 			if (!selected.Any() && node == null)
 			{
+				UserControlNevron.HistoryService.Resume();
 				return;
 			}
 
