@@ -153,8 +153,8 @@ namespace ValteMex.NTM.Client
             var statusText = new string(' ', 8);
             var description = statusText + string.Join(statusText, new [] {
                                                         string.Format(NTM.LSGUICODE_YP0_61, knownCount),
-	                                                    string.Format(NTM.LSGUICODE_YP0_62, newCount),
-	                                                    string.Format(NTM.LSGUICODE_YP0_63, removedCount)
+	                                                    string.Format(NTM.LSGUICODE_YP0_62, removedCount),
+	                                                    string.Format(NTM.LSGUICODE_YP0_63, newCount)
 });
             statusBar.UpdateState(string.Empty, title, description, string.Empty);
         }
@@ -384,8 +384,8 @@ namespace ValteMex.NTM.Client
                 // Delete removes map nodes only when the details sidebar is not editing. Otherwise
                 // the key belongs to the sidebar's own editor. The move tool is disabled before
                 // deleting so a drag cannot act on nodes that are being removed.
-                if (sideBarNodeDetails.ActiveControl == null
-                    || sideBarNodeDetails.SelectedObject == null)
+                if ((sideBarNodeDetails.ActiveControl == null
+                    || sideBarNodeDetails.SelectedObject == null) && UserControlNevron != null)
                 {
                     UserControlNevron.nDrawingView.Controller.Tools.GetToolByName(NDWFR.ToolMove).Enabled = false;
                     DeleteSelectedNodesFromMap();
