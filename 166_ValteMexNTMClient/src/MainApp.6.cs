@@ -114,7 +114,7 @@ namespace ValteMex.NTM.Client
         {
             var selections = e.TreeNode;
 
-            var ultraTreeNodeInfo = selections.Key.Split('|')[1];
+            var ultraTreeNodeInfo = selections.Key.Split('|').ElementAtOrDefault(1);
 
             var discoveredNodeEntry = selections.Tag as DiscoveredNodeEntry;
 
