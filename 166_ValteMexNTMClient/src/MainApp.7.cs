@@ -284,10 +284,10 @@ namespace ValteMex.NTM.Client
                 {
                     drawingMap = true;
                     mapForm.UserControlNevron.DisableShapeFormEvents();
-                    discoveredNodesSidebarView.IsSuspended = false;
-                    nodesShortcutsSidebarView.IsSuspended = false;
-                    nodeDisplayOptionsSidebarView.IsSuspended = false;
-                    edgeDisplayOptionsSidebarView.IsSuspended = false;
+                    discoveredNodesSidebarView.IsSuspended = true;
+                    nodesShortcutsSidebarView.IsSuspended = true;
+                    nodeDisplayOptionsSidebarView.IsSuspended = true;
+                    edgeDisplayOptionsSidebarView.IsSuspended = true;
 
                     var addedNodes = new List<NRectangleShape>();
                     // Drawing runs inside the wait screen's work, so each step that touches
