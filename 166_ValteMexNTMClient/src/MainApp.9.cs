@@ -189,6 +189,7 @@ namespace ValteMex.NTM.Client
                     return;
                 }
 
+                Exception saveAsError = null;
                 new ProgressDialog
                 {
                     Text = Resources.LSGUICODE_VK0_3,
@@ -224,6 +225,7 @@ namespace ValteMex.NTM.Client
                         }
                         catch (Exception ex)
                         {
+                            saveAsError = ex;
                             Log.ErrorFormat("Failed to save document: {}", ex);
                         }
                         finally
@@ -235,6 +237,12 @@ namespace ValteMex.NTM.Client
                         }
                     }
                 }.ShowDialog();
+
+                if (saveAsError != null)
+                {
+                    MessageBox.Show(saveAsError.Message, Resources.LSGUICODE_YP0_50, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
 
                 // Opens the copy with the DB script location, presumably so the schema can be
                 // prepared. The map name and the first job profile are then renamed to the file
