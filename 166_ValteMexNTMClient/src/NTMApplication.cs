@@ -97,7 +97,7 @@ namespace ValteMex.NTM.Client
 
                 // collect all open MainApp instances and check if any of them is editing currently same map and if yes do not open another instance of NetworkAtlas
                 if (args.Length != 0 &&
-                    OpenForms.OfType<MainApp>().Select(openForm => openForm.CurrentMapPath).Any(currentMapPath => string.IsNullOrEmpty(currentMapPath) || currentMapPath.Equals(args[0], StringComparison.OrdinalIgnoreCase)))
+                    OpenForms.OfType<MainApp>().Select(openForm => openForm.CurrentMapPath).Any(currentMapPath => !string.IsNullOrEmpty(currentMapPath) && currentMapPath.Equals(args[0], StringComparison.OrdinalIgnoreCase)))
                 {
                     return;
                 }
