@@ -276,10 +276,10 @@ namespace ValteMex.NTM.Client.NetworkScan
 		{
 			if (isEdit)
 			{
-				// Closing through the window or the system, or while input is invalid, puts back
+				// Closing through the window, the system or Cancel, or while input is invalid, puts back
 				// the original values. Resetting the checkbox also resets IsShared to wasShared
 				// through CheckedChanged, so this must run before the IsShared test below.
-				if (!validated || e.CloseReason == CloseReason.UserClosing || e.CloseReason == CloseReason.TaskManagerClosing || e.CloseReason == CloseReason.WindowsShutDown || e.CloseReason == CloseReason.ApplicationExitCall)
+				if (!validated || DialogResult == DialogResult.Cancel || e.CloseReason == CloseReason.UserClosing || e.CloseReason == CloseReason.TaskManagerClosing || e.CloseReason == CloseReason.WindowsShutDown || e.CloseReason == CloseReason.ApplicationExitCall)
 				{
 					FillInputs(new Tuple<UsernameCredentials, bool>(credentialsForEdit,wasShared),false);
 				}
