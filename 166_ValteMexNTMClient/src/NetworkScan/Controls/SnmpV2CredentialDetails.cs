@@ -29,11 +29,12 @@ namespace ValteMex.NTM.Client.NetworkScan.Controls
         public void ShowCredentialDetails(Credential credentialDetails)
         {
             // Returns early for anything but a V1/2c credential, leaving the text box as it was.
-            _currentDisplayedCredentialDetails = credentialDetails as SnmpCredentialsV2;
-            if (_currentDisplayedCredentialDetails == null)
+            SnmpCredentialsV2 snmpCredentials = credentialDetails as SnmpCredentialsV2;
+            if (snmpCredentials == null)
             {
                 return;
             }
+            _currentDisplayedCredentialDetails = snmpCredentials;
             Text = Resources.LSGUICODE_IB0_10;
             comunityTb.Text = _currentDisplayedCredentialDetails.Community;
         }
