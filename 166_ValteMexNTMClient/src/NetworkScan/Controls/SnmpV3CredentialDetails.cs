@@ -75,9 +75,10 @@ namespace ValteMex.NTM.Client.NetworkScan.Controls
         public void ShowCredentialDetails(Credential credentialDetails)
         {
             // Credentials of any other type leave the fields as they were.
-            _currentDisplayedCredentialDetails = credentialDetails as SnmpCredentialsV3;
-            if (_currentDisplayedCredentialDetails == null)
+            var snmpCredentialDetails = credentialDetails as SnmpCredentialsV3;
+            if (snmpCredentialDetails == null)
                 return;
+            _currentDisplayedCredentialDetails = snmpCredentialDetails;
             // The lists are rebound each time, which resets both methods to their first entry
             // before the stored values are applied.
             FillComboBoxes();
