@@ -367,11 +367,19 @@ namespace ValteMex.NTM.Client.NetworkScan
                 {
                     if (checkResult == DialogResult.OK)
                     {
-                        // The old scan entry is removed before the index of the overwritten target
+                        // An edited scan entry is removed before the index of the overwritten target
                         // is found, because RemoveAt shifts later items.
-                        RemoveCredentialFromList(_currentIndex, false);
+                        if (!_currentItem.IsStoredCredential)
+                        {
+                            RemoveCredentialFromList(_currentIndex, false);
+                        }
                         credentialItem.Item.ID = existingItem.Item.ID;
                         _currentIndex = _discoveryCredentials.IndexOf(existingItem as UiDiscoveryCredentialItem);
+                    }
+                    else if (_currentItem.IsStoredCredential)
+                    {
+                        _discoveryCredentials.Add(new UiDiscoveryCredentialItem());
+                        _currentIndex = _discoveryCredentials.Count - 1;
                     }
 
                     _discoveryCredentials[_currentIndex] = credentialItem as UiDiscoveryCredentialItem;
