@@ -137,8 +137,15 @@ namespace ValteMex.NTM.Client.NetworkScan
             // Caps the hop count at 10. Typing "4" after "1" gives "14", which becomes "10".
             // Setting Text here raises TextChanged again, which stops because "10" needs no
             // change.
-            if (this.numberHopsTb.Text.Any())
-                this.numberHopsTb.Text = (int.Parse(this.numberHopsTb.Text) > 10) ? 10.ToString(CultureInfo.InvariantCulture) : this.numberHopsTb.Text;
+            // Pasted text skips the key filter: digits too long for an int are capped the same
+            // way, and other text is cleared, which Leave turns into "0", so FillData gets a number.
+            int hops;
+            if (!this.numberHopsTb.Text.Any())
+                return;
+            if (!int.TryParse(this.numberHopsTb.Text, out hops))
+                this.numberHopsTb.Text = this.numberHopsTb.Text.All(char.IsDigit) ? 10.ToString(CultureInfo.InvariantCulture) : string.Empty;
+            else if (hops > 10)
+                this.numberHopsTb.Text = 10.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
