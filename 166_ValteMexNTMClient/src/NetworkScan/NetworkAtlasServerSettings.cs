@@ -32,9 +32,9 @@ namespace ValteMex.NTM.Client.NetworkScan
 
         private void FillForm()
         {
-            // Without a stored list, or with export off, the list is replaced by just the
-            // placeholder entry, so index 0 is the placeholder that other methods select.
-            if (SWSettings.Default.Servers == null || !ExportDiscoveryResultsToNetworkAtlasChecked)
+            // Without a stored list, the list is created with just the placeholder entry, so
+            // index 0 is the placeholder that other methods select.
+            if (SWSettings.Default.Servers == null)
             {
                 SWSettings.Default.Servers = new StringCollection {_newServer};
             }
