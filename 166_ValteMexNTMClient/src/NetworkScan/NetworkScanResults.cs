@@ -301,10 +301,9 @@ namespace ValteMex.NTM.Client.NetworkScan
             gridResults.Rows.Clear();
             foreach (var node in lstScanResults)
             {
-                // The node is looked up by display name and address text, with a null address
-                // compared as empty, the same way FillData built the row. First() needs one
-                // matching node, or it throws; a node with no role gets the generic node icon.
-                var roles = mergeManager.DNodesResult.First(n => n.DisplayName == node.Name && (n.IPAddress == null ? string.Empty : n.IPAddress.ToString()) == node.IpAddress).Roles.SortRoles();
+                // The node is looked up by the Id that FillData stored in the row; a node with no
+                // role gets the generic node icon.
+                var roles = mergeManager.DNodesResult.First(n => n.NodeID == node.Id).Roles.SortRoles();
                 var row = GenerateRow(node);
                 gridResults.Rows.Add(row);
                 ((TextAndImageCell)gridResults.Rows[gridResults.Rows.IndexOf(row)].Cells[1]).Image = IconManager.Instance.GetIcon(roles, ImageHelper.XtraSmallIconSize);
@@ -651,8 +650,8 @@ namespace ValteMex.NTM.Client.NetworkScan
             if (e.RowIndex < 0)
                 return;
             var row = gridResults.Rows[e.RowIndex];
-            // Found by name and address text like FillGrid. First() throws if no node matches.
-            var nodeId = mergeManager.DNodesResult.First(i => i.DisplayName == row.Cells[1].Value.ToString() && (i.IPAddress == null ? string.Empty : i.IPAddress.ToString()) == row.Cells[2].Value.ToString()).NodeID;
+            // Column 1's Tag holds the node Id set in GenerateRow.
+            var nodeId = (int)row.Cells[1].Tag;
             ZoomOnNodeAction(nodeId);
         }
 
