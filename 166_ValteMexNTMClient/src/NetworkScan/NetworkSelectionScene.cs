@@ -853,6 +853,11 @@ namespace ValteMex.NTM.Client.NetworkScan
                 return;
             }
 
+            if (e.RowIndex < 0)
+            {
+                return;
+            }
+
             var addSubEntry = new AddSubnet((string)this.subnetGrid.Rows[e.RowIndex].Cells[1].Value, (string)this.subnetGrid.Rows[e.RowIndex].Cells[2].Value);
 
             if (addSubEntry.ShowDialog() == DialogResult.OK)
