@@ -370,18 +370,25 @@ namespace ValteMex.NTM.Client.NetworkScan
         }
 
         /// <summary>
-        /// Runs on the polling thread. After a failure or cancellation it only marks the job
-        /// finished, and the cancellation thread performs the close.
+        /// Runs on the polling thread. After a cancellation it only marks the job finished, and
+        /// the cancellation thread performs the close.
         /// </summary>
         private void JobFinished()
         {
-            if (_isFailed || _isCanceled)
+            if (_isCanceled)
             {
                 _isFinished = true;
                 return;
             }
 
-            GetJobResults();
+            if (_isFailed)
+            {
+                MessageBox.Show(Resources.LSGUICODE_VB0_7, Resources.LSGUICODE_VB0_8, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else
+            {
+                GetJobResults();
+            }
             // Set after the result fetch, so the close this triggers happens only once
             // ScheduledJobResult has been assigned or the error shown.
             _isFinished = true;
