@@ -333,6 +333,8 @@ namespace ValteMex.NTM.Client.NetworkScan
             // tableLayoutPanel1
             // 
             resources.ApplyResources(this.tableLayoutPanel1, "tableLayoutPanel1");
+            this.tableLayoutPanel1.Controls.Add(this.exportDiscoveryResultsToNetworkAtlasCheckBox);
+            this.tableLayoutPanel1.Controls.Add(this.networkAtlasServerSettingsButton);
             this.tableLayoutPanel1.Name = "tableLayoutPanel1";
             // 
             // exportDiscoveryResultsToNetworkAtlasCheckBox
