@@ -143,7 +143,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             if (discoverySettings != null && discoverySettings.ProfileId != Guid.Empty)
             {
                 // Maps are read from the client map database only when no maps are attached yet.
-                // Otherwise any loaded list stays as it is.
+                // Otherwise the attached maps, with their filters, are used.
                 if (discoverySettings.MapsWithFilter == null && !string.IsNullOrEmpty(discoverySettings.ClientMapPath))
                 {
                     using (var cp = new SQLiteConnectionProvider(discoverySettings.ClientMapPath,
@@ -152,6 +152,10 @@ namespace ValteMex.NTM.Client.NetworkScan
                     {
                         maps = new MapDataDAL(cp).LoadAllMapData(false);
                     }
+                }
+                else if (discoverySettings.MapsWithFilter != null)
+                {
+                    maps = discoverySettings.MapsWithFilter.ToList();
                 }
 
                 // The frequency index is the Frequency enum value. This relies on FillScene adding
