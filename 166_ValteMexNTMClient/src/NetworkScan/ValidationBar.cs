@@ -38,7 +38,7 @@ namespace ValteMex.NTM.Client.NetworkScan
 			// within the parent width minus 10, the label takes one 13 px line; otherwise it takes
 			// two 26 px lines at full width. Example: 300 + 60 + 15 = 375 fits a parent of 400
 			// (390 available).
-			var totalWidth = (int)this.CreateGraphics().MeasureString(message, _currentFont).Width + helpLinkWidth + 15;
+			var totalWidth = (int)this.CreateGraphics().MeasureString(message, _currentFont ?? lblValidationMessage.Font).Width + helpLinkWidth + 15;
 			// Needs a parent; this throws when the bar is not yet placed in a container.
 			var controlWidth = this.Parent.Width - 10;
 			var singleLineText = totalWidth <= controlWidth;
