@@ -292,7 +292,7 @@ namespace ValteMex.NTM.Client.NevronForm
                             if (customTag != null)
                             {
                                 foreach (var edge in (connector.Tag as EdgeShapeTag).Edges)
-                                    edge.Style.Type = link.GetType().ToString();
+                                    edge.Style.Type = connector.GetType().ToString();
 
                                 isInChannel = customTag.IsInChannel;
 
