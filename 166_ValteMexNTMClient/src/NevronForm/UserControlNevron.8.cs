@@ -86,6 +86,8 @@ namespace ValteMex.NTM.Client.NevronForm
                 {
                     var ellipse = args.Node as NEllipseShape;
                     HistoryService.Pause();
+                    try
+                    {
 
                     // An ellipse is taken to be an etherchannel marker whose Tag holds the grouped
                     // links; each link's Tag must be an EdgeShapeTag or the cast throws and is
@@ -122,6 +124,11 @@ namespace ValteMex.NTM.Client.NevronForm
                         // Width grows by one unit on each hover, which is why the original stroke
                         // is stored before it.
                         ellipse.Style.StrokeStyle.Width = new NLength(ellipse.Style.StrokeStyle.Width.Value + 1);
+                        HistoryService.Resume();
+                    }
+                    }
+                    finally
+                    {
                         HistoryService.Resume();
                     }
                 }
