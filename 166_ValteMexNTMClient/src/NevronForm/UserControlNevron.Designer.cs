@@ -566,6 +566,8 @@ namespace ValteMex.NTM.Client.NevronForm.DragAndDrop
         {
             foreach (var control in nodeDragAndDropControl.GetSourceControl().GetNodeControls())
             {
+                control.MouseDown -= ControlSourceMouseDown;
+                control.MouseMove -= ControlSourceMouseMove;
                 _soruceControlDictionary.Remove(control);
             }
         }
