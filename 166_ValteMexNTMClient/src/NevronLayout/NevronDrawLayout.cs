@@ -75,7 +75,7 @@ namespace ValteMex.NTM.Client.NevronLayout
             var ourItemIDs = new HashSet<int>(selectedNodes.Select(it => it.Id));
 
             var res = new NNodeList();
-            res.AddRange(selectedNodes);
+            res.AddRange(selectedNodes.Except(selectedMapIcons).ToArray());
             res.AddRange(selectedMapIcons);
             
             var selectedEdges = selectedItems.Filter(Nevron.Diagram.Filters.NFilters.Shape1D)
@@ -157,10 +157,11 @@ namespace ValteMex.NTM.Client.NevronLayout
                     // After the layout the view and the document are resized to the view size
                     // minus 30 on each axis; for an 800x600 view that gives 770x570. Each call
                     // shrinks the view by 30 again.
-                    layoutContext.NDrawingView.Bounds = new Rectangle(0, 0,
+                    var viewBounds = new Rectangle(0, 0,
                         layoutContext.NDrawingView.Width - 30, layoutContext.NDrawingView.Height - 30);
+                    layoutContext.NDrawingView.Bounds = viewBounds;
                     layoutContext.NDrawingView.Document.Bounds =
-                        new NRectangleF(0, 0, layoutContext.NDrawingView.Width - 30, layoutContext.NDrawingView.Height - 30);
+                        new NRectangleF(0, 0, viewBounds.Width, viewBounds.Height);
 
                     // The node count logged is every rectangle passed in, including ones left out
                     // of the radial run.
@@ -191,10 +192,11 @@ namespace ValteMex.NTM.Client.NevronLayout
                 rezult = false;
             }
             time.Stop();
-            layoutContext.NDrawingView.Bounds = new Rectangle(0, 0,
+            var bounds = new Rectangle(0, 0,
                 layoutContext.NDrawingView.Width - 30, layoutContext.NDrawingView.Height - 30);
+            layoutContext.NDrawingView.Bounds = bounds;
             layoutContext.NDrawingView.Document.Bounds =
-                new NRectangleF(0, 0, layoutContext.NDrawingView.Width - 30, layoutContext.NDrawingView.Height - 30);
+                new NRectangleF(0, 0, bounds.Width, bounds.Height);
 
             int count = shape.OfType<NRectangleShape>().Count();
             NNodeList allEdges = layoutContext.GetAllLinks() as NNodeList;
