@@ -34,9 +34,10 @@ namespace ValteMex.NTM.Client.ServiceReferences
 					scheduleServiceConntroller.Status.Equals(ServiceControllerStatus.StopPending))
 				{
 					log.Warn("SWNTMJobSchedulerSvc service was stopped. Starting service ...");
-					// Start only requests the start and does not wait, so the first call may still
-					// reach a service that is not yet listening.
+					// Start only requests the start, so wait until the service reports Running
+					// before the first call is made.
 					scheduleServiceConntroller.Start();
+					scheduleServiceConntroller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
 					log.Info("SWNTMJobSchedulerSvc service is started");
 				}
 				else
