@@ -45,24 +45,32 @@ namespace ValteMex.NTM.Client.Tools
                 {
                     // Load in JSON format
                     var settings = new JsonSerializerSettings { Formatting = Formatting.Indented };
-                    tools = JsonConvert.DeserializeObject<CustomToolsCollection>(File.ReadAllText(_configPath), settings);
+                    tools = JsonConvert.DeserializeObject<CustomToolsCollection>(File.ReadAllText(_configPath), settings) ?? new CustomToolsCollection();
                 }
                 catch (JsonReaderException e)
                 {
                     Log.Warn("Converting the Binaryformat file to json format", e);
-                    // Convert deprecated Binaryformat file to json format
-                    using (var stream = File.OpenRead(_configPath))
+                    try
                     {
-                        var formatter = new BinaryFormatter();
+                        // Convert deprecated Binaryformat file to json format
+                        using (var stream = File.OpenRead(_configPath))
+                        {
+                            var formatter = new BinaryFormatter();
 #pragma warning disable SYSLIB0011
-                        tools = (CustomToolsCollection)formatter.Deserialize(stream);
+                            tools = (CustomToolsCollection)formatter.Deserialize(stream);
 #pragma warning restore SYSLIB0011
+                        }
+
+                        var settings = new JsonSerializerSettings { Formatting = Formatting.Indented };
+                        var json = JsonConvert.SerializeObject(tools, settings);
+
+                        File.WriteAllText(_configPath, json);
                     }
-
-                    var settings = new JsonSerializerSettings { Formatting = Formatting.Indented };
-                    var json = JsonConvert.SerializeObject(tools, settings);
-
-                    File.WriteAllText(_configPath, json);
+                    catch (Exception ex)
+                    {
+                        Log.Warn("Cannot deserialize tools collection", ex);
+                        tools = new CustomToolsCollection();
+                    }
                 }
                 catch (Exception e)
                 {
