@@ -95,7 +95,8 @@ namespace ValteMex.NTM.Client.Tools
                             throw new ArgumentException("Niether tool name nor path were specified correctly.");
                         }
                         // It's custom tool
-                        parameters.Add("Tool", "Custom");
+                        tools = KnownTools.Custom;
+                        parameters["Tool"] = "Custom";
                     }
 
                     // we might have custom "Command" parameter
@@ -253,7 +254,7 @@ namespace ValteMex.NTM.Client.Tools
             catch (Win32Exception e)
             {
                 // If we need admin privileges, reattempt the tool launch with runas verb. 
-                if (e.ErrorCode == 5 && !addRunasVerb)
+                if (e.NativeErrorCode == 5 && !addRunasVerb)
                 {
                     LaunchProcess(parameters, true);
                 }
