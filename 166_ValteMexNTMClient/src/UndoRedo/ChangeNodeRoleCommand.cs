@@ -106,10 +106,11 @@ namespace ValteMex.NTM.Client.UndoRedo
                     insertValues.Add(new Tuple<string, Type, object>(ClassMemberHelper.GetMemberName<DiscoveredNodeEntry, List<NodeRole>>(n => n.Roles), data.Roles.GetType(), data.Roles.ToArray()));
                 }
 
-                // Remove then Add keeps the list free of roleTo and holds roleFrom once more; if
-                // roleFrom was already present it now appears twice.
+                // Remove then Add keeps the list free of roleTo and holds roleFrom once; roleFrom
+                // is added only when it is not already present.
                 data.Roles.Remove(roleTo);
-                data.Roles.Add(roleFrom);
+                if (!data.Roles.Contains(roleFrom))
+                    data.Roles.Add(roleFrom);
 
                 dataAccessorsFactory.GetDataAccessor<IDiscoveredNodesDataAccessor>().StoreDiscoveredNodes(new List<Data.Models.Discovery.DiscoveredNodeEntry>() { data });
                 if (insertValues.Count > 0) // update roles because there were no row in NodeData table for this nodeId
