@@ -40,7 +40,7 @@ namespace ValteMex.NTM.Client.UndoRedo
 
 		public void Redo()
 		{
-			for(var i = _commands.Count - 1; i >= 0; i--)
+			for(var i = 0; i < _commands.Count; i++)
 			{
 				_commands[i].Redo();
 			}
