@@ -104,7 +104,7 @@ namespace ValteMex.NTM.Client.UserControls.IpAddress
             if (string.IsNullOrWhiteSpace(this.startIp.Text) || string.IsNullOrWhiteSpace(this.endIp.Text))
             {
                 this.State = IpRangeState.Error;
-                return true;
+                return false;
             }
 
             var address = this.startIp.Text.Trim();
@@ -229,7 +229,7 @@ namespace ValteMex.NTM.Client.UserControls.IpAddress
                 }
                 else
                 {
-                    if (this.firstValidationBar.Visible)
+                    if (this.secondValidationBar.Visible)
                     {
                         this.firstValidationBar.SetStyle(
                            ValidationBarStyle.Error,
@@ -237,7 +237,7 @@ namespace ValteMex.NTM.Client.UserControls.IpAddress
                            null);
                         this.secondValidationBar.Visible = false;
                     }
-                    else
+                    else if (this.firstValidationBar.Style == ValidationBarStyle.Warning)
                     {
                         this.firstValidationBar.Visible = false;
                     }
