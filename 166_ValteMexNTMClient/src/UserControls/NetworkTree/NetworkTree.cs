@@ -291,7 +291,11 @@ namespace ValteMex.NTM.Client.UserControls.NetworkTree
 
         private void BuildTree(DropDownItem dropDownItem)
         {
-            if (mapData == null) return;
+            if (mapData == null)
+            {
+                ultraTree.Nodes.Clear();
+                return;
+            }
 
             UltraTreeNode rootNode;
             var rootNodes = new List<UltraTreeNode>();
