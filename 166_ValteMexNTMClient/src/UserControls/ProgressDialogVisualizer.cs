@@ -82,7 +82,7 @@ namespace ValteMex.NTM.Client.UserControls
 
         private void CloseWaitScreen()
         {
-            progresDialogThread.Abort(null);
+            Thread.CurrentThread.Abort(null);
         }
 
         public void ShowWaitScreen(Action asyncAction)
