@@ -141,9 +141,9 @@ namespace ValteMex.NTM.Client.UserControls.SidebarControls
 
         private void NetworkTreeAfterSelectHandler(object sender, SelectEventArgs args)
         {
-            // GetInvocationList throws NullReferenceException when no subscriber is attached,
-            // because the event field is then null; this check only guards against an empty list.
-            if (NetworkTreeAfterSelect.GetInvocationList().Length > 0)
+            // The event field is null when no subscriber is attached, so it is checked before
+            // GetInvocationList is read.
+            if (NetworkTreeAfterSelect != null && NetworkTreeAfterSelect.GetInvocationList().Length > 0)
             {
                 NetworkTreeAfterSelect.Invoke(sender, args);
             }
@@ -164,7 +164,7 @@ namespace ValteMex.NTM.Client.UserControls.SidebarControls
         {
             // Group selection is not forwarded while the sidebar is suspended, so bulk updates do
             // not raise a burst of group events.
-            if (!IsSuspended && NetworkTreeAfterGroupSelect.GetInvocationList().Length > 0)
+            if (!IsSuspended && NetworkTreeAfterGroupSelect != null && NetworkTreeAfterGroupSelect.GetInvocationList().Length > 0)
             {
                 NetworkTreeAfterGroupSelect.Invoke(sender, e);
             }
