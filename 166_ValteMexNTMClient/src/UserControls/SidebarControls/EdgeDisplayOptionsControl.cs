@@ -382,9 +382,9 @@ namespace ValteMex.NTM.Client.UserControls.SidebarControls
 
             // A checked node is also selected, and an unchecked one is deselected.
             node.Selected = node.CheckedState.Equals(CheckState.Checked);
-            // The event is raised without a null check, so a check change with no subscriber
-            // throws a NullReferenceException.
-            this.EdgeDisplayOptionsSelectionChanged(sender, args);
+            // The event is raised only when a handler is subscribed.
+            var handler = this.EdgeDisplayOptionsSelectionChanged;
+            if (handler != null) handler(sender, args);
         }
 
         public override int GetRequiredHeight()

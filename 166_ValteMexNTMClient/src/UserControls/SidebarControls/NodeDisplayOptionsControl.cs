@@ -250,7 +250,7 @@ public partial class NodeDisplayOptionsControl : SidebarCollapsibleControl
         // The selection mirrors the check box, so a checked item is highlighted and an unchecked
         // one is not.
         args.TreeNode.Selected = args.TreeNode.CheckedState == System.Windows.Forms.CheckState.Checked;
-        NodeDisplayOptionsSelectionChanged(sender, args);
+        NodeDisplayOptionsSelectionChanged?.Invoke(sender, args);
     }
 
     public override int GetRequiredHeight()
