@@ -112,7 +112,7 @@ namespace ValteMex.NTM.Client.UserControls.SidebarControls
         /// </summary>
         private void NetworkTreeAfterSelectHandler(object sender, SelectEventArgs args)
         {
-            if (this.NetworkTreeAfterSelect.GetInvocationList().Length != 0)
+            if (this.NetworkTreeAfterSelect != null)
             {
                 this.NetworkTreeAfterSelect(sender, args);
             }
@@ -158,7 +158,7 @@ namespace ValteMex.NTM.Client.UserControls.SidebarControls
         /// </summary>
         private void NetworkTreeAfterCheckHandler(object sender, NodeEventArgs args)
         {
-            if (!this.IsSuspended && this.NetworkTreeAfterCheck.GetInvocationList().Length != 0)
+            if (!this.IsSuspended && this.NetworkTreeAfterCheck != null)
             {
                 this.NetworkTreeAfterCheck(sender, args);
             }
@@ -166,7 +166,7 @@ namespace ValteMex.NTM.Client.UserControls.SidebarControls
 
         private void NetworkTreeSelectAllCheckHandler(object sender, SelectAllEventArgs args)
         {
-            if (!this.IsSuspended && this.NetworkTreeSelectAllCheck.GetInvocationList().Length != 0)
+            if (!this.IsSuspended && this.NetworkTreeSelectAllCheck != null)
             {
                 this.NetworkTreeSelectAllCheck(sender, args);
             }
@@ -174,7 +174,7 @@ namespace ValteMex.NTM.Client.UserControls.SidebarControls
 
         private void NetworkTreeAfterGroupSelectHandler(object sender, EventArgs e)
         {
-            if (!this.IsSuspended && this.NetworkTreeAfterGroupSelect.GetInvocationList().Length != 0)
+            if (!this.IsSuspended && this.NetworkTreeAfterGroupSelect != null)
             {
                 this.NetworkTreeAfterGroupSelect(sender, e);
             }
