@@ -190,7 +190,7 @@ public partial class NodeDisplayOptionsControl : SidebarCollapsibleControl
                 node.CheckedState = nodeState.IsChecked ? System.Windows.Forms.CheckState.Checked : System.Windows.Forms.CheckState.Unchecked;
                 node.Expanded = nodeState.IsExpanded;
                     
-                if (node.Nodes.Count > 0)
+                if (node.Nodes.Count > 0 && nodeState.Children != null)
                 {
                     foreach (var childTreeNode in node.Nodes)
                     {
