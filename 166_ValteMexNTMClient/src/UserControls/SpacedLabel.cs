@@ -13,7 +13,7 @@ namespace ValteMex.NTM.Client.UserControls
     {
         public int Spacing { get; set; }
 
-        private string[] parts;
+        private string[] parts = new string[0];
 
         public override string Text
         {
