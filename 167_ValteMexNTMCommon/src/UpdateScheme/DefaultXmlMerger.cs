@@ -75,7 +75,7 @@ namespace ValteMex.NTM.Common.UpdateScheme
 			var removing = targetDoc.SelectNodes(toRemove.Attributes["xpath"].Value);
 			if (removing == null)
 				throw new InvalidOperationException("no matches by xPath");
-			foreach (XmlNode node  in removing)
+			foreach (XmlNode node  in removing.Cast<XmlNode>().ToList())
 			{
 				if (node.ParentNode != null)
 					node.ParentNode.RemoveChild(node);
