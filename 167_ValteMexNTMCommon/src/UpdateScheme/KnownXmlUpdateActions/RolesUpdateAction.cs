@@ -18,9 +18,6 @@ namespace ValteMex.NTM.Common.UpdateScheme.KnownXmlUpdateActions
         public void Update(XmlDocument target)
         {
             var currentRoles = NodeRolesPriorityManager.PriorityList;
-            // This is a position in the list, yet it is compared to weight keys below; it is -1 if
-            // VmWareGuest is missing.
-            int indexToReplace = currentRoles.IndexOfValue(NodeRole.VmWareGuest);
             int nextIndex = Int32.MinValue;
             var resultingList = new SortedList<int, NodeRole>();
             foreach (var pair in currentRoles)
@@ -29,7 +26,7 @@ namespace ValteMex.NTM.Common.UpdateScheme.KnownXmlUpdateActions
                 // weights 1, 2, 2 become 1, 2, 3.
                 nextIndex = Math.Max(pair.Key, nextIndex + 1);
                 resultingList.Add(nextIndex, pair.Value);
-                if (nextIndex == indexToReplace)
+                if (pair.Value == NodeRole.VmWareGuest)
                 {
                     nextIndex++;
                     resultingList.Add(nextIndex, NodeRole.HyperVHost);
