@@ -70,13 +70,12 @@ namespace ValteMex.NTM.Common.UpdateScheme
 				enumerator.Reset();
 
 				// Scripts are sorted by Version, not by string, so 2_10 comes after 2_9. The
-				// version starts after the first underscore, so keys containing an underscore
-				// parse wrongly.
-				foreach(var res in svn_res.OrderBy(i=> new Version(i.Key.Substring(i.Key.IndexOf('_') + 1).Replace('_', '.'))))
+				// version starts after the key and the underscore that follows it.
+				foreach(var res in svn_res.OrderBy(i=> new Version(i.Key.Substring(config.Key.Length + 1).Replace('_', '.'))))
 				{
 					// Only scripts strictly newer than the installed version run; equal versions
 					// are skipped.
-					if(currentVersion < new Version(res.Key.Substring(res.Key.IndexOf('_') + 1).Replace('_','.')))
+					if(currentVersion < new Version(res.Key.Substring(config.Key.Length + 1).Replace('_','.')))
 					{	
 						var mergingDoc = new XmlDocument();
 						mergingDoc.LoadXml(res.Value);
