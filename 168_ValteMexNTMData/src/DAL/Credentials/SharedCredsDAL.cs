@@ -314,7 +314,7 @@ namespace ValteMex.NTM.Data.DAL.Credentials
         /// </summary>
         private string ToLiteralString(string input)
         {
-            return input.Replace("_", "__");
+            return (input ?? string.Empty).Replace("_", "__");
         }
 
         private string FromLiteralString(string literal)
