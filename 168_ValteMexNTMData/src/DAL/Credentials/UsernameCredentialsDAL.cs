@@ -119,14 +119,14 @@ namespace ValteMex.NTM.Data.DAL.Credentials
 
             if (updateCredentials.Count > 0)
             {
-                // The WHERE clause matches on name only, so a stored VIM and non-VIM pair sharing
-                // one name are both overwritten by this update.
+                // The WHERE clause matches on name and VIM flag, so a stored VIM and non-VIM pair
+                // sharing one name are updated separately.
                 result += ExecuteNonReaderForCollection(@"UPDATE UsernamePasswordCredentails
                     SET
                         [UserName] =  @UserName,
                         [Password] = @Password,
                         [IsVIMCredentials] = @IsVIMCredentials
-                    WHERE CredentialName = @CredentialName",
+                    WHERE CredentialName = @CredentialName AND IsVIMCredentials = @IsVIMCredentials",
                                                     updateCredentials, parameters);
             }
 
