@@ -396,7 +396,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         private void ExecuteNonQueryForCollection(string query, IEnumerable<StoredDiscoveredInterface> collection, List<DbParameter> sqlParameters)
         {
             // Each ArrayList must line up with sqlParameters by index. A null MergedStatus is
-            // written as the enum's default value. The last slot is the current local time, taken
+            // written as the enum's default value. The last slot is the current UTC time, taken
             // when each entry's value list is built.
             var args =
                 collection.Select(
@@ -419,7 +419,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
                             entry.InterfaceSpeed,
                             entry.InterfaceHighSpeed,
                             entry.MergedStatus.GetValueOrDefault(),
-                            DateTime.Now
+                            DateTime.UtcNow
                         }).ToList();
 
             // An empty collection yields an empty argument list. Whether any statement runs in
