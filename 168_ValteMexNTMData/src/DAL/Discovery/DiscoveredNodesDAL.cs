@@ -713,9 +713,9 @@ Where SourceNodeId = @nodeId or MappedNodeId = @nodeId";
                 valuesLine.Add((object)entry.ProfileID ?? DBNull.Value);
                 valuesLine.Add((object)entry.MergingCriteria ?? DBNull.Value);
                 valuesLine.Add(entry.MergedStatus.GetValueOrDefault());
-                // The local time is stored here even though the column is named LastUpdateUtc.
+                // The current UTC time is stored here as the time of this write.
                 // Whatever the entry holds for that field is ignored.
-                valuesLine.Add(DateTime.Now);
+                valuesLine.Add(DateTime.UtcNow);
                 valuesLine.Add((object)entry.Contact ?? DBNull.Value);
                 valuesLine.Add((object)entry.CustomName ?? DBNull.Value);
                 valuesLine.Add(entry.IsEditedByUser);
