@@ -193,12 +193,12 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         {
             InitValidator();
 
-            return sqlHelper.ExecuteReader<List<string>>(null, "SELECT COLUMN_NAME FROM INFORMATION_SCHEMA.COLUMNS WHERE (TABLE_NAME = 'DiscoveredNodesOriginalData')", reader =>
+            return sqlHelper.ExecuteReader<List<string>>(null, "PRAGMA table_info('DiscoveredNodesOriginalData')", reader =>
             {
                 List<string> columns = new List<string>();
                 while (reader.Read())
                 {
-                    columns.Add(reader.GetString(0));
+                    columns.Add(reader.GetString(1));
                 }
 
                 return columns;
@@ -254,9 +254,8 @@ namespace ValteMex.NTM.Data.DAL.Discovery
                     // rebuild the list.
                     foreach (NodeRole nodeRole in field.Item3 as IEnumerable<NodeRole>)
                         sb.AppendFormat("{0},",(int)Enum.Parse(typeof(NodeRole), nodeRole.ToString()));
-                    // An empty role list leaves the builder empty, so removing its last character
-                    // throws here.
-                    value = sb.Remove(sb.Length - 1, 1).ToString();
+                    // An empty role list leaves the builder empty, so it is stored as null.
+                    value = sb.Length > 0 ? (object)sb.Remove(sb.Length - 1, 1).ToString() : DBNull.Value;
                 }
                 else if (field.Item1.Equals("PrimaryRole", StringComparison.OrdinalIgnoreCase))
                 {
@@ -265,7 +264,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
                 }
                 else if (field.Item1.Equals("IPAddress", StringComparison.OrdinalIgnoreCase))
                 {
-                    pm = provider.ProvideDbParameter(field.Item1, DbType.Int32);
+                    pm = provider.ProvideDbParameter(field.Item1, DbType.String);
                     value = field.Item3.ToString();
                 }
                 else
