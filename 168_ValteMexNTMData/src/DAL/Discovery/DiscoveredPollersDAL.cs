@@ -97,9 +97,9 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         dbParameter3
       };
       this.ExecuteNonQueryForCollection("INSERT INTO [DiscoveredPollers] \r\n                                   (\r\n                                        NetObjectId,\r\n                                        NetObjectType, PollerType\r\n                                   )\r\n                                   VALUES\r\n                                   (\r\n                                        @parNetObjectID,\r\n                                        @parNetObjectType, @parPollerType\r\n                                   )", (IEnumerable<StoredDiscoveredPoller>) toInsert, sqlParameters);
-      // The UPDATE is keyed on NetObjectId alone, so it rewrites every row for that object,
-      // including rows whose PollerType differs from the poller being updated.
-      this.ExecuteNonQueryForCollection("UPDATE [DiscoveredPollers]\r\n                               SET NetObjectType = @parNetObjectType, PollerType = @parPollerType\r\n                               WHERE NetObjectId = @parNetObjectID", (IEnumerable<StoredDiscoveredPoller>) toUpdate, sqlParameters);
+      // The UPDATE is keyed on NetObjectId and PollerType, so it rewrites only the rows that
+      // match the poller being updated.
+      this.ExecuteNonQueryForCollection("UPDATE [DiscoveredPollers]\r\n                               SET NetObjectType = @parNetObjectType, PollerType = @parPollerType\r\n                               WHERE NetObjectId = @parNetObjectID AND PollerType = @parPollerType", (IEnumerable<StoredDiscoveredPoller>) toUpdate, sqlParameters);
     }
 
     public List<StoredDiscoveredPoller> GetAllStoredPollers()
