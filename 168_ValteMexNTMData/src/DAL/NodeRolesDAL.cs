@@ -139,9 +139,9 @@ namespace ValteMex.NTM.Data.DAL
                 if (isPrimary)
                 {
                     var primaryParam = provider.ProvideDbParameter("@id", DbType.Int32, nodeId);
-                    // This sets IsPrimary on every role row of the node, not only on the role
-                    // passed in.
-                    sqlHelper.ExecuteNonQuery(null, "UPDATE [NodeRolesMap] SET IsPrimary = 1 WHERE NodeId = @id", primaryParam);
+                    var primaryRoleParam = provider.ProvideDbParameter("@role", DbType.Int32, (int)role);
+                    // This sets IsPrimary only on the row of the role passed in.
+                    sqlHelper.ExecuteNonQuery(null, "UPDATE [NodeRolesMap] SET IsPrimary = 1 WHERE NodeId = @id AND NodeRole = @role", primaryParam, primaryRoleParam);
                 }
 
                 return;
