@@ -134,8 +134,8 @@ JOIN DiscoveredInterfaces AS interfaces ON interfaces.interfaceIndex = l3.ifInde
             items.AddRange(data.Rows.Cast<DataRow>()
                 .Select(
                     row =>
-                        new Layer3Entry((int)row["NodeId"], (int)row["IfIndex"], (string)row["IPAddress"],
-                            (string)row["MacAddress"], (int)row["Type"])));
+                        new Layer3Entry((int)row["NodeId"], (int)row["IfIndex"], row.Field<string>("IPAddress"),
+                            row.Field<string>("MacAddress"), (int)row["Type"])));
 
             return items;
         }
