@@ -118,11 +118,11 @@ WHERE [LocalPortNumber] IS NOT NULL AND [LocalPortNumber] <> 0
             string query = string.Format("SELECT * FROM [NodeLldpEntries] WHERE NodeId in ({0})", sqlInClause.Remove(0, 2));
             DataTable data = this.sqlHelper.ExecuteDataTable(query);
 
-            // Only RemoteIpAddress is mapped from a database null, and it becomes an empty string.
-            // The other string columns are cast directly.
+            // Only RemoteIpAddress is mapped from a database null to an empty string.
+            // The other string columns become null when the database value is null.
             items.AddRange(data.Rows.Cast<DataRow>()
-                .Select(row => new LldpEntry((int)row["NodeId"], (int)row["LocalPortNumber"], (int)row["RemoteIfIndex"], (string)row["RemotePortID"],
-                    (string) row["RemotePortDescription"], (string) row["RemoteSystemName"], row["RemoteIpAddress"].Equals(DBNull.Value) ? string.Empty : (string)row["RemoteIpAddress"])));
+                .Select(row => new LldpEntry((int)row["NodeId"], (int)row["LocalPortNumber"], (int)row["RemoteIfIndex"], row["RemotePortID"] as string,
+                    row["RemotePortDescription"] as string, row["RemoteSystemName"] as string, row["RemoteIpAddress"].Equals(DBNull.Value) ? string.Empty : (string)row["RemoteIpAddress"])));
 
             return items;
         }
