@@ -49,11 +49,15 @@ namespace ValteMex.NTM.Data.DAL.Topology
                     return existings;
                 }, provider.ProvideDbParameter("@id", DbType.Int32, routerId));
 
-            // The comparison is by reference, and rows read from the database are new objects, so
-            // they never match an incoming item; every incoming item that is not repeated in the
+            // The comparison is by the stored column values, so rows already in the database match
+            // an incoming item; every incoming item that is not already stored or repeated in the
             // list is inserted.
             var newData = routingData
-                .Where(d => existingsData.All(dd => !ReferenceEquals(dd, d)));
+                .Where(d => existingsData.All(dd => !(dd.IpRouteDest == d.IpRouteDest
+                    && dd.IpRouteIfIndex == d.IpRouteIfIndex
+                    && dd.IpRouteNextHop == d.IpRouteNextHop
+                    && dd.IpRouteType == d.IpRouteType
+                    && dd.IpRouteMask == d.IpRouteMask)));
 
             foreach (var data in newData)
             {
@@ -66,8 +70,8 @@ VALUES (@id, @address, @destination, @ifIndex, @routeType, @routeMask)",
                 provider.ProvideDbParameter("@routeType", DbType.Int32, data.IpRouteType),
                 provider.ProvideDbParameter("@routeMask", DbType.String, data.IpRouteMask));
 
-                // Adding the inserted item makes a later duplicate reference to the same object in
-                // the list get skipped, since the filter is evaluated lazily during this loop.
+                // Adding the inserted item makes a later item with the same values in the list get
+                // skipped, since the filter is evaluated lazily during this loop.
                 existingsData.Add(data);
             }
           
