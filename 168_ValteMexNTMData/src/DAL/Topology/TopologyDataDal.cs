@@ -91,7 +91,7 @@ namespace ValteMex.NTM.Data.DAL.Topology
             {
                 TopologyDataEntry dataEntry = new TopologyDataEntry
                 {
-                    Id = row.Field<int>("Id"),
+                    Id = Convert.ToInt32(row.Field<object>("Id")),
                     SourceNodeID = row.Field<int>("SourceNodeID"),
                     SourceInterfaceID = row.Field<int?>("SourceInterfaceID"),
                     MappedNodeID = row.Field<int>("MappedNodeID"),
@@ -245,6 +245,8 @@ namespace ValteMex.NTM.Data.DAL.Topology
             {
                 return;
             }
+
+            InitValidator();
 
             // IDENTITY_INSERT must be on before an explicit Id can be written to the identity
             // column. It is switched off again afterwards.
@@ -425,6 +427,8 @@ namespace ValteMex.NTM.Data.DAL.Topology
             {
                 return;
             }
+
+            InitValidator();
 
             sqlHelper.ExecuteNonQuery(null, @"UPDATE [Topologydata] SET 
                     BaseCIDR = @baseCidr, 
