@@ -31,7 +31,7 @@ namespace ValteMex.NTM.Data.DataBaseUpdater
                 Updates = new List<IUpdate>();
 
                 var scriptsDirectory = new DirectoryInfo(path);
-                // Folder order comes from the file system, not from version sorting.
+                // Folders are returned in ascending version order.
                 var directories = FilterDirectories(scriptsDirectory);
 
                 var factory = new UpdatesFactory(connectionProvider);
@@ -76,6 +76,7 @@ namespace ValteMex.NTM.Data.DataBaseUpdater
                 if (dirVersion > fromVersion && dirVersion <= toVersion)
                     result.Add(directoryInfo);
             }
+            result.Sort((a, b) => new Version(a.Name).CompareTo(new Version(b.Name)));
             return result;
         }
 
