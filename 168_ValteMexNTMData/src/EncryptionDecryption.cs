@@ -112,7 +112,12 @@ namespace ValteMex.NTM.Data
                         {
                             byte[] rawBytes = new byte[inputBytes.Length];
 
-                            int totalDecrypted = decStream.Read(rawBytes, 0, rawBytes.Length);
+                            int totalDecrypted = 0;
+                            int bytesRead;
+                            while ((bytesRead = decStream.Read(rawBytes, totalDecrypted, rawBytes.Length - totalDecrypted)) > 0)
+                            {
+                                totalDecrypted += bytesRead;
+                            }
 
                             return rawBytes.Take(totalDecrypted).ToArray();
                         }
