@@ -248,7 +248,7 @@ namespace ValteMex.NTM.Data
                 // Compacting writes the database again under the new password with encryption
                 // turned on. The old password is used to read the file through the connection
                 // string above.
-                engine.Compact(string.Format("Data Source={0};Password={1};Encrypt Database=TRUE", databaseFile, getNewPassword()));
+                engine.Compact(string.Format("Password={0};Encrypt Database=TRUE", getNewPassword()));
             }
         }
 
