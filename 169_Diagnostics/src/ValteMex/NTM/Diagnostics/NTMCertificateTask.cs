@@ -87,8 +87,9 @@ namespace ValteMex.NTM.Diagnostics
             }
 
             /// <summary>
-            /// Produces one line under the "Certificate,Status,Value" header. Null or empty fields
-            /// become empty columns, so ("CN=A", "Revoked", null) gives "CN=A,Revoked,".
+            /// Produces one record under the "Certificate,Status,Value" header; a field holding a
+            /// comma, quote or line break is quoted. Null or empty fields become empty columns, so
+            /// ("CN=A", "Revoked", null) gives "CN=A,Revoked,".
             /// </summary>
             public override string ToString()
             {
@@ -101,7 +102,7 @@ namespace ValteMex.NTM.Diagnostics
                 }
                 else
                 {
-                    sb.Append(CertificateName);
+                    sb.Append(CsvField(CertificateName));
                 }
                 sb.Append(",");
 
@@ -111,7 +112,7 @@ namespace ValteMex.NTM.Diagnostics
                 }
                 else
                 {
-                    sb.Append(CertificateErrorStatus);
+                    sb.Append(CsvField(CertificateErrorStatus));
                 }
                 sb.Append(",");
                 if (string.IsNullOrEmpty(this.CertificateErrorStatusInfo))
@@ -120,9 +121,18 @@ namespace ValteMex.NTM.Diagnostics
                 }
                 else
                 {
-                    sb.Append(CertificateErrorStatusInfo);
+                    sb.Append(CsvField(CertificateErrorStatusInfo));
                 }
                 return sb.ToString();
+            }
+
+            private static string CsvField(string value)
+            {
+                if (value.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) < 0)
+                {
+                    return value;
+                }
+                return "\"" + value.Replace("\"", "\"\"") + "\"";
             }
         }
         
@@ -135,8 +145,15 @@ namespace ValteMex.NTM.Diagnostics
 
             // CurrentUser rows come before LocalMachine rows. A certificate installed in both
             // stores is checked and listed twice.
-            CheckCerts(StoreLocation.CurrentUser);
-            CheckCerts(StoreLocation.LocalMachine);
+            try
+            {
+                CheckCerts(StoreLocation.CurrentUser);
+                CheckCerts(StoreLocation.LocalMachine);
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback -= RemoteCertificateValidate;
+            }
             // GetTempFileName creates an empty file, which OpenOrCreate reuses. The finally
             // deletes it whether or not zipping succeeded.
             string tempFile = System.IO.Path.GetTempFileName();
