@@ -81,6 +81,10 @@ namespace ValteMex.NTM.Diagnostics
                 // folder is replaced. Two walk files with the same name from different folders
                 // share one copy: the later one wins and the path is listed twice.
                 var workingCopyMap = Path.Combine(System.Windows.Forms.Application.StartupPath, Path.GetFileName(mapFile));
+                if (string.Equals(Path.GetFullPath(workingCopyMap), Path.GetFullPath(mapFile), StringComparison.OrdinalIgnoreCase))
+                {
+                    workingCopyMap = Path.Combine(System.Windows.Forms.Application.StartupPath, Path.GetRandomFileName() + Path.GetExtension(mapFile));
+                }
                 if (File.Exists(workingCopyMap))
                 {
                     File.Delete(workingCopyMap);
@@ -95,6 +99,12 @@ namespace ValteMex.NTM.Diagnostics
                     // Blank or missing walk paths are skipped without logging.
                     if (string.IsNullOrWhiteSpace(snmpWalk) || !File.Exists(snmpWalk)) continue;
                     var workingCopySnmpWalk = Path.Combine(System.Windows.Forms.Application.StartupPath, Path.GetFileName(snmpWalk));
+                    if (string.Equals(Path.GetFullPath(workingCopySnmpWalk), Path.GetFullPath(snmpWalk), StringComparison.OrdinalIgnoreCase))
+                    {
+                        // Already in the startup folder: zipped in place, never deleted.
+                        AddFileToZip(snmpWalk, Path.Combine(_outputSnmpWalksPath, Path.GetFileName(snmpWalk)), zipStream);
+                        continue;
+                    }
                     workingCopySnmpWalks.Add(workingCopySnmpWalk);
 
                     if (File.Exists(workingCopySnmpWalk))
@@ -105,21 +115,33 @@ namespace ValteMex.NTM.Diagnostics
                     File.Copy(snmpWalk, workingCopySnmpWalk);
                 }                
 
-                // A wrong password or any failure here is logged at Info level, and the map copy
-                // is still zipped as it stands.
+                // A wrong password is logged at Info level, and the map copy is still zipped as it
+                // stands. Any other failure leaves the map copy out of the zip.
+                var includeMap = true;
                 try
                 {
                     DropSecureData(workingCopyMap, () => password);
                     Log.Info("Map is successfully decrypted and all credentials are deleted");
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    Log.Info(string.Format("Failed to load credentials for map '{0}'", mapFile));
+                    includeMap = !SQLiteConnectionProvider.ValidatePassword(mapFile, password);
+                    if (includeMap)
+                    {
+                        Log.Info(string.Format("Failed to load credentials for map '{0}'", mapFile));
+                    }
+                    else
+                    {
+                        Log.Error(string.Format("Failed to remove credentials from map '{0}'", mapFile), ex);
+                    }
                 }
 
                 try
                 {
-                    AddFileToZip(workingCopyMap, Path.Combine(_outputPath, Path.GetFileName(workingCopyMap)), zipStream);
+                    if (includeMap)
+                    {
+                        AddFileToZip(workingCopyMap, Path.Combine(_outputPath, Path.GetFileName(mapFile)), zipStream);
+                    }
                     foreach (var file in workingCopySnmpWalks)
                     {
                         AddFileToZip(file, Path.Combine(_outputSnmpWalksPath, Path.GetFileName(file)), zipStream);
