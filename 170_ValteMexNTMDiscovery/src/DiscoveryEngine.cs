@@ -39,9 +39,9 @@ namespace ValteMex.NTM.Discovery
         private static readonly Log Log = new Log();
 
         /// <summary>
-        /// Static, so constructing another engine replaces the hop count used by every instance.
+        /// Per instance, so each engine keeps the hop count from its own configuration.
         /// </summary>
-        private static int hopCount;
+        private readonly int hopCount;
 
         private readonly List<IpAddressRange> ipRanges;
         private readonly List<string> ipAddresses;
