@@ -92,7 +92,10 @@ namespace ValteMex.NTM.Discovery
                throw new InvalidOperationException("Already used.");
 
            if (Finished && Canceled)
+           {
+               waitEvent.Set();
                return;
+           }
 
            var jobDescription = jobStarter.DiscoveryJobDescriptionProvider();
            var jobContext = OrionDiscoveryJob.GetDiscoveryJobContextFromJobDescription(jobDescription);
@@ -113,7 +116,7 @@ namespace ValteMex.NTM.Discovery
            IConfigurationManager configurationManager = manager.GetDiscoveryConfiguration(jobContext);
            var credentialManager = manager.GetDiscoveryCredentialManager(jobContext);
 
-            // Runs on a thread-pool thread. Exceptions from the work are not caught here; only the
+            // Runs on a thread-pool thread. Exceptions from the work are logged here, then the
             // finally block runs.
             ThreadPool.QueueUserWorkItem(dummy =>
             {
@@ -164,6 +167,10 @@ namespace ValteMex.NTM.Discovery
                     // yet Finished is still set.
                     this.run = discoveryRun;
                     this.pluginResults = jobResult;
+                }
+                catch (Exception ex)
+                {
+                    Log.Error("Discovery run failed.", ex);
                 }
                 finally
                 {
