@@ -111,7 +111,7 @@ namespace ValteMex.Orion.Core.Common
                 // newline, with trailing commas and spaces removed. For "X Software, Version
                 // 12.2(55)SE, RELEASE" the result is "12.2(55)SE, RELEASE".
                 int index = description.IndexOf(" Version");
-                if (index != -1)
+                if (index != -1 && index + 9 <= description.Length)
                 {
                     version = description.Substring(index + 9);
                     int subIndex = version.IndexOf(Environment.NewLine);

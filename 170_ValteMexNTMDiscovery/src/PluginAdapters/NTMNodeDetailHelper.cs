@@ -83,7 +83,7 @@ namespace ValteMex.NTM.Discovery.PluginAdapters
             {
 
                 int idx = description.IndexOf(" Version");
-                if (idx != -1)
+                if (idx != -1 && idx + 9 <= description.Length)
                 {
                     // Skips the 8 characters of " Version" plus one separator, so "Software,
                     // Version 12.2(33)SXI, RELEASE" yields "12.2(33)SXI, RELEASE" before trimming.
