@@ -16,7 +16,7 @@ namespace ValteMex.NTM.JobSchedulingService
 
 		private bool initialized;
 
-		private static JobStatusMonitor instance;
+		private static JobStatusMonitor instance = new JobStatusMonitor();
 
 	    private object syncRoot = new object();
 
