@@ -68,7 +68,7 @@ namespace ValteMex.NTM.JobSchedulingService
 
             if (allJobResults != null && allJobResults.Count != 0)
             {
-                return this.CreateScheduledJobResult(allJobResults[0], isClientRemote, cleanResults);
+                return this.CreateScheduledJobResult(allJobResults[allJobResults.Count - 1], isClientRemote, cleanResults);
             }
 
             return null;

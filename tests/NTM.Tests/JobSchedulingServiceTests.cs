@@ -163,6 +163,52 @@ namespace NTM.Tests
             });
         }
 
+        [Fact]
+        public void TheClientIsGivenTheNewestOfTwoStoredResults()
+        {
+            var engine = new JobEngineScheduler();
+            WithSchedulingService(engine, () =>
+            {
+                var client = new ChannelFactory<IJobSchedulingService>(Binding, "net.tcp://127.0.0.1:27790/NTM/JobScheduling").CreateChannel();
+                var jobId = client.ScheduleJob(new ScheduledJob
+                {
+                    Job = new JobDescription
+                    {
+                        TypeName = typeof(SeedRouterJob).AssemblyQualifiedName,
+                        JobNamespace = typeof(SeedRouterJob).Namespace,
+                        JobDetailConfiguration = "<SeedRouterJobConfiguration />"
+                    },
+                    State = "SeedRouterJob",
+                    IsOneShot = false
+                });
+                var serializer = new DataContractSerializer(typeof(SeedRouterJobResult));
+                var events = new ChannelFactory<IJobSchedulerEvents>(Binding, engine.Jobs[0].NotificationAddress).CreateChannel();
+
+                foreach (var subnet in new[] { "10.0.0.0", "11.0.0.0" })
+                {
+                    events.OnJobProgress(new[] { new JobProgress(jobId, "SeedRouterJob", "running") });
+                    for (var i = 0; i < 50 && client.GetJobStatus(jobId) != JobStatus.InProgress; i++)
+                    {
+                        Thread.Sleep(100);
+                    }
+
+                    var output = new MemoryStream();
+                    serializer.WriteObject(output, new SeedRouterJobResult { Subnets = new List<Subnet> { new Subnet(subnet, "255.0.0.0") } });
+                    events.OnJobFinished(new[] { new FinishedJobInfo(jobId, DateTime.UtcNow, "SeedRouterJob", new JobResult(JobState.Finished, null, output.ToArray())) });
+                    for (var i = 0; i < 50 && client.GetJobStatus(jobId) != JobStatus.Finished; i++)
+                    {
+                        Thread.Sleep(100);
+                    }
+
+                    Assert.Equal(JobStatus.Finished, client.GetJobStatus(jobId));
+                    Thread.Sleep(100);
+                }
+
+                var result = client.GetJobResult(jobId, false);
+                Assert.Equal("11.0.0.0", Assert.Single(((SeedRouterJobResult)serializer.ReadObject(result.GetJobResults())).Subnets).SubnetIP);
+            });
+        }
+
         /// <summary>
         /// 171's services started by their own start, with the job engine's scheduler for the test and
         /// its (empty) store of scheduled jobs, which the service reads when it starts monitoring.
