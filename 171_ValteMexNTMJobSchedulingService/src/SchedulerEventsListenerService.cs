@@ -291,7 +291,7 @@ namespace ValteMex.NTM.JobSchedulingService
             if (ScheduledJobResultFactory.IsFullTopologyResult(new JobResult(finishedJobInfo.ScheduledJobId, finishedJobInfo.Result.Output, DateTime.Now), out topologyResult))
             {
                 using (var newTopologyConnectionProvider =
-                    new SQLiteConnectionProvider(topologyResult.FullPath, string.Empty, () => string.Empty))
+                    new SQLiteConnectionProvider(topologyResult.FullPath, string.Empty, topologyResult.GetPassword))
                 {
                     var storage = new DefaultStorage(newTopologyConnectionProvider);
                     var accessorsFactory = new DirectDataAccessorsFactory();
