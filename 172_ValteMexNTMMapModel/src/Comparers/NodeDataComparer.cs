@@ -20,8 +20,8 @@ namespace ValteMex.NTM.MapModel.Comparers
         }
 
         /// <summary>
-        /// A node that has a discovery result hashes by NodeID and any other node by Id, so a node
-        /// with a result and one without can be equal yet hash differently.
+        /// Every node hashes to the same value, because a node with a result and one without can be
+        /// equal by Id while nodes with results are matched by NodeID.
         /// </summary>
         public int GetHashCode(NodeData obj)
         {
@@ -31,11 +31,11 @@ namespace ValteMex.NTM.MapModel.Comparers
             }
             if (obj.DiscoveryResult != null)
             {
-                return obj.DiscoveryResult.NodeID.GetHashCode();
+                return 0;
             }
             else
             {
-                return obj.Id.GetHashCode();
+                return 0;
             }
         }
     }
