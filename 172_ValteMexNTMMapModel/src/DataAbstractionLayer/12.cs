@@ -113,7 +113,7 @@ namespace ValteMex.NTM.MapModel.DataAbstractionLayer
         /// </summary>
         public Dictionary<int, List<DiscoveredNodeEntry>> CloneEdnPoints()
         {
-            return EndPoints.ToDictionary(endPoint => endPoint.Key, endPoint => new List<DiscoveredNodeEntry>(endPoint.Value));
+            return (EndPoints ?? new Dictionary<int, List<DiscoveredNodeEntry>>()).ToDictionary(endPoint => endPoint.Key, endPoint => new List<DiscoveredNodeEntry>(endPoint.Value));
         }
     }
 
