@@ -56,6 +56,8 @@ namespace ValteMex.NTM.MapModel.DataAbstractionLayer
 
         public override string ToString()
         {
+            if (DiscoveryResult == null)
+                return base.ToString();
             return string.Format("{0}: {1}",DiscoveryResult.NodeID, DiscoveryResult);
         }
         /// <summary>
