@@ -44,7 +44,7 @@ namespace ValteMex.NTM.MapModel
             string displayName = null;
             string backgroundImage = null;
             var mapData = new MapData();
-            // The reader is never disposed, so the file stays open until finalization.
+            // The reader is disposed once the loop ends, including when parsing throws.
             StreamReader sr = new StreamReader(path);
             var isNodes = false;
             var isNodesDefault = false;
@@ -58,6 +58,7 @@ namespace ValteMex.NTM.MapModel
 
             // Comment lines carrying the background or display name are checked first, so they are
             // recognised even inside a node or edge section.
+            using (sr)
             while ((line = sr.ReadLine()) != null)
             {
                 var isComment = IsStartFrom(line, Comment);
@@ -164,13 +165,14 @@ namespace ValteMex.NTM.MapModel
                 }
 
                 var converter = new ImageConverter();
-                mapData.Backgrounds.Add(new Background()
+                using (var image = new Bitmap(path.Substring(0, path.Length - path.Split('.').Last().Length) + "jpg"))
                 {
-                    DisplayNameMap = displayName,
-                    BackgroundImage = (string)converter.ConvertTo(
-                        new Bitmap(path.Substring(0, path.Length - path.Split('.').Last().Length) + "jpg"),
-                        typeof(byte[]))
-                });
+                    mapData.Backgrounds.Add(new Background()
+                    {
+                        DisplayNameMap = displayName,
+                        BackgroundImage = Convert.ToBase64String((byte[])converter.ConvertTo(image, typeof(byte[])))
+                    });
+                }
             }
 
             return mapData;
