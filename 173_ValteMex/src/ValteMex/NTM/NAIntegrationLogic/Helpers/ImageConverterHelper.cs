@@ -23,7 +23,8 @@ public static class ImageConverterHelper
     using (MemoryStream memoryStream = new MemoryStream(buffer, 0, buffer.Length))
     {
       memoryStream.Write(buffer, 0, buffer.Length);
-      return (Bitmap) Image.FromStream((Stream) memoryStream, true);
+      using (Image image = Image.FromStream((Stream) memoryStream, true))
+        return new Bitmap(image);
     }
   }
 }

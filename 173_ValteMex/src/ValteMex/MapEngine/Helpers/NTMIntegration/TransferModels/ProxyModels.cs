@@ -90,8 +90,7 @@ public class ProxyNodeData
     {
       if (NodeStyleImageByte == null)
         return null;
-      using (MemoryStream memoryStream = new MemoryStream(NodeStyleImageByte))
-        return new System.Drawing.Bitmap((Stream) memoryStream);
+      return new System.Drawing.Bitmap((Stream) new MemoryStream(NodeStyleImageByte));
     }
     set
     {
