@@ -140,8 +140,6 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.WindowsSecurityInfrastructure
 
             chain.Build(cert);
 
-            // Any chain status counts as revoked, including untrusted roots or an unreachable
-            // revocation server, not only an actual revocation.
             if (chain.ChainStatus.Length != 0)
             {
                 Log.InfoFormat(string.Format("Certificate's {0} - CRL check failed ", cert));
@@ -151,7 +149,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.WindowsSecurityInfrastructure
                     Log.InfoFormat(string.Format("{0} - {1}", chainStatus.Status, chainStatus.StatusInformation));
                 }
 
-                return true;
+                return chain.ChainStatus.Any(s => (s.Status & X509ChainStatusFlags.Revoked) != 0);
             }
             else
             {

@@ -191,7 +191,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Common.WindowsSecurityInfrastructure
 				{
 					Log.InfoFormat($"{chainStatus.Status} - {chainStatus.StatusInformation}");
 				}
-				return true;
+				return chain.ChainStatus.Any(s => (s.Status & X509ChainStatusFlags.Revoked) != 0);
 			}
 			return false;
 		}
