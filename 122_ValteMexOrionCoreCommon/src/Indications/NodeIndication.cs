@@ -18,18 +18,6 @@ namespace ValteMex.Orion.Core.Common.Indications
         private int nodeId;
         private string origin = DEFAULT_ORIGIN;
 
-        // Credential values that are never copied into the published source instance properties.
-        private static readonly HashSet<string> SecretPropertyKeys = new HashSet<string>
-            {
-                "WMIPassword",
-                "SNMPV3AuthPassword",
-                "SNMPV3PrivacyPassword",
-                "RWSNMPV3AuthPassword",
-                "RWSNMPV3PrivacyPassword",
-                "Community",
-                "RWCommunity"
-            };
-
         /// <summary>
         /// Creates new NodeIndication instance
         /// </summary>
@@ -393,7 +381,7 @@ namespace ValteMex.Orion.Core.Common.Indications
             // keys above keeps the fixed value at the top level.
             foreach( var kvp in this.ChangedProperties )
             {
-                if( SecretPropertyKeys.Contains( kvp.Key ) )
+                if( Notification.NodeNotification.SecretPropertyKeys.Contains( kvp.Key ) )
                 {
                     continue;
                 }

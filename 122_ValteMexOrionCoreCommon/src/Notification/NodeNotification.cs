@@ -23,7 +23,7 @@ namespace ValteMex.Orion.Core.Common.Notification
         private readonly int nodeId;
 
         // Credential values that are never copied into the published source instance properties.
-        private static readonly HashSet<string> SecretPropertyKeys = new HashSet<string>
+        internal static readonly HashSet<string> SecretPropertyKeys = new HashSet<string>
             {
                 "WMIPassword",
                 "SNMPV3AuthPassword",
