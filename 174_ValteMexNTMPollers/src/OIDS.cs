@@ -11,7 +11,7 @@ namespace ValteMex.NTM.Pollers
                 /// Values in this class end with ".0." or "." and are meant as prefixes to which an
                 /// index is appended.
                 /// </summary>
-                public static readonly string CiscoFwBasicEvents = "1.3.6.1.4.1.9.9.147.1.1.1.1.0";
+                public static readonly string CiscoFwBasicEvents = "1.3.6.1.4.1.9.9.147.1.1.1.1.0.";
                 public static readonly string JuniperFirewallsEntry = "1.3.6.1.4.1.3224.3.1.1.1.1.0.";
                 public static readonly string SonicWallFireWallStats = "1.3.6.1.4.1.8741.1.3.1.1.0.";
             }
@@ -151,10 +151,10 @@ namespace ValteMex.NTM.Pollers
                 public const string AtiStkSwPortVlanId = "1.3.6.1.4.1.207.8.17.3.2.1.1";
                 public const string AtiStkSwPortVlanName = "1.3.6.1.4.1.207.8.17.3.2.1.2";
                 /// <summary>
-                /// This value starts with a space, unlike every other entry, so it differs from the
-                /// trimmed dotted form on exact string comparison.
+                /// This value uses the same trimmed dotted form as every other entry, so it matches
+                /// on exact string comparison.
                 /// </summary>
-                public const string AtiStkSwStaticTrunkPortList = " 1.3.6.1.4.1.207.8.17.8.1.1.6";
+                public const string AtiStkSwStaticTrunkPortList = "1.3.6.1.4.1.207.8.17.8.1.1.6";
                 public const string AtiStkSwStaticTrunkStatus = "1.3.6.1.4.1.207.8.17.8.1.1.7";
                 public const string AtiStkSwVlanConfigEntryStatus = "1.3.6.1.4.1.207.8.17.3.1.1.19";
                 public const string AtiStkSwVlanId = "1.3.6.1.4.1.207.8.17.3.1.1.1";

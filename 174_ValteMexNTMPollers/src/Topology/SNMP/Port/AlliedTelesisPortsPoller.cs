@@ -44,7 +44,7 @@ namespace ValteMex.NTM.Pollers.Topology.SNMP.Port
             string[] _oidNames =
 				{
 					"1.3.6.1.4.1.207.8.17.8.1.1.7",
-                   " 1.3.6.1.4.1.207.8.17.8.1.1.6",
+                   "1.3.6.1.4.1.207.8.17.8.1.1.6",
 				};
 
 			var _result = GetTable(_oidNames);
