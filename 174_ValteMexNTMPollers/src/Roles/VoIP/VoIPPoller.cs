@@ -89,6 +89,7 @@ namespace ValteMex.NTM.Pollers.Roles.VoIP
                     log.Warn("VoIP inventory was not successfull due to error.", oEx);
                 } finally
                 {
+                    closing = true;
                     wait.Close();
                 }
                 return result;
