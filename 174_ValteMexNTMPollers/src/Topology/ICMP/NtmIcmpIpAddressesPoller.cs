@@ -93,9 +93,12 @@ namespace ValteMex.NTM.Pollers.Topology.ICMP
 						            var ntmIcmpPacketResponse = new IcmpPacket(buffer, receivedBytes);
 						            // The mask starts at byte 4 of the reply body, just after the
 						            // identifier and sequence fields.
-						            var subnetMask = new IPAddress(BitConverter.ToUInt32(ntmIcmpPacketResponse.Message, 4));
+						            if (ntmIcmpPacketResponse.Type == 0x12 && ((IPEndPoint)remote).Address.Equals(ep.Address))
+						            {
+							            var subnetMask = new IPAddress(BitConverter.ToUInt32(ntmIcmpPacketResponse.Message, 4));
 
-						            ntmIpAddressesResults.SubnetsAndIndexes[ipAddress.IPAddress] = new Tuple<string, int?>(subnetMask.ToString(), null);
+							            ntmIpAddressesResults.SubnetsAndIndexes[ipAddress.IPAddress] = new Tuple<string, int?>(subnetMask.ToString(), null);
+						            }
 					            }
 				            }
 				            catch (SocketException)
