@@ -16,11 +16,13 @@ using ValteMex.NTM.Pollers.ResultsProcessing;
 using ValteMex.NTM.Pollers.Roles.Router;
 using ValteMex.NTM.Pollers.Topology.Results;
 using ValteMex.NTM.Pollers.Topology.SNMP;
+using ValteMex.NTM.Pollers.Topology.SNMP.VLAN;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.Pollers.Node.IPAddresses.Settings;
 using ValteMex.Orion.Core.SharedCredentials;
 using ValteMex.Orion.Pollers.Framework;
 using ValteMex.Orion.Pollers.Framework.SNMP;
+using ValteMex.Topology.Pollers.Results;
 using ValteMex.Topology.Pollers.SNMP;
 using ValteMex.Topology.Pollers.Settings;
 using Xunit;
@@ -34,7 +36,12 @@ namespace NTM.Tests
     {
         public const string Collection = "snmpd on the agent port";
 
-        public SnmpdOnAgentPort() : base(161, BridgeTable)
+        /// <summary>
+        /// An Allied Telesis VLAN table (ATWS-VLAN-MIB) row with an index and no name: VLAN 5.
+        /// </summary>
+        public const string UnnamedVlan = "override 1.3.6.1.4.1.207.8.17.3.1.1.1.5 integer 5\n";
+
+        public SnmpdOnAgentPort() : base(161, BridgeTable + UnnamedVlan)
         {
         }
     }
@@ -164,6 +171,18 @@ namespace NTM.Tests
 
             Assert.Equal(ResultState.Success, result.Outcome);
             Assert.Equal(new[] { NtmIpRouteTablePoller.PollerType }, result.PollerTypes);
+        }
+
+        [Fact]
+        public void AlliedTelesisVlanPollerKeepsAVlanRowThatHasNoName()
+        {
+            var result = (NodeVlansResult)new AlliedTelesisVlanPoller().DoPoll(new SnmpGlobalSettings(),
+                new SnmpSettings { TargetIP = IPAddress.Loopback }, null, new SnmpCredentialsV2 { Community = "public" });
+
+            Assert.Equal(ResultState.Success, result.Outcome);
+            var vlan = Assert.Single(result.Vlans);
+            Assert.Equal(5, vlan.VlanID);
+            Assert.Null(vlan.VlanName);
         }
 
         [Fact]

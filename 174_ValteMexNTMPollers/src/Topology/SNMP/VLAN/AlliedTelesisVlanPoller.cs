@@ -61,13 +61,13 @@ namespace ValteMex.NTM.Pollers.Topology.SNMP.VLAN
             // give a length of 3. Any other length adds nothing.
             if (_coidArray != null && _coidArray.Length == 3)
             {
-                // The loop length comes from array 0, and array 1 is read without a null check
-                // when taking the ID.
+                // The loop length comes from array 0, and the ID is taken from whichever column
+                // cell is present in the row.
                 for (int _i = 0; _i < _coidArray[0].Length; _i++)
                 {
                     resultList.Add(new VlanItem
                     {
-                        VlanID = _coidArray[1][_i].GetIndexFromOid(),
+                        VlanID = (_coidArray[1][_i] ?? _coidArray[2][_i]).GetIndexFromOid(),
                         VlanStatus = VlanStatus.Operational,
                         VlanName = _coidArray[1][_i] != null ? _coidArray[1][_i].Value : null,
                         VlanTag = _coidArray[2][_i] != null ? ((int)_coidArray[2][_i].NumberValue).ToString("X8") : null,

@@ -69,7 +69,7 @@ namespace ValteMex.NTM.Pollers.Topology.SNMP.VLAN
                 {
                     resultList.Add(new VlanItem
                     {
-                        VlanID = _coidArray[1][_i].GetIndexFromOid(),
+                        VlanID = (_coidArray[1][_i] ?? _coidArray[2][_i] ?? _coidArray[3][_i]).GetIndexFromOid(),
                         VlanStatus = _coidArray[3][_i] != null ? (VlanStatus)System.Enum.Parse(typeof(VlanStatus), _coidArray[3][_i].Value) : VlanStatus.NotAvailable,
                         VlanName = _coidArray[1][_i] != null ? _coidArray[1][_i].Value : null,
                         VlanTag = _coidArray[2][_i] != null ? ((int)_coidArray[2][_i].NumberValue).ToString("X8") : null,
