@@ -58,7 +58,7 @@ namespace ValteMex.NTM.Pollers.Topology.WMI
             using (var data = Manager.Query(request))
                 while (data.Read())
                 {
-                    return ((data[wmiProperty] as string)).Trim();
+                    return ((data[wmiProperty] as string) ?? string.Empty).Trim();
                 }
             return string.Empty;
         }
