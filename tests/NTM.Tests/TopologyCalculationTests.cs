@@ -123,6 +123,60 @@ namespace NTM.Tests
         }
 
         /// <summary>
+        /// Two ESX hypervisors whose VIM records both name one VM's address: that VM is linked to neither of them,
+        /// while the VM that only the first names is linked to it.
+        /// </summary>
+        [Fact]
+        public void VmNamedByTwoHypervisorsIsLinkedToNeither()
+        {
+            using (var provider = new SQLiteConnectionProvider(_mapFile, Schema, () => null))
+            {
+                provider.CreateTargetDatabase();
+                var storage = new DefaultStorage(provider);
+                var direct = new DirectDataAccessorsFactory();
+                direct.Initialize(storage);
+                direct.GetDataAccessor<IDiscoveredNodesDataAccessor>().StoreDiscoveredNodes(new[] { "esx-a", "esx-b", "vm-shared", "vm-a" }.Select((name, i) =>
+                    new DiscoveredNodeEntry { NodeID = i + 1, IPAddress = IPAddress.Parse("127.0.0." + (i + 1)), SysName = name, Roles = { NodeRole.Server }, LastUpdateUtc = DateTime.UtcNow }).ToList());
+                var vim = direct.GetDataAccessor<IVimDataAccessor>();
+                vim.SaveVimDiscoveryPluginNode(new NtmVimDiscoveryPluginNode { NodeId = 1, Platform = VimPlatform.VMware, IsVMWareEsx = true, GuestAddresses = { "127.0.0.3", "127.0.0.4" } });
+                vim.SaveVimDiscoveryPluginNode(new NtmVimDiscoveryPluginNode { NodeId = 2, Platform = VimPlatform.VMware, IsVMWareEsx = true, GuestAddresses = { "127.0.0.3" } });
+
+                Calculate(storage, new NTMDiscoveryJobConfiguration());
+
+                var stored = direct.GetDataAccessor<IConnectionsDataAccessor>().GetAllTopologyData();
+                Assert.Equal(new[] { "1-4" }, stored.Select(c => c.SourceNodeID + "-" + c.MappedNodeID));
+            }
+        }
+
+        /// <summary>
+        /// A router stored without an address keeps its routing table in the map: the calculation leaves that table
+        /// out and still runs to the end.
+        /// </summary>
+        [Fact]
+        public void RouterWithoutAnAddressDoesNotStopTheCalculation()
+        {
+            using (var provider = new SQLiteConnectionProvider(_mapFile, Schema, () => null))
+            {
+                provider.CreateTargetDatabase();
+                var storage = new DefaultStorage(provider);
+                var direct = new DirectDataAccessorsFactory();
+                direct.Initialize(storage);
+                direct.GetDataAccessor<IDiscoveredNodesDataAccessor>().StoreDiscoveredNodes(new List<DiscoveredNodeEntry>
+                {
+                    new DiscoveredNodeEntry { NodeID = 1, SysName = "router", Roles = { NodeRole.Router }, LastUpdateUtc = DateTime.UtcNow }
+                });
+                direct.GetDataAccessor<IRoutingDataAccessor>().StoreRoutingData(1, new List<RouteTableData>
+                {
+                    new RouteTableData { IpRouteDest = "127.0.1.0", IpRouteMask = "255.255.255.0", IpRouteNextHop = "127.0.0.2", IpRouteIfIndex = 1, IpRouteType = 4 }
+                });
+
+                Calculate(storage, new NTMDiscoveryJobConfiguration());
+
+                Assert.Empty(direct.GetDataAccessor<IConnectionsDataAccessor>().GetAllTopologyData());
+            }
+        }
+
+        /// <summary>
         /// The job's scan scope gives network segments: a subnet holding two nodes is stored as a segment node
         /// with a connection to each of them; a range holding one node is stored neither as a segment nor as a
         /// shadow node.

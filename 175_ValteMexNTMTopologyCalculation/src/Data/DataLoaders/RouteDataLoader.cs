@@ -23,6 +23,7 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
             var routes = routers
                 .Select(route => new { route, id = route.NodeId })
                 .Select(a => new { a.route, ip = nodes.Where(n => n.NodeID == a.id).Select(n => n.IPAddress).FirstOrDefault() })
+                .Where(a => a.ip != null)
                 .Select(a => new RouteInfo
                 {
                     IpAddress = a.ip.ToString(),
