@@ -34,6 +34,7 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
 
             var vimNodes = calculationStoreAccessor.GetDataCollection<NtmVimDiscoveryPluginNode>();
             var virtualizationData = new List<VirtualizationNodeInfo>();
+            var originalGuests = vimNodes.Select(v => new { v.Id, v.Platform, Addresses = v.GuestAddresses.ToList() }).ToList();
 
             foreach (var vimNode in vimNodes)
             {
@@ -49,7 +50,7 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
                 // An address claimed by two hosts of the same platform is dropped from both,
                 // because each host is checked against the others' lists; such a guest is then
                 // attached to neither.
-                vimNode.GuestAddresses.RemoveAll(a => vimNodes.Where(vN => vN.Id != vimNode.Id && vN.Platform == vimNode.Platform).SelectMany(n => n.GuestAddresses).ToList().Contains(a));
+                vimNode.GuestAddresses.RemoveAll(a => originalGuests.Where(vN => vN.Id != vimNode.Id && vN.Platform == vimNode.Platform).SelectMany(n => n.Addresses).ToList().Contains(a));
 
                 var nodeInfo = nodes.FirstOrDefault(n => n.NodeID == vimNode.NodeId);
                 // Hosts without a discovered node are skipped, and their guests with them.
