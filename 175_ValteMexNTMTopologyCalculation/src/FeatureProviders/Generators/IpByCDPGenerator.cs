@@ -26,7 +26,7 @@ namespace ValteMex.NTM.Topology.Calculation.FeatureProviders.Generators
             return IpAddressListFeatureProvider.CreateByMac(
                 from it in collections.GetCalculationData<Models.CdpInfo>()
                 from elem in it.Entries
-                select new { MAC = elem.IpAddress, IP = elem.DeviceId },
+                select new { MAC = elem.DeviceId, IP = elem.IpAddress },
                 it => helper.GetValidAddress(helper.CreateMac(it.MAC)), it => helper.CreateIP(it.IP)
             );
         }
