@@ -226,11 +226,11 @@ namespace ValteMex.NTM.Topology.Calculation.Features
 
         private NetworkSegment HandleSubnetsMerge(Subnet subnetA, Subnet subnetB)
         {
-            var mask = addressComparer.Compare(IPAddress.Parse(subnetA.SubnetMask),
-                IPAddress.Parse(subnetB.SubnetMask)) <= 0 ? subnetA.SubnetMask : subnetB.SubnetMask;
-            // The subnet IP always comes from the first subnet, the one already on the existing
-            // node.
-            return new NetworkSegment(new Subnet(subnetA.SubnetIP, mask));
+            var broader = addressComparer.Compare(IPAddress.Parse(subnetA.SubnetMask),
+                IPAddress.Parse(subnetB.SubnetMask)) <= 0 ? subnetA : subnetB;
+            var mask = broader.SubnetMask;
+            // The subnet IP comes from the same subnet as the mask, the broader one.
+            return new NetworkSegment(new Subnet(broader.SubnetIP, mask));
         }
 
         public override string ToString()
