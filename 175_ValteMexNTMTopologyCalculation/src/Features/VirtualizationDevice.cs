@@ -44,8 +44,9 @@ namespace ValteMex.NTM.Topology.Calculation.Features
             return false;
          }
 
-         // Each role here must have an equal role in other, in any order.
-         bool eqRoles = !Roles.Any(role => other.Roles.All(a => !a.Equals(role)));
+         // Both must hold the same roles, each as often, in any order.
+         bool eqRoles = Roles.Count == other.Roles.Count
+            && Roles.All(role => Roles.Count(r => r.Equals(role)) == other.Roles.Count(a => a.Equals(role)));
 
          if (!eqRoles)
          {
