@@ -30,9 +30,11 @@ namespace ValteMex.NTM.Topology.Calculation.Features
             return false;
          }
          
-         // Each address here must appear in other's list, in any order, and then the types must
-         // match.
-         bool eqIPAddresses = !GuestAddresses.Any(address => other.GuestAddresses.All(a => !a.Equals(address)));
+         // Both lists must hold the same addresses, as often each, in any order, and then the types
+         // must match.
+         bool eqIPAddresses = GuestAddresses.Count == other.GuestAddresses.Count
+            && GuestAddresses.OrderBy(a => a, StringComparer.Ordinal)
+               .SequenceEqual(other.GuestAddresses.OrderBy(a => a, StringComparer.Ordinal));
 
          if (!eqIPAddresses)
          {
