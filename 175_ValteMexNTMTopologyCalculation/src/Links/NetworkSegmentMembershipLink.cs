@@ -23,6 +23,19 @@ namespace ValteMex.NTM.Topology.Calculation.Links
             return Equals(other as NetworkSegmentMembershipLink);
         }
 
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as NetworkSegmentMembershipLink);
+        }
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                return (SourceNodeId.GetHashCode() * 397) ^ TargetNodeId.GetHashCode();
+            }
+        }
+
 
         public ILinkTo Copy()
         {
