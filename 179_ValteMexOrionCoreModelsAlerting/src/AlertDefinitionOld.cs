@@ -56,10 +56,9 @@ namespace ValteMex.Orion.Core.Models.Alerting
         [XmlIgnore]
         public bool TriggerActionBool
         {
-            // Throws NullReferenceException when the TriggerAction attribute was absent, because
-            // there is no null default here, unlike EnabledBool. Any value other than "true", in
-            // any case, gives false.
-            get { return TriggerAction.Equals("true", StringComparison.OrdinalIgnoreCase); }
+            // A missing TriggerAction attribute gives false, as does any value other than "true",
+            // in any case.
+            get { return string.Equals(TriggerAction, "true", StringComparison.OrdinalIgnoreCase); }
         }
 
         /// <remarks/>
