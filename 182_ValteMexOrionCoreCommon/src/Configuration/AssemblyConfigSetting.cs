@@ -84,7 +84,7 @@ namespace ValteMex.Orion.Core.Common.Configuration
             // to sw.override.Foo.Bar.config.
             var config2 = includeOverride ? ConfigFromOverride.GetOverrideSettings(ass.GetName().Name, overridePathFn) : null;
             var config0 = ConfigFromFolder.GetDllSettings(assName);
-            if (config0 == null)
+            if (config0 == null || !System.IO.File.Exists(assName))
             {
                 config0 = ConfigFromFolder.GetDllSettings(new Uri(ass.CodeBase).LocalPath + ".config");
             }
