@@ -137,9 +137,9 @@ namespace ValteMex.Orion.Core.Common
 		{
 			if (settingName == null) return string.Empty;
 			settingName = settingName.ToLowerInvariant();
-			// Matches the first key containing the name as a substring, so "poll" can hit any key
-			// that contains it; dictionary order decides which.
-			var settings = SettingsCache.FirstOrDefault(s => s.Key.Contains(settingName)).Value;
+			// Matches the key equal to the name, ignoring case.
+			Dictionary<string, object> settings;
+			SettingsCache.TryGetValue(settingName, out settings);
 			if (settings == null)
 				return string.Empty;
 			object value;
