@@ -63,6 +63,9 @@ namespace Credentials.Tests
 
             Assert.Throws<ExistingCredentialInsertedException>(() => manager.AddCredential("Orion.Orchestrators", read));
             Assert.Throws<CredentialNotFoundException>(() => manager.GetCredential<UsernamePasswordCredential>(credential.ID.Value));
+
+            manager.DeleteCredential("Orion.Orchestrators", credential.ID.Value);
+            Assert.Empty(_store.Rows);
         }
 
         [Fact]
@@ -151,6 +154,7 @@ namespace Credentials.Tests
                 Of(owner, credentialType).Where(r => credentialIds == null || credentialIds.Contains(r.ID)).ToArray();
             public IEnumerable<CredentialEntity> GetCredentials(string owner, IEnumerable<int> credentialIds) => GetCredentials(owner, null, credentialIds);
             public IEnumerable<CredentialEntity> GetAllCredentials() => Rows.ToArray();
+            public void DeleteCredential(string owner, int credentialId) => Rows.RemoveAll(r => r.CredentialOwner == owner && r.ID == credentialId);
 
             public void InsertCredential<TCredential>(string owner, TCredential credential, CredentialMetaData credentialMetaData, XmlStrippedSerializerCache serializerCache, ICryptoHelper cryptoHelper) where TCredential : Credential, new()
             {

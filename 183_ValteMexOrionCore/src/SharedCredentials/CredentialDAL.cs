@@ -362,7 +362,7 @@ namespace ValteMex.Orion.Core.SharedCredentials
 			// The row is read before deletion, because it cannot be read afterwards and the
 			// notification needs it.
 			var credentialEntity = _databaseProxy.GetCredential(owner, credentialId);
-			DatabaseProxy.DeleteCredential(owner, credentialId);
+			_databaseProxy.DeleteCredential(owner, credentialId);
 			IndicationPublisher.CreateV3().ReportIndication(new CredentialIndication(IndicationType.System_InstanceDeleted, credentialEntity));
 		}
 

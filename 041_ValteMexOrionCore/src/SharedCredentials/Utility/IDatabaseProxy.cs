@@ -26,5 +26,6 @@ namespace ValteMex.Orion.Core.SharedCredentials.Utility
         /// </summary>
         void InsertCredential<TCredential>(string owner, TCredential credential, CredentialMetaData credentialMetaData, XmlStrippedSerializerCache serializerCache, ICryptoHelper cryptoHelper) where TCredential : Credential, new();
         void UpdateCredential<TCredential>(string owner, TCredential credential, CredentialMetaData credentialMetaData, XmlStrippedSerializerCache serializerCache, ICryptoHelper cryptoHelper) where TCredential : Credential, new();
+        void DeleteCredential(string owner, int credentialId);
     }
 }

@@ -77,5 +77,9 @@ namespace ValteMex.Orion.Core.SharedCredentials.Utility
         /// encryption as InsertCredential.
         /// </summary>
         void UpdateCredential<TCredential>(string owner, TCredential credential, CredentialMetaData credentialMetaData, XmlStrippedSerializerCache serializerCache, ICryptoHelper cryptoHelper) where TCredential : Credential, new();
+        /// <summary>
+        /// Removes the owner's credential with the given id, with its properties.
+        /// </summary>
+        void DeleteCredential(string owner, int credentialId);
     }
 }

@@ -314,7 +314,7 @@ namespace ValteMex.Orion.Core.SharedCredentials.Utility
 			return new SqlString(serializedXmlValue);
 		}
 
-        public static void DeleteCredential(string owner, int credentialId)
+        public void DeleteCredential(string owner, int credentialId)
 		{
 			// Properties are deleted first, through a subquery on ID and owner, so no property
 			// rows are left behind for a removed credential of that owner.
