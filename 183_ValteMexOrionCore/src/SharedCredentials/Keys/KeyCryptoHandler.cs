@@ -47,22 +47,20 @@ namespace ValteMex.Orion.Core.SharedCredentials.Keys
 
         public byte[] EncryptWithCertificate(byte[] data, X509Certificate2 certificate)
         {
-            var pkcsProvider = (RSACryptoServiceProvider)certificate.PrivateKey;
+            var pkcsProvider = (RSACryptoServiceProvider)certificate.PublicKey.Key;
             // true selects OAEP padding. Decryption must pass true as well.
             return pkcsProvider.Encrypt(data, true);
         }
 
         public byte[] DecryptWithCertificate(byte[] encrypted, X509Certificate2 certificate)
         {
-            using (var certKey = (RSACryptoServiceProvider)certificate.PrivateKey)
-            {
-                // PrivateKey is null when the certificate has no private key. That case is
-                // reported as a missing credential.
-                if (certKey == null)
-                    throw new CredentialNotFoundException($"No private key for certificate {certificate}");
+            var certKey = (RSACryptoServiceProvider)certificate.PrivateKey;
+            // PrivateKey is null when the certificate has no private key. That case is
+            // reported as a missing credential.
+            if (certKey == null)
+                throw new CredentialNotFoundException($"No private key for certificate {certificate}");
 
-                return certKey.Decrypt(encrypted, true);
-            }
+            return certKey.Decrypt(encrypted, true);
         }
 
         public byte[] EncryptWithPassword(byte[] data, string password, out int iterationCount, out byte[] salt, out byte[] iv)
