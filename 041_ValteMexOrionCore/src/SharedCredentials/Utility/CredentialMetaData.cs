@@ -91,7 +91,7 @@ namespace ValteMex.Orion.Core.SharedCredentials.Utility
 
         private CredentialPropertyAttribute ValidCredentialProperty(PropertyInfo propertyInfo)
         {
-            var attribs = propertyInfo.GetCustomAttributes(typeof (CredentialPropertyAttribute), true);
+            var attribs = Attribute.GetCustomAttributes(propertyInfo, typeof (CredentialPropertyAttribute), true);
             if(attribs == null || attribs.Length == 0)
             {
                 _log.VerboseFormat("Property didn't contain any attributes. Type = {0}, Class Type = {1}, {2}", propertyInfo.PropertyType.FullName, propertyInfo.DeclaringType.FullName, propertyInfo.DeclaringType.Assembly.Location);

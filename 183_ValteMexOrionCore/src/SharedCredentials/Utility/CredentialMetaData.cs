@@ -75,7 +75,7 @@ namespace ValteMex.Orion.Core.SharedCredentials.Utility
 		private CredentialPropertyAttribute ValidCredentialProperty(PropertyInfo propertyInfo)
 		{
 			// Inherited attributes count. When several are present, only the first is used.
-			var customAttributes = propertyInfo.GetCustomAttributes(typeof (CredentialPropertyAttribute), true);
+			var customAttributes = Attribute.GetCustomAttributes(propertyInfo, typeof (CredentialPropertyAttribute), true);
 
 			if (customAttributes == null || customAttributes.Length == 0)
 			{
