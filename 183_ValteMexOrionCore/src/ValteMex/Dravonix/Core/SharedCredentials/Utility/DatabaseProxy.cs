@@ -190,9 +190,9 @@ namespace ValteMex.Orion.Core.SharedCredentials.Utility
         {
             return CredentialCache.GetAllCredentials().Where((credential) =>
             {
-                // A cached credential with no owner passes the owner filter for any owner, and an
-                // empty owner argument matches every credential.
-                bool ownerCondition = string.IsNullOrEmpty(owner) || string.IsNullOrEmpty(credential.CredentialOwner) || credential.CredentialOwner == owner;
+                // An empty owner argument matches every credential; otherwise the owner must match
+                // exactly.
+                bool ownerCondition = string.IsNullOrEmpty(owner) || credential.CredentialOwner == owner;
                 bool idCondition = credentialIds == null || credentialIds.Contains(credential.ID);
                 // When includeDerivedTypes is true the type is not compared at all, so
                 // credentialType may be null here.
