@@ -539,7 +539,7 @@ namespace ValteMex.Orion.Installer
             get 
             {
                 string offlineBootstrapperFileName = "ValteMex.Orion.OfflineInstaller.exe";
-                string offlineUrl = "http://downloads.vendor.example/OrionInstaller/Bootstrapper/" + offlineBootstrapperFileName;
+                string offlineUrl = "https://downloads.vendor.example/OrionInstaller/Bootstrapper/" + offlineBootstrapperFileName;
                 return offlineUrl;
             }
         }
@@ -671,8 +671,8 @@ namespace ValteMex.Orion.Installer
                         Engine.Log(LogLevel.Verbose, "Setting pre-NTA Express config wizard variable.");
 
                         string settingsPath = CreateConfigWizardSettingFileForPreNtaInstall();
-                        // For example "-silent -cfg:C:\Users\me\AppData\Local\Temp\tmp1A2B.tmp".
-                        Engine.StringVariables[BurnBundleBeforeNtaInstallCwArgs] = "-silent -cfg:" + settingsPath;
+                        // For example -silent -cfg:"C:\Users\me\AppData\Local\Temp\tmp1A2B.tmp".
+                        Engine.StringVariables[BurnBundleBeforeNtaInstallCwArgs] = "-silent -cfg:\"" + settingsPath + "\"";
                     }
                     else
                     {

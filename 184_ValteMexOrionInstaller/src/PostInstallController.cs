@@ -354,7 +354,7 @@ namespace ValteMex.Orion.Installer
                     {
                         //Now set the args to call it either as silent with settings file
                         //or silet with the post NTA custom setting file.
-                        args = "-silent -cfg:" + (!string.IsNullOrWhiteSpace(this.root.Model.ConfigurationWizardSettingsFileName) ? this.root.Model.ConfigurationWizardSettingsFileName : configWizardSettingFile);
+                        args = "-silent -cfg:\"" + (!string.IsNullOrWhiteSpace(this.root.Model.ConfigurationWizardSettingsFileName) ? this.root.Model.ConfigurationWizardSettingsFileName : configWizardSettingFile) + "\"";
                     }
                 }
                 else
@@ -364,7 +364,7 @@ namespace ValteMex.Orion.Installer
                     {
                         //Now set the args to call it either as silent with settings file
                         //or silet with the post NTA custom setting file.
-                        args = "-silent -cfg:" + (!string.IsNullOrWhiteSpace(this.root.Model.ConfigurationWizardSettingsFileName) ? this.root.Model.ConfigurationWizardSettingsFileName : configWizardSettingFile);
+                        args = "-silent -cfg:\"" + (!string.IsNullOrWhiteSpace(this.root.Model.ConfigurationWizardSettingsFileName) ? this.root.Model.ConfigurationWizardSettingsFileName : configWizardSettingFile) + "\"";
                     }
                 }
             }
@@ -381,18 +381,18 @@ namespace ValteMex.Orion.Installer
                     this.root.Model.Engine.Log(LogLevel.verbose, "Using silent config wizard variables.");
                     string configWizardSettingFile = this.root.Model.CreateEmptyConfigWizardSettingFile();
 
-                    args = args + " -cfg:" + configWizardSettingFile;
+                    args = args + " -cfg:\"" + configWizardSettingFile + "\"";
                 }
                 else
                 {
                     this.root.Model.Engine.Log(LogLevel.verbose, "Using silent with settings file config wizard variables.");
-                    args = args + " -cfg:" + this.root.Model.ConfigurationWizardSettingsFileName;
+                    args = args + " -cfg:\"" + this.root.Model.ConfigurationWizardSettingsFileName + "\"";
                 }
             }
 
             // The session id is always appended. With no other arguments the result starts with a
             // space, e.g. " -sessionID=abc". A silent non-NTA run with settings file C:\s.cfg
-            // gives "-silent -cfg:C:\s.cfg -sessionID=abc".
+            // gives -silent -cfg:"C:\s.cfg" -sessionID=abc.
             args = args + " -sessionID=" + OipClient.Instance.SessionID;
             return args;
         }
@@ -513,7 +513,9 @@ namespace ValteMex.Orion.Installer
                     If we are doing a silent run with an already inplace settings file
                     then pass that file in the configwizard.
                 */
-                string args = ConfigWizardArgs();
+                // The command below quotes all arguments as one, so the quotes around the -cfg path
+                // would end that quoting early; they are left out here.
+                string args = ConfigWizardArgs().Replace("\"", string.Empty);
 
                 // We need "cmd /c" for UAC.
                 // We need "cmd /c start" to allow webconsole to be opened by opening a command prompt window, see OMGM-4609. Note that the title is required and first parameter,

@@ -1234,7 +1234,7 @@ namespace ValteMex.Orion.Installer.ViewModels
                         }
                         else
                         {
-                            this.root.Model.ErrorKBLink = "http://downloads.vendor.example/OrionInstaller/Bootstrapper/Orion.OfflineInstaller.exe";
+                            this.root.Model.ErrorKBLink = "https://downloads.vendor.example/OrionInstaller/Bootstrapper/Orion.OfflineInstaller.exe";
                         }
                     }
                     OrionBootstrapperApplication.Dispatcher.BeginInvoke(new Action(() => OrionBootstrapperApplication.View.ShowPage(WizardStep.InstallFailedStep)));
