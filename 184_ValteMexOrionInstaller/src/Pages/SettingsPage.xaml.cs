@@ -82,9 +82,20 @@ namespace ValteMex.Orion.Installer.Pages
                 return;
             }
 
-            var drive = new DriveInfo(root);
+            long freeSpace;
+            try
+            {
+                var drive = new DriveInfo(root);
+                freeSpace = drive.AvailableFreeSpace;
+            }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(window, TextContent.SettingsPage_InstallFolderValidation_Message3, TextContent.SettingsPage_InstallFolderValidation_Title, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                OipClient.Instance.Event("Orion Bootstrapper Application", $"SettingsPage", $"{TextContent.SettingsPage_InstallFolderValidation_Message3} {ex}", false);
+                return;
+            }
             // 0x80000000 bytes is 2,147,483,648, which is 2 GiB of free space on the target drive.
-            if (drive.AvailableFreeSpace < 0x80000000)
+            if (freeSpace < 0x80000000)
             {
 	            MessageBox.Show(window, TextContent.SettingsPage_InstallFolderValidation_Message5, TextContent.SettingsPage_InstallFolderValidation_Title, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 OipClient.Instance.Event("Orion Bootstrapper Application", $"SettingsPage", $"{TextContent.SettingsPage_InstallFolderValidation_Message5}", false);
