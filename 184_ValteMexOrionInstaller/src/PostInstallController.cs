@@ -90,8 +90,7 @@ namespace ValteMex.Orion.Installer
             // reboot continuation is scheduled(installation phase is finished).
             SendTelemetry();
 
-            // This call has no try block, so an exception from it ends this method before any
-            // wizard step.
+            // This call has no try block; a failure to open the readme is only logged inside it.
             ShowVmanInstructions();
 
             OipClient.Instance.Event("Orion Bootstrapper Application", "Information", " ShowVmanInstructions called");
@@ -573,9 +572,17 @@ namespace ValteMex.Orion.Installer
             }
 
             string instructions = Path.Combine(this.root.Model.VmanInstallDirectory, "README.html");
-            this.root.Model.Engine.Log(LogLevel.standard, string.Format("Displaying VMAN installation instructions from '{0}'.", instructions));
-            // Opens the page with its associated program and does not wait for it.
-            Process.Start(instructions);
+            try
+            {
+                this.root.Model.Engine.Log(LogLevel.standard, string.Format("Displaying VMAN installation instructions from '{0}'.", instructions));
+                // Opens the page with its associated program and does not wait for it.
+                Process.Start(instructions);
+            }
+            catch (Exception ex)
+            {
+                // don't want to fail main install process if 'readme' file is not found.
+                this.root.Model.Engine.Log(LogLevel.error, string.Format("Displaying VMAN installation instructions failed, Ex: '{0}'.", ex));
+            }
         }
 
         private void ShowDpaInstructions()
