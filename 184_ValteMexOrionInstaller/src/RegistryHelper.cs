@@ -48,8 +48,9 @@ namespace ValteMex.Orion.Installer
                 else
                 {
                     // Values with no known kind go to the untyped SetValue overload, which picks
-                    // the kind itself.
-                    key.SetValue(name, value);
+                    // the kind itself. Formattable values are passed as invariant-culture text.
+                    var formattable = value as IFormattable;
+                    key.SetValue(name, formattable != null ? formattable.ToString(null, CultureInfo.InvariantCulture) : (object)value);
                 }
             };
 
@@ -196,6 +197,9 @@ namespace ValteMex.Orion.Installer
             // Bridges types that differ between write and read. A bool written as DWord comes back
             // as int 1, and ChangeType turns it into true. A failed conversion throws to the
             // caller, because ReadRegistryKey catches only access errors.
+            if (typeof(T).IsEnum)
+                return (T)Enum.ToObject(typeof(T), obj);
+
             var value = (T)Convert.ChangeType(obj, typeof(T), CultureInfo.InvariantCulture);
             return value;
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Win32;
 using ValteMex.Orion.Installer;
@@ -62,6 +64,34 @@ namespace Installer.Tests
             finally
             {
                 Registry.LocalMachine.DeleteSubKeyTree(orion8, false);
+            }
+        }
+
+        // The installer's settings store reads back what it wrote: a double under a comma locale, and an enum.
+        [Fact]
+        public void RegistrySettingsReadBackDoubleAndEnum()
+        {
+            var helper = typeof(Hostname).Assembly.GetType("ValteMex.Orion.Installer.RegistryHelper");
+            Func<string, Type, object[], object> call = (name, type, args) => helper.GetMethods(BindingFlags.Static | BindingFlags.NonPublic)
+                .First(m => m.Name == name && m.GetParameters().Length == 2).MakeGenericMethod(type).Invoke(null, args);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                call("WriteRegistry", typeof(double), new object[] { "TestRatio", 1.5 });
+                call("WriteRegistry", typeof(DayOfWeek), new object[] { "TestDay", DayOfWeek.Friday });
+
+                Assert.Equal(1.5, (double)call("ReadRegistry", typeof(double), new object[] { "TestRatio", 0.0 }));
+                Assert.Equal(DayOfWeek.Friday, (DayOfWeek)call("ReadRegistry", typeof(DayOfWeek), new object[] { "TestDay", DayOfWeek.Sunday }));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                using (var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey(OrionKey + @"\Improvement", true))
+                {
+                    key?.DeleteValue("TestRatio", false);
+                    key?.DeleteValue("TestDay", false);
+                }
             }
         }
 
