@@ -363,7 +363,7 @@ namespace ValteMex.Orion.Installer.ViewModels
 
 			if (newResponse.Bundles.Count == 0)
 			{
-				response.Bundles = response.Bundles;
+				newResponse.Bundles = response.Bundles;
 			}
 
 			return newResponse;
