@@ -215,7 +215,7 @@ namespace ValteMex.Orion.Installer.ViewModels
 				return string.Format(
 					@"<Border BorderBrush='Black'  BorderThickness='1' ><StackPanel Margin='10,0,0,0'><TextBlock FontWeight='Bold' FontSize='22' Text=""{0}"" /><TextBlock Text=""{1}"" TextWrapping=""Wrap""/>{2}</StackPanel></Border>",
 					new XText(this.FullDisplayName.Replace("\"", "&quot;")).ToString(),
-					new XText(this.ShortDescription.Replace("'", "\\'")).ToString(),					
+					new XText(this.ShortDescription).ToString().Replace("\"", "&quot;"),
 					this.FlyoutXaml);
 			}
 		}
