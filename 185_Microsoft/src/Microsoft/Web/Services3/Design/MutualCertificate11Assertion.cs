@@ -242,7 +242,7 @@ namespace Microsoft.Web.Services3.Design {
                 }
 
                 // Check authenticity
-                if (!request.AreRequirementsSatisfied(this, envelope, security, RequireDerivedKeys, this.MessageProtectionOrder, false, typeof(X509SecurityToken), typeof(X509SecurityToken), null, null)) {
+                if (!request.AreRequirementsSatisfied(this, envelope, security, RequireDerivedKeys, this.MessageProtectionOrder, false, typeof(X509SecurityToken), typeof(X509SecurityToken), new SecurityToken[] { clientX509Token }, null)) {
                     throw new SecurityFault(SR.GetString("WSE2005", "MutualCertificate11Assertion"));
                 }
                 // Saved without an actor key, which is how ServiceOutputFilter reads it back.
