@@ -41,7 +41,7 @@ namespace Microsoft.Web.Services3.Design {
             if (writer == null) {
                 throw new ArgumentNullException("writer");
             }
-            writer.WriteStartElement("policies");
+            writer.WriteStartElement("policies", PolicyNamespace);
             // Sets the default namespace so that all child elements fall into the policy
             // namespace.
             writer.WriteAttributeString("xmlns", PolicyNamespace);
