@@ -474,7 +474,7 @@ namespace Microsoft.Web.Services3.Security
             // An EKT that is not yet among the message tokens cannot carry the reference list.
             // Clearing _encryptedKey makes GetXml write KeyInfo into the EncryptedData, and makes
             // ReferenceList fall back to the local list.
-            if ( (_token is EncryptedKeyToken) && (!this.Tokens.Contains(_token)) && _referenceListInsideEKT)
+            if ( (_token is EncryptedKeyToken) && (this.Tokens == null || !this.Tokens.Contains(_token)) && _referenceListInsideEKT)
             {
                 // The reference list cannot be placed inside the EKT when
                 // the EKT is not added to the envelope yet
@@ -749,9 +749,9 @@ namespace Microsoft.Web.Services3.Security
 
         public string Reference
         {
-            // A reference is reported only when there are two or more. With zero or one reference,
+            // The first reference is reported when there is at least one. With no references,
             // the result is null.
-            get { return (_encryptionReferences == null || _encryptionReferences.Count <= 1) ? null : _encryptionReferences[0].Reference; }
+            get { return (_encryptionReferences == null || _encryptionReferences.Count == 0) ? null : _encryptionReferences[0].Reference; }
         }
 
         /// <summary>
