@@ -267,9 +267,9 @@ namespace Microsoft.Web.Services3.Security {
                 throw new ArgumentException( SR.GetString("WSE002", XmlNames.WST_RequestedSecurityToken, element.LocalName, element.NamespaceURI));
             }
 
-            // Exactly one child node is required. A whitespace text node or a comment kept by the
-            // parser counts toward this.
-            if ( element.ChildNodes.Count != 1 )
+            // Exactly one child element is required. Whitespace text nodes and comments kept by the
+            // parser do not count toward this.
+            if ( element.SelectNodes( "*" ).Count != 1 )
             {
                 throw new ArgumentException(SR.GetString("WSE2254"));
             }
@@ -301,7 +301,7 @@ namespace Microsoft.Web.Services3.Security {
                     }
                 }
             }
-            // A lone child that is not an element leaves the token null, so loading fails here.
+            // If no token was built from the child element, loading fails here.
             CheckValid();
         }
 
