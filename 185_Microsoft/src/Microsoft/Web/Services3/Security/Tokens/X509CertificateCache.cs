@@ -51,9 +51,10 @@ namespace Microsoft.Web.Services3.Security.Tokens {
             // For example, issuer "CN=Test" and serial "0A1B" give the key "i(CN=Test)-s(0A1B)".
             // The invariant culture keeps the key the same on every locale.
             string key = String.Format(CultureInfo.InvariantCulture, "i({0})-s({1})", issuerName, serialNumber);
-            if (issuerSerialCache.ContainsKey(key))
-                cert = issuerSerialCache[key];
-            else {
+            lock (issuerSerialCache) {
+                issuerSerialCache.TryGetValue(key, out cert);
+            }
+            if (cert == null) {
                 // The store is opened on each cache miss and closed in the finally block, even if
                 // enumeration throws.
                 X509Store store = new X509Store(this._storeName, WebServicesConfiguration.SecurityConfiguration.StoreLocation);
