@@ -59,8 +59,8 @@ namespace Microsoft.Web.Services3.Xml {
 			for (int i = 0; i < _innerList.Count; i++)
 			{
 				XmlAttribute item = _innerList[i] as XmlAttribute;
-				// Matching is by value through CompareXmlAttribute, not by reference; IndexOf and
-				// Remove, by contrast, match by reference.
+				// Matching is by value through CompareXmlAttribute, not by reference, as in IndexOf
+				// and Remove.
 				pos = Utility.CompareXmlAttribute(item, element);
 		
 				if (pos == 0)
@@ -117,7 +117,13 @@ namespace Microsoft.Web.Services3.Xml {
 			if (element == null)
 				throw new ArgumentNullException("element");
 
-			return _innerList.IndexOf(element);
+			for (int i = 0; i < _innerList.Count; i++)
+			{
+				if (Utility.CompareXmlAttribute(_innerList[i] as XmlAttribute, element) == 0)
+					return i;
+			}
+
+			return -1;
 		}
 
 		public bool IsFixedSize {
@@ -133,7 +139,9 @@ namespace Microsoft.Web.Services3.Xml {
 		}
 
 		public void Remove(XmlAttribute element) {
-			_innerList.Remove(element);
+			int index = element == null ? _innerList.IndexOf(element) : IndexOf(element);
+			if (index >= 0)
+				_innerList.RemoveAt(index);
 		}
 
 		public void RemoveAt(int index) {
