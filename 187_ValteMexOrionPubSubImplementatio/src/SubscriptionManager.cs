@@ -222,7 +222,21 @@ namespace ValteMex.Orion.PubSub.Implementation
 
 		private IManageableSubscription CreateMessageBusSubscription(SubscriptionId id, ISubscriber subscriber, SubscriberConfiguration subscriberConfiguration)
 		{
-			return this.subscriptionFactory.CreateMessageBusSubscription(id, subscriber, subscriberConfiguration, this.subscriptionDAL, this.endpointAddressGenerator, this.queueConnection.Value);
+			var connection = this.queueConnection;
+			QueueConnection openedConnection;
+			try
+			{
+				openedConnection = connection.Value;
+			}
+			catch
+			{
+				if (this.queueConnection == connection)
+				{
+					this.resetQueueConnection();
+				}
+				throw;
+			}
+			return this.subscriptionFactory.CreateMessageBusSubscription(id, subscriber, subscriberConfiguration, this.subscriptionDAL, this.endpointAddressGenerator, openedConnection);
 		}
 
 		private IManageableSubscription CreateWcfSubscription(SubscriptionId id, ISubscriber subscriber, SubscriberConfiguration subscriberConfiguration)

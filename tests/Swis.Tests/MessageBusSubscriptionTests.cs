@@ -48,6 +48,17 @@ namespace Swis.Tests
             }
         }
 
+        /// <summary>The bus is down at the first open and up from then on.</summary>
+        private sealed class DownAtFirstOpen : IMessageBusConnectionProvider
+        {
+            private readonly IMessageBusConnectionProvider bus;
+            private int opens;
+
+            public DownAtFirstOpen(IMessageBusConnectionProvider bus) => this.bus = bus;
+            public QueueConnection OpenConnection() => Interlocked.Increment(ref opens) == 1 ? throw new InvalidOperationException("bus down") : bus.OpenConnection();
+            public bool CanConnectToMessageBus() => bus.CanConnectToMessageBus();
+        }
+
         private readonly RabbitMqFixture rabbit;
 
         public MessageBusSubscriptionTests(RabbitMqFixture rabbit)
@@ -92,6 +103,23 @@ namespace Swis.Tests
                 manager.Unsubscribe(id);
                 Assert.Empty(informationService.Subscriptions);
                 Assert.True(informationServiceBus.IsQueueMissing(subscription.EndpointAddress));
+            }
+        }
+
+        [Fact]
+        public void SubscribeOverMessageBusSucceedsOnceTheBusIsBackAfterAFailedFirstOpen()
+        {
+            var informationService = new InformationServiceSubscriptions();
+            var busProvider = new MessageBusConnectionProvider(new ThisMachine(), "guest", "guest", rabbit.Port);
+            var id = new SubscriptionId("Tests", "NodeCreated");
+            var configuration = new SubscriberConfiguration { SubscriptionQuery = "SUBSCRIBE System.InstanceCreated" };
+
+            using (var manager = new ValteMex.Orion.PubSub.Implementation.SubscriptionManager(new SubscriptionManagerConfiguration(busProvider),
+                new SubscriptionFactory(), informationService, informationService, new DownAtFirstOpen(busProvider), new NotificationDeliveryServiceProvider()))
+            {
+                Assert.Throws<InvalidOperationException>(() => manager.Subscribe(id, new Subscriber(), configuration));
+                manager.Subscribe(id, new Subscriber(), configuration);
+                Assert.Single(informationService.Subscriptions);
             }
         }
     }
