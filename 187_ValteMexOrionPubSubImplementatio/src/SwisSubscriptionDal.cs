@@ -74,7 +74,7 @@ namespace ValteMex.Orion.PubSub.Implementation
                 }
 
                 // Remove old subscription
-                if (dict != null && !dict[SubscriptionProperty.Query].Equals(swisSubscription.Query, StringComparison.OrdinalIgnoreCase))
+                if (dict != null)
                 {
                     swisConnection.Delete(dict[SubscriptionProperty.Uri]);
                 }
