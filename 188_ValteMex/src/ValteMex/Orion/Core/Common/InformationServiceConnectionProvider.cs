@@ -368,6 +368,10 @@ namespace ValteMex.Orion.Core.Common
 
 			public override void Validate(X509Certificate2 certificate)
 			{
+				if (!string.Equals(certificate.Thumbprint, InformationServiceConnectionProvider.GetCertificate().Thumbprint, StringComparison.OrdinalIgnoreCase))
+				{
+					System.IdentityModel.Selectors.X509CertificateValidator.ChainTrust.Validate(certificate);
+				}
 				InformationServiceConnectionProvider.CustomCertificateValidator.log.TraceFormat("Allowing certificate {0}", new object[]
 				{
 					certificate
