@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading;
+using System.Threading.Tasks;
 using ValteMex.InformationService.Contract2;
 using ValteMex.InformationService.Contract2.PubSub;
 using ValteMex.Orion.Core.Common;
@@ -80,6 +81,17 @@ namespace Swis.Tests
                 Assert.False(manager.SubscriptionExists(new SubscriptionId("Tests", "NodeCreated")));
                 Assert.Equal("SYSTEM", swis.LastUser);
             }
+        }
+
+        [Fact]
+        public void BufferedPublishOnAFullBufferEndsWhenTheCallerCancels()
+        {
+            var lease = new BufferedPublisherLease(new BoundedBuffer<INotification>(1), CancellationToken.None);
+            var notification = new Notification("System.InstanceCreated", new Dictionary<string, object>(), new Dictionary<string, object>());
+            lease.Publish(notification);
+
+            Task publish = lease.PublishAsync(notification, new CancellationToken(true));
+            Assert.IsAssignableFrom<OperationCanceledException>(Record.Exception(() => publish.Wait(TimeSpan.FromSeconds(5)))?.InnerException);
         }
     }
 }

@@ -36,12 +36,18 @@ namespace ValteMex.Orion.Swis.PubSub.Publisher
 
         public async Task PublishAsync(INotification notification, CancellationToken cancel)
         {
-            await m_buffer.EnqueueAsync(notification, m_canceler).ConfigureAwait(false);
+            using (var linked = CancellationTokenSource.CreateLinkedTokenSource(m_canceler, cancel))
+            {
+                await m_buffer.EnqueueAsync(notification, linked.Token).ConfigureAwait(false);
+            }
         }
 
         public async Task PublishAsync(IReadOnlyCollection<INotification> notifications, CancellationToken cancel)
         {
-            await m_buffer.EnqueueAsync(notifications, m_canceler).ConfigureAwait(false);
+            using (var linked = CancellationTokenSource.CreateLinkedTokenSource(m_canceler, cancel))
+            {
+                await m_buffer.EnqueueAsync(notifications, linked.Token).ConfigureAwait(false);
+            }
         }
 
         /// <summary>
