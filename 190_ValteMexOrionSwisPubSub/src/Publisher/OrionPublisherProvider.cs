@@ -163,9 +163,9 @@ namespace ValteMex.Orion.Swis.PubSub.Publisher
                 _log.DebugFormat("Cancel {0}", this.m_process);
                 if (this.m_process != null)
                 {
-                    // The two-second wait runs only for a task that has started and not finished;
+                    // The two-second wait runs only for a task that has not finished;
                     // a timeout just returns, and the finally still calls the base.
-                    if (!this.m_process.IsCompleted && this.m_process.Status >= System.Threading.Tasks.TaskStatus.Running)
+                    if (!this.m_process.IsCompleted)
                     {
                         try
                         {
