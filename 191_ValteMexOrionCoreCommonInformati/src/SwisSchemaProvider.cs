@@ -176,13 +176,14 @@ namespace ValteMex.Orion.Core.Common.InformationService
 					};
 					if (breakSearch != null)
 					{
-						// A Break or Skip result suppresses the zero-length link, and it also ends
-						// the whole enumeration, so no longer relations are searched.
+						// A Break result suppresses the zero-length link and ends the whole
+						// enumeration; a Skip result suppresses only the zero-length link.
 						switch (breakSearch(item))
 						{
 							case BreakSearchResult.Break:
-							case BreakSearchResult.SkipThisAndContinue:
 								yield break;
+							case BreakSearchResult.SkipThisAndContinue:
+								break;
 							case BreakSearchResult.Continue:
 							case BreakSearchResult.TakeThisAndBreak:
 								yield return item;
