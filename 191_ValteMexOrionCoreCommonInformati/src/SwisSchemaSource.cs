@@ -493,7 +493,7 @@ ORDER BY p.EntityName, p.Name"));
                 }
             }
 
-            if (property != null)
+            if (entity != null && property != null)
             {
                 DecorateProperty(entity, property);
             }

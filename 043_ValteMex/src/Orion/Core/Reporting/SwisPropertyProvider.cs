@@ -883,7 +883,7 @@ ORDER BY p.EntityName, p.Name";
             }
             // The last property and entity are completed here because no further row triggers
             // their completion.
-            if (property != null)
+            if (entity != null && property != null)
                 DecorateProperty(property);
             if (entity != null)
                 entity.Properties = properties;
