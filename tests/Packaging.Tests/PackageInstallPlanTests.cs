@@ -103,6 +103,12 @@ namespace Packaging.Tests
         }
 
         [Fact]
+        public void InclusiveEndBetweenTwoVersions_TakesTheVersionBelowIt()
+        {
+            Assert.Equal(new[] { "Core 1.0" }, Names(Resolve(Context(new[] { Spec("Core", "[1.0,1.5]") })).ToInstall));
+        }
+
+        [Fact]
         public void RootWhoseRequirementIsUnavailable_HasNoPlan()
         {
             Assert.Null(Resolve(Context(new[] { Spec("Web", "[2.0,)") })));

@@ -266,10 +266,10 @@ namespace ValteMex.Packaging.Core.Dependencies.ORToolsResolution
             {
                end = AvailablePackages[packageIDx].Length - 1;
             }
-            else if (!versionInterval.EndIncluded)
+            else
             {
                // The insertion point is the first version above the end, so step back one column.
-               // The shown code applies this only when EndIncluded is false.
+               // This applies whether the bound is inclusive or not.
                end--;
             }
          }
@@ -279,8 +279,8 @@ namespace ValteMex.Packaging.Core.Dependencies.ORToolsResolution
          }
 
          // The range can still come out with end < start, for example when an exclusive start hits
-         // the last column. CoordInterval then throws rather than this method returning Empty.
-         if (end < 0 || end >= AvailablePackages[packageIDx].Length)
+         // the last column. This method then returns Empty.
+         if (end < 0 || end >= AvailablePackages[packageIDx].Length || end < start)
          {
             return CoordInterval.Empty;
          }
