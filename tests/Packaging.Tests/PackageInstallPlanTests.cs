@@ -134,6 +134,18 @@ namespace Packaging.Tests
         }
 
         [Fact]
+        public void PackagesThatRequireEachOther_BesideASinglePackage_AreReportedAsACycle()
+        {
+            AddPackage("A", "1.0", "B", "[1.0,)");
+            AddPackage("B", "1.0", "A", "[1.0,)");
+            var context = Context(new[] { Spec("A", "[1.0,)"), Spec("Tools", "[1.0,)") });
+
+            var changes = Resolve(context);
+
+            Assert.Throws<InvalidOperationException>(() => context.PackageSorter.Sort(changes.PackageSet));
+        }
+
+        [Fact]
         public void RepositoryWithTwoFilesOfOnePackageVersion_IsRefused()
         {
             AddPackage("Tools", "1.0", fileName: "Tools-copy" + Constants.PackageExtension);

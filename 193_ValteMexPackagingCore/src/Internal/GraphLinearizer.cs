@@ -91,6 +91,11 @@ namespace ValteMex.Packaging.Core.Internal
                 }
             }
 
+            // A connected item on no path from a root lies in a component that has a cycle.
+            var walkedItems = new HashSet<T>(leafs.SelectMany(leaf => leaf.Item1));
+            if( items.Any(item => !walkedItems.Contains(item)) )
+                throw new InvalidOperationException("Cycle detected in graph - no root found.");
+
             var itemLists = new List<Tuple<HashSet<T>, List<List<T>>>>();
             foreach( var leaf in leafs )
             {
