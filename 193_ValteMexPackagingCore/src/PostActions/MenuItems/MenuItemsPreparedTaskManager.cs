@@ -28,7 +28,7 @@ namespace ValteMex.Packaging.Core.PostActions.MenuItems
             var tasks = new List<IPreparedTask>();
             foreach (var file in files)
             {
-                using (var stream = new FileStream(file, FileMode.Open))
+                using (var stream = new FileStream(file, FileMode.Open, FileAccess.Read))
                 {
                     tasks.Add(ParsePreparedTask(stream));
                 }
