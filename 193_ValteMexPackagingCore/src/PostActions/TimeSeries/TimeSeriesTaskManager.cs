@@ -43,7 +43,7 @@ namespace ValteMex.Packaging.Core.PostActions.TimeSeries
             var tasks = new List<IPreparedTask>();
             foreach (var file in files)
             {
-                using (var stream = new FileStream(file, FileMode.Open))
+                using (var stream = new FileStream(file, FileMode.Open, FileAccess.Read))
                 {
                     // One unreadable file throws and aborts creation of the whole manager.
                     tasks.Add(ParsePreparedTask(stream));
