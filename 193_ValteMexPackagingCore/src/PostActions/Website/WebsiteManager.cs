@@ -76,6 +76,8 @@ namespace ValteMex.Packaging.Core.PostActions.Website
 
                 foreach (string file in committedTask.Files)
                 {
+                    // Without a compiled root path, compiled output counts as disabled and its files are left.
+                    if (rootPath == null) continue;
                     string path = CombineWithinFolder(rootPath, file);
                     // Files already gone are skipped, but any delete failure aborts the whole
                     // update before committed-task records are cleared.
