@@ -9,6 +9,7 @@ using ValteMex.Orion.Core.Common.InformationService;
 using ValteMex.Orion.Core.Reporting;
 using ValteMex.Orion.Core.Reporting.Presenters.Text;
 using ValteMex.Reporting;
+using ValteMex.Reporting.Impl.Data.Aggregation;
 using ValteMex.Reporting.Impl.Data.Transform;
 using ValteMex.Reporting.Impl.Presentation;
 using ValteMex.Reporting.Impl.Rendering;
@@ -204,6 +205,17 @@ namespace Reporting.Tests
             string page = Render(new WebConsoleReport(OneTableReport(source, table), fields, new NodesService(rows), presenters));
 
             Assert.Contains("<tr class='dataRow'><td class='qqp0_c0' >core-sw1</td>\n<td class='qqp0_c1' >Charts_YK0_3</td>", page);
+        }
+
+        [Fact]
+        public void MinOfAGroupMergedIntoItsParentIsTheSmallerValue()
+        {
+            var min = new IntAggregate(Aggregate.Min, null);
+            min.Include(new object[] { 5 });
+            min.PushState();
+            min.Include(new object[] { 3 });
+            min.MergeState();
+            Assert.Equal(3L, min.CurrentValue(false));
         }
     }
 }

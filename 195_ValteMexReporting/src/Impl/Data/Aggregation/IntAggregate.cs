@@ -79,8 +79,14 @@ namespace ValteMex.Reporting.Impl.Data.Aggregation
             // Throws if there was no matching PushState. The popped outer state is folded into the
             // current inner one, so the merged total stays current.
             var oldstate = states.Pop();
+            if (mode == Aggregate.Min || mode == Aggregate.Max)
+            {
+                if (current.observations == 0 || (oldstate.observations > 0 && (mode == Aggregate.Min ? oldstate.value < current.value : oldstate.value > current.value)))
+                    current.value = oldstate.value;
+            }
+            else
+                current.value += oldstate.value;
             current.observations += oldstate.observations;
-            current.value += oldstate.value;
         }
 
         /// <summary>
