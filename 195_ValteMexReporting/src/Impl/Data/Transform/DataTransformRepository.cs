@@ -63,9 +63,12 @@ namespace ValteMex.Reporting.Impl.Data.Transform
                 _log.Error($"Exception experienced attempting to register transformer: '{item.TransformId}'", ex);
                 return;
             }
-            // A later registration with the same id replaces the earlier one. This write is not
-            // under _gate, unlike the reads.
-            _store[newItem.TransformId] = newItem;
+            // A later registration with the same id replaces the earlier one. This write is
+            // under _gate, like the reads.
+            lock (_gate)
+            {
+                _store[newItem.TransformId] = newItem;
+            }
         }
 
         /// <summary>
@@ -91,9 +94,8 @@ namespace ValteMex.Reporting.Impl.Data.Transform
             {
                 lock (_gate)
                 {
-                    // The lock only covers fetching the live values collection, not its later
-                    // enumeration.
-                    return _store.Values;
+                    // The lock covers taking a snapshot of the values, which is enumerated later.
+                    return new List<DataTransformer>(_store.Values);
                 }
             }
         }
