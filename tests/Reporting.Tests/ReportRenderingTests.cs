@@ -114,10 +114,11 @@ namespace Reporting.Tests
             };
         }
 
-        private static string Render(WebConsoleReport context)
+        private static string Render(WebConsoleReport context, int setups = 1)
         {
             var renderer = new ReportRenderer(context, provider => provider == TableRenderer.Moniker ? new TableRenderer() : null, (c, state) => { });
-            renderer.Setup();
+            for (int i = 0; i < setups; i++)
+                renderer.Setup();
             renderer.Initialize();
             var html = new StringWriter();
             renderer.Finish(new HtmlTextWriter(html));
@@ -205,6 +206,22 @@ namespace Reporting.Tests
             string page = Render(new WebConsoleReport(OneTableReport(source, table), fields, new NodesService(rows), presenters));
 
             Assert.Contains("<tr class='dataRow'><td class='qqp0_c0' >core-sw1</td>\n<td class='qqp0_c1' >Charts_YK0_3</td>", page);
+        }
+
+        [Fact]
+        public void ReportSetUpTwiceRendersItsTableOnce()
+        {
+            var fields = new CustomSwqlQueryTests.ColumnFields("Caption", "Vendor");
+            var source = new DataSource { RefId = Guid.NewGuid(), Type = DataSourceType.CustomSWQL, MasterEntity = "Orion.Nodes", CommandText = "SELECT N.Caption, N.Vendor FROM Orion.Nodes N" };
+            var table = new TableConfiguration
+            {
+                RefId = Guid.NewGuid(),
+                Columns = fields.GetFields().Select(f => new TableColumn { RefId = Guid.NewGuid(), Field = f, DisplayName = f.Name }).ToArray()
+            };
+
+            string page = Render(new WebConsoleReport(OneTableReport(source, table), fields, new NodesService()), setups: 2);
+
+            Assert.Contains("<tr class='dataRow'><td class='qqp0_c0' >core-sw1</td>", page);
         }
 
         [Fact]

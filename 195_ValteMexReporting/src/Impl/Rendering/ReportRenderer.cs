@@ -67,6 +67,7 @@ namespace ValteMex.Reporting.Impl.Rendering
 			{
 				_restrictToCell = cellId;
 			}
+			_renderers.Clear();
 			var cells = _reportContext.Configuration.Sections.SelectMany(x => x.Columns).SelectMany(x => x.Cells);
 			bool restrictToCell = _restrictToCell != Guid.Empty;
 			// The ordinal counts every cell in section, column and cell order, including skipped
@@ -85,10 +86,9 @@ namespace ValteMex.Reporting.Impl.Rendering
 				}
 				ordinalZero++;
 			}
-			// Prefixes are reserved for the count of kept renderers, but each prefix below adds
-			// the cell's ordinal across all cells. With a restriction, one kept cell at ordinal 5
-			// gets offset+5 even though only one slot was reserved.
-			_prefixOffset = _reportContext.ReservePrefixes(_renderers.Count);
+			// Prefixes are reserved for the count of all cells, since each prefix below adds
+			// the cell's ordinal across all cells, so offset+ordinal stays within the reserved slots.
+			_prefixOffset = _reportContext.ReservePrefixes(ordinalZero);
 
 			// Contexts, cell init and renderer Setup run only after all renderers are collected
 			// and the prefix offset is known, because Setup needs the final prefix.
