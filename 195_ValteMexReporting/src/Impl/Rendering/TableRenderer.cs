@@ -62,7 +62,10 @@ namespace ValteMex.Reporting.Impl.Rendering
 
 		public void Reset()
 		{
-			_validationMsgs.Clear();
+			if (_validationMsgs != null)
+			{
+				_validationMsgs.Clear();
+			}
 		}
 
 		public IEnumerable<KeyValuePair<string, string>> Validate()
