@@ -11,6 +11,7 @@ namespace ValteMex.Reporting.Models.Data
         /// <summary>
         /// Name-Value context values
         /// </summary>
+        [DataMember]
         public ContextValue[] Values { get; set; }
     }
 
