@@ -149,9 +149,8 @@ namespace ValteMex.Reporting.Models.Selection
         public override int GetHashCode()
         {
             // Rebuilds the reference from entity and property only so that it agrees with Equals;
-            // the hash is case-sensitive, so references differing only in case fall in different
-            // buckets.
-            return new FieldRef(EntityName, PropertyName).Data.GetHashCode();
+            // the hash ignores case, as Equals does.
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(new FieldRef(EntityName, PropertyName).Data);
         }
 
         public override string ToString()
