@@ -8,8 +8,8 @@ namespace ValteMex.Reporting.Models.Tables
     public class ReportDataRow : DataRow
     {
         /// <summary>
-        /// Null when the owning table has no InstanceSiteIdColumnIndex; otherwise the cell at that
-        /// index is unboxed to int?, which throws on a value of another boxed type.
+        /// Null when the owning table has no InstanceSiteIdColumnIndex or the cell is a database null;
+        /// otherwise the cell at that index is unboxed to int?, which throws on a value of another boxed type.
         /// </summary>
         public int? ServerOriginID
         {
@@ -18,7 +18,7 @@ namespace ValteMex.Reporting.Models.Tables
                 // The direct cast throws if the row belongs to a table other than ReportDataTable.
                 var table = (ReportDataTable) Table;
                 var instanceSiteIdColumnIndex = table.InstanceSiteIdColumnIndex;
-                return instanceSiteIdColumnIndex != null ? (int?)this[instanceSiteIdColumnIndex.Value] : null;
+                return instanceSiteIdColumnIndex != null && !IsNull(instanceSiteIdColumnIndex.Value) ? (int?)this[instanceSiteIdColumnIndex.Value] : null;
             }
         }
 
