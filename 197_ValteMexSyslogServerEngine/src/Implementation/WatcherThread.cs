@@ -23,9 +23,10 @@ namespace ValteMex.SyslogServer.Engine.Implementation
                 logger.Info("started for " + this.GetHashCode());
                 // The loop exits only when _func becomes null, so func must return regularly for
                 // shutdown to be noticed.
-                while (_func != null)
+                Action func;
+                while ((func = Volatile.Read(ref _func)) != null)
                 {
-                    _func();
+                    func();
                 }
                 logger.Info("stopped for " + this.GetHashCode());
             });
