@@ -94,7 +94,7 @@ namespace ValteMex.SyslogServer.SyslogAction
             val.Append(this.Date)
                 .Append(this.DateTimeStamp)
                 .Append("000000") //Static Date & TimeStamp in processed message.  This is required to keep back-compatibility with the Universal Device Pollers
-                .Append(TrimAndPrePadString(this.MilliSeconds.ToString(), TextPlaceHolder.MilliSeconds))
+                .Append(TrimAndPrePadString(this.MilliSeconds, TextPlaceHolder.MilliSeconds))
                 .Append(TrimAndPrePadString(this.LocalAddress, ipPlaceHolder))
                 .Append(TrimAndPrePadString(this.OriginalAddress, ipPlaceHolder))
                 .Append(TrimAndPrePadString(this.localPort.ToString(), TextPlaceHolder.Port))
