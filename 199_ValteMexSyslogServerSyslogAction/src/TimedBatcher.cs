@@ -101,7 +101,17 @@ namespace ValteMex.SyslogServer.SyslogAction
                             // never share one. The action sees the default scheduler, so work it
                             // waits on is not queued to the pair, which Complete closes.
                             Task.Factory.StartNew(
-                                () => this.batchAction.Invoke(itemsToFlush),
+                                () =>
+                                {
+                                    try
+                                    {
+                                        this.batchAction.Invoke(itemsToFlush);
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        logger.Error($"{this.GetType().Name} batch action failed for a batch of {itemsToFlush.Count} items.", ex);
+                                    }
+                                },
                                 default,
                                 TaskCreationOptions.DenyChildAttach | TaskCreationOptions.HideScheduler,
                                 this.outputScheduler.ConcurrentScheduler);
