@@ -101,9 +101,12 @@ namespace ValteMex.Licensing.Framework
                     res = culture.Equals(CultureInfo.InvariantCulture)
                         ? base.InternalGetResourceSet(culture, createIfNotExists, false)
                         : GetResourceSet(culture.Parent, createIfNotExists, false);
-                    // The result is cached under the requested culture too, so the fallback is
-                    // resolved once per culture.
-                    AddResourceSet(ResourceSets, culture, ref res);
+                    // A found set is cached under the requested culture too, so the fallback is
+                    // resolved once per culture. A missing one is not: AddResourceSet cannot add a key twice.
+                    if (res != null)
+                    {
+                        AddResourceSet(ResourceSets, culture, ref res);
+                    }
                 }
             }
             return res;

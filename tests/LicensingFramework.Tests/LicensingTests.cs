@@ -196,6 +196,15 @@ namespace LicensingFramework.Tests
             Assert.Contains("TestProductMaint", dialog.Text);
         }
 
+        [Fact]
+        public void ResourceManager_TypeWithoutResources_GivesNullEachTime()
+        {
+            // No .resources is embedded for this type, as for the splash form.
+            var resources = new InternalResourceManager(typeof(ActivationParameters));
+            Assert.Null(resources.GetObject("$this.Icon"));
+            Assert.Null(resources.GetObject("$this.Icon"));
+        }
+
         [Theory]
         [InlineData("/check:TestProductMaint;2020.2 /silent", 0)]
         [InlineData("/check:TestProductMaint /silent", 2)]

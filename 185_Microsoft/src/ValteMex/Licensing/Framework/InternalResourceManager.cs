@@ -147,7 +147,11 @@ namespace ValteMex.Licensing.Framework
 					resourceSet = culture.Equals(CultureInfo.InvariantCulture)
 						? base.InternalGetResourceSet(culture, createIfNotExists, false)
 						: GetResourceSet(culture.Parent, createIfNotExists, false);
-					AddResourceSet(this.ResourceSets, culture, ref resourceSet);
+					// A missing set is not cached: AddResourceSet cannot add a key twice.
+					if (resourceSet != null)
+					{
+						AddResourceSet(this.ResourceSets, culture, ref resourceSet);
+					}
 				}
 				#endregion SEARCH FOR THE RESOURCE AND CREATE THE RESOURCE SET
 			}
