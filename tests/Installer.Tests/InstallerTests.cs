@@ -36,7 +36,6 @@ namespace Installer.Tests
             {
                 string message = DetectUpgradeBlocker();
 
-                System.IO.File.WriteAllText("/tmp/msg.txt", message);
                 Assert.Contains("UpgradeIsNotPossibleSupportMessage Orion", message);
             }
             finally
