@@ -37,8 +37,7 @@ namespace ValteMex.Packaging.Core.Dependencies
             }
 
             // Get final package system
-            Func<IPackageIdentifier, IPackageInfo> packageInfoProvider = pid => availablePackages.FirstOrDefault(p => p.PackageId.Value == pid.PackageId.Value && p.Version == pid.Version)
-                ?? installedPackages.FirstOrDefault(p => p.PackageId.Value == pid.PackageId.Value && p.Version == pid.Version);
+            Func<IPackageIdentifier, IPackageInfo> packageInfoProvider = pid => availablePackages.Concat(installedPackages).FirstOrDefault(p => p.PackageId.Value == pid.PackageId.Value && p.Version == pid.Version);
             // Packages are looked up in the available list, then the installed list, by id and exact
             // version; a pair with no match in either yields null here.
             var newPackageSystem = this.GetResultingPackageSet(changeset, packageInfoProvider);
