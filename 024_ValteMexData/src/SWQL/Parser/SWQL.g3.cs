@@ -3,7 +3,7 @@ namespace ValteMex.Data.SWQL.Parser
     #pragma warning disable 168, 219
     #pragma warning disable 162
 
-    // Token constants, fields and attributes of this partial class are declared once, in SWQLParser.cs and SWQLParser.7.cs.
+    // Token constants, fields and attributes of this partial class are declared once, in SWQLParser.cs and SWQLParser.BacktrackingAndErrorReporting.cs.
     internal partial class SWQLParser : Antlr.Runtime.Parser
     {
 

@@ -8,7 +8,7 @@ namespace ValteMex.Data.SWQL.Parser
 
 // Rules of SWQL.g that the other partial files call: clauses (top, from, join, with), the logical,
 // equality and relational expression levels, and the small terminal rules. The trees they build
-// are the shapes SWQLTreeWalker matches; the follow sets are the ones in SWQLParser.8.cs.
+// are the shapes SWQLTreeWalker matches; the follow sets are the ones in SWQLParser.FollowSets.cs.
 internal partial class SWQLParser : Antlr.Runtime.Parser
 {
     // $ANTLR start "topClause"
