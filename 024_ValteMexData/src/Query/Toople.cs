@@ -303,8 +303,8 @@ namespace ValteMex.Data.Query
 
             for (int i = 0; i < FieldCount; ++i)
             {
-                object e1 = GetValue(i);
-                if (e1 == null)
+                object field = GetValue(i);
+                if (field == null)
                 {
                     if (other[i] != null)
                     {
@@ -312,9 +312,9 @@ namespace ValteMex.Data.Query
                     }
                 }
                 else
-                if (e1.GetType().IsArray)
+                if (field.GetType().IsArray)
                 {
-                    object[] array1 = ((Array)e1).Cast<object>().ToArray();
+                    object[] array1 = ((Array)field).Cast<object>().ToArray();
                     object[] array2 = (other[i] as Array)?.Cast<object>().ToArray();
 
                     if (array2 == null)
@@ -344,7 +344,7 @@ namespace ValteMex.Data.Query
                     }
                 }
                 else
-                if (!e1.Equals(other[i]))
+                if (!field.Equals(other[i]))
                 {
                     return false;
                 }
@@ -366,8 +366,8 @@ namespace ValteMex.Data.Query
 
                 for (int i = 0; i < values.Length; ++i)
                 {
-                    object t = GetValue(i);
-                    if (t == null)
+                    object field = GetValue(i);
+                    if (field == null)
                     {
                         // Null fields still change the hash, so where a null sits in the row
                         // counts.
@@ -375,21 +375,21 @@ namespace ValteMex.Data.Query
                     }
                     else
                     {
-                        if (t.GetType().IsArray)
+                        if (field.GetType().IsArray)
                         {
-                            object[] t1 = ((Array)t).Cast<object>().ToArray();
-                            for (int k = 0; k < t1.Length; ++k)
+                            object[] elements = ((Array)field).Cast<object>().ToArray();
+                            for (int k = 0; k < elements.Length; ++k)
                             {
-                                if (t1[k] != null)
+                                if (elements[k] != null)
                                 {
-                                    hash += t1[k].GetHashCode();
+                                    hash += elements[k].GetHashCode();
                                 }
                                 hash *= 23;
                             }
                         }
                         else
                         {
-                            hash += t.GetHashCode();
+                            hash += field.GetHashCode();
                             hash *= 23;
                         }
                     }

@@ -33,9 +33,9 @@ namespace ValteMex.Data.SubscriptionSWQL
             var parser = GetParser(query);
             // The text is parsed into an ANTLR tree first, and a tree walker then builds the typed
             // AST from that tree. Both steps must use the same grammar.
-            var tree2 = parser.subscription().Tree as CommonTree;
+            var tree = parser.subscription().Tree as CommonTree;
 
-            var commonTreeNodeStream = new CommonTreeNodeStream(tree2);
+            var commonTreeNodeStream = new CommonTreeNodeStream(tree);
 
             var sqt = new SWQLSubTreeWalker(commonTreeNodeStream);
             var subscription = sqt.subscription();

@@ -73,11 +73,11 @@ namespace ValteMex.InformationService.Linq.Core
         {
             var name = xElement.Attribute("name").Value;
             entityTypes.Add(name, xElement.Attribute("type").Value);
-            foreach (var xElement1 in xElement.Elements())
+            foreach (var child in xElement.Elements())
             {
-                if (xElement1.Name == ns + "property")
+                if (child.Name == ns + "property")
                 {
-                    var propertyName = xElement1.Attribute("name").Value;
+                    var propertyName = child.Attribute("name").Value;
                     if (!propertiesPerEntity.ContainsKey(name))
                     {
                         propertiesPerEntity.Add(name, new HashSet<string>());
@@ -85,15 +85,15 @@ namespace ValteMex.InformationService.Linq.Core
 
                     this.propertiesPerEntity[name].Add(propertyName);
                 }
-                if (xElement1.Name == ns + "entitySet")
+                if (child.Name == ns + "entitySet")
                 {
-                    foreach (var el in xElement1.Elements())
+                    foreach (var el in child.Elements())
                     {
                         // Only the first entity in each entity set is kept for that set name;
                         // later ones are still processed.
-                        if (!entitySets.ContainsKey(xElement1.Attribute("name").Value))
+                        if (!entitySets.ContainsKey(child.Attribute("name").Value))
                         {
-                            entitySets.Add(xElement1.Attribute("name").Value, el.Attribute("name").Value);
+                            entitySets.Add(child.Attribute("name").Value, el.Attribute("name").Value);
                         }
                         ProcessEntity(el);
                     }
@@ -164,10 +164,10 @@ namespace ValteMex.InformationService.Linq.Core
             }
             else
             {
-                var xElement2 = element.Elements().ToList();
-                if (xElement2.Count > 0 && xElement2[0].HasElements)
+                var children = element.Elements().ToList();
+                if (children.Count > 0 && children[0].HasElements)
                 {
-                    var innerType = xElement2[0].Elements().FirstOrDefault();
+                    var innerType = children[0].Elements().FirstOrDefault();
                     if (innerType != null)
                     {
                         name = innerType.Name.LocalName;

@@ -28,7 +28,7 @@ internal class OrderByReordering : SwqlTreeVisitor
 		// This records whether the call is for the outermost select. The field is cleared before
 		// children are visited so nested calls treat themselves as inner, and the finally block
 		// restores it even if a visit throws.
-		bool flag = isThisTopSelect;
+		bool isTopSelect = isThisTopSelect;
 		try
 		{
 			isThisTopSelect = false;
@@ -39,7 +39,7 @@ internal class OrderByReordering : SwqlTreeVisitor
 				// they sort first and inner ones act as tie-breakers.
 				AddOrderingsToList(selectClause.OrderBy);
 			}
-			bool flag2 = flag;
+			bool flag2 = isTopSelect;
 			// Only the outermost select keeps an ORDER BY, and a select with its own TOP or row
 			// window, whose rows depend on it.
 			IEnumerable<OrderByClause> orderBy = (flag2 || selectClause.Top.HasValue || selectClause.WithRows != null ? orderByClausesList : null);
@@ -86,7 +86,7 @@ internal class OrderByReordering : SwqlTreeVisitor
 		}
 		finally
 		{
-			isThisTopSelect = flag;
+			isThisTopSelect = isTopSelect;
 		}
 	}
 
@@ -139,51 +139,51 @@ internal class OrderByReordering : SwqlTreeVisitor
 	/// </summary>
 	protected RewritedResults RewriteOrderings(IEnumerable<OrderByClause> orderings, string alias, HashSet<string> existingAliases, IEnumerable<ColumnsClause> existingColumns)
 	{
-		List<ColumnsClause> list = null;
-		List<OrderByClause> list2 = new List<OrderByClause>();
+		List<ColumnsClause> newColumns = null;
+		List<OrderByClause> rewrittenOrderings = new List<OrderByClause>();
 		foreach (OrderByClause ordering in orderings)
 		{
 			Expression expression = ordering.Expr;
 			ColumnExpression columnExpression = expression as ColumnExpression;
 			if (columnExpression == null || (existingAliases != null && existingAliases.Contains(columnExpression.TableAlias)))
 			{
-				int num = 0;
+				int columnIndex = 0;
 				foreach (ColumnsClause existingColumn in existingColumns)
 				{
-					ColumnExpression columnExpression2 = existingColumn.Expression as ColumnExpression;
-					if (existingColumn.Expression == ordering.Expr || (columnExpression != null && columnExpression2 != null && columnExpression.TableAlias == columnExpression2.TableAlias && columnExpression.Name == columnExpression2.Name))
+					ColumnExpression existingColumnExpression = existingColumn.Expression as ColumnExpression;
+					if (existingColumn.Expression == ordering.Expr || (columnExpression != null && existingColumnExpression != null && columnExpression.TableAlias == existingColumnExpression.TableAlias && columnExpression.Name == existingColumnExpression.Name))
 					{
-						expression = new ColumnExpression(ordering.Expr.Type, alias, columnExpression?.ColumnAlias ?? existingColumn.Name, existingColumn.Name, num)
+						expression = new ColumnExpression(ordering.Expr.Type, alias, columnExpression?.ColumnAlias ?? existingColumn.Name, existingColumn.Name, columnIndex)
 						{
 							NavigationPath = columnExpression?.NavigationPath
 						};
 						break;
 					}
-					num++;
+					columnIndex++;
 				}
 				if (expression == ordering.Expr)
 				{
-					if (list == null)
+					if (newColumns == null)
 					{
 						// The incoming columns are copied once, so the select's own collection is
 						// never modified.
-						list = new List<ColumnsClause>(existingColumns);
-						existingColumns = list;
+						newColumns = new List<ColumnsClause>(existingColumns);
+						existingColumns = newColumns;
 					}
-					string text = ((columnExpression != null) ? columnExpression.Name : ("c" + num));
-					list.Add(new ColumnsClause(text, ordering.Expr));
-					expression = new ColumnExpression(expression.Type, alias, text, text, num)
+					string columnName = ((columnExpression != null) ? columnExpression.Name : ("c" + columnIndex));
+					newColumns.Add(new ColumnsClause(columnName, ordering.Expr));
+					expression = new ColumnExpression(expression.Type, alias, columnName, columnName, columnIndex)
 					{
 						NavigationPath = columnExpression?.NavigationPath
 					};
 				}
-				list2.Add(new OrderByClause
+				rewrittenOrderings.Add(new OrderByClause
 				{
 					OrderType = ordering.OrderType,
 					Expr = expression
 				});
 			}
 		}
-		return new RewritedResults(existingColumns, list2);
+		return new RewritedResults(existingColumns, rewrittenOrderings);
 	}
 }

@@ -162,27 +162,27 @@ public class SwqlTreeVisitor : ExpressionVisitor
 		// y!=q.
 		if ((node.NodeType == ExpressionType.Equal || node.NodeType == ExpressionType.NotEqual) && (node.Left.NodeType == ExpressionType.New || node.Left.NodeType == ExpressionType.MemberInit) && (node.Right.NodeType == ExpressionType.New || node.Right.NodeType == ExpressionType.MemberInit))
 		{
-			List<Expression> members = GetMembers(node.Left);
-			List<Expression> members2 = GetMembers(node.Right);
+			List<Expression> leftMembers = GetMembers(node.Left);
+			List<Expression> rightMembers = GetMembers(node.Right);
 			// Both sides need at least one member and the same member count.
-			if (!members.Any() || !members2.Any())
+			if (!leftMembers.Any() || !rightMembers.Any())
 			{
 				throw new Exception("Empty structures are not supported");
 			}
-			if (members.Count != members2.Count)
+			if (leftMembers.Count != rightMembers.Count)
 			{
 				throw new Exception("Left and right expressions have different number of member");
 			}
 			BinaryExpression binaryExpression = null;
-			for (int i = 0; i < members.Count; i++)
+			for (int i = 0; i < leftMembers.Count; i++)
 			{
-				BinaryExpression binaryExpression2 = ((node.NodeType != ExpressionType.Equal) ? Expression.NotEqual(members[i], members2[i]) : Expression.Equal(members[i], members2[i]));
+				BinaryExpression memberComparison = ((node.NodeType != ExpressionType.Equal) ? Expression.NotEqual(leftMembers[i], rightMembers[i]) : Expression.Equal(leftMembers[i], rightMembers[i]));
 				if (binaryExpression == null)
 				{
-					binaryExpression = binaryExpression2;
+					binaryExpression = memberComparison;
 					continue;
 				}
-				binaryExpression = ((node.NodeType != ExpressionType.Equal) ? Expression.OrElse(binaryExpression, binaryExpression2) : Expression.AndAlso(binaryExpression, binaryExpression2));
+				binaryExpression = ((node.NodeType != ExpressionType.Equal) ? Expression.OrElse(binaryExpression, memberComparison) : Expression.AndAlso(binaryExpression, memberComparison));
 			}
 			// The expanded tree is visited again so nested parts get the same rewrites.
 			return base.VisitBinary(binaryExpression);
@@ -199,15 +199,15 @@ public class SwqlTreeVisitor : ExpressionVisitor
 	private Expression CreateBinaryExpressionForSingleProperty(BinaryExpression node, bool leftSide)
 	{
 		Expression expression = (leftSide ? node.Left : node.Right);
-		Expression expression2 = expression;
+		Expression operand = expression;
 		// .Value is removed only when its target is itself a member access, so p.Value on a
 		// parameter is left as it is.
-		if (expression is MemberExpression { Expression: var expression3 } memberExpression && expression3.NodeType == ExpressionType.MemberAccess && memberExpression.Member.Name == "Value")
+		if (expression is MemberExpression { Expression: var valueTarget } memberExpression && valueTarget.NodeType == ExpressionType.MemberAccess && memberExpression.Member.Name == "Value")
 		{
-			expression2 = memberExpression.Expression;
+			operand = memberExpression.Expression;
 		}
-		Type propertyType = (((expression2 as MemberExpression).Member as PropertyInfo)).PropertyType;
-		BinaryExpression left = Expression.Equal(expression2, Expression.Convert(Expression.Constant(true), propertyType));
+		Type propertyType = (((operand as MemberExpression).Member as PropertyInfo)).PropertyType;
+		BinaryExpression left = Expression.Equal(operand, Expression.Convert(Expression.Constant(true), propertyType));
 		if (leftSide)
 		{
 			BinaryExpression binary = Expression.MakeBinary(node.NodeType, left, node.Right);

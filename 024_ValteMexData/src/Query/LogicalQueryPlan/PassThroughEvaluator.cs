@@ -90,9 +90,9 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
             yield return queryState;
             foreach (PreProcessorState state in queryState.SubQueries.Values)
             {
-                foreach (PreProcessorState state2 in GetStates(state))
+                foreach (PreProcessorState nestedState in GetStates(state))
                 {
-                    yield return state2;
+                    yield return nestedState;
                 }
             }
         }

@@ -122,9 +122,9 @@ namespace ValteMex.Data.Query.LogicalQueryPlan
 
                     case PropertyRefKind.ConceptualProperty:
                         // This is a conceptual key from the parent expansion so make sure we output it but not as a column.
-                        ColumnVarRef varRef2 = VarRefFactory.MakeColumnVarRef(column.PropertyRef);
-                        varRef2.XmlPath = column.XmlPath;
-                        varRefs.Add(varRef2);
+                        ColumnVarRef keyVarRef = VarRefFactory.MakeColumnVarRef(column.PropertyRef);
+                        keyVarRef.XmlPath = column.XmlPath;
+                        varRefs.Add(keyVarRef);
                         break;
 
                     // Any other property kind cannot be produced from a passthrough scan.

@@ -29,25 +29,25 @@ namespace ValteMex.Data.Query.Processor
 			/// </summary>
 			public bool Equals(IProperty x, IProperty y)
 			{
-				InheritedProperty val = x as InheritedProperty;
-				if (val != null)
+				InheritedProperty inheritedX = x as InheritedProperty;
+				if (inheritedX != null)
 				{
-					return Equals(val.OriginalProperty, y);
+					return Equals(inheritedX.OriginalProperty, y);
 				}
-				InheritedProperty val2 = y as InheritedProperty;
-				if (val2 != null)
+				InheritedProperty inheritedY = y as InheritedProperty;
+				if (inheritedY != null)
 				{
-					return Equals(x, val2.OriginalProperty);
+					return Equals(x, inheritedY.OriginalProperty);
 				}
 				return object.ReferenceEquals(x, y);
 			}
 
 			public int GetHashCode(IProperty obj)
 			{
-				InheritedProperty val = obj as InheritedProperty;
-				if (val != null)
+				InheritedProperty inherited = obj as InheritedProperty;
+				if (inherited != null)
 				{
-					return GetHashCode(val.OriginalProperty);
+					return GetHashCode(inherited.OriginalProperty);
 				}
 				return obj.GetHashCode();
 			}
@@ -259,12 +259,12 @@ namespace ValteMex.Data.Query.Processor
 			try
 			{
 				FederationExpressionEvaluator.EvaluationResult evaluationResult = expressionEvaluator.EvaluateExpressionForProviders(joinClause.OnFragment, state.Sources, null);
-				HashSet<string> hashSet = FlattenAcceptableProviders(evaluationResult.EntityRefProviders);
+				HashSet<string> joinProviders = FlattenAcceptableProviders(evaluationResult.EntityRefProviders);
 				// An ON condition that names no providers keeps the filter inherited from WHERE
 				// instead of clearing it.
-				if (hashSet != null && hashSet.Count > 0)
+				if (joinProviders != null && joinProviders.Count > 0)
 				{
-					acceptableProviders = hashSet;
+					acceptableProviders = joinProviders;
 					if (!evaluationResult.QueryPlanCacheable)
 					{
 						state.QueryPlanCacheable = evaluationResult.QueryPlanCacheable;
@@ -285,39 +285,39 @@ namespace ValteMex.Data.Query.Processor
 		/// </summary>
 		private static HashSet<string> FlattenAcceptableProviders(Dictionary<EntityRef, HashSet<string>> evaluationResultEntityRefProviders)
 		{
-			HashSet<string> hashSet = null;
+			HashSet<string> providers = null;
 			if (evaluationResultEntityRefProviders != null)
 			{
 				foreach (KeyValuePair<EntityRef, HashSet<string>> evaluationResultEntityRefProvider in evaluationResultEntityRefProviders)
 				{
-					if (hashSet == null)
+					if (providers == null)
 					{
-						hashSet = evaluationResultEntityRefProvider.Value;
+						providers = evaluationResultEntityRefProvider.Value;
 						continue;
 					}
-					hashSet.UnionWith(evaluationResultEntityRefProvider.Value);
+					providers.UnionWith(evaluationResultEntityRefProvider.Value);
 				}
-				return hashSet;
+				return providers;
 			}
-			return hashSet;
+			return providers;
 		}
 
 		internal override SwqlExpression Visit(SourceExpression source)
 		{
 			if (source.BaseEntityExpansionRequired && source.ExpressionKind == ExpressionKind.Source && source.Expression.ExpressionKind != ExpressionKind.Select && source.EntityRef != null)
 			{
-				List<IEntityType> list = new List<IEntityType>();
-				EnumerateTargetEntityTypes(source.EntityRef, list);
+				List<IEntityType> targetEntityTypes = new List<IEntityType>();
+				EnumerateTargetEntityTypes(source.EntityRef, targetEntityTypes);
 				// An empty list means nothing derived was readable and the root is not one the
 				// null-entity fallback covers, so the query cannot be answered.
-				if (list.Count == 0)
+				if (targetEntityTypes.Count == 0)
 				{
 					throw new ParserException($"No concrete entities are derived from entity {source.EntityRef.Entity.FullName}");
 				}
 				SourceExpression sourceExpression;
 				// The only target is the referenced entity itself, so no union is needed; the copy
 				// is rebuilt with expansion switched off so later passes leave it alone.
-				if (list[0].FullName == source.EntityRef.Entity.FullName && list.Count == 1)
+				if (targetEntityTypes[0].FullName == source.EntityRef.Entity.FullName && targetEntityTypes.Count == 1)
 				{
 					sourceExpression = (SourceExpression)base.Visit(source);
 					if (object.ReferenceEquals(sourceExpression, source))
@@ -330,33 +330,33 @@ namespace ValteMex.Data.Query.Processor
 				// the rewritten statement.
 				state.Restart = true;
 				sourceExpression = (SourceExpression)base.Visit(source);
-				if (list.Count == 1 && !list[0].Equals(nullEntity))
+				if (targetEntityTypes.Count == 1 && !targetEntityTypes[0].Equals(nullEntity))
 				{
-					return new SourceExpression(new EntityExpression(QualifiedName.ParseName(list[0].FullName)), sourceExpression.Alias, sourceExpression.Arguments);
+					return new SourceExpression(new EntityExpression(QualifiedName.ParseName(targetEntityTypes[0].FullName)), sourceExpression.Alias, sourceExpression.Arguments);
 				}
-				Dictionary<string, ProviderInfo> dictionary = GroupByProvider(list);
+				Dictionary<string, ProviderInfo> providerGroups = GroupByProvider(targetEntityTypes);
 				// With one provider group or fewer, every target type goes into one union chain
 				// built from the full list, including types that grouping skipped.
-				if (dictionary.Count <= 1)
+				if (providerGroups.Count <= 1)
 				{
-					return new SourceExpression(MakeSelectForProviderGroup(source, list), sourceExpression.Alias);
+					return new SourceExpression(MakeSelectForProviderGroup(source, targetEntityTypes), sourceExpression.Alias);
 				}
 				// Each provider gets its own union chain of derived selects, and the chains are
 				// then joined with distinct (not ALL) unions.
-				List<SelectStatement> list2 = dictionary.Select((KeyValuePair<string, ProviderInfo> p) => MakeSelectForProviderGroup(source, p.Value.Entities.Values)).ToList();
+				List<SelectStatement> providerSelects = providerGroups.Select((KeyValuePair<string, ProviderInfo> p) => MakeSelectForProviderGroup(source, p.Value.Entities.Values)).ToList();
 				SelectStatement subquery;
-				IEnumerable<UnionClause> unions = from s in list2.Skip(1)
+				IEnumerable<UnionClause> unions = from s in providerSelects.Skip(1)
 					select new UnionClause(s, distinct: true);
 				// A per-provider select that already holds unions cannot take more directly, so it
 				// is wrapped in an outer select over an internal alias and the other groups are
 				// unioned onto that.
-				if (list2[0].Unions.Count == 0)
+				if (providerSelects[0].Unions.Count == 0)
 				{
-					subquery = list2[0].ReplaceUnions(unions);
+					subquery = providerSelects[0].ReplaceUnions(unions);
 				}
 				else
 				{
-					subquery = MakeOuterSelectForSelect(list2[0], unions);
+					subquery = MakeOuterSelectForSelect(providerSelects[0], unions);
 				}
 				return new SourceExpression(subquery, sourceExpression.Alias);
 			}
@@ -376,7 +376,7 @@ namespace ValteMex.Data.Query.Processor
 
 		private Dictionary<string, ProviderInfo> GroupByProvider(IEnumerable<IEntityType> entityTypes)
 		{
-			Dictionary<string, ProviderInfo> dictionary = new Dictionary<string, ProviderInfo>(StringComparer.OrdinalIgnoreCase);
+			Dictionary<string, ProviderInfo> providers = new Dictionary<string, ProviderInfo>(StringComparer.OrdinalIgnoreCase);
 			foreach (IEntityType entityType in entityTypes)
 			{
 				IEntityTypeMapping map;
@@ -395,40 +395,40 @@ namespace ValteMex.Data.Query.Processor
 				// with no mapping.
 				if (expressionEvaluator.ServerList.ContainsKey(storageEntityType.ProviderName))
 				{
-					if (!dictionary.TryGetValue(storageEntityType.ProviderName, out var value))
+					if (!providers.TryGetValue(storageEntityType.ProviderName, out var value))
 					{
 						value = new ProviderInfo(storageEntityType.ProviderName);
-						dictionary.Add(value.ProviderName, value);
+						providers.Add(value.ProviderName, value);
 					}
 					value.IncrementRef();
 					value.Entities[entityType.Identity] = entityType;
 				}
 			}
-			return dictionary;
+			return providers;
 		}
 
 		private SelectStatement MakeSelectForDerivedEntity(IEntityType targetEntityType, EntityRef entityRef)
 		{
 			// Adds the precomputed date-function columns that belong to this entity reference to
 			// each branch, so every branch of the union has the same column set.
-			IEnumerable<ColumnExpression> enumerable = (from p in callsToBeReplaced
+			IEnumerable<ColumnExpression> functionColumns = (from p in callsToBeReplaced
 				where (p.Key.Parameters[0] as EntityExpression).PropertyRef.Parent == entityRef
 				select new ColumnExpression(RewriteFunctionCall(p.Key, targetEntityType), p.Value.Member));
 			// Inherited properties compare equal to their originals, so a property referenced
 			// through several inherited paths yields one column only.
-			ColumnExpression[] array = entityRef.PropertyRefs.Values.Select((PropertyRef p) => p.Property).Distinct(InheritanceAwarePropertyComparer.Default).Select((IProperty p) => GetExpressionForEntityType(targetEntityType, p))
-				.Concat(enumerable)
+			ColumnExpression[] columns = entityRef.PropertyRefs.Values.Select((PropertyRef p) => p.Property).Distinct(InheritanceAwarePropertyComparer.Default).Select((IProperty p) => GetExpressionForEntityType(targetEntityType, p))
+				.Concat(functionColumns)
 				.ToArray();
 			// A select needs at least one column; a NULL constant stands in when nothing was
 			// referenced.
-			if (array.Length == 0)
+			if (columns.Length == 0)
 			{
-				array = new ColumnExpression[1]
+				columns = new ColumnExpression[1]
 				{
 					new ColumnExpression(new ConstantExpression(ValueType.NULL, "NULL", TypeInformation.NullType), state.MakeColumnAlias())
 				};
 			}
-			SelectClause selectClause = new SelectClause(array);
+			SelectClause selectClause = new SelectClause(columns);
 			SourceExpression item = new SourceExpression(new EntityExpression(QualifiedName.ParseName(targetEntityType.FullName)), null);
 			FromClause fromClause = new FromClause(new SourceExpression[1] { item });
 			return new SelectStatement(selectClause, fromClause);
@@ -436,10 +436,10 @@ namespace ValteMex.Data.Query.Processor
 
 		private SelectStatement MakeOuterSelectForSelect(SelectStatement subquery, IEnumerable<UnionClause> unions)
 		{
-			string text = state.GenerateInternalAlias("SUB");
+			string alias = state.GenerateInternalAlias("SUB");
 			SelectClause selectClause = new SelectClause(from c in subquery.SelectClause.Columns
-				select new ColumnExpression(new EntityExpression(new QualifiedName(text), c.Alias), "", null, null, default(TypeInformation)));
-			SourceExpression item = new SourceExpression(subquery, text, null, true, null);
+				select new ColumnExpression(new EntityExpression(new QualifiedName(alias), c.Alias), "", null, null, default(TypeInformation)));
+			SourceExpression item = new SourceExpression(subquery, alias, null, true, null);
 			FromClause fromClause = new FromClause(new SourceExpression[1] { item });
 			return new SelectStatement(selectClause, fromClause, null, null, null, unions);
 		}
@@ -475,9 +475,9 @@ namespace ValteMex.Data.Query.Processor
 		{
 			// The root is used as is only when every referenced property is final and the root is
 			// mapped to storage; otherwise the derived types are walked.
-			bool flag = rootEntity.AllReferencedPropertiesAreFinal();
-			bool flag2 = HasEntityMapping(rootEntity);
-			if (flag && flag2)
+			bool allPropertiesFinal = rootEntity.AllReferencedPropertiesAreFinal();
+			bool hasEntityMapping = HasEntityMapping(rootEntity);
+			if (allPropertiesFinal && hasEntityMapping)
 			{
 				targetEntityTypes.Add((IEntityType)rootEntity.Entity);
 			}
@@ -525,11 +525,11 @@ namespace ValteMex.Data.Query.Processor
 				// always include entities; unmapped ones are skipped too.
 				if (!federationSettingsProvider.FederationEnabled && item.IsFederated)
 				{
-					if (!schema.GetEntityMapping(item.Identity, out var map2))
+					if (!schema.GetEntityMapping(item.Identity, out var derivedMap))
 					{
 						continue;
 					}
-					IStorageElement storageEntityType = map2.Partitions[0].MappingFragments[0].StorageEntityType;
+					IStorageElement storageEntityType = derivedMap.Partitions[0].MappingFragments[0].StorageEntityType;
 					if (!federationSettingsProvider.FederationEnabled && item.IsFederated)
 					{
 						IFederatedSiteInfo siteForProvider = siteRegistry.GetSiteForProvider(storageEntityType.ProviderName);

@@ -151,8 +151,8 @@ namespace ValteMex.PelvaRen.WebAccess.Core.Services.Utility
           }
             foreach (DataRow row in dt.Rows)
             {
-              int endlocation2 = dt.Columns.Count - 1;
-              for (j = 0; j <= endlocation2; j++)
+              int endLoc = dt.Columns.Count - 1;
+              for (j = 0; j <= endLoc; j++)
               {
                 // Every field is quoted and inner quotes are doubled, so a value with a comma or a
                 // quote stays one CSV field.
