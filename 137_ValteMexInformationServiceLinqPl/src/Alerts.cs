@@ -555,14 +555,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 
         /// <summary>
         /// The typed array is assigned to object[] through array covariance and is not copied.
-        /// Storing anything other than an Alerts into entities would throw
+        /// Storing anything other than an Alerts into that object[] would throw
         /// ArrayTypeMismatchException.
         /// </summary>
         static public void BulkDelete(SwisContext db, Alerts[] entitiesToDelete)
         {
-            SwisContext context = db;
-            object[] entities = entitiesToDelete;
-            SwisEntity.BulkDelete(context, entities);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
 
         }
 

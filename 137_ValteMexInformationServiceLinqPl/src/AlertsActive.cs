@@ -348,9 +348,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         static public void BulkDelete(SwisContext db, AlertsActive[] entitiesToDelete)
         {
-            SwisContext context = db;
-            object[] entities = entitiesToDelete;
-            SwisEntity.BulkDelete(context, entities);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
 
         }
 

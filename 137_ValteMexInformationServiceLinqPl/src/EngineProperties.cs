@@ -170,9 +170,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 
         public static void BulkDelete(SwisContext db, EngineProperties[] entitiesToDelete)
         {
-            SwisContext by = db;
-            object[] @as = entitiesToDelete;
-            SwisEntity.BulkDelete(by, @as);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
 
         public void Delete(SwisContext db)

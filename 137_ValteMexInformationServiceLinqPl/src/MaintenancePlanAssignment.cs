@@ -213,9 +213,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion {
         /// service in a single BulkDelete call.
         /// </summary>
         public static void BulkDelete(SwisContext db, MaintenancePlanAssignment[] entitiesToDelete) {
-            SwisContext by = db;
-            object[] value = entitiesToDelete;
-            SwisEntity.BulkDelete(by, value);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         /// <summary>

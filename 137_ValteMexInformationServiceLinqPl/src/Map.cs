@@ -217,9 +217,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion {
         /// in one call.
         /// </summary>
         public static void BulkDelete(SwisContext db, Map[] entitiesToDelete) {
-            SwisContext by = db;
-            object[] value = entitiesToDelete;
-            SwisEntity.BulkDelete(by, value);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         /// <summary>

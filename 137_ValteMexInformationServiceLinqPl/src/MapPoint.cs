@@ -174,9 +174,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion {
         /// Hands the whole array to one BulkDelete call as object[].
         /// </summary>
         public static void BulkDelete(SwisContext db, MapPoint[] entitiesToDelete) {
-            SwisContext by = db;
-            object[] value = entitiesToDelete;
-            SwisEntity.BulkDelete(by, value);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         /// <summary>

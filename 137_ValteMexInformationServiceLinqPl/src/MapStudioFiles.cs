@@ -393,9 +393,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion {
         /// Passes the whole array as object[] to one BulkDelete call.
         /// </summary>
         public static void BulkDelete(SwisContext db, MapStudioFiles[] entitiesToDelete) {
-            SwisContext by = db;
-            object[] value = entitiesToDelete;
-            SwisEntity.BulkDelete(by, value);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         /// <summary>

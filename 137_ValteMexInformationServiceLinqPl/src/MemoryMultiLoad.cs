@@ -238,9 +238,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion {
         /// Passes the array to BulkDelete as object[] in a single call.
         /// </summary>
         public static void BulkDelete(SwisContext db, MemoryMultiLoad[] entitiesToDelete) {
-            SwisContext by = db;
-            object[] value = entitiesToDelete;
-            SwisEntity.BulkDelete(by, value);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         /// <summary>

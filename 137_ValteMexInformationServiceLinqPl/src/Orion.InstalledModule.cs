@@ -255,10 +255,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// <param name="entitiesToDelete">the items to be deleted</param>
         public static void BulkDelete(ValteMex.InformationService.Linq.SwisContext db, InstalledModule[] entitiesToDelete)
         {
-            // The locals only rename the arguments. The array is passed on unchanged.
-            var ctx = db;
-            var entities = entitiesToDelete;
-            SwisEntity.BulkDelete(ctx, entities);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         /// <summary>
         ///  Deletes this InstalledModule instance from the SWIS.

@@ -163,11 +163,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// <param name="entitiesToDelete">the items to be deleted</param>
         public static void BulkDelete(ValteMex.InformationService.Linq.SwisContext db, LicenseSaturation[] entitiesToDelete)
         {
-            // The locals only rename the arguments. The array goes to SwisEntity.BulkDelete as
-            // given.
-            var ctx = db;
-            var entities = entitiesToDelete;
-            SwisEntity.BulkDelete(ctx, entities);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         /// <summary>
         ///  Deletes this LicenseSaturation instance from the SWIS.

@@ -220,10 +220,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// <param name="entitiesToDelete">the items to be deleted</param>
         public static void BulkDelete(ValteMex.InformationService.Linq.SwisContext db, Limitations[] entitiesToDelete)
         {
-            // The locals only rename the arguments. The array is passed on unchanged.
-            var ctx = db;
-            var entities = entitiesToDelete;
-            SwisEntity.BulkDelete(ctx, entities);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         /// <summary>
         ///  Deletes this Limitations instance from the SWIS.

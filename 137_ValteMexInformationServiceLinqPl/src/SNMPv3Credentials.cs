@@ -246,9 +246,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion {
         /// into it would throw at run time.
         /// </summary>
         public static void BulkDelete(SwisContext db, SNMPv3Credentials[] entitiesToDelete) {
-            SwisContext context = db;
-            object[] entities = entitiesToDelete;
-            SwisEntity.BulkDelete(context, entities);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
 
         public void Delete(SwisContext db) {

@@ -154,9 +154,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion {
         /// array, not a copy.
         /// </summary>
         public static void BulkDelete(SwisContext db, StatusInfo[] entitiesToDelete) {
-            SwisContext context = db;
-            object[] entities = entitiesToDelete;
-            SwisEntity.BulkDelete(context, entities);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
 
         public void Delete(SwisContext db) {

@@ -50,9 +50,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion {
         /// Array covariance lets the typed array pass as object[] without copying.
         /// </summary>
         public static void BulkDelete(SwisContext db, SwisFeature[] entitiesToDelete) {
-            SwisContext context = db;
-            object[] entities = entitiesToDelete;
-            SwisEntity.BulkDelete(context, entities);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
 
         public void Delete(SwisContext db) {

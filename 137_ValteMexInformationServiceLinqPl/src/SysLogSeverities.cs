@@ -67,9 +67,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion {
         /// The typed array is passed as object[] through covariance.
         /// </summary>
         public static void BulkDelete(SwisContext db, SysLogSeverities[] entitiesToDelete) {
-            SwisContext context = db;
-            object[] entities = entitiesToDelete;
-            SwisEntity.BulkDelete(context, entities);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
 
         public void Delete(SwisContext db) {

@@ -95,9 +95,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion {
         }
         
         public static void BulkDelete(SwisContext db, Technology[] entitiesToDelete) {
-            SwisContext context = db;
-            object[] entities = entitiesToDelete;
-            SwisEntity.BulkDelete(context, entities);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
 
         public void Delete(SwisContext db) {

@@ -413,12 +413,10 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion{
         
         /// <summary>
         /// Array covariance lets the typed array be passed as object[]. Writing anything other than
-        /// a Views into objectArray would throw ArrayTypeMismatchException.
+        /// a Views into that object[] would throw ArrayTypeMismatchException.
         /// </summary>
         public static void BulkDelete(ValteMex.InformationService.Linq.SwisContext db, ValteMex.InformationService.Linq.Plugins.OLM.Orion.Views[] entitiesToDelete) {
-            ValteMex.InformationService.Linq.SwisContext swisContext = db;
-            object[] objectArray = entitiesToDelete;
-            SwisEntity.BulkDelete(swisContext, objectArray);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(ValteMex.InformationService.Linq.SwisContext db) {

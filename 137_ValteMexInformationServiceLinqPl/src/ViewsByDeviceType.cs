@@ -101,9 +101,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion{
         /// Typed array passed as object[] through array covariance; the elements are not copied.
         /// </summary>
         public static void BulkDelete(ValteMex.InformationService.Linq.SwisContext db, ValteMex.InformationService.Linq.Plugins.OLM.Orion.ViewsByDeviceType[] entitiesToDelete) {
-            ValteMex.InformationService.Linq.SwisContext swisContext = db;
-            object[] objectArray = entitiesToDelete;
-            SwisEntity.BulkDelete(swisContext, objectArray);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(ValteMex.InformationService.Linq.SwisContext db) {

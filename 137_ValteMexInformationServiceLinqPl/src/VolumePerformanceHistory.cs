@@ -325,9 +325,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion{
         /// Typed array passed as object[] through array covariance.
         /// </summary>
         public static void BulkDelete(ValteMex.InformationService.Linq.SwisContext db, ValteMex.InformationService.Linq.Plugins.OLM.Orion.VolumePerformanceHistory[] entitiesToDelete) {
-            ValteMex.InformationService.Linq.SwisContext swisContext = db;
-            object[] objectArray = entitiesToDelete;
-            SwisEntity.BulkDelete(swisContext, objectArray);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         
         public void Delete(ValteMex.InformationService.Linq.SwisContext db) {

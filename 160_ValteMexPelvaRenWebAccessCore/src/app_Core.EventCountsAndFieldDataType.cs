@@ -35,8 +35,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 			}
 			catch (app_exception e)
 			{
-				app_exception adoExc = e;
-				PushError(adoExc);
+				PushError(e);
 				dtData = null;
 				EventCount = 0;
 				functionReturnValue = 1;
@@ -100,8 +99,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 				}
 				catch (app_exception e)
 				{
-					app_exception adoExc = e;
-					PushError(adoExc);
+					PushError(e);
 					dtFilterItem = null;
 					EventCount = 0;
 					functionReturnValue = 1;
@@ -123,8 +121,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 					}
 					catch (app_exception e)
 					{
-						app_exception adoExc = e;
-						PushError(adoExc);
+						PushError(e);
 						dtEventType = null;
 						EventCount = 0;
 						functionReturnValue = 1;
@@ -161,8 +158,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 						}
 						catch (app_exception e)
 						{
-							app_exception adoExc = e;
-							PushError(adoExc);
+							PushError(e);
 							dtData = null;
 							EventCount = 0;
 							functionReturnValue = 1;

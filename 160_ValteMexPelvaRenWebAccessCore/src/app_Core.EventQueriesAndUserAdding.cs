@@ -305,9 +305,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     }
                     catch ( app_exception ex)
                     {
-                        app_exception appException = ex;
-
-                        PushError(appException);
+                        PushError(ex);
                         sResult = "Could not obtain event type name.";
                         eventDT = null;
 
@@ -335,9 +333,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     }
                     catch ( app_exception ex)
                     {
-                        app_exception appException = ex;
-
-                        PushError(appException);
+                        PushError(ex);
                         eventDT = null;
                         sResult = "Could not obtain event field names.";
 
@@ -386,9 +382,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     }
                     catch (app_exception ex)
                     {
-                        app_exception appException = ex;
-
-                        PushError(appException);
+                        PushError(ex);
                         sResult = "Could not obtain event type name.";
                         eventDT = null;
 
@@ -416,9 +410,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     }
                     catch ( app_exception ex)
                     {
-                        app_exception appException = ex;
-
-                        PushError(appException);
+                        PushError(ex);
                         eventDT = null;
                         sResult = "Could not obtain event field names.";
 
@@ -472,9 +464,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                         }
                         catch ( app_exception ex)
                         {
-                            app_exception appException = ex;
-
-                            PushError(appException);
+                            PushError(ex);
                             fieldDT = null;
                             sResult = "Could not obtain event field names.";
 
@@ -629,9 +619,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch ( app_exception ex)
             {
-                app_exception appException = ex;
-
-                PushError(appException);
+                PushError(ex);
                 USR = null;
                 _UIDDT = null;
 
@@ -658,9 +646,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 }
                 catch ( app_exception ex)
                 {
-                    app_exception appException = ex;
-
-                    PushError(appException);
+                    PushError(ex);
                     USR = null;
                     _UDT = null;
 
@@ -686,8 +672,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch ( app_exception ex)
             {
-                app_exception appException = ex;
-                PushError(appException);
+                PushError(ex);
 
                 return 1;
             }
@@ -740,9 +725,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch ( app_exception ex)
             {
-                app_exception appException = ex;
-
-                PushError(appException);
+                PushError(ex);
                 USR = null;
                 RollbackAddUser();
 
@@ -822,9 +805,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch ( app_exception ex)
             {
-                app_exception appException = ex;
-
-                PushError(appException);
+                PushError(ex);
 
                 try
                 {
@@ -832,9 +813,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 }
                 catch ( app_exception ex1)
                 {
-                    app_exception appException1 = ex1;
-
-                    PushError(appException1);
+                    PushError(ex1);
 
                     try
                     {
@@ -842,8 +821,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     }
                     catch ( app_exception ex2)
                     {
-                        app_exception appException2 = ex2;
-                        PushError(appException2);
+                        PushError(ex2);
 
                         return 1;
                     }
@@ -886,9 +864,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception appException = ex;
-
-                PushError(appException);
+                PushError(ex);
                 UID = null;
                 _dT = null;
 

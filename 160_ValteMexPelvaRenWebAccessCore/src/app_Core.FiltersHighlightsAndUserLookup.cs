@@ -57,8 +57,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     // step with the caught exception. Every catch block in this file brackets its
                     // handling with these two calls.
                     ProjectData.SetProjectError(ERR);
-                    app_exception argerr2 = ERR;
-                    PushError(argerr2);
+                    PushError(ERR);
                     FLTR = null;
                     dt = null;
                     err_return = 1u;
@@ -89,8 +88,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR1)
                 {
                     ProjectData.SetProjectError(ERR1);
-                    app_exception argerr3 = ERR1;
-                    PushError(argerr3);
+                    PushError(ERR1);
                     err_return = 1u;
                     ProjectData.ClearProjectError();
                     return err_return;
@@ -117,8 +115,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR2)
                 {
                     ProjectData.SetProjectError(ERR2);
-                    app_exception argerr4 = ERR2;
-                    PushError(argerr4);
+                    PushError(ERR2);
                     try
                     {
                         dbSystem.RollbackTrans();
@@ -176,8 +173,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                         catch (app_exception ERR3)
                         {
                             ProjectData.SetProjectError(ERR3);
-                            app_exception argerr6 = ERR3;
-                            PushError(argerr6);
+                            PushError(ERR3);
                             // If the rollback fails, the connection is Reset as a last resort.
                             // Every failure path returns 1, and the first error is always pushed
                             // before the recovery errors.
@@ -188,8 +184,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                             catch (app_exception ERR4)
                             {
                                 ProjectData.SetProjectError(ERR4);
-                                app_exception argerr7 = ERR4;
-                                PushError(argerr7);
+                                PushError(ERR4);
                                 try
                                 {
                                     dbSystem.Reset();
@@ -197,8 +192,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                                 catch (app_exception ERR5)
                                 {
                                     ProjectData.SetProjectError(ERR5);
-                                    app_exception argerr8 = ERR5;
-                                    PushError(argerr8);
+                                    PushError(ERR5);
                                     err_return = 1u;
                                     ProjectData.ClearProjectError();
                                     return err_return;
@@ -239,8 +233,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR6)
                 {
                     ProjectData.SetProjectError(ERR6);
-                    app_exception argerr10 = ERR6;
-                    PushError(argerr10);
+                    PushError(ERR6);
                     try
                     {
                         dbSystem.RollbackTrans();
@@ -248,8 +241,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     catch (app_exception ERR7)
                     {
                         ProjectData.SetProjectError(ERR7);
-                        app_exception argerr11 = ERR7;
-                        PushError(argerr11);
+                        PushError(ERR7);
                         try
                         {
                             dbSystem.Reset();
@@ -257,8 +249,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                         catch (app_exception ERR8)
                         {
                             ProjectData.SetProjectError(ERR8);
-                            app_exception argerr12 = ERR8;
-                            PushError(argerr12);
+                            PushError(ERR8);
                             err_return = 1u;
                             ProjectData.ClearProjectError();
                             return err_return;
@@ -315,8 +306,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR)
                 {
                     ProjectData.SetProjectError(ERR);
-                    app_exception argerr1 = ERR;
-                    PushError(argerr1);
+                    PushError(ERR);
                     dt = null;
                     err_return = 1u;
                     ProjectData.ClearProjectError();
@@ -340,8 +330,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR1)
                 {
                     ProjectData.SetProjectError(ERR1);
-                    app_exception argerr3 = ERR1;
-                    PushError(argerr3);
+                    PushError(ERR1);
                     err_return = 1u;
                     ProjectData.ClearProjectError();
                     return err_return;
@@ -359,8 +348,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR2)
                 {
                     ProjectData.SetProjectError(ERR2);
-                    app_exception argerr4 = ERR2;
-                    PushError(argerr4);
+                    PushError(ERR2);
                     try
                     {
                         dbSystem.RollbackTrans();
@@ -368,8 +356,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     catch (app_exception ERR3)
                     {
                         ProjectData.SetProjectError(ERR3);
-                        app_exception argerr5 = ERR3;
-                        PushError(argerr5);
+                        PushError(ERR3);
                         try
                         {
                             dbSystem.Reset();
@@ -377,8 +364,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                         catch (app_exception ERR4)
                         {
                             ProjectData.SetProjectError(ERR4);
-                            app_exception argerr6 = ERR4;
-                            PushError(argerr6);
+                            PushError(ERR4);
                             err_return = 1u;
                             ProjectData.ClearProjectError();
                             return err_return;
@@ -404,8 +390,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR5)
                 {
                     ProjectData.SetProjectError(ERR5);
-                    app_exception argerr7 = ERR5;
-                    PushError(argerr7);
+                    PushError(ERR5);
                     try
                     {
                         dbSystem.RollbackTrans();
@@ -413,8 +398,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     catch (app_exception ERR6)
                     {
                         ProjectData.SetProjectError(ERR6);
-                        app_exception argerr8 = ERR6;
-                        PushError(argerr8);
+                        PushError(ERR6);
                         try
                         {
                             dbSystem.Reset();
@@ -422,8 +406,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                         catch (app_exception ERR7)
                         {
                             ProjectData.SetProjectError(ERR7);
-                            app_exception argerr9 = ERR7;
-                            PushError(argerr9);
+                            PushError(ERR7);
                             err_return = 1u;
                             ProjectData.ClearProjectError();
                             return err_return;
@@ -448,8 +431,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR8)
                 {
                     ProjectData.SetProjectError(ERR8);
-                    app_exception argerr10 = ERR8;
-                    PushError(argerr10);
+                    PushError(ERR8);
                     try
                     {
                         dbSystem.RollbackTrans();
@@ -457,8 +439,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     catch (app_exception ERR9)
                     {
                         ProjectData.SetProjectError(ERR9);
-                        app_exception argerr11 = ERR9;
-                        PushError(argerr11);
+                        PushError(ERR9);
                         try
                         {
                             dbSystem.Reset();
@@ -466,8 +447,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                         catch (app_exception ERR10)
                         {
                             ProjectData.SetProjectError(ERR10);
-                            app_exception argerr12 = ERR10;
-                            PushError(argerr12);
+                            PushError(ERR10);
                             err_return = 1u;
                             ProjectData.ClearProjectError();
                             return err_return;
@@ -519,8 +499,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR)
                 {
                     ProjectData.SetProjectError(ERR);
-                    app_exception argerr1 = ERR;
-                    PushError(argerr1);
+                    PushError(ERR);
                     HID = null;
                     dt = null;
                     err_return = 1u;
@@ -601,8 +580,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR)
                 {
                     ProjectData.SetProjectError(ERR);
-                    app_exception argerr1 = ERR;
-                    PushError(argerr1);
+                    PushError(ERR);
                     HighlightDataTable = null;
                     dt = null;
                     err_return = 1u;
@@ -664,8 +642,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR)
                 {
                     ProjectData.SetProjectError(ERR);
-                    app_exception argerr1 = ERR;
-                    PushError(argerr1);
+                    PushError(ERR);
                     HHLT = null;
                     dt = null;
                     err_return = 1u;
@@ -706,8 +683,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR3)
                 {
                     ProjectData.SetProjectError(ERR3);
-                    app_exception argerr3 = ERR3;
-                    PushError(argerr3);
+                    PushError(ERR3);
                     HHLT = null;
                     dt = null;
                     dt1 = null;
@@ -810,8 +786,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR)
                 {
                     ProjectData.SetProjectError(ERR);
-                    app_exception argerr1 = ERR;
-                    PushError(argerr1);
+                    PushError(ERR);
                     USR = null;
                     dt = null;
                     err_return = 1u;
@@ -868,8 +843,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception ERR)
                 {
                     ProjectData.SetProjectError(ERR);
-                    app_exception argerr1 = ERR;
-                    PushError(argerr1);
+                    PushError(ERR);
                     dt = null;
                     err_return = false;
                     ProjectData.ClearProjectError();

@@ -70,8 +70,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     // runtime's Err state mirrors the exception while it is handled and is cleared
                     // before the method returns.
                     ProjectData.SetProjectError(DBErr);
-                    app_exception e = DBErr;
-                    PushError(e);
+                    PushError(DBErr);
 
                     // HHLT is passed by ref, so setting it to null here also clears the caller's
                     // variable on this failure.
@@ -113,8 +112,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception DBErr)
                 {
                     ProjectData.SetProjectError(DBErr);
-                    app_exception e = DBErr;
-                    PushError(e);
+                    PushError(DBErr);
                     AddHighlightRet = 1U;
                     ProjectData.ClearProjectError();
                     // Database error.
@@ -139,8 +137,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception DBErr)
                 {
                     ProjectData.SetProjectError(DBErr);
-                    app_exception e = DBErr;
-                    PushError(e);
+                    PushError(DBErr);
 
                     try
                     {
@@ -233,8 +230,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                         catch (app_exception DBErr)
                         {
                             ProjectData.SetProjectError(DBErr);
-                            app_exception e = DBErr;
-                            PushError(e);
+                            PushError(DBErr);
                             try
                             {
                                 // The rollback discards the header row and any items inserted
@@ -245,8 +241,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                             catch (app_exception DBErr1)
                             {
                                 ProjectData.SetProjectError(DBErr1);
-                                app_exception e1 = DBErr1;
-                                PushError(e1);
+                                PushError(DBErr1);
                                 try
                                 {
                                     // Reset is tried only when the rollback itself fails.
@@ -257,8 +252,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                                 catch (app_exception DBErr1ResetError)
                                 {
                                     ProjectData.SetProjectError(DBErr1ResetError);
-                                    app_exception e2 = DBErr1ResetError;
-                                    PushError(e2);
+                                    PushError(DBErr1ResetError);
                                     AddHighlightRet = 1U;
                                     ProjectData.ClearProjectError();
                                     return AddHighlightRet;
@@ -303,8 +297,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception DBErr)
                 {
                     ProjectData.SetProjectError(DBErr);
-                    app_exception e = DBErr;
-                    PushError(e);
+                    PushError(DBErr);
                     try
                     {
                         dbSystem.RollbackTrans();
@@ -312,8 +305,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     catch (app_exception DBErr1)
                     {
                         ProjectData.SetProjectError(DBErr1);
-                        app_exception e1 = DBErr1;
-                        PushError(e1);
+                        PushError(DBErr1);
                         try
                         {
                             dbSystem.Reset();
@@ -321,8 +313,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                         catch (app_exception DBErr1ResetError)
                         {
                             ProjectData.SetProjectError(DBErr1ResetError);
-                            app_exception e2 = DBErr1ResetError;
-                            PushError(e2);
+                            PushError(DBErr1ResetError);
                             AddHighlightRet = 1U;
                             ProjectData.ClearProjectError();
                             return AddHighlightRet;
@@ -394,8 +385,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             catch (app_exception DBErr)
             {
                 ProjectData.SetProjectError(DBErr);
-                app_exception e = DBErr;
-                PushError(e);
+                PushError(DBErr);
 
                 HHLTable = null;
 
@@ -435,8 +425,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             catch (app_exception DBErr)
             {
                 ProjectData.SetProjectError(DBErr);
-                app_exception e = DBErr;
-                PushError(e);
+                PushError(DBErr);
                 ProjectData.ClearProjectError();
                 // Database error.
                 return 1U;
@@ -453,8 +442,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             catch (app_exception DBErr)
             {
                 ProjectData.SetProjectError(DBErr);
-                app_exception e = DBErr;
-                PushError(e);
+                PushError(DBErr);
                 try
                 {
                     // The rollback, then Reset if the rollback fails, follows the same recovery
@@ -464,8 +452,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception DBErr1)
                 {
                     ProjectData.SetProjectError(DBErr1);
-                    app_exception e1 = DBErr1;
-                    PushError(e1);
+                    PushError(DBErr1);
                     try
                     {
                         dbSystem.Reset();
@@ -473,8 +460,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     catch (app_exception DBErr1ResetError)
                     {
                         ProjectData.SetProjectError(DBErr1ResetError);
-                        app_exception e2 = DBErr1ResetError;
-                        PushError(e2);
+                        PushError(DBErr1ResetError);
                         ProjectData.ClearProjectError();
                         return 1U;
                     }
@@ -497,8 +483,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             catch (app_exception DBErr)
             {
                 ProjectData.SetProjectError(DBErr);
-                app_exception e = DBErr;
-                PushError(e);
+                PushError(DBErr);
                 try
                 {
                     dbSystem.RollbackTrans();
@@ -506,8 +491,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 catch (app_exception DBErr1)
                 {
                     ProjectData.SetProjectError(DBErr1);
-                    app_exception e1 = DBErr1;
-                    PushError(e1);
+                    PushError(DBErr1);
                     try
                     {
                         dbSystem.Reset();
@@ -515,8 +499,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     catch (app_exception DBErr1ResetError)
                     {
                         ProjectData.SetProjectError(DBErr1ResetError);
-                        app_exception e2 = DBErr1ResetError;
-                        PushError(e2);
+                        PushError(DBErr1ResetError);
                         ProjectData.ClearProjectError();
                         return 1U;
                     }
@@ -562,8 +545,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             catch (app_exception DBErr)
             {
                 ProjectData.SetProjectError(DBErr);
-                app_exception e = DBErr;
-                PushError(e);
+                PushError(DBErr);
                 // EventDataTable is a ref parameter, so on failure the caller's table is replaced
                 // by null rather than left as it was.
                 EventDataTable = null;
@@ -632,8 +614,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             catch (app_exception DBErr)
             {
                 ProjectData.SetProjectError(DBErr);
-                app_exception e = DBErr;
-                PushError(e);
+                PushError(DBErr);
                 EventDataTable = null;
                 EventFieldList = null;
                 ProjectData.ClearProjectError();
@@ -698,8 +679,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             catch (app_exception DBErr)
             {
                 ProjectData.SetProjectError(DBErr);
-                app_exception e = DBErr;
-                PushError(e);
+                PushError(DBErr);
                 EventDataTable = null;
                 EventFieldList = null;
                 ProjectData.ClearProjectError();
@@ -756,8 +736,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             catch (app_exception DBErr)
             {
                 ProjectData.SetProjectError(DBErr);
-                app_exception e = DBErr;
-                PushError(e);
+                PushError(DBErr);
                 ETID = null;
                 EventTypeList = null;
                 ProjectData.ClearProjectError();
@@ -831,8 +810,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             catch (app_exception DBErr)
             {
                 ProjectData.SetProjectError(DBErr);
-                app_exception e = DBErr;
-                PushError(e);
+                PushError(DBErr);
                 ETYP = null;
                 EventTypeTable = null;
                 ProjectData.ClearProjectError();
@@ -883,8 +861,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             catch (app_exception DBErr)
             {
                 ProjectData.SetProjectError(DBErr);
-                app_exception e = DBErr;
-                PushError(e);
+                PushError(DBErr);
                 ETYP = null;
                 EventTypeTable = null;
                 EventFieldsTable = null;

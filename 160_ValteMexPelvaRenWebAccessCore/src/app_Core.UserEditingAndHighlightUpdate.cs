@@ -38,8 +38,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 }
                 catch (app_exception ex)
                 {
-                    app_exception ex1 = ex;
-                    PushError(ex1);
+                    PushError(ex);
                     retVal = 1;
                     return retVal;
                 }
@@ -59,24 +58,21 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 }
                 catch (app_exception ex)
                 {
-                    app_exception ex1 = ex;
-                    PushError(ex1);
+                    PushError(ex);
                     try
                     {
                         dbSystem.RollbackTrans();
                     }
                     catch (app_exception exRollback)
                     {
-                        app_exception ex2 = exRollback;
-                        PushError(ex2);
+                        PushError(exRollback);
                         try
                         {
                             dbSystem.Reset();
                         }
                         catch (app_exception exReset)
                         {
-                            app_exception ex3 = exReset;
-                            PushError(ex3);
+                            PushError(exReset);
                         }
                     }
                     retVal = 1;
@@ -90,24 +86,21 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 }
                 catch (app_exception ex)
                 {
-                    app_exception ex1 = ex;
-                    PushError(ex1);
+                    PushError(ex);
                     try
                     {
                         dbSystem.RollbackTrans();
                     }
                     catch (app_exception exRollback)
                     {
-                        app_exception ex2 = exRollback;
-                        PushError(ex2);
+                        PushError(exRollback);
                         try
                         {
                             dbSystem.Reset();
                         }
                         catch (app_exception exReset)
                         {
-                            app_exception ex3 = exReset;
-                            PushError(ex3);
+                            PushError(exReset);
                             retVal = 1;
                             return retVal;
                         }
@@ -145,8 +138,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 }
                 catch (app_exception ex)
                 {
-                    app_exception ex1 = ex;
-                    PushError(ex1);
+                    PushError(ex);
                     dtTemp = null;
                     ret = 1;
                     return ret;
@@ -245,8 +237,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception ex1 = ex;
-                PushError(ex1);
+                PushError(ex);
                 USR = null;
                 dtTemp = null;
                 retVal = 1;
@@ -269,8 +260,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception ex1 = ex;
-                PushError(ex1);
+                PushError(ex);
                 retVal = 1;
                 return retVal;
                 
@@ -329,24 +319,21 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception ex1 = ex;
-                PushError(ex1);
+                PushError(ex);
                 try
                 {
                     dbSystem.RollbackTrans();
                 }
                 catch (app_exception exRollback)
                 {
-                    app_exception ex2 = exRollback;
-                    PushError(ex2);
+                    PushError(exRollback);
                     try
                     {
                         dbSystem.Reset();
                     }
                     catch (app_exception exReset)
                     {
-                        app_exception ex3 = exReset;
-                        PushError(ex3);
+                        PushError(exReset);
                         retVal = 1;
                         return retVal;
                     }
@@ -365,24 +352,21 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception ex1 = ex;
-                PushError(ex1);
+                PushError(ex);
                 try
                 {
                     dbSystem.RollbackTrans();
                 }
                 catch (app_exception exRollback)
                 {
-                    app_exception ex2 = exRollback;
-                    PushError(ex2);
+                    PushError(exRollback);
                     try
                     {
                         dbSystem.Reset();
                     }
                     catch (app_exception exReset)
                     {
-                        app_exception ex3 = exReset;
-                        PushError(ex3);
+                        PushError(exReset);
                         retVal = 1;
                         return retVal;
                     }
@@ -431,8 +415,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception ex1 = ex;
-                PushError(ex1);
+                PushError(ex);
                 HHLT = null;
                 dtTemp = null;
                 retVal = 1;
@@ -455,8 +438,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception ex1 = ex;
-                PushError(ex1);
+                PushError(ex);
                 retVal = 1;
                 return retVal;
             }
@@ -469,24 +451,21 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception ex1 = ex;
-                PushError(ex1);
+                PushError(ex);
                 try
                 {
                     dbSystem.RollbackTrans();
                 }
                 catch (app_exception exRollback)
                 {
-                    app_exception ex2 = exRollback;
-                    PushError(ex2);
+                    PushError(exRollback);
                     try
                     {
                         dbSystem.Reset();
                     }
                     catch (app_exception exReset)
                     {
-                        app_exception ex3 = exReset;
-                        PushError(ex3);
+                        PushError(exReset);
                         retVal = 1;
                         return retVal;
                     }
@@ -512,24 +491,21 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception ex1 = ex;
-                PushError(ex1);
+                PushError(ex);
                 try
                 {
                     dbSystem.RollbackTrans();
                 }
                 catch (app_exception exRollback)
                 {
-                    app_exception ex2 = exRollback;
-                    PushError(ex2);
+                    PushError(exRollback);
                     try
                     {
                         dbSystem.Reset();
                     }
                     catch (app_exception exReset)
                     {
-                        app_exception ex3 = exReset;
-                        PushError(ex3);
+                        PushError(exReset);
                         retVal = 1;
                         return retVal;
                     }
@@ -579,24 +555,21 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     }
                     catch (app_exception ex)
                     {
-                        app_exception ex1 = ex;
-                        PushError(ex1);
+                        PushError(ex);
                         try
                         {
                             dbSystem.RollbackTrans();
                         }
                         catch (app_exception exRollback)
                         {
-                            app_exception ex2 = exRollback;
-                            PushError(ex2);
+                            PushError(exRollback);
                             try
                             {
                                 dbSystem.Reset();
                             }
                             catch (app_exception exReset)
                             {
-                                app_exception ex3 = exReset;
-                                PushError(ex3);
+                                PushError(exReset);
                                 retVal = 1;
                                 return retVal;
                             }
@@ -627,24 +600,21 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception ex1 = ex;
-                PushError(ex1);
+                PushError(ex);
                 try
                 {
                     dbSystem.RollbackTrans();
                 }
                 catch (app_exception exRollback)
                 {
-                    app_exception ex2 = exRollback;
-                    PushError(ex2);
+                    PushError(exRollback);
                     try
                     {
                         dbSystem.Reset();
                     }
                     catch (app_exception exReset)
                     {
-                        app_exception ex3 = exReset;
-                        PushError(ex3);
+                        PushError(exReset);
                         retVal = 1;
                         return retVal;
                     }
@@ -680,8 +650,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception ex1 = ex;
-                PushError(ex1);
+                PushError(ex);
                 HHLT = null;
                 dtHighlights = null;
                 retVal = 1;
@@ -713,8 +682,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception ex)
             {
-                app_exception ex1 = ex;
-                PushError(ex1);
+                PushError(ex);
                 HHLT = null;
                 dtHighlights = null;
                 retVal = 1;
@@ -758,8 +726,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     }
                     catch (app_exception ex)
                     {
-                        app_exception ex1 = ex;
-                        PushError(ex1);
+                        PushError(ex);
                         break;
 
                     }

@@ -34,8 +34,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception e)
             {
-                app_exception AppErr = e;
-                throw AppErr;
+                throw e;
             }
             try
             {
@@ -43,8 +42,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             catch (app_exception e)
             {
-                app_exception AppErr = e;
-                throw AppErr;
+                throw e;
             }
 
             // Temp downloads are cleared on every startup. This needs a current HttpContext to map

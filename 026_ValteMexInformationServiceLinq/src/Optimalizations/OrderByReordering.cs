@@ -39,12 +39,11 @@ internal class OrderByReordering : SwqlTreeVisitor
 				// they sort first and inner ones act as tie-breakers.
 				AddOrderingsToList(selectClause.OrderBy);
 			}
-			bool flag2 = isTopSelect;
 			// Only the outermost select keeps an ORDER BY, and a select with its own TOP or row
 			// window, whose rows depend on it.
-			IEnumerable<OrderByClause> orderBy = (flag2 || selectClause.Top.HasValue || selectClause.WithRows != null ? orderByClausesList : null);
+			IEnumerable<OrderByClause> orderBy = (isTopSelect || selectClause.Top.HasValue || selectClause.WithRows != null ? orderByClausesList : null);
 			ReadOnlyCollection<ColumnsClause> columns = selectClause.Columns;
-			if (orderByClausesList != null && !flag2)
+			if (orderByClausesList != null && !isTopSelect)
 			{
 				HashSet<string> existingAliases = new AliasVisitor().GetAll(selectClause.From);
 				RewritedResults rewritedResults = RewriteOrderings(orderByClausesList, selectClause.Alias, existingAliases, selectClause.Columns);

@@ -170,9 +170,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.OLM
         /// </summary>
         public static void BulkDelete(SwisContext db, Tags[] entitiesToDelete)
         {
-            SwisContext context = db;
-            object[] entities = entitiesToDelete;
-            SwisEntity.BulkDelete(context, entities);
+            SwisEntity.BulkDelete(db, entitiesToDelete);
         }
         public void Delete(SwisContext db)
         { 

@@ -131,11 +131,9 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
 		}
 		public static void BulkDelete(SwisContext db, MenuBarChanges[] entitiesToDelete)
 		{
-			SwisContext context = db;
 			// The array is used as object[] through array covariance, without copying it. Storing
-			// a non-MenuBarChanges item through entities would throw ArrayTypeMismatchException.
-			object[] entities = entitiesToDelete;
-			SwisEntity.BulkDelete(context, entities);
+			// a non-MenuBarChanges item through that object[] would throw ArrayTypeMismatchException.
+			SwisEntity.BulkDelete(db, entitiesToDelete);
 		}
 		/// <summary>
 		/// Deletes this entity

@@ -160,9 +160,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
 		}
 		public static void BulkDelete(SwisContext db, MenuBars[] entitiesToDelete)
 		{
-			SwisContext context = db;
-			object[] entities = entitiesToDelete;
-			SwisEntity.BulkDelete(context, entities);
+			SwisEntity.BulkDelete(db, entitiesToDelete);
 		}
 		/// <summary>
 		/// Deletes this entity

@@ -202,11 +202,9 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
 		}
 		public static void BulkDelete(SwisContext db, MenuItemChanges[] entitiesToDelete)
 		{
-			SwisContext context = db;
 			// This is a covariant view of the caller's array with no copy, so the caller's array
 			// is what gets deleted.
-			object[] entities = entitiesToDelete;
-			SwisEntity.BulkDelete(context, entities);
+			SwisEntity.BulkDelete(db, entitiesToDelete);
 		}
 		/// <summary>
 		/// Deletes this entity

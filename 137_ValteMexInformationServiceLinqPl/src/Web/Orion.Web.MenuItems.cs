@@ -263,10 +263,8 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
 		}
 		public static void BulkDelete(SwisContext db, MenuItems[] entitiesToDelete)
 		{
-			SwisContext context = db;
 			// The array is passed as object[] without copying.
-			object[] entities = entitiesToDelete;
-			SwisEntity.BulkDelete(context, entities);
+			SwisEntity.BulkDelete(db, entitiesToDelete);
 		}
 		/// <summary>
 		/// Deletes this entity

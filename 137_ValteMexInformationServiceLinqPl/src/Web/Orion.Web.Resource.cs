@@ -190,10 +190,8 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
 		}
 		public static void BulkDelete(SwisContext db, Resource[] entitiesToDelete)
 		{
-			SwisContext context = db;
 			// The covariant array is passed on without a copy.
-			object[] entities = entitiesToDelete;
-			SwisEntity.BulkDelete(context, entities);
+			SwisEntity.BulkDelete(db, entitiesToDelete);
 		}
 		/// <summary>
 		/// Deletes this entity

@@ -185,10 +185,8 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion.Web
 		}
 		public static void BulkDelete(SwisContext db, ResourceSetting[] entitiesToDelete)
 		{
-			SwisContext context = db;
 			// The array is used as object[] without copying.
-			object[] entities = entitiesToDelete;
-			SwisEntity.BulkDelete(context, entities);
+			SwisEntity.BulkDelete(db, entitiesToDelete);
 		}
 		/// <summary>
 		/// Deletes this entity
