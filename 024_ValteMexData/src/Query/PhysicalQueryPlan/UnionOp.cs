@@ -35,7 +35,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
 
             toopleMetadata = new ToopleMetadata(fieldMetadata);
 
-			//UNI-16778: This code numbers columns by index regardless of whether they are aliased or not... somewhat arbitrary but not exactly wrong
+			//This code numbers columns by index regardless of whether they are aliased or not... somewhat arbitrary but not exactly wrong
 			var set0 = Children[0].ToopleMetadata;
 			foreach(OpBase child in Children.Skip(1))
 			{

@@ -36,10 +36,10 @@ namespace ValteMex.Data.Query.Processor
 		private JoinClause currentJoinClause;
 
 		/// <summary>
-		/// That's a fix for PRO-1326.
+		/// Sites from this version on can take a joined entity converted to a subquery.
 		/// The version of the earliest SWIS version that has the fix is 2020.2.
 		/// </summary>
-		private static readonly Version SwisVersionWithFixFor_PRO1326 = new Version(2020, 2);
+		private static readonly Version SwisVersionSafeForJoinToSubquery = new Version(2020, 2);
 
 		private readonly bool doPostConditionCheck;
 		private readonly bool expandSystemProperties;
@@ -247,7 +247,7 @@ namespace ValteMex.Data.Query.Processor
 
 			// Sites at or above version 2020.2, or with a known version below it handled below,
 			// decide the path; newer sites keep the subquery conversion.
-			if (!IsSiteAffectedBy_PRO1326(site))
+			if (!IsSiteUnsafeForJoinToSubquery(site))
 				return true;
 
 			// On affected sites the join is left as is and its computed columns are instead
@@ -333,9 +333,9 @@ namespace ValteMex.Data.Query.Processor
 		}
 
 		/// <summary>
-		/// Checks if a site has the fix for PRO-1326.
+		/// Checks if a site predates the SWIS version that takes a joined entity converted to a subquery.
 		/// </summary>
-		private static bool IsSiteAffectedBy_PRO1326(IFederatedSiteInfo siteInfo)
+		private static bool IsSiteUnsafeForJoinToSubquery(IFederatedSiteInfo siteInfo)
 		{
 			var version = siteInfo.SwisVersion;
 			// An unknown version is treated as affected, choosing the guarded path.
@@ -347,7 +347,7 @@ namespace ValteMex.Data.Query.Processor
 			else
 			{
 				// Example: 2020.1 is affected, 2020.2 and 2021.1 are not.
-				return version < SwisVersionWithFixFor_PRO1326;
+				return version < SwisVersionSafeForJoinToSubquery;
 			}
 		}
 

@@ -70,7 +70,7 @@ namespace ValteMex.Data.Query.Processor
 			// expander and sub-state, keyed by its Tag, and a replacement there is passed upward.
 			if (_processingSelect)
 			{
-				// Limit processing of possibly irrelevant SELECT statements for bug 567299. Only sub-views
+				// Limit processing of possibly irrelevant SELECT statements. Only sub-views
 				// need to be handled at this point (e.g implemented CDP entities).
 				PreProcessorState subprocessorState = _state.SubQueries[statement.Tag];
 				var subviewExpander = new EntityViewExpander();
@@ -117,7 +117,7 @@ namespace ValteMex.Data.Query.Processor
 					//Make the source view part of the select in the from clause
 					var sourceQuery = (SelectStatement) entityType.DefiningQuery;
 
-					// Bug 551576: the query can reference more properties of the entity than the SQL view has columns,
+					// The query can reference more properties of the entity than the SQL view has columns,
 					// so we need to add defaults for all missing columns.
 					var viewProperties = source.EntityRef.PropertyRefs.Values.Select(p => p.Property.Name);
 					// Columns are matched by alias to property name, so a view column without a
@@ -168,7 +168,7 @@ namespace ValteMex.Data.Query.Processor
 
 		ColumnExpression MakeDefaultValueColumn(Property property)
 		{
-			/* Bug 1463943: Hardcoding Unknown to have InstanceType.*/
+			/* Hardcoding Unknown to have InstanceType.*/
 			ConstantExpression constant;
 			// InstanceType is never null for a missing column: it is filled with the full name of
 			// the property's parent entity.

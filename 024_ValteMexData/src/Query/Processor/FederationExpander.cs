@@ -487,7 +487,7 @@ namespace ValteMex.Data.Query.Processor
 					{
 						PropertyRef targetPropertyRef = (propertyRef as SubQueryPropertyRef)?.TargetPropertyRef;
 
-						// Issue 6: unmap inherited properties, comparer handles comparisons
+						// Unmap inherited properties, comparer handles comparisons
 						if (!usedPropertyRefs.Add(targetPropertyRef ?? propertyRef))
 						{
 							// Already included

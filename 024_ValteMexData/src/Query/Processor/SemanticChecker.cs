@@ -456,7 +456,7 @@ namespace ValteMex.Data.Query.Processor
                     columnAliases.Add(processedColumn.Alias);
 
                     // if this is a computed column that is a sub-select from another entity
-                    // pass on the property metadata of that entity property to this computed column, SWQL-588
+                    // pass on the property metadata of that entity property to this computed column
                     IProperty columnProperty = null;
 
                     //WE DO ONLY CREATE XMLPATHPROPERTY when THIS IS SELECT as computed column, this will help to do the SWQL switch from SELECT to PATH
