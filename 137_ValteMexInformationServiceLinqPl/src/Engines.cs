@@ -825,14 +825,14 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 			// The type name passed here must stay equal to the EntityAttribute value
 			// "Orion.Engines", or creation targets a different entity type. The result is the
 			// object returned by SwisEntity.Create, which need not be entityToCreate itself.
-			return (Engines)SwisEntity.Create<Engines>(db, "Orion.Engines", entityToCreate);
+			return SwisEntity.Create<Engines>(db, "Orion.Engines", entityToCreate);
 		}
 
 		public Engines Create(SwisContext db)
 		{
 			// Instance form of Create that passes this entity. Use the returned object rather than
 			// assuming this one was changed.
-			return (Engines)SwisEntity.Create<Engines>(db, "Orion.Engines", this);
+			return SwisEntity.Create<Engines>(db, "Orion.Engines", this);
 		}
 
 		/// <summary>
@@ -841,14 +841,14 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 		/// </summary>
 		public static Engines Read(SwisContext db, System.String Uri)
 		{
-			return (Engines)SwisEntity.Read<Engines>(db, Uri);
+			return SwisEntity.Read<Engines>(db, Uri);
 		}
 
 		public Engines Read(SwisContext db)
 		{
 			// Reads using this entity's own Uri and returns the object SwisEntity.Read gives back.
 			// This instance is not refreshed by the call itself.
-			return (Engines)SwisEntity.Read<Engines>(db, Uri);
+			return SwisEntity.Read<Engines>(db, Uri);
 		}
 
 		/// <summary>

@@ -168,7 +168,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
             get 
             {
                 // The value depends on the most recent GetNode call. No query is made here.
-                List<Nodes> associatedNodeList = (List<Nodes>)CastCollection<Nodes>(_Node as global::System.Collections.IList);
+                List<Nodes> associatedNodeList = CastCollection<Nodes>(_Node as global::System.Collections.IList);
                 return associatedNodeList != null
                     ? associatedNodeList.ToList<Nodes>()
                     : null;

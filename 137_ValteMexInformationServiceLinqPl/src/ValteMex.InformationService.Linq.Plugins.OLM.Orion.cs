@@ -142,12 +142,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static ActionAssignmentProperties Create(SwisContext db, ActionAssignmentProperties entityToCreate)
         {
-            return (ActionAssignmentProperties)SwisEntity.Create<ActionAssignmentProperties>(db, "Orion.ActionAssignmentProperties", entityToCreate);
+            return SwisEntity.Create<ActionAssignmentProperties>(db, "Orion.ActionAssignmentProperties", entityToCreate);
         }
         
         public ActionAssignmentProperties Create(SwisContext db)
         {
-            return (ActionAssignmentProperties)SwisEntity.Create<ActionAssignmentProperties>(db, "Orion.ActionAssignmentProperties", this);
+            return SwisEntity.Create<ActionAssignmentProperties>(db, "Orion.ActionAssignmentProperties", this);
         }
         
         /// <summary>
@@ -507,12 +507,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public static Actions Create(SwisContext db, Actions entityToCreate)
         {
-            return (Actions)SwisEntity.Create<Actions>(db, "Orion.Actions", entityToCreate);
+            return SwisEntity.Create<Actions>(db, "Orion.Actions", entityToCreate);
         }
         
         public Actions Create(SwisContext db)
         {
-            return (Actions)SwisEntity.Create<Actions>(db, "Orion.Actions", this);
+            return SwisEntity.Create<Actions>(db, "Orion.Actions", this);
         }
         
         public static Actions Read(SwisContext db, string Uri)
@@ -720,12 +720,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         
         public static ActionsAssignments Create(SwisContext db, ActionsAssignments entityToCreate)
         {
-            return (ActionsAssignments)SwisEntity.Create<ActionsAssignments>(db, "Orion.ActionsAssignments", entityToCreate);
+            return SwisEntity.Create<ActionsAssignments>(db, "Orion.ActionsAssignments", entityToCreate);
         }
         
         public ActionsAssignments Create(SwisContext db)
         {
-            return (ActionsAssignments)SwisEntity.Create<ActionsAssignments>(db, "Orion.ActionsAssignments", this);
+            return SwisEntity.Create<ActionsAssignments>(db, "Orion.ActionsAssignments", this);
         }
         
         public static ActionsAssignments Read(SwisContext db, string Uri)
@@ -815,12 +815,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         
         public static ActionSchedules Create(SwisContext db, ActionSchedules entityToCreate)
         {
-            return (ActionSchedules)SwisEntity.Create<ActionSchedules>(db, "Orion.ActionSchedules", entityToCreate);
+            return SwisEntity.Create<ActionSchedules>(db, "Orion.ActionSchedules", entityToCreate);
         }
         
         public ActionSchedules Create(SwisContext db)
         {
-            return (ActionSchedules)SwisEntity.Create<ActionSchedules>(db, "Orion.ActionSchedules", this);
+            return SwisEntity.Create<ActionSchedules>(db, "Orion.ActionSchedules", this);
         }
         
         public static ActionSchedules Read(SwisContext db, string Uri)
@@ -966,12 +966,12 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         
         public static ActionsProperties Create(SwisContext db, ActionsProperties entityToCreate)
         {
-            return (ActionsProperties)SwisEntity.Create<ActionsProperties>(db, "Orion.ActionsProperties", entityToCreate);
+            return SwisEntity.Create<ActionsProperties>(db, "Orion.ActionsProperties", entityToCreate);
         }
         
         public ActionsProperties Create(SwisContext db)
         {
-            return (ActionsProperties)SwisEntity.Create<ActionsProperties>(db, "Orion.ActionsProperties", this);
+            return SwisEntity.Create<ActionsProperties>(db, "Orion.ActionsProperties", this);
         }
         
         public static ActionsProperties Read(SwisContext db, string Uri)

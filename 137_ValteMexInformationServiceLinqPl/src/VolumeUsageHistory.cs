@@ -325,13 +325,13 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 
         public static VolumeUsageHistory Read(SwisContext db, string Uri)
         {
-            return (VolumeUsageHistory)SwisEntity.Read<VolumeUsageHistory>(db, Uri);;
+            return SwisEntity.Read<VolumeUsageHistory>(db, Uri);;
         }
         
         public VolumeUsageHistory Read(SwisContext db)
         {
             // This instance must already carry a Uri.
-            return (VolumeUsageHistory)SwisEntity.Read<VolumeUsageHistory>(db, this.Uri);;
+            return SwisEntity.Read<VolumeUsageHistory>(db, this.Uri);;
         }
 
         public static void Update(SwisContext db, VolumeUsageHistory entityToUpdate, string[] propertySet = null)

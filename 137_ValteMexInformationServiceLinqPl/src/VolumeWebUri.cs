@@ -173,13 +173,13 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 
         public static VolumeWebUri Read(SwisContext db, string Uri)
         {
-            return (VolumeWebUri)SwisEntity.Read<VolumeWebUri>(db, Uri);;
+            return SwisEntity.Read<VolumeWebUri>(db, Uri);;
         }
         
         public VolumeWebUri Read(SwisContext db)
         {
             // Reads by this instance's Uri without changing this object.
-            return (VolumeWebUri)SwisEntity.Read<VolumeWebUri>(db, this.Uri);;
+            return SwisEntity.Read<VolumeWebUri>(db, this.Uri);;
         }
 
         public static void Update(SwisContext db, VolumeWebUri entityToUpdate, string[] propertySet = null)

@@ -196,7 +196,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 
         public static VolumesCustomProperties Read(SwisContext db, string Uri)
         {
-            return (VolumesCustomProperties)SwisEntity.Read<VolumesCustomProperties>(db, Uri);;
+            return SwisEntity.Read<VolumesCustomProperties>(db, Uri);;
         }
         
         /// <summary>
@@ -205,7 +205,7 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
         /// </summary>
         public VolumesCustomProperties Read(SwisContext db)
         {
-            return (VolumesCustomProperties)SwisEntity.Read<VolumesCustomProperties>(db, this.Uri);;
+            return SwisEntity.Read<VolumesCustomProperties>(db, this.Uri);;
         }
 
         /// <summary>

@@ -176,13 +176,13 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 
         public static VolumesForecastCapacity Read(SwisContext db, string Uri)
         {
-            return (VolumesForecastCapacity)SwisEntity.Read<VolumesForecastCapacity>(db, Uri);;
+            return SwisEntity.Read<VolumesForecastCapacity>(db, Uri);;
         }
         
         public VolumesForecastCapacity Read(SwisContext db)
         {
             // Reads by this instance's Uri, so the Uri must already be set.
-            return (VolumesForecastCapacity)SwisEntity.Read<VolumesForecastCapacity>(db, this.Uri);;
+            return SwisEntity.Read<VolumesForecastCapacity>(db, this.Uri);;
         }
 
         public static void Update(SwisContext db, VolumesForecastCapacity entityToUpdate, string[] propertySet = null)

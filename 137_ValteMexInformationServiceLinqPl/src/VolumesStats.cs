@@ -354,13 +354,13 @@ namespace ValteMex.InformationService.Linq.Plugins.OLM.Orion
 
         public static VolumesStats Read(SwisContext db, string Uri)
         {
-            return (VolumesStats)SwisEntity.Read<VolumesStats>(db, Uri);;
+            return SwisEntity.Read<VolumesStats>(db, Uri);;
         }
         
         public VolumesStats Read(SwisContext db)
         {
             // Uses the current Uri of this instance. It does not refresh this object.
-            return (VolumesStats)SwisEntity.Read<VolumesStats>(db, this.Uri);;
+            return SwisEntity.Read<VolumesStats>(db, this.Uri);;
         }
 
         public static void Update(SwisContext db, VolumesStats entityToUpdate, string[] propertySet = null)

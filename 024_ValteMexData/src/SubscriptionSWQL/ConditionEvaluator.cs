@@ -219,7 +219,7 @@ namespace ValteMex.Data.SubscriptionSWQL
         {
             // An unknown operand makes NOT, IS NULL and IS NOT NULL unknown too, never true or
             // false.
-            var operandClosureResult = (IComparable)unaryExpression.Operand.Accept(this);
+            var operandClosureResult = unaryExpression.Operand.Accept(this);
             if ((operandClosureResult) is PropertyNotFound)
             {
                 return PropertyNotFound.Empty;
@@ -303,7 +303,7 @@ namespace ValteMex.Data.SubscriptionSWQL
 
         public override IComparable Visit(ConstantExpression constantExpression)
         {
-            return (IComparable)constantExpression.Value;
+            return constantExpression.Value;
         }
 
         public override IComparable Visit(NullConstantExpression nullConstantExpression)

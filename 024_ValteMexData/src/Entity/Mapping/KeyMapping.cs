@@ -56,7 +56,7 @@ namespace ValteMex.Data.Entity.Mapping
 
             // Walks up from the fragment through its partition to the EntityTypeMapping, then
             // takes that mapping's first fragment as the primary table.
-            MappingFragment principalTable = ((EntityMappingPartition)((EntityTypeMapping)mappingFragmentParent.Parent.Parent).Partitions.FirstOrDefault())?.MappingFragments.FirstOrDefault();
+            MappingFragment principalTable = ((EntityTypeMapping)mappingFragmentParent.Parent.Parent).Partitions.FirstOrDefault()?.MappingFragments.FirstOrDefault();
 
             // StorageEntityType is dereferenced without a null check here and at the Destination
             // check below, so this relies on the fragments having bound their storage entity.

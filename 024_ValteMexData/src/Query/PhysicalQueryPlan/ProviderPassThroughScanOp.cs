@@ -109,7 +109,7 @@ namespace ValteMex.Data.Query.PhysicalQueryPlan
             {
                 // Entities without a property reference, or with no matching column, are left as
                 // they are.
-                return entityExpression.PropertyRef != null && this.propertyRefToColumnMap.TryGetValue(entityExpression.PropertyRef.Identity, out var columnExpression) ? (SwqlExpression)columnExpression.Expression : entityExpression;
+                return entityExpression.PropertyRef != null && this.propertyRefToColumnMap.TryGetValue(entityExpression.PropertyRef.Identity, out var columnExpression) ? columnExpression.Expression : entityExpression;
             }
         }
 

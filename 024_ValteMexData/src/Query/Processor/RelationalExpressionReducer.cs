@@ -58,10 +58,10 @@ namespace ValteMex.Data.Query.Processor {
 		internal override SwqlExpression Visit(BinaryExpression binary) {
 			if (binary.ExpressionKind == ExpressionKind.And || binary.ExpressionKind == ExpressionKind.Or) {
 				// Rewrite both left and right.
-				var left = (SwqlExpression) binary.Left.Accept<SwqlExpression>(this);
+				var left = binary.Left.Accept<SwqlExpression>(this);
 				// Both sides are visited before either result is checked, so propertyCollector
 				// sees matches on both sides, even under an Or that is later dropped.
-				var right = (SwqlExpression) binary.Right.Accept<SwqlExpression>(this);
+				var right = binary.Right.Accept<SwqlExpression>(this);
 
 				// If they both came back through, return a similar binary expression.
 				if (left != null && right != null) {

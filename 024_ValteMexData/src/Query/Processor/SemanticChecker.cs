@@ -1059,7 +1059,7 @@ namespace ValteMex.Data.Query.Processor
                                   srcEntityName, entityExpression.FullName));
             }
 
-            var entity = (EntityType)entityRef.Entity;
+            var entity = entityRef.Entity;
             var navChain = new List<NavigationProperty>();
             // Build a navigation chain
             foreach (string navPropertyName in navigationPropertyNames)
@@ -1078,11 +1078,11 @@ namespace ValteMex.Data.Query.Processor
                 // relationship is walked backwards to its source.
                 if (entity == navigationProperty.Relationship.Source.EntityType || entity.InheritsFrom(navigationProperty.Relationship.Source.EntityType.Identity) || navigationProperty.Relationship.Source.EntityType.InheritsFrom(entity.Identity))
                 {
-                    entity = (EntityType)navigationProperty.Relationship.Target.EntityType;
+                    entity = navigationProperty.Relationship.Target.EntityType;
                 }
                 else
                 {
-                    entity = (EntityType)navigationProperty.Relationship.Source.EntityType;
+                    entity = navigationProperty.Relationship.Source.EntityType;
                 }
             }
 

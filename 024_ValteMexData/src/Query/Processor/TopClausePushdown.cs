@@ -494,7 +494,7 @@ namespace ValteMex.Data.Query.Processor
 				// we also need to redefine those outer query functions to refer to their values calculated in the inner query
 				foreach (var pair in groupingFunctionReplacements)
 				{
-					var subqueryFunction = (SwqlExpression)pair.Key.Accept(subqueryReferenceUnwrapper);
+					var subqueryFunction = pair.Key.Accept(subqueryReferenceUnwrapper);
 
 					// if ORDER BY or other trees refers to the same grouping() function reference, the same column is reused to store the result of it
 					ColumnExpression column;

@@ -96,7 +96,7 @@ namespace ValteMex.Data.Query.Processor
                 // lookups never mix with the outer query's.
                 var subQueryState = this.state.SubQueries[statement.Tag];
                 var typeValidator = new TypeValidator(functionRegistry);
-                return typeValidator.Process((SelectStatement)statement, subQueryState);
+                return typeValidator.Process(statement, subQueryState);
             }
 
             // we are only interested when processing a subquery, so toggle the flag on and off
