@@ -21,7 +21,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 
             if (!bInitialized)
             {
-                PushError(new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 functionReturnValue = 1u;
                 return functionReturnValue;
             }
@@ -61,7 +61,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 
             if (!bInitialized)
             {
-                PushError(new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 functionReturnValue = false;
                 return functionReturnValue;
             }
@@ -282,7 +282,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 
             if (!bInitialized)
             {
-                PushError(new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 functionReturnValue = 1u;
                 return functionReturnValue;
             }
@@ -315,7 +315,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 
             if (!bInitialized)
             {
-                PushError(new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 functionReturnValue = 1u;
                 return functionReturnValue;
             }

@@ -21,7 +21,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 
 			if (!bInitialized)
 			{
-				PushError(new app_exception(1, "Application core Not yet initialized.", app_exception.errSeverity.Critical));
+				PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core Not yet initialized.", app_exception.errSeverity.Critical));
 				functionReturnValue = 1;
 				return functionReturnValue;
 			} // !bInitialized
@@ -317,7 +317,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 
 			if (!bInitialized)
 			{
-				PushError(new app_exception(1, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+				PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
 				functionReturnValue = 1;
 				return functionReturnValue;
 			} // bInitialized
@@ -469,7 +469,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 
 			if (!bInitialized)
 			{
-				PushError(new app_exception(1, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+				PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
 				functionReturnValue = 1;
 				return functionReturnValue;
 			} // bInitialized

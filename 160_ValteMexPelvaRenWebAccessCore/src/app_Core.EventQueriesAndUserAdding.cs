@@ -19,7 +19,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(1, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1;
             }
 
@@ -241,7 +241,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized) 
             {
-                PushError(new app_exception(1, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1;
             }
 
@@ -261,7 +261,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(1, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1;
             }
 
@@ -590,7 +590,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(1, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1;
             }
 
@@ -852,7 +852,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(1, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1;
             }
 

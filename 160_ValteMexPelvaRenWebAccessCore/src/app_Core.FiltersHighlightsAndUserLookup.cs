@@ -29,7 +29,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             // error list are needed by every step that follows.
             if (!bInitialized)
             {
-                var argerr = new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical);
+                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
                 PushError(argerr);
                 err_return = 1u;
             }
@@ -288,7 +288,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical);
+                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
                 PushError(argerr);
                 err_return = 1u;
             }
@@ -482,7 +482,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical);
+                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
                 PushError(argerr);
                 err_return = 1u;
             }
@@ -554,7 +554,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical);
+                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
                 PushError(argerr);
                 err_return = 1u;
             }
@@ -624,7 +624,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical);
+                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
                 PushError(argerr);
                 err_return = 1u;
             }
@@ -770,7 +770,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical);
+                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
                 PushError(argerr);
                 err_return = 1u;
             }
@@ -826,7 +826,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical);
+                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
                 PushError(argerr);
                 err_return = false;
             }

@@ -301,7 +301,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(0x1, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1;
             }
             NewPageIndex = CurrentPageIndex - 1;
@@ -449,7 +449,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(0x1, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1;
             }
             DataTable settingInfo = new DataTable();
@@ -482,7 +482,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(0x1, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1;
             }
 
@@ -546,7 +546,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(0x1, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1;
             }
             DataTable table = new DataTable();
@@ -573,7 +573,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             }
             else
             {
-                IsAdmin = 1;
+                IsAdmin = IS_ADMIN;
                 table = null;
             }
             return 0;
@@ -607,7 +607,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 {
                     ErrorDesc += ";<p>6. Password for Standard User account should be not less than 8 characters.";
                 }
-                return 1;
+                return PWD_CHECK_NOT_PASSED;
 
             }
             return 0;

@@ -229,7 +229,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1u;
             }
 
@@ -288,7 +288,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1u;
             }
 
@@ -329,7 +329,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1u;
             }
 
@@ -396,7 +396,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1u;
             }
 
@@ -521,7 +521,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
         {
             if (!bInitialized)
             {
-                PushError(new app_exception(1u, "Application core not yet initialized.", app_exception.errSeverity.Critical));
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 return 1u;
             }
 
