@@ -29,14 +29,12 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             // error list are needed by every step that follows.
             if (!bInitialized)
             {
-                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
-                PushError(argerr);
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 err_return = 1u;
             }
             else if (FLTR is null)
             {
-                var argerr1 = new app_exception(34u, "Cannot add filter.  Invalid filter error.", app_exception.errSeverity.Critical);
-                PushError(argerr1);
+                PushError(new app_exception(34u, "Cannot add filter.  Invalid filter error.", app_exception.errSeverity.Critical));
                 err_return = 1u;
             }
             else
@@ -137,8 +135,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 // warning is pushed.
                 if (FLTR.items is null)
                 {
-                    var argerr5 = new app_exception(19u, "New filter contains no items.", app_exception.errSeverity.Warning);
-                    PushError(argerr5);
+                    PushError(new app_exception(19u, "New filter contains no items.", app_exception.errSeverity.Warning));
                 }
                 else
                 {
@@ -217,8 +214,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                     // rollback, so the transaction is left open.
                     if (iCounter != cnt)
                     {
-                        var argerr9 = new app_exception(18u, "Unable to update all Filter Items.", app_exception.errSeverity.Critical);
-                        PushError(argerr9);
+                        PushError(new app_exception(18u, "Unable to update all Filter Items.", app_exception.errSeverity.Critical));
                         err_return = 1u;
                         return err_return;
                     }
@@ -288,8 +284,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
-                PushError(argerr);
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 err_return = 1u;
             }
             else
@@ -315,8 +310,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
 
                 if (dt.Rows.Count == 0)
                 {
-                    var argerr2 = new app_exception(36u, "Cannot delete filter.  Filter ID does not exist.", app_exception.errSeverity.Critical);
-                    PushError(argerr2);
+                    PushError(new app_exception(36u, "Cannot delete filter.  Filter ID does not exist.", app_exception.errSeverity.Critical));
                     dt = null;
                     err_return = 1u;
                     return err_return;
@@ -482,8 +476,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
-                PushError(argerr);
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 err_return = 1u;
             }
             else
@@ -511,8 +504,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 // and sets HID to null.
                 if (dt.Rows.Count == 0)
                 {
-                    var argerr2 = new app_exception(20u, "No highlights found.", app_exception.errSeverity.Warning);
-                    PushError(argerr2);
+                    PushError(new app_exception(20u, "No highlights found.", app_exception.errSeverity.Warning));
                     HID = null;
                     dt = null;
                     err_return = 1u;
@@ -554,8 +546,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
-                PushError(argerr);
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 err_return = 1u;
             }
             else
@@ -592,8 +583,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 // null.
                 if (dt.Rows.Count == 0)
                 {
-                    var argerr2 = new app_exception(2u, "No highlights found.", app_exception.errSeverity.Warning);
-                    PushError(argerr2);
+                    PushError(new app_exception(2u, "No highlights found.", app_exception.errSeverity.Warning));
                     HighlightDataTable = null;
                     dt = null;
                     err_return = 1u;
@@ -624,8 +614,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
-                PushError(argerr);
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 err_return = 1u;
             }
             else
@@ -654,8 +643,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 // set to null.
                 if (dt.Rows.Count == 0)
                 {
-                    var argerr2 = new app_exception(21u, "Requested highlight not found.", app_exception.errSeverity.Critical);
-                    PushError(argerr2);
+                    PushError(new app_exception(21u, "Requested highlight not found.", app_exception.errSeverity.Critical));
                     dt = null;
                     err_return = 1u;
                     return err_return;
@@ -696,8 +684,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 // null rather than an empty array.
                 if (dt1.Rows.Count == 0)
                 {
-                    var argerr4 = new app_exception(22u, "Requested highlight contains no items.", app_exception.errSeverity.Warning);
-                    PushError(argerr4);
+                    PushError(new app_exception(22u, "Requested highlight contains no items.", app_exception.errSeverity.Warning));
                     NHLI.items = null;
                 }
                 else
@@ -770,8 +757,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
-                PushError(argerr);
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 err_return = 1u;
             }
             else
@@ -797,8 +783,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 // When the user is not found, USR keeps the value the caller passed.
                 if (dt.Rows.Count == 0)
                 {
-                    var argerr2 = new app_exception(54u, "Requested user not found.", app_exception.errSeverity.Critical);
-                    PushError(argerr2);
+                    PushError(new app_exception(54u, "Requested user not found.", app_exception.errSeverity.Critical));
                     dt = null;
                     err_return = 1u;
                     return err_return;
@@ -826,8 +811,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             var colParams = new Dictionary<string, string>();
             if (!bInitialized)
             {
-                var argerr = new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical);
-                PushError(argerr);
+                PushError(new app_exception(app_exception.enumUILError.AppNotInitialized, "Application core not yet initialized.", app_exception.errSeverity.Critical));
                 err_return = false;
             }
             else
