@@ -58,7 +58,7 @@ internal static class AwaiterContext
 		[SecuritySafeCritical]
 		public void OnCompleted(Action continuation)
 		{
-			using var _0 = new SynchronizationContextSuppressor(none: false);
+			using var suppressor = new SynchronizationContextSuppressor(none: false);
 			ThreadPool.QueueUserWorkItem(CallContinue, continuation);
 		}
 

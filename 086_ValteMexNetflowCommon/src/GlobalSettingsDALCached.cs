@@ -69,10 +69,10 @@ namespace ValteMex.Netflow.Common
         /// </summary>
         private int GetIntegerSetting(string key)
         {
-            var str = GetSetting(key);
+            var value = GetSetting(key);
             try
             {
-                return int.Parse(str);
+                return int.Parse(value);
             }
             catch (ArgumentNullException ane)
             {
@@ -81,12 +81,12 @@ namespace ValteMex.Netflow.Common
             }
             catch (FormatException fe)
             {
-                Log.Error($"Error while trying to parse '{key}' integer value. Format of the value is invalid. Value = {str}", fe);
+                Log.Error($"Error while trying to parse '{key}' integer value. Format of the value is invalid. Value = {value}", fe);
                 throw;
             }
             catch (OverflowException soe)
             {
-                Log.Error($"Error while trying to parse '{key}' integer value. Value is too big. Value = {str}", soe);
+                Log.Error($"Error while trying to parse '{key}' integer value. Value is too big. Value = {value}", soe);
                 throw;
             }
         }
@@ -98,20 +98,20 @@ namespace ValteMex.Netflow.Common
 		/// </summary>
 		private bool GetBooleanSetting(string key)
 		{
-		    var str = GetSetting(key);
-		    if (str == "1")
+		    var value = GetSetting(key);
+		    if (value == "1")
 		    {
 		        return true;
 		    }
 
-		    if (str == "0")
+		    if (value == "0")
 		    {
 		        return false;
 		    }
             
 			try
 			{
-				return bool.Parse(str);
+				return bool.Parse(value);
 			}
 			catch (ArgumentNullException ane)
 			{
@@ -120,7 +120,7 @@ namespace ValteMex.Netflow.Common
 			}
 			catch (FormatException fe)
 			{
-                Log.Error($"Error while trying to parse '{key}' boolean value. Format of the value is invalid. Value = {str}", fe);
+                Log.Error($"Error while trying to parse '{key}' boolean value. Format of the value is invalid. Value = {value}", fe);
                 throw;
             }			
 		}
@@ -132,15 +132,15 @@ namespace ValteMex.Netflow.Common
         /// </summary>
         private DateTime? GetDateTimeSetting(string key)
         {
-            var str = GetSetting(key);
-            if (DateTime.TryParse(str, out var res))
+            var value = GetSetting(key);
+            if (DateTime.TryParse(value, out var res))
             {
                 return res;
             }
 
-            if (str != "")
+            if (value != "")
             { 
-                Log.Error($"Error while trying to parse '{key}' datetime value. Format of the value is invalid. Value = {str}");
+                Log.Error($"Error while trying to parse '{key}' datetime value. Format of the value is invalid. Value = {value}");
             }
 
             return null;

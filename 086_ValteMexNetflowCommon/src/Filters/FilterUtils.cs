@@ -39,20 +39,20 @@ namespace ValteMex.Netflow.Common.Filters
                 }
 
                 // Without a ':' IndexOf gives -1, so the whole string is used; an empty remainder
-                // throws on id2[0] and is reported as a parse error.
-                var id2 = filterID.Substring(filterID.IndexOf(':') + 1);
+                // throws on idList[0] and is reported as a parse error.
+                var idList = filterID.Substring(filterID.IndexOf(':') + 1);
                 // A leading '~' marks the filter as exclusive and is removed before splitting on
                 // ','.
-                if ('~' == id2[0])
+                if ('~' == idList[0])
                 {
                     exclusive = true;
-                    id2 = id2.Substring(1);
+                    idList = idList.Substring(1);
                 }
                 else
                 {
                     exclusive = false;
                 }
-                return id2.Split(",".ToCharArray());
+                return idList.Split(",".ToCharArray());
             }
             catch (Exception ex)
             {

@@ -57,7 +57,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProduct
         {
             // Materialized once because the sequence is counted, read and enumerated again below.
             Guid[] uniqueUpgradeCodesForProductsFromCatalog = GetUniqueUpgradeCodesForProductsFromCatalog().ToArrayIfNeeded();
-            List<ProductModel> list = new List<ProductModel>();
+            List<ProductModel> installedProducts = new List<ProductModel>();
             // With exactly one upgrade code the catalog is treated as a single product: its
             // installed version comes from the installer record, or from the legacy platform check
             // when no record exists. An empty list is returned when neither finds it.
@@ -73,18 +73,18 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProduct
                         // The catalog model is copied with the installed version and the stage
                         // looked up for that version, so the catalog entry itself stays unchanged.
                         Version version = installedProductInfo.ProductVersion.ConvertMsiVersionToProductVersion();
-                        list.Add(productModelFromCatalog.CopyProductModelWithChangedVersion(version, databaseProductCatalogProvider.TryGetProductStageByCatalogVersion(version)));
+                        installedProducts.Add(productModelFromCatalog.CopyProductModelWithChangedVersion(version, databaseProductCatalogProvider.TryGetProductStageByCatalogVersion(version)));
                     }
                     else
                     {
                         Version version;
                         if (legacyModulesDetector.IsLegacyOrionPlatformInstalled(out version))
                         {
-                            list.Add(productModelFromCatalog.CopyProductModelWithChangedVersion(version, databaseProductCatalogProvider.TryGetProductStageByCatalogVersion(version)));
+                            installedProducts.Add(productModelFromCatalog.CopyProductModelWithChangedVersion(version, databaseProductCatalogProvider.TryGetProductStageByCatalogVersion(version)));
                         }
                     }
                 }
-                return list.AsReadOnly();
+                return installedProducts.AsReadOnly();
             }
 
             // With zero upgrade codes this loop does not run and the result is empty.
@@ -92,15 +92,15 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProduct
             {
                 // Each installed product code under the upgrade code is mapped to a catalog model;
                 // codes the selector cannot map come back null and are dropped.
-                IEnumerable<ProductModel> collection = from model in from item in GetProductCodesFromInstalledMsi(upgradeCode)
+                IEnumerable<ProductModel> productModels = from model in from item in GetProductCodesFromInstalledMsi(upgradeCode)
                         select GetProductModelWithHighestVersionFromCatalog(item)
                     where model != null
                     select model;
 
-                list.AddRange(collection);
+                installedProducts.AddRange(productModels);
             }
 
-            return list.GroupBy((ProductModel installedModule) => installedModule.Id).Select((IGrouping<string, ProductModel> modules) => modules.OrderByDescending((ProductModel x) => x.Version).FirstOrDefault()).AsReadOnly();
+            return installedProducts.GroupBy((ProductModel installedModule) => installedModule.Id).Select((IGrouping<string, ProductModel> modules) => modules.OrderByDescending((ProductModel x) => x.Version).FirstOrDefault()).AsReadOnly();
         }
 
         /// <summary>

@@ -74,8 +74,8 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors.InstalledProduct
             if (productModel.IsHotfix())
             {
                 var selfRequirement = productModel.GetSelfRequirement();
-                var productModel2 = GetProductModel(selfRequirement);
-                return from grouping in productModel.Requirements.Union(productModel2.Requirements).GroupBy((PackageReference requirement) => requirement.Name)
+                var requiredProductModel = GetProductModel(selfRequirement);
+                return from grouping in productModel.Requirements.Union(requiredProductModel.Requirements).GroupBy((PackageReference requirement) => requirement.Name)
                     select grouping.OrderByDescending((PackageReference x) => x.Version).First();
             }
 
