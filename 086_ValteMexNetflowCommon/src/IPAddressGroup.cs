@@ -106,7 +106,7 @@ namespace ValteMex.Netflow.Common
             copy.Enabled = Enabled;
 
             foreach (Range rg in Ranges)
-                copy.AddRange((Range)rg.Clone());
+                copy.AddRange(rg.Clone());
 
             return copy;
         }

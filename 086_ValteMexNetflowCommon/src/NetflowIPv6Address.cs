@@ -47,7 +47,7 @@ namespace ValteMex.Netflow.Common
             const uint fnv_prime = 16777619;
             unchecked
             {
-                uint hash = (uint)2166136261;
+                uint hash = 2166136261;
                 hash = (hash * fnv_prime) ^ (uint)Version.GetHashCode();
                 hash = (hash * fnv_prime) ^ (uint)HighPart.GetHashCode();
                 hash = (hash * fnv_prime) ^ (uint)LowPart.GetHashCode();

@@ -120,9 +120,9 @@ namespace ValteMex.Database.Client.Implement
         protected virtual TDbTransaction CreateTransaction(IsolationLevel isolationLevel)
         {
             var isolation = GetSupportedIsolation(isolationLevel);
-            // Double cast because BeginTransaction returns IDbTransaction, not the generic
+            // Cast because BeginTransaction returns IDbTransaction, not the generic
             // transaction type.
-            return (TDbTransaction)(IDbTransaction)this.NativeConnection.BeginTransaction(isolation);
+            return (TDbTransaction)this.NativeConnection.BeginTransaction(isolation);
         }
         protected virtual ITransaction<TDbConnection> CreateAdapter(TDbTransaction transaction)
         {

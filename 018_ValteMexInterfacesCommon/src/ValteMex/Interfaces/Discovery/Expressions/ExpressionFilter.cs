@@ -41,7 +41,7 @@ namespace ValteMex.Interfaces.Discovery.Expressions
         {
             return new StringOperand()
             {
-                Value = (string)value
+                Value = value
             };
         }
     }
