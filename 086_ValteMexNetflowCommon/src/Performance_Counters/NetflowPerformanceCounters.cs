@@ -43,13 +43,11 @@ namespace ValteMex.Netflow.Common.Performance_Counters
         {
             // Union removes a name repeated across the definition classes, so it is loaded and
             // reset once.
-            var r = ExtractCounterNamesFromType(typeof(PerfCounterDefinitions))
+            return ExtractCounterNamesFromType(typeof(PerfCounterDefinitions))
                 .Union(ExtractCounterNamesFromType(typeof(PerfCounterDefinitions.NetFlowCounters)))
                 .Union(ExtractCounterNamesFromType(typeof(PerfCounterDefinitions.SFlowCounters)))
                 .Union(ExtractCounterNamesFromType(typeof(PerfCounterDefinitions.IPFIXCounters)))
                 .Union(ExtractCounterNamesFromType(typeof(PerfCounterDefinitions.LocalProbeCounters))).ToList();
-
-            return r;
         }
 
         /// <summary>

@@ -74,10 +74,9 @@ namespace ValteMex.Administration.DataProviders.WebApi
             var catalogStageFromConfiguration = catalogStageProvider.GetCatalogStage();
             if (!string.IsNullOrEmpty(catalogStageFromConfiguration))
                 return catalogStageFromConfiguration;
-            var defaultCatalogStageValue = productCatalogDefaultStageKeyName;
             // With no configured stage, the "default" host entry supplies the stage name itself,
             // which is then used as the template suffix for the endpoint lookup.
-            return GetValueFromWebApiHosts(productCatalogWebApiHostTemplate, defaultCatalogStageValue);
+            return GetValueFromWebApiHosts(productCatalogWebApiHostTemplate, productCatalogDefaultStageKeyName);
         }
 
         private string GetValueFromWebApiHosts(string template, string stageName)
