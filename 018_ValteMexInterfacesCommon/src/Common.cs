@@ -366,7 +366,7 @@ namespace ValteMex.Interfaces.Common
             }
             catch (SocketException e)
             {
-                if (e.ErrorCode == 11001)
+                if (e.ErrorCode == (int)SocketError.HostNotFound)
                 {
                     // GetHostAddresses may report that a valid hostname could not be resolved
                     return false;

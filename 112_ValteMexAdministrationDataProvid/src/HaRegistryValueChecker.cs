@@ -36,7 +36,7 @@ namespace ValteMex.Administration.DataProviders
 
         public bool CheckIfCoreConfigurationExists()
         {
-            return (int)settings.GetCoreConfiguration() != 0;
+            return settings.GetCoreConfiguration() != OrionInstallConfiguration.Unknown;
         }
 
         public bool CheckIfRunTypeExist()

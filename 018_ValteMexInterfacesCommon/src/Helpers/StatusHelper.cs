@@ -1,5 +1,6 @@
 using ValteMex.Orion.Common;
 using NodeStatus = ValteMex.Orion.Core.Common.OrionObjectStatus;
+using ValteMex.Interfaces.Common.Enums;
 
 namespace ValteMex.Interfaces.Common.Helpers
 {
@@ -46,13 +47,13 @@ namespace ValteMex.Interfaces.Common.Helpers
 
 			switch (adminStatus)
 			{
-				case 1:
+				case (int)IfAdminStatus.Up:
 					return NodeStatus.Up;
 
-				case 2:
+				case (int)IfAdminStatus.Down:
 					return NodeStatus.Shutdown;
 
-				case 3:
+				case (int)IfAdminStatus.Testing:
 					return NodeStatus.Testing;
 
 				default:
@@ -74,13 +75,13 @@ namespace ValteMex.Interfaces.Common.Helpers
 		{
 			switch (operStatus)
 			{
-				case 1://oidEntityUp
-				case 5://oidEntityDormant
+				case (int)IfOperStatus.Up://oidEntityUp
+				case (int)IfOperStatus.Dormant://oidEntityDormant
 					return NodeStatus.Up;
-				case 2://oidEntityDown
-				case 7://oidEntityLowerLayerDown
+				case (int)IfOperStatus.Down://oidEntityDown
+				case (int)IfOperStatus.LowerLayerDown://oidEntityLowerLayerDown
 					return (unpluggable) ? NodeStatus.Unplugged : NodeStatus.Down;
-				case 3://oidEntityTesting
+				case (int)IfOperStatus.Testing://oidEntityTesting
 					return NodeStatus.Testing;
 				default:// oidEntityUnknow(4), oidEntityNotPresent(6)
 					return NodeStatus.Unknown;

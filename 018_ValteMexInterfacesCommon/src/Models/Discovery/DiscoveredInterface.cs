@@ -162,7 +162,7 @@ namespace ValteMex.Interfaces.Common.Models.Discovery
             Virtual = null;
             PortType = new VlanPortType[0];
             IsSelectedForScheduledImport = true;
-            DuplexMode = 1;
+            DuplexMode = (int)IfDuplexModeStatus.Unknown;
         }
 
         /// <summary>

@@ -8,6 +8,8 @@ using ValteMex.Interfaces.Common.Models.Discovery;
 using ValteMex.Orion.Core.Models.Enums;
 using ValteMex.Orion.Core.Models.Interfaces;
 using ValteMex.Interfaces.Discovery.Expressions;
+using ValteMex.Interfaces.Common.Enums;
+using ValteMex.Orion.Core.Common.Models;
 
 namespace ValteMex.Interfaces.Discovery
 {
@@ -436,14 +438,14 @@ namespace ValteMex.Interfaces.Discovery
                 switch (statusValue.ToLower())
                 {
                     case "up":
-                        newList.AddRange(interfaces.Where(i => i.OperStatus == 1 || i.OperStatus == 5));
+                        newList.AddRange(interfaces.Where(i => i.OperStatus == (int)IfOperStatus.Up || i.OperStatus == (int)IfOperStatus.Dormant));
                         break;
                     case "down":
-                        newList.AddRange(interfaces.Where(i => i.OperStatus == 2 || i.OperStatus == 6 || i.OperStatus == 7 || i.OperStatus == 3 || i.OperStatus == 4));
+                        newList.AddRange(interfaces.Where(i => i.OperStatus == (int)IfOperStatus.Down || i.OperStatus == (int)IfOperStatus.NotPresent || i.OperStatus == (int)IfOperStatus.LowerLayerDown || i.OperStatus == (int)IfOperStatus.Testing || i.OperStatus == (int)IfOperStatus.Unknown));
                         break;
                     case "shutdown":
                         // Shutdown means admin status 2 while oper status is anything but 1.
-                        newList.AddRange(interfaces.Where(i => i.OperStatus != 1 && i.AdminStatus == 2));
+                        newList.AddRange(interfaces.Where(i => i.OperStatus != (int)IfOperStatus.Up && i.AdminStatus == (int)IfAdminStatus.Down));
                         break;
                 }
             }
@@ -491,10 +493,10 @@ namespace ValteMex.Interfaces.Discovery
                 switch (protocol.ToLower())
                 {
                     case "snmp":
-                        newList.AddRange(interfaces.Where(i => i.InterfaceSubType != 3));
+                        newList.AddRange(interfaces.Where(i => i.InterfaceSubType != (int)NodeSubType.WMI));
                         break;
                     case "wmi":
-                        newList.AddRange(interfaces.Where(i => i.InterfaceSubType == 3));
+                        newList.AddRange(interfaces.Where(i => i.InterfaceSubType == (int)NodeSubType.WMI));
                         break;
                 }
             }
