@@ -110,17 +110,17 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         List<StoredDiscoveredPoller> storedDiscoveredPollerList = new List<StoredDiscoveredPoller>();
         while (reader.Read())
         {
-          int num1 = reader.GetInt32(0);
-          int num2 = reader.GetInt32(1);
+          int id = reader.GetInt32(0);
+          int netObjectId = reader.GetInt32(1);
           // A NULL NetObjectType or PollerType is read as an empty string, so callers never see
           // null in these two fields.
-          string str1 = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
-          string str2 = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
+          string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
+          string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
           StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
-          discoveredPoller.Id = num1;
-          discoveredPoller.NetObjectId = num2;
-          discoveredPoller.NetObjectType = str1;
-          discoveredPoller.PollerType = str2;
+          discoveredPoller.Id = id;
+          discoveredPoller.NetObjectId = netObjectId;
+          discoveredPoller.NetObjectType = netObjectType;
+          discoveredPoller.PollerType = pollerType;
           storedDiscoveredPollerList.Add(discoveredPoller);
         }
         return storedDiscoveredPollerList;
@@ -147,15 +147,15 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         List<StoredDiscoveredPoller> discoveredPollerList = new List<StoredDiscoveredPoller>();
         while (reader.Read())
         {
-          int num1 = reader.GetInt32(0);
-          int num2 = reader.GetInt32(1);
-          string str1 = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
-          string str2 = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
+          int id = reader.GetInt32(0);
+          int netObjectId = reader.GetInt32(1);
+          string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
+          string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
           StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
-          discoveredPoller.Id = num1;
-          discoveredPoller.NetObjectId = num2;
-          discoveredPoller.NetObjectType = str1;
-          discoveredPoller.PollerType = str2;
+          discoveredPoller.Id = id;
+          discoveredPoller.NetObjectId = netObjectId;
+          discoveredPoller.NetObjectType = netObjectType;
+          discoveredPoller.PollerType = pollerType;
           discoveredPollerList.Add(discoveredPoller);
         }
         return discoveredPollerList;
@@ -179,15 +179,15 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         List<StoredDiscoveredPoller> discoveredPollerList = new List<StoredDiscoveredPoller>();
         while (reader.Read())
         {
-          int num1 = reader.GetInt32(0);
-          int num2 = reader.GetInt32(1);
-          string str1 = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
-          string str2 = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
+          int id = reader.GetInt32(0);
+          int netObjectId = reader.GetInt32(1);
+          string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
+          string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
           StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
-          discoveredPoller.Id = num1;
-          discoveredPoller.NetObjectId = num2;
-          discoveredPoller.NetObjectType = str1;
-          discoveredPoller.PollerType = str2;
+          discoveredPoller.Id = id;
+          discoveredPoller.NetObjectId = netObjectId;
+          discoveredPoller.NetObjectType = netObjectType;
+          discoveredPoller.PollerType = pollerType;
           discoveredPollerList.Add(discoveredPoller);
         }
         return discoveredPollerList;

@@ -68,15 +68,15 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         List<StoredDiscoveredVolume> storedDiscoveredVolumeList = new List<StoredDiscoveredVolume>();
         while (reader.Read())
         {
-          int num1 = reader.GetInt32(0);
-          int num2 = reader.GetInt32(1);
+          int discoveredNodeId = reader.GetInt32(0);
+          int volumeIndex = reader.GetInt32(1);
           // Unlike the poller readers, a NULL description stays null here instead of becoming an
           // empty string.
-          string str = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, (string) null);
+          string volumeDescription = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, (string) null);
           StoredDiscoveredVolume discoveredVolume = new StoredDiscoveredVolume();
-          discoveredVolume.DiscoveredNodeId = num1;
-          discoveredVolume.VolumeIndex = num2;
-          discoveredVolume.VolumeDescription = str;
+          discoveredVolume.DiscoveredNodeId = discoveredNodeId;
+          discoveredVolume.VolumeIndex = volumeIndex;
+          discoveredVolume.VolumeDescription = volumeDescription;
           storedDiscoveredVolumeList.Add(discoveredVolume);
         }
         return storedDiscoveredVolumeList;
@@ -97,13 +97,13 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         List<StoredDiscoveredVolume> discoveredVolumeList = new List<StoredDiscoveredVolume>();
         while (reader.Read())
         {
-          int num1 = reader.GetInt32(0);
-          int num2 = reader.GetInt32(1);
-          string str = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, (string) null);
+          int discoveredNodeId = reader.GetInt32(0);
+          int volumeIndex = reader.GetInt32(1);
+          string volumeDescription = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, (string) null);
           StoredDiscoveredVolume discoveredVolume = new StoredDiscoveredVolume();
-          discoveredVolume.DiscoveredNodeId = num1;
-          discoveredVolume.VolumeIndex = num2;
-          discoveredVolume.VolumeDescription = str;
+          discoveredVolume.DiscoveredNodeId = discoveredNodeId;
+          discoveredVolume.VolumeIndex = volumeIndex;
+          discoveredVolume.VolumeDescription = volumeDescription;
           discoveredVolumeList.Add(discoveredVolume);
         }
         return discoveredVolumeList;

@@ -108,11 +108,11 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         {
             InitValidator();
 
-            var foo = sqlHelper.ExecuteDataTable("SELECT * FROM VIMDiscoveredNodes");
+            var table = sqlHelper.ExecuteDataTable("SELECT * FROM VIMDiscoveredNodes");
             
        
             var list = new List<VimDiscoveryPluginNode>();
-            list.AddRange(foo.AsEnumerable().Select(t => new NtmVimDiscoveryPluginNode
+            list.AddRange(table.AsEnumerable().Select(t => new NtmVimDiscoveryPluginNode
             {
                 CredentialId = t.Field<int?>("CredentialId") != null ? (long?) t.Field<int>("CredentialId") : null,
                 Id = Convert.ToInt32(t.Field<long>("Id")), 
@@ -170,10 +170,10 @@ namespace ValteMex.NTM.Data.DAL.Discovery
             var where = ids.Aggregate(string.Empty, (current, id) => current + $", {id}");
             var query = $"SELECT * FROM VIMDiscoveredNodes WHERE NodeId in ({where.Remove(0, 2)})";
           
-            var foo = sqlHelper.ExecuteDataTable(query);
+            var table = sqlHelper.ExecuteDataTable(query);
 
             var list = new List<VimDiscoveryPluginNode>();
-            list.AddRange(foo.AsEnumerable().Select(t => new NtmVimDiscoveryPluginNode
+            list.AddRange(table.AsEnumerable().Select(t => new NtmVimDiscoveryPluginNode
             {
                 CredentialId = t.Field<int?>("CredentialId") != null ? (long?)t.Field<int>("CredentialId") : null,
                 Id = Convert.ToInt32(t.Field<long>("Id")),
