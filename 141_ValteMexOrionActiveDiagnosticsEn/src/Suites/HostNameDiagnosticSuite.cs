@@ -147,14 +147,14 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             {
                 if (reader.Read())
                 {
-                    using (var cmd2 = SqlHelper.GetTextCommand("SELECT DISTINCT FQDN FROM OrionServers ORDER BY FQDN"))
-                    using (var reader2 = SqlHelper.ExecuteReader(cmd2))
+                    using (var fqdnCmd = SqlHelper.GetTextCommand("SELECT DISTINCT FQDN FROM OrionServers ORDER BY FQDN"))
+                    using (var fqdnReader = SqlHelper.ExecuteReader(fqdnCmd))
                     {
-                        while (reader2.Read())
+                        while (fqdnReader.Read())
                         {
                             // NULL FQDNs become empty strings so DnsLookup flags them instead of
                             // throwing.
-                            fqdns.Add(reader2.IsDBNull(0) ? string.Empty : reader2.GetString(0));
+                            fqdns.Add(fqdnReader.IsDBNull(0) ? string.Empty : fqdnReader.GetString(0));
                         }
                     }
                 }

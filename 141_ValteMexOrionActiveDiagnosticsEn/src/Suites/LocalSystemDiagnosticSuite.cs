@@ -147,29 +147,29 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
 			{
 				return Success(Resources.MsUpdatesCheck_Skip);
 			}
-			List<OrionServerInfo> list = OrionServerHelper.GetOrionServers().ToList();
+			List<OrionServerInfo> servers = OrionServerHelper.GetOrionServers().ToList();
 			// A single server has no peers to compare against, so the check passes at once.
-			if (list.Count == 1)
+			if (servers.Count == 1)
 			{
 				return Success(Resources.LIBCODE_MY0_42);
 			}
 			// Servers without an IP address are never queried. They are reported later as
 			// unverifiable.
-			ILookup<bool, OrionServerInfo> lookup = list.ToLookup((OrionServerInfo s) => string.IsNullOrEmpty(s.IpAddress));
-			List<OrionServerInfo> list2 = lookup[true].ToList();
-			List<OrionServerInfo> list3 = lookup[false].ToList();
+			ILookup<bool, OrionServerInfo> lookup = servers.ToLookup((OrionServerInfo s) => string.IsNullOrEmpty(s.IpAddress));
+			List<OrionServerInfo> serversWithoutIp = lookup[true].ToList();
+			List<OrionServerInfo> serversWithIp = lookup[false].ToList();
 			// Each getter runs in parallel across servers. Each call is capped at 10 s, and an
 			// unreadable value comes back as 0.0.
-			Dictionary<OrionServerInfo, Version> osVersions = GetVersion(list3, OrionServerHelper.GetOsBuildVersion);
-			Dictionary<OrionServerInfo, Version> dotNetVersions = GetVersion(list3, DotNetHelper.GetVersionFromRegistry);
-			Dictionary<OrionServerInfo, Version> srsVersions = GetVersion(list3, DotNetHelper.GetSrsDllVersion);
-			Dictionary<OrionServerInfo, Version> mscVersions = GetVersion(list3, DotNetHelper.GetMscDllVersion);
-			List<OrionServerInfo> list4 = (from s in list3
+			Dictionary<OrionServerInfo, Version> osVersions = GetVersion(serversWithIp, OrionServerHelper.GetOsBuildVersion);
+			Dictionary<OrionServerInfo, Version> dotNetVersions = GetVersion(serversWithIp, DotNetHelper.GetVersionFromRegistry);
+			Dictionary<OrionServerInfo, Version> srsVersions = GetVersion(serversWithIp, DotNetHelper.GetSrsDllVersion);
+			Dictionary<OrionServerInfo, Version> mscVersions = GetVersion(serversWithIp, DotNetHelper.GetMscDllVersion);
+			List<OrionServerInfo> outdatedServers = (from s in serversWithIp
 				where !DotNetHelper.AreDotNetKbsOk(osVersions[s], dotNetVersions[s], srsVersions[s], mscVersions[s])
 				select s).ToList();
 			// This also holds when no server has an IP address, because then both counts are 0 and
 			// the result is Error.
-			if (list4.Count == list3.Count)
+			if (outdatedServers.Count == serversWithIp.Count)
 			{
 				return new DiagnosticResult
 				{
@@ -178,10 +178,10 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
 					KnowledgeBaseId = "MT112012"
 				};
 			}
-			if (list4.Any())
+			if (outdatedServers.Any())
 			{
 				StringBuilder stringBuilder = new StringBuilder(Resources.LIBCODE_MY0_36);
-				stringBuilder.AppendLine(GetServersListForMessage(list4));
+				stringBuilder.AppendLine(GetServersListForMessage(outdatedServers));
 				return new DiagnosticResult
 				{
 					CurrentStatus = DiagnosticStatus.Warning,
@@ -192,40 +192,40 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
 			// These checks are reached only when every queried server passed. A 0.0 version still
 			// passed AreDotNetKbsOk above, but it is reported here as an Error because it could
 			// not be read.
-			List<OrionServerInfo> noVersionServers = GetNoVersionServers(osVersions);
-			List<OrionServerInfo> noVersionServers2 = GetNoVersionServers(dotNetVersions);
-			List<OrionServerInfo> noVersionServers3 = GetNoVersionServers(srsVersions);
-			List<OrionServerInfo> noVersionServers4 = GetNoVersionServers(mscVersions);
-			if (list2.Any() || noVersionServers.Any() || noVersionServers2.Any() || noVersionServers3.Any() || noVersionServers4.Any())
+			List<OrionServerInfo> noOsVersionServers = GetNoVersionServers(osVersions);
+			List<OrionServerInfo> noDotNetVersionServers = GetNoVersionServers(dotNetVersions);
+			List<OrionServerInfo> noSrsVersionServers = GetNoVersionServers(srsVersions);
+			List<OrionServerInfo> noMscVersionServers = GetNoVersionServers(mscVersions);
+			if (serversWithoutIp.Any() || noOsVersionServers.Any() || noDotNetVersionServers.Any() || noSrsVersionServers.Any() || noMscVersionServers.Any())
 			{
-				StringBuilder stringBuilder2 = new StringBuilder();
-				if (list2.Count > 0)
+				StringBuilder explanation = new StringBuilder();
+				if (serversWithoutIp.Count > 0)
 				{
-					stringBuilder2.AppendLine(Resources.LIBCODE_MY0_37);
-					stringBuilder2.AppendLine(GetServersListForMessage(list2));
+					explanation.AppendLine(Resources.LIBCODE_MY0_37);
+					explanation.AppendLine(GetServersListForMessage(serversWithoutIp));
 				}
-				if (noVersionServers2.Count > 0)
+				if (noDotNetVersionServers.Count > 0)
 				{
-					stringBuilder2.AppendLine(Resources.LIBCODE_MY0_38);
-					stringBuilder2.AppendLine(GetServersListForMessage(noVersionServers2));
+					explanation.AppendLine(Resources.LIBCODE_MY0_38);
+					explanation.AppendLine(GetServersListForMessage(noDotNetVersionServers));
 				}
-				if (noVersionServers.Count > 0)
+				if (noOsVersionServers.Count > 0)
 				{
-					stringBuilder2.AppendLine(Resources.LIBCODE_MY0_39);
-					stringBuilder2.AppendLine(GetServersListForMessage(noVersionServers));
+					explanation.AppendLine(Resources.LIBCODE_MY0_39);
+					explanation.AppendLine(GetServersListForMessage(noOsVersionServers));
 				}
 				// The two DLL lists share one heading and are appended one after the other. An
 				// empty list still adds a blank line.
-				if (noVersionServers3.Count > 0 || noVersionServers4.Count > 0)
+				if (noSrsVersionServers.Count > 0 || noMscVersionServers.Count > 0)
 				{
-					stringBuilder2.AppendLine(Resources.LIBCODE_MY0_40);
-					stringBuilder2.AppendLine(GetServersListForMessage(noVersionServers3));
-					stringBuilder2.AppendLine(GetServersListForMessage(noVersionServers4));
+					explanation.AppendLine(Resources.LIBCODE_MY0_40);
+					explanation.AppendLine(GetServersListForMessage(noSrsVersionServers));
+					explanation.AppendLine(GetServersListForMessage(noMscVersionServers));
 				}
 				return new DiagnosticResult
 				{
 					CurrentStatus = DiagnosticStatus.Error,
-					Explanation = stringBuilder2.ToString(),
+					Explanation = explanation.ToString(),
 					KnowledgeBaseId = "MT112012"
 				};
 			}

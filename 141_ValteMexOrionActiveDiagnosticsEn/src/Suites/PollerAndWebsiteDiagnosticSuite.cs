@@ -629,14 +629,14 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                     return failure;
                 }
 
-                var result2 = Failure(Resources.ApAw_FailedToObtainPrimaryModuleList, mainEngine.ServerName);
-                result2.Resolution = Resources.ApAw_GeneralApiResolition;
-                return result2;
+                var moduleListFailure = Failure(Resources.ApAw_FailedToObtainPrimaryModuleList, mainEngine.ServerName);
+                moduleListFailure.Resolution = Resources.ApAw_GeneralApiResolition;
+                return moduleListFailure;
             }
 
-            var secondFailure = Failure(Resources.ApAw_FailedToObtainPrimaryEngine);
-            secondFailure.Resolution = Resources.ApAw_GeneralApiResolition;
-            return secondFailure;
+            var engineFailure = Failure(Resources.ApAw_FailedToObtainPrimaryEngine);
+            engineFailure.Resolution = Resources.ApAw_GeneralApiResolition;
+            return engineFailure;
         }
 
         /// <summary>
@@ -677,14 +677,14 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                     return failure;
                 }
 
-                var result2 = Failure(Resources.ApAw_FailedToObtainPrimaryModuleList, mainEngine.ServerName);
-                result2.Resolution = Resources.ApAw_GeneralApiResolition;
-                return result2;
+                var moduleListFailure = Failure(Resources.ApAw_FailedToObtainPrimaryModuleList, mainEngine.ServerName);
+                moduleListFailure.Resolution = Resources.ApAw_GeneralApiResolition;
+                return moduleListFailure;
             }
 
-            var secondFailure = Failure(Resources.ApAw_FailedToObtainPrimaryEngine);
-            secondFailure.Resolution = Resources.ApAw_GeneralApiResolition;
-            return secondFailure;
+            var engineFailure = Failure(Resources.ApAw_FailedToObtainPrimaryEngine);
+            engineFailure.Resolution = Resources.ApAw_GeneralApiResolition;
+            return engineFailure;
         }
 
         /// <summary>

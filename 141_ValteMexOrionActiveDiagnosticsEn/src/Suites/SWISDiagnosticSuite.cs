@@ -184,9 +184,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                     // own connection.
                     swis = swisConnectionDelegate();
                 }
-                catch (Exception ex2)
+                catch (Exception reconnectEx)
                 {
-                    result.AppendLine(String.Format(Resources.SWISConnectionFailureMessage, strPropertyQuery, ex2.Message));
+                    result.AppendLine(String.Format(Resources.SWISConnectionFailureMessage, strPropertyQuery, reconnectEx.Message));
                 }
                 return string.Empty;
             }
@@ -258,13 +258,13 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
             return selectStmt;
         }
 
-        private static Exception ExecuteQuery2(InformationServiceConnection swis, string query)
+        private static Exception GetQueryError(InformationServiceConnection swis, string query)
         {
             try
             {
                 InformationServiceDataAdapter ida = new InformationServiceDataAdapter(new InformationServiceCommand(query, swis));
-                DataTable dt1 = new DataTable();
-                ida.Fill(dt1);
+                DataTable table = new DataTable();
+                ida.Fill(table);
             }
             catch (Exception exc)
             {
@@ -298,7 +298,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                             bErrorOccurred = true;
                         continue;
                     }
-                    Exception ex = ExecuteQuery2(swis, strSelect);
+                    Exception ex = GetQueryError(swis, strSelect);
                     if (ex == null)
                     {
                         break;
@@ -332,9 +332,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites
                             swis = swisConnectionDelegate();
                             continue;
                         }
-                        catch (Exception ex2)
+                        catch (Exception reconnectEx)
                         {
-                            result.AppendLine(String.Format(Resources.SWISConnectionFailureMessage, entityName, ex2.Message));
+                            result.AppendLine(String.Format(Resources.SWISConnectionFailureMessage, entityName, reconnectEx.Message));
                             //STOP DIAGNOSTIC, BECAUSE CAN NOT CREATE A CONNECTION
                             return Failure(result.ToString());
                         }

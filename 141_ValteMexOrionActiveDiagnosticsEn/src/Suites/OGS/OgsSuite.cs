@@ -35,8 +35,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.OGS
 
 		private static string GetOgsVersion(RegistryView registryView)
 		{
-			using (var key32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryView))
-			using (var ogsKey = key32.OpenSubKey(@"SOFTWARE\ValteMex\Orion\OGS"))
+			using (var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryView))
+			using (var ogsKey = baseKey.OpenSubKey(@"SOFTWARE\ValteMex\Orion\OGS"))
 			{
 				// A missing key or a missing Version value both yield null, which reads as not
 				// installed.

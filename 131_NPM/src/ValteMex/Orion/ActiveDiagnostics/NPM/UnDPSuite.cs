@@ -282,7 +282,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.NPM
         /// Returns the exception instead of throwing it, and null on success; the rows it fills are
         /// discarded.
         /// </summary>
-        private static Exception ExecuteQuery2(InformationServiceConnection swis, string query)
+        private static Exception GetQueryError(InformationServiceConnection swis, string query)
         {
             try
             {
