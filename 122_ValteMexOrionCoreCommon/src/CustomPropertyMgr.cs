@@ -125,10 +125,9 @@ namespace ValteMex.Orion.Core.Common
 			// Only the files in the new path are tracked from here on. The watcher on the previous
 			// path stays active, and its events still trigger reloads.
 			CustomPropertyMgr._lastModified.Clear();
-			string[] strArrays = files;
-			for (int i = 0; i < (int)strArrays.Length; i++)
+			for (int i = 0; i < files.Length; i++)
 			{
-				string file = strArrays[i];
+				string file = files[i];
 				CustomPropertyMgr._lastModified.Add(file, DateTime.MinValue);
 			}
 			try
@@ -719,17 +718,17 @@ namespace ValteMex.Orion.Core.Common
 			List<CustomPropertiesPlugin> customPropertiesPlugins = new List<CustomPropertiesPlugin>();
 			// Only *.plugin files directly under Plugins\CustomProperties are read; subfolders are
 			// ignored.
-			string str = Path.Combine(Path.Combine(OrionConfiguration.InstallPath, "Plugins"), "CustomProperties");
-			if (!Directory.Exists(str))
+			string pluginsDirectory = Path.Combine(Path.Combine(OrionConfiguration.InstallPath, "Plugins"), "CustomProperties");
+			if (!Directory.Exists(pluginsDirectory))
 			{
-				CustomPropertyMgr._myLog.DebugFormat("No independent plugins directory for custom properties found at {0}.", str);
+				CustomPropertyMgr._myLog.DebugFormat("No independent plugins directory for custom properties found at {0}.", pluginsDirectory);
 				return customPropertiesPlugins;
 			}
-			string[] strArrays = Directory.GetFiles(str, "*.plugin", SearchOption.TopDirectoryOnly);
-			for (int i = 0; i < (int)strArrays.Length; i++)
+			string[] pluginFiles = Directory.GetFiles(pluginsDirectory, "*.plugin", SearchOption.TopDirectoryOnly);
+			for (int i = 0; i < pluginFiles.Length; i++)
 			{
-				string str1 = strArrays[i];
-				CustomPropertiesPlugin customPropertiesPluginFromFile = CustomPropertyMgr.LoadCustomPropertiesPluginFromFile(str1);
+				string pluginFile = pluginFiles[i];
+				CustomPropertiesPlugin customPropertiesPluginFromFile = CustomPropertyMgr.LoadCustomPropertiesPluginFromFile(pluginFile);
 				if (customPropertiesPluginFromFile != null)
 				{
 					customPropertiesPlugins.Add(customPropertiesPluginFromFile);

@@ -76,25 +76,25 @@ namespace ValteMex.Orion.Core.Common.DALs
                     var items = new List<TimePeriodSchedule>();
                     foreach (var frequency in frequencies)
                     {
-                        var item1 = frequency as TimePeriodSchedule;
-                        if (item1 != null)
+                        var schedule = frequency as TimePeriodSchedule;
+                        if (schedule != null)
                         {
                             // Times that are not yet UTC are converted in place using the
                             // schedule's own time zone, which changes the caller's objects.
-                            if (item1.StartTime.Kind != DateTimeKind.Utc)
+                            if (schedule.StartTime.Kind != DateTimeKind.Utc)
                             {
-                                item1.StartTime = TimeZoneInfo.ConvertTimeToUtc(item1.StartTime, item1.CronExpressionTimeZoneInfo);
+                                schedule.StartTime = TimeZoneInfo.ConvertTimeToUtc(schedule.StartTime, schedule.CronExpressionTimeZoneInfo);
                             }
 
-                            if (item1.EndTime != null)
+                            if (schedule.EndTime != null)
                             {
-                                if (item1.EndTime.Value.Kind != DateTimeKind.Utc)
+                                if (schedule.EndTime.Value.Kind != DateTimeKind.Utc)
                                 {
-                                    item1.EndTime = TimeZoneInfo.ConvertTimeToUtc(item1.EndTime.Value, item1.CronExpressionTimeZoneInfo);
+                                    schedule.EndTime = TimeZoneInfo.ConvertTimeToUtc(schedule.EndTime.Value, schedule.CronExpressionTimeZoneInfo);
                                 }
                             }
 
-                            items.Add(item1);
+                            items.Add(schedule);
                         }
                     }
 

@@ -46,7 +46,7 @@ WHERE [LocalPortNumber] IS NOT NULL AND [LocalPortNumber] <> 0 AND [RemoteSystem
                 count = (int)result;
             }
 
-            var result1 = new List<Tuple<IPAddress, NodeLldpEntry>>(count);
+            var entries = new List<Tuple<IPAddress, NodeLldpEntry>>(count);
 
             using (SqlCommand cmd = SqlHelper.GetTextCommand(NodeLldpSqlQuery))
             {
@@ -73,13 +73,13 @@ WHERE [LocalPortNumber] IS NOT NULL AND [LocalPortNumber] <> 0 AND [RemoteSystem
                                                                                NodeID = reader.GetInt32("NodeID")
                                                                            };
 
-                            result1.Add(new Tuple<IPAddress, NodeLldpEntry>(address, sqlRouteEntry));
+                            entries.Add(new Tuple<IPAddress, NodeLldpEntry>(address, sqlRouteEntry));
                         }
                     }
                 }
             }
 
-            return result1;
+            return entries;
         }
     }
 }

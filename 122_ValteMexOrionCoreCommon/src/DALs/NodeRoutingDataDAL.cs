@@ -42,7 +42,7 @@ WHERE n.IP_Address<>@ip";
                 count = (int)result;
             }
 
-            var result1 = new List<Tuple<IPAddress, NodeL3RouterEntry>>(count);
+            var entries = new List<Tuple<IPAddress, NodeL3RouterEntry>>(count);
 
             using (SqlCommand cmd = SqlHelper.GetTextCommand(NodeRoutingSqlQuery))
             {
@@ -68,13 +68,13 @@ WHERE n.IP_Address<>@ip";
                                                                                  NodeID = reader.GetInt32("NodeID")
                                                                              };
 
-                            result1.Add(new Tuple<IPAddress, NodeL3RouterEntry>(address, sqlRouteEntry));
+                            entries.Add(new Tuple<IPAddress, NodeL3RouterEntry>(address, sqlRouteEntry));
                         }
                     }
                 }
             }
 
-            return result1;
+            return entries;
         }
     }
 }

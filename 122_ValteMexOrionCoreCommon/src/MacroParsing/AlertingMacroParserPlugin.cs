@@ -182,28 +182,28 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
         num = 0;
         if (alertId.GetValueOrDefault() == num & alertId.HasValue && this.context.AlertTriggerTime != DateTime.MinValue)
         {
-          object[] objArray = new object[2];
+          object[] contextTimeParts = new object[2];
           dateTime = this.context.AlertTriggerTime;
           dateTime = dateTime.ToLocalTime();
-          objArray[0] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern);
+          contextTimeParts[0] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern);
           dateTime = this.context.AlertTriggerTime;
           dateTime = dateTime.ToLocalTime();
-          objArray[1] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongTimePattern);
-          return string.Format("{0} {1}", objArray);
+          contextTimeParts[1] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongTimePattern);
+          return string.Format("{0} {1}", contextTimeParts);
         }
       }
       AlertHistory alertHistory = this.GetAlertHistory(this.context.AlertID, this.context.AlertActiveID, EventType.Triggered);
       if (alertHistory == null || alertHistory.TimeStamp == DateTime.MinValue)
         return Resources.LIBCODE_TM0_29;
       string format = "{0} {1}";
-      object[] objArray1 = new object[2];
+      object[] historyTimeParts = new object[2];
       dateTime = alertHistory.TimeStamp;
       dateTime = dateTime.ToLocalTime();
-      objArray1[0] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern);
+      historyTimeParts[0] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern);
       dateTime = alertHistory.TimeStamp;
       dateTime = dateTime.ToLocalTime();
-      objArray1[1] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongTimePattern);
-      return string.Format(format, objArray1);
+      historyTimeParts[1] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongTimePattern);
+      return string.Format(format, historyTimeParts);
     }
 
     internal string GetAlertAckTimeString()

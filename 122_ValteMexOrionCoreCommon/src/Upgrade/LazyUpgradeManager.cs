@@ -87,7 +87,7 @@ namespace ValteMex.Orion.Core.Common.Upgrade
 		/// </summary>
 		public static IEnumerable<LazyUpgradeInfo> FilterLatestOnly(IEnumerable<LazyUpgradeInfo> input){
 			return input.GroupBy(item => item.TypeID)
-				.Select(item => item.OrderByDescending(item2 => item2.TargetDbVersion).First())
+				.Select(group => group.OrderByDescending(item => item.TargetDbVersion).First())
 				.ToArray();
 		}
 
