@@ -75,9 +75,9 @@ namespace ValteMex.Orion.ActiveDiagnostics
 					{
 						RunSilent();
 					}
-					catch (Exception ex3)
+					catch (Exception ex)
 					{
-						log.Error("Error while executing silent active diagnostic.", ex3);
+						log.Error("Error while executing silent active diagnostic.", ex);
 						// Rethrown out of startup, leaving isSilent false.
 						throw;
 					}
@@ -102,10 +102,10 @@ namespace ValteMex.Orion.ActiveDiagnostics
 					Thread.CurrentThread.CurrentUICulture = culture;
 					Thread.CurrentThread.CurrentCulture = culture;
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
-					log.Error((object)string.Format("During setting required culture happened following exception: {0}", ex2));
-					MessageBox.Show(string.Format(Strings.Resources.LIBCODE_PS0_96, ex2), Strings.Resources.Wizard_WindowTitle, MessageBoxButton.OK, MessageBoxImage.Hand);
+					log.Error((object)string.Format("During setting required culture happened following exception: {0}", ex));
+					MessageBox.Show(string.Format(Strings.Resources.LIBCODE_PS0_96, ex), Strings.Resources.Wizard_WindowTitle, MessageBoxButton.OK, MessageBoxImage.Hand);
 				}
 			}
 		}

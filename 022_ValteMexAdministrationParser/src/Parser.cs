@@ -46,17 +46,17 @@ public sealed class Parser<T> : IParser<T>
         {
             return serializer.Deserialize<T>(streamReader);
         }
-        catch (JsonSerializationException ex1)
+        catch (JsonSerializationException ex)
         {
-            throw new ParserException(ex1);
+            throw new ParserException(ex);
         }
-        catch (JsonReaderException ex2)
+        catch (JsonReaderException ex)
         {
-            throw new ParserException(ex2);
+            throw new ParserException(ex);
         }
-        catch (ArgumentException ex3)
+        catch (ArgumentException ex)
         {
-            throw new ParserException(ex3);
+            throw new ParserException(ex);
         }
     }
 }

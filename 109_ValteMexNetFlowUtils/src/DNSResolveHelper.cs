@@ -106,13 +106,13 @@ namespace ValteMex.Netflow.Utils
 			{
 				log.Debug("Couldn't resolve - empty string.", ex);
 			}
-			catch (ArgumentOutOfRangeException ex2)
+			catch (ArgumentOutOfRangeException ex)
 			{
-				log.Debug("Couldn't resolve - hostname longer than max alowed length. Hostname: " + hostnameOrAddress + ".", ex2);
+				log.Debug("Couldn't resolve - hostname longer than max alowed length. Hostname: " + hostnameOrAddress + ".", ex);
 			}
-			catch (SocketException ex3)
+			catch (SocketException ex)
 			{
-				log.Debug("Couldn't resolve - socket error occured when contacting DNS server.", ex3);
+				log.Debug("Couldn't resolve - socket error occured when contacting DNS server.", ex);
 			}
 			catch (Exception exception)
 			{

@@ -485,9 +485,9 @@ namespace ValteMex.Common.Diagnostics
                         // needed to clear out old data from an aborted process
                         perfCounter.RemoveInstance();
                     }
-                    catch (Exception ex2)
+                    catch (Exception removeEx)
                     {
-                        log.Warn("RemoveInstance failed", ex2);
+                        log.Warn("RemoveInstance failed", removeEx);
                     }
                 }
 
