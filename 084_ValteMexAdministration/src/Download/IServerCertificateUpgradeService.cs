@@ -106,15 +106,15 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
     {
         List<StoredCertificate> storedCertificateList = new List<StoredCertificate>();
         // Null thumbprints are skipped.
-        foreach (string str in thumbprints.Result.WhereNotNull<string>())
+        foreach (string thumbprint in thumbprints.Result.WhereNotNull<string>())
         {
             try
             {
-                StoredCertificate serverCertificate2 = settingsProxy.GetServerCertificate2(thumbprints.Key, str);
-                if (serverCertificate2 == null)
-                    this.log.WarnFormat("Server certificate {0} {1} N/A", (object) thumbprints.Key, (object) str);
+                StoredCertificate storedCertificate = settingsProxy.GetServerCertificate2(thumbprints.Key, thumbprint);
+                if (storedCertificate == null)
+                    this.log.WarnFormat("Server certificate {0} {1} N/A", (object) thumbprints.Key, (object) thumbprint);
                 else
-                    storedCertificateList.Add(serverCertificate2);
+                    storedCertificateList.Add(storedCertificate);
             }
             catch (ActionNotSupportedException ex)
             {
@@ -123,7 +123,7 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
             }
             catch (Exception ex) when (storedCertificateList.Count > 0)
             {
-                this.log.ErrorFormat("Server certificate {0} {1} {2}", (object) thumbprints.Key, (object) str, (object) ex);
+                this.log.ErrorFormat("Server certificate {0} {1} {2}", (object) thumbprints.Key, (object) thumbprint, (object) ex);
             }
         }
         Dictionary<CertificateLocation, List<StoredCertificate>> storeCertificates = new Dictionary<CertificateLocation, List<StoredCertificate>>();
@@ -236,7 +236,7 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
     /// </summary>
     private bool UpgradeServerCertificate2(Dictionary<CertificateLocation, List<StoredCertificate>> storeCertificates)
     {
-        int num = 0;
+        int importCount = 0;
         // Errors are caught at three levels (store, certificate parse, import) so that one failure
         // doesn't stop the rest.
         foreach (KeyValuePair<CertificateLocation, List<StoredCertificate>> storeCertificate in storeCertificates)
@@ -259,7 +259,7 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
                                 try
                                 {
                                     this.ImportServerCertificate(storeCertificate.Key.StoreName, storeCertificate.Key.Location, x509Store, certificate, friendlyName, name);
-                                    ++num;
+                                    ++importCount;
                                 }
                                 catch (Exception ex)
                                 {
@@ -279,27 +279,27 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
                 this.log.ErrorFormat("Import Certificates to {0:F}/{1:F} {2}", (object) storeCertificate.Key.Location, (object) storeCertificate.Key.StoreName, (object) ex);
             }
         }
-        return num > 0;
+        return importCount > 0;
     }
 
     [Obsolete("Use GetServerCertificate2 and UpgradeServerCertificate2", true)]
     private void ImportServerCertificate(X509Certificate2 certificate, StoreName storeName, StoreLocation storeLocation)
     {
-        string str1 = string.Empty;
-        string str2 = string.Empty;
+        string friendlyName = string.Empty;
+        string subjectName = string.Empty;
         try
         {
-            str1 = certificate.FriendlyName;
-            str2 = certificate.SubjectName.Name;
+            friendlyName = certificate.FriendlyName;
+            subjectName = certificate.SubjectName.Name;
             using (X509Store certStore = new X509Store(storeName, storeLocation))
             {
                 certStore.Open(OpenFlags.ReadWrite | OpenFlags.MaxAllowed);
-                this.ImportServerCertificate(storeName, storeLocation, certStore, certificate, str1, str2);
+                this.ImportServerCertificate(storeName, storeLocation, certStore, certificate, friendlyName, subjectName);
             }
         }
         catch (Exception ex)
         {
-            this.log.ErrorFormat("Import Certificate {0:F}/{1:F} {2}({3}): {4}", (object) storeLocation, (object) storeName, (object) str1, (object) str2, (object) ex);
+            this.log.ErrorFormat("Import Certificate {0:F}/{1:F} {2}({3}): {4}", (object) storeLocation, (object) storeName, (object) friendlyName, (object) subjectName, (object) ex);
         }
     }
 
