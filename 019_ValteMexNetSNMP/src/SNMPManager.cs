@@ -439,16 +439,16 @@ namespace ValteMex.Net.SNMP
             //  and can continue the actual request.
             if (v3 && req.Session.State == SNMPv3SessionState.Init2)
             {
-                Request req2 = new Request(req);
-                req2.PDU.Type = SNMPPDUType.Get;
-                req2.PDU.ClearVarBinds();
-                req2.PDU.InitErrorVals();
+                Request getRequest = new Request(req);
+                getRequest.PDU.Type = SNMPPDUType.Get;
+                getRequest.PDU.ClearVarBinds();
+                getRequest.PDU.InitErrorVals();
                 // If the follow-up send fails, the session is marked failed and the caller is
                 // answered with the copy, so a sync waiter is still released.
-                if (!mgr.SendRequest(ref req2))
+                if (!mgr.SendRequest(ref getRequest))
                 {
                     req.Session.State = SNMPv3SessionState.DiscoveryFailed;
-                    SNMPManager.DoReply(req2, mgr);
+                    SNMPManager.DoReply(getRequest, mgr);
                 }
             }
             else if (v3 && req.Session.State == SNMPv3SessionState.DiscoveryComplete && req.PendingVarBinds != null
@@ -457,20 +457,20 @@ namespace ValteMex.Net.SNMP
                 //basically, this will pick up next step after an initial discovery-"get" phase for
                 //a multi varbind request.  When the request originates from a v1/v2 request, there
                 //will not be the pending varbinds, and the flow should not enter here.
-                Request req3 = new Request(req);
-                for (int i = 0; i < req3.PendingVarBinds.Count; i++)
+                Request pendingVarBindsRequest = new Request(req);
+                for (int i = 0; i < pendingVarBindsRequest.PendingVarBinds.Count; i++)
                 {
-                    req3.PDU.VarBinds.Add(req3.PendingVarBinds[i]);
+                    pendingVarBindsRequest.PDU.VarBinds.Add(pendingVarBindsRequest.PendingVarBinds[i]);
                 }
-                req3.PendingVarBinds.Clear();
+                pendingVarBindsRequest.PendingVarBinds.Clear();
                 // The original query type is restored because the discovery step ran as a Get.
-                req3.AppReqType = req.PendingRequestType;
-                req3.SetRequestByte();
-                req3.PDU.InitErrorVals();
-                if (!mgr.SendRequest(ref req3))
+                pendingVarBindsRequest.AppReqType = req.PendingRequestType;
+                pendingVarBindsRequest.SetRequestByte();
+                pendingVarBindsRequest.PDU.InitErrorVals();
+                if (!mgr.SendRequest(ref pendingVarBindsRequest))
                 {
                     req.Session.State = SNMPv3SessionState.DiscoveryFailed;
-                    SNMPManager.DoReply(req3, mgr);
+                    SNMPManager.DoReply(pendingVarBindsRequest, mgr);
                 }
 
             }
@@ -497,16 +497,16 @@ namespace ValteMex.Net.SNMP
                 // the walk goes on, so this query is still outstanding
                 Interlocked.Increment(ref mgr._outstandingQueries);
                 // Still walkin' 
-                Request req4 = new Request(req);
-                req4.PDU.ClearVarBinds();
+                Request nextRequest = new Request(req);
+                nextRequest.PDU.ClearVarBinds();
 
                 // GetNext continues from the last OID returned, so each step moves one object
                 // forward.
-                req4.PDU.AddRequestOIDToVarBindChain(returnedVarBindOID);
+                nextRequest.PDU.AddRequestOIDToVarBindChain(returnedVarBindOID);
 
-                req4.AppReqType = SNMPQueryType.Walk;
-                req4.PDU.Type = SNMPPDUType.GetNext;
-                if (!mgr.SendRequest(ref req4))
+                nextRequest.AppReqType = SNMPQueryType.Walk;
+                nextRequest.PDU.Type = SNMPPDUType.GetNext;
+                if (!mgr.SendRequest(ref nextRequest))
                 {
                     // Send the request and see if it went well, else tell the user
                     req.WalkComplete = true;
@@ -857,19 +857,19 @@ namespace ValteMex.Net.SNMP
 					//placed the response in the collection for us.
 					if (req.Version == 3 && req.TransID != req.OriginalTransID)
 					{
-						Request req2 = null;
+						Request storedRequest = null;
 						lock (_colV3Multis)
 						{
 							// DoReply stored the result of the last exchange under the original
 							// ID. Removing it keeps the dictionary from growing.
-							if (_colV3Multis.TryGetValue(req.OriginalTransID, out req2))
+							if (_colV3Multis.TryGetValue(req.OriginalTransID, out storedRequest))
 							{
 								_colV3Multis.Remove(req.OriginalTransID);
 							}
 						}
-						if (req2 != null)
+						if (storedRequest != null)
 						{
-							requestResult = new Request(req2);
+							requestResult = new Request(storedRequest);
 						}
 						else
 						{
@@ -1035,7 +1035,7 @@ namespace ValteMex.Net.SNMP
         /// </summary>
         public SNMPResponse Query(SNMPRequest snmpRequest, bool useDefaultInfo)
         {
-            SNMPRequest snmpRequest2 = new SNMPRequest(snmpRequest);
+            SNMPRequest retryRequest = new SNMPRequest(snmpRequest);
 
             SNMPResponse result = Query(snmpRequest, useDefaultInfo, false);
 
@@ -1043,8 +1043,8 @@ namespace ValteMex.Net.SNMP
             // untouched copy and a special timeout.
             if(KeyExtensionHelper.ShouldTryDifferentAlgorithm(result.request.Error,result.request.Session.SNMPEngineID,result.request.Session.ExtensionAlgorithm,result.request.Session.PrivType))
             {
-                snmpRequest2.request.Timeout = KeyExtensionHelper.RetryTimeout;
-                result = Query(snmpRequest2, useDefaultInfo, false);
+                retryRequest.request.Timeout = KeyExtensionHelper.RetryTimeout;
+                result = Query(retryRequest, useDefaultInfo, false);
             }
             
             return result;
@@ -1088,9 +1088,9 @@ namespace ValteMex.Net.SNMP
             if (request.AppReqType == SNMPQueryType.Walk && request.ReplyInterface == null && request.ReplyDelegate == null)
             {
                 request.Error = (uint)ErrorCodes.WalkWithoutCallback;
-                SNMPResponse result1 = new SNMPResponse();
-                result1.SetInnerRequest(request);
-                return result1;
+                SNMPResponse errorResponse = new SNMPResponse();
+                errorResponse.SetInnerRequest(request);
+                return errorResponse;
             }
 
             Request req = null;
