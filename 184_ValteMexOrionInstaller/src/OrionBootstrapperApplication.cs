@@ -883,9 +883,9 @@ namespace ValteMex.Orion.Installer
                 scope.Connect();
 
                 const string query = "Select DomainRole from Win32_ComputerSystem";
-                var query2 = new WqlObjectQuery(query);
+                var wqlQuery = new WqlObjectQuery(query);
 
-                using (var searcher = new ManagementObjectSearcher(scope, query2))
+                using (var searcher = new ManagementObjectSearcher(scope, wqlQuery))
                 using (ManagementObjectCollection results = searcher.Get())
                 {
                     // The machine counts as a domain controller when any returned property value

@@ -205,30 +205,30 @@ namespace ValteMex.Orion.Installer.Controls
         {
             string areaOfInterest = string.Empty;
             const string loLinePrefix = ". Line ";
-            int idx1 = exception.Message.IndexOf(loLinePrefix);
+            int linePrefixIndex = exception.Message.IndexOf(loLinePrefix);
 
-            if (idx1 >= 0)   // There is a XAML line indicated in the exception message ...
+            if (linePrefixIndex >= 0)   // There is a XAML line indicated in the exception message ...
             {
-                string text = exception.Message.Substring(idx1 + loLinePrefix.Length);
+                string lineText = exception.Message.Substring(linePrefixIndex + loLinePrefix.Length);
                 const string loColumnPrefix = ", position ";
-                int idx2 = text.IndexOf(loColumnPrefix);
+                int columnPrefixIndex = lineText.IndexOf(loColumnPrefix);
 
-                if (idx2 > 0)
+                if (columnPrefixIndex > 0)
                 {
-                    string text2 = text.Substring(idx2 + loColumnPrefix.Length);
-                    int idx3 = text2.IndexOf(".");
+                    string columnText = lineText.Substring(columnPrefixIndex + loColumnPrefix.Length);
+                    int columnEndIndex = columnText.IndexOf(".");
 
-                    if (idx3 > 0)
+                    if (columnEndIndex > 0)
                     {
-                        text = text.Substring(0, idx2);
+                        lineText = lineText.Substring(0, columnPrefixIndex);
                         int lineNumber;
 
-                        if (int.TryParse(text, out lineNumber))
+                        if (int.TryParse(lineText, out lineNumber))
                         {
-                            text2 = text2.Substring(0, idx3);
+                            columnText = columnText.Substring(0, columnEndIndex);
                             int columnNumber;
 
-                            if (int.TryParse(text2, out columnNumber))
+                            if (int.TryParse(columnText, out columnNumber))
                             {
                                 // Under no circumstances should we display the entire XAML in the MessageBox or log. It may contain user specific data we do not want to reveal.
                                 // We therefor extract only a part of it - as defined below - from the XAML line the parse exception refers to.
@@ -243,11 +243,11 @@ namespace ValteMex.Orion.Installer.Controls
 
                                 if (lineNumber <= lines.Length)
                                 {
-                                    string text3 = lines[lineNumber - 1];
+                                    string xamlLine = lines[lineNumber - 1];
                                     // For position 15, start is 9 and the excerpt covers indexes 9
                                     // to 19. For position 3, start is clamped to 0.
                                     int start = columnNumber - loColumnAdjust < 0 ? 0 : columnNumber - loColumnAdjust;
-                                    areaOfInterest = text3.Substring(start);
+                                    areaOfInterest = xamlLine.Substring(start);
 
                                     if (areaOfInterest.Length > loAreaOfInterestLength)
                                         areaOfInterest = areaOfInterest.Substring(0, loAreaOfInterestLength);

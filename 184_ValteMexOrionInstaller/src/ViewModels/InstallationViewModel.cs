@@ -305,7 +305,7 @@ namespace ValteMex.Orion.Installer.ViewModels
             return null;
         }
 
-        private void SetCommandLineSpecifiedInstallVariables(RootViewModel obj)
+        private void SetCommandLineSpecifiedInstallVariables(RootViewModel rootViewModel)
         {
             this.root.Model.Engine.Log(LogLevel.Verbose, "Setting Command-Line Specified Install Variables");
             CommandLineProcesser commandLineProcesser = new CommandLineProcesser(root);
