@@ -157,17 +157,17 @@ namespace ValteMex.Packaging.Core.Internal
                 changed = false;
                 for( var i = 0; i < listGroups.Count; i++ )
                 {
-                    var item1 = listGroups[i];
-                    if( item1 == null )
+                    var group = listGroups[i];
+                    if( group == null )
                         continue;
 
                     for( var j = i + 1; j < listGroups.Count; j++ )
                     {
-                        var item2 = listGroups[j];
-                        if( item2 != null && item1.Item1.Overlaps(item2.Item1) )
+                        var otherGroup = listGroups[j];
+                        if( otherGroup != null && group.Item1.Overlaps(otherGroup.Item1) )
                         {
-                            item1.Item1.UnionWith(item2.Item1);
-                            item1.Item2.AddRange(item2.Item2);
+                            group.Item1.UnionWith(otherGroup.Item1);
+                            group.Item2.AddRange(otherGroup.Item2);
                             // Nulling instead of removing keeps indices stable during the loops;
                             // nulls are removed after the pass.
                             listGroups[j] = null;
