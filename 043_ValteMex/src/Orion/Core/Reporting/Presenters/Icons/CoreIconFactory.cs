@@ -113,7 +113,7 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Icons
 			IEnumerable<ContextValue> totalConfig = (configOverride ?? Enumerable.Empty<ContextValue>()).Concat(this._presenter.Config ?? Enumerable.Empty<ContextValue>());
 
 			// Check which source we would use for watermark
-			CoreIcons.WatermarkSource source2 = !isWatermark ? CoreIcons.WatermarkSource.Column : CoreIcons.GetWatermarkSource(source, field, totalConfig);
+			CoreIcons.WatermarkSource watermarkSource = !isWatermark ? CoreIcons.WatermarkSource.Column : CoreIcons.GetWatermarkSource(source, field, totalConfig);
 
 			// locate the closest managed entity for the field
 			string mentity = LocateClosestManagedEntity(source, field);
@@ -121,29 +121,29 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Icons
 			// possible the watermark mode could be changed from Column to Entity (as when we look
 			// for the closest managed entity name) this can throw us off. We need to verify if
 			// we're mislabeled.
-			if (isWatermark && source2 == CoreIcons.WatermarkSource.NotSpecified)
+			if (isWatermark && watermarkSource == CoreIcons.WatermarkSource.NotSpecified)
 			{
 				// user didn't label the source, so check internally if we found a closest entity
 				if (!string.IsNullOrWhiteSpace(mentity))
 				{
 					// We found a closest managed entity use that
-					source2 = CoreIcons.WatermarkSource.Entity;
+					watermarkSource = CoreIcons.WatermarkSource.Entity;
 				}
 				else if (field.DataTypeInfo == null)
 				{
 					// we don't know what type this is, so try column
-					source2 = CoreIcons.WatermarkSource.Column;
+					watermarkSource = CoreIcons.WatermarkSource.Column;
 				}
 				else if (!isIntegerField(field))
 				{
 					// not a status value and no managed entity, so leave it to other presenters
-					source2 = CoreIcons.WatermarkSource.Entity;
+					watermarkSource = CoreIcons.WatermarkSource.Entity;
 				}
 			}
 
 			// Entity mode needs a managed entity with queryable columns, so a missing entity or a
 			// DataTable source gives no presenter.
-			if (source2 == CoreIcons.WatermarkSource.Entity)
+			if (watermarkSource == CoreIcons.WatermarkSource.Entity)
 			{
 				// Entity was used, but we couldn't find matching entity type
 				if (string.IsNullOrWhiteSpace(mentity))
@@ -171,7 +171,7 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Icons
 
 			// Column mode reads the status id from the cell itself, so the field must be an
 			// integer type.
-			if (!isWatermark || source2 == CoreIcons.WatermarkSource.Column)
+			if (!isWatermark || watermarkSource == CoreIcons.WatermarkSource.Column)
 			{
 				if (!isIntegerField(field))
 				{
@@ -181,11 +181,11 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Icons
 
 			// With no managed entity the status id is mapped through the shared status table
 			// instead of an entity resolver.
-			if (source2 == CoreIcons.WatermarkSource.Column && string.IsNullOrWhiteSpace(mentity))
+			if (watermarkSource == CoreIcons.WatermarkSource.Column && string.IsNullOrWhiteSpace(mentity))
 			{
 				return new CoreIconImgsFormatFn(_presenter.Config, iconUriFormat, 16, 16, CoreIconPathGenerators.GenericStatusIconFn) { IsWaterMark = isWatermark };
 			}
-			else if ("Orion.Nodes".Equals(mentity, StringComparison.OrdinalIgnoreCase) && source2 == CoreIcons.WatermarkSource.Entity)
+			else if ("Orion.Nodes".Equals(mentity, StringComparison.OrdinalIgnoreCase) && watermarkSource == CoreIcons.WatermarkSource.Entity)
 			{
 				// Nodes need both Status and ChildStatus so NodeStatusIconFn can add the
 				// child-status suffix; their order here matches required value indexes 0 and 1.
@@ -217,7 +217,7 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Icons
 			icon.Entity = mentity;
 			// In Column mode RequiredProperties stays unset, so EntityStatusIconFn falls back to
 			// the cell's own value.
-			if (source2 == CoreIcons.WatermarkSource.Entity)
+			if (watermarkSource == CoreIcons.WatermarkSource.Entity)
 			{
 				icon.RequiredProperties = new[]
 				{

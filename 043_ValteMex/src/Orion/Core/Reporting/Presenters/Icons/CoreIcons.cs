@@ -227,15 +227,15 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Icons
 				return WatermarkSource.Entity;
 			}
 
-			WatermarkSource source2;
+			WatermarkSource watermarkSource;
 			// Parsing ignores case; a value that is not a member name gives NotSpecified, which
 			// TryStatus resolves itself.
-			if (!Enum.TryParse<WatermarkSource>(waterMarkCfg.Value, true, out source2))
+			if (!Enum.TryParse<WatermarkSource>(waterMarkCfg.Value, true, out watermarkSource))
 			{
 				return WatermarkSource.NotSpecified;
 			}
 
-			return source2;
+			return watermarkSource;
 		}
 	}
 }
