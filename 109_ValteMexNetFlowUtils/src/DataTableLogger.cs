@@ -33,8 +33,8 @@ namespace ValteMex.Netflow.Utils
 				return;
 			}
 			StringBuilder stringBuilder = new StringBuilder();
-			int count = dataTable.Rows.Count;
-			if (countOfRowsToLog == 0 || count <= countOfRowsToLog)
+			int rowCount = dataTable.Rows.Count;
+			if (countOfRowsToLog == 0 || rowCount <= countOfRowsToLog)
 			{
 				stringBuilder.Append("\nAll table logged\n");
 			}
@@ -42,13 +42,13 @@ namespace ValteMex.Netflow.Utils
 			{
 				stringBuilder.Append(string.Format("\nLogged top {0} rows\n", countOfRowsToLog));
 			}
-			int count2 = dataTable.Columns.Count;
-			int num = 0;
+			int columnCount = dataTable.Columns.Count;
+			int loggedRows = 0;
 			stringBuilder.Append(string.Join(",", dataTable.Columns.Cast<DataColumn>().Select((DataColumn x) => string.Format("\"{0}\"", x.ColumnName))));
 			stringBuilder.Append("\n");
 			foreach (DataRow row in dataTable.Rows)
 			{
-				for (int i = 0; i < count2; i++)
+				for (int i = 0; i < columnCount; i++)
 				{
 					// Null cells are written as nothing between commas, so a null and an empty
 					// string look the same.
@@ -56,7 +56,7 @@ namespace ValteMex.Netflow.Utils
 					{
 						stringBuilder.Append(row[i].ToString());
 					}
-					if (i < count2 - 1)
+					if (i < columnCount - 1)
 					{
 						stringBuilder.Append(",");
 					}
@@ -64,7 +64,7 @@ namespace ValteMex.Netflow.Utils
 				stringBuilder.Append("\n");
 				// The counter only advances when a limit is set, so with 0 the loop runs over
 				// every row.
-				if (countOfRowsToLog != 0 && ++num == countOfRowsToLog)
+				if (countOfRowsToLog != 0 && ++loggedRows == countOfRowsToLog)
 				{
 					break;
 				}
