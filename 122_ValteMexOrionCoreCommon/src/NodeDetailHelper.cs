@@ -125,10 +125,10 @@ namespace ValteMex.Orion.Core.Common
                 // between that prefix and the first comma.
                 if (description.StartsWith("CMTS_V")) //For Cisco cable platforms
                 {
-                    int index1 = description.IndexOf(',');
-                    if (index1 != -1)
+                    int commaIndex = description.IndexOf(',');
+                    if (commaIndex != -1)
                     {
-                        version = description.Substring(6, index1 - 6).Trim();
+                        version = description.Substring(6, commaIndex - 6).Trim();
                     }
                 }
             }
