@@ -138,9 +138,9 @@ namespace ValteMex.Diagnostics.Tasks.Extension
 			var sb = new StringBuilder();
 
 			int i = 0;
-			foreach (var i2 in vls)
+			foreach (var columnWidth in vls)
 			{
-				sb.AppendFormat(frm, i++, i2.Value);
+				sb.AppendFormat(frm, i++, columnWidth.Value);
 			}
 
 			var format = sb.ToString();

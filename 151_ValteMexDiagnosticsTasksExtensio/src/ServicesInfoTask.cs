@@ -149,9 +149,9 @@ namespace ValteMex.Diagnostics.Tasks.Extension
 			var sb = new StringBuilder();
 			//formate template
 			int i = 0;
-			foreach (var i2 in vls)
+			foreach (var columnWidth in vls)
 			{
-				sb.AppendFormat(frm, i++, i2.Value);
+				sb.AppendFormat(frm, i++, columnWidth.Value);
 			}
 			//format to write arrey with args
 			var format = sb.ToString();
