@@ -14,8 +14,8 @@ public static class ArchiveHelper
   {
     if (filePath == null)
       throw new ArgumentNullException(nameof (filePath));
-    string str = string.Format("{0}\\{1}{2}", (object) Path.GetDirectoryName(filePath), (object) Path.GetFileNameWithoutExtension(filePath), (object) ".tmp");
-    using (FileStream baseOutputStream = File.Create(str))
+    string tempFilePath = string.Format("{0}\\{1}{2}", (object) Path.GetDirectoryName(filePath), (object) Path.GetFileNameWithoutExtension(filePath), (object) ".tmp");
+    using (FileStream baseOutputStream = File.Create(tempFilePath))
     {
       using (ZipOutputStream zipOutputStream = new ZipOutputStream((Stream) baseOutputStream))
       {
@@ -43,7 +43,7 @@ public static class ArchiveHelper
     }
     if (deleteOriginalFile)
       File.Delete(filePath);
-    File.Move(str, str.Replace(".tmp", fileExtension));
+    File.Move(tempFilePath, tempFilePath.Replace(".tmp", fileExtension));
   }
 
   [Obsolete("Use ExtractFileFromZip2")]
@@ -51,7 +51,7 @@ public static class ArchiveHelper
   {
     if (filePath == null)
       throw new ArgumentNullException(nameof (filePath));
-    bool flag = true;
+    bool extracted = true;
     try
     {
       if (File.Exists(filePath))
@@ -99,9 +99,9 @@ public static class ArchiveHelper
     catch (Exception ex)
     {
       ArchiveHelper.log.ErrorFormat("Error on extracting file from ZIP. Error: {0}", (object) ex.ToString());
-      flag = false;
+      extracted = false;
     }
-    return flag;
+    return extracted;
   }
 
   [Obsolete("Use GetZippedFileBytes2")]
@@ -109,7 +109,7 @@ public static class ArchiveHelper
   {
     if (filePath == null)
       throw new ArgumentNullException(nameof (filePath));
-    Dictionary<string, byte[]> dictionary = new Dictionary<string, byte[]>();
+    Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
     try
     {
       if (File.Exists(filePath))
@@ -136,7 +136,7 @@ public static class ArchiveHelper
                     else
                       break;
                   }
-                  dictionary.Add(nextEntry.Name, memoryStream.ToArray());
+                  files.Add(nextEntry.Name, memoryStream.ToArray());
                   memoryStream.Close();
                 }
               }
@@ -149,16 +149,16 @@ public static class ArchiveHelper
     catch (Exception ex)
     {
       ArchiveHelper.log.ErrorFormat("Error on getting zipped files from ZIP. Error: {0}", (object) ex.ToString());
-      dictionary = (Dictionary<string, byte[]>) null;
+      files = (Dictionary<string, byte[]>) null;
     }
-    return (IDictionary<string, byte[]>) dictionary;
+    return (IDictionary<string, byte[]>) files;
   }
 
   public static IDictionary<string, byte[]> GetZipedFilesBytes2(string filePath)
   {
     if (filePath == null)
       throw new ArgumentNullException(nameof (filePath));
-    Dictionary<string, byte[]> dictionary = new Dictionary<string, byte[]>();
+    Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
     try
     {
       if (File.Exists(filePath))
@@ -183,7 +183,7 @@ public static class ArchiveHelper
                     else
                       break;
                   }
-                  dictionary.Add(nextEntry.Name, memoryStream.ToArray());
+                  files.Add(nextEntry.Name, memoryStream.ToArray());
                   memoryStream.Close();
                 }
               }
@@ -196,9 +196,9 @@ public static class ArchiveHelper
     catch (Exception ex)
     {
       ArchiveHelper.log.ErrorFormat("Error on getting zipped files from ZIP. Error: {0}", (object) ex.ToString());
-      dictionary = (Dictionary<string, byte[]>) null;
+      files = (Dictionary<string, byte[]>) null;
     }
-    return (IDictionary<string, byte[]>) dictionary;
+    return (IDictionary<string, byte[]>) files;
   }
 
   [Obsolete("Use IsPasswordProtectedFile2")]
