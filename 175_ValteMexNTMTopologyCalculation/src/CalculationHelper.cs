@@ -250,9 +250,9 @@ namespace ValteMex.NTM.Topology.Calculation
                 return new HashSet<int> { 1, 3, 4 };
             }
             var result = new HashSet<int>();
-            var allowedInterfaces = config.DataProviderConfig.First(p => p.Key == KnownDataProviderConfigs.AllowedRouteTypes)
+            var allowedRouteTypes = config.DataProviderConfig.First(p => p.Key == KnownDataProviderConfigs.AllowedRouteTypes)
                 .Value.Split(';');
-            var ints = allowedInterfaces.Select(s =>
+            var ints = allowedRouteTypes.Select(s =>
             {
                 int val;
                 return (int.TryParse(s, out val)) ? val : int.MinValue;

@@ -81,18 +81,18 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
         /// </summary>
         private IEnumerable<VirtualizationNodeInfo> GetHyperVGuests(IEnumerable<string> guestAddresses, IEnumerable<NtmVimDiscoveryPluginNode> vimNodes, IEnumerable<DiscoveredNodeEntry> nodes, int parentNodeId)
         {
-            var list = new List<VirtualizationNodeInfo>();
+            var guests = new List<VirtualizationNodeInfo>();
 
             foreach (var guestAddress in guestAddresses)
             {
                 var node = nodes.FirstOrDefault(n => n.IPAddresses.Contains(guestAddress) && n.NodeID != parentNodeId);
                 if (node != null && !vimNodes.Any(v => v.NodeId == node.NodeID && v.Platform == VimPlatform.HyperV))
                 {
-                    list.Add(new VirtualizationNodeInfo() { IPAddress = node.IP, GuestIPAddresses = new List<string>(), Type = VirtualizationDeviceType.hyperVGuest });
+                    guests.Add(new VirtualizationNodeInfo() { IPAddress = node.IP, GuestIPAddresses = new List<string>(), Type = VirtualizationDeviceType.hyperVGuest });
                 }
             }
 
-            return list;
+            return guests;
         }
 
         /// <summary>
@@ -100,18 +100,18 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
         /// </summary>
         private IEnumerable<VirtualizationNodeInfo> GetVmWareGuests(IEnumerable<string> guestAddresses, IEnumerable<NtmVimDiscoveryPluginNode> vimNodes, IEnumerable<DiscoveredNodeEntry> nodes, int parentNodeId)
         {
-            var list = new List<VirtualizationNodeInfo>();
+            var guests = new List<VirtualizationNodeInfo>();
 
             foreach (var guestAddress in guestAddresses)
             {
                 var node = nodes.Where(n => n.IPAddresses.Contains(guestAddress) && n.NodeID != parentNodeId).FirstOrDefault();
                 if (node != null && !vimNodes.Any(v => v.NodeId == node.NodeID && v.Platform == VimPlatform.VMware))
                 {
-                    list.Add(new VirtualizationNodeInfo() { IPAddress = node.IP, GuestIPAddresses = new List<string>(), Type = VirtualizationDeviceType.vmWareGuest });
+                    guests.Add(new VirtualizationNodeInfo() { IPAddress = node.IP, GuestIPAddresses = new List<string>(), Type = VirtualizationDeviceType.vmWareGuest });
                 }
             }
 
-            return list;
+            return guests;
         }
     }
 }
