@@ -47,13 +47,13 @@ namespace ValteMex.Administration.WindowsServices
                     throw new Win32Exception(Marshal.GetLastWin32Error(), "Unable to query the Service configuration.");
                 }
 
-                var obj = (ServiceFailureActions)Marshal.PtrToStructure(actions, typeof(ServiceFailureActions));
-                if (obj.CActions != 0)
+                var failureActions = (ServiceFailureActions)Marshal.PtrToStructure(actions, typeof(ServiceFailureActions));
+                if (failureActions.CActions != 0)
                 {
                     // LpsaActions points into the same buffer, so it must be read before the
                     // buffer is freed.
-                    var obj2 = (ScAction)Marshal.PtrToStructure(obj.LpsaActions, typeof(ScAction));
-                    if (obj2.Type == ScActionType.ScActionRestart)
+                    var firstAction = (ScAction)Marshal.PtrToStructure(failureActions.LpsaActions, typeof(ScAction));
+                    if (firstAction.Type == ScActionType.ScActionRestart)
                     {
                         hasRestartOnFailure = true;
                     }

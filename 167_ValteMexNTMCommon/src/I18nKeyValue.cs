@@ -5,7 +5,7 @@ namespace ValteMex.NTM.Common
 	/// </summary>
 	public class I18nKeyValue<T> : System.Tuple<string, T>
 	{
-		public I18nKeyValue(string item1, T item2) : base(item1, item2)
+		public I18nKeyValue(string key, T value) : base(key, value)
 		{
 		}
 

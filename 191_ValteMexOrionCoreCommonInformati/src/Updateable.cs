@@ -31,11 +31,11 @@ namespace ValteMex.Orion.Core.Common.InformationService
                 }
                 else
                 {
-                    T value1 = this.value;
-                    var result = updateFactory(value1);
+                    T current = this.value;
+                    var result = updateFactory(current);
                     // The update is stored only if no other thread replaced the value since it was
                     // read; otherwise the other thread's result stays.
-                    Interlocked.CompareExchange(ref this.value, result, value1);
+                    Interlocked.CompareExchange(ref this.value, result, current);
                 }
 
                 // This reads the field, so it returns whatever won the exchange, not necessarily

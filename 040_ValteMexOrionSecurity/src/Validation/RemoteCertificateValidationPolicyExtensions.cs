@@ -34,10 +34,10 @@ namespace ValteMex.Orion.Security.Validation
 		/// <returns>Effectively stricter policy - resulting policy from the logical disjunction result of original policies.</returns>
 		public static IRemoteCertificateValidationPolicy Combine(this IRemoteCertificateValidationPolicy instance, IRemoteCertificateValidationPolicy other)
 		{
-			bool flag = (instance != null && instance.CheckOnCertificateChainErrors) || (other?.CheckOnCertificateChainErrors ?? false);
-			bool flag2 = (instance != null && instance.CheckOnCertificateNameMismatch) || (other?.CheckOnCertificateNameMismatch ?? false);
-			bool flag3 = (instance != null && instance.CheckOnCertificateRevocation) || (other?.CheckOnCertificateRevocation ?? false);
-			return new RemoteCertificateValidationPolicy(flag, flag2, flag3);
+			bool checkCertificateChainErrors = (instance != null && instance.CheckOnCertificateChainErrors) || (other?.CheckOnCertificateChainErrors ?? false);
+			bool checkCertificateNameMismatch = (instance != null && instance.CheckOnCertificateNameMismatch) || (other?.CheckOnCertificateNameMismatch ?? false);
+			bool checkCertificateRevocation = (instance != null && instance.CheckOnCertificateRevocation) || (other?.CheckOnCertificateRevocation ?? false);
+			return new RemoteCertificateValidationPolicy(checkCertificateChainErrors, checkCertificateNameMismatch, checkCertificateRevocation);
 		}
 	}
 }

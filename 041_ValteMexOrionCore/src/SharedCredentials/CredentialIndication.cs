@@ -117,8 +117,8 @@ namespace ValteMex.Orion.Core.SharedCredentials
                 {
                     // Encrypted values are compared in decrypted form, so a re-encryption of the
                     // same secret is not reported as a change.
-                    var originalValue = values.OriginalValue is EncryptedProperty e ? e.Value : values.OriginalValue;
-                    var newValue = values.Value is EncryptedProperty e1 ? e1.Value : values.Value;
+                    var originalValue = values.OriginalValue is EncryptedProperty originalEncrypted ? originalEncrypted.Value : values.OriginalValue;
+                    var newValue = values.Value is EncryptedProperty newEncrypted ? newEncrypted.Value : values.Value;
 
                     return !Equals(originalValue, newValue);
                 })

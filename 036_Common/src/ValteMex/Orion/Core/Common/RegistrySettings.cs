@@ -178,8 +178,8 @@ namespace ValteMex.Orion.Core.Common
 
         private static bool GetCoreFlag(string name)
         {
-            bool flag;
-            return bool.TryParse(Convert.ToString(OrionConfiguration.GetCoreSetting(name)), out flag) && flag;
+            bool enabled;
+            return bool.TryParse(Convert.ToString(OrionConfiguration.GetCoreSetting(name)), out enabled) && enabled;
         }
     }
 }

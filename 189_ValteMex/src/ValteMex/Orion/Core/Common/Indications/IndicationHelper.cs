@@ -131,10 +131,10 @@ namespace ValteMex.Orion.Core.Common.Indications
                 properties.Add(IndicationConstants.IndicationTime, DateTime.UtcNow);
                 properties.Add(IndicationConstants.SequenceNumber, GetSequenceNumber());
             }
-            object obj2;
+            object accountId;
             // The account is replaced when it is missing, null, empty or not a string. For
             // example, a boxed number fails the "as string" test and is overwritten.
-            if (!properties.TryGetValue(IndicationConstants.AccountId, out obj2) || string.IsNullOrEmpty(obj2 as string))
+            if (!properties.TryGetValue(IndicationConstants.AccountId, out accountId) || string.IsNullOrEmpty(accountId as string))
             {
                 properties[IndicationConstants.AccountId] = AccountContext.GetAccountID();
             }
@@ -147,8 +147,8 @@ namespace ValteMex.Orion.Core.Common.Indications
         {
             if (log.IsDebugEnabled)
             {
-                object obj2;
-                if (!properties.TryGetValue("StackTrace", out obj2) || (obj2 == null))
+                object stackTrace;
+                if (!properties.TryGetValue("StackTrace", out stackTrace) || (stackTrace == null))
                 {
                     properties["StackTrace"] = new StackTrace(2, false).ToString().TrimEnd(new char[0]);
                 }
