@@ -129,7 +129,7 @@ namespace ValteMex.Orion.Core.Common
 
             AddAgentStatusAndResponseTimePollers(node);
 
-            // Linux OS is reported both as "Linux" and "IBM"(Oracle Linux), see NPM-2641
+            // Linux OS is reported both as "Linux" and "IBM"(Oracle Linux)
             if ("Linux".Equals(node.Vendor, StringComparison.OrdinalIgnoreCase) || "IBM".Equals(node.Vendor, StringComparison.OrdinalIgnoreCase))
             {
                 AddBasicLinuxAgentPollers(node);

@@ -517,7 +517,7 @@ namespace ValteMex.Orion.Installer
                 string args = ConfigWizardArgs().Replace("\"", string.Empty);
 
                 // We need "cmd /c" for UAC.
-                // We need "cmd /c start" to allow webconsole to be opened by opening a command prompt window, see OMGM-4609. Note that the title is required and first parameter,
+                // We need "cmd /c start" to allow webconsole to be opened by opening a command prompt window. Note that the title is required and first parameter,
                 // see "START [""title""] [/D path] [/I] [/MIN] [/MAX] [...".
                 string cmd = string.Format("cmd /c \"start \"ConfigurationWizard\" \"{0}\" \"{1}\"\"", configWizardPath, args);
 

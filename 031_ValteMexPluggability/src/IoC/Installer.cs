@@ -60,7 +60,7 @@ namespace ValteMex.Pluggability.IoC
                         }
                         return instance;
                     }
-                    , managedExternally: false).LifeStyle.Singleton); // If you change this to Transient, you must implement IDisposable (IL-10576)
+                    , managedExternally: false).LifeStyle.Singleton); // If you change this to Transient, you must implement IDisposable
 
                 if (!container.Kernel.HasComponent(typeof(IConfiguration)))
                 {

@@ -31,7 +31,7 @@ namespace ValteMex.Topology.Pollers.SNMP
             SaveOriginalCommunityOrContext();
             foreach (int vlanId in PollerSettings.VlanIDs)
             {
-                // restore poll context in case MAC poller is run for multiple vlans - NCM-1502
+                // restore poll context in case MAC poller is run for multiple vlans
                 InjectVlanInfo(vlanId);
                 GetL2Entries(ref l2Items, vlanId, "1.3.6.1.2.1.17.7.1.2.2.1.2", macOid, "1.3.6.1.2.1.17.7.1.2.2.1.3");
             }

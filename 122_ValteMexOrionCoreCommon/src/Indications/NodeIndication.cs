@@ -423,7 +423,7 @@ namespace ValteMex.Orion.Core.Common.Indications
             if( ( this.indicationType == Indications.IndicationType.Added ) || ( this.indicationType == Indications.IndicationType.Deleted ) || ( this.indicationType == Indications.IndicationType.Modified ) )
             {
                 // set the additional relative information inside.
-                // FB220923 - required by the EntityDeletedHandler for handling the cascading deletions (node -> nodesettings, ...)
+                // Required by the EntityDeletedHandler for handling the cascading deletions (node -> nodesettings, ...)
                 if( this.NodeProperties != null )
                 {
                     object uri;

@@ -55,7 +55,7 @@ namespace ValteMex.Licensing.Gen4.Store
         public TimeSpan DefaultLicenseUpdateFrequency { get; set; } = TimeSpan.FromHours( DefaultLicenseUpdateFrequencyHours );
 
         /// <summary>
-        /// SERVER-124904 - need to track specific site ID with which to order.
+        /// Need to track specific site ID with which to order.
         /// </summary>
         public string SiteIdentifier { get; set; } = null;
 

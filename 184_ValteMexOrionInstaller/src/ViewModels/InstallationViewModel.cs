@@ -405,7 +405,7 @@ namespace ValteMex.Orion.Installer.ViewModels
                 e.State = RequestState.None;
             }
 
-            // WTO-260: if patch was present on package - setting it's state to "None"
+            // If patch was present on package - setting it's state to "None"
             if (this.root.Model.Engine.StringVariables.Contains(e.PackageId))
             {
                 this.root.Model.Engine.Log(LogLevel.Verbose, @"Setting hotfix " + e.PackageId + " state to None");
