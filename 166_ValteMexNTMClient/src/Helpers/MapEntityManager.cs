@@ -378,9 +378,9 @@ namespace ValteMex.NTM.Client.Helpers
                 {
                     // The count is capped at the number of lines left, so that GetRange cannot
                     // overrun when a channel lists links that were not drawn here.
-                    int num = Math.Min(etherchannel.Links.Count, lines.Count);
-                    var links = lines.GetRange(0, num);
-                    lines.RemoveRange(0, num);
+                    int linkCount = Math.Min(etherchannel.Links.Count, lines.Count);
+                    var links = lines.GetRange(0, linkCount);
+                    lines.RemoveRange(0, linkCount);
                     BuildEtherhannel(etherchannel, links, begin.NodeData(), end.NodeData());
                 }
 

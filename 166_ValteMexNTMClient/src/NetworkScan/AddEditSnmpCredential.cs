@@ -454,25 +454,25 @@ namespace ValteMex.NTM.Client.NetworkScan
             // Anything that is not V2 is treated as V3. A null item would throw here.
             if (selectedItem.Item1 is SnmpCredentialsV2)
             {
-                var item1 = selectedItem.Item1 as SnmpCredentialsV2;
+                var credentialsV2 = selectedItem.Item1 as SnmpCredentialsV2;
                 snmpV2Rb.Checked = true;
-                nameTb.Text = item1.Name;
-                comunityTb.Text = item1.Community;
+                nameTb.Text = credentialsV2.Name;
+                comunityTb.Text = credentialsV2.Community;
                 SnmpV2RbCheckedChanged(null, null);
                 passwordAuthenTb.Text = passwordPrivecyTb.Text = string.Empty;
             }
             else
             {
-                var item1 = selectedItem.Item1 as SnmpCredentialsV3;
-                nameTb.Text = item1.Name;
-                userNameTb.Text = item1.UserName;
-                contextTb.Text = item1.Context;
-                authenMethodCombox.SelectedValue = item1.AuthenticationType.ToString();
-                passwordAuthenTb.Text = item1.AuthenticationPassword;
-                pIsKeyAuthenCb.Checked = !item1.AuthenticationKeyIsPassword;
-                privacyComBox.SelectedValue = item1.PrivacyType.ToString();
-                passwordPrivecyTb.Text = item1.PrivacyPassword;
-                pIsKeyPrivacyCb.Checked = !item1.PrivacyKeyIsPassword;
+                var credentialsV3 = selectedItem.Item1 as SnmpCredentialsV3;
+                nameTb.Text = credentialsV3.Name;
+                userNameTb.Text = credentialsV3.UserName;
+                contextTb.Text = credentialsV3.Context;
+                authenMethodCombox.SelectedValue = credentialsV3.AuthenticationType.ToString();
+                passwordAuthenTb.Text = credentialsV3.AuthenticationPassword;
+                pIsKeyAuthenCb.Checked = !credentialsV3.AuthenticationKeyIsPassword;
+                privacyComBox.SelectedValue = credentialsV3.PrivacyType.ToString();
+                passwordPrivecyTb.Text = credentialsV3.PrivacyPassword;
+                pIsKeyPrivacyCb.Checked = !credentialsV3.PrivacyKeyIsPassword;
                 // V3 is checked last so its handler sees the filled combos and enables the
                 // password boxes to match.
                 snmpV3Rb.Checked = true;

@@ -35,7 +35,7 @@ namespace ValteMex.NTM.Client.NetworkScan
         Point firstIpControlLocation;
         Point newRangeIpLocation;
         private List<SnmpCredentials> listSnmpCredentials;
-        private int num = 1;
+        private int ipRangeControlCounter = 1;
         private bool isValidationEnabled = true;
         CheckBox ckBox;
         private ValidationBar specificNodesValidationBar;
@@ -470,12 +470,12 @@ namespace ValteMex.NTM.Client.NetworkScan
             existingControl.AddButtonVisibility = false;
             existingControl.RemoveButtonVisibility = true;
             // The counter keeps control names unique. Removal looks the control up by Name.
-            num++;
+            ipRangeControlCounter++;
             newRangeIpLocation = existingControl.Location;
             newRangeIpLocation.Y += 30;
             var range = new IpRangeEx
             {
-                Name = "ipRangeEx" + num,
+                Name = "ipRangeEx" + ipRangeControlCounter,
                 Location = newRangeIpLocation,
             };
             // Width follows the scene so the new row lines up with the tab width.
@@ -624,7 +624,7 @@ namespace ValteMex.NTM.Client.NetworkScan
         /// <returns>true - validation success</returns>
         private bool SpecificNodesValidation(string[] inputLines, ValidationBar validationBar, out string[] text)
         {
-            var num = true;
+            var allValid = true;
             var newlines = new List<string>();
             var numList = new List<int>();
             var countList = inputLines.Count();
@@ -659,7 +659,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                         }
                         catch (Exception)
                         {
-                            num = false;
+                            allValid = false;
                             continue;
                         }
 
@@ -692,11 +692,11 @@ namespace ValteMex.NTM.Client.NetworkScan
                         // Line numbers are 1-based. With bad lines 3 and 5, the message shows 3
                         // plus a note of 1 more bad line.
                         numList.Add(ind + 1);
-                        num = false;
+                        allValid = false;
                     }
                 }
             }
-            if (!num)
+            if (!allValid)
             {
                 validationBar.SetValidationMessage(string.Format(Properties.Resources.LSGUICODE_IB0_38,
                     numList[0].ToString(CultureInfo.InvariantCulture),

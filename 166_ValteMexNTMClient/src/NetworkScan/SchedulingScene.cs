@@ -296,49 +296,49 @@ namespace ValteMex.NTM.Client.NetworkScan
                     break;
                 case Frequency.Daily:
                     //save Daily Time
-                    DateTime dateTime1;
+                    DateTime dailyTime;
                     if (!string.IsNullOrEmpty(dailyTimeComBox.Text.Trim()) &&
-                        DateTime.TryParse(dailyTimeComBox.Text, new CultureInfo(currentCulture), DateTimeStyles.None, out dateTime1))
+                        DateTime.TryParse(dailyTimeComBox.Text, new CultureInfo(currentCulture), DateTimeStyles.None, out dailyTime))
                     {
                         // The picked local time is converted to UTC before the cron fields are
                         // written, so the cron expression always holds UTC hour and minute.
                         // InitScene and GetFrequency convert it back to local time.
-                        dateTime1 = dateTime1.ToUniversalTime();
+                        dailyTime = dailyTime.ToUniversalTime();
                         var now = DateTime.Now;
                         // StartDate combines today's local date with the UTC hour and minute, not
                         // the local ones.
-                        discoverySettingsAdapter.StartDate = new DateTime(now.Year, now.Month, now.Day, dateTime1.Hour, dateTime1.Minute, dateTime1.Second);
+                        discoverySettingsAdapter.StartDate = new DateTime(now.Year, now.Month, now.Day, dailyTime.Hour, dailyTime.Minute, dailyTime.Second);
                         // The daily cron has the form "minute hour * * *". For example, 09:00
                         // local at UTC+2 is written as "0 7 * * *".
-                        discoverySettingsAdapter.CronExpression = string.Format("{0} {1} * * *", dateTime1.Minute, dateTime1.Hour);
+                        discoverySettingsAdapter.CronExpression = string.Format("{0} {1} * * *", dailyTime.Minute, dailyTime.Hour);
                     }
                     break;
                 case Frequency.Weekly:
                     //save Weekly Time
-                    DateTime dateTime2;
-                    if (!string.IsNullOrEmpty(weeklyTimeComBox.Text.Trim()) && DateTime.TryParse(weeklyTimeComBox.Text, new CultureInfo(currentCulture), DateTimeStyles.None, out dateTime2))
+                    DateTime weeklyTime;
+                    if (!string.IsNullOrEmpty(weeklyTimeComBox.Text.Trim()) && DateTime.TryParse(weeklyTimeComBox.Text, new CultureInfo(currentCulture), DateTimeStyles.None, out weeklyTime))
                     {
-                        dateTime2 = dateTime2.ToUniversalTime();
+                        weeklyTime = weeklyTime.ToUniversalTime();
                         var now = DateTime.Now;
-                        discoverySettingsAdapter.StartDate = new DateTime(now.Year, now.Month, now.Day, dateTime2.Hour, dateTime2.Minute, dateTime2.Second);
+                        discoverySettingsAdapter.StartDate = new DateTime(now.Year, now.Month, now.Day, weeklyTime.Hour, weeklyTime.Minute, weeklyTime.Second);
                         // The day-of-week field is the combo index. The combo is filled in
                         // DayOfWeek order, so 0 is Sunday and 6 is Saturday. InitScene reads
                         // crons[4] back as that same index.
-                        discoverySettingsAdapter.CronExpression = string.Format("{0} {1} * * {2}", dateTime2.Minute, dateTime2.Hour, weeklyDayComBox.SelectedIndex);
+                        discoverySettingsAdapter.CronExpression = string.Format("{0} {1} * * {2}", weeklyTime.Minute, weeklyTime.Hour, weeklyDayComBox.SelectedIndex);
                     }
                     break;
                 case Frequency.Monthly:
                     //save Monthly Time
                     if (!string.IsNullOrEmpty(monthlyTimeComBox.Text.Trim()))
                     {
-                        DateTime dateTime3;
-                        if (DateTime.TryParse(monthlyTimeComBox.Text, new CultureInfo(currentCulture), DateTimeStyles.None, out dateTime3))
+                        DateTime monthlyTime;
+                        if (DateTime.TryParse(monthlyTimeComBox.Text, new CultureInfo(currentCulture), DateTimeStyles.None, out monthlyTime))
                         {
-                            dateTime3 = dateTime3.ToUniversalTime();
+                            monthlyTime = monthlyTime.ToUniversalTime();
                             var now = monthlyDateTimePicker.Value;
                             // The monthly cron takes the day of month from the date picker. For
                             // example, a date on the 31st at 10:00 UTC gives "0 10 31 * *".
-                            discoverySettingsAdapter.CronExpression = string.Format("{0} {1} {2} * *", dateTime3.Minute, dateTime3.Hour, now.Day);
+                            discoverySettingsAdapter.CronExpression = string.Format("{0} {1} {2} * *", monthlyTime.Minute, monthlyTime.Hour, now.Day);
                         }
 
                         try
@@ -346,12 +346,12 @@ namespace ValteMex.NTM.Client.NetworkScan
                             // This parse repeats the one above so that StartDate and InitialWait
                             // come from the local time, not the UTC one. A parse failure resets
                             // InitialWait to zero.
-                            var dateTime4 = DateTime.Parse(monthlyTimeComBox.Text, new CultureInfo(currentCulture));
+                            var monthlyLocalTime = DateTime.Parse(monthlyTimeComBox.Text, new CultureInfo(currentCulture));
                             var dataVal = monthlyDateTimePicker.Value;
-                            discoverySettingsAdapter.StartDate = new DateTime(dataVal.Year, dataVal.Month, dataVal.Day, dateTime4.Hour, dateTime4.Minute, 0);
+                            discoverySettingsAdapter.StartDate = new DateTime(dataVal.Year, dataVal.Month, dataVal.Day, monthlyLocalTime.Hour, monthlyLocalTime.Minute, 0);
                             // InitialWait is the delay from now until the first run. It is
                             // negative if the chosen moment has already passed.
-                            discoverySettingsAdapter.InitialWait = new DateTime(dataVal.Year, dataVal.Month, dataVal.Day, dateTime4.Hour, dateTime4.Minute, 0).Subtract(DateTime.Now);
+                            discoverySettingsAdapter.InitialWait = new DateTime(dataVal.Year, dataVal.Month, dataVal.Day, monthlyLocalTime.Hour, monthlyLocalTime.Minute, 0).Subtract(DateTime.Now);
                         }
                         catch (Exception)
                         {

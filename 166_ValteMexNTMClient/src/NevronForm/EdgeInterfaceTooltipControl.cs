@@ -139,12 +139,12 @@ namespace ValteMex.NTM.Client.NevronForm
 
             // Each pair adds one auto-sized row to both the source and target panels, so the two
             // ends stay level. SpeedPanelPaint draws one line per entry.
-            foreach (var interface0 in interfaces)
+            foreach (var interfacePair in interfaces)
             {
-                sourcePanel.Controls.Add(new Label { Text = interface0.Item1, Margin = new Padding(2), AutoSize = true }, 0, sourcePanel.RowCount - 1);
+                sourcePanel.Controls.Add(new Label { Text = interfacePair.Item1, Margin = new Padding(2), AutoSize = true }, 0, sourcePanel.RowCount - 1);
                 sourcePanel.RowStyles[sourcePanel.RowCount - 1] = new RowStyle(SizeType.AutoSize);
 
-                targetPanel.Controls.Add(new Label { Text = interface0.Item2, Margin = new Padding(2), AutoSize = true }, 0, targetPanel.RowCount - 1);
+                targetPanel.Controls.Add(new Label { Text = interfacePair.Item2, Margin = new Padding(2), AutoSize = true }, 0, targetPanel.RowCount - 1);
                 targetPanel.RowStyles[targetPanel.RowCount - 1] = new RowStyle(SizeType.AutoSize);
             }
         }

@@ -25,8 +25,8 @@ namespace ValteMex.NTM.Client.NevronForm
             DeniedCursor = new Cursor(icon.Handle);
 
             var def = new Bitmap(Resources.Connect_Devices_mouse_pointer);
-            var icon2 = Icon.FromHandle(def.GetHicon());
-            DefaultCursor = new Cursor(icon2.Handle);
+            var defaultIcon = Icon.FromHandle(def.GetHicon());
+            DefaultCursor = new Cursor(defaultIcon.Handle);
         }
 
         /// <summary>

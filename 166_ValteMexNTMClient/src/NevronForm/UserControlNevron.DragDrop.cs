@@ -276,14 +276,14 @@ namespace ValteMex.NTM.Client.NevronForm
         /// </summary>
         private AddNodesToMapCommand AddNodesToMap(List<NodeData> separateNodes, PointF location, List<EdgeData> edges4SeparateNodes)
         {
-            var nodes2 = AddNodes(separateNodes);
-            if (nodes2.Any())
+            var addedShapes = AddNodes(separateNodes);
+            if (addedShapes.Any())
             {
                 // Every placeholder starts at the drop location. The calculator hands out
                 // successive positions, so the dropped nodes do not all stack on one point.
-                var nodeLocationCalculator = new NodeLocationCalculator(nodes2.Select(n => location).ToList());
+                var nodeLocationCalculator = new NodeLocationCalculator(addedShapes.Select(n => location).ToList());
 
-                foreach (var nRectangleShape in nodes2)
+                foreach (var nRectangleShape in addedShapes)
                 {
                     var nodeData = nRectangleShape.NodeData();
                     nRectangleShape.Location = new NPointF(nodeLocationCalculator.GetNextPlaceholderLocation());
@@ -296,22 +296,22 @@ namespace ValteMex.NTM.Client.NevronForm
                 }
             }
 
-            _log.DebugFormat("{0} separate nodes added", nodes2.Count);
+            _log.DebugFormat("{0} separate nodes added", addedShapes.Count);
 
-            var edges2 = new List<UndoRedoEdge>();
+            var addedLines = new List<UndoRedoEdge>();
             // The connection is opened only while edges are written and is disposed right after.
             using (var connectionProvider =
                 new SQLiteConnectionProvider(_mapData.MapPath, null, () => CredentialsCache.Instance.GetMapPassword(_mapData.MapPath)))
             {
                 var directDataAccessor = new DirectDataAccessorsFactory();
                 directDataAccessor.Initialize(new DefaultStorage(connectionProvider));
-                edges2.AddRange(
+                addedLines.AddRange(
                     mapEntityManager.AddEdges(edges4SeparateNodes, directDataAccessor)
                         .Select(x => new UndoRedoEdge(x)).ToList());
             }
 
-            _log.DebugFormat("{0} separate nodes added", edges2.Count);
-            var addNodesCommand = new AddNodesToMapCommand(separateNodes, edges4SeparateNodes, nodes2, edges2, this);
+            _log.DebugFormat("{0} separate nodes added", addedLines.Count);
+            var addNodesCommand = new AddNodesToMapCommand(separateNodes, edges4SeparateNodes, addedShapes, addedLines, this);
             return addNodesCommand;
         }
 
