@@ -314,7 +314,7 @@ namespace ValteMex.NTM.Client
                     // With no node selected on the incoming map, the node details are cleared.
                     // Otherwise they are refreshed, but only if the details panel is already
                     // showing.
-                    if (!((NDrawingView)mapForm.UserControlNevron.nDrawingView).Selection.Nodes.OfType<NRectangleShape>().Any())
+                    if (!mapForm.UserControlNevron.nDrawingView.Selection.Nodes.OfType<NRectangleShape>().Any())
                         mapForm.UserControlNevron.ClearNodeDetails();
                     else if (sideBarNodeDetails.Visible)
                         mapForm.UserControlNevron.ShowNodeDetails(false, null);

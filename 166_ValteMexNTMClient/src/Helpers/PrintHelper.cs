@@ -188,7 +188,7 @@ namespace ValteMex.NTM.Client.Helpers
             var backgroundFill = printDoc.BackgroundStyle.FillStyle as NImageFillStyle;
             if (backgroundFill != null)
             {
-                var backgroundImage = (NImageFillStyle)backgroundFill;
+                var backgroundImage = backgroundFill;
 
                 // The rectangle takes the source document bounds, so the image keeps its position
                 // relative to the copied shapes.
