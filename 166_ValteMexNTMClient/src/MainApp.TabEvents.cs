@@ -212,7 +212,6 @@ namespace ValteMex.NTM.Client
 
                     if (nodeDetails != null)
                     {
-                        var iNode = node;
                         Invoke((MethodInvoker)(() =>
                         {
                             var labelText = MapDisplayOptionsHelper.GetNodeLabelByDisplayOptions(UserControlNevron.DisplayFieldsForNodeLabel, nodeDetails);
@@ -221,7 +220,7 @@ namespace ValteMex.NTM.Client
                             // Label offset setting is suppressed only while the size and label
                             // position are adjusted, then turned back on.
                             UserControlNevron.SuppressSetLableOffset = true;
-                            UserControlNevron.AdjustSizeAndLabelPostion(iNode);
+                            UserControlNevron.AdjustSizeAndLabelPostion(node);
                             UserControlNevron.SuppressSetLableOffset = false;
                         }));
                     }

@@ -176,8 +176,7 @@ namespace ValteMex.NTM.Client.Helpers
                 var parents = elem.Descendants(HelpTipMembers.PARAM).Where((pn) => (int)pn.Attribute("Position") == nPos);
                 foreach (var el in parents)
                 {
-                    var s = el.Value;
-                    values.Add(s);
+                    values.Add(el.Value);
                     break; // need only first param
                 }
             }

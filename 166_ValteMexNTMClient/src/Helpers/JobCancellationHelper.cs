@@ -66,12 +66,9 @@ namespace ValteMex.NTM.Client.Helpers
                     }
 
                     busyCount++;
-                    // The delegate is copied before the null check, so the check and the call use
-                    // the same reference.
-                    var notify1 = notify;
-                    if (notify1 != null)
+                    if (notify != null)
                     {
-                        notify1(Resources.LSGUICODE_VB0_102);
+                        notify(Resources.LSGUICODE_VB0_102);
                     }
 
                     // This is a fixed delay between attempts, with no backoff, and it blocks the

@@ -188,8 +188,6 @@ namespace ValteMex.NTM.Client.Helpers
             var backgroundFill = printDoc.BackgroundStyle.FillStyle as NImageFillStyle;
             if (backgroundFill != null)
             {
-                var backgroundImage = backgroundFill;
-
                 // The rectangle takes the source document bounds, so the image keeps its position
                 // relative to the copied shapes.
                 var bgMapRectShape = new NRectangleShape(
@@ -200,9 +198,9 @@ namespace ValteMex.NTM.Client.Helpers
                 bgMapRectShape.Style = new NStyle
                 {
                     StrokeStyle = new NStrokeStyle(0.0f, KnownArgbColorValue.White),
-                    FillStyle = new NImageFillStyle(backgroundImage.Bitmap)
+                    FillStyle = new NImageFillStyle(backgroundFill.Bitmap)
                     {
-                        TextureMappingStyle = new NTextureMappingStyle { MapLayout = backgroundImage.TextureMappingStyle.MapLayout }
+                        TextureMappingStyle = new NTextureMappingStyle { MapLayout = backgroundFill.TextureMappingStyle.MapLayout }
                     }
                 };
                 printDoc.BackgroundStyle.FillStyle = new NColorFillStyle(Color.White);

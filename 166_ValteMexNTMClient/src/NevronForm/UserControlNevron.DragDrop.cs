@@ -311,8 +311,7 @@ namespace ValteMex.NTM.Client.NevronForm
             }
 
             _log.DebugFormat("{0} separate nodes added", addedLines.Count);
-            var addNodesCommand = new AddNodesToMapCommand(separateNodes, edges4SeparateNodes, addedShapes, addedLines, this);
-            return addNodesCommand;
+            return new AddNodesToMapCommand(separateNodes, edges4SeparateNodes, addedShapes, addedLines, this);
         }
 
         /// <summary>

@@ -43,8 +43,7 @@ namespace ValteMex.NTM.Client.UserControls.MapEndPoint
                 // readers see that PrimaryRole.
                 if (!node.DiscoveryResult.PrimaryRole.HasValue)
                 {
-                    var items2 = node.DiscoveryResult.SortRoles();
-                    node.DiscoveryResult.PrimaryRole = items2.FirstOrDefault();
+                    node.DiscoveryResult.PrimaryRole = node.DiscoveryResult.SortRoles().FirstOrDefault();
                 }
 
                 // The role roots carry their role in Tag, so there is one root per primary role,
@@ -349,8 +348,7 @@ namespace ValteMex.NTM.Client.UserControls.MapEndPoint
         {
             var itemsSource = GetNodesWithRoleRoots(endPoints);
 
-            var control = new MapEndPoint(sourceNode, itemsSource, mapPath, bounds, false);
-            return control;
+            return new MapEndPoint(sourceNode, itemsSource, mapPath, bounds, false);
         }
 
         private static void SubsribeToMapEndPointEvents(UserControlNevron nevron, MapEndPoint mapEndpoint)

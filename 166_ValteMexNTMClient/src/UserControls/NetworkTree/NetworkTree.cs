@@ -388,10 +388,9 @@ namespace ValteMex.NTM.Client.UserControls.NetworkTree
                 // under its first role after sorting.
                 foreach (var nodeRole in Enum.GetValues(typeof (NodeRole)).Cast<NodeRole>())
                 {
-                    var nRole = nodeRole;
                     rootNode = GenerateRootNode(nodeRole.ToString(), GetRoleName(nodeRole), (Bitmap) IconsLayout.IconManager.Instance.GetIcon(nodeRole));
 
-                    var nodesList = mapData.Nodes.Where(p => p.DiscoveryResult.Roles.First().Equals(nRole))
+                    var nodesList = mapData.Nodes.Where(p => p.DiscoveryResult.Roles.First().Equals(nodeRole))
                         .OrderBy(p => p.DiscoveryResult.DisplayName);
 
                     if(nodesList.Any())
