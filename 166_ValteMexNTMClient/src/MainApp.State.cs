@@ -22,7 +22,7 @@ namespace ValteMex.NTM.Client
 {
     /// <summary>
     /// The main window's state: the map of the active tab, the sidebar sections, the drag and drop
-    /// of discovered nodes, the copy buffer and the flags the slices share.
+    /// of discovered nodes, the copy buffer and the flags its partial files share.
     /// </summary>
     public partial class MainApp : Form
     {

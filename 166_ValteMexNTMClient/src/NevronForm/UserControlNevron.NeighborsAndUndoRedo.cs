@@ -351,7 +351,7 @@ namespace ValteMex.NTM.Client.NevronForm
 
         private void FixNodeTextHeights()
         {
-            // ACB-1388 - Node text size changes after clicking undo/redo
+            // Node text size changes after clicking undo/redo.
             // The description bar text does strange things when the node position is changed and you press undo.
             var textShape = NDrawDocument.ActiveLayer.Children(Nevron.Diagram.Filters.NFilters.Shape2D)
                 .OfType<NTextShape>()
