@@ -510,13 +510,13 @@ namespace ValteMex.NTM.Client.Helpers
 
             var source1 = TextRenderer.MeasureText(labels.Item1, UserControlNevron.Font);
 
-            var etherChannelFromSourceToTargetLabel = CreateDefaultLineLabel(labels.Item1, "SourceInterface", 0, Color.Transparent, 9,
+            var etherChannelFromSourceToTargetLabel = CreateDefaultLineLabel(labels.Item1, "SourceInterface", 0, Color.Transparent, EtherchannelLabelFontSize,
                 true);
             tag.SourceLabelWidth = source1.Width;
 
             var source2 = TextRenderer.MeasureText(labels.Item2, UserControlNevron.Font);
 
-            var etherChannelFromTargetToSourceLabel = CreateDefaultLineLabel(labels.Item2, "TargetInterface", 0, Color.Transparent, 9,
+            var etherChannelFromTargetToSourceLabel = CreateDefaultLineLabel(labels.Item2, "TargetInterface", 0, Color.Transparent, EtherchannelLabelFontSize,
                 true);
             tag.TargetLabelWidth = source2.Width;
 
@@ -1133,7 +1133,7 @@ namespace ValteMex.NTM.Client.Helpers
                             }
                             if (vlanLabel == null)
                             {
-                                vlanLabel = CreateDefaultLineLabel(SplitVlanIntoLines(vlanTuple.Item1), "VLAN", 60, item.Style.StrokeStyle.Color, 8);
+                                vlanLabel = CreateDefaultLineLabel(SplitVlanIntoLines(vlanTuple.Item1), "VLAN", 60, item.Style.StrokeStyle.Color, LinkLabelFontSize);
                                 vlanLabel.Style.TextStyle.BackplaneStyle.Shape = BackplaneShape.Rectangle;
                                 vlanLabel.Visible = showVlans;
                                 item.Labels.AddChild(vlanLabel);
@@ -1173,7 +1173,7 @@ namespace ValteMex.NTM.Client.Helpers
             // added.
             var sourceSideLabel = nodeInterfacesParameters.Select(p => p.Item1).Any(n => n != Resources.LSGUICODE_AK0_28)
                 ? this.BuildLabel(nodeInterfacesParameters.Select(p => p.Item1)) : string.Empty;
-            var sourceSideLine = this.CreateDefaultLineLabel(sourceSideLabel, "SourceInterface", 30, line.Style.StrokeStyle.Color, 8, useLineOrientation);
+            var sourceSideLine = this.CreateDefaultLineLabel(sourceSideLabel, "SourceInterface", 30, line.Style.StrokeStyle.Color, LinkLabelFontSize, useLineOrientation);
             line.Labels.AddChild(sourceSideLine);
 
             var targetSideLabel = nodeInterfacesParameters.Select(p => p.Item2).Any(n => n != Resources.LSGUICODE_AK0_28)
@@ -1192,10 +1192,10 @@ namespace ValteMex.NTM.Client.Helpers
             }
 
 
-            var targetSideLine = this.CreateDefaultLineLabel(targetSideLabel, "TargetInterface", 70, line.Style.StrokeStyle.Color, 8, useLineOrientation);
+            var targetSideLine = this.CreateDefaultLineLabel(targetSideLabel, "TargetInterface", 70, line.Style.StrokeStyle.Color, LinkLabelFontSize, useLineOrientation);
             line.Labels.AddChild(targetSideLine);
             string linkSpeedText = linkSpeed != Resources.LSGUICODE_AK0_28 ? string.Format(" {0} ", linkSpeed) : string.Empty;
-            var speed = this.CreateDefaultLineLabel(linkSpeedText, "LinkSpeed", 50, line.Style.StrokeStyle.Color, 8);
+            var speed = this.CreateDefaultLineLabel(linkSpeedText, "LinkSpeed", 50, line.Style.StrokeStyle.Color, LinkLabelFontSize);
             speed.Style.TextStyle.BackplaneStyle.Shape = BackplaneShape.Rectangle;
             line.Labels.AddChild(speed);
 
@@ -1204,7 +1204,7 @@ namespace ValteMex.NTM.Client.Helpers
                 var vlanTuple = MapDisplayOptionsHelper.GetEdgeFieldValueByName("VLAN", edges[0], factory);
                 if (!vlanTuple.Item1.Equals("Unknown"))
                 {
-                    var vlanLabel = CreateDefaultLineLabel(SplitVlanIntoLines(vlanTuple.Item1), "VLAN", 60, line.Style.StrokeStyle.Color, 8);
+                    var vlanLabel = CreateDefaultLineLabel(SplitVlanIntoLines(vlanTuple.Item1), "VLAN", 60, line.Style.StrokeStyle.Color, LinkLabelFontSize);
                     vlanLabel.Style.TextStyle.BackplaneStyle.Shape = BackplaneShape.Rectangle;
                     line.Labels.AddChild(vlanLabel);
                 }
