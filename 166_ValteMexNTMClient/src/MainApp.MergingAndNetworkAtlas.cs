@@ -128,7 +128,7 @@ namespace ValteMex.NTM.Client
                         {
                             // A map entry with ID -1 carries the merging filter chosen in the
                             // wizard; it is applied to every scan type except NewScan.
-                            var mapToUnlock = settings.MapsWithFilter.FirstOrDefault(i => i.ID == -1);
+                            var mapToUnlock = settings.MapsWithFilter.FirstOrDefault(i => i.ID == MapModel.DataAbstractionLayer.MapData.EmptyId);
                             if (mapToUnlock != null)
                             {
                                 mapData.MergingFilter = mapToUnlock.MergingFilter;

@@ -59,7 +59,7 @@ namespace ValteMex.NTM.Client
                         if (ntmTab != null)
                         {
                             //MapID == -1 means the map hasn't been saved yet
-                            if (ntmTab.UserControlNevron.MapEntity.ID != -1) continue;
+                            if (ntmTab.UserControlNevron.MapEntity.ID != MapData.EmptyId) continue;
                             upsavedMaps.Add(ntmTab.UserControlNevron.MapEntity);
                         }
                     }

@@ -656,7 +656,7 @@ namespace ValteMex.NTM.Client.NetworkScan
 
                     // Map data with ID -1 still gets its filter saved, but the map data itself is
                     // not stored.
-                    if (mapData.ID == -1)
+                    if (mapData.ID == MapData.EmptyId)
                     {
                         continue;
                     }

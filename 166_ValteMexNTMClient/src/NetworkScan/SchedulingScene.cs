@@ -243,7 +243,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 {
                     new MapData()
                     {
-                        ID = -1,
+                        ID = MapData.EmptyId,
                         Name = string.Format(Resources.LSGUICODE_MG0_5, 1),
                     }
                 }; //default map
