@@ -624,7 +624,7 @@ namespace ValteMex.NTM.Client.NevronForm
                     {
                         // Connection type 5 marks a custom connection. Only these get the custom
                         // connection menu, and setting Handled stops further processing.
-                        if (tag.Edges[0].ConnectionType == 5)
+                        if (tag.Edges[0].ConnectionType == (int)NtmTopologyConnectionType.CustomConnection)
                         {
                             _lastSelectedCustomConnection = shapeEdge;
                             nDrawingView.ContextMenuStrip = CustomConnectionContextMenu;
