@@ -47,7 +47,7 @@ namespace ValteMex.Administration.InstallExecutor
             var agentMsiInfo = GetAgentMsiInfo();
             // The cast compares by reference, so any overloaded equality on MsiDatabaseInfo is
             // bypassed.
-            if((object)agentMsiInfo != null)
+            if(agentMsiInfo != null)
             {
                 log.Debug("Agent ProductCode is : " + agentMsiInfo.ProductCode);
                 return InitializeAgentInstallChainItem(agentMsiInfo.ProductCode, agentMsiInfo.ProductVersion);

@@ -72,7 +72,7 @@ namespace ValteMex.Netflow.Contracts
                 query.ConnectionRetryAttemptDelay = parameters.RetryAttemptDelay.Value;
             }
 
-            ((IDictionary<string, object>)query.ServiceInstancePropertyFilters).Add(IsLocalPropertyName, engineInfo.IsLocal);
+            query.ServiceInstancePropertyFilters.Add(IsLocalPropertyName, engineInfo.IsLocal);
 
             return query;
         }

@@ -79,7 +79,7 @@ namespace ValteMex.Net.SNMP
         /// <param name="RequestID">the numberic request id value</param>
         internal void InitRequestId(uint RequestID)
         {
-            RequestId.SetValueAndType((long)RequestID, SNMPValueType.Int);
+            RequestId.SetValueAndType(RequestID, SNMPValueType.Int);
         }
 
         /// <summary>

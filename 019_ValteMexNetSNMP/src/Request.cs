@@ -462,7 +462,7 @@ namespace ValteMex.Net.SNMP
 				{
 					throw new OutOfMemoryException();
 				}
-				result.AppendToBuffer((byte)0x30);
+				result.AppendToBuffer(0x30);
 				SNMPUtility.AppendEncodedLen(ref result, packetLen);
 				this._versionTLV.AppendEncodedData(ref result);
 				this._communityTLV.AppendEncodedData(ref result);
@@ -941,17 +941,17 @@ namespace ValteMex.Net.SNMP
 			// one more byte for the tag, plus the length bytes.
 			encodedPduLen += 1 + SNMPUtility.BytesToEncodeLen(encodedPduLen);
 			result = new ByteBuffer(encodedPduLen);
-			result.AppendToBuffer((byte)0x30);
+			result.AppendToBuffer(0x30);
 			SNMPUtility.AppendEncodedLen(ref result, start);
 			this._versionTLV.AppendEncodedData(ref result);
-			result.AppendToBuffer((byte)0x30);
+			result.AppendToBuffer(0x30);
 			SNMPUtility.AppendEncodedLen(ref result, pktValueFieldPos);
 			this._v3Fields.MsgID.AppendEncodedData(ref result);
 			this._v3Fields.MaxSize.AppendEncodedData(ref result);
 			this._v3Fields.Flags.AppendEncodedData(ref result);
 			this._v3Fields.SecurityModel.AppendEncodedData(ref result);
 			this._v3Fields.SecParms.AppendEncodedData(ref result);
-			result.AppendToBuffer((byte)0x30);
+			result.AppendToBuffer(0x30);
 			SNMPUtility.AppendEncodedLen(ref result, ScopedPDUExLen);
 			this._v3Fields.ContextEngineID.AppendEncodedData(ref result);
 			this._v3Fields.ContextName.AppendEncodedData(ref result);
@@ -1325,7 +1325,7 @@ namespace ValteMex.Net.SNMP
 
 			ByteBuffer bufKeyBytes = SNMPUtility.HexStringToByteBuffer(this._session.EncKey);
 			// Privacy parameters shorter than 8 bytes cannot form a vector. This sets Error 31212.
-			if (this._v3Fields.SecParms.PrivacyParams.DataBuffer.DataSize < (int)SNMPEncryption.DES_KEYLEN)
+			if (this._v3Fields.SecParms.PrivacyParams.DataBuffer.DataSize < SNMPEncryption.DES_KEYLEN)
 			{
 				this.Error = 31212;
 				return false;
@@ -1435,7 +1435,7 @@ namespace ValteMex.Net.SNMP
 					if (lenBytes != null)
 					{
 						bufIn.PrefixToBuffer(lenBytes, lenBytes.Length);
-						bufIn.PrefixToBuffer((byte)0x30);
+						bufIn.PrefixToBuffer(0x30);
 					}
 				}
 				else
@@ -1468,7 +1468,7 @@ namespace ValteMex.Net.SNMP
 				offset = 8 - Math.Min(length, 4);
 				Array.Copy(timeBuffer.Buffer, 0, bufIV.Buffer, offset, length);
 				Array.Copy(this._v3Fields.SecParms.PrivacyParams.DataBuffer.Buffer, 0, bufIV.Buffer, 8, 8);
-				bufIV.DataSize = (int)SNMPEncryption.AES_BLOCKLEN;
+				bufIV.DataSize = SNMPEncryption.AES_BLOCKLEN;
 			}
 			else if (privType == SNMPPriv.DES && bufPrivKey != null)
 			{

@@ -415,7 +415,7 @@ namespace ValteMex.Net.SNMP
                     }
                 }
                 else
-                    _dataBuffer.CopyIntoBuffer(unchecked((byte)0));
+                    _dataBuffer.CopyIntoBuffer(unchecked(0));
             }
             else if (_type == SNMPValueType.OID_TYPE_BITSTRING ||
                 _type == SNMPValueType.OID_TYPE_STRING ||

@@ -68,7 +68,7 @@ namespace ValteMex.Net.SNMP
             {
                 throw new ArgumentNullException("buffer");
             }
-            if (buffer[buffer.CurrentPos] != (byte)48)
+            if (buffer[buffer.CurrentPos] != 48)
             { // Sequence
                 if (SNMPLog.IsLogEnabled("Error"))
                     SNMPLog.LogMessage("Error", "VarBind::SetContentsFromBuffer() Size check failed!");

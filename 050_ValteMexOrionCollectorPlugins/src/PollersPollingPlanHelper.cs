@@ -88,7 +88,7 @@ namespace ValteMex.Orion.Collector.Plugins
                 {
                     curGroup.GroupID = 0;
                     // The cast throws if GroupKeyValues is not an object array.
-                    curGroup.GroupKeyValues = (object[])pollerAssignment.GroupKeyValues;
+                    curGroup.GroupKeyValues = pollerAssignment.GroupKeyValues;
                     groupEntityIDs.Add(pollerAssignment.NetObjectID);
                     // Copies only the ID, type and poller type so the emitted plan does not hold
                     // group key data.
@@ -126,8 +126,8 @@ namespace ValteMex.Orion.Collector.Plugins
                         curGroup = new GroupNetObjectPollers
                                    {
                                        GroupID = curGroupID,
-                                       GroupKeyValues = (object[])pollerAssignment.GroupKeyValues
-                                   };
+                                       GroupKeyValues = pollerAssignment.GroupKeyValues
+                        };
                     }
                     groupEntityIDs.Add(pollerAssignment.NetObjectID);
                     var newAssignment = new PollerAssignment

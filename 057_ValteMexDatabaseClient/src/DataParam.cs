@@ -72,7 +72,7 @@ namespace ValteMex.Database.Client
 		/// </summary>
 		public override int GetHashCode() { return Comparer.GetHashCode(/*param: */ this); }
 
-		object ICloneable.Clone() { return (object)this.Clone(); }
+		object ICloneable.Clone() { return this.Clone(); }
 		public virtual DataParam Clone()
 		{
 			// The Source* members are not copied because they are unsupported on this type.

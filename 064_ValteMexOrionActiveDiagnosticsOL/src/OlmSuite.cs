@@ -99,9 +99,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.OLM
 
             // Both conditions are required: full-text must be installed on the server and enabled
             // for the current (log) database. A null result is treated the same as 0.
-            using (var lac = ((ISqlHelper)svc).GetTextCommand("SELECT CASE WHEN (FULLTEXTSERVICEPROPERTY('IsFullTextInstalled') = 1 AND DATABASEPROPERTYEX(DB_NAME(), 'ISFULLTEXTENABLED') = 1) THEN 1 ELSE 0 END"))
+            using (var lac = svc.GetTextCommand("SELECT CASE WHEN (FULLTEXTSERVICEPROPERTY('IsFullTextInstalled') = 1 AND DATABASEPROPERTYEX(DB_NAME(), 'ISFULLTEXTENABLED') = 1) THEN 1 ELSE 0 END"))
             {
-                var status = ((ISqlHelper)svc).ExecuteScalar(lac);
+                var status = svc.ExecuteScalar(lac);
                 // The CASE yields an int literal, so the cast to int matches the returned type.
                 if (status == null || (int)status == 0)
                 {
@@ -118,9 +118,9 @@ namespace ValteMex.Orion.ActiveDiagnostics.OLM
 
             // Runs only after the install check passes; a missing full-text index on any OrionLog*
             // table is a configuration warning, not a failure.
-            using (var ftc = ((ISqlHelper)svc).GetTextCommand("SELECT CASE WHEN EXISTS (SELECT object_id FROM sys.fulltext_indexes WHERE OBJECT_NAME(object_id) LIKE 'OrionLog%') THEN 1 ELSE 0 END"))
+            using (var ftc = svc.GetTextCommand("SELECT CASE WHEN EXISTS (SELECT object_id FROM sys.fulltext_indexes WHERE OBJECT_NAME(object_id) LIKE 'OrionLog%') THEN 1 ELSE 0 END"))
             {
-                var counter = ((ISqlHelper)svc).ExecuteScalar(ftc);
+                var counter = svc.ExecuteScalar(ftc);
                 if (counter == null || (int)counter == 0)
                 {
                     return WarningWithResolution(

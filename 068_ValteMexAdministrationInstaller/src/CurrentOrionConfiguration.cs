@@ -307,7 +307,7 @@ namespace ValteMex.Administration.Installer
                 rng.GetBytes(intBytes);
                 // The first 8 characters cycle through the four classes in order, guaranteeing at
                 // least two of each; the rest pick a class at random.
-                uint randomNumber = i < 8 ? (uint)(i % 4) : (uint)(BitConverter.ToUInt32(intBytes, 0) % 4);
+                uint randomNumber = i < 8 ? (uint)(i % 4) : BitConverter.ToUInt32(intBytes, 0) % 4;
                 switch (randomNumber)
                 {
                     case 0:

@@ -153,7 +153,7 @@ namespace ValteMex.Administration.ActiveDiagnosticsService
         {
             try
             {
-                return activeDiagnosticsFileProvider.DownloadDiagnosticsEngine((InstallChainModel)null);
+                return activeDiagnosticsFileProvider.DownloadDiagnosticsEngine(null);
             }
             catch (Exception e)
             {

@@ -184,7 +184,7 @@ namespace ValteMex.Orion.Orchestrators.VeloCloud.Api
                 identifiersProvider.GetSynchronizationIdentifier(request.Context.ApiEndpoint),
                 veloCloudSettings.RequestsLimitationPeriod, veloCloudSettings.RequestsLimit);
             var orchestratorRequestsProcessor = new OrchestratorRequestsProcessor(OrchestratorType.VeloCloud,
-                communicationPerfCounters, eventLogger, (IOrchestratorsRateLimiterSettings)veloCloudSettings, rateLimiter);
+                communicationPerfCounters, eventLogger, veloCloudSettings, rateLimiter);
 
             var uri = request.Context.ApiEndpoint + request.Query;
 

@@ -483,7 +483,7 @@ namespace ValteMex.Net.SNMP
 
         lock (this)
         {
-          request.PDU.ErrorStatus.NumberValue = (decimal)value;
+          request.PDU.ErrorStatus.NumberValue = value;
         }
       }
     }
@@ -510,7 +510,7 @@ namespace ValteMex.Net.SNMP
 
         lock (this)
         {
-          request.PDU.ErrorIndex.NumberValue = (decimal)value;
+          request.PDU.ErrorIndex.NumberValue = value;
         }
       }
     }

@@ -54,7 +54,7 @@ namespace ValteMex.Administration.DataProviders
 
             // The cast gives the conditional a common type for both branches.
             return !offlineBundleDetector.IsOfflineBundle()
-                ? (IProductCatalogProviderWithMetadata) MainPollerProductCatalogProviderFactory()
+                ? MainPollerProductCatalogProviderFactory()
                 : PersistedProductCatalogProviderFactory();
         }
     }

@@ -66,7 +66,7 @@ namespace ValteMex.Administration.DataProviders
         public IEnumerable<ProductModel> Find(string id)
         {
             return FindSortedVersions(id, out IReadOnlyCollection<ProductModel> products)
-                ? (IEnumerable<ProductModel>) products
+                ? products
                 : Enumerable.Empty<ProductModel>();
         }
 

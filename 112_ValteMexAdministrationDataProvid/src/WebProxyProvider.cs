@@ -22,7 +22,7 @@ namespace ValteMex.Administration.DataProviders
             {
               // Bypass-on-local is off and the bypass list is empty, so every request goes through
               // the proxy; a bad URL is logged here and rethrown to the caller.
-              return new WebProxy(settings.Url, false, new string[]{}, (ICredentials)settings.Credentials);
+              return new WebProxy(settings.Url, false, new string[]{}, settings.Credentials);
             }
             catch (Exception e)
             {

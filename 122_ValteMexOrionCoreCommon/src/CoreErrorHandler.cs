@@ -65,8 +65,8 @@ namespace ValteMex.Orion.Core.Common
 			// Below debug level only the type name and message are logged, not the full exception
 			// with its stack trace.
 			return exception == null || log.IsDebugEnabled
-				? (object)exception
-				: string.Format("{0}: {1}", exception.GetType().FullName, exception.Message);
+				? exception
+                : string.Format("{0}: {1}", exception.GetType().FullName, exception.Message);
 		}
 
 		/// <summary>

@@ -523,7 +523,7 @@ namespace ValteMex.Orion.Core.Common
 				CustomPropertyMgr._myLog.ErrorFormat("An error has occured while changing type of a property: {0}. Assigning min value.", new object[] { exception });
 				if (type.Equals(typeof(float)) || type.Equals(typeof(float)) || type.Equals(typeof(double)))
 				{
-					obj = (string.IsNullOrEmpty(value.ToString()) ? (object)0d : (object)0);
+					obj = (string.IsNullOrEmpty(value.ToString()) ? 0d : (object)0);
 				}
 				else if ((type.Equals(typeof(int)) || type.Equals(typeof(long)) ? true : type.Equals(typeof(short))))
 				{
@@ -632,7 +632,7 @@ namespace ValteMex.Orion.Core.Common
 			lock (CustomPropertyMgr._syncRoot)
 			{
 				string[] array = CustomPropertyMgr._lastModified.Keys.ToArray<string>();
-				for (int i = 0; i < (int)array.Length; i++)
+				for (int i = 0; i < array.Length; i++)
 				{
 					string str = array[i];
 					FileInfo fileInfo = new FileInfo(str);

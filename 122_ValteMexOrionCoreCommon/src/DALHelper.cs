@@ -13,7 +13,7 @@ namespace ValteMex.Orion.Core.Common
 			// GetType uses the runtime type, so properties of derived classes are covered too; a
 			// null obj throws.
 			PropertyInfo[] properties = obj.GetType().GetProperties();
-			for (int i = 0; i < (int)properties.Length; i++)
+			for (int i = 0; i < properties.Length; i++)
 			{
 				PropertyInfo propertyInfo = properties[i];
 				if (propertyInfo.PropertyType == typeof(string) && propertyInfo.GetValue(obj, null) == null)

@@ -62,7 +62,7 @@ namespace ValteMex.Orion.Core.Common
 						ShortDescription = row["ShortDescription"].ToString(),
 						StatusId = Convert.ToInt32(row["StatusId"]),
 						StatusName = row["StatusName"].ToString(),
-						CategoryStatusMap = row.IsNull(categoryIndex) ? (int?)Convert.ToInt32(row["StatusId"]) : (int?)row[categoryIndex],
+						CategoryStatusMap = row.IsNull(categoryIndex) ? Convert.ToInt32(row["StatusId"]) : (int?)row[categoryIndex],
 						DisplayProperties = row["DisplayProperties"].ToString()
 					});
 				}

@@ -417,10 +417,10 @@ namespace ValteMex.Orion.Core.Common
                     case "NodesData_Category":
                         // A NULL category stays null on the node instead of becoming the enum's
                         // zero value.
-                        node.Category = reader.IsDBNull(i) ? (NodeCategory?)null : (NodeCategory)DatabaseFunctions.GetInt32(reader, i);
+                        node.Category = reader.IsDBNull(i) ? null : (NodeCategory)DatabaseFunctions.GetInt32(reader, i);
                         break;
                     case "NodesData_CustomCategory":
-                        node.CustomCategory = reader.IsDBNull(i) ? (NodeCategory?)null : (NodeCategory)DatabaseFunctions.GetInt32(reader, i);
+                        node.CustomCategory = reader.IsDBNull(i) ? null : (NodeCategory)DatabaseFunctions.GetInt32(reader, i);
                         break;
                     case "SysName":
                         // SysName is trimmed on read, so surrounding whitespace from the device
@@ -551,7 +551,7 @@ namespace ValteMex.Orion.Core.Common
             var credManager = new CredentialManager();
             try
             {
-                var cred = (SnmpCredentialsV3)credManager.GetCredential<SnmpCredentialsV3>(int.Parse(credentialId));
+                var cred = credManager.GetCredential<SnmpCredentialsV3>(int.Parse(credentialId));
                 return SnmpCredentials.CreateSnmpCredentials(CredentialHelper.GetSnmpEntry(cred));
             }
             catch (Exception ex)
@@ -919,8 +919,8 @@ END
                 command.Parameters.Add("SysName", SqlDbType.NVarChar, 255).Value = string.Empty;
 
             command.Parameters.Add("@IsServer", SqlDbType.Bit).Value = node.IsServer;
-            command.Parameters.Add("@Category", SqlDbType.Int).Value = node.Category.HasValue ? (object)(int)node.Category.Value : DBNull.Value;
-            command.Parameters.Add("@CustomCategory", SqlDbType.Int).Value = node.CustomCategory.HasValue ? (object)(int)node.CustomCategory.Value : DBNull.Value;
+            command.Parameters.Add("@Category", SqlDbType.Int).Value = node.Category.HasValue ? (int)node.Category.Value : DBNull.Value;
+            command.Parameters.Add("@CustomCategory", SqlDbType.Int).Value = node.CustomCategory.HasValue ? (int)node.CustomCategory.Value : DBNull.Value;
 
             command.Parameters.Add("@Vendor", SqlDbType.NVarChar).Value = node.Vendor;
             command.Parameters.Add("@DNS", SqlDbType.NVarChar).Value = node.DNS;
@@ -1220,8 +1220,8 @@ UPDATE [NodesStatistics]
             command.Parameters.Add("SysName", SqlDbType.NVarChar, 255).Value = node.SysName;
             command.Parameters.Add("@Vendor", SqlDbType.NVarChar).Value = node.Vendor;
             command.Parameters.Add("@IsServer", SqlDbType.Bit).Value = node.IsServer;
-            command.Parameters.Add("@Category", SqlDbType.Int).Value = node.Category.HasValue ? (object)(int)node.Category.Value : DBNull.Value;
-            command.Parameters.Add("@CustomCategory", SqlDbType.Int).Value = node.CustomCategory.HasValue ? (object)(int)node.CustomCategory.Value : DBNull.Value;
+            command.Parameters.Add("@Category", SqlDbType.Int).Value = node.Category.HasValue ? (int)node.Category.Value : DBNull.Value;
+            command.Parameters.Add("@CustomCategory", SqlDbType.Int).Value = node.CustomCategory.HasValue ? (int)node.CustomCategory.Value : DBNull.Value;
 
             // smalldatetime parameter won't accept DateTime.MinValue or anything < 1/1/1900
             if (node.LastBoot == DateTime.MinValue)

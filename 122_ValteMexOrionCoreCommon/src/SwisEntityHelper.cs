@@ -191,7 +191,7 @@ namespace ValteMex.Orion.Core.Common
 					// logged and rethrown.
 					var value = proxy.Query(query).Rows[0][0];
 
-					return DBNull.Value.Equals(value) ? (T?)null : (T)Convert.ChangeType(value, typeof(T));
+					return DBNull.Value.Equals(value) ? null : (T)Convert.ChangeType(value, typeof(T));
 				}
 				catch (Exception ex)
 				{

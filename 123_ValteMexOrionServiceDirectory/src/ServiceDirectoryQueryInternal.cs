@@ -33,7 +33,7 @@ namespace ValteMex.Orion.ServiceDirectory
             // cannot occur because they come from one dictionary.
             foreach (var filter in query.ServiceInstancePropertyFilters)
             {
-                ((Dictionary<string, object>)queryInt.ServiceInstancePropertyFilters).Add(filter.Key, filter.Value);
+                queryInt.ServiceInstancePropertyFilters.Add(filter.Key, filter.Value);
             }
 
             return queryInt;

@@ -100,7 +100,7 @@ namespace ValteMex.InformationService.Contract2
         {
             if (address.Scheme == Uri.UriSchemeNetTcp)
                 return new NetTcpBinding();
-            return address.Scheme == "net.msmq" ? new NetMsmqBinding() : (Binding)new BasicHttpBinding();
+            return address.Scheme == "net.msmq" ? new NetMsmqBinding() : new BasicHttpBinding();
         }
     }
 }

@@ -294,7 +294,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             GetEventSQL(UID, FID, ref strFromSQL, ref strWhereExtra, QuickFilterTerms);
             if (dbEvent.FindNextEx("PelvaRenEvent", strFromSQL, offset, n, SearchTerm, ColumnList, ref matchedIndex) == 0L)
             {
-                NewPageIndex = (int)(((long)matchedIndex - 1L) / (long)n);
+                NewPageIndex = (int)((matchedIndex - 1L) / n);
                 functionReturnValue = 0u;
             }
             else
@@ -327,7 +327,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
             GetEventSQL(UID, FID, ref strFromSQL, ref strWhereExtra, QuickFilterTerms);
             if (dbEvent.FindPreviousEx("PelvaRenEvent", strFromSQL, offset, n, SearchTerm, ColumnList, ref matchedIndex) == 0L)
             {
-                NewPageIndex = (int)(((long)matchedIndex - 1L) / (long)n);
+                NewPageIndex = (int)((matchedIndex - 1L) / n);
                 functionReturnValue = 0u;
             }
             else

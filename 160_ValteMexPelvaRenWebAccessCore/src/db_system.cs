@@ -216,7 +216,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 throw new app_exception(4, "System database general exception.", app_exception.errSeverity.Critical, true, ex.Message);
             }
 
-            return ((UInt32)0);
+            return 0;
         }
         public UInt32 CommitTrans()
         {
@@ -238,7 +238,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 this.m_localTransaction = null;
             }
 
-            return ((UInt32)0);
+            return 0;
         }
         public UInt32 RollbackTrans()
         {
@@ -258,7 +258,7 @@ namespace ValteMex.PelvaRen.WebAccess.Core
                 this.m_localTransaction = null;
             }
             
-            return ((UInt32)0);
+            return 0;
         }
     }
 }

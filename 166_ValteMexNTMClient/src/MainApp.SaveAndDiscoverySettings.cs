@@ -540,7 +540,7 @@ namespace ValteMex.NTM.Client
                     // The status bar text after a cancel depends on whether any tab was open when
                     // the scan started.
                     scanProgressDialog.UpdateStatusBarAfterCancellation = GetTabsCount() > 0
-                        ? (Action) UpdateStatusBarForActiveMap
+                        ? UpdateStatusBarForActiveMap
                         : UpdateStatusBarForEmptyWindow;
                     scanProgressDialog.Owner = this;
                     scanProgressDialog.ShowDialog();

@@ -255,7 +255,7 @@ namespace ValteMex.NTM.Client
 			int childIndex = nodeDisplayOptionsSidebarView.UltraTree.Nodes.IndexOf("CustomProperties");
 			if (childIndex >= 0)
 			{
-				UltraTreeNode customProperties = nodeDisplayOptionsSidebarView.UltraTree.Nodes.GetItem(childIndex) as UltraTreeNode;
+				UltraTreeNode customProperties = nodeDisplayOptionsSidebarView.UltraTree.Nodes.GetItem(childIndex);
 				if (customProperties != null)
 				{
 					foreach (UltraTreeNode node in customProperties.Nodes)

@@ -613,7 +613,7 @@ namespace ValteMex.NTM.Client
                 {
                     UpdateStatusBarInCancellationTime = UpdateStatusBarForDiscoveryCancellation,
                     UpdateStatusBarAfterCancellation = GetTabsCount() > 0
-                                                           ? (Action)UpdateStatusBarForActiveMap
+                                                           ? UpdateStatusBarForActiveMap
                                                            : UpdateStatusBarForEmptyWindow,
                     Owner = this
                 };

@@ -253,8 +253,8 @@ namespace ValteMex.NTM.Discovery
             var uriDal = factory.GetDataAccessor<IVimUriDataAccessor>();
             // The casts throw if the accessors do not implement these interfaces. The
             // registrations replace earlier ones for the whole process.
-            ServiceLocator.AddOrReplaceService<IVimDiscoveryDAL>((IVimDiscoveryDAL)vimDal);
-            ServiceLocator.AddOrReplaceService<IServiceURIDAL>((IServiceURIDAL)uriDal);
+            ServiceLocator.AddOrReplaceService<IVimDiscoveryDAL>(vimDal);
+            ServiceLocator.AddOrReplaceService<IServiceURIDAL>(uriDal);
 
             // Each job description delegate ignores its argument except the core one, which
             // rebuilds targets from the shared configuration.
@@ -366,7 +366,7 @@ namespace ValteMex.NTM.Discovery
                         var ipAddressList = Dns.GetHostAddresses(bulk);
                         // No previous address is given, so the choice depends only on the family
                         // preference.
-                        targets.Add(new SingleIpTarget { IP = GetHostAddress(ipAddressList, inAddressFamilyPreference, (IPAddress)null) });
+                        targets.Add(new SingleIpTarget { IP = GetHostAddress(ipAddressList, inAddressFamilyPreference, null) });
                     }
                     catch (Exception ex)
                     {

@@ -23,7 +23,7 @@ namespace ValteMex.NTM.Topology.Calculation
 
         public static IFiltersFactory GetInstance()
         {
-            return ((IFiltersFactory)(_GetInstance()));
+            return _GetInstance();
         }
 
         public IFilterGenerator Create(string description)

@@ -124,7 +124,7 @@ namespace ValteMex.Orion.Core.Common
         public static object GetDateTimeValue(DateTime value)
 		{
 			// MinValue stands for no date and is stored as DBNull.
-			return value == DateTime.MinValue ? DBNull.Value : (object)value;
+			return value == DateTime.MinValue ? DBNull.Value : value;
 		}
 
 		public static SqlGuid IPtoSqlGuid(IPAddress address)
@@ -295,7 +295,7 @@ namespace ValteMex.Orion.Core.Common
 					double prefv6result;
 					// The setting value 6 selects IPv6 preference; any other or missing value
 					// selects IPv4.
-					var preferredFamily = double.TryParse(SettingsDAL.Get("SWNetPerfMon-Settings-Default Preferred AddressFamily DHCP"), out prefv6result) && prefv6result == (double)6 ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork;
+					var preferredFamily = double.TryParse(SettingsDAL.Get("SWNetPerfMon-Settings-Default Preferred AddressFamily DHCP"), out prefv6result) && prefv6result == 6 ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork;
 					// Any exception, not only resolution failure, counts as invalid.
 					GetHostAddress(hostIp, preferredFamily, null);
 				}

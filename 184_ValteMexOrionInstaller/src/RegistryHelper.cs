@@ -50,7 +50,7 @@ namespace ValteMex.Orion.Installer
                     // Values with no known kind go to the untyped SetValue overload, which picks
                     // the kind itself. Formattable values are passed as invariant-culture text.
                     var formattable = value as IFormattable;
-                    key.SetValue(name, formattable != null ? formattable.ToString(null, CultureInfo.InvariantCulture) : (object)value);
+                    key.SetValue(name, formattable != null ? formattable.ToString(null, CultureInfo.InvariantCulture) : value);
                 }
             };
 

@@ -73,11 +73,11 @@ public class MessageBusPublisher : IIndicationPublisher, IIndicationReporter, II
 
 	private void Publish(MessageBusNotification notification)
 	{
-		_publisherManager.Publish((INotification)notification);
+		_publisherManager.Publish(notification);
 	}
 
 	private void Publish(IReadOnlyCollection<MessageBusNotification> notifications)
 	{
-		_publisherManager.Publish((IReadOnlyCollection<INotification>)notifications);
+		_publisherManager.Publish(notifications);
 	}
 }

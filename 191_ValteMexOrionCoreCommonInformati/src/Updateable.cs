@@ -27,7 +27,7 @@ namespace ValteMex.Orion.Core.Common.InformationService
                     T value = valueFactory();
                     // Only the first non-null result is stored; a racing thread's value is
                     // dropped. valueFactory may therefore run more than once.
-                    Interlocked.CompareExchange(ref this.value, value, (T)null);
+                    Interlocked.CompareExchange(ref this.value, value, null);
                 }
                 else
                 {

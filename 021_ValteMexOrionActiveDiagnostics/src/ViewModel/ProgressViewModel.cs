@@ -282,7 +282,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
 
             // A null result (aborted, failed import, or import action not handled) returns to the
             // previous page instead of showing outcomes.
-            _godViewModel.CurrentPage = _executedSuites != null ? (ViewModelBase)new OutcomeViewModel(_executedSuites, _godViewModel, _context, _previousPage) : _previousPage;
+            _godViewModel.CurrentPage = _executedSuites != null ? new OutcomeViewModel(_executedSuites, _godViewModel, _context, _previousPage) : _previousPage;
         }
 
         private void CancelCollect()
@@ -467,7 +467,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.ViewModel
         private void ReportProgress()
         {
             // Integer percent of finished suites; 3 of 8 gives 37.
-            int percentProgress = (int)(((double)_currentTaskIndex / (double)_totalTaskCount) * 100);
+            int percentProgress = (int)((_currentTaskIndex / (double)_totalTaskCount) * 100);
 
             // SkipCount reads the list without the lock, so the count may be a step behind.
             var taskString = SkipCount > 0 

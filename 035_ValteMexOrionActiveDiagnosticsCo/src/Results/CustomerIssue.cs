@@ -23,7 +23,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Contract.Results
 			KnowledgeBaseId = !string.IsNullOrEmpty(node.KnowledgeBaseId)
 				? node.KnowledgeBaseId
 				: node.KnowledgeBaseArticleNumber > 0 ? node.KnowledgeBaseArticleNumber.ToString(CultureInfo.InvariantCulture) : null;
-			KnowledgeBaseArticleNumber = node.KnowledgeBaseArticleNumber > 0 ? node.KnowledgeBaseArticleNumber : (int?)null;
+			KnowledgeBaseArticleNumber = node.KnowledgeBaseArticleNumber > 0 ? node.KnowledgeBaseArticleNumber : null;
 			HelpLoaderTopic = node.HelpLoaderTopic;
 			HelpLoaderModule = node.HelpLoaderModule;
 			FinishTime = node.FinishTime;

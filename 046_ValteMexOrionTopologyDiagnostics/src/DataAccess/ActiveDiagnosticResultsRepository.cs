@@ -177,8 +177,8 @@ namespace ValteMex.Orion.TopologyDiagnostics.WebApi.DataAccess
 				DisplayName = diagnosticNode.DisplayName,
 				DisplayNameInDefaultLocale = diagnosticNode.DisplayNameInDefaultLocale,
 				Status = status,
-				Resolution = ((DiagnosticResult)diagnosticNode).Resolution,
-				Explanation = ((DiagnosticResult)diagnosticNode).Explanation,
+				Resolution = diagnosticNode.Resolution,
+				Explanation = diagnosticNode.Explanation,
 				EndDate = DatabaseFunctions.GetDateTime(reader, "EndDate", DateTimeKind.Utc),
 				Duration = TimeSpan.FromMilliseconds(DatabaseFunctions.GetLong(reader, "Duration")),
 				InputData = DatabaseFunctions.GetString(reader, "InputData")

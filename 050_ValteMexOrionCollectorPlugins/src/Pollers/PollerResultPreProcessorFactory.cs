@@ -17,7 +17,7 @@ namespace ValteMex.Orion.Collector.Plugins.Pollers
 
 		public static new IPollerResultPreProcessorFactory GetInstance()
 		{
-			return (IPollerResultPreProcessorFactory)_GetInstance();
+			return _GetInstance();
 		}
 
 		/// <summary>

@@ -27,7 +27,7 @@ namespace ValteMex.Orion.Collector.Plugins.SNMP
             {
                 // Any failure here is logged as a warning and the default settings are returned
                 // instead.
-                return (GlobalSettingsBase) SnmpPollingDataContext
+                return SnmpPollingDataContext
                                                 .FromXmlString(context.Context.Data)
                                                 .SnmpSettings;
             }

@@ -39,7 +39,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
             // first two pass. Passing a null proxy tests a direct connection.
             return (!offlineBundleDetector.IsOfflineBundle() &&
                     !serverRoleProvider.InstallationRole.IsScalabilityEngine &&
-                    !internetConnectionDetector.HasInternetConnection((IWebProxy)null));
+                    !internetConnectionDetector.HasInternetConnection(null));
         }
     }
 }

@@ -49,7 +49,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Location
                         }
                         // An empty result is treated as an error, so callers never receive null
                         // from this overload.
-                        throw new InvalidDataException(string.Format("No location information was returned for EngineId '{0}' and log type '{1}'.", (object)engineId, (object)logType));
+                        throw new InvalidDataException(string.Format("No location information was returned for EngineId '{0}' and log type '{1}'.", engineId, logType));
                     }
                 }
             }
@@ -57,7 +57,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Location
             {
                 // Both the empty-result exception and database errors are logged here and then
                 // rethrown unchanged.
-                LogEntryLocationDataDal.Log.Error((object)"Failed to retrieve Location information.", ex);
+                LogEntryLocationDataDal.Log.Error("Failed to retrieve Location information.", ex);
                 throw;
             }
         }
@@ -84,10 +84,10 @@ namespace ValteMex.Orion.LogMgmt.Common.Location
             }
             catch (Exception ex)
             {
-                LogEntryLocationDataDal.Log.Error((object)"Failed to retrieve Location information.", ex);
+                LogEntryLocationDataDal.Log.Error("Failed to retrieve Location information.", ex);
                 throw;
             }
-            return (IEnumerable<LogEntryLocationData>)result;
+            return result;
         }
 
         /// <summary>
@@ -97,12 +97,12 @@ namespace ValteMex.Orion.LogMgmt.Common.Location
         public bool TryGetLocationData(short logEntryLocationID, out LogEntryLocationData data)
         {
             // Assigned first so the out value is null on every failure path.
-            data = (LogEntryLocationData)null;
+            data = null;
             try
             {
                 using (SqlCommand textCommand = logStorageController.GetTextCommand("SELECT LogEntryLocationID, LogEntrySourceID FROM OrionLog_LogEntryLocation WHERE LogEntryLocationID = @id"))
                 {
-                    textCommand.Parameters.AddWithValue("id", (object)logEntryLocationID);
+                    textCommand.Parameters.AddWithValue("id", logEntryLocationID);
                     using (IDataReader dataReader = logStorageController.ExecuteReader(textCommand))
                     {
                         if (dataReader.Read())
@@ -112,7 +112,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Location
             }
             catch (Exception ex)
             {
-                LogEntryLocationDataDal.Log.Error((object)string.Format("No location information was returned for LogEntryLocationID '{0}'.", (object)logEntryLocationID), ex);
+                LogEntryLocationDataDal.Log.Error(string.Format("No location information was returned for LogEntryLocationID '{0}'.", logEntryLocationID), ex);
             }
             return data != null;
         }

@@ -75,7 +75,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
             {
                 imp = new Impersonator(tok);
                 // The connection is opened while impersonating, so SQL sees the Windows account.
-                return DatabaseFunctions.CreateConnection(this.connectionStringProvider.ConnectionString, (Credential)null, true);
+                return DatabaseFunctions.CreateConnection(this.connectionStringProvider.ConnectionString, null, true);
             }
             finally
             {

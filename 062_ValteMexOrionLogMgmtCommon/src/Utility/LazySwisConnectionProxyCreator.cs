@@ -25,7 +25,7 @@ namespace ValteMex.Orion.LogMgmt.Common.Utility
 		{
 			// The cast selects the IInformationServiceProxyCreator overload of Create on the
 			// wrapped instance.
-			return ((IInformationServiceProxyCreator)this.instance.Value).Create();
+			return instance.Value.Create();
 		}
 
 		public SwisConnectionProxy CreateSwisConnection()

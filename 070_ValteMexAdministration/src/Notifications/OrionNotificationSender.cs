@@ -53,7 +53,7 @@ namespace ValteMex.Administration.Notifications
                 // insert the item are logged and swallowed, so the caller never sees them.
                 using (ICoreBusinessLayer coreBusinessLayer = CoreBusinessLayerProxyCreatorFactory.GetCreator().Create(ex => { }))
                 {
-                    ((ICoreBusinessLayerNotificationItem)coreBusinessLayer).InsertNotificationItem(item);
+                    coreBusinessLayer.InsertNotificationItem(item);
                 }
             }
             catch (Exception e)

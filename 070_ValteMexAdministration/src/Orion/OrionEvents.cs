@@ -73,7 +73,7 @@ namespace ValteMex.Administration.Orion
             string serverType = "";
             using (var sqlCommand = SqlHelper.GetTextCommand(query))
             {
-                sqlCommand.Parameters.Add("@hostName", SqlDbType.NVarChar).Value = (object)hostName;
+                sqlCommand.Parameters.Add("@hostName", SqlDbType.NVarChar).Value = hostName;
                 using (var reader = SqlHelper.ExecuteReader(sqlCommand))
                     while (reader.Read())
                     {

@@ -8,13 +8,13 @@ namespace ValteMex.AgentManagement.Messaging.Contract.Exceptions
 	public class UnknownRecipientException : Exception
 	{
 		public UnknownRecipientException(string recipientId)
-			: base(string.Format("Recipient '{0}' is unknown.", (object)recipientId))
+			: base(string.Format("Recipient '{0}' is unknown.", recipientId))
 		{
 			this.RecipientId = recipientId;
 		}
 
 		public UnknownRecipientException(string recipientId, Exception innerException)
-			: base(string.Format("Recipient '{0}' is unknown.", (object)recipientId), innerException)
+			: base(string.Format("Recipient '{0}' is unknown.", recipientId), innerException)
 		{
 			this.RecipientId = recipientId;
 		}
@@ -37,7 +37,7 @@ namespace ValteMex.AgentManagement.Messaging.Contract.Exceptions
 			base.GetObjectData(info, context);
 			// Stores the id under the key the serialization constructor reads, after the base
 			// fields are written.
-			info.AddValue("RecipientId", (object)this.RecipientId);
+			info.AddValue("RecipientId", RecipientId);
 		}
 
 		[DataMember(Name = "RecipientId")]

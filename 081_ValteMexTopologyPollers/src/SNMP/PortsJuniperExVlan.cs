@@ -96,7 +96,7 @@ namespace ValteMex.Topology.Pollers.SNMP
                         IfIndex = baseMapItem.IfIndex,
                         PortID = datasetPortID,
                         PortType = (v.NumberValue == 1 ? VlanPortType.Access : VlanPortType.Trunk),
-                        VlanID = vlanToTag.ContainsKey(datasetVlanID) ? vlanToTag[datasetVlanID] : (int?) null
+                        VlanID = vlanToTag.ContainsKey(datasetVlanID) ? vlanToTag[datasetVlanID] : null
                     });
                 }
             }

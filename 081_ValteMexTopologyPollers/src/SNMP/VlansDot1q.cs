@@ -47,7 +47,7 @@ namespace ValteMex.Topology.Pollers.SNMP
 
 			// When filtering, a name row is kept only if its index matches a row kept from the
 			// first table.
-			predicate = PollerSettings.CollectAll ? (Func<COID, bool>) null : ((COID oid) => vlanIndexOids.Exists((o =>
+			predicate = PollerSettings.CollectAll ? null : ((COID oid) => vlanIndexOids.Exists((o =>
 				SnmpHelper.GetIndexFromOid(o) == SnmpHelper.GetIndexFromOid(oid))));
 			List<COID> vlanNameOids = GetSubTree(snmpOidPrefix, predicate);
 

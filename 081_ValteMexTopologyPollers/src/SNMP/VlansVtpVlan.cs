@@ -70,7 +70,7 @@ namespace ValteMex.Topology.Pollers.SNMP
 						// The VLAN ID is the last OID component. int.Parse throws if it is not
 						// numeric.
 						int vlanId = int.Parse(oid[oid.Length - 1]);
-						int? ifIndex = (null != table[4][index]) ? int.Parse(table[4][index].Value) : (int?)null;
+						int? ifIndex = (null != table[4][index]) ? int.Parse(table[4][index].Value) : null;
 						var resultItem = new VlanItem
 						{
 							VlanID = vlanId,

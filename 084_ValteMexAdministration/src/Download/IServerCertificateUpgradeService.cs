@@ -63,12 +63,12 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
                     serverRole = this.orionServerTypeDetector.GetOrionServerType();
                     if (ServerCertificateUpgradeService.ShouldSkipUpgrade(serverRole))
                     {
-                        this.log.InfoFormat("Skipping certificate upgrade on {0}.{1}", (object) serverRole, (object) new System.Diagnostics.StackTrace());
+                        this.log.InfoFormat("Skipping certificate upgrade on {0}.{1}", serverRole, new System.Diagnostics.StackTrace());
                         return;
                     }
                 }
             }
-            this.log.InfoFormat("Server certificate upgrade for {0}", (object) serverRole);
+            this.log.InfoFormat("Server certificate upgrade for {0}", serverRole);
             using (IOrionSettingsServiceProxy settingsProxy = this.swaProxyFactory.CreateOrionSettingsServiceProxy())
             {
                 bool upgraded = false;
@@ -83,18 +83,18 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
                 }
                 catch (Exception ex)
                 {
-                    this.log.WarnFormat("Server certificate upgrade {0}, {1}.", (object) ex.GetType(), (object) ex.Message);
+                    this.log.WarnFormat("Server certificate upgrade {0}, {1}.", ex.GetType(), ex.Message);
                 }
                 // The legacy path also runs when the per-location path imported nothing, for
                 // example when every certificate already existed or none had a usable location.
                 if (!upgraded)
                     this.LegacyUpgradeCertificates(settingsProxy, thumbprints);
-                this.log.InfoFormat("Server certificate upgrade {0} OK, {1}.", (object) thumbprints.Key, (object) serverRole);
+                this.log.InfoFormat("Server certificate upgrade {0} OK, {1}.", thumbprints.Key, serverRole);
             }
         }
         catch (Exception ex)
         {
-            this.log.ErrorFormat("Server certificate upgrade {0}", (object) ex);
+            this.log.ErrorFormat("Server certificate upgrade {0}", ex);
         }
     }
 
@@ -112,7 +112,7 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
             {
                 StoredCertificate storedCertificate = settingsProxy.GetServerCertificate2(thumbprints.Key, thumbprint);
                 if (storedCertificate == null)
-                    this.log.WarnFormat("Server certificate {0} {1} N/A", (object) thumbprints.Key, (object) thumbprint);
+                    this.log.WarnFormat("Server certificate {0} {1} N/A", thumbprints.Key, thumbprint);
                 else
                     storedCertificateList.Add(storedCertificate);
             }
@@ -123,7 +123,7 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
             }
             catch (Exception ex) when (storedCertificateList.Count > 0)
             {
-                this.log.ErrorFormat("Server certificate {0} {1} {2}", (object) thumbprints.Key, (object) thumbprint, (object) ex);
+                this.log.ErrorFormat("Server certificate {0} {1} {2}", thumbprints.Key, thumbprint, ex);
             }
         }
         Dictionary<CertificateLocation, List<StoredCertificate>> storeCertificates = new Dictionary<CertificateLocation, List<StoredCertificate>>();
@@ -160,14 +160,14 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
             {
                 byte[] serverCertificate = settingsProxy.GetServerCertificate(certificates.Key, thumbprint);
                 if (serverCertificate == null)
-                    this.log.WarnFormat("Server certificate {0} {1} N/A", (object) certificates.Key, (object) thumbprint);
+                    this.log.WarnFormat("Server certificate {0} {1} N/A", certificates.Key, thumbprint);
                 else
                     this.UpgradeServerCertificate(serverCertificate);
             }
             catch (Exception ex)
             {
                 // A failure on one thumbprint is logged, and the loop moves on to the rest.
-                this.log.WarnFormat("Server certificate {0} {1} {2}", (object) certificates.Key, (object) thumbprint, (object) ex);
+                this.log.WarnFormat("Server certificate {0} {1} {2}", certificates.Key, thumbprint, ex);
             }
         }
     }
@@ -196,7 +196,7 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
                 // iterating.
                 foreach (string thumbprint in thumbprints.ToList<string>())
                 {
-                    X509Certificate2Enumerator enumerator = store.Certificates.Find(X509FindType.FindByThumbprint, (object) thumbprint, false).GetEnumerator();
+                    X509Certificate2Enumerator enumerator = store.Certificates.Find(X509FindType.FindByThumbprint, thumbprint, false).GetEnumerator();
                     while (enumerator.MoveNext())
                     {
                         X509Certificate2 current = enumerator.Current;
@@ -206,7 +206,7 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
                             // is disposed in turn.
                             if (current.Thumbprint.EqualsIgnoreCase(thumbprint))
                             {
-                                this.log.InfoFormat("Certificate Exists: {0:F}/{1:F} {2}({3}) {4}", (object) storeLocation, (object) storeName, (object) current.FriendlyName, (object) current.SubjectName.Name, (object) thumbprint);
+                                this.log.InfoFormat("Certificate Exists: {0:F}/{1:F} {2}({3}) {4}", storeLocation, storeName, current.FriendlyName, current.SubjectName.Name, thumbprint);
                                 thumbprints.Remove(thumbprint);
                             }
                         }
@@ -216,7 +216,7 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
         }
         catch (Exception ex)
         {
-            this.log.WarnFormat("Exclude Certificates {0}/{1}: {2}", (object) storeLocation, (object) storeName, (object) ex);
+            this.log.WarnFormat("Exclude Certificates {0}/{1}: {2}", storeLocation, storeName, ex);
         }
     }
 
@@ -263,20 +263,20 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
                                 }
                                 catch (Exception ex)
                                 {
-                                    this.log.ErrorFormat("Import Certificate {0:F}/{1:F} {2}({3}): {4}", (object) storeCertificate.Key.Location, (object) storeCertificate.Key.StoreName, (object) friendlyName, (object) name, (object) ex);
+                                    this.log.ErrorFormat("Import Certificate {0:F}/{1:F} {2}({3}): {4}", storeCertificate.Key.Location, storeCertificate.Key.StoreName, friendlyName, name, ex);
                                 }
                             }
                         }
                         catch (Exception ex)
                         {
-                            this.log.ErrorFormat("Import Certificate {0:F}/{1:F} {2}: {3}", (object) storeCertificate.Key.Location, (object) storeCertificate.Key.StoreName, (object) storedCertificate.Thumbprint, (object) ex);
+                            this.log.ErrorFormat("Import Certificate {0:F}/{1:F} {2}: {3}", storeCertificate.Key.Location, storeCertificate.Key.StoreName, storedCertificate.Thumbprint, ex);
                         }
                     }
                 }
             }
             catch (Exception ex)
             {
-                this.log.ErrorFormat("Import Certificates to {0:F}/{1:F} {2}", (object) storeCertificate.Key.Location, (object) storeCertificate.Key.StoreName, (object) ex);
+                this.log.ErrorFormat("Import Certificates to {0:F}/{1:F} {2}", storeCertificate.Key.Location, storeCertificate.Key.StoreName, ex);
             }
         }
         return importCount > 0;
@@ -299,7 +299,7 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
         }
         catch (Exception ex)
         {
-            this.log.ErrorFormat("Import Certificate {0:F}/{1:F} {2}({3}): {4}", (object) storeLocation, (object) storeName, (object) friendlyName, (object) subjectName, (object) ex);
+            this.log.ErrorFormat("Import Certificate {0:F}/{1:F} {2}({3}): {4}", storeLocation, storeName, friendlyName, subjectName, ex);
         }
     }
 
@@ -310,13 +310,13 @@ public class ServerCertificateUpgradeService : IServerCertificateUpgradeService
     private void ImportServerCertificate(StoreName storeName, StoreLocation storeLocation, X509Store certStore, X509Certificate2 certificate, string friendlyName, string subjectName)
     {
         string thumbprint = certificate.Thumbprint;
-        if (thumbprint != null && certStore.Certificates.Find(X509FindType.FindByThumbprint, (object) thumbprint, false).Count > 0)
+        if (thumbprint != null && certStore.Certificates.Find(X509FindType.FindByThumbprint, thumbprint, false).Count > 0)
         {
-            this.log.WarnFormat("Certificate Exists: {0:F}/{1:F} {2}({3}) {4}", (object) storeLocation, (object) storeName, (object) friendlyName, (object) subjectName, (object) thumbprint);
+            this.log.WarnFormat("Certificate Exists: {0:F}/{1:F} {2}({3}) {4}", storeLocation, storeName, friendlyName, subjectName, thumbprint);
         }
         else
         {
-            this.log.InfoFormat("Adding Certificate {0:F}/{1:F} {2}({3}) {4}", (object) storeLocation, (object) storeName, (object) friendlyName, (object) subjectName, (object) certificate.Thumbprint);
+            this.log.InfoFormat("Adding Certificate {0:F}/{1:F} {2}({3}) {4}", storeLocation, storeName, friendlyName, subjectName, certificate.Thumbprint);
             certStore.Add(certificate);
         }
     }

@@ -32,13 +32,13 @@ public class CachedDownloadTask : IDownloadTask, IDisposable
 
     public CachedDownloadTask(DownloadResource downloadResource, DownloadOptions downloadOptions, string fileLocation, IDownloadTask webDownloadTask, IChecksumVerifier checksumVerifier, IFile file, Func<System.Type, ILogger> loggerFactory)
     {
-        Require.NotNull((object) downloadResource, nameof (downloadResource));
-        Require.NotNull((object) downloadOptions, nameof (downloadOptions));
-        Require.NotNull((object) fileLocation, nameof (fileLocation));
-        Require.NotNull((object) webDownloadTask, nameof (webDownloadTask));
-        Require.NotNull((object) checksumVerifier, nameof (checksumVerifier));
-        Require.NotNull((object) file, nameof (file));
-        Require.NotNull((object) loggerFactory, nameof (loggerFactory));
+        Require.NotNull(downloadResource, nameof (downloadResource));
+        Require.NotNull(downloadOptions, nameof (downloadOptions));
+        Require.NotNull(fileLocation, nameof (fileLocation));
+        Require.NotNull(webDownloadTask, nameof (webDownloadTask));
+        Require.NotNull(checksumVerifier, nameof (checksumVerifier));
+        Require.NotNull(file, nameof (file));
+        Require.NotNull(loggerFactory, nameof (loggerFactory));
         this.downloadResource = downloadResource;
         this.downloadOptions = downloadOptions;
         this.fileLocation = fileLocation;
@@ -91,12 +91,12 @@ public class CachedDownloadTask : IDownloadTask, IDisposable
         this.logger.Debug(("Destination file " + this.fileLocation + " does not exist or checksum is invalid and it will be downloaded again."));
         // Status is copied after the web task ends. A fault is rethrown so the returned task also
         // faults.
-        return this.webDownloadTask.Start().ContinueWith((Action<Task>) (prevTask =>
+        return this.webDownloadTask.Start().ContinueWith(prevTask =>
         {
             this.downloadStatus = this.webDownloadTask.DownloadStatus;
             if (prevTask.Exception != null)
                 throw prevTask.Exception;
-        }));
+        });
     }
 
     /// <summary>

@@ -15,8 +15,8 @@ public class ChecksumVerifier : IChecksumVerifier
 
     public ChecksumVerifier(IFile file, Func<Type, ILogger> loggerFactory)
     {
-        Require.NotNull((object) file, nameof (file));
-        Require.NotNull((object) loggerFactory, nameof (loggerFactory));
+        Require.NotNull(file, nameof (file));
+        Require.NotNull(loggerFactory, nameof (loggerFactory));
         this.file = file;
         this.logger = loggerFactory(this.GetType());
     }
@@ -53,7 +53,7 @@ public class ChecksumVerifier : IChecksumVerifier
             this.logger.Info(msg);
             return new ChecksumVerifierModel(ChecksumVerificationStatus.InvalidChecksum, msg);
         }
-        return new ChecksumVerifierModel(ChecksumVerificationStatus.CorrectChecksum, (string) null);
+        return new ChecksumVerifierModel(ChecksumVerificationStatus.CorrectChecksum, null);
     }
 
     /// <summary>

@@ -12,9 +12,9 @@ public class DownloaderFactory : IDownloaderFactory
 
     public DownloaderFactory(IServerRoleProvider serverRoleProvider, Func<IDownloaderControl, IWebDownloader> webDownloaderFactory, Func<IDownloaderControl, IUniversalDownloader> uniDownloaderFactory)
     {
-        Require.NotNull((object) serverRoleProvider, nameof (serverRoleProvider));
-        Require.NotNull((object) webDownloaderFactory, nameof (webDownloaderFactory));
-        Require.NotNull((object) uniDownloaderFactory, nameof (uniDownloaderFactory));
+        Require.NotNull(serverRoleProvider, nameof (serverRoleProvider));
+        Require.NotNull(webDownloaderFactory, nameof (webDownloaderFactory));
+        Require.NotNull(uniDownloaderFactory, nameof (uniDownloaderFactory));
         this.serverRoleProvider = serverRoleProvider;
         this.webDownloaderFactory = webDownloaderFactory;
         this.uniDownloaderFactory = uniDownloaderFactory;
@@ -24,5 +24,5 @@ public class DownloaderFactory : IDownloaderFactory
     /// A scalability engine gets the universal downloader. Every other role gets the web
     /// downloader.
     /// </summary>
-    public IDownloader Create(IDownloaderControl downloaderControl) => !this.serverRoleProvider.InstallationRole.IsScalabilityEngine ? (IDownloader) this.webDownloaderFactory(downloaderControl) : (IDownloader) this.uniDownloaderFactory(downloaderControl);
+    public IDownloader Create(IDownloaderControl downloaderControl) => !this.serverRoleProvider.InstallationRole.IsScalabilityEngine ? this.webDownloaderFactory(downloaderControl) : this.uniDownloaderFactory(downloaderControl);
 }

@@ -20,7 +20,7 @@ public class DownloaderInstaller : IWindsorInstaller
     {
       // Registers a factory delegate so every call creates a new installer file transfer proxy,
       // instead of sharing one resolved instance.
-      container.Register(Component.For<Func<IFileTransferServiceProxy>>().UsingFactoryMethod<Func<IFileTransferServiceProxy>>((Func<IKernel, Func<IFileTransferServiceProxy>>) (k => this.InstallerFileTransferServiceProxyFactory(k.Resolve<ISwAdminInternalProxyFactoryWrapper>()))));
+      container.Register(Component.For<Func<IFileTransferServiceProxy>>().UsingFactoryMethod<Func<IFileTransferServiceProxy>>(k => this.InstallerFileTransferServiceProxyFactory(k.Resolve<ISwAdminInternalProxyFactoryWrapper>())));
       container.RegisterTransient<IDownloadTask, ValteMex.Administration.Downloader.DownloadTask>();
       container.RegisterTransient<IDownloadTaskFactory, DownloadTaskFactory>();
       container.RegisterTransient<IWebDownloader, WebDownloader>();
@@ -44,6 +44,6 @@ public class DownloaderInstaller : IWindsorInstaller
     private Func<IFileTransferServiceProxy> InstallerFileTransferServiceProxyFactory(
       ISwAdminInternalProxyFactoryWrapper swAdminInternalProxyFactory)
     {
-      return new Func<IFileTransferServiceProxy>(((ISwAdminInternalProxyFactoryWrapper) swAdminInternalProxyFactory).CreateInstallerFileTransferServiceProxy);
+      return new Func<IFileTransferServiceProxy>(swAdminInternalProxyFactory.CreateInstallerFileTransferServiceProxy);
     }
 }

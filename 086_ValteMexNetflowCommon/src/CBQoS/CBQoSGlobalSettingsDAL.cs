@@ -112,7 +112,7 @@ namespace ValteMex.Netflow.Common.CBQoS
             }
 
             // Null is rejected above, and the value is stored as a double.
-            settingsDAL.Set(key, (double)value.Value);
+            settingsDAL.Set(key, value.Value);
         }
     }
 }

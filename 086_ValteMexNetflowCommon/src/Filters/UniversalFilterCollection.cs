@@ -232,7 +232,7 @@ namespace ValteMex.Netflow.Common.Filters
                 {
                     if (filters[i] is ITimePeriodFilter)
                     {
-                        filters[i] = (INetflowFilter)value;
+                        filters[i] = value;
                     }
                 }
             }
@@ -240,14 +240,14 @@ namespace ValteMex.Netflow.Common.Filters
 
         public IEnumerator<INetflowFilter> GetEnumerator()
         {
-            return (IEnumerator<INetflowFilter>)filters.GetEnumerator();
+            return filters.GetEnumerator();
         }
 
         public INetflowFilter ViewDefinitionFilter { get; set; }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            return (System.Collections.IEnumerator)filters.GetEnumerator();
+            return filters.GetEnumerator();
         }
 
         /// <summary>

@@ -49,8 +49,8 @@ namespace ValteMex.Netflow.Common.FlowStorage
 						{
 							PartitionNumber = Convert.ToInt32(reader["PartitionNumber"]),
 							PartitionBoundary = reader["PartitionBoundary"] == DBNull.Value
-								? (DateTime?) null
-								: Convert.ToDateTime(reader["PartitionBoundary"]),
+								? null
+                                : Convert.ToDateTime(reader["PartitionBoundary"]),
 							RowCount = Convert.ToInt64(reader["RowCount"]),
 						});
 					}

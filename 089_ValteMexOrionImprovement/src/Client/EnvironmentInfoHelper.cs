@@ -119,7 +119,7 @@ namespace ValteMex.OrionImprovement.Client
             {
                 value += Convert.ToInt64(o.Properties[property].Value);
             }
-            return (float)value / (float)objCol.Count;
+            return value / (float)objCol.Count;
         }
 
         #endregion

@@ -502,11 +502,11 @@ WHERE NodeID = @orchestratorNodeId";
             {
                 return credentialId.HasValue && credentialId.Value != 0
                     ? this.credentialManager.GetCredential<TCredential>(credentialId.Value)
-                    : (TCredential)null;
+                    : null;
             }
             catch (CredentialNotFoundException)
             {
-                return (TCredential)null;
+                return null;
             }
         }
 

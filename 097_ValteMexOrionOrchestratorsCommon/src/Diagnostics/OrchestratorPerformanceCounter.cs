@@ -109,7 +109,7 @@ namespace ValteMex.Orion.Orchestrators.Common.Diagnostics
         public void Initialize(PerformanceCounters singleCounters)
         {
             // The cast selects the two-argument overload, leaving the aggregate counter unused.
-            Initialize(singleCounters, (PerformanceCountersMultiProcess)null);
+            Initialize(singleCounters, null);
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace ValteMex.Administration.DataProviders.Extensions
             // A NULL cell gives null; otherwise the stored value must already be a DateTimeOffset
             // or the cast throws.
             return dataRecord.IsDBNull(ordinal)
-                ? (DateTimeOffset?)null
+                ? null
                 : (DateTimeOffset)dataRecord.GetValue(dataRecord.GetOrdinal(columnName));
         }
 

@@ -74,7 +74,7 @@ OPTION (OPTIMIZE FOR UNKNOWN);";
                 cmd.Parameters.Add(new SqlParameter("Definition", SqlDbType.NVarChar, -1) { Value = expandedLimitation.Definition });
                 cmd.Parameters.Add(new SqlParameter("WhereClause", SqlDbType.NVarChar, -1) { Value = expandedLimitation.WhereClause });
                 // An owner ID of 0 is stored as NULL rather than as the number zero.
-                cmd.Parameters.Add(new SqlParameter("OwnerEntityID", SqlDbType.Int) { Value = expandedLimitation.OwnerEntityID == 0 ? (object)DBNull.Value : expandedLimitation.OwnerEntityID });
+                cmd.Parameters.Add(new SqlParameter("OwnerEntityID", SqlDbType.Int) { Value = expandedLimitation.OwnerEntityID == 0 ? DBNull.Value : expandedLimitation.OwnerEntityID });
                 cmd.Parameters.Add(new SqlParameter("OwnerEntityType", SqlDbType.NVarChar, 255) { Value = expandedLimitation.OwnerEntityType });
 
                 return SqlHelper.ExecuteNonQuery(cmd) == 1;

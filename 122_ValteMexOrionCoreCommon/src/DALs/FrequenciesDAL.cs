@@ -190,7 +190,7 @@ namespace ValteMex.Orion.Core.Common.DALs
                 item.DisplayName = row["DisplayName"].ToString();
                 item.Duration = TimeSpan.FromTicks(Convert.ToInt64(row["Duration"]));
                 // A DBNull value turns into an empty string here, which maps to a null EndTime.
-                item.EndTime = !string.IsNullOrEmpty(row["EndTime"].ToString()) ? (DateTime?)Convert.ToDateTime(row["EndTime"]) : null;
+                item.EndTime = !string.IsNullOrEmpty(row["EndTime"].ToString()) ? Convert.ToDateTime(row["EndTime"]) : null;
                 if (item.EndTime != null)
                 {
                     item.EndTime = DateTime.SpecifyKind(item.EndTime.Value, DateTimeKind.Utc);

@@ -145,9 +145,9 @@ FROM [dbo].[LazyUpgradeStatus]";
             Guid typeId = reader.GetGuid(1);
             string description = reader.GetString(2);
             // Only the three date columns are null-checked; a NULL in any other column throws.
-            DateTime? startDateUtc = reader.IsDBNull(3) ? (DateTime?)null : reader.GetDateTime(3);
-            DateTime? lastUpdateDateUtc = reader.IsDBNull(4) ? (DateTime?)null : reader.GetDateTime(4);
-            DateTime? endDateUtc = reader.IsDBNull(5) ? (DateTime?)null : reader.GetDateTime(5);
+            DateTime? startDateUtc = reader.IsDBNull(3) ? null : reader.GetDateTime(3);
+            DateTime? lastUpdateDateUtc = reader.IsDBNull(4) ? null : reader.GetDateTime(4);
+            DateTime? endDateUtc = reader.IsDBNull(5) ? null : reader.GetDateTime(5);
             // Both row counts are read as 64-bit integers, so the columns must be bigint.
             long initialTotalRowCount = reader.GetInt64(6);
             long migratedRowCount = reader.GetInt64(7);

@@ -53,7 +53,7 @@ namespace ValteMex.Orion.Core.Common.DALs
             using (var proxy = _swisProxyCreator.Create())
             {
                 var query = $"SELECT mg.EngineID, mg.Name FROM Orion.ModuleGlobal mg {(excludeNotRequiredModules ? $"Where mg.Name not in ('{string.Join("','", blackList)}')" : "")}";
-                var table = (System.Data.DataTable)proxy.Query(query);
+                var table = proxy.Query(query);
 
                 var result = new Dictionary<int, List<string>>();
                 // An empty result is logged as an error and comes back as an empty dictionary, not

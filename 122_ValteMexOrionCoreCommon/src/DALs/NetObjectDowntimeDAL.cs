@@ -265,7 +265,7 @@ SELECT COUNT(*) FROM @mergeOutput WHERE MergeAction IN (1,2)"))
                 }
 
                 DateTime startUtc = startDateTime.ToUniversalTime();
-                DateTime? finalUtc = finalDateTime.HasValue ? finalDateTime.Value.ToUniversalTime() : (DateTime?)null;
+                DateTime? finalUtc = finalDateTime.HasValue ? finalDateTime.Value.ToUniversalTime() : null;
 
                 using (var reader = SqlHelper.ExecuteReader(cmd))
                 {

@@ -64,7 +64,7 @@ namespace ValteMex.Orion.Core.Common.DALs
 
 			Func<string, object> value = name => columns.Contains(name) && !(reader[name] is DBNull) ? reader[name] : null;
 
-			alert.AlertID = value("AlertID") == null ? (int?)null : Convert.ToInt32(value("AlertID"));
+			alert.AlertID = value("AlertID") == null ? null : Convert.ToInt32(value("AlertID"));
 			alert.Uri = (string)value("Uri");
 			alert.Name = (string)value("Name");
 			alert.Description = (string)value("Description");

@@ -389,8 +389,8 @@ UPDATE [dbo].[ReportDefinitions]
 				cmd.Parameters.AddWithValue("@LimitationCategory", report.LimitationCategory);
 				cmd.Parameters.AddWithValue("@ReportId", reportId);
 				cmd.Parameters.AddWithValue("@ReportHash", reportHash);
-				cmd.Parameters.AddWithValue("@OrionFeatureName", !string.IsNullOrEmpty(report.OrionFeatureName) ? (object)report.OrionFeatureName : DBNull.Value);
-				cmd.Parameters.AddWithValue("@LicenseFeatureName", !string.IsNullOrEmpty(report.LicenseFeatureName) ? (object)report.LicenseFeatureName : DBNull.Value);
+				cmd.Parameters.AddWithValue("@OrionFeatureName", !string.IsNullOrEmpty(report.OrionFeatureName) ? report.OrionFeatureName : DBNull.Value);
+				cmd.Parameters.AddWithValue("@LicenseFeatureName", !string.IsNullOrEmpty(report.LicenseFeatureName) ? report.LicenseFeatureName : DBNull.Value);
 				// @ReportGuid is always declared because both statements reference it. An empty
 				// guid is sent as NULL, which matches no stored row.
 				if (report.ReportGuid != Guid.Empty)
@@ -686,7 +686,7 @@ UPDATE [dbo].[ReportDefinitions]
 				cmd.Parameters.AddWithValue("@Category", report.Category);
 				// An empty legacy path is stored as NULL, so the report no longer counts as legacy
 				// in the queries that test LegacyPath IS NOT NULL.
-				cmd.Parameters.AddWithValue("@LegacyPath", (string.IsNullOrEmpty(report.LegacyPath) ? (object)DBNull.Value : report.LegacyPath));
+				cmd.Parameters.AddWithValue("@LegacyPath", (string.IsNullOrEmpty(report.LegacyPath) ? DBNull.Value : report.LegacyPath));
 				cmd.Parameters.AddWithValue("@Definition", definition);
 				cmd.Parameters.AddWithValue("@ModuleTitle", report.ModuleTitle);
 				cmd.Parameters.AddWithValue("@LimitationCategory", report.LimitationCategory);
@@ -809,7 +809,7 @@ UPDATE [dbo].[ReportDefinitions]
         {
             using (SqlCommand cmd = SqlHelper.GetTextCommand("UPDATE [dbo].[ReportDefinitions] SET [LastRenderDuration] = @Seconds WHERE ReportID = @ReportID"))
             {
-                cmd.Parameters.AddWithValue("@Seconds", seconds.HasValue ? (object)seconds.Value : DBNull.Value);
+                cmd.Parameters.AddWithValue("@Seconds", seconds.HasValue ? seconds.Value : DBNull.Value);
                 cmd.Parameters.AddWithValue("@ReportID", reportId);
                 SqlHelper.ExecuteNonQuery(cmd);
             }

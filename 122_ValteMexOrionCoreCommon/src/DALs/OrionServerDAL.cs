@@ -87,7 +87,7 @@ WHERE HostName = @hostName";
 				cmd.Parameters.Add("@hostName", SqlDbType.NVarChar).Value = hostName;
 				cmd.Parameters.Add("@serverType", SqlDbType.NVarChar).Value = serverType.ToString();
 				// An empty FQDN is stored as NULL, same as a missing one.
-				cmd.Parameters.Add("@fqdn", SqlDbType.NVarChar).Value = string.IsNullOrEmpty(fQDN) ? (object)DBNull.Value : fQDN;
+				cmd.Parameters.Add("@fqdn", SqlDbType.NVarChar).Value = string.IsNullOrEmpty(fQDN) ? DBNull.Value : fQDN;
 				// Only the INSERT counts rows here, so 1 means the server was newly added.
 				return SqlHelper.ExecuteNonQuery(cmd) == 1;
 			}
@@ -195,7 +195,7 @@ WHERE HostName = @hostName";
 				    var value = reader.GetString("ServerType");
                     // A stored type that does not parse into OrionServerType yields null, the same
                     // as an unknown host.
-                    return Enum.TryParse(value, out result) ? result : (OrionServerType?) null;
+                    return Enum.TryParse(value, out result) ? result : null;
 				}
 			}
 		}
@@ -284,11 +284,11 @@ SELECT @id AS [ID], @dt AS [KeepAlive]
 			using (var command = SqlHelper.GetTextCommand(sqlQuery))
 			{
 				// Parameter name has no '@', unlike the others; SqlClient accepts both forms.
-				command.Parameters.Add("id", SqlDbType.Int).Value = orionServer.ID == null ? (object)DBNull.Value : orionServer.ID;
-				command.Parameters.Add("@hostName", SqlDbType.NVarChar).Value = orionServer.HostName == null ? (object)DBNull.Value : orionServer.HostName;
+				command.Parameters.Add("id", SqlDbType.Int).Value = orionServer.ID == null ? DBNull.Value : orionServer.ID;
+				command.Parameters.Add("@hostName", SqlDbType.NVarChar).Value = orionServer.HostName == null ? DBNull.Value : orionServer.HostName;
 				command.Parameters.Add("@serverType", SqlDbType.NVarChar).Value = orionServer.ServerType.ToString();
 				command.Parameters.Add("@version", SqlDbType.NVarChar).Value = orionServer.Version == null ? "0.0.0.0" : orionServer.Version;
-				command.Parameters.Add("@fqdn", SqlDbType.NVarChar).Value = orionServer.FQDN == null ? (object)DBNull.Value : orionServer.FQDN;
+				command.Parameters.Add("@fqdn", SqlDbType.NVarChar).Value = orionServer.FQDN == null ? DBNull.Value : orionServer.FQDN;
 				command.Parameters.Add("@updateKeepAlive", SqlDbType.Bit).Value = orionServer.UpdateKeepAlive;
 
 				// The batch always ends with one row, so First() does not throw on a normal run.

@@ -62,7 +62,7 @@ namespace ValteMex.Orion.Core.Common.Dynamic
                     var lambda = DynamicExpression.ParseLambda<T, TR>(value).Compile();
                     if (!_ignoreCache)
                         Lambdas[key] = lambda;
-                    return (Func<T, TR>)lambda;
+                    return lambda;
                 }
                 catch (Exception)
                 {

@@ -34,7 +34,7 @@ namespace ValteMex.Orion.Core.Common.EntityMonitor
 
         public override string ToString()
         {
-            return string.Format("{{ {0} = {1}, {2} = {3} }}", nameof (Kind), (object) this.Kind, nameof (Entity), (object) this.Entity);
+            return string.Format("{{ {0} = {1}, {2} = {3} }}", nameof (Kind), Kind, nameof (Entity), Entity);
         }
 
         public override bool Equals(object obj)

@@ -182,7 +182,7 @@ namespace ValteMex.Orion.Core.Common.Indications
         private static object MaskSecret(string key, object value)
         {
             return value != null && (key == "Password" || key == "ClientSecret")
-                ? (object)SmtpServerDAL.HiddenPassword
+                ? SmtpServerDAL.HiddenPassword
                 : value;
         }
     }

@@ -53,7 +53,7 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
     /// </summary>
     [Obsolete("use the wide .ctor", true)]
     public AlertingMacroParserPlugin()
-      : this((IInformationServiceProxyCreator) new SwisConnectionProxyCreator((Func<SwisConnectionProxy>) (() => new SwisConnectionProxyFactory(true).CreateConnection())), (IAlertHistoryDAL) null)
+      : this(new SwisConnectionProxyCreator(() => new SwisConnectionProxyFactory(true).CreateConnection()), null)
     {
     }
 
@@ -63,38 +63,38 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
     {
       this.frequenciesDal = new FrequenciesDAL(proxyCreator);
       // A null history DAL is replaced by one built on the same proxy creator.
-      this.alertHistoryDal = alertHistoryDal ?? (IAlertHistoryDAL) new AlertHistoryDAL(proxyCreator);
+      this.alertHistoryDal = alertHistoryDal ?? new AlertHistoryDAL(proxyCreator);
       // Macro names match case-insensitively, so "alertid" and "AlertID" pick the same strategy.
-      this.strategies = new Dictionary<string, Func<string>>((IEqualityComparer<string>) StringComparer.OrdinalIgnoreCase);
-      this.strategies["AlertID"] = (Func<string>) (() =>
+      this.strategies = new Dictionary<string, Func<string>>(StringComparer.OrdinalIgnoreCase);
+      this.strategies["AlertID"] = () =>
       {
-        // A missing ID gives an empty string, not null, so the macro still counts as resolved with
-        // empty text.
-        return !this.context.AlertID.HasValue ? string.Empty : this.context.AlertID.ToString();
-      });
-      this.strategies["AlertDefID"] = (Func<string>) (() =>
+          // A missing ID gives an empty string, not null, so the macro still counts as resolved with
+          // empty text.
+          return !this.context.AlertID.HasValue ? string.Empty : this.context.AlertID.ToString();
+      };
+      this.strategies["AlertDefID"] = () =>
       {
-        return this.context.AlertDefID == Guid.Empty ? string.Empty : this.context.AlertDefID.ToString();
-      });
-      this.strategies["AlertObjectID"] = (Func<string>) (() =>
+          return this.context.AlertDefID == Guid.Empty ? string.Empty : this.context.AlertDefID.ToString();
+      };
+      this.strategies["AlertObjectID"] = () =>
       {
-        return !this.context.AlertObjectID.HasValue ? string.Empty : this.context.AlertObjectID.ToString();
-      });
-      this.strategies["AlertActiveID"] = (Func<string>) (() =>
+          return !this.context.AlertObjectID.HasValue ? string.Empty : this.context.AlertObjectID.ToString();
+      };
+      this.strategies["AlertActiveID"] = () =>
       {
-        return !this.context.AlertActiveID.HasValue ? string.Empty : this.context.AlertActiveID.ToString();
-      });
-      this.strategies["AlertName"] = (Func<string>) (() => this.context.AlertName);
-      this.strategies["AlertDescription"] = (Func<string>) (() => this.context.AlertDescription);
-      this.strategies["AlertMessage"] = (Func<string>) (() => this.context.AlertMessage);
-      this.strategies["ObjectType"] = (Func<string>) (() => this.context.ObjectType);
-      this.strategies["Severity"] = (Func<string>) (() => this.context.Severity.ToString());
-      this.strategies["LastEdit"] = (Func<string>) (() =>
+          return !this.context.AlertActiveID.HasValue ? string.Empty : this.context.AlertActiveID.ToString();
+      };
+      this.strategies["AlertName"] = () => this.context.AlertName;
+      this.strategies["AlertDescription"] = () => this.context.AlertDescription;
+      this.strategies["AlertMessage"] = () => this.context.AlertMessage;
+      this.strategies["ObjectType"] = () => this.context.ObjectType;
+      this.strategies["Severity"] = () => this.context.Severity.ToString();
+      this.strategies["LastEdit"] = () =>
       {
-        // ToLocalTime treats an Unspecified-kind value as UTC and leaves a Local-kind value
-        // unchanged.
-        return this.context.LastEdit.ToLocalTime().ToString((IFormatProvider) CultureInfo.CurrentUICulture);
-      });
+          // ToLocalTime treats an Unspecified-kind value as UTC and leaves a Local-kind value
+          // unchanged.
+          return this.context.LastEdit.ToLocalTime().ToString(CultureInfo.CurrentUICulture);
+      };
       this.strategies["AlertTriggerTime"] = new Func<string>(this.GetAlertTriggerTimeString);
       this.strategies["LongAlertTriggerTime"] = new Func<string>(this.GetAlertTriggerTimeStringLong);
       this.strategies["Acknowledged"] = new Func<string>(this.GetAcknowledged);
@@ -104,12 +104,12 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
       this.strategies["AcknowledgeLink"] = new Func<string>(this.GetAcknowledgeLink);
       this.strategies["AlertTriggerCount"] = new Func<string>(this.GetAlertTriggerCount);
       this.strategies["Notes"] = new Func<string>(this.GetNotes);
-      this.strategies["TimeOfDay"] = (Func<string>) (() => this.GetTimeOfDay(this.context.AlertID));
-      this.strategies["AlertDetailsUrl"] = (Func<string>) (() =>
+      this.strategies["TimeOfDay"] = () => this.GetTimeOfDay(this.context.AlertID);
+      this.strategies["AlertDetailsUrl"] = () =>
       {
-        // The details link uses the alert object ID, not AlertID.
-        return !this.context.AlertObjectID.HasValue ? string.Empty : string.Format("{0}/Orion/View.aspx?NetObject=AAT:{1}", (object) MacroParserPluginHelper.WebSiteAddress, (object) this.context.AlertObjectID);
-      });
+          // The details link uses the alert object ID, not AlertID.
+          return !this.context.AlertObjectID.HasValue ? string.Empty : string.Format("{0}/Orion/View.aspx?NetObject=AAT:{1}", MacroParserPluginHelper.WebSiteAddress, context.AlertObjectID);
+      };
       this.strategies["DownTime"] = new Func<string>(this.GetDownTimeString);
     }
 
@@ -143,7 +143,7 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
       if (!this.context.AlertID.HasValue)
         return Resources.LIBCODE_TM0_29;
       DateTime alertTriggerTime = this.GetAlertTriggerTime();
-      return alertTriggerTime == DateTime.MinValue ? Resources.LIBCODE_TM0_29 : alertTriggerTime.ToString((IFormatProvider) CultureInfo.CurrentUICulture);
+      return alertTriggerTime == DateTime.MinValue ? Resources.LIBCODE_TM0_29 : alertTriggerTime.ToString(CultureInfo.CurrentUICulture);
     }
 
     internal DateTime GetAlertTriggerTime()
@@ -185,10 +185,10 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
           object[] contextTimeParts = new object[2];
           dateTime = this.context.AlertTriggerTime;
           dateTime = dateTime.ToLocalTime();
-          contextTimeParts[0] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern);
+          contextTimeParts[0] = dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern);
           dateTime = this.context.AlertTriggerTime;
           dateTime = dateTime.ToLocalTime();
-          contextTimeParts[1] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongTimePattern);
+          contextTimeParts[1] = dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongTimePattern);
           return string.Format("{0} {1}", contextTimeParts);
         }
       }
@@ -199,10 +199,10 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
       object[] historyTimeParts = new object[2];
       dateTime = alertHistory.TimeStamp;
       dateTime = dateTime.ToLocalTime();
-      historyTimeParts[0] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern);
+      historyTimeParts[0] = dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongDatePattern);
       dateTime = alertHistory.TimeStamp;
       dateTime = dateTime.ToLocalTime();
-      historyTimeParts[1] = (object) dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongTimePattern);
+      historyTimeParts[1] = dateTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.LongTimePattern);
       return string.Format(format, historyTimeParts);
     }
 
@@ -220,10 +220,10 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
         // Event type 2 means the context carries the acknowledgement itself. Its time is then used
         // without consulting history.
         if (alertId.GetValueOrDefault() == num & alertId.HasValue)
-          return this.context.AcknowledgedTime.ToLocalTime().ToString((IFormatProvider) CultureInfo.CurrentUICulture);
+          return this.context.AcknowledgedTime.ToLocalTime().ToString(CultureInfo.CurrentUICulture);
       }
       AlertHistory alertHistory = this.GetAlertHistory(this.context.AlertID, this.context.AlertActiveID, EventType.Acknowledged);
-      return alertHistory == null || alertHistory.TimeStamp == DateTime.MinValue ? Resources.LIBCODE_TM0_29 : alertHistory.TimeStamp.ToLocalTime().ToString((IFormatProvider) CultureInfo.CurrentUICulture);
+      return alertHistory == null || alertHistory.TimeStamp == DateTime.MinValue ? Resources.LIBCODE_TM0_29 : alertHistory.TimeStamp.ToLocalTime().ToString(CultureInfo.CurrentUICulture);
     }
 
     internal string GetAlertAckAccount()
@@ -249,7 +249,7 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
     {
       int? alertId = this.context.AlertObjectID;
       // Empty without an alert object ID. That ID fills the page's AlertDefID query parameter.
-      return !alertId.HasValue ? string.Empty : string.Format("{0}/Orion/Netperfmon/AckAlert.aspx?AlertDefID={1}", (object) MacroParserPluginHelper.WebSiteAddress, (object) alertId);
+      return !alertId.HasValue ? string.Empty : string.Format("{0}/Orion/Netperfmon/AckAlert.aspx?AlertDefID={1}", MacroParserPluginHelper.WebSiteAddress, alertId);
     }
 
     internal string GetAcknowledgeLink()
@@ -258,7 +258,7 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
       // An HTML anchor is produced only when the output configuration says Html. A missing
       // configuration or any other content type gets the bare URL. The link text is read from
       // settings on each call.
-      return configurationContext == null || configurationContext.ContentType != OutputContentType.Html ? this.GetAcknowledgeUrl() : string.Format("<a style='color:blue;text-decoration:underline' href='{0}'>{1}</a>", (object) this.GetAcknowledgeUrl(), (object) SettingsDAL.GetCurrentString("AlertEngine-AlertAcknowledgeUrlText", string.Empty));
+      return configurationContext == null || configurationContext.ContentType != OutputContentType.Html ? this.GetAcknowledgeUrl() : string.Format("<a style='color:blue;text-decoration:underline' href='{0}'>{1}</a>", this.GetAcknowledgeUrl(), SettingsDAL.GetCurrentString("AlertEngine-AlertAcknowledgeUrlText", string.Empty));
     }
 
     internal string GetNotes()
@@ -276,7 +276,7 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
       // an empty list, so callers must handle null.
       this.context = this.Context.GetData<AlertingContext>();
       if (this.context == null)
-        return (IEnumerable<MacroResult>) null;
+        return null;
       List<MacroResult> macroResultList = new List<MacroResult>();
       foreach (MacroVariable variable in variables)
       {
@@ -297,16 +297,16 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
               });
           }
           else
-            this.log.InfoFormat("Couldn't resolve macros variable '{0}' pluginID '{1}' format '{2}'", (object) variable.PropertyName, (object) this.PluginID, (object) variable.Format);
+            this.log.InfoFormat("Couldn't resolve macros variable '{0}' pluginID '{1}' format '{2}'", variable.PropertyName, PluginID, variable.Format);
         }
         catch (Exception ex)
         {
           // A failing strategy is logged and skipped, so the rest of the batch still resolves.
-          string message = string.Format("Couldn't resolve macros variable '{0}' pluginID '{1}' format '{2}'", (object) variable.PropertyName, (object) this.PluginID, (object) variable.Format);
-          this.log.Error((object) message, ex);
+          string message = string.Format("Couldn't resolve macros variable '{0}' pluginID '{1}' format '{2}'", variable.PropertyName, PluginID, variable.Format);
+          this.log.Error(message, ex);
         }
       }
-      return (IEnumerable<MacroResult>) macroResultList;
+      return macroResultList;
     }
 
     /// <summary>
@@ -382,12 +382,12 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
         if (frequenciesForAlert.Any<TimePeriodSchedule>())
         {
           StringBuilder stringBuilder = new StringBuilder();
-          IEnumerable<TimePeriodSchedule> scheduleList1 = frequenciesForAlert.Where<TimePeriodSchedule>((Func<TimePeriodSchedule, bool>) (f => f.EnabledDuringTimePeriod));
-          IEnumerable<TimePeriodSchedule> scheduleList2 = frequenciesForAlert.Where<TimePeriodSchedule>((Func<TimePeriodSchedule, bool>) (f => !f.EnabledDuringTimePeriod));
+          IEnumerable<TimePeriodSchedule> scheduleList1 = frequenciesForAlert.Where<TimePeriodSchedule>(f => f.EnabledDuringTimePeriod);
+          IEnumerable<TimePeriodSchedule> scheduleList2 = frequenciesForAlert.Where<TimePeriodSchedule>(f => !f.EnabledDuringTimePeriod);
           if (scheduleList1.Any<TimePeriodSchedule>())
-            stringBuilder.Append(string.Format(Resources.LIBCODE_IT0_5, (object) string.Join(";", scheduleList1.Select<TimePeriodSchedule, string>((Func<TimePeriodSchedule, string>) (f => CronHelper.GetFrequencyName((ISchedule) f, true))))));
+            stringBuilder.Append(string.Format(Resources.LIBCODE_IT0_5, string.Join(";", scheduleList1.Select<TimePeriodSchedule, string>(f => CronHelper.GetFrequencyName(f, true)))));
           if (scheduleList2.Any<TimePeriodSchedule>())
-            stringBuilder.Append(string.Format(Resources.LIBCODE_IT0_6, (object) string.Join(Resources.LIBCODE_IT0_8, scheduleList2.Select<TimePeriodSchedule, string>((Func<TimePeriodSchedule, string>) (f => CronHelper.GetFrequencyName((ISchedule) f, true))))));
+            stringBuilder.Append(string.Format(Resources.LIBCODE_IT0_6, string.Join(Resources.LIBCODE_IT0_8, scheduleList2.Select<TimePeriodSchedule, string>(f => CronHelper.GetFrequencyName(f, true)))));
           return stringBuilder.ToString();
         }
         return Resources.LIBCODE_IT0_7;
@@ -407,7 +407,7 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
         this.cachedActiveAlertId = activeAlertId;
         this.cachedAlertHistoryItem = this.alertHistoryDal.GetAlertHistory(this.cachedAlertId, this.cachedActiveAlertId);
       }
-      return this.cachedAlertHistoryItem.FirstOrDefault<AlertHistory>((Func<AlertHistory, bool>) (h => h.EventType == eventType));
+      return this.cachedAlertHistoryItem.FirstOrDefault<AlertHistory>(h => h.EventType == eventType);
     }
   }
 }

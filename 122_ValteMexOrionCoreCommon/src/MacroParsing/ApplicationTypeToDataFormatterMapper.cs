@@ -45,6 +45,6 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
       return formatterId;
     }
 
-    private static readonly Lazy<ApplicationTypeToDataFormatterMapper> _instance = new Lazy<ApplicationTypeToDataFormatterMapper>((Func<ApplicationTypeToDataFormatterMapper>) (() => new ApplicationTypeToDataFormatterMapper()));
+    private static readonly Lazy<ApplicationTypeToDataFormatterMapper> _instance = new Lazy<ApplicationTypeToDataFormatterMapper>(() => new ApplicationTypeToDataFormatterMapper());
   }
 }

@@ -73,8 +73,8 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
                         });
                     }
                     else
-                        this.log.InfoFormat("Couldn't resolve macros variable '{0}' pluginID '{1}' format '{2}'", (object)variable.PropertyName, (object)this.PluginID,
-                            (object)variable.Format);
+                        this.log.InfoFormat("Couldn't resolve macros variable '{0}' pluginID '{1}' format '{2}'", variable.PropertyName, PluginID,
+                            variable.Format);
                 }
                 catch (Exception ex)
                 {

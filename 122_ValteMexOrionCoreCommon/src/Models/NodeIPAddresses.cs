@@ -65,7 +65,7 @@ namespace ValteMex.Orion.Core.Common.Models
 			get { return _ipAddressGUID.HasValue ? new SqlGuid(_ipAddressGUID.Value) : SqlGuid.Null; }
 			set
 			{
-				_ipAddressGUID = value.IsNull ? (Guid?) null : value.Value;
+				_ipAddressGUID = value.IsNull ? null : value.Value;
 			}
 		}
 

@@ -10,7 +10,7 @@ namespace ValteMex.Orion.Core.Common.Models
 		/// Starts as an empty dictionary so callers can add parameters without a null check; keys
 		/// are parameter names.
 		/// </summary>
-		public System.Collections.Generic.IDictionary<string, object> Parameters = (System.Collections.Generic.IDictionary<string, object>)new System.Collections.Generic.Dictionary<string, object>();
+		public System.Collections.Generic.IDictionary<string, object> Parameters = new System.Collections.Generic.Dictionary<string, object>();
 	}
 }
 

@@ -165,19 +165,19 @@ namespace ValteMex.Orion.Core.Common.Thresholds
                 {
                     retVal.MinDateTime = SqlHelper.GetFieldOrNull<DateTime>(reader, i);
                     // Stored times are marked as UTC without any shift of their value.
-                    retVal.MinDateTime = retVal.MinDateTime.HasValue ? DateTime.SpecifyKind(retVal.MinDateTime.Value, DateTimeKind.Utc) : (DateTime?)null;
+                    retVal.MinDateTime = retVal.MinDateTime.HasValue ? DateTime.SpecifyKind(retVal.MinDateTime.Value, DateTimeKind.Utc) : null;
                     continue;
                 }
                 if (string.Equals(columnName, DEFAULTMAXDATETIME, StringComparison.OrdinalIgnoreCase))
                 {
                     retVal.MaxDateTime = SqlHelper.GetFieldOrNull<DateTime>(reader, i);
-                    retVal.MaxDateTime = retVal.MaxDateTime.HasValue ? DateTime.SpecifyKind(retVal.MaxDateTime.Value, DateTimeKind.Utc) : (DateTime?)null;
+                    retVal.MaxDateTime = retVal.MaxDateTime.HasValue ? DateTime.SpecifyKind(retVal.MaxDateTime.Value, DateTimeKind.Utc) : null;
                     continue;
                 }
                 if (string.Equals(columnName, DEFAULTTIMESTAMP, StringComparison.OrdinalIgnoreCase))
                 {
                     retVal.Timestamp = SqlHelper.GetFieldOrNull<DateTime>(reader, i);
-                    retVal.Timestamp = retVal.Timestamp.HasValue ? DateTime.SpecifyKind(retVal.Timestamp.Value, DateTimeKind.Utc) : (DateTime?)null;
+                    retVal.Timestamp = retVal.Timestamp.HasValue ? DateTime.SpecifyKind(retVal.Timestamp.Value, DateTimeKind.Utc) : null;
                     continue;
                 }
                 if (string.Equals(columnName, "TimeFrameName", StringComparison.OrdinalIgnoreCase))

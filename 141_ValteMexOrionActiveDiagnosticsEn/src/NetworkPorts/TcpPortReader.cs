@@ -18,7 +18,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts
             NativeMethods.GetExtendedTcpTable(IntPtr.Zero,
                 ref bytesNeeded,
                 true,
-                (int) NativeMethods.AF_INET,
+                NativeMethods.AF_INET,
                 NativeMethods.TCP_TABLE_CLASS.TCP_TABLE_OWNER_PID_ALL,
                 0);
             // Freed in the finally block, which runs only when the iterator completes or is
@@ -30,7 +30,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts
                 uint result = NativeMethods.GetExtendedTcpTable(buffTable,
                     ref bytesNeeded,
                     true,
-                    (int) NativeMethods.AF_INET,
+                    NativeMethods.AF_INET,
                     NativeMethods.TCP_TABLE_CLASS.TCP_TABLE_OWNER_PID_ALL,
                     0);
                 if (result != 0)

@@ -18,7 +18,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts
             NativeMethods.GetExtendedUdpTable(IntPtr.Zero,
                 ref bytesNeeded,
                 true,
-                (int) NativeMethods.AF_INET,
+                NativeMethods.AF_INET,
                 NativeMethods.UDP_TABLE_CLASS.UDP_TABLE_OWNER_PID,
                 0);
 
@@ -30,7 +30,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts
                 uint result = NativeMethods.GetExtendedUdpTable(buffTable,
                     ref bytesNeeded,
                     true,
-                    (int) NativeMethods.AF_INET,
+                    NativeMethods.AF_INET,
                     NativeMethods.UDP_TABLE_CLASS.UDP_TABLE_OWNER_PID,
                     0);
                 if (result != 0)

@@ -110,7 +110,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Core.NetworkPorts
                 {
 	                // The ADSI node name is the numeric site id. ServerComment holds the display
 	                // name.
-	                yield return new Website((long) Convert.ToInt32(isWebServer.Name), isWebServer.Properties["ServerComment"].Value.ToString(), GetPath(isWebServer),
+	                yield return new Website(Convert.ToInt32(isWebServer.Name), isWebServer.Properties["ServerComment"].Value.ToString(), GetPath(isWebServer),
 						(ServerState)isWebServer.Properties["ServerState"].Value);
                 }
             }

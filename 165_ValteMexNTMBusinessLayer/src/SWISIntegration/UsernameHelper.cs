@@ -43,7 +43,7 @@ namespace ValteMex.NTM.BusinessLayer.SWISIntegration
             // Logins with a domain use Windows credentials, others a user name and password.
             return credentialBak.Domain != null
                        ? new WindowsCredential(credentialBak.GetNormalizedDomain(), credentialBak.UserName, password)
-                       : new UsernameCredentials(credentialBak.UserName, password) as ServiceCredentials;
+                       : new UsernameCredentials(credentialBak.UserName, password);
         }
 
         public static string NormalizeLogin(string login)

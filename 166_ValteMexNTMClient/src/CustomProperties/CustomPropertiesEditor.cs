@@ -69,7 +69,7 @@ namespace ValteMex.NTM.Client.CustomProperties
 
         private int? SelectedId
         {
-            get { return definitionsListView.SelectedItems.Count == 0 ? (int?)null : (int)definitionsListView.SelectedItems[0].Tag; }
+            get { return definitionsListView.SelectedItems.Count == 0 ? null : (int)definitionsListView.SelectedItems[0].Tag; }
         }
 
         private void FillDefinitions()

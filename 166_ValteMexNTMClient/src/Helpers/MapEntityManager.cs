@@ -142,8 +142,8 @@ namespace ValteMex.NTM.Client.Helpers
             Bitmap bitmap = (Bitmap)IconManager.Instance.GetIcon(node, false, false);
             NRectangleShape nshape = (NRectangleShape)_shapesFactory.CreateShape(BasicShapes.Rectangle);
 
-            nshape.Width = (float)(bitmap.Width);
-            nshape.Height = (float)(bitmap.Height);
+            nshape.Width = bitmap.Width;
+            nshape.Height = bitmap.Height;
             nshape.Location = new NPointF(node.Style.Location);
 
             nshape.Style = new NStyle
@@ -625,14 +625,14 @@ namespace ValteMex.NTM.Client.Helpers
             {
                 // The crossing and backward patterns apply only to a link that stands alone. A
                 // grouped link keeps a solid stroke.
-                if (multiLink.Value[0].ConnectionType.Equals((int)ConnectionType.Routing))
+                if (multiLink.Value[0].ConnectionType.Equals(ConnectionType.Routing))
                 {
                     lineShape.Style.StrokeStyle.Pattern = LinePattern.CrossStroke;
                 }
             }
             if (multiLink.Value.Count == 1)
             {
-                if (multiLink.Value[0].ConnectionType.Equals((int)ConnectionType.HalfDuplexTrunk))
+                if (multiLink.Value[0].ConnectionType.Equals(ConnectionType.HalfDuplexTrunk))
                 {
                     lineShape.Style.StrokeStyle.Pattern = LinePattern.BackwardStroke;
                 }
@@ -697,14 +697,14 @@ namespace ValteMex.NTM.Client.Helpers
                 lineShape.Style.StrokeStyle.Width = multiLink.Value.Count < 6 ? multiLink.Value.Count : 6;
                 if (multiLink.Value.Count == 1)
                 {
-                    if (multiLink.Value[0].ConnectionType.Equals((int)ConnectionType.Routing))
+                    if (multiLink.Value[0].ConnectionType.Equals(ConnectionType.Routing))
                     {
                         lineShape.Style.StrokeStyle.Pattern = LinePattern.CrossStroke;
                     }
                 }
                 if (multiLink.Value.Count == 1)
                 {
-                    if (multiLink.Value[0].ConnectionType.Equals((int)ConnectionType.HalfDuplexTrunk))
+                    if (multiLink.Value[0].ConnectionType.Equals(ConnectionType.HalfDuplexTrunk))
                     {
                         lineShape.Style.StrokeStyle.Pattern = LinePattern.BackwardStroke;
                     }
@@ -788,7 +788,7 @@ namespace ValteMex.NTM.Client.Helpers
             // it is still drawn. A stale entry that is no longer displayed does not block a new
             // line.
             var customEdge = MapEntity.Edges.FirstOrDefault(
-                x => x.ConnectionType == (int)ConnectionType.Custom &&
+                x => x.ConnectionType == ConnectionType.Custom &&
                     ((x.SourceNodeId == sourceId && x.TargetNodeId == targetId)
                      || (x.SourceNodeId == targetId && x.TargetNodeId == sourceId)));
             bool customConnectionExists = customEdge != null;
@@ -873,7 +873,7 @@ namespace ValteMex.NTM.Client.Helpers
                 SourceNode = MapEntity.Nodes.FirstOrDefault(n => n.Id == sourceId),
                 TargetNodeId = targetId,
                 TargetNode = MapEntity.Nodes.FirstOrDefault(n => n.Id == targetId),
-                ConnectionType = (int)ConnectionType.Custom
+                ConnectionType = ConnectionType.Custom
             };
 
             edge.Id = freeId;
@@ -951,7 +951,7 @@ namespace ValteMex.NTM.Client.Helpers
                 }
                 var topologyEntry = new TopologyDataEntry
                 {
-                    ConnectionType = (int)ConnectionType.Custom,
+                    ConnectionType = ConnectionType.Custom,
                     SourceNodeID = edge.SourceNodeId,
                     DataSourceNodeID = edge.SourceNodeId,
                     MappedNodeID = edge.TargetNodeId
@@ -994,7 +994,7 @@ namespace ValteMex.NTM.Client.Helpers
 
                 var topologyEntry = new TopologyDataEntry
                 {
-                    ConnectionType = (int)ConnectionType.Custom,
+                    ConnectionType = ConnectionType.Custom,
                     SourceNodeID = edge.SourceNodeId,
                     DataSourceNodeID = edge.SourceNodeId,
                     MappedNodeID = edge.TargetNodeId
@@ -1116,7 +1116,7 @@ namespace ValteMex.NTM.Client.Helpers
                 foreach (var item in DisplayedEdges)
                 {
                     var edgeData = ((EdgeShapeTag)item.Tag).Edges;
-                    if (edgeData[0].ConnectionType == (int)ConnectionType.FullDuplexTrunk)
+                    if (edgeData[0].ConnectionType == ConnectionType.FullDuplexTrunk)
                     {
                         var vlanTuple = MapDisplayOptionsHelper.GetEdgeFieldValueByName("VLAN", edgeData[0], factory);
 
@@ -1181,7 +1181,7 @@ namespace ValteMex.NTM.Client.Helpers
             string linkSpeed;
             // Manual connections get a fixed speed text. Other types take their speed from the
             // display options.
-            if (edges[0].ConnectionType != (int)ConnectionType.Manual)
+            if (edges[0].ConnectionType != ConnectionType.Manual)
             {
                 string color; 
                 MapDisplayOptionsHelper.GetEdgeColorBySpeed(this.DisplayFieldsForEdgeLabel, edges, out linkSpeed, out color);
@@ -1199,7 +1199,7 @@ namespace ValteMex.NTM.Client.Helpers
             speed.Style.TextStyle.BackplaneStyle.Shape = BackplaneShape.Rectangle;
             line.Labels.AddChild(speed);
 
-            if (edges[0].ConnectionType == (int)ConnectionType.FullDuplexTrunk)
+            if (edges[0].ConnectionType == ConnectionType.FullDuplexTrunk)
             {
                 var vlanTuple = MapDisplayOptionsHelper.GetEdgeFieldValueByName("VLAN", edges[0], factory);
                 if (!vlanTuple.Item1.Equals("Unknown"))
@@ -1325,12 +1325,12 @@ namespace ValteMex.NTM.Client.Helpers
             var etherChannels = factory.GetDataAccessor<IEtherchannelDataAccessor>().GetAll();
             // Single edges are found separately within each connection type. A manual link and a
             // trunk between the same pair can each count as single.
-            var customSingleLinks = GetSingleEdges(edge.Where(e => e.ConnectionType == (int)ConnectionType.Manual));
-            var l2SingleLinks = GetSingleEdges(edge.Where(e => e.ConnectionType == (int)ConnectionType.FullDuplexTrunk), etherChannels);
-            var l3SingleLinks = edge.Where(e => e.ConnectionType ==(int)ConnectionType.Routing);
+            var customSingleLinks = GetSingleEdges(edge.Where(e => e.ConnectionType == ConnectionType.Manual));
+            var l2SingleLinks = GetSingleEdges(edge.Where(e => e.ConnectionType == ConnectionType.FullDuplexTrunk), etherChannels);
+            var l3SingleLinks = edge.Where(e => e.ConnectionType == ConnectionType.Routing);
             // Routing and half-duplex edges are always treated as single, even when several join
             // the same pair.
-            var singleLinks = l2SingleLinks.Union(customSingleLinks).Union(l3SingleLinks).Union(edge.Where(e => e.ConnectionType == (int)ConnectionType.HalfDuplexTrunk)).ToList();
+            var singleLinks = l2SingleLinks.Union(customSingleLinks).Union(l3SingleLinks).Union(edge.Where(e => e.ConnectionType == ConnectionType.HalfDuplexTrunk)).ToList();
             var displayNodes = this.DisplayedNodes;
             foreach (var singleLink in singleLinks)
             {

@@ -10,7 +10,7 @@ namespace ValteMex.NTM.Client.Helpers
             // Takes the text between the first pair of double quotes in the default HTTP open
             // command, so the command must start with a quoted executable path.
             using (RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey("HTTP\\shell\\open\\command", false))
-                return ((string) registryKey.GetValue((string) null, (object) null)).Split(new char[1]
+                return ((string) registryKey.GetValue(null, null)).Split(new char[1]
                 {
           '"'
                 })[1];
@@ -35,7 +35,7 @@ namespace ValteMex.NTM.Client.Helpers
 
         public static void Show()
         {
-            Show((string) null);
+            Show(null);
         }
 
         public static void Show(string anchor)

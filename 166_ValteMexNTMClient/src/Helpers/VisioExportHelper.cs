@@ -110,7 +110,7 @@ namespace ValteMex.NTM.Client.Helpers
                     var label = CreateLabelAditionalInfo(edge, mapData, listEdgeFilters, speedRangeText, isEvalExport, factory);
                     // Visio connection type "2" marks STP links; every other connection type is
                     // written as "1".
-                    var connectionType = edge.ConnectionType == (int)ConnectionType.ConnectionType_STP ? "2" : "1";
+                    var connectionType = edge.ConnectionType == ConnectionType.ConnectionType_STP ? "2" : "1";
                     var interfacesName = GetInterfacesName(edge, listEdgeFilters, isEvalExport, factory);
 
                     var path = generator.CreatePath(drawingDocument, font, linePoints, colorByActualWidth, aditionalPathInfo, label, isEvalExport, connectionType, hasLinkJumpsFilter);
@@ -124,12 +124,12 @@ namespace ValteMex.NTM.Client.Helpers
 
                     var firstConnectionPointHolder = new ConnectionPointHolder()
                     {
-                        DeviceId = ((NDiagramElement)shape.FromShape).Id,
+                        DeviceId = shape.FromShape.Id,
                         ConnectionPoint = linePoints.First()
                     };
                     var lastConnectionPointHolder = new ConnectionPointHolder()
                     {
-                        DeviceId = ((NDiagramElement)shape.ToShape).Id,
+                        DeviceId = shape.ToShape.Id,
                         ConnectionPoint = linePoints.Last()
                     };
 
@@ -189,7 +189,7 @@ namespace ValteMex.NTM.Client.Helpers
                 return string.Empty;
 
             // Non-wireless links touching an access point export no details at all.
-            if (edge.ConnectionType != (int)ConnectionType.ConnectionType_Wireless &&
+            if (edge.ConnectionType != ConnectionType.ConnectionType_Wireless &&
                 (sourceForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP) ||
                  targetForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP)))
             {
@@ -233,8 +233,8 @@ namespace ValteMex.NTM.Client.Helpers
                                      sourceMasked, targetMasked));
             switch (edge.ConnectionType)
             {
-                case (int)ConnectionType.ConnectionType_CDP:
-                case (int)ConnectionType.ConnectionType_LLDP:
+                case ConnectionType.ConnectionType_CDP:
+                case ConnectionType.ConnectionType_LLDP:
                     aditionalPathInfo.Append(Environment.NewLine);
                     aditionalPathInfo.AppendLine(string.Format(Resources.LSGUICODE_VK0_9, speedRangeText));
                     aditionalPathInfo.AppendLine(GetFormattedString(Resources.LSGUICODE_VK0_10, interfaceAdmin, sourceMasked, targetMasked));
@@ -245,7 +245,7 @@ namespace ValteMex.NTM.Client.Helpers
                     if (vlan != null && !string.IsNullOrWhiteSpace(vlan.Item1))
                         aditionalPathInfo.AppendLine(string.Format(Resources.LSGUICODE_VK0_14, vlan.Item1));
                     break;
-                case (int)ConnectionType.ConnectionType_IPAddress:
+                case ConnectionType.ConnectionType_IPAddress:
                     Tuple<string, string> ips = new Tuple<string, string>(sourceMasked ? Resources.LSGUICODE_YP0_115 : edge.SourceNode.DiscoveryResult.IPAddress.ToString(),
                                                  targetMasked ? Resources.LSGUICODE_YP0_115 : edge.TargetNode.DiscoveryResult.IPAddress.ToString());
                     aditionalPathInfo.Append(Environment.NewLine);
@@ -447,7 +447,7 @@ namespace ValteMex.NTM.Client.Helpers
                     // aspect ratio kept and is centred on the other axis. With a 10x5 inch page
                     // (ratio 2) and an image ratio of 4, the image spans the full 10 inches of
                     // width and is 2.5 inches high, from y 1.25 to 3.75.
-                    var imageRatio = (float)backgroundImage.Width / (float)backgroundImage.Height;
+                    var imageRatio = backgroundImage.Width / (float)backgroundImage.Height;
                     if ((inchPageSize.Width / inchPageSize.Height) < imageRatio)
                     {
                         topLeft = new Point(0, (inchPageSize.Height / 2) - (inchPageSize.Width / imageRatio / 2));
@@ -951,7 +951,7 @@ namespace ValteMex.NTM.Client.Helpers
             if (sourceForCurrentEdge == null || targetForCurrentEdge == null)
                 return string.Empty;
 
-            if (edge.ConnectionType != (int)ConnectionType.ConnectionType_Wireless &&
+            if (edge.ConnectionType != ConnectionType.ConnectionType_Wireless &&
                 (sourceForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP) ||
                  targetForCurrentEdge.DiscoveryResult.Roles.Contains(NodeRole.WirelessAP)))
             {
@@ -976,8 +976,8 @@ namespace ValteMex.NTM.Client.Helpers
             var aditionalPathInfo = new StringBuilder();
             switch (edge.ConnectionType)
             {
-                case (int)ConnectionType.ConnectionType_CDP:
-                case (int)ConnectionType.ConnectionType_LLDP:
+                case ConnectionType.ConnectionType_CDP:
+                case ConnectionType.ConnectionType_LLDP:
                     // The speed line matches any filter that contains "LinkSpeedText" as a
                     // substring, while the other filters here must match exactly.
                     if ((listEdgeFilters.Any(x => x.Contains("LinkSpeedText"))) && ValidateString(speedRangeText))
@@ -990,7 +990,7 @@ namespace ValteMex.NTM.Client.Helpers
                     }
                     break;
 
-                case (int)ConnectionType.ConnectionType_IPAddress:
+                case ConnectionType.ConnectionType_IPAddress:
                     // Layer-3 links are labelled only "L3", and only when both filters are active.
                     if (listEdgeFilters.Contains("Layer3") && listEdgeFilters.Contains("LinkSpeed_LinkSpeedText"))
                     {

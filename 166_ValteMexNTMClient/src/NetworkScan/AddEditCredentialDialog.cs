@@ -394,7 +394,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 // The item type follows the Store checkbox: a stored item when checked, a
                 // discovery item otherwise.
                 UiCredentialItem uiCredentialItem = storeCredentialsCheckBox.Checked
-                    ? (UiCredentialItem)new UiStoredCredentialItem()
+                    ? new UiStoredCredentialItem()
                     : new UiDiscoveryCredentialItem();
                 uiCredentialItem.IsStoredCredential = storeCredentialsCheckBox.Checked;
                 uiCredentialItem.IsAutomaticallyUsed = autoUseCheckBox.Checked;

@@ -415,7 +415,7 @@ namespace ValteMex.NTM.Client.NetworkScan
 
         private void TestBtnClick(object sender, EventArgs e)
         {
-            Credential cred = snmpV2Rb.Checked ? (Credential)GetSnmpCredentialsV2() : GetSnmpCredentialsV3();
+            Credential cred = snmpV2Rb.Checked ? GetSnmpCredentialsV2() : GetSnmpCredentialsV3();
             var snmpCredForm = new CredentialsTestForm(cred);
             snmpCredForm.ShowDialog();
         }
@@ -516,7 +516,7 @@ namespace ValteMex.NTM.Client.NetworkScan
             // box ends unchecked, the entry stays deleted.
             if (IsShared)
             {
-                sharedCredsManager.StoreCredentials(new List<Credential> { IsSnmpCredentialsV2 ? GetSnmpCredentialsV2() : (Credential)GetSnmpCredentialsV3() });
+                sharedCredsManager.StoreCredentials(new List<Credential> { IsSnmpCredentialsV2 ? GetSnmpCredentialsV2() : GetSnmpCredentialsV3() });
             }
 
         }

@@ -128,7 +128,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 Action = waitDialog =>
                 {
                     FillData();
-                    waitDialog.Invoke((Action)(() => { waitDialog.DialogResult = DialogResult.OK; }));
+                    waitDialog.Invoke(() => { waitDialog.DialogResult = DialogResult.OK; });
                 }
             };
             progressDialog.ShowDialog();
@@ -356,11 +356,11 @@ namespace ValteMex.NTM.Client.NetworkScan
                     {
                         var mapData = MapController.GenerateMapData(oldMapConn.DataSourceName, 1, false);
                         FillDiagramAction.Invoke(mapData, false, false, null);
-                        Invoke((Action)(() =>
+                        Invoke(() =>
                         {
                             FillMapTreeAction(mapData, false);
-                        }));
-                        waitDialog.Invoke((Action)(() => { waitDialog.DialogResult = DialogResult.OK; }));
+                        });
+                        waitDialog.Invoke(() => { waitDialog.DialogResult = DialogResult.OK; });
                     }
                 };
                 progressDialog.ShowDialog();
@@ -577,7 +577,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                 Action = dialog =>
                 {
                     mergeManager.SaveResults(isOnce || !scanType.Equals(ScanType.Rescan), false, false);
-                    Invoke((Action)(() =>
+                    Invoke(() =>
                     {
                         // Runs on the form's thread after the save. Removed nodes leave the
                         // diagram, and nodes with accepted attribute changes lose their custom
@@ -589,7 +589,7 @@ namespace ValteMex.NTM.Client.NetworkScan
                         UpdateMapEntitiesDataAction(mapData);
                         AddMissingVlanLabels?.Invoke();
                         FillMapTreeAction.Invoke(mapData, false);
-                    }));
+                    });
                     dialog.Invoke((MethodInvoker)(() => { dialog.DialogResult = DialogResult.OK; }));
                 }
             };

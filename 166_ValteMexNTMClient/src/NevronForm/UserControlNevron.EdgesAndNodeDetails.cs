@@ -237,8 +237,8 @@ namespace ValteMex.NTM.Client.NevronForm
 
                         // The old ports are read before the link is removed, so the replacement
                         // can be plugged into the same ports afterwards.
-                        var oldOutPort = (link.StartPlug as NConnectionPoint).InwardPort;
-                        var oldInPort = (link.EndPlug as NConnectionPoint).InwardPort;
+                        var oldOutPort = link.StartPlug.InwardPort;
+                        var oldInPort = link.EndPlug.InwardPort;
 
                         //Removed old link
                         if (nDrawingView.Document.ActiveLayer.IsChild(link))

@@ -274,7 +274,7 @@ namespace ValteMex.NTM.Client.NevronForm {
 			{
 				return;
 			}
-			if ((((NConnectionPoint)connector.EndPlug).InwardPort).Shape is not NPolygonShape MapendpointControlshape)
+			if ((connector.EndPlug.InwardPort).Shape is not NPolygonShape MapendpointControlshape)
 				return;
 
 			// BeginInit/EndInit batch the connector update so the document is not refreshed

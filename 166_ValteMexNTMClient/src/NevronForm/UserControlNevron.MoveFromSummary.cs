@@ -65,7 +65,7 @@ namespace ValteMex.NTM.Client.NevronForm
                 }
                 HistoryService.Commit();
 
-                ((NList)HistoryService.UndoStack).RemoveAt(((NList)HistoryService.UndoStack).Count - 1);
+                HistoryService.UndoStack.RemoveAt(HistoryService.UndoStack.Count - 1);
                 AddDummyTransaction(IconSizeChangedCommand.Name);
                 UndoRedoManager.AddCommand(new IconSizeChangedCommand(this, selectedNodesShapes, lastSelectedIconSize, selectedNodesShapes.Select(x => new PointF(x.Width, x.Height)).ToList()));
             }

@@ -248,7 +248,7 @@ namespace ValteMex.NTM.Client.NevronForm
                 connectorTool.AllowCreateDisconnected = false;
 
 
-                var transaction = HistoryService.UndoStack[HistoryService.UndoStack.Count - 1] as NTransaction;
+                var transaction = HistoryService.UndoStack[HistoryService.UndoStack.Count - 1];
 
                 // This return happens after IsUndoInProgress, AllowRemoveEdge and AllowRemoveNode
                 // are set and the connector tool is disabled. Leaving here skips the reset below,
@@ -313,7 +313,7 @@ namespace ValteMex.NTM.Client.NevronForm
                 if (_edgeToolTip != null) _edgeToolTip.Hide();
                 AllowRemoveNode = AllowRemoveEdge = IsUndoInProgress = true;
                 var transaction = HistoryService.RedoStack.Count > 0 ?
-                    (HistoryService.RedoStack[HistoryService.RedoStack.Count - 1] as NTransaction) : null;
+                    HistoryService.RedoStack[HistoryService.RedoStack.Count - 1] : null;
 
                 // This return skips the flag reset further down, so IsUndoInProgress,
                 // AllowRemoveNode and AllowRemoveEdge remain true.

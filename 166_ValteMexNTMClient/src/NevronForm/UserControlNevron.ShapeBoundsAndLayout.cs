@@ -403,7 +403,7 @@ namespace ValteMex.NTM.Client.NevronForm
         {
             // A node counts as unconnected when no shape is attached to its inward ports.
             var unconnectedNodes = this.RectangleShapes.Where(
-                                           n => (n.Value as NShape).GetShapesConnectedToInwardPorts().Count == 0)
+                                           n => n.Value.GetShapesConnectedToInwardPorts().Count == 0)
                                        .ToList();
             if (unconnectedNodes.Count() != 0)
             {
@@ -411,12 +411,12 @@ namespace ValteMex.NTM.Client.NevronForm
                 // placeholder positions for unconnected nodes are chosen with those locations
                 // known.
                 var nodeLocationCalculator = new NodeLocationCalculator(
-                    this.RectangleShapes.Where(n => (n.Value as NShape).GetShapesConnectedToInwardPorts().Count > 0)
-                        .Select(n => (n.Value as NShape).Location.ToPointF()).ToArray());
+                    this.RectangleShapes.Where(n => n.Value.GetShapesConnectedToInwardPorts().Count > 0)
+                        .Select(n => n.Value.Location.ToPointF()).ToArray());
 
                 foreach (var n in unconnectedNodes)
                 {
-                    (n.Value as NShape).Location = new NPointF(nodeLocationCalculator.GetNextPlaceholderLocation());
+                    n.Value.Location = new NPointF(nodeLocationCalculator.GetNextPlaceholderLocation());
                 }
             }
         }

@@ -367,7 +367,7 @@ namespace ValteMex.NTM.Client.NevronForm
                 // taken off the undo stack. Because of this, the user never sees that internal
                 // step as its own undo entry. The description string must match the operation's
                 // text exactly.
-                var transaction = lastUndoElement as NTransaction;
+                var transaction = lastUndoElement;
                 if (transaction == null) return;
 
                 for (var i = 0; i < transaction.Operations.Count; i++)
@@ -444,9 +444,9 @@ namespace ValteMex.NTM.Client.NevronForm
             {
                 nDrawingView.Controller.Tools.Remove(t);
             });
-            ((NView)nDrawingView).InteractiveAppearance.SelectedTextFillStyle = new NColorFillStyle(Color.Black);
-            ((NView)nDrawingView).InteractiveAppearance.SelectedStrokeStyle.Color = Color.Black;
-            ((NView)nDrawingView).Style.StrokeStyle = new NStrokeStyle(1, Color.FromArgb(125, 162, 206), LinePattern.Dash);
+            nDrawingView.InteractiveAppearance.SelectedTextFillStyle = new NColorFillStyle(Color.Black);
+            nDrawingView.InteractiveAppearance.SelectedStrokeStyle.Color = Color.Black;
+            nDrawingView.Style.StrokeStyle = new NStrokeStyle(1, Color.FromArgb(125, 162, 206), LinePattern.Dash);
             NDrawDocument.EndInit();
             nDrawingView.EndInit();
             IconManager.Instance.IconRuleChanged += InstanceOnRuleIconChanged;
@@ -462,7 +462,7 @@ namespace ValteMex.NTM.Client.NevronForm
             if (args.Button == MouseButtons.Right && args.Node is NRectangleShape)
             {
                 _wasRightMouseUp = true;
-                var selectedNodes = ((NView)nDrawingView).Selection.Nodes.Filter(NFilters.Shape2D).OfType<NRectangleShape>().ToList();
+                var selectedNodes = nDrawingView.Selection.Nodes.Filter(NFilters.Shape2D).OfType<NRectangleShape>().ToList();
                 AdjustNodeContextMenu(selectedNodes);
             }
         }

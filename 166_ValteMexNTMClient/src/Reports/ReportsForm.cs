@@ -512,7 +512,7 @@ namespace ValteMex.NTM.Client.Reports
                 TargetNodeId = (int)row.Cells["Target Node Id"].Value,
                 SourceInterfaceId = GetIfIndexById(interfaces, row.Cells["Source Interface Index"].Value.ToString(), (int)row.Cells["Source Node Id"].Value),
                 TargetInterfaceId = GetIfIndexById(interfaces, row.Cells["Target Interface Index"].Value.ToString(), (int)row.Cells["Target Node Id"].Value),
-                PortId = int.TryParse(row.Cells["Source Port"].Value.ToString(), out int res) ? (int?)res : null
+                PortId = int.TryParse(row.Cells["Source Port"].Value.ToString(), out int res) ? res : null
             };
             return edge;
         }
@@ -526,7 +526,7 @@ namespace ValteMex.NTM.Client.Reports
                 return null;
             }
             StoredDiscoveredInterface iface = interfaces.FirstOrDefault(i => i.InterfaceIndex == ifIndex && i.DiscoveredNodeId == nodeID);
-            return iface == null ? (int?)null : iface.DiscoveredInterfaceId;
+            return iface == null ? null : iface.DiscoveredInterfaceId;
         }
 
         /// <summary>

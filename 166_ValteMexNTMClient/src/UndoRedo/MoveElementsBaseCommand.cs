@@ -35,7 +35,7 @@ namespace ValteMex.NTM.Client.UndoRedo
 			NDocumentHistoryService history = this.userControlNevron.HistoryService;
 			// Must be built right after the move transaction is pushed, since it reads the newest
 			// entry on the undo stack; an empty stack makes the index -1 and throws.
-			this.shapes = GetShapesFromTransaction(history.UndoStack[history.UndoStack.Count - 1] as NTransaction);
+			this.shapes = GetShapesFromTransaction(history.UndoStack[history.UndoStack.Count - 1]);
 			// Keeps only tagged labels whose node is not itself in the move, so that labels
 			// dragged alone get their offsets restored.
 			this.textShapes = this.shapes.Where(x => x is NTextShape).Cast<NTextShape>()

@@ -21,8 +21,8 @@ namespace ValteMex.NTM.Client.UndoRedo
 		public UndoRedoEdge(NPathShape lineShape)
 		{
 			LineShape = lineShape;
-			StartPort = ((NConnectionPoint)lineShape.StartPlug).InwardPort;
-			EndPort = ((NConnectionPoint)lineShape.EndPlug).InwardPort;
+			StartPort = lineShape.StartPlug.InwardPort;
+			EndPort = lineShape.EndPlug.InwardPort;
 		}
 
 		public override string ToString()

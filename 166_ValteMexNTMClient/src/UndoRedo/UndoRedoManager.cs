@@ -41,11 +41,11 @@ namespace ValteMex.NTM.Client.UndoRedo
 		{
 			undoStack.Push(command);
 			redoStack.Clear();
-			((NElementHistoryService)historyService).RedoStack.Clear();
+            historyService.RedoStack.Clear();
 
 			Log.DebugFormat("UndoRedoManager.AddCommand {0}: UndoStack {1}, HistoryServices.UndoStack.Count {2}",
-				command.CommandName, UndoStackCount, ((NElementHistoryService)historyService).UndoStack.Count);
-			System.Console.WriteLine($"UndoRedoManager.AddCommand {command.CommandName}: UndoStack {UndoStackCount}, HistoryServices.UndoStack.Count {((NElementHistoryService)historyService).UndoStack.Count}");
+				command.CommandName, UndoStackCount, historyService.UndoStack.Count);
+			System.Console.WriteLine($"UndoRedoManager.AddCommand {command.CommandName}: UndoStack {UndoStackCount}, HistoryServices.UndoStack.Count {historyService.UndoStack.Count}");
 		}
 
 		/// <summary>
@@ -72,8 +72,8 @@ namespace ValteMex.NTM.Client.UndoRedo
 			isUndoingOrRedoing = false;
 
 			Log.DebugFormat("UndoRedoManager.Undo {0}: UndoStack {1}, HistoryServices.UndoStack.Count {2}",
-				comand.CommandName, UndoStackCount, ((NElementHistoryService)historyService).UndoStack.Count);
-			System.Console.WriteLine($"UndoRedoManager.Undo {comand.CommandName}: UndoStack {UndoStackCount}, HistoryServices.UndoStack.Count {((NElementHistoryService)historyService).UndoStack.Count}");
+				comand.CommandName, UndoStackCount, historyService.UndoStack.Count);
+			System.Console.WriteLine($"UndoRedoManager.Undo {comand.CommandName}: UndoStack {UndoStackCount}, HistoryServices.UndoStack.Count {historyService.UndoStack.Count}");
 		}
 
 		public void Redo()
@@ -94,8 +94,8 @@ namespace ValteMex.NTM.Client.UndoRedo
 			isUndoingOrRedoing = false;
 
 			Log.DebugFormat("UndoRedoManager.AddCommand {0}: UndoStack {1}, HistoryServices.UndoStack.Count {2}",
-				command.CommandName, UndoStackCount, ((NElementHistoryService)historyService).UndoStack.Count);
-			System.Console.WriteLine($"UndoRedoManager.AddCommand {command.CommandName}: UndoStack {UndoStackCount}, HistoryServices.UndoStack.Count {((NElementHistoryService)historyService).UndoStack.Count}");
+				command.CommandName, UndoStackCount, historyService.UndoStack.Count);
+			System.Console.WriteLine($"UndoRedoManager.AddCommand {command.CommandName}: UndoStack {UndoStackCount}, HistoryServices.UndoStack.Count {historyService.UndoStack.Count}");
 		}
 
 		/// <summary>

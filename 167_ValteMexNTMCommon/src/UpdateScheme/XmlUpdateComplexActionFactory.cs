@@ -18,7 +18,7 @@ namespace ValteMex.NTM.Common.UpdateScheme
 		{ }
 		static public IXmlUpdateComplexActionFactory GetInstance()
 		{
-			return (IXmlUpdateComplexActionFactory)_GetInstance();
+			return _GetInstance();
 		}
 		public IXmlUpdateAction CreateAction(string description)
 		{

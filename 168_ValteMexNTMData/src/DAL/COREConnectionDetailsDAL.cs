@@ -55,14 +55,14 @@ public class COREConnectionDetailsDAL : DirectDatabaseAccessorBase, ICOREConnect
         };
 
         // Tries an update by Id first; nothing matching means no row exists for that Id.
-        var result = sqlHelper.ExecuteNonQuery((DbTransaction)null, "UPDATE COREConnectionDetails SET ServerAddress = @ServerAddress, [Login] = @Login, [Password] = @Password, MapId = @MapId WHERE Id = @Id", parameters);
+        var result = sqlHelper.ExecuteNonQuery(null, "UPDATE COREConnectionDetails SET ServerAddress = @ServerAddress, [Login] = @Login, [Password] = @Password, MapId = @MapId WHERE Id = @Id", parameters);
         // result must be > 0 if the record was updated
         if (result == 0)
         {
             // Before inserting, all rows are removed, so the table holds at most one record after
             // an insert, and the supplied Id is dropped in favour of a generated one.
             Clear();
-            sqlHelper.ExecuteNonQuery((DbTransaction)null, "INSERT INTO COREConnectionDetails (ServerAddress, [Login], [Password], MapId) VALUES (@ServerAddress, @Login, @Password, @MapId)", parameters);
+            sqlHelper.ExecuteNonQuery(null, "INSERT INTO COREConnectionDetails (ServerAddress, [Login], [Password], MapId) VALUES (@ServerAddress, @Login, @Password, @MapId)", parameters);
         }
     }
 
@@ -71,7 +71,7 @@ public class COREConnectionDetailsDAL : DirectDatabaseAccessorBase, ICOREConnect
         InitValidator();
 
         // Deleting an unknown Id does nothing and raises no error.
-        sqlHelper.ExecuteNonQuery((DbTransaction)null, "DELETE FROM COREConnectionDetails WHERE Id = @id",
+        sqlHelper.ExecuteNonQuery(null, "DELETE FROM COREConnectionDetails WHERE Id = @id",
             new[] { provider.ProvideDbParameter("@id", DbType.Int32, connectionId) });
     }
 

@@ -48,7 +48,7 @@ namespace ValteMex.NTM.Data.DAL
 
         protected static object GetValueOrDBNull<T>(T item) where T : class
         {
-            return item == null ? DBNull.Value : (object)item;
+            return item == null ? DBNull.Value : item;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace ValteMex.NTM.Data.DAL
             }
             // The existing row is deleted first, so the table keeps at most one row after a store.
             sqlHelper.ExecuteNonQuery(null,
-             @"DELETE FROM MapDetails", (DbParameter[])null);
+             @"DELETE FROM MapDetails", null);
             if (sqlHelper.ExecuteNonQuery(null,
                 @"INSERT INTO MapDetails ([MapVersion],[CreationTime],[Name]) VALUES (@MapVersion, @CreationTime, @Name)",
                 provider.ProvideDbParameter("@MapVersion", DbType.String, mapDetails.MapVersion),

@@ -91,7 +91,7 @@ namespace ValteMex.NTM.Pollers.Execution
             {
                 case NetObjectType.SNMP:
                     return target.SnmpVersion == SNMPVersion.SNMP3
-                        ? (Credential)credentials.GetCredential<SnmpCredentialsV3>(target.CredentialId.Value)
+                        ? credentials.GetCredential<SnmpCredentialsV3>(target.CredentialId.Value)
                         : credentials.GetCredential<SnmpCredentialsV2>(target.CredentialId.Value);
                 case NetObjectType.WMI:
                     return credentials.GetCredential<Data.Credentials.UsernameCredentials>(target.CredentialId.Value);

@@ -27,7 +27,7 @@ namespace ValteMex.NTM.Pollers.Planning
 
         public static IPollingPlannerPartFactory GetInstance()
         {
-            return (IPollingPlannerPartFactory)_GetInstance();
+            return _GetInstance();
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace ValteMex.NTM.Pollers.ResultsProcessing
 
 		public static INtmPollingResutlsHandlerFactory GetInstance()
 		{
-			return (INtmPollingResutlsHandlerFactory)_GetInstance();
+			return _GetInstance();
 		}
 
 		public IPollingResultsHandler CreateHandler(string description)

@@ -31,7 +31,7 @@ namespace ValteMex.NTM.Topology.Calculation.ResultProcessors
             }
             
             var factory = new DirectDataAccessorsFactory();
-            ((ValteMex.NTM.Data.DataAccessorsFactoryBase)factory).Initialize(sharedServices.GetService<ValteMex.NTM.Data.Storages.StoreBase>());
+            factory.Initialize(sharedServices.GetService<ValteMex.NTM.Data.Storages.StoreBase>());
             var roleDaccessor = factory.GetDataAccessor<ValteMex.NTM.Data.DAL.Contracts.INodeRolesDataAccessor>();
 
             // Only nodes whose virtualization device feature is present and has a value are

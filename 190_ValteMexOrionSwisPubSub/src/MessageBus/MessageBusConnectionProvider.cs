@@ -46,7 +46,7 @@ public class MessageBusConnectionProvider : IMessageBusConnectionProvider, IDisp
 		}
 		catch (Exception ex)
 		{
-			_log.Warn((object)"Message bus is not reachable.", ex);
+			_log.Warn("Message bus is not reachable.", ex);
 			return false;
 		}
 	}

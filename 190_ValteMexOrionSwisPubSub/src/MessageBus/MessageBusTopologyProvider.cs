@@ -28,7 +28,7 @@ internal class MessageBusTopologyProvider : IMessageBusTopologyProvider, IDispos
 	private readonly IPoolMemberReadOperationsDal _poolMemberReadOperationsDal;
 
 	public MessageBusTopologyProvider()
-		: this((IPoolMemberReadOperationsDal)new PoolMemberReadOperationsDal())
+		: this(new PoolMemberReadOperationsDal())
 	{
 	}
 
@@ -50,7 +50,7 @@ internal class MessageBusTopologyProvider : IMessageBusTopologyProvider, IDispos
 		}
 		catch (Exception ex)
 		{
-			_log.Warn((object)"Could not load updated message bus host list from database.", ex);
+			_log.Warn("Could not load updated message bus host list from database.", ex);
 			// On failure the last known list is kept; before any load succeeds it is empty, so the
 			// check sees no change.
 			return _hosts ?? new List<string>().AsReadOnly();
@@ -82,7 +82,7 @@ internal class MessageBusTopologyProvider : IMessageBusTopologyProvider, IDispos
 		}
 		else
 		{
-			_log.Debug((object)"No message bus host change detected.");
+			_log.Debug("No message bus host change detected.");
 		}
 		// Not inside a finally, so an exception thrown by an event handler leaves the timer
 		// unarmed and periodic checks stop.

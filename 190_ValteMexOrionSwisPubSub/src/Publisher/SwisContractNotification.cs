@@ -65,8 +65,8 @@ namespace ValteMex.Orion.Swis.PubSub.Publisher
             return new SwisContractNotification
             {
                 IndicationType = indication.IndicationType,
-                IndicationProperties = Convert((IDictionary<string, object>) indication.IndicationProperties),
-                SourceInstanceProperties = Convert((IDictionary<string, object>) indication.SourceInstanceProperties)
+                IndicationProperties = Convert(indication.IndicationProperties),
+                SourceInstanceProperties = Convert(indication.SourceInstanceProperties)
             };
         }
 

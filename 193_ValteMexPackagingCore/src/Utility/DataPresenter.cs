@@ -29,8 +29,8 @@ namespace ValteMex.Packaging.Core.Utility
             // Unchanged packages are paired with themselves so the section prints one name per
             // line.
             LogSection(changeset.WithoutChange.Select(pkg => new Tuple<IPackageIdentifier, IPackageIdentifier>(pkg, pkg)), "NOT CHANGE", sb);
-            LogSection(changeset.ToInstall.Select(pkg => new Tuple<IPackageIdentifier, IPackageIdentifier>(pkg, (IPackageIdentifier) null)), "INSTALL", sb);
-            LogSection(changeset.ToUninstall.Select(pkg => new Tuple<IPackageIdentifier, IPackageIdentifier>((IPackageIdentifier) null, pkg)), "UNINSTALL", sb);
+            LogSection(changeset.ToInstall.Select(pkg => new Tuple<IPackageIdentifier, IPackageIdentifier>(pkg, null)), "INSTALL", sb);
+            LogSection(changeset.ToUninstall.Select(pkg => new Tuple<IPackageIdentifier, IPackageIdentifier>(null, pkg)), "UNINSTALL", sb);
             LogSection(changeset.ToUpgrade, "UPGRADE", sb);
             LogSection(changeset.ToDowngrade, "DOWNGRADE", sb);
 

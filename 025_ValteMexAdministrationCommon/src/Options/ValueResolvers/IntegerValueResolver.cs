@@ -8,7 +8,7 @@ namespace ValteMex.Administration.Common.Options.ValueResolvers
         {
             options.TryGetValue(optionName, out var result);
             // A missing or unparsable value gives null rather than 0.
-            return int.TryParse(result, out var integerResult) ? integerResult : (int?)null;
+            return int.TryParse(result, out var integerResult) ? integerResult : null;
         }
     }
 }

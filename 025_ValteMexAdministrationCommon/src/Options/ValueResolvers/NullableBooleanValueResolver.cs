@@ -8,7 +8,7 @@ namespace ValteMex.Administration.Common.Options.ValueResolvers
         {
             options.TryGetValue(optionName, out var result);
             // A missing or unparsable value gives null, so "not given" stays separate from false.
-            return bool.TryParse(result, out var booleanResult) ? booleanResult : (bool?) null;
+            return bool.TryParse(result, out var booleanResult) ? booleanResult : null;
         }
     }
 }

@@ -176,13 +176,13 @@ namespace ValteMex.Administration.Utils.Helpers
                     return sourceDir.ToString();
             }
 
-            log.InfoFormat("MsiSourceListGetInfo result with ERROR: ({0}).", (object)result);
+            log.InfoFormat("MsiSourceListGetInfo result with ERROR: ({0}).", result);
             switch (result)
             {
                 // These codes are reported as an unknown product or property.
                 case 1605U:
                 case 1608U:
-                    log.Info((object)"Unknown product or property in MsiSourceListGetInfo.");
+                    log.Info("Unknown product or property in MsiSourceListGetInfo.");
                     break;
             }
 

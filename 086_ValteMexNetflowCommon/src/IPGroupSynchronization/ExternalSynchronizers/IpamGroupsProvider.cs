@@ -69,7 +69,7 @@ namespace ValteMex.Netflow.Common.IPGroupSynchronization.ExternalSynchronizers
 			{
 				yield return new IpamSubnetChange
 				{
-					NetflowIPGroupId = row[0] is DBNull ? (int?)null : Convert.ToInt32(row[0]),
+					NetflowIPGroupId = row[0] is DBNull ? null : Convert.ToInt32(row[0]),
 					Name = row[1] as string,
 				};
 			}
@@ -142,7 +142,7 @@ namespace ValteMex.Netflow.Common.IPGroupSynchronization.ExternalSynchronizers
 			{
 				yield return new IpamSubnetDefinition
 				{
-					NetflowIPGroupId = row[0] is DBNull ? (int?)null : Convert.ToInt32(row[0]),
+					NetflowIPGroupId = row[0] is DBNull ? null : Convert.ToInt32(row[0]),
 					Address = (string)row[1],
 					Cidr = Convert.ToInt16(row[2])
 				};

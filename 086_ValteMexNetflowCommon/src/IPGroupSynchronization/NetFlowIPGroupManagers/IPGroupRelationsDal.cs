@@ -142,7 +142,7 @@ namespace ValteMex.Netflow.Common.IPGroupSynchronization.NetFlowIPGroupManagers
 				relations[i] = new IPGroupsRelation
 				{
 					Id = Convert.ToInt32(row["RelationID"]),
-					NetFlowIpGroupId = row.IsNull("IPGroupID") ? (int?)null : Convert.ToInt32(row["IPGroupID"]),
+					NetFlowIpGroupId = row.IsNull("IPGroupID") ? null : Convert.ToInt32(row["IPGroupID"]),
 					NetFlowIpGroupName = Convert.ToString(row["Name"]),
 					ExternalIpGroupId = Convert.ToInt32(row["ExternalIPGroupID"])
 				};

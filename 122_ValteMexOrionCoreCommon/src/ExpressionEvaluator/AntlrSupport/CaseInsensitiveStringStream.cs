@@ -29,7 +29,7 @@ namespace ValteMex.Orion.Core.Common.ExpressionEvaluator.AntlrSupport
 
             if ((p + i - 1) >= n)
             {
-                return (int) CharStreamConstants.EndOfFile;
+                return CharStreamConstants.EndOfFile;
             }
             return char.ToLowerInvariant(data[p + i - 1]);
         }

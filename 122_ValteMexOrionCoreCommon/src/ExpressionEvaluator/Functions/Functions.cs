@@ -32,7 +32,7 @@ namespace ValteMex.Orion.Core.Common.ExpressionEvaluator.Functions
                 MaxParametersCount = 0,
                 FunctionStub = "E()",
                 Category = "Constants",
-                FuncExpression = (Expression<Func<double>>) (() => Math.E)
+                FuncExpression = () => Math.E
             },
             new FunctionInfo
             {
@@ -41,7 +41,7 @@ namespace ValteMex.Orion.Core.Common.ExpressionEvaluator.Functions
                 MaxParametersCount = 0,
                 FunctionStub = "PI()",
                 Category = "Constants",
-                FuncExpression = (Expression<Func<double>>) (() => Math.PI)
+                FuncExpression = () => Math.PI
             },
             new FunctionInfo
             {

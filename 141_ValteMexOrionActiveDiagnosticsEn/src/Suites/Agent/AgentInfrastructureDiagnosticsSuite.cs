@@ -300,14 +300,14 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Agent
 				}
 				else if (engine.NumberOfAgents <= 1000)
 				{
-					result.Explanation += string.Format(Resources.AgentInfrastructureCheckNumberOfAgentsNotExceededMessage, (object)engine.ServerName, engine.IP, engine.NumberOfAgents) + "\n";
+					result.Explanation += string.Format(Resources.AgentInfrastructureCheckNumberOfAgentsNotExceededMessage, engine.ServerName, engine.IP, engine.NumberOfAgents) + "\n";
 				}
 				else if (engine.NumberOfAgents > 1000)
 				{
 					// Once any engine exceeds the limit the status stays Failure, while the
 					// remaining engines are still listed.
 					result.CurrentStatus = DiagnosticStatus.Failure;
-					result.Explanation += string.Format(Resources.AgentInfrastructureCheckNumberOfAgentsExceededMessage, (object)engine.ServerName, engine.IP, engine.NumberOfAgents) + "\n";
+					result.Explanation += string.Format(Resources.AgentInfrastructureCheckNumberOfAgentsExceededMessage, engine.ServerName, engine.IP, engine.NumberOfAgents) + "\n";
 				}
 			}
 			return result;

@@ -33,8 +33,8 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Reports {
                 {
                     Name = reader.GetString(0),
                     AccountId = reader.GetString(1),
-                    AccountEnabled = reader.FieldCount > 2 ? reader.GetBoolean(2) : (bool?) null,
-                    AccountExpired = reader.FieldCount > 3 ? reader.GetBoolean(3) : (bool?)null
+                    AccountEnabled = reader.FieldCount > 2 ? reader.GetBoolean(2) : null,
+                    AccountExpired = reader.FieldCount > 3 ? reader.GetBoolean(3) : null
                 });
             }
 

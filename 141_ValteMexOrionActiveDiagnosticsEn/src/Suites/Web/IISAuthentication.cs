@@ -538,7 +538,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.Engine.Suites.Web
                 var config = serverManager.GetWebConfiguration(site.Name);
                 // Without IpRestrictionModule the ipSecurity rules have no effect, so the check
                 // passes early.
-                if (!((ConfigurationElement)config.GetSection("system.webServer/modules"))
+                if (!config.GetSection("system.webServer/modules")
                         .GetCollection()
                         .Any(e => e.GetAttributeValue("name").ToString().Equals("IpRestrictionModule")))
                 {

@@ -37,7 +37,7 @@ namespace ValteMex.NTM.BusinessLayer.DuplicateDetectors.Common
 
         public new static INtmDuplicateDetectorFactory GetInstance()
         {
-            return (INtmDuplicateDetectorFactory)_GetInstance();
+            return _GetInstance();
         }
 
         /// <summary>

@@ -259,7 +259,7 @@ namespace ValteMex.NTM.BusinessLayer.Jobs.MergingJobResults
 
             IVimDataAccessor vimDataAccessor = this.oldFactory.GetDataAccessor<IVimDataAccessor>();
             vimDataAccessor.DeleteVimDiscoveryPluginNodes();
-            ((IVimDiscoveryDAL)vimDataAccessor).SaveVimDiscoveryPluginNodes(this.lstDpNodesVimResult);
+            vimDataAccessor.SaveVimDiscoveryPluginNodes(this.lstDpNodesVimResult);
 
             IDiscoveredPollersDataAccessor discPollingDataAccessor = this.oldFactory.GetDataAccessor<IDiscoveredPollersDataAccessor>();
             discPollingDataAccessor.DeleteAllDiscoveredPollers();

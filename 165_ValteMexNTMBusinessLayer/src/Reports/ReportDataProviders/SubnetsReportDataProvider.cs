@@ -76,7 +76,7 @@ namespace ValteMex.NTM.BusinessLayer.Reports.ReportDataProviders
                     row["Interface Index"] = ip.InterfaceIndex ?? (object)DBNull.Value;
                     row["Subnet CIDR"] = string.IsNullOrEmpty(ip.SubnetMask)
                         ? DBNull.Value
-                        : (object)$"{ip.IPAddress}/{SubnetHelper.SubnetToCIDR(ip.SubnetMask)}";
+                        : $"{ip.IPAddress}/{SubnetHelper.SubnetToCIDR(ip.SubnetMask)}";
 
                     dataTable.Rows.Add(row);
                 }

@@ -255,7 +255,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
                     foreach (NodeRole nodeRole in field.Item3 as IEnumerable<NodeRole>)
                         sb.AppendFormat("{0},",(int)Enum.Parse(typeof(NodeRole), nodeRole.ToString()));
                     // An empty role list leaves the builder empty, so it is stored as null.
-                    value = sb.Length > 0 ? (object)sb.Remove(sb.Length - 1, 1).ToString() : DBNull.Value;
+                    value = sb.Length > 0 ? sb.Remove(sb.Length - 1, 1).ToString() : DBNull.Value;
                 }
                 else if (field.Item1.Equals("PrimaryRole", StringComparison.OrdinalIgnoreCase))
                 {

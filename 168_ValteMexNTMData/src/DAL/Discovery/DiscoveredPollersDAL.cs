@@ -40,15 +40,15 @@ namespace ValteMex.NTM.Data.DAL.Discovery
             // @pollerType1".
             if (index != 0)
               stringBuilder.Append(" OR ");
-            stringBuilder.AppendFormat("[PollerType] LIKE @pollerType{0}", (object) index);
+            stringBuilder.AppendFormat("[PollerType] LIKE @pollerType{0}", index);
             // Each value goes in as its own numbered parameter, so the names line up with the
             // placeholders built in the line above.
-            dbParameterArray[index] = this.provider.ProvideDbParameter(string.Format("pollerType{0}", (object) index), (object) pollerTypes[index]);
+            dbParameterArray[index] = this.provider.ProvideDbParameter(string.Format("pollerType{0}", index), pollerTypes[index]);
           }
-          string str = string.Format("DELETE FROM [DiscoveredPollers] WHERE ({0})", (object) stringBuilder);
+          string str = string.Format("DELETE FROM [DiscoveredPollers] WHERE ({0})", stringBuilder);
           List<System.Data.Common.DbParameter> parameters = new List<System.Data.Common.DbParameter>();
-          parameters.AddRange((IEnumerable<System.Data.Common.DbParameter>) dbParameterArray);
-          this.sqlHelper.ExecuteNonQuery((DbTransaction) null, str, parameters.ToArray());
+          parameters.AddRange(dbParameterArray);
+          this.sqlHelper.ExecuteNonQuery(null, str, parameters.ToArray());
           return;
         }
       }
@@ -64,7 +64,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
     public void DeleteDiscoveredPollerByNodeId(int nodeId)
     {
       this.InitValidator();
-      this.sqlHelper.ExecuteNonQuery((DbTransaction) null, "DELETE FROM [DiscoveredPollers] WHERE NetObjectId = @nodeId", this.provider.ProvideDbParameter(nameof (nodeId), DbType.Int32, (object) nodeId));
+      this.sqlHelper.ExecuteNonQuery(null, "DELETE FROM [DiscoveredPollers] WHERE NetObjectId = @nodeId", this.provider.ProvideDbParameter(nameof (nodeId), DbType.Int32, nodeId));
     }
 
     /// <summary>
@@ -96,35 +96,35 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         dbParameter2,
         dbParameter3
       };
-      this.ExecuteNonQueryForCollection("INSERT INTO [DiscoveredPollers] \r\n                                   (\r\n                                        NetObjectId,\r\n                                        NetObjectType, PollerType\r\n                                   )\r\n                                   VALUES\r\n                                   (\r\n                                        @parNetObjectID,\r\n                                        @parNetObjectType, @parPollerType\r\n                                   )", (IEnumerable<StoredDiscoveredPoller>) toInsert, sqlParameters);
+      this.ExecuteNonQueryForCollection("INSERT INTO [DiscoveredPollers] \r\n                                   (\r\n                                        NetObjectId,\r\n                                        NetObjectType, PollerType\r\n                                   )\r\n                                   VALUES\r\n                                   (\r\n                                        @parNetObjectID,\r\n                                        @parNetObjectType, @parPollerType\r\n                                   )", toInsert, sqlParameters);
       // The UPDATE is keyed on NetObjectId and PollerType, so it rewrites only the rows that
       // match the poller being updated.
-      this.ExecuteNonQueryForCollection("UPDATE [DiscoveredPollers]\r\n                               SET NetObjectType = @parNetObjectType, PollerType = @parPollerType\r\n                               WHERE NetObjectId = @parNetObjectID AND PollerType = @parPollerType", (IEnumerable<StoredDiscoveredPoller>) toUpdate, sqlParameters);
+      this.ExecuteNonQueryForCollection("UPDATE [DiscoveredPollers]\r\n                               SET NetObjectType = @parNetObjectType, PollerType = @parPollerType\r\n                               WHERE NetObjectId = @parNetObjectID AND PollerType = @parPollerType", toUpdate, sqlParameters);
     }
 
     public List<StoredDiscoveredPoller> GetAllStoredPollers()
     {
       this.InitValidator();
-      return this.sqlHelper.ExecuteReader<List<StoredDiscoveredPoller>>((DbTransaction) null, "SELECT * FROM [DiscoveredPollers]", (Func<DbDataReader, List<StoredDiscoveredPoller>>) (reader =>
+      return this.sqlHelper.ExecuteReader<List<StoredDiscoveredPoller>>(null, "SELECT * FROM [DiscoveredPollers]", reader =>
       {
-        List<StoredDiscoveredPoller> storedDiscoveredPollerList = new List<StoredDiscoveredPoller>();
-        while (reader.Read())
-        {
-          int id = reader.GetInt32(0);
-          int netObjectId = reader.GetInt32(1);
-          // A NULL NetObjectType or PollerType is read as an empty string, so callers never see
-          // null in these two fields.
-          string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
-          string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
-          StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
-          discoveredPoller.Id = id;
-          discoveredPoller.NetObjectId = netObjectId;
-          discoveredPoller.NetObjectType = netObjectType;
-          discoveredPoller.PollerType = pollerType;
-          storedDiscoveredPollerList.Add(discoveredPoller);
-        }
-        return storedDiscoveredPollerList;
-      }), Array.Empty<System.Data.Common.DbParameter>());
+          List<StoredDiscoveredPoller> storedDiscoveredPollerList = new List<StoredDiscoveredPoller>();
+          while (reader.Read())
+          {
+              int id = reader.GetInt32(0);
+              int netObjectId = reader.GetInt32(1);
+              // A NULL NetObjectType or PollerType is read as an empty string, so callers never see
+              // null in these two fields.
+              string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
+              string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
+              StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
+              discoveredPoller.Id = id;
+              discoveredPoller.NetObjectId = netObjectId;
+              discoveredPoller.NetObjectType = netObjectType;
+              discoveredPoller.PollerType = pollerType;
+              storedDiscoveredPollerList.Add(discoveredPoller);
+          }
+          return storedDiscoveredPollerList;
+      }, Array.Empty<System.Data.Common.DbParameter>());
     }
 
     /// <summary>
@@ -140,26 +140,26 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       // Builds a comma-separated list from the ids; for example [3, 7] gives ", 3, 7", and
       // removing the first two characters leaves "3, 7". The text is safe to splice into SQL only
       // because the values are ints.
-      string s = ((IEnumerable<int>) ids).Aggregate<int, string>(string.Empty, (Func<string, int, string>) ((current, id) => current + string.Format(", {0}", (object) id))).Remove(0, 2);
-      string query = string.Format("SELECT * FROM DiscoveredPollers WHERE NetObjectId in ({0})", (object) s);
-      return this.sqlHelper.ExecuteReader<List<StoredDiscoveredPoller>>((DbTransaction) null, query, (Func<DbDataReader, List<StoredDiscoveredPoller>>) (reader =>
+      string s = ids.Aggregate<int, string>(string.Empty, (current, id) => current + string.Format(", {0}", id)).Remove(0, 2);
+      string query = string.Format("SELECT * FROM DiscoveredPollers WHERE NetObjectId in ({0})", s);
+      return this.sqlHelper.ExecuteReader<List<StoredDiscoveredPoller>>(null, query, reader =>
       {
-        List<StoredDiscoveredPoller> discoveredPollerList = new List<StoredDiscoveredPoller>();
-        while (reader.Read())
-        {
-          int id = reader.GetInt32(0);
-          int netObjectId = reader.GetInt32(1);
-          string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
-          string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
-          StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
-          discoveredPoller.Id = id;
-          discoveredPoller.NetObjectId = netObjectId;
-          discoveredPoller.NetObjectType = netObjectType;
-          discoveredPoller.PollerType = pollerType;
-          discoveredPollerList.Add(discoveredPoller);
-        }
-        return discoveredPollerList;
-      }), Array.Empty<System.Data.Common.DbParameter>());
+          List<StoredDiscoveredPoller> discoveredPollerList = new List<StoredDiscoveredPoller>();
+          while (reader.Read())
+          {
+              int id = reader.GetInt32(0);
+              int netObjectId = reader.GetInt32(1);
+              string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
+              string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
+              StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
+              discoveredPoller.Id = id;
+              discoveredPoller.NetObjectId = netObjectId;
+              discoveredPoller.NetObjectType = netObjectType;
+              discoveredPoller.PollerType = pollerType;
+              discoveredPollerList.Add(discoveredPoller);
+          }
+          return discoveredPollerList;
+      }, Array.Empty<System.Data.Common.DbParameter>());
     }
 
     public List<StoredDiscoveredPoller> GetStoredPollersAssociatedWithNetObject(
@@ -171,27 +171,27 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       // are compared.
       System.Data.Common.DbParameter[] parameters = new System.Data.Common.DbParameter[2]
       {
-        this.provider.ProvideDbParameter("@netObjId", DbType.Int32, (object) netObjectId),
-        this.provider.ProvideDbParameter("@netObjType", DbType.String, 10, (object) netObjectType)
+        this.provider.ProvideDbParameter("@netObjId", DbType.Int32, netObjectId),
+        this.provider.ProvideDbParameter("@netObjType", DbType.String, 10, netObjectType)
       };
-      return this.sqlHelper.ExecuteReader<List<StoredDiscoveredPoller>>((DbTransaction) null, "SELECT * FROM [DiscoveredPollers] WHERE NetObjectId = @netObjId AND  NetObjectType = @netObjType", (Func<DbDataReader, List<StoredDiscoveredPoller>>) (reader =>
+      return this.sqlHelper.ExecuteReader<List<StoredDiscoveredPoller>>(null, "SELECT * FROM [DiscoveredPollers] WHERE NetObjectId = @netObjId AND  NetObjectType = @netObjType", reader =>
       {
-        List<StoredDiscoveredPoller> discoveredPollerList = new List<StoredDiscoveredPoller>();
-        while (reader.Read())
-        {
-          int id = reader.GetInt32(0);
-          int netObjectId = reader.GetInt32(1);
-          string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
-          string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
-          StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
-          discoveredPoller.Id = id;
-          discoveredPoller.NetObjectId = netObjectId;
-          discoveredPoller.NetObjectType = netObjectType;
-          discoveredPoller.PollerType = pollerType;
-          discoveredPollerList.Add(discoveredPoller);
-        }
-        return discoveredPollerList;
-      }), parameters);
+          List<StoredDiscoveredPoller> discoveredPollerList = new List<StoredDiscoveredPoller>();
+          while (reader.Read())
+          {
+              int id = reader.GetInt32(0);
+              int netObjectId = reader.GetInt32(1);
+              string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
+              string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
+              StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
+              discoveredPoller.Id = id;
+              discoveredPoller.NetObjectId = netObjectId;
+              discoveredPoller.NetObjectType = netObjectType;
+              discoveredPoller.PollerType = pollerType;
+              discoveredPollerList.Add(discoveredPoller);
+          }
+          return discoveredPollerList;
+      }, parameters);
     }
 
     /// <summary>
@@ -211,25 +211,25 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       {
         // The same key test on PollerType and NetObjectId is used for the stored rows and for both
         // lists that are being built.
-        bool flag = storedPollers.Any<StoredDiscoveredPoller>((Func<StoredDiscoveredPoller, bool>) (stored =>
+        bool flag = storedPollers.Any<StoredDiscoveredPoller>(stored =>
         {
-          if (stored.PollerType == poller.PollerType)
-            return stored.NetObjectId == poller.NetObjectId;
-          return false;
-        }));
-        if (!flag && !toInsert.Any<StoredDiscoveredPoller>((Func<StoredDiscoveredPoller, bool>) (stored =>
+            if (stored.PollerType == poller.PollerType)
+                return stored.NetObjectId == poller.NetObjectId;
+            return false;
+        });
+        if (!flag && !toInsert.Any<StoredDiscoveredPoller>(stored =>
         {
-          if (stored.PollerType == poller.PollerType)
-            return stored.NetObjectId == poller.NetObjectId;
-          return false;
-        })))
+            if (stored.PollerType == poller.PollerType)
+                return stored.NetObjectId == poller.NetObjectId;
+            return false;
+        }))
           toInsert.Add(poller);
-        else if (!toUpdate.Any<StoredDiscoveredPoller>((Func<StoredDiscoveredPoller, bool>) (stored =>
+        else if (!toUpdate.Any<StoredDiscoveredPoller>(stored =>
         {
-          if (stored.PollerType == poller.PollerType)
-            return stored.NetObjectId == poller.NetObjectId;
-          return false;
-        })))
+            if (stored.PollerType == poller.PollerType)
+                return stored.NetObjectId == poller.NetObjectId;
+            return false;
+        }))
           toUpdate.Add(poller);
       }
     }
@@ -243,13 +243,13 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       IEnumerable<StoredDiscoveredPoller> collection,
       List<System.Data.Common.DbParameter> sqlParameters)
     {
-      List<ArrayList> data = collection.Select<StoredDiscoveredPoller, ArrayList>((Func<StoredDiscoveredPoller, ArrayList>) (entry => new ArrayList()
+      List<ArrayList> data = collection.Select<StoredDiscoveredPoller, ArrayList>(entry => new ArrayList()
       {
-        (object) entry.NetObjectId,
-        (object) (entry.NetObjectType ?? string.Empty),
-        (object) (entry.PollerType ?? string.Empty)
-      })).ToList<ArrayList>();
-      this.sqlHelper.ExecuteNonQuery((DbTransaction) null, query, sqlParameters, data);
+        entry.NetObjectId,
+        entry.NetObjectType ?? string.Empty,
+        entry.PollerType ?? string.Empty
+      }).ToList<ArrayList>();
+      this.sqlHelper.ExecuteNonQuery(null, query, sqlParameters, data);
     }
   }
 }

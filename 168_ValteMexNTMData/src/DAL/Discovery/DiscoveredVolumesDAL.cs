@@ -44,8 +44,8 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         dbParameter2,
         dbParameter3
       };
-      this.ExecuteNonQueryForCollection("INSERT INTO [DiscoveredVolumes] \r\n                                   (\r\n                                        DiscoveredNodeId,\r\n                                        VolumeIndex, VolumeDescription\r\n                                   )\r\n                                   VALUES\r\n                                   (\r\n                                        @parDiscoveredNodeID,\r\n                                        @parVolumeIndex, @parVolumeDescription\r\n                                   )", (IEnumerable<StoredDiscoveredVolume>) toInsert, sqlParameters);
-      this.ExecuteNonQueryForCollection("UPDATE [DiscoveredVolumes]\r\n                                SET VolumeDescription = @parVolumeDescription\r\n                                WHERE DiscoveredNodeId = @parDiscoveredNodeID AND VolumeIndex = @parVolumeIndex", (IEnumerable<StoredDiscoveredVolume>) toUpdate, sqlParameters);
+      this.ExecuteNonQueryForCollection("INSERT INTO [DiscoveredVolumes] \r\n                                   (\r\n                                        DiscoveredNodeId,\r\n                                        VolumeIndex, VolumeDescription\r\n                                   )\r\n                                   VALUES\r\n                                   (\r\n                                        @parDiscoveredNodeID,\r\n                                        @parVolumeIndex, @parVolumeDescription\r\n                                   )", toInsert, sqlParameters);
+      this.ExecuteNonQueryForCollection("UPDATE [DiscoveredVolumes]\r\n                                SET VolumeDescription = @parVolumeDescription\r\n                                WHERE DiscoveredNodeId = @parDiscoveredNodeID AND VolumeIndex = @parVolumeIndex", toUpdate, sqlParameters);
     }
 
     public void DeleteDiscoveredVolumes()
@@ -57,30 +57,30 @@ namespace ValteMex.NTM.Data.DAL.Discovery
     public void DeleteDiscoveredVolumesByNodeId(int nodeId)
     {
       this.InitValidator();
-      this.sqlHelper.ExecuteNonQuery((DbTransaction) null, "DELETE FROM [DiscoveredVolumes] WHERE DiscoveredNodeId = @id", this.provider.ProvideDbParameter("@id", DbType.Int32, (object) nodeId));
+      this.sqlHelper.ExecuteNonQuery(null, "DELETE FROM [DiscoveredVolumes] WHERE DiscoveredNodeId = @id", this.provider.ProvideDbParameter("@id", DbType.Int32, nodeId));
     }
 
     public IList<StoredDiscoveredVolume> GetAllVolumes()
     {
       this.InitValidator();
-      return this.sqlHelper.ExecuteReader<List<StoredDiscoveredVolume>>((DbTransaction) null, "SELECT DiscoveredNodeId, VolumeIndex, VolumeDescription\r\n                                FROM [DiscoveredVolumes]", (Func<DbDataReader, List<StoredDiscoveredVolume>>) (reader =>
+      return this.sqlHelper.ExecuteReader<List<StoredDiscoveredVolume>>(null, "SELECT DiscoveredNodeId, VolumeIndex, VolumeDescription\r\n                                FROM [DiscoveredVolumes]", reader =>
       {
-        List<StoredDiscoveredVolume> storedDiscoveredVolumeList = new List<StoredDiscoveredVolume>();
-        while (reader.Read())
-        {
-          int discoveredNodeId = reader.GetInt32(0);
-          int volumeIndex = reader.GetInt32(1);
-          // Unlike the poller readers, a NULL description stays null here instead of becoming an
-          // empty string.
-          string volumeDescription = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, (string) null);
-          StoredDiscoveredVolume discoveredVolume = new StoredDiscoveredVolume();
-          discoveredVolume.DiscoveredNodeId = discoveredNodeId;
-          discoveredVolume.VolumeIndex = volumeIndex;
-          discoveredVolume.VolumeDescription = volumeDescription;
-          storedDiscoveredVolumeList.Add(discoveredVolume);
-        }
-        return storedDiscoveredVolumeList;
-      }), Array.Empty<System.Data.Common.DbParameter>());
+          List<StoredDiscoveredVolume> storedDiscoveredVolumeList = new List<StoredDiscoveredVolume>();
+          while (reader.Read())
+          {
+              int discoveredNodeId = reader.GetInt32(0);
+              int volumeIndex = reader.GetInt32(1);
+              // Unlike the poller readers, a NULL description stays null here instead of becoming an
+              // empty string.
+              string volumeDescription = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, null);
+              StoredDiscoveredVolume discoveredVolume = new StoredDiscoveredVolume();
+              discoveredVolume.DiscoveredNodeId = discoveredNodeId;
+              discoveredVolume.VolumeIndex = volumeIndex;
+              discoveredVolume.VolumeDescription = volumeDescription;
+              storedDiscoveredVolumeList.Add(discoveredVolume);
+          }
+          return storedDiscoveredVolumeList;
+      }, Array.Empty<System.Data.Common.DbParameter>());
     }
 
     public List<StoredDiscoveredVolume> FetchAllByNodeIds(int[] ids)
@@ -90,24 +90,24 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         return new List<StoredDiscoveredVolume>();
       // Builds a comma-separated list from the ids; for example [3, 7] gives "3, 7" once the
       // leading ", " is removed. Only int values are spliced into the SQL.
-      string s = ((IEnumerable<int>) ids).Aggregate<int, string>(string.Empty, (Func<string, int, string>) ((current, id) => current + string.Format(", {0}", (object) id))).Remove(0, 2);
-      string query = string.Format("SELECT DiscoveredNodeId, VolumeIndex, VolumeDescription\r\n                                FROM [DiscoveredVolumes] WHERE DiscoveredNodeId in ({0})", (object) s);
-      return this.sqlHelper.ExecuteReader<List<StoredDiscoveredVolume>>((DbTransaction) null, query, (Func<DbDataReader, List<StoredDiscoveredVolume>>) (reader =>
+      string s = ids.Aggregate<int, string>(string.Empty, (current, id) => current + string.Format(", {0}", id)).Remove(0, 2);
+      string query = string.Format("SELECT DiscoveredNodeId, VolumeIndex, VolumeDescription\r\n                                FROM [DiscoveredVolumes] WHERE DiscoveredNodeId in ({0})", s);
+      return this.sqlHelper.ExecuteReader<List<StoredDiscoveredVolume>>(null, query, reader =>
       {
-        List<StoredDiscoveredVolume> discoveredVolumeList = new List<StoredDiscoveredVolume>();
-        while (reader.Read())
-        {
-          int discoveredNodeId = reader.GetInt32(0);
-          int volumeIndex = reader.GetInt32(1);
-          string volumeDescription = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, (string) null);
-          StoredDiscoveredVolume discoveredVolume = new StoredDiscoveredVolume();
-          discoveredVolume.DiscoveredNodeId = discoveredNodeId;
-          discoveredVolume.VolumeIndex = volumeIndex;
-          discoveredVolume.VolumeDescription = volumeDescription;
-          discoveredVolumeList.Add(discoveredVolume);
-        }
-        return discoveredVolumeList;
-      }), Array.Empty<System.Data.Common.DbParameter>());
+          List<StoredDiscoveredVolume> discoveredVolumeList = new List<StoredDiscoveredVolume>();
+          while (reader.Read())
+          {
+              int discoveredNodeId = reader.GetInt32(0);
+              int volumeIndex = reader.GetInt32(1);
+              string volumeDescription = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, null);
+              StoredDiscoveredVolume discoveredVolume = new StoredDiscoveredVolume();
+              discoveredVolume.DiscoveredNodeId = discoveredNodeId;
+              discoveredVolume.VolumeIndex = volumeIndex;
+              discoveredVolume.VolumeDescription = volumeDescription;
+              discoveredVolumeList.Add(discoveredVolume);
+          }
+          return discoveredVolumeList;
+      }, Array.Empty<System.Data.Common.DbParameter>());
     }
 
     private void ExecuteNonQueryForCollection(
@@ -117,13 +117,13 @@ namespace ValteMex.NTM.Data.DAL.Discovery
     {
       // A null description is written as an empty string, so a value read back as null stays
       // distinct from one that was stored.
-      List<System.Collections.ArrayList> data = collection.Select<StoredDiscoveredVolume, System.Collections.ArrayList>((Func<StoredDiscoveredVolume, System.Collections.ArrayList>) (entry => new System.Collections.ArrayList()
+      List<System.Collections.ArrayList> data = collection.Select<StoredDiscoveredVolume, System.Collections.ArrayList>(entry => new System.Collections.ArrayList()
       {
-        (object) entry.DiscoveredNodeId,
-        (object) entry.VolumeIndex,
-        (object) (entry.VolumeDescription ?? string.Empty)
-      })).ToList<System.Collections.ArrayList>();
-      this.sqlHelper.ExecuteNonQuery((DbTransaction) null, query, sqlParameters, data);
+        entry.DiscoveredNodeId,
+        entry.VolumeIndex,
+        entry.VolumeDescription ?? string.Empty
+      }).ToList<System.Collections.ArrayList>();
+      this.sqlHelper.ExecuteNonQuery(null, query, sqlParameters, data);
     }
 
     /// <summary>
@@ -141,25 +141,25 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       IList<StoredDiscoveredVolume> storedVolumes = this.GetAllVolumes();
       foreach (StoredDiscoveredVolume volume in volumes)
       {
-        bool flag = storedVolumes.Any<StoredDiscoveredVolume>((Func<StoredDiscoveredVolume, bool>) (stored =>
+        bool flag = storedVolumes.Any<StoredDiscoveredVolume>(stored =>
         {
-          if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
-            return stored.VolumeIndex == volume.VolumeIndex;
-          return false;
-        }));
-        if (!flag && !toInsert.Any<StoredDiscoveredVolume>((Func<StoredDiscoveredVolume, bool>) (stored =>
+            if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
+                return stored.VolumeIndex == volume.VolumeIndex;
+            return false;
+        });
+        if (!flag && !toInsert.Any<StoredDiscoveredVolume>(stored =>
         {
-          if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
-            return stored.VolumeIndex == volume.VolumeIndex;
-          return false;
-        })))
+            if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
+                return stored.VolumeIndex == volume.VolumeIndex;
+            return false;
+        }))
           toInsert.Add(volume);
-        else if (!toUpdate.Any<StoredDiscoveredVolume>((Func<StoredDiscoveredVolume, bool>) (stored =>
+        else if (!toUpdate.Any<StoredDiscoveredVolume>(stored =>
         {
-          if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
-            return stored.VolumeIndex == volume.VolumeIndex;
-          return false;
-        })))
+            if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
+                return stored.VolumeIndex == volume.VolumeIndex;
+            return false;
+        }))
           toUpdate.Add(volume);
       }
     }

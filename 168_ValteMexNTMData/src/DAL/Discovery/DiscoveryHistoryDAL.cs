@@ -29,20 +29,20 @@ namespace ValteMex.NTM.Data.DAL.Discovery
     {
       this.InitValidator();
       if (withDeleted)
-        return this.sqlHelper.ExecuteReader<List<DiscoveryHistory>>((DbTransaction) null, "SELECT * FROM DiscoveryHistory order by DateCreated desc", (Func<DbDataReader, List<DiscoveryHistory>>) (reader =>
+        return this.sqlHelper.ExecuteReader<List<DiscoveryHistory>>(null, "SELECT * FROM DiscoveryHistory order by DateCreated desc", reader =>
         {
+            List<DiscoveryHistory> discoveryHistoryList = new List<DiscoveryHistory>();
+            while (reader.Read())
+                discoveryHistoryList.Add(this.ReadHistory(reader));
+            return discoveryHistoryList;
+        }, Array.Empty<System.Data.Common.DbParameter>());
+      return this.sqlHelper.ExecuteReader<List<DiscoveryHistory>>(null, "SELECT * FROM DiscoveryHistory WHERE IsDeleted = @isDeleted order by DateCreated desc", reader =>
+      {
           List<DiscoveryHistory> discoveryHistoryList = new List<DiscoveryHistory>();
           while (reader.Read())
-            discoveryHistoryList.Add(this.ReadHistory(reader));
+              discoveryHistoryList.Add(this.ReadHistory(reader));
           return discoveryHistoryList;
-        }), Array.Empty<System.Data.Common.DbParameter>());
-      return this.sqlHelper.ExecuteReader<List<DiscoveryHistory>>((DbTransaction) null, "SELECT * FROM DiscoveryHistory WHERE IsDeleted = @isDeleted order by DateCreated desc", (Func<DbDataReader, List<DiscoveryHistory>>) (reader =>
-      {
-        List<DiscoveryHistory> discoveryHistoryList = new List<DiscoveryHistory>();
-        while (reader.Read())
-          discoveryHistoryList.Add(this.ReadHistory(reader));
-        return discoveryHistoryList;
-      }), this.provider.ProvideDbParameter("@isDeleted", (object) false));
+      }, this.provider.ProvideDbParameter("@isDeleted", false));
     }
 
     /// <summary>
@@ -52,13 +52,13 @@ namespace ValteMex.NTM.Data.DAL.Discovery
     public DiscoveryHistory GetDiscoveryHistoryByCreationDate(
       DateTime date)
     {
-      return this.sqlHelper.ExecuteReader<DiscoveryHistory>((DbTransaction) null, "SELECT * FROM DiscoveryHistory WHERE DateCreated = @date", (Func<DbDataReader, DiscoveryHistory>) (reader =>
+      return this.sqlHelper.ExecuteReader<DiscoveryHistory>(null, "SELECT * FROM DiscoveryHistory WHERE DateCreated = @date", reader =>
       {
-        DiscoveryHistory discoveryHistory = (DiscoveryHistory) null;
-        while (reader.Read())
-          discoveryHistory = this.ReadHistory(reader);
-        return discoveryHistory;
-      }), this.provider.ProvideDbParameter("@date", DbType.DateTime, (object) date));
+          DiscoveryHistory discoveryHistory = null;
+          while (reader.Read())
+              discoveryHistory = this.ReadHistory(reader);
+          return discoveryHistory;
+      }, this.provider.ProvideDbParameter("@date", DbType.DateTime, date));
     }
 
     /// <summary>
@@ -67,13 +67,13 @@ namespace ValteMex.NTM.Data.DAL.Discovery
     public DiscoveryHistory GetDiscoveryHistoryById(
       int id)
     {
-      return this.sqlHelper.ExecuteReader<DiscoveryHistory>((DbTransaction) null, "SELECT * FROM DiscoveryHistory WHERE Id = @id", (Func<DbDataReader, DiscoveryHistory>) (reader =>
+      return this.sqlHelper.ExecuteReader<DiscoveryHistory>(null, "SELECT * FROM DiscoveryHistory WHERE Id = @id", reader =>
       {
-        DiscoveryHistory discoveryHistory = (DiscoveryHistory) null;
-        while (reader.Read())
-          discoveryHistory = this.ReadHistory(reader);
-        return discoveryHistory;
-      }), this.provider.ProvideDbParameter("@id", DbType.Int32, (object) id));
+          DiscoveryHistory discoveryHistory = null;
+          while (reader.Read())
+              discoveryHistory = this.ReadHistory(reader);
+          return discoveryHistory;
+      }, this.provider.ProvideDbParameter("@id", DbType.Int32, id));
     }
 
     public void Insert(DiscoveryHistory discoveryHistory)
@@ -85,7 +85,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         return;
       // The profile id is stored as text and read back with GetGuid. New rows always start with
       // IsDeleted set to false.
-      this.sqlHelper.ExecuteNonQuery((DbTransaction) null, "INSERT INTO DiscoveryHistory (DiscoveryProfileId, Name, DateCreated, DiscoveryStatus, Description, IsDeleted) VALUES \r\n                (@DiscoveryProfileId, @Name, @DateCreated, @DiscoveryStatus, @Description, @IsDeleted)", this.provider.ProvideDbParameter("@DiscoveryProfileId", (object) discoveryHistory.DiscoveryProfileId.ToString()), this.provider.ProvideDbParameter("@Name", (object) discoveryHistory.Name), this.provider.ProvideDbParameter("@DateCreated", (object) discoveryHistory.DateCreated), this.provider.ProvideDbParameter("@DiscoveryStatus", (object) discoveryHistory.DiscoveryStatus), this.provider.ProvideDbParameter("@Description", (object) discoveryHistory.Description), this.provider.ProvideDbParameter("@IsDeleted", (object) false));
+      this.sqlHelper.ExecuteNonQuery(null, "INSERT INTO DiscoveryHistory (DiscoveryProfileId, Name, DateCreated, DiscoveryStatus, Description, IsDeleted) VALUES \r\n                (@DiscoveryProfileId, @Name, @DateCreated, @DiscoveryStatus, @Description, @IsDeleted)", this.provider.ProvideDbParameter("@DiscoveryProfileId", discoveryHistory.DiscoveryProfileId.ToString()), this.provider.ProvideDbParameter("@Name", discoveryHistory.Name), this.provider.ProvideDbParameter("@DateCreated", discoveryHistory.DateCreated), this.provider.ProvideDbParameter("@DiscoveryStatus", discoveryHistory.DiscoveryStatus), this.provider.ProvideDbParameter("@Description", discoveryHistory.Description), this.provider.ProvideDbParameter("@IsDeleted", false));
     }
 
     public void InsertMany(List<DiscoveryHistory> discoveryHistory)
@@ -103,14 +103,14 @@ namespace ValteMex.NTM.Data.DAL.Discovery
     {
       this.InitValidator();
       // Soft delete: the row stays in the table but is hidden from GetAllDiscoveryHistory().
-      this.sqlHelper.ExecuteNonQuery((DbTransaction) null, "UPDATE DiscoveryHistory SET  IsDeleted = @isDeleted WHERE Id = @id", this.provider.ProvideDbParameter("@id", (object) id), this.provider.ProvideDbParameter("@isDeleted", (object) true));
+      this.sqlHelper.ExecuteNonQuery(null, "UPDATE DiscoveryHistory SET  IsDeleted = @isDeleted WHERE Id = @id", this.provider.ProvideDbParameter("@id", id), this.provider.ProvideDbParameter("@isDeleted", true));
     }
 
     public void DeleteDiscoveryHistoryById(int id, bool permanently)
     {
       this.InitValidator();
       if (permanently)
-        this.sqlHelper.ExecuteNonQuery((DbTransaction) null, "DELETE from DiscoveryHistory WHERE Id = @id", this.provider.ProvideDbParameter("@id", (object) id));
+        this.sqlHelper.ExecuteNonQuery(null, "DELETE from DiscoveryHistory WHERE Id = @id", this.provider.ProvideDbParameter("@id", id));
       else
         this.DeleteDiscoveryHistoryById(id);
     }
@@ -119,7 +119,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
     {
       this.InitValidator();
       // Removes every history row, including soft-deleted ones.
-      this.sqlHelper.ExecuteNonQuery((DbTransaction) null, "DELETE from DiscoveryHistory", (System.Data.Common.DbParameter[]) null);
+      this.sqlHelper.ExecuteNonQuery(null, "DELETE from DiscoveryHistory", null);
     }
 
     /// <summary>

@@ -54,7 +54,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
             {
                 provider.ProvideDbParameter("@NodeId", DbType.Int32, node.NodeId),
                 provider.ProvideDbParameter("@VMwareESX", DbType.Boolean, (node.IsVMWareEsx == true ? 1 : 0)),
-                provider.ProvideDbParameter("@CredentialId", DbType.Int32, node.CredentialId.HasValue ? (object)node.CredentialId.Value : DBNull.Value),
+                provider.ProvideDbParameter("@CredentialId", DbType.Int32, node.CredentialId.HasValue ? node.CredentialId.Value : DBNull.Value),
                 provider.ProvideDbParameter("@ServiceUriId", DbType.Int32, node.ServiceUriId),
                 provider.ProvideDbParameter("@ParentVCenterIp", DbType.String, 50, node.ParentVCenterIp ?? (object)DBNull.Value),
                 provider.ProvideDbParameter("@ProductVersion", DbType.String, 50, node.ProductVersion ?? (object)DBNull.Value),
@@ -114,7 +114,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
             var list = new List<VimDiscoveryPluginNode>();
             list.AddRange(table.AsEnumerable().Select(t => new NtmVimDiscoveryPluginNode
             {
-                CredentialId = t.Field<int?>("CredentialId") != null ? (long?) t.Field<int>("CredentialId") : null,
+                CredentialId = t.Field<int?>("CredentialId") != null ? t.Field<int>("CredentialId") : null,
                 Id = Convert.ToInt32(t.Field<long>("Id")), 
                 IsVMWareEsx = t.Field<bool?>("VMwareESX"),
                 NodeId = t.Field<int>("NodeID"),
@@ -175,7 +175,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
             var list = new List<VimDiscoveryPluginNode>();
             list.AddRange(table.AsEnumerable().Select(t => new NtmVimDiscoveryPluginNode
             {
-                CredentialId = t.Field<int?>("CredentialId") != null ? (long?)t.Field<int>("CredentialId") : null,
+                CredentialId = t.Field<int?>("CredentialId") != null ? t.Field<int>("CredentialId") : null,
                 Id = Convert.ToInt32(t.Field<long>("Id")),
                 IsVMWareEsx = t.Field<bool?>("VMwareESX"),
                 NodeId = t.Field<int>("NodeID"),
@@ -232,7 +232,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
                         {
                             CredentialId = reader.IsDBNull(3) ? (int?)null : reader.GetInt32(3),
                             Id = id,
-                            IsVMWareEsx = reader.IsDBNull(2) ? (bool?)null : reader.GetBoolean(2),
+                            IsVMWareEsx = reader.IsDBNull(2) ? null : reader.GetBoolean(2),
                             NodeId = nodeId,
                             ParentVCenterIp = parentVCenterIp,
                             ServiceUriId = serviceUriId,
@@ -300,7 +300,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
             var insertRows = toInsert.Select(node => new ArrayList {
                 node.NodeId,
                 node.IsVMWareEsx == true ? 1 : 0,
-                node.CredentialId.HasValue ? (object)node.CredentialId.Value : DBNull.Value,
+                node.CredentialId.HasValue ? node.CredentialId.Value : DBNull.Value,
                 node.ServiceUriId,
                 node.ParentVCenterIp ?? (object)DBNull.Value,
                 node.ProductVersion ?? (object)DBNull.Value,
@@ -312,7 +312,7 @@ namespace ValteMex.NTM.Data.DAL.Discovery
             {
                 node.NodeId,
                 node.IsVMWareEsx == true ? 1 : 0,
-                node.CredentialId.HasValue ? (object)node.CredentialId.Value : DBNull.Value,
+                node.CredentialId.HasValue ? node.CredentialId.Value : DBNull.Value,
                 node.ServiceUriId,
                 node.ParentVCenterIp ?? (object)DBNull.Value,
                 node.ProductVersion ?? (object)DBNull.Value,

@@ -64,7 +64,7 @@ namespace ValteMex.NTM.Data.DAL.Topology
 				array.Add(DirectDatabaseAccessorBase.GetValueOrDBNull<string>(cdpEntry.CacheVersion));
 				return array;
 			}).ToList<ArrayList>();
-			base.sqlHelper.ExecuteNonQuery((DbTransaction)null, "INSERT INTO [NodeCiscoCdpEntries]\r\n            (NodeID, IfIndex , CacheAddressType, IpAddress , DeviceId, DevicePort, CacheVersion)\r\n            VALUES\r\n            (@NodeId,@IfIndex,@CacheAddressType,@IpAddress,@DeviceId,@DevicePort,@CacheVersion)", new List<DbParameter>
+			base.sqlHelper.ExecuteNonQuery(null, "INSERT INTO [NodeCiscoCdpEntries]\r\n            (NodeID, IfIndex , CacheAddressType, IpAddress , DeviceId, DevicePort, CacheVersion)\r\n            VALUES\r\n            (@NodeId,@IfIndex,@CacheAddressType,@IpAddress,@DeviceId,@DevicePort,@CacheVersion)", new List<DbParameter>
 			{
 				nodeIdParam,
 				ifIndexParam,
@@ -106,7 +106,7 @@ namespace ValteMex.NTM.Data.DAL.Topology
 		public void DeleteByNodeId(int nodeId)
 		{
 			base.InitValidator();
-			this.sqlHelper.ExecuteNonQuery((DbTransaction)null, "DELETE FROM NodeCiscoCdpEntries WHERE NodeId = @nodeId", new DbParameter[]
+			this.sqlHelper.ExecuteNonQuery(null, "DELETE FROM NodeCiscoCdpEntries WHERE NodeId = @nodeId", new DbParameter[]
 			{
 				this.provider.ProvideDbParameter("@nodeId", DbType.Int32, nodeId)
 			});

@@ -56,12 +56,12 @@ namespace ValteMex.NTM.Data.DAL.Topology
 				int? vlanId = layer2Entry.VlanId;
 				// A missing VLAN is stored as NULL, and on read it comes back as null through
 				// Field<int?>.
-				array.Add((vlanId != null) ? (object)vlanId.GetValueOrDefault() : DBNull.Value);
+				array.Add((vlanId != null) ? vlanId.GetValueOrDefault() : DBNull.Value);
 				array.Add(layer2Entry.MacAddress);
 				array.Add(layer2Entry.Status);
 				return array;
 			}).ToList<ArrayList>();
-			base.sqlHelper.ExecuteNonQuery((DbTransaction)null, "INSERT INTO [NodeL2Connections]\r\n            (NodeID, PortID , MACAddress, Status , VlanId )\r\n            VALUES\r\n            (@NodeId,@PortId,@MacAddress,@Status,@VlanId)", new List<DbParameter>
+			base.sqlHelper.ExecuteNonQuery(null, "INSERT INTO [NodeL2Connections]\r\n            (NodeID, PortID , MACAddress, Status , VlanId )\r\n            VALUES\r\n            (@NodeId,@PortId,@MacAddress,@Status,@VlanId)", new List<DbParameter>
 			{
 				nodeIdParam,
 				portIdParam,
@@ -91,7 +91,7 @@ namespace ValteMex.NTM.Data.DAL.Topology
 		public void DeleteByNodeId(int nodeId)
 		{
 			base.InitValidator();
-			this.sqlHelper.ExecuteNonQuery((DbTransaction)null, "DELETE FROM NodeL2Connections WHERE NodeId = @nodeId", new DbParameter[]
+			this.sqlHelper.ExecuteNonQuery(null, "DELETE FROM NodeL2Connections WHERE NodeId = @nodeId", new DbParameter[]
 			{
 				this.provider.ProvideDbParameter("@nodeId", DbType.Int32, nodeId)
 			});

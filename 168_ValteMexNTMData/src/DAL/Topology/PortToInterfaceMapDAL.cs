@@ -34,7 +34,7 @@ namespace ValteMex.NTM.Data.DAL.Topology
 
                     var vlanId = portInterfaceMapEntry.VlanID;
 
-                    arrayList.Add(vlanId.HasValue ? (object)vlanId.GetValueOrDefault() : DBNull.Value);
+                    arrayList.Add(vlanId.HasValue ? vlanId.GetValueOrDefault() : DBNull.Value);
 
                     return arrayList;
                 }).ToList();

@@ -221,7 +221,7 @@ namespace ValteMex.NTM.Data.DAL.Topology
                 (@baseCidr, @ConnectionType, @SourceNodeID, @SourceInterfaceID, @MappedNodeID, @MappedInterfaceID, @DataSourceNodeID, @LastUpdateUtc, @PortId, @MappedMacAddress, @MergedStatus, @EtherchannelId)",
                 new[]
                 {
-                    provider.ProvideDbParameter("@baseCidr", DbType.String,  topologyData.BaseSubnet != null ? (object)$"{topologyData.BaseSubnet.SubnetIP}/{SubnetHelper.SubnetToCIDR(topologyData.BaseSubnet.SubnetMask)}" : DBNull.Value),
+                    provider.ProvideDbParameter("@baseCidr", DbType.String,  topologyData.BaseSubnet != null ? $"{topologyData.BaseSubnet.SubnetIP}/{SubnetHelper.SubnetToCIDR(topologyData.BaseSubnet.SubnetMask)}" : DBNull.Value),
                     provider.ProvideDbParameter("@ConnectionType", topologyData.ConnectionType),
                     provider.ProvideDbParameter("@SourceNodeID", topologyData.SourceNodeID),
                     provider.ProvideDbParameter("@SourceInterfaceID", (object)topologyData.SourceInterfaceID ?? DBNull.Value),
@@ -257,7 +257,7 @@ namespace ValteMex.NTM.Data.DAL.Topology
                 new[]
                 {
                     provider.ProvideDbParameter("@Id", topologyData.Id),
-                    provider.ProvideDbParameter("@baseCidr", DbType.String,  topologyData.BaseSubnet != null ? (object)$"{topologyData.BaseSubnet.SubnetIP}/{SubnetHelper.SubnetToCIDR(topologyData.BaseSubnet.SubnetMask)}" : DBNull.Value),
+                    provider.ProvideDbParameter("@baseCidr", DbType.String,  topologyData.BaseSubnet != null ? $"{topologyData.BaseSubnet.SubnetIP}/{SubnetHelper.SubnetToCIDR(topologyData.BaseSubnet.SubnetMask)}" : DBNull.Value),
                     provider.ProvideDbParameter("@ConnectionType", topologyData.ConnectionType),
                     provider.ProvideDbParameter("@SourceNodeID", topologyData.SourceNodeID),
                     provider.ProvideDbParameter("@SourceInterfaceID", (object)topologyData.SourceInterfaceID ?? DBNull.Value),
@@ -446,7 +446,7 @@ namespace ValteMex.NTM.Data.DAL.Topology
                 new[]
                 {
                     provider.ProvideDbParameter("@Id", topologyData.Id),
-                    provider.ProvideDbParameter("@baseCidr", DbType.String,  topologyData.BaseSubnet != null ? (object)$"{topologyData.BaseSubnet.SubnetIP}/{SubnetHelper.SubnetToCIDR(topologyData.BaseSubnet.SubnetMask)}" : DBNull.Value),
+                    provider.ProvideDbParameter("@baseCidr", DbType.String,  topologyData.BaseSubnet != null ? $"{topologyData.BaseSubnet.SubnetIP}/{SubnetHelper.SubnetToCIDR(topologyData.BaseSubnet.SubnetMask)}" : DBNull.Value),
                     provider.ProvideDbParameter("@ConnectionType", topologyData.ConnectionType),
                     provider.ProvideDbParameter("@SourceNodeID", topologyData.SourceNodeID),
                     provider.ProvideDbParameter("@SourceInterfaceID", (object)topologyData.SourceInterfaceID ?? DBNull.Value),

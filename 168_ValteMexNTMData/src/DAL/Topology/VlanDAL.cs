@@ -33,7 +33,7 @@ namespace ValteMex.NTM.Data.DAL.Topology
 				{
 					if (!vlanCol.Any(v => v.NodeId == entry.NodeId && v.Vlans.Any(x => x.VlanID == vlan.VlanID)))
 					{
-						this.sqlHelper.ExecuteNonQuery((DbTransaction)null, "INSERT INTO NodeVlansMap (NodeID, VlanId, VlanName, VlanIfIndex, VlanStatus, VlanTag) \r\n                                          VALUES (@nodeId, @vlanId, @vlanName, @vlanIfIndex, @vlanStatus, @vlanTag)", new DbParameter[]
+						this.sqlHelper.ExecuteNonQuery(null, "INSERT INTO NodeVlansMap (NodeID, VlanId, VlanName, VlanIfIndex, VlanStatus, VlanTag) \r\n                                          VALUES (@nodeId, @vlanId, @vlanName, @vlanIfIndex, @vlanStatus, @vlanTag)", new DbParameter[]
 						{
 							this.provider.ProvideDbParameter("@nodeId", DbType.Int32, entry.NodeId),
 							this.provider.ProvideDbParameter("@vlanId", DbType.Int32, vlan.VlanID),
@@ -220,7 +220,7 @@ namespace ValteMex.NTM.Data.DAL.Topology
 		public void RemoveVlanDataByNode(int nodeId)
 		{
 			InitValidator();
-			this.sqlHelper.ExecuteNonQuery((DbTransaction)null, "DELETE FROM NodeVlansMap WHERE NodeID = @id", new DbParameter[]
+			this.sqlHelper.ExecuteNonQuery(null, "DELETE FROM NodeVlansMap WHERE NodeID = @id", new DbParameter[]
 			{
 				this.provider.ProvideDbParameter("@id", DbType.Int32, nodeId)
 			});
@@ -229,7 +229,7 @@ namespace ValteMex.NTM.Data.DAL.Topology
 		public void RemoveDatabyVlan(int vlanId)
 		{
 			InitValidator();
-			this.sqlHelper.ExecuteNonQuery((DbTransaction)null, "DELETE FROM NodeVlansMap WHERE VlanId = @id", new DbParameter[]
+			this.sqlHelper.ExecuteNonQuery(null, "DELETE FROM NodeVlansMap WHERE VlanId = @id", new DbParameter[]
 			{
 				this.provider.ProvideDbParameter("@id", DbType.Int32, vlanId)
 			});

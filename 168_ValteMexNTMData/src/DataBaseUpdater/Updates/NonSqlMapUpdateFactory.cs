@@ -29,7 +29,7 @@ namespace ValteMex.NTM.Data.DataBaseUpdater.Updates
         /// <summary>
         /// Shared instance from the base factory; new hides the base GetInstance.
         /// </summary>
-        public static new INonSqlMapUpdateFactory GetInstance() => (INonSqlMapUpdateFactory) _GetInstance();
+        public static new INonSqlMapUpdateFactory GetInstance() => _GetInstance();
 
 
         public IUpdate Create(string name)

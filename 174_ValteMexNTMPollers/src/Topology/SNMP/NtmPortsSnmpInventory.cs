@@ -25,7 +25,7 @@ namespace ValteMex.NTM.Pollers.Topology.SNMP
         protected override InventoryResultBase DoInventory(InventorySettingsBase inventorySettings)
         {
             // A cast is added because the validator's return is used as VlanIDsInventorySettings.
-            InventorySettings = (VlanIDsInventorySettings)SettingsHelper.ValidateInventorySettings<VlanIDsInventorySettings>(inventorySettings);
+            InventorySettings = inventorySettings.ValidateInventorySettings<VlanIDsInventorySettings>();
             var result = DetectSupportedPollers(DetectPollers, InventorySettings);
 
             return result;

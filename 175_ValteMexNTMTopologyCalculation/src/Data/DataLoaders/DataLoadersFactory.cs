@@ -19,7 +19,7 @@ namespace ValteMex.NTM.Topology.Calculation.Data.DataLoaders
 
         public static IDataLoadersFactory GetInstance()
         {
-            return (IDataLoadersFactory)_GetInstance();
+            return _GetInstance();
         }
 
         public IDataLoader CreateLoader(string description)

@@ -28,12 +28,12 @@ namespace ValteMex.Orion.Core.Common.Proxy.I18N
 
         public void ApplyDispatchBehavior(ContractDescription contractDescription, ServiceEndpoint endpoint, DispatchRuntime dispatchRuntime)
         {
-            dispatchRuntime.MessageInspectors.Add((IDispatchMessageInspector)this.messageInspector);
+            dispatchRuntime.MessageInspectors.Add(messageInspector);
         }
 
         public void ApplyClientBehavior(ContractDescription contractDescription, ServiceEndpoint endpoint, ClientRuntime clientRuntime)
         {
-            clientRuntime.MessageInspectors.Add((IClientMessageInspector)this.messageInspector);
+            clientRuntime.MessageInspectors.Add(messageInspector);
         }
 
         public void AddBindingParameters(ContractDescription contractDescription, ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)

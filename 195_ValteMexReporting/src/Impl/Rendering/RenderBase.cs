@@ -277,7 +277,7 @@ namespace ValteMex.Reporting.Impl.Rendering
                 if (unallocatedPixels < 0)
                     return 0;
 
-                return (int)Math.Floor(((double)column.PercentWidth.Value / 100.0) * unallocatedPixels);
+                return (int)Math.Floor((column.PercentWidth.Value / 100.0) * unallocatedPixels);
             }
 
             // If there are percent sized ones, we're going to give your column a fixed size returned (as a floator, the percent extra it deserves).

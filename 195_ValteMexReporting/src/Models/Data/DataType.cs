@@ -167,7 +167,7 @@ namespace ValteMex.Reporting.Models.Data
         {
             // The cast to DataType makes this call the overloaded == rather than compare against a
             // string, so a null instance returns null instead of throwing.
-            if (a == (DataType)null)
+            if (a == null)
             {
                 return null;
             }
@@ -221,7 +221,7 @@ namespace ValteMex.Reporting.Models.Data
             // When obj is not a DataType it is compared as a raw type name, so
             // Equals("System.Int32") can be true. The reverse, string.Equals against a DataType,
             // is false, so equality is not symmetric.
-            if (other == (DataType)null)
+            if (other == null)
             {
                 return InnerEquals(Data, obj as string);
             }

@@ -119,7 +119,7 @@ namespace ValteMex.Reporting.Models.Selection
         {
             // The cast to FieldRef makes the comparison use the custom operator, not the string
             // conversion.
-            return fieldRef != (FieldRef)null ? fieldRef.Data : null;
+            return fieldRef != null ? fieldRef.Data : null;
         }
 
         public static implicit operator FieldRef(string fieldRefId)
@@ -141,7 +141,7 @@ namespace ValteMex.Reporting.Models.Selection
             var other = obj as FieldRef;
             // A string is parsed as a FieldRef, so Equals("A|B") can be true; an empty string
             // throws instead of returning false.
-            if (other == (FieldRef)null && obj is string)
+            if (other == null && obj is string)
                 other = new FieldRef((string)obj);
             return InnerEquals(this, other);
         }

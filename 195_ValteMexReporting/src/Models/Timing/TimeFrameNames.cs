@@ -53,15 +53,15 @@ namespace ValteMex.Reporting.Models.Timing
         /// follow.
         /// </summary>
         [EnumMember]
-        NotSpecified = (int)TimeFrameNames.NotSpecified,
+        NotSpecified = TimeFrameNames.NotSpecified,
         [EnumMember]
-        Second = (int)TimeFrameNames.PastHour,
+        Second = TimeFrameNames.PastHour,
         [EnumMember]
-        Minute = (int)TimeFrameNames.Last2Hours,
+        Minute = TimeFrameNames.Last2Hours,
         [EnumMember]
-        Hour = (int)TimeFrameNames.Last24Hours,
+        Hour = TimeFrameNames.Last24Hours,
         [EnumMember]
-        Day = (int)TimeFrameNames.Today,
+        Day = TimeFrameNames.Today,
         [EnumMember]
         Week = 5,
         [EnumMember]

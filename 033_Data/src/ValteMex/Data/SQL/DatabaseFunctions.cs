@@ -469,7 +469,7 @@ namespace ValteMex.Data.SQL
         /// </summary>
         public static int? GetNullableInt32(IDataReader reader, int index)
         {
-            return reader.IsDBNull(index) ? (int?)null : reader.GetInt32(index);
+            return reader.IsDBNull(index) ? null : reader.GetInt32(index);
         }
 
         public static short? GetNullableInt16(this IDataReader reader, string fieldName)
@@ -479,7 +479,7 @@ namespace ValteMex.Data.SQL
 
         public static short? GetNullableInt16(IDataReader reader, int index)
         {
-            return reader.IsDBNull(index) ? (short?)null : reader.GetInt16(index);
+            return reader.IsDBNull(index) ? null : reader.GetInt16(index);
         }
 
         public static DateTime? GetNullableDateTime(this IDataReader reader, string fieldName)
@@ -492,7 +492,7 @@ namespace ValteMex.Data.SQL
         /// </summary>
         public static DateTime? GetNullableDateTime(IDataReader reader, int index)
         {
-            return reader.IsDBNull(index) ? (DateTime?)null : reader.GetDateTime(index);
+            return reader.IsDBNull(index) ? null : reader.GetDateTime(index);
         }
 
         public static long? GetNullableLong(this IDataReader reader, string fieldName)
@@ -502,7 +502,7 @@ namespace ValteMex.Data.SQL
 
         public static long? GetNullableLong(IDataReader reader, int index)
         {
-            return reader.IsDBNull(index) ? (long?)null : reader.GetInt64(index);
+            return reader.IsDBNull(index) ? null : reader.GetInt64(index);
         }
 
         public static Int64 GetLong(IDataReader reader, string fieldName)

@@ -474,7 +474,7 @@ namespace ValteMex.Orion.Core.Reporting
             // The query leaves out injected relationships and relationships whose reporting
             // metadata is false. Relationships based on System.Reliance are included only when
             // reporting is set to true.
-            using (var proxy = proxyCreator.Create() as IInformationServiceProxy2)
+            using (var proxy = proxyCreator.Create())
                 dtRelations = proxy.Query(
                     @"--nUnit:Relations
 SELECT r.SourceType, r.TargetType, r.SourcePropertyName, r.TargetPropertyName,
@@ -615,7 +615,7 @@ AND (r.BaseType != 'System.Reliance' OR m.Value = true ) --ingore Reliance, unle
         ORDER  BY fullname 
              ";
             DataTable rawEntities;
-            using (var proxy = proxyCreator.Create() as IInformationServiceProxy2)
+            using (var proxy = proxyCreator.Create())
                 rawEntities = proxy.Query(queryEntities);
 
             var sdnColumn = rawEntities.Columns["DisplayName"].Ordinal;
@@ -744,7 +744,7 @@ FROM Metadata.Property as p INNER JOIN Metadata.Entity as e ON p.EntityName = e.
 WHERE ( p.IsNavigable=false )
 ORDER BY p.EntityName, p.Name";
             DataTable rawProperties;
-            using (var proxy = proxyCreator.Create() as IInformationServiceProxy2)
+            using (var proxy = proxyCreator.Create())
                 rawProperties = proxy.Query(queryProperties);
 
             // EntityName

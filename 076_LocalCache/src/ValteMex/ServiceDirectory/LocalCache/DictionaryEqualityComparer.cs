@@ -41,7 +41,7 @@ namespace ValteMex.ServiceDirectory.LocalCache
             if (x == null || y == null)
             {
                 // Two nulls are equal; one null and one non-null are not.
-                return (object)x == (object)y;
+                return x == (object)y;
             }
 
             // With equal counts, finding every key of x in y proves the key sets match, so no pass
@@ -72,7 +72,7 @@ namespace ValteMex.ServiceDirectory.LocalCache
         {
             if (x == null || y == null)
             {
-                return (object)x == (object)y;
+                return x == y;
             }
 
             if (x.Count != y.Count)

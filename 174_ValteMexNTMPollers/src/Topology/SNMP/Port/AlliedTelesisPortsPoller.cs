@@ -62,7 +62,7 @@ namespace ValteMex.NTM.Pollers.Topology.SNMP.Port
                     finalMappings.Add(new PortInterfaceMapItem
                         {
                             PortID=vlanPort.Key,
-                            VlanID = int.TryParse(vlanPort.Value, out vlanId) && vlanId != 0 ? (int?)vlanId : null,
+                            VlanID = int.TryParse(vlanPort.Value, out vlanId) && vlanId != 0 ? vlanId : null,
                             IfIndex = mappedPort.IfIndex
                         }
                     );

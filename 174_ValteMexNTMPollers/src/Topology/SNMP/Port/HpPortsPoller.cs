@@ -66,7 +66,7 @@ namespace ValteMex.NTM.Pollers.Topology.SNMP.Port
                     finalMappings.Add(new PortInterfaceMapItem
                         {
                             PortID = vlanPort.Key,
-                            VlanID = int.TryParse(vlanPort.Value, out vlanID) ? (int?)vlanID : null,
+                            VlanID = int.TryParse(vlanPort.Value, out vlanID) ? vlanID : null,
                             IfIndex = mappedPort.IfIndex,
                             PortType = vlanPortTypes.FirstOrDefault(p => p.Key == vlanPort.Key).Value
                         });

@@ -154,7 +154,7 @@ namespace ValteMex.Reporting.Impl.Data.Aggregation
                 case Aggregate.Average:
                     // Computed in double so the result keeps its fraction; for example 7 over 2
                     // rows gives 3.5.
-                    return (double)current.value / (double)current.observations;
+                    return current.value / (double)current.observations;
                 case Aggregate.Count:
                     // Count only relies on observations; Include changes no value for it.
                     return current.observations;

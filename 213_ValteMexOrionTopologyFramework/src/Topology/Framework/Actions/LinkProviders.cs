@@ -196,7 +196,7 @@ namespace ValteMex.Orion.Topology.Framework.Actions.LinkProviders
         {
             var records = items.Select(it => Tuple.Create(sourceIp(it), sourcePort(it), targetIp(it), targetPort(it)))
                                .Where(r => r.Item1 != null && r.Item3 != null).ToList();
-            return new Layer2PortLinkMapper(name, factory as INodeRepository, records);
+            return new Layer2PortLinkMapper(name, factory, records);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace ValteMex.Orion.Channels.Security
 				return;
 			}
 
-			Log.ErrorFormat("Rejecting certificate:\n{0}\nBecause it does not match the base certificate provided:\n{1}", (object)certificate, (object)baseCert);
+			Log.ErrorFormat("Rejecting certificate:\n{0}\nBecause it does not match the base certificate provided:\n{1}", certificate, baseCert);
 			// Throwing is how WCF validators refuse a peer; returning normally means acceptance.
 			throw new SecurityException("Unknown certificate provided");
 		}

@@ -53,11 +53,11 @@ public static class ReportingWebResourcePropertiesDAL
            // counts into that flattened list.
            var sectionColumns = (from x in obj ?? Enumerable.Empty<Section>()
 		        let columns = x.Columns
-		        select columns ?? Enumerable.Empty<SectionColumn>()).SelectMany((Func<IEnumerable<SectionColumn>, IEnumerable<SectionColumn>>) (x => x));
+		        select columns ?? Enumerable.Empty<SectionColumn>()).SelectMany(x => x);
 
             if ((from x in sectionColumns
 		        let cells = x.Cells
-		        select cells ?? Enumerable.Empty<SectionCell>()).SelectMany((Func<IEnumerable<SectionCell>, IEnumerable<SectionCell>>)(x => x)).Skip(ResourceKeyToCellOffset(resourceID)).FirstOrDefault() is { } sectionCell)
+		        select cells ?? Enumerable.Empty<SectionCell>()).SelectMany(x => x).Skip(ResourceKeyToCellOffset(resourceID)).FirstOrDefault() is { } sectionCell)
             {
                 var objList = configMap.Configs;
             
@@ -97,11 +97,11 @@ public static class ReportingWebResourcePropertiesDAL
             var obj = config.Sections;
             var sectionColumn = (from x in obj ?? Enumerable.Empty<Section>()
                           let columns = x.Columns
-                          select columns ?? Enumerable.Empty<SectionColumn>()).SelectMany((Func<IEnumerable<SectionColumn>, IEnumerable<SectionColumn>>)(x => x));
+                          select columns ?? Enumerable.Empty<SectionColumn>()).SelectMany(x => x);
 
             if ((from x in sectionColumn
                                 let cells = x.Cells
-                                select cells ?? Enumerable.Empty<SectionCell>()).SelectMany((Func<IEnumerable<SectionCell>, IEnumerable<SectionCell>>)(x => x)).Skip(ResourceKeyToCellOffset(resourceID)).FirstOrDefault() is { } sectionCell)
+                                select cells ?? Enumerable.Empty<SectionCell>()).SelectMany(x => x).Skip(ResourceKeyToCellOffset(resourceID)).FirstOrDefault() is { } sectionCell)
             {
                 var configData = config.Configs;
                 if (Enumerable.Where((configData) ?? Enumerable.Empty<ConfigurationData>(), delegate (ConfigurationData x)

@@ -45,7 +45,7 @@ internal static class DataTransformRepositoryLoader
 
 	private static IEnumerable<DataTransformer> ProcessFile(string file)
 	{
-		log.DebugFormat("Processing file {0}", (object)file);
+		log.DebugFormat("Processing file {0}", file);
 		XElement root = XDocument.Load(file).Root;
 		foreach (XElement item in root.Elements((XName)"transformer"))
 		{

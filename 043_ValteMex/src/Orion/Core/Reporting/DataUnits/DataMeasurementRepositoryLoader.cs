@@ -39,7 +39,7 @@ internal static class DataMeasurementRepositoryLoader
 
 	private static IEnumerable<DataMeasurement> ProcessFile(string file)
 	{
-		log.DebugFormat("Processing file {0}", (object)file);
+		log.DebugFormat("Processing file {0}", file);
 		XElement root = XDocument.Load(file).Root;
 		foreach (XElement item in root.Elements((XName)"measurement"))
 		{

@@ -61,7 +61,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.VMAN
 
                 // The cast lets the resolution and knowledge base id be set on the returned
                 // result.
-                var result = (DiagnosticResult)this.Warning(string.Format(Resources.Vman_vCenterOnVm_Message, faultyServerNames));
+                var result = this.Warning(string.Format(Resources.Vman_vCenterOnVm_Message, faultyServerNames));
                 result.Resolution = Resources.Vman_vCenterOnVm_Resolution;
                 result.KnowledgeBaseId = "SF8012";
                 return result;
@@ -152,7 +152,7 @@ namespace ValteMex.Orion.ActiveDiagnostics.VMAN
             var suiteName = this.GetType().Name;
             var configName = typeof(VmanSuiteConfig).Name;
 
-            var result = (DiagnosticResult)this.Failure(Resources.LIBCODE_RB0_24, suiteName);
+            var result = this.Failure(Resources.LIBCODE_RB0_24, suiteName);
             result.Resolution = string.Format(Resources.LIBCODE_DB0_1, configName);
             return result;
         }

@@ -14,10 +14,10 @@ public static class ArchiveHelper
   {
     if (filePath == null)
       throw new ArgumentNullException(nameof (filePath));
-    string tempFilePath = string.Format("{0}\\{1}{2}", (object) Path.GetDirectoryName(filePath), (object) Path.GetFileNameWithoutExtension(filePath), (object) ".tmp");
+    string tempFilePath = string.Format("{0}\\{1}{2}", Path.GetDirectoryName(filePath), Path.GetFileNameWithoutExtension(filePath), ".tmp");
     using (FileStream baseOutputStream = File.Create(tempFilePath))
     {
-      using (ZipOutputStream zipOutputStream = new ZipOutputStream((Stream) baseOutputStream))
+      using (ZipOutputStream zipOutputStream = new ZipOutputStream(baseOutputStream))
       {
         using (FileStream fileStream = File.OpenRead(filePath))
         {
@@ -59,7 +59,7 @@ public static class ArchiveHelper
         string directoryName = Path.GetDirectoryName(filePath);
         using (FileStream baseInputStream = File.OpenRead(filePath))
         {
-          using (ZipInputStream zipInputStream = new ZipInputStream((Stream) baseInputStream))
+          using (ZipInputStream zipInputStream = new ZipInputStream(baseInputStream))
           {
             if (!string.IsNullOrEmpty(password))
               zipInputStream.Password = password;
@@ -98,7 +98,7 @@ public static class ArchiveHelper
     }
     catch (Exception ex)
     {
-      ArchiveHelper.log.ErrorFormat("Error on extracting file from ZIP. Error: {0}", (object) ex.ToString());
+      ArchiveHelper.log.ErrorFormat("Error on extracting file from ZIP. Error: {0}", ex.ToString());
       extracted = false;
     }
     return extracted;
@@ -116,7 +116,7 @@ public static class ArchiveHelper
       {
         using (FileStream baseInputStream = File.OpenRead(filePath))
         {
-          using (ZipInputStream zipInputStream = new ZipInputStream((Stream) baseInputStream))
+          using (ZipInputStream zipInputStream = new ZipInputStream(baseInputStream))
           {
             if (!string.IsNullOrEmpty(password))
               zipInputStream.Password = password;
@@ -148,10 +148,10 @@ public static class ArchiveHelper
     }
     catch (Exception ex)
     {
-      ArchiveHelper.log.ErrorFormat("Error on getting zipped files from ZIP. Error: {0}", (object) ex.ToString());
-      files = (Dictionary<string, byte[]>) null;
+      ArchiveHelper.log.ErrorFormat("Error on getting zipped files from ZIP. Error: {0}", ex.ToString());
+      files = null;
     }
-    return (IDictionary<string, byte[]>) files;
+    return files;
   }
 
   public static IDictionary<string, byte[]> GetZipedFilesBytes2(string filePath)
@@ -165,7 +165,7 @@ public static class ArchiveHelper
       {
         using (FileStream baseInputStream = File.OpenRead(filePath))
         {
-          using (ZipInputStream zipInputStream = new ZipInputStream((Stream) baseInputStream))
+          using (ZipInputStream zipInputStream = new ZipInputStream(baseInputStream))
           {
             ZipEntry nextEntry;
             byte[] buffer = new byte[2048];
@@ -195,10 +195,10 @@ public static class ArchiveHelper
     }
     catch (Exception ex)
     {
-      ArchiveHelper.log.ErrorFormat("Error on getting zipped files from ZIP. Error: {0}", (object) ex.ToString());
-      files = (Dictionary<string, byte[]>) null;
+      ArchiveHelper.log.ErrorFormat("Error on getting zipped files from ZIP. Error: {0}", ex.ToString());
+      files = null;
     }
-    return (IDictionary<string, byte[]>) files;
+    return files;
   }
 
   [Obsolete("Use IsPasswordProtectedFile2")]
@@ -206,7 +206,7 @@ public static class ArchiveHelper
   {
     using (FileStream baseInputStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
     {
-      using (ZipInputStream zipInputStream = new ZipInputStream((Stream) baseInputStream))
+      using (ZipInputStream zipInputStream = new ZipInputStream(baseInputStream))
       {
         try
         {
@@ -226,7 +226,7 @@ public static class ArchiveHelper
     {
       using (FileStream baseInputStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
       {
-        using (ZipInputStream zipInputStream = new ZipInputStream((Stream) baseInputStream))
+        using (ZipInputStream zipInputStream = new ZipInputStream(baseInputStream))
         {
           ZipEntry nextEntry;
           do
@@ -257,7 +257,7 @@ public static class ArchiveHelper
   [Obsolete("Use ValidateFilePassword2")]
   public static bool ValidateFilePassword(string filePath, string password)
   {
-    using (ZipInputStream zipInputStream = new ZipInputStream((Stream) File.OpenRead(filePath)))
+    using (ZipInputStream zipInputStream = new ZipInputStream(File.OpenRead(filePath)))
     {
       try
       {

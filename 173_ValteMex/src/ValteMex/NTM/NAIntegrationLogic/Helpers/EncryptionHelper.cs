@@ -14,8 +14,8 @@ public static class EncryptionHelper
     byte[] bytes = Encoding.UTF8.GetBytes(password);
     byte[] byteKey = EncryptionHelper.GetByteKey("DefaultKey");
     byte[] dst = new byte[byteKey.Length];
-    Buffer.BlockCopy((Array) byteKey, bytes.Length, (Array) dst, 0, byteKey.Length - bytes.Length);
-    Buffer.BlockCopy((Array) bytes, 0, (Array) dst, 0, bytes.Length);
+    Buffer.BlockCopy(byteKey, bytes.Length, dst, 0, byteKey.Length - bytes.Length);
+    Buffer.BlockCopy(bytes, 0, dst, 0, bytes.Length);
     return dst;
   }
 
@@ -61,9 +61,9 @@ public static class EncryptionHelper
       ICryptoTransform encryptor = cryptoServiceProvider.CreateEncryptor(cryptoServiceProvider.Key, cryptoServiceProvider.IV);
       using (MemoryStream baseStream = new MemoryStream())
       {
-        using (CryptoStream cryptoStream = new CryptoStream((Stream) baseStream, encryptor, CryptoStreamMode.Write))
+        using (CryptoStream cryptoStream = new CryptoStream(baseStream, encryptor, CryptoStreamMode.Write))
         {
-          using (StreamWriter streamWriter = new StreamWriter((Stream) cryptoStream))
+          using (StreamWriter streamWriter = new StreamWriter(cryptoStream))
             streamWriter.Write(plainText);
           array = baseStream.ToArray();
         }
@@ -102,9 +102,9 @@ public static class EncryptionHelper
       ICryptoTransform decryptor = cryptoServiceProvider.CreateDecryptor(cryptoServiceProvider.Key, cryptoServiceProvider.IV);
       using (MemoryStream memoryStream = new MemoryStream(cipherText))
       {
-        using (CryptoStream cryptoStream = new CryptoStream((Stream) memoryStream, decryptor, CryptoStreamMode.Read))
+        using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
         {
-          using (StreamReader streamReader = new StreamReader((Stream) cryptoStream))
+          using (StreamReader streamReader = new StreamReader(cryptoStream))
             end = streamReader.ReadToEnd();
         }
       }

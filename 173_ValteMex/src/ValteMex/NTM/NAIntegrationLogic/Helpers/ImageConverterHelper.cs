@@ -11,8 +11,8 @@ public static class ImageConverterHelper
   {
     using (MemoryStream memoryStream = new MemoryStream())
     {
-      using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap((Image) bmp))
-        bitmap.Save((Stream) memoryStream, ImageFormat.Jpeg);
+      using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(bmp))
+        bitmap.Save(memoryStream, ImageFormat.Jpeg);
       return Convert.ToBase64String(memoryStream.ToArray());
     }
   }
@@ -23,7 +23,7 @@ public static class ImageConverterHelper
     using (MemoryStream memoryStream = new MemoryStream(buffer, 0, buffer.Length))
     {
       memoryStream.Write(buffer, 0, buffer.Length);
-      using (Image image = Image.FromStream((Stream) memoryStream, true))
+      using (Image image = Image.FromStream(memoryStream, true))
         return new Bitmap(image);
     }
   }

@@ -23,7 +23,7 @@ public static class SerializationHelper
 
   public static string ToXmlString(object graph)
   {
-    return SerializationHelper.ToXmlString(graph, (IEnumerable<Type>) new List<Type>());
+    return SerializationHelper.ToXmlString(graph, new List<Type>());
   }
 
   public static string ToXmlString(object graph, IEnumerable<Type> knownTypes)
@@ -37,18 +37,18 @@ public static class SerializationHelper
       throw new ArgumentNullException(nameof (graph));
     if (knownTypes == null)
       throw new ArgumentNullException(nameof (knownTypes));
-    DataContractSerializer contractSerializer = !trackReferences ? new DataContractSerializer(graph.GetType(), knownTypes) : new DataContractSerializer(graph.GetType(), "ArrayOfanyType", "http://schemas.microsoft.com/2003/10/Serialization/Arrays", knownTypes, 1000000, false, true, (IDataContractSurrogate) null);
+    DataContractSerializer contractSerializer = !trackReferences ? new DataContractSerializer(graph.GetType(), knownTypes) : new DataContractSerializer(graph.GetType(), "ArrayOfanyType", "http://schemas.microsoft.com/2003/10/Serialization/Arrays", knownTypes, 1000000, false, true, null);
     using (MemoryStream baseStream = new MemoryStream())
     {
-      contractSerializer.WriteObject((Stream) baseStream, graph);
+      contractSerializer.WriteObject(baseStream, graph);
       baseStream.Position = 0L;
-      return new StreamReader((Stream) baseStream).ReadToEnd();
+      return new StreamReader(baseStream).ReadToEnd();
     }
   }
 
   public static T FromXmlString<T>(string xml)
   {
-    return SerializationHelper.FromXmlString<T>(xml, (IEnumerable<Type>) new List<Type>());
+    return SerializationHelper.FromXmlString<T>(xml, new List<Type>());
   }
 
   public static T FromXmlString<T>(string xml, IEnumerable<Type> knownTypes)
@@ -59,7 +59,7 @@ public static class SerializationHelper
       throw new ArgumentNullException(nameof (knownTypes));
     DataContractSerializer contractSerializer = new DataContractSerializer(typeof (T), knownTypes);
     using (MemoryStream memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
-      return (T) contractSerializer.ReadObject((Stream) memoryStream);
+      return (T) contractSerializer.ReadObject(memoryStream);
   }
 
   public static T FromXmlString<T>(Stream stream, IEnumerable<Type> knownTypes)

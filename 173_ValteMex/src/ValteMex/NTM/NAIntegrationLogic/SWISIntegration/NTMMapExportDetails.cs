@@ -21,12 +21,12 @@ public class NTMMapExportDetails
     if (string.IsNullOrEmpty(fileNameUnparsed))
       throw new ArgumentNullException(nameof (fileNameUnparsed));
     if (!ParseDetailsString(fileNameUnparsed))
-      throw new InvalidCastException(string.Format("String with the export details has invalid format. Unparsed string: {0}", (object) fileNameUnparsed));
+      throw new InvalidCastException(string.Format("String with the export details has invalid format. Unparsed string: {0}", fileNameUnparsed));
   }
 
   public string MergeDetailsString()
   {
-    return string.Format("{0}{1}|{2}|{3}|{4}", (object) ValidateCustomText(MapName), (object) NTM.NAIntegrationLogic.Helpers.TransferHelper.ProxyFileExtesion, (object) NAMapId, (object) IsNew, (object) NACreationDate.ToUniversalTime().ToString((IFormatProvider) DateTimeFormatInfo.InvariantInfo));
+    return string.Format("{0}{1}|{2}|{3}|{4}", ValidateCustomText(MapName), Helpers.TransferHelper.ProxyFileExtesion, NAMapId, IsNew, NACreationDate.ToUniversalTime().ToString(DateTimeFormatInfo.InvariantInfo));
   }
 
   private bool ParseDetailsString(string fileNameUnparsed)
@@ -40,7 +40,7 @@ public class NTMMapExportDetails
       MapName = strArray[0].Replace(NTM.NAIntegrationLogic.Helpers.TransferHelper.ProxyFileExtesion, string.Empty);
       NAMapId = strArray[1];
       bool.TryParse(strArray[2], out IsNew);
-      if (DateTime.TryParse(strArray[3], (IFormatProvider) DateTimeFormatInfo.InvariantInfo, DateTimeStyles.AdjustToUniversal, out NACreationDate))
+      if (DateTime.TryParse(strArray[3], DateTimeFormatInfo.InvariantInfo, DateTimeStyles.AdjustToUniversal, out NACreationDate))
         NACreationDate = NACreationDate.ToLocalTime();
       else
         NACreationDate = DateTime.Now;

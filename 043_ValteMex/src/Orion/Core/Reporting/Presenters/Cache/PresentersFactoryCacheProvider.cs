@@ -20,7 +20,7 @@ namespace ValteMex.Orion.Core.Reporting.Presenters.Cache
         /// </summary>
         public static IPresentersFactoryCache GetCache()
         {
-            return CacheEnabled ? (IPresentersFactoryCache)PresentersFactoryPerRequestCache.Instance : NullPresentersFactoryCache.Instance;
+            return CacheEnabled ? PresentersFactoryPerRequestCache.Instance : NullPresentersFactoryCache.Instance;
         }
     }
 }

@@ -165,7 +165,7 @@ namespace ValteMex.Orion.Core.Common.Configuration
 		/// A stored CredentialId of 0 means no credential and is exposed as null, so callers test
 		/// HasValue rather than comparing to 0.
 		/// </summary>
-		public int? CredentialId => _state.CredentialId != 0 ? _state.CredentialId : (int?)null;
+		public int? CredentialId => _state.CredentialId != 0 ? _state.CredentialId : null;
 		public bool BypassOnLocal => _state.BypassOnLocal;
 
 		public string[] BypassOnLocalExceptions

@@ -90,13 +90,13 @@ public class ProxyNodeData
     {
       if (NodeStyleImageByte == null)
         return null;
-      return new System.Drawing.Bitmap((Stream) new MemoryStream(NodeStyleImageByte));
+      return new System.Drawing.Bitmap(new MemoryStream(NodeStyleImageByte));
     }
     set
     {
       using (MemoryStream memoryStream = new MemoryStream())
       {
-        value.Save((Stream) memoryStream, ImageFormat.Bmp);
+        value.Save(memoryStream, ImageFormat.Bmp);
         NodeStyleImageByte = memoryStream.ToArray();
       }
     }

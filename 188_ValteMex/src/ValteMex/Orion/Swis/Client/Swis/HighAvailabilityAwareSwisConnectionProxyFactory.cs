@@ -284,7 +284,7 @@ namespace ValteMex.Orion.Swis.Client.Swis
 
             public override IDictionary<string, object> Read(string uri)
             {
-                return Wrap(x => (IDictionary<string, object>)x.Read(uri));
+                return Wrap(x => x.Read(uri));
             }
 
             public override void Update(string uri, IDictionary<string, object> propertiesToUpdate)

@@ -100,7 +100,7 @@ namespace ValteMex.Orion.Core.Common.Indications
 
         public static PropertyBag GetIndicationProperties()
         {
-            return FixIndicationProperties((PropertyBag) null);
+            return FixIndicationProperties(null);
         }
 
         /// <summary>

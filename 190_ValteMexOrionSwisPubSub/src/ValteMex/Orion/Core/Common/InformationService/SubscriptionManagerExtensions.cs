@@ -39,7 +39,7 @@ namespace ValteMex.Orion.Core.Common.InformationService
 			{
 				var subscriptionId = new SubscriptionId(owner, uniqueName);
 				subscriptionManager.Subscribe(subscriptionId, new ObserverSubscriber(observer), new SubscriberConfiguration { SubscriptionQuery = subscriptionQuery });
-				return (Action)(() => SafeUnsubscribe(subscriptionManager, subscriptionId));
+				return () => SafeUnsubscribe(subscriptionManager, subscriptionId);
 			});
 		}
 
@@ -61,7 +61,7 @@ namespace ValteMex.Orion.Core.Common.InformationService
 			}
 			catch (Exception ex)
 			{
-				Log.Warn((object)("An error occurred during unsubscribe of subscription '" + subscriptionId + "'."), ex);
+				Log.Warn("An error occurred during unsubscribe of subscription '" + subscriptionId + "'.", ex);
 			}
 		}
 	}

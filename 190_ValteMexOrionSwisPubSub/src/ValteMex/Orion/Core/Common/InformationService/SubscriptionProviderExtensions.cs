@@ -86,7 +86,7 @@ namespace ValteMex.Orion.Core.Common.InformationService
 			return Observable.Create((IObserver<Indication> observer) =>
 			{
 				string subscriptionUri = subscriptionProvider.Subscribe(susbcriptionQuery, new ReactiveNotificationSubscriber(observer));
-				return (Action)(() => SafeUnsubscribe(subscriptionProvider, subscriptionUri));
+				return () => SafeUnsubscribe(subscriptionProvider, subscriptionUri);
 			});
 		}
 
@@ -96,7 +96,7 @@ namespace ValteMex.Orion.Core.Common.InformationService
 			return Observable.Create((IObserver<List<Indication>> observer) =>
 			{
 				string subscriptionUri = subscriptionProvider.SubscribeBulk(susbcriptionQuery, new ReactiveNotificationSubscriber(observer));
-				return (Action)(() => SafeUnsubscribe(subscriptionProvider, subscriptionUri));
+				return () => SafeUnsubscribe(subscriptionProvider, subscriptionUri);
 			});
 		}
 
@@ -112,7 +112,7 @@ namespace ValteMex.Orion.Core.Common.InformationService
 			}
 			catch (Exception ex)
 			{
-				Log.Warn((object)("An error occurred during unsubscribe subscription with URI '" + subscriptionUri + "'."), ex);
+				Log.Warn("An error occurred during unsubscribe subscription with URI '" + subscriptionUri + "'.", ex);
 			}
 		}
 	}
