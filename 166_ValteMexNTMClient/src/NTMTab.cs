@@ -80,9 +80,9 @@ namespace ValteMex.NTM.Client
                 {
                     Location = new System.Drawing.Point(5, 5),
                     Width = this.Width - 23,
-                    Anchor = (((System.Windows.Forms.AnchorStyles.Top |
+                    Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top |
                                                                      System.Windows.Forms.AnchorStyles.Left)
-                                                                    | System.Windows.Forms.AnchorStyles.Right)),
+                                                                    | System.Windows.Forms.AnchorStyles.Right)))),
                 };
                 mapHistoryPanel.MergeScheduledResults += (sender, e) =>
                 {
@@ -129,9 +129,9 @@ namespace ValteMex.NTM.Client
                 LearnMore = Resources.LSGUICODE_PH0_7,
                 Location = new System.Drawing.Point(10, height + 5),
                 Width = this.Width - 33,
-                Anchor = (((System.Windows.Forms.AnchorStyles.Top |
+                Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top |
                                                                  System.Windows.Forms.AnchorStyles.Left)
-                                                                | System.Windows.Forms.AnchorStyles.Right)),
+                                                                | System.Windows.Forms.AnchorStyles.Right)))),
             };
             this.Controls.Add(informationPanel);
             informationPanel.BringToFront();

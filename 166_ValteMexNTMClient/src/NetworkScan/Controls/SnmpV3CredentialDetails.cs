@@ -289,8 +289,8 @@ namespace ValteMex.NTM.Client.NetworkScan.Controls
             // 
             // contextTextBox
             // 
-            this.contextTextBox.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right);
+            this.contextTextBox.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                        | System.Windows.Forms.AnchorStyles.Right)));
             this.contextTextBox.Location = new System.Drawing.Point(2, 68);
             this.contextTextBox.MaxLength = 50;
             this.contextTextBox.Name = "contextTextBox";
@@ -321,8 +321,8 @@ namespace ValteMex.NTM.Client.NetworkScan.Controls
             // 
             // userNameTextBox
             // 
-            this.userNameTextBox.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right);
+            this.userNameTextBox.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                        | System.Windows.Forms.AnchorStyles.Right)));
             this.userNameTextBox.Location = new System.Drawing.Point(2, 16);
             this.userNameTextBox.Margin = new System.Windows.Forms.Padding(0, 0, 0, 0);
             this.userNameTextBox.MaxLength = 50;
@@ -344,9 +344,9 @@ namespace ValteMex.NTM.Client.NetworkScan.Controls
             // 
             // tableLayoutPanel1
             // 
-            this.tableLayoutPanel1.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
-            | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right);
+            this.tableLayoutPanel1.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
             this.tableLayoutPanel1.ColumnCount = 2;
             this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
             this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
@@ -400,8 +400,8 @@ namespace ValteMex.NTM.Client.NetworkScan.Controls
             // 
             // passwordPrivacyTextBox
             // 
-            this.passwordPrivacyTextBox.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right);
+            this.passwordPrivacyTextBox.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                        | System.Windows.Forms.AnchorStyles.Right)));
             this.passwordPrivacyTextBox.Location = new System.Drawing.Point(9, 62);
             this.passwordPrivacyTextBox.Margin = new System.Windows.Forms.Padding(0, 0, 0, 0);
             this.passwordPrivacyTextBox.MaxLength = 50;
@@ -468,8 +468,8 @@ namespace ValteMex.NTM.Client.NetworkScan.Controls
             // 
             // passwordAuthenTextBox
             // 
-            this.passwordAuthenTextBox.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right);
+            this.passwordAuthenTextBox.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                        | System.Windows.Forms.AnchorStyles.Right)));
             this.passwordAuthenTextBox.Location = new System.Drawing.Point(11, 62);
             this.passwordAuthenTextBox.Margin = new System.Windows.Forms.Padding(0, 0, 0, 0);
             this.passwordAuthenTextBox.MaxLength = 50;

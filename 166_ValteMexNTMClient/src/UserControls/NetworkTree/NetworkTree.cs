@@ -176,8 +176,8 @@ namespace ValteMex.NTM.Client.UserControls.NetworkTree
             // is compared with the Id of each hidden map node. A device row is hidden while its
             // map node is hidden.
             foreach (var node in ultraTree.Nodes)
-                foreach (var child in node.Nodes)
-                    child.Visible = !mapData.Nodes.Where(n => n.Hidden).Any(n => child.Key.Split('|')[1].Equals(n.Id.ToString(CultureInfo.InvariantCulture)));
+                foreach (var child in ((UltraTreeNode)node).Nodes)
+                    (child as UltraTreeNode).Visible = !mapData.Nodes.Where(n => n.Hidden).Any(n => (child as UltraTreeNode).Key.Split('|')[1].Equals(n.Id.ToString(CultureInfo.InvariantCulture)));
 
             // A group is visible only if at least one device under it is visible. The select-all
             // row has no children and is hidden here, then shown again below when needed.
@@ -280,7 +280,7 @@ namespace ValteMex.NTM.Client.UserControls.NetworkTree
             var customProperies = new List<CustomProperty>();
             // Custom property names are taken from the first node only, and Nodes must really be a
             // List<NodeData> here.
-            if (mapData.Nodes.Count > 0)
+            if ((mapData.Nodes as List<NodeData>).Count > 0)
                 customProperies = ((mapData.Nodes as List<NodeData>)[0]).DiscoveryResult.CustomProperties;
 
             // The first custom property gets Id 3, the next 4, and so on.
@@ -300,7 +300,7 @@ namespace ValteMex.NTM.Client.UserControls.NetworkTree
             UltraTreeNode rootNode;
             var rootNodes = new List<UltraTreeNode>();
 
-            mapData.Nodes.ForEach(n => { n.DiscoveryResult.Roles = n.DiscoveryResult.SortRoles(); });
+            (mapData.Nodes as List<NodeData>).ForEach(n => { n.DiscoveryResult.Roles = n.DiscoveryResult.SortRoles(); });
 
             if (groupByVendor == dropDownItem)
             {
@@ -996,7 +996,7 @@ namespace ValteMex.NTM.Client.UserControls.NetworkTree
             NodeEventArgs clonedArgs = new NodeEventArgs(new UltraTreeNode(args.TreeNode.Key));
             clonedArgs.TreeNode.CheckedState = args.TreeNode.CheckedState;
             var cloenNodes = new List<UltraTreeNode>();
-            (args.TreeNode.Nodes.Cast<UltraTreeNode>()).ToList().ForEach(n => { cloenNodes.Add(new UltraTreeNode(n.Key)); });
+            ((args.TreeNode.Nodes as IEnumerable).Cast<UltraTreeNode>()).ToList().ForEach(n => { cloenNodes.Add(new UltraTreeNode(n.Key)); });
             if (clonedArgs.TreeNode.CheckedState == CheckState.Checked)
             {
                 foreach (var node in cloenNodes.ToList())
@@ -1439,7 +1439,7 @@ namespace ValteMex.NTM.Client.UserControls.NetworkTree
             // GroupComboBox
             // 
             resources.ApplyResources(this.GroupComboBox, "GroupComboBox");
-            this.GroupComboBox.BackColor = System.Drawing.Color.FromArgb(((byte)(246)), ((byte)(246)), ((byte)(246)));
+            this.GroupComboBox.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(246)))), ((int)(((byte)(246)))), ((int)(((byte)(246)))));
             this.GroupComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.GroupComboBox.FormattingEnabled = true;
             this.GroupComboBox.Name = "GroupComboBox";

@@ -267,7 +267,7 @@ namespace ValteMex.NTM.Client.UserControls.SidebarControls
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.BackColor = System.Drawing.Color.Transparent;
-            this.BorderColor = System.Drawing.Color.FromArgb(((byte)(198)), ((byte)(200)), ((byte)(204)));
+            this.BorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(198)))), ((int)(((byte)(200)))), ((int)(((byte)(204)))));
             this.MinExpandedHeight = 310;
             this.Name = "MapLayoutsUserControl";
             this.Size = new System.Drawing.Size(278, 400);

@@ -234,7 +234,7 @@ namespace ValteMex.NTM.Client.UserControls.SidebarControls
             // 
             resources.ApplyResources(this, "$this");
             this.BackColor = System.Drawing.Color.Transparent;
-            this.BorderColor = System.Drawing.Color.FromArgb(((byte)(198)), ((byte)(200)), ((byte)(204)));
+            this.BorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(198)))), ((int)(((byte)(200)))), ((int)(((byte)(204)))));
             this.HeaderText = "headerLabel4";
             this.MinExpandedHeight = 350;
             this.Name = "NetworkTreeSidebarControl";
