@@ -127,7 +127,7 @@ namespace ValteMex.Orion.Collector.Plugins
                                    {
                                        GroupID = curGroupID,
                                        GroupKeyValues = pollerAssignment.GroupKeyValues
-                        };
+                                   };
                     }
                     groupEntityIDs.Add(pollerAssignment.NetObjectID);
                     var newAssignment = new PollerAssignment

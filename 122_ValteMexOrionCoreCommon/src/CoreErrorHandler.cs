@@ -66,7 +66,7 @@ namespace ValteMex.Orion.Core.Common
 			// with its stack trace.
 			return exception == null || log.IsDebugEnabled
 				? exception
-                : string.Format("{0}: {1}", exception.GetType().FullName, exception.Message);
+				: string.Format("{0}: {1}", exception.GetType().FullName, exception.Message);
 		}
 
 		/// <summary>

@@ -31,7 +31,7 @@ namespace ValteMex.AgentManagement.Messaging.Contract.Configuration
 				Uri = appSettings[Constants.MessagingServiceUri]
 					?? throw new ConfigurationErrorsException(string.Format(
 						"Required parameter '{0}' is missing from appSettings section.",
-                        Constants.MessagingServiceUri))
+						Constants.MessagingServiceUri))
 			};
 		}
 	}

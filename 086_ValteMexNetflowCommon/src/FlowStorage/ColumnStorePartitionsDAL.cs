@@ -50,7 +50,7 @@ namespace ValteMex.Netflow.Common.FlowStorage
 							PartitionNumber = Convert.ToInt32(reader["PartitionNumber"]),
 							PartitionBoundary = reader["PartitionBoundary"] == DBNull.Value
 								? null
-                                : Convert.ToDateTime(reader["PartitionBoundary"]),
+								: Convert.ToDateTime(reader["PartitionBoundary"]),
 							RowCount = Convert.ToInt64(reader["RowCount"]),
 						});
 					}

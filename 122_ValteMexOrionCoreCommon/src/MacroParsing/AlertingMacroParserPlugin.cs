@@ -68,21 +68,21 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
       this.strategies = new Dictionary<string, Func<string>>(StringComparer.OrdinalIgnoreCase);
       this.strategies["AlertID"] = () =>
       {
-          // A missing ID gives an empty string, not null, so the macro still counts as resolved with
-          // empty text.
-          return !this.context.AlertID.HasValue ? string.Empty : this.context.AlertID.ToString();
+        // A missing ID gives an empty string, not null, so the macro still counts as resolved with
+        // empty text.
+        return !this.context.AlertID.HasValue ? string.Empty : this.context.AlertID.ToString();
       };
       this.strategies["AlertDefID"] = () =>
       {
-          return this.context.AlertDefID == Guid.Empty ? string.Empty : this.context.AlertDefID.ToString();
+        return this.context.AlertDefID == Guid.Empty ? string.Empty : this.context.AlertDefID.ToString();
       };
       this.strategies["AlertObjectID"] = () =>
       {
-          return !this.context.AlertObjectID.HasValue ? string.Empty : this.context.AlertObjectID.ToString();
+        return !this.context.AlertObjectID.HasValue ? string.Empty : this.context.AlertObjectID.ToString();
       };
       this.strategies["AlertActiveID"] = () =>
       {
-          return !this.context.AlertActiveID.HasValue ? string.Empty : this.context.AlertActiveID.ToString();
+        return !this.context.AlertActiveID.HasValue ? string.Empty : this.context.AlertActiveID.ToString();
       };
       this.strategies["AlertName"] = () => this.context.AlertName;
       this.strategies["AlertDescription"] = () => this.context.AlertDescription;
@@ -91,9 +91,9 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
       this.strategies["Severity"] = () => this.context.Severity.ToString();
       this.strategies["LastEdit"] = () =>
       {
-          // ToLocalTime treats an Unspecified-kind value as UTC and leaves a Local-kind value
-          // unchanged.
-          return this.context.LastEdit.ToLocalTime().ToString(CultureInfo.CurrentUICulture);
+        // ToLocalTime treats an Unspecified-kind value as UTC and leaves a Local-kind value
+        // unchanged.
+        return this.context.LastEdit.ToLocalTime().ToString(CultureInfo.CurrentUICulture);
       };
       this.strategies["AlertTriggerTime"] = new Func<string>(this.GetAlertTriggerTimeString);
       this.strategies["LongAlertTriggerTime"] = new Func<string>(this.GetAlertTriggerTimeStringLong);
@@ -107,8 +107,8 @@ namespace ValteMex.Orion.Core.Common.MacroParsing
       this.strategies["TimeOfDay"] = () => this.GetTimeOfDay(this.context.AlertID);
       this.strategies["AlertDetailsUrl"] = () =>
       {
-          // The details link uses the alert object ID, not AlertID.
-          return !this.context.AlertObjectID.HasValue ? string.Empty : string.Format("{0}/Orion/View.aspx?NetObject=AAT:{1}", MacroParserPluginHelper.WebSiteAddress, context.AlertObjectID);
+        // The details link uses the alert object ID, not AlertID.
+        return !this.context.AlertObjectID.HasValue ? string.Empty : string.Format("{0}/Orion/View.aspx?NetObject=AAT:{1}", MacroParserPluginHelper.WebSiteAddress, context.AlertObjectID);
       };
       this.strategies["DownTime"] = new Func<string>(this.GetDownTimeString);
     }

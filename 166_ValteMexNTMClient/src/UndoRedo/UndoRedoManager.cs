@@ -41,7 +41,7 @@ namespace ValteMex.NTM.Client.UndoRedo
 		{
 			undoStack.Push(command);
 			redoStack.Clear();
-            historyService.RedoStack.Clear();
+			historyService.RedoStack.Clear();
 
 			Log.DebugFormat("UndoRedoManager.AddCommand {0}: UndoStack {1}, HistoryServices.UndoStack.Count {2}",
 				command.CommandName, UndoStackCount, historyService.UndoStack.Count);

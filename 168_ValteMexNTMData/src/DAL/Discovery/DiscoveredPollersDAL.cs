@@ -107,23 +107,23 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       this.InitValidator();
       return this.sqlHelper.ExecuteReader<List<StoredDiscoveredPoller>>(null, "SELECT * FROM [DiscoveredPollers]", reader =>
       {
-          List<StoredDiscoveredPoller> storedDiscoveredPollerList = new List<StoredDiscoveredPoller>();
-          while (reader.Read())
-          {
-              int id = reader.GetInt32(0);
-              int netObjectId = reader.GetInt32(1);
-              // A NULL NetObjectType or PollerType is read as an empty string, so callers never see
-              // null in these two fields.
-              string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
-              string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
-              StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
-              discoveredPoller.Id = id;
-              discoveredPoller.NetObjectId = netObjectId;
-              discoveredPoller.NetObjectType = netObjectType;
-              discoveredPoller.PollerType = pollerType;
-              storedDiscoveredPollerList.Add(discoveredPoller);
-          }
-          return storedDiscoveredPollerList;
+        List<StoredDiscoveredPoller> storedDiscoveredPollerList = new List<StoredDiscoveredPoller>();
+        while (reader.Read())
+        {
+          int id = reader.GetInt32(0);
+          int netObjectId = reader.GetInt32(1);
+          // A NULL NetObjectType or PollerType is read as an empty string, so callers never see
+          // null in these two fields.
+          string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
+          string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
+          StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
+          discoveredPoller.Id = id;
+          discoveredPoller.NetObjectId = netObjectId;
+          discoveredPoller.NetObjectType = netObjectType;
+          discoveredPoller.PollerType = pollerType;
+          storedDiscoveredPollerList.Add(discoveredPoller);
+        }
+        return storedDiscoveredPollerList;
       }, Array.Empty<System.Data.Common.DbParameter>());
     }
 
@@ -144,21 +144,21 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       string query = string.Format("SELECT * FROM DiscoveredPollers WHERE NetObjectId in ({0})", s);
       return this.sqlHelper.ExecuteReader<List<StoredDiscoveredPoller>>(null, query, reader =>
       {
-          List<StoredDiscoveredPoller> discoveredPollerList = new List<StoredDiscoveredPoller>();
-          while (reader.Read())
-          {
-              int id = reader.GetInt32(0);
-              int netObjectId = reader.GetInt32(1);
-              string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
-              string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
-              StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
-              discoveredPoller.Id = id;
-              discoveredPoller.NetObjectId = netObjectId;
-              discoveredPoller.NetObjectType = netObjectType;
-              discoveredPoller.PollerType = pollerType;
-              discoveredPollerList.Add(discoveredPoller);
-          }
-          return discoveredPollerList;
+        List<StoredDiscoveredPoller> discoveredPollerList = new List<StoredDiscoveredPoller>();
+        while (reader.Read())
+        {
+          int id = reader.GetInt32(0);
+          int netObjectId = reader.GetInt32(1);
+          string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
+          string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
+          StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
+          discoveredPoller.Id = id;
+          discoveredPoller.NetObjectId = netObjectId;
+          discoveredPoller.NetObjectType = netObjectType;
+          discoveredPoller.PollerType = pollerType;
+          discoveredPollerList.Add(discoveredPoller);
+        }
+        return discoveredPollerList;
       }, Array.Empty<System.Data.Common.DbParameter>());
     }
 
@@ -176,21 +176,21 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       };
       return this.sqlHelper.ExecuteReader<List<StoredDiscoveredPoller>>(null, "SELECT * FROM [DiscoveredPollers] WHERE NetObjectId = @netObjId AND  NetObjectType = @netObjType", reader =>
       {
-          List<StoredDiscoveredPoller> discoveredPollerList = new List<StoredDiscoveredPoller>();
-          while (reader.Read())
-          {
-              int id = reader.GetInt32(0);
-              int netObjectId = reader.GetInt32(1);
-              string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
-              string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
-              StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
-              discoveredPoller.Id = id;
-              discoveredPoller.NetObjectId = netObjectId;
-              discoveredPoller.NetObjectType = netObjectType;
-              discoveredPoller.PollerType = pollerType;
-              discoveredPollerList.Add(discoveredPoller);
-          }
-          return discoveredPollerList;
+        List<StoredDiscoveredPoller> discoveredPollerList = new List<StoredDiscoveredPoller>();
+        while (reader.Read())
+        {
+          int id = reader.GetInt32(0);
+          int netObjectId = reader.GetInt32(1);
+          string netObjectType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, string.Empty);
+          string pollerType = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 3, string.Empty);
+          StoredDiscoveredPoller discoveredPoller = new StoredDiscoveredPoller();
+          discoveredPoller.Id = id;
+          discoveredPoller.NetObjectId = netObjectId;
+          discoveredPoller.NetObjectType = netObjectType;
+          discoveredPoller.PollerType = pollerType;
+          discoveredPollerList.Add(discoveredPoller);
+        }
+        return discoveredPollerList;
       }, parameters);
     }
 
@@ -213,22 +213,22 @@ namespace ValteMex.NTM.Data.DAL.Discovery
         // lists that are being built.
         bool flag = storedPollers.Any<StoredDiscoveredPoller>(stored =>
         {
-            if (stored.PollerType == poller.PollerType)
-                return stored.NetObjectId == poller.NetObjectId;
-            return false;
+          if (stored.PollerType == poller.PollerType)
+            return stored.NetObjectId == poller.NetObjectId;
+          return false;
         });
         if (!flag && !toInsert.Any<StoredDiscoveredPoller>(stored =>
         {
-            if (stored.PollerType == poller.PollerType)
-                return stored.NetObjectId == poller.NetObjectId;
-            return false;
+          if (stored.PollerType == poller.PollerType)
+            return stored.NetObjectId == poller.NetObjectId;
+          return false;
         }))
           toInsert.Add(poller);
         else if (!toUpdate.Any<StoredDiscoveredPoller>(stored =>
         {
-            if (stored.PollerType == poller.PollerType)
-                return stored.NetObjectId == poller.NetObjectId;
-            return false;
+          if (stored.PollerType == poller.PollerType)
+            return stored.NetObjectId == poller.NetObjectId;
+          return false;
         }))
           toUpdate.Add(poller);
       }

@@ -65,21 +65,21 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       this.InitValidator();
       return this.sqlHelper.ExecuteReader<List<StoredDiscoveredVolume>>(null, "SELECT DiscoveredNodeId, VolumeIndex, VolumeDescription\r\n                                FROM [DiscoveredVolumes]", reader =>
       {
-          List<StoredDiscoveredVolume> storedDiscoveredVolumeList = new List<StoredDiscoveredVolume>();
-          while (reader.Read())
-          {
-              int discoveredNodeId = reader.GetInt32(0);
-              int volumeIndex = reader.GetInt32(1);
-              // Unlike the poller readers, a NULL description stays null here instead of becoming an
-              // empty string.
-              string volumeDescription = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, null);
-              StoredDiscoveredVolume discoveredVolume = new StoredDiscoveredVolume();
-              discoveredVolume.DiscoveredNodeId = discoveredNodeId;
-              discoveredVolume.VolumeIndex = volumeIndex;
-              discoveredVolume.VolumeDescription = volumeDescription;
-              storedDiscoveredVolumeList.Add(discoveredVolume);
-          }
-          return storedDiscoveredVolumeList;
+        List<StoredDiscoveredVolume> storedDiscoveredVolumeList = new List<StoredDiscoveredVolume>();
+        while (reader.Read())
+        {
+          int discoveredNodeId = reader.GetInt32(0);
+          int volumeIndex = reader.GetInt32(1);
+          // Unlike the poller readers, a NULL description stays null here instead of becoming an
+          // empty string.
+          string volumeDescription = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, null);
+          StoredDiscoveredVolume discoveredVolume = new StoredDiscoveredVolume();
+          discoveredVolume.DiscoveredNodeId = discoveredNodeId;
+          discoveredVolume.VolumeIndex = volumeIndex;
+          discoveredVolume.VolumeDescription = volumeDescription;
+          storedDiscoveredVolumeList.Add(discoveredVolume);
+        }
+        return storedDiscoveredVolumeList;
       }, Array.Empty<System.Data.Common.DbParameter>());
     }
 
@@ -94,19 +94,19 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       string query = string.Format("SELECT DiscoveredNodeId, VolumeIndex, VolumeDescription\r\n                                FROM [DiscoveredVolumes] WHERE DiscoveredNodeId in ({0})", s);
       return this.sqlHelper.ExecuteReader<List<StoredDiscoveredVolume>>(null, query, reader =>
       {
-          List<StoredDiscoveredVolume> discoveredVolumeList = new List<StoredDiscoveredVolume>();
-          while (reader.Read())
-          {
-              int discoveredNodeId = reader.GetInt32(0);
-              int volumeIndex = reader.GetInt32(1);
-              string volumeDescription = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, null);
-              StoredDiscoveredVolume discoveredVolume = new StoredDiscoveredVolume();
-              discoveredVolume.DiscoveredNodeId = discoveredNodeId;
-              discoveredVolume.VolumeIndex = volumeIndex;
-              discoveredVolume.VolumeDescription = volumeDescription;
-              discoveredVolumeList.Add(discoveredVolume);
-          }
-          return discoveredVolumeList;
+        List<StoredDiscoveredVolume> discoveredVolumeList = new List<StoredDiscoveredVolume>();
+        while (reader.Read())
+        {
+          int discoveredNodeId = reader.GetInt32(0);
+          int volumeIndex = reader.GetInt32(1);
+          string volumeDescription = DirectDatabaseAccessorBase.ValueOrDefault<string>(reader, 2, null);
+          StoredDiscoveredVolume discoveredVolume = new StoredDiscoveredVolume();
+          discoveredVolume.DiscoveredNodeId = discoveredNodeId;
+          discoveredVolume.VolumeIndex = volumeIndex;
+          discoveredVolume.VolumeDescription = volumeDescription;
+          discoveredVolumeList.Add(discoveredVolume);
+        }
+        return discoveredVolumeList;
       }, Array.Empty<System.Data.Common.DbParameter>());
     }
 
@@ -143,22 +143,22 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       {
         bool flag = storedVolumes.Any<StoredDiscoveredVolume>(stored =>
         {
-            if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
-                return stored.VolumeIndex == volume.VolumeIndex;
-            return false;
+          if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
+            return stored.VolumeIndex == volume.VolumeIndex;
+          return false;
         });
         if (!flag && !toInsert.Any<StoredDiscoveredVolume>(stored =>
         {
-            if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
-                return stored.VolumeIndex == volume.VolumeIndex;
-            return false;
+          if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
+            return stored.VolumeIndex == volume.VolumeIndex;
+          return false;
         }))
           toInsert.Add(volume);
         else if (!toUpdate.Any<StoredDiscoveredVolume>(stored =>
         {
-            if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
-                return stored.VolumeIndex == volume.VolumeIndex;
-            return false;
+          if (stored.DiscoveredNodeId == volume.DiscoveredNodeId)
+            return stored.VolumeIndex == volume.VolumeIndex;
+          return false;
         }))
           toUpdate.Add(volume);
       }

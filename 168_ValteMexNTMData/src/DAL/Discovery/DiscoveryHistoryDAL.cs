@@ -31,17 +31,17 @@ namespace ValteMex.NTM.Data.DAL.Discovery
       if (withDeleted)
         return this.sqlHelper.ExecuteReader<List<DiscoveryHistory>>(null, "SELECT * FROM DiscoveryHistory order by DateCreated desc", reader =>
         {
-            List<DiscoveryHistory> discoveryHistoryList = new List<DiscoveryHistory>();
-            while (reader.Read())
-                discoveryHistoryList.Add(this.ReadHistory(reader));
-            return discoveryHistoryList;
+          List<DiscoveryHistory> discoveryHistoryList = new List<DiscoveryHistory>();
+          while (reader.Read())
+            discoveryHistoryList.Add(this.ReadHistory(reader));
+          return discoveryHistoryList;
         }, Array.Empty<System.Data.Common.DbParameter>());
       return this.sqlHelper.ExecuteReader<List<DiscoveryHistory>>(null, "SELECT * FROM DiscoveryHistory WHERE IsDeleted = @isDeleted order by DateCreated desc", reader =>
       {
-          List<DiscoveryHistory> discoveryHistoryList = new List<DiscoveryHistory>();
-          while (reader.Read())
-              discoveryHistoryList.Add(this.ReadHistory(reader));
-          return discoveryHistoryList;
+        List<DiscoveryHistory> discoveryHistoryList = new List<DiscoveryHistory>();
+        while (reader.Read())
+          discoveryHistoryList.Add(this.ReadHistory(reader));
+        return discoveryHistoryList;
       }, this.provider.ProvideDbParameter("@isDeleted", false));
     }
 
@@ -54,10 +54,10 @@ namespace ValteMex.NTM.Data.DAL.Discovery
     {
       return this.sqlHelper.ExecuteReader<DiscoveryHistory>(null, "SELECT * FROM DiscoveryHistory WHERE DateCreated = @date", reader =>
       {
-          DiscoveryHistory discoveryHistory = null;
-          while (reader.Read())
-              discoveryHistory = this.ReadHistory(reader);
-          return discoveryHistory;
+        DiscoveryHistory discoveryHistory = null;
+        while (reader.Read())
+          discoveryHistory = this.ReadHistory(reader);
+        return discoveryHistory;
       }, this.provider.ProvideDbParameter("@date", DbType.DateTime, date));
     }
 
@@ -69,10 +69,10 @@ namespace ValteMex.NTM.Data.DAL.Discovery
     {
       return this.sqlHelper.ExecuteReader<DiscoveryHistory>(null, "SELECT * FROM DiscoveryHistory WHERE Id = @id", reader =>
       {
-          DiscoveryHistory discoveryHistory = null;
-          while (reader.Read())
-              discoveryHistory = this.ReadHistory(reader);
-          return discoveryHistory;
+        DiscoveryHistory discoveryHistory = null;
+        while (reader.Read())
+          discoveryHistory = this.ReadHistory(reader);
+        return discoveryHistory;
       }, this.provider.ProvideDbParameter("@id", DbType.Int32, id));
     }
 
