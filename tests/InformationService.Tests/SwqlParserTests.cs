@@ -120,6 +120,15 @@ namespace InformationService.Tests
         }
 
         [Fact]
+        public void SubscriptionValidator_LogOnlyModeGoesOnPastAMissingEntity()
+        {
+            var query = SubscriptionSWQLParser.Parse("SUBSCRIBE CHANGES TO Test.Missing WHEN Name = 'a'");
+
+            // Log-only: the missing entity is logged, not thrown, and the property is not checked against it.
+            SubscriptionValidator.Validate(query, QueryProcessorTests.LoadSchema(), true);
+        }
+
+        [Fact]
         public void MalformedSubscription_IsRefused()
         {
             var error = Assert.Throws<ValteMex.Data.Query.ParserException>(() => SubscriptionSWQLParser.Parse("SUBSCRIBE ON WHERE"));

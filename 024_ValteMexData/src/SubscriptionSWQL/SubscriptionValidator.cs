@@ -113,8 +113,9 @@ namespace ValteMex.Data.SubscriptionSWQL
         
         private void ValidateProperty(QualifiedName propertyName)
         {
-            // This keeps None free of lookups against a type that may be null.
-            if (_strictMode == StrictMode.None)
+            // This keeps None free of lookups against a type that may be null, and LogOnly past a
+            // missing entity type, which the constructor has already logged.
+            if (_strictMode == StrictMode.None || _entityType == null)
             {
                 return;
             }
