@@ -150,6 +150,7 @@ namespace ValteMex.Data.SubscriptionSWQL
                     if (navigationProperty == null)
                     {
                         ReportError(string.Format(@"Entity {0} does not have navigation property {1}.", currentEntityType.Identity, prefixComponent));
+                        return;
                     }
 
                     currentEntityType = navigationProperty.TargetEntityType;
