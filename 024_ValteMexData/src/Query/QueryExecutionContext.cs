@@ -310,17 +310,17 @@ namespace ValteMex.Data.Query
                 return;
             }
 
-            // Checks the flag under the same lock as disposal, to avoid cancelling a source that
-            // has already been disposed.
+            // Checks the flag and cancels under the same lock as disposal, to avoid cancelling a
+            // source that has already been disposed.
             lock (this.OperationToken)
             {
                 if (this.tokenDisposed)
                 {
                     return;
                 }
-            }
 
-            this.cancel.Value.Cancel();
+                this.cancel.Value.Cancel();
+            }
         }
 
         /// <summary>
