@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using ValteMex.Data.Query.Processor;
 using ValteMex.Data.SubscriptionSWQL;
 using ValteMex.Data.SubscriptionSWQL.AST;
 using ValteMex.Data.SWQL;
@@ -54,6 +55,19 @@ namespace InformationService.Tests
             Assert.Contains("((10 <= [n].[CPULoad]) AND ([n].[CPULoad] <= 20))", where);
             Assert.Contains("([n].[NodeID] IN (SELECT [NodeID]", where);
             Assert.Equal(4, where.Split(new[] { " OR " }, System.StringSplitOptions.None).Length);
+        }
+
+        [Fact]
+        public void WhereClauseSubqueryStripper_RemovesSubqueryUnderAnAndInsideOr()
+        {
+            var select = ParseSingle("SELECT n.NodeID FROM Orion.Nodes n " +
+                "WHERE (n.Status = 1 AND n.NodeID IN (SELECT NodeID FROM Orion.Volumes)) OR n.Caption = 'a'");
+
+            string where = WhereClauseSubqueryStripper.Strip(select.WhereClause).Expression.ToString();
+
+            Assert.DoesNotContain("SELECT", where);
+            Assert.Contains("[n].[Status]", where);
+            Assert.Contains("[n].[Caption]", where);
         }
 
         [Fact]

@@ -96,7 +96,7 @@ namespace ValteMex.Data.Query.Processor
 			{
 				if (left != null && right != null)
 				{
-					return binary;
+					return (left == binary.Left && right == binary.Right) ? binary : new BinaryExpression(binary.ExpressionKind, left, right, binary.Negate);
 				}
 
 				if (left != null && binary.ExpressionKind != ExpressionKind.Or)
