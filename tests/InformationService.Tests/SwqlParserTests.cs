@@ -1,10 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
+using Antlr.Runtime;
+using Antlr.Runtime.Tree;
 using ValteMex.Data.Query.Processor;
 using ValteMex.Data.SubscriptionSWQL;
 using ValteMex.Data.SubscriptionSWQL.AST;
 using ValteMex.Data.SWQL;
 using ValteMex.Data.SWQL.AST;
+using ValteMex.Data.SWQL.Lexer;
+using ValteMex.Data.SWQL.Parser;
 using Xunit;
 using SwqlBinary = ValteMex.Data.SWQL.AST.BinaryExpression;
 
@@ -55,6 +59,19 @@ namespace InformationService.Tests
             Assert.Contains("((10 <= [n].[CPULoad]) AND ([n].[CPULoad] <= 20))", where);
             Assert.Contains("([n].[NodeID] IN (SELECT [NodeID]", where);
             Assert.Equal(4, where.Split(new[] { " OR " }, System.StringSplitOptions.None).Length);
+        }
+
+        [Fact]
+        public void TreeWalker_KeepsEveryTopLevelQuery()
+        {
+            var tree = new CommonTree();
+            foreach (var swql in new[] { "SELECT A FROM Orion.Nodes", "SELECT B FROM Orion.Volumes" })
+                tree.AddChild((ITree)((ITree)new ValteMex.Data.SWQL.Parser.SWQLParser(new CommonTokenStream(new SWQLLexer(swql))).statement().Tree).GetChild(0));
+
+            var query = new SWQLTreeWalker(new CommonTreeNodeStream(tree)).selectStatement();
+
+            Assert.Equal(new[] { "[Orion].[Nodes]", "[Orion].[Volumes]" },
+                query.SelectStatements.Select(s => s.ToString().Split(new[] { "FROM " }, System.StringSplitOptions.None)[1]));
         }
 
         [Fact]

@@ -227,6 +227,7 @@ internal class SWQLTreeWalker : TreeParser
                     PushFollow(Follow._singleSelectStatement_in_selectStatement87);
                     singleQuery = this.singleSelectStatement();
                     PopFollow();
+                    selectStatement_stack.Peek().statements.Add(singleQuery);
                 }
                 else
                 {
@@ -236,7 +237,6 @@ internal class SWQLTreeWalker : TreeParser
                 cnt1++;
             }
 
-            selectStatement_stack.Peek().statements.Add(singleQuery);
             expr = new AST.QueryExpr( selectStatement_stack.Peek().statements );
         }
         catch (RecognitionException e)
