@@ -342,11 +342,11 @@ namespace ValteMex.Data.Query.Processor
 					return new SourceExpression(MakeSelectForProviderGroup(source, targetEntityTypes), sourceExpression.Alias);
 				}
 				// Each provider gets its own union chain of derived selects, and the chains are
-				// then joined with distinct (not ALL) unions.
+				// then joined with ALL unions, so rows that repeat across entities are kept.
 				List<SelectStatement> providerSelects = providerGroups.Select((KeyValuePair<string, ProviderInfo> p) => MakeSelectForProviderGroup(source, p.Value.Entities.Values)).ToList();
 				SelectStatement subquery;
 				IEnumerable<UnionClause> unions = from s in providerSelects.Skip(1)
-					select new UnionClause(s, distinct: true);
+					select new UnionClause(s, distinct: false);
 				// A per-provider select that already holds unions cannot take more directly, so it
 				// is wrapped in an outer select over an internal alias and the other groups are
 				// unioned onto that.
@@ -369,7 +369,7 @@ namespace ValteMex.Data.Query.Processor
 			foreach (IEntityType item in targetEntityTypes.Skip(1))
 			{
 				SelectStatement statement = MakeSelectForDerivedEntity(item, source.EntityRef);
-				selectStatement = selectStatement.AddUnion(new UnionClause(statement, distinct: true));
+				selectStatement = selectStatement.AddUnion(new UnionClause(statement, distinct: false));
 			}
 			return selectStatement;
 		}
