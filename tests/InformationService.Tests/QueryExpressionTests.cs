@@ -37,5 +37,13 @@ namespace InformationService.Tests
 
             Assert.Equal(false, like.Evaluate(null));
         }
+
+        [Fact]
+        public void LengthComparesAsNumberWithTextFour()
+        {
+            var equal = new ComparisonExpression(ComparisonKind.Equal, new LengthFunctionExpression(Text("Beta")), Text("4"));
+
+            Assert.Equal(true, equal.Evaluate(null));
+        }
     }
 }

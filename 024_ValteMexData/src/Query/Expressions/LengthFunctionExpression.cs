@@ -13,7 +13,7 @@ namespace ValteMex.Data.Query.Expressions
     internal class LengthFunctionExpression : BaseFunctionExpression
     {
         public LengthFunctionExpression(IExpression inputExpression)
-            : base(FunctionExpressionType.Length, Utility.TypeInformation.String, inputExpression)
+            : base(FunctionExpressionType.Length, Utility.TypeInformation.Int32, inputExpression)
         {
             if (inputExpression == null)
                 throw new ArgumentNullException("inputExpression");
