@@ -91,5 +91,22 @@ namespace InformationService.Tests
 
             Assert.Equal(new[] { "Alpha", "Alpha", "Beta", "Beta", "Gamma", "Gamma" }, rows.Select(r => (string)r[0]));
         }
+
+        [Fact]
+        public void FilterKeepsNoReferenceToAnExcludedAliasUnderNullTest()
+        {
+            IEntityType entity;
+            LoadSchema().GetEntity("Test.ItemA", out entity);
+            EntityExpression Column(string alias, string name) => new EntityExpression(new QualifiedName(alias), name, default(TypeInformation), null,
+                new PropertyRef(new EntityRef(entity) { Alias = alias }, entity.GetProperties(true).Single(p => p.Name == name), alias + "." + name));
+            var either = new BinaryExpression(ExpressionKind.Or,
+                new BinaryExpression(ExpressionKind.Equal, Column("a", "ItemID"), ConstantExpression.Make(ValueType.Int, "1")),
+                new BinaryExpression(ExpressionKind.Equal, Column("b", "Name"), ConstantExpression.Make(ValueType.String, "Beta")));
+
+            var filtered = ExpressionFilter.Filter<SwqlExpression>(new UnaryExpression(UnaryOperator.IsNotNull, either), true, "a");
+
+            Assert.DoesNotContain("[b]", filtered.ToString());
+            Assert.Contains("[a].[ItemID]", filtered.ToString());
+        }
     }
 }

@@ -127,8 +127,8 @@ namespace ValteMex.Data.Query.Optimizer
         internal override SwqlExpression Visit(UnaryExpression unary)
         {
             SwqlExpression visit = unary.Expression.Accept(this);
-            // The unary node is returned as it was, not rebuilt from the filtered operand.
-            return visit == null ? null : unary;
+            // As for binary nodes, an unchanged operand reuses the node; a filtered one is rebuilt.
+            return visit == null ? null : visit == unary.Expression ? unary : new UnaryExpression(unary.Operator, visit, unary.ResultType);
         }
 
         internal override SwqlExpression Visit(FunctionCallExpression function)
