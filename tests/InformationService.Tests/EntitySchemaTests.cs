@@ -85,6 +85,16 @@ namespace InformationService.Tests
         }
 
         [Fact]
+        public void VerbPreservesReferencesOnlyWhenNotSetToFalse()
+        {
+            IEntityType entity;
+            Assert.True(LoadSchema().GetEntity("Test.Base", out entity));
+
+            Assert.True(entity.Verbs.Single(v => v.Name == "Keep").PreserveRefs);
+            Assert.False(entity.Verbs.Single(v => v.Name == "Release").PreserveRefs);
+        }
+
+        [Fact]
         public void AbstractEntityReturnsTheRowsOfEachDerivedType()
         {
             var rows = Run("SELECT Name FROM Test.Base ORDER BY Name");

@@ -141,9 +141,9 @@ namespace ValteMex.Data.Entity.SchemaModel
                 var displayName = element.Attribute("displayName", String.Empty);
                 var description = element.Attribute("description", String.Empty);
                 var preserverefs = (string)element.Attribute("preserverefs");
-                // This is true when "preserverefs" is missing, empty or "False" in any case. Any
-                // other value, including "True", gives false.
-                var preserverefsBool = (String.IsNullOrEmpty(preserverefs) || preserverefs.Equals("False", StringComparison.OrdinalIgnoreCase));
+                // This is false only when "preserverefs" is "False" in any case. A missing or empty
+                // value gives true, as for verbs the factory builds, and so does any other value.
+                var preserverefsBool = (String.IsNullOrEmpty(preserverefs) || !preserverefs.Equals("False", StringComparison.OrdinalIgnoreCase));
                 // Access control is always read, even when the element is absent. How a missing
                 // element is handled depends on AccessControl.Internal.Read.
                 var accesscontrol = SchemaModel.AccessControl.Internal.Read(context, element.GetElement("accessControl"));
