@@ -28,7 +28,6 @@ namespace ValteMex.Orion.FluentSqlClientProxy
             // For classes >= 20, messages do not contain a list of error messages,
             // as these are handled by the client's ConnectionClosed event-handling procedure.
             13, // Transaction deadlock errors.
-            16, // General errors that can be corrected by the user.
             17, // Insufficient resources, e.g. out of memory.
             18, // Nonfatal internal errors from the Database Engine.
             19, // Some nonconfigurable limit has been exceeded.
@@ -47,9 +46,8 @@ namespace ValteMex.Orion.FluentSqlClientProxy
                 return false;
             }
 
-            // An error qualifies by either its number or its severity class, so an unlisted number
-            // with class 16 is still retried. Class 16 includes ordinary errors such as constraint
-            // or syntax errors, so those are retried too.
+            // An error qualifies by either its number or its severity class. Class 16 (errors the
+            // user must correct, such as constraint or syntax errors) is not listed, so those fail at once.
             bool isTransient = RetryableErrorNumbers.Contains(sqlException.Number)
                                || RetryableErrorClasses.Contains(sqlException.Class);
 

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Practices.TransientFaultHandling;
 using ValteMex.ApiProxyFactory;
 using ValteMex.Data;
@@ -45,6 +46,48 @@ namespace Data.Tests
                 var command = proxy.PrepareTextCommand("SELECT @value").WithParameter("@value", 1);
                 var failure = Assert.Throws<ApiProxyException>(() => command.ExecuteScalar());
                 Assert.IsType<SqlException>(failure.InnerException);
+            }
+        }
+
+        // A client whose every scalar query fails with the given SQL Server error, counting its calls.
+        private sealed class FailingSqlClient : ISqlClient
+        {
+            private readonly SqlException error;
+            public int Calls;
+
+            public FailingSqlClient(int number, byte errorClass, string message)
+            {
+                var errorCtor = typeof(SqlError).GetConstructors(BindingFlags.NonPublic | BindingFlags.Instance).OrderBy(c => c.GetParameters().Length).First();
+                var errorArgs = new object[] { number, (byte)1, errorClass, "127.0.0.1", message, string.Empty, 1 }
+                    .Concat(errorCtor.GetParameters().Skip(7).Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null)).ToArray();
+                var errors = (SqlErrorCollection)Activator.CreateInstance(typeof(SqlErrorCollection), true);
+                typeof(SqlErrorCollection).GetMethod("Add", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(errors, new[] { errorCtor.Invoke(errorArgs) });
+                error = (SqlException)typeof(SqlException).GetMethod("CreateException", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(SqlErrorCollection), typeof(string) }, null)
+                    .Invoke(null, new object[] { errors, "13.0" });
+            }
+
+            public object ExecuteScalar(IFluentSqlClientCommand command) { Calls++; throw error; }
+            public int ExecuteNonQuery(IFluentSqlClientCommand command) => throw new NotSupportedException();
+            public T ExecuteScalar<T>(IFluentSqlClientCommand command) => throw new NotSupportedException();
+            public IDataReader ExecuteReader(IFluentSqlClientCommand command) => throw new NotSupportedException();
+            public T[] ExecuteReader<T>(IFluentSqlClientCommand command, Func<IDataReader, T> convert) => throw new NotSupportedException();
+            public void ExecuteBulkCopy(IFluentSqlClientBulkCopy bulkCopy, DataRow[] dataRows) => throw new NotSupportedException();
+            public void ExecuteBulkCopy(IFluentSqlClientBulkCopy bulkCopy, DataTable dataTable) => throw new NotSupportedException();
+            public void ExecuteBulkCopy(IFluentSqlClientBulkCopy bulkCopy, IDataReader dataReader) => throw new NotSupportedException();
+            public void Commit() { }
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void FluentSqlClientProxy_DoesNotRetryAStatementThatViolatesAConstraint()
+        {
+            // Error 547, class 16: the INSERT conflicts with a FOREIGN KEY constraint, as it will on every attempt.
+            var client = new FailingSqlClient(547, 16, "The INSERT statement conflicted with the FOREIGN KEY constraint.");
+            using (var proxy = new FluentSqlClientProxyFactory(new FixedInterval(3, TimeSpan.Zero), connection => client).Create())
+            {
+                var failure = Assert.Throws<SqlException>(() => proxy.PrepareTextCommand("INSERT INTO Nodes (EngineID) VALUES (99)").ExecuteScalar());
+                Assert.Equal(547, failure.Number);
+                Assert.Equal(1, client.Calls);
             }
         }
 
