@@ -340,11 +340,6 @@ namespace ValteMex.Administration.InstallExecutor.Executors
             int currentProgress = 0;
             long currentDownloadedSize = 0;
 
-            lock (observeProgressSynchronizer)
-            {
-                observeProgress = true;
-            }
-
             var downloadingTime = Stopwatch.StartNew();
 
             // The flag is read here without the lock, so a stop request can take up to one more
@@ -376,10 +371,15 @@ namespace ValteMex.Administration.InstallExecutor.Executors
 
         private void StartObserveDownloadProgress()
         {
-            // The check only prevents a second loop once the first has set the flag; two quick
-            // calls before that can each start a loop.
+            // The flag is set here, before the task starts, so a stop that comes before the task
+            // runs still ends its loop, and a second call while a loop runs starts none.
             if (!observeProgress)
             {
+                lock (observeProgressSynchronizer)
+                {
+                    observeProgress = true;
+                }
+
                 // The task is started without being awaited; the loop ends only through
                 // StopObserveDownloadProgress.
                 Task.Factory.StartNew(() => ObserveDownloadProgress());
