@@ -133,10 +133,15 @@ namespace ValteMex.Administration.Installer.Utils
         {
             if (!this.observeProgress)
             {
+                lock (this.observeProgressSynchronizer)
+                {
+                    this.observeProgress = true;
+                }
+
                 try
                 {
-                    // The observer is started without awaiting; it sets the flag itself, so a
-                    // second start before that flag is set could launch another loop.
+                    // The observer is started without awaiting; the flag is set before it starts,
+                    // so a stop that comes before the loop runs still ends it.
                     Task.Run(this.ObserveDownloadProgress);
                 }
                 catch (Exception ex)
@@ -149,11 +154,6 @@ namespace ValteMex.Administration.Installer.Utils
 
         private async Task ObserveDownloadProgress()
         {
-            lock (this.observeProgressSynchronizer)
-            {
-                this.observeProgress = true;
-            }
-
             // Polls until StopObserveDownloadProgress clears the flag; a final status change may
             // not be published.
             while (this.observeProgress)
