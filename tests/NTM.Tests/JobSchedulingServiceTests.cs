@@ -209,6 +209,28 @@ namespace NTM.Tests
             });
         }
 
+        [Fact]
+        public void StreamedDataServiceStreamsAFileOfTheMapFilesFolderAndRefusesOneOutsideIt()
+        {
+            Directory.CreateDirectory("Maps");
+            var map = Path.GetFullPath(Path.Combine("Maps", Guid.NewGuid() + ".db"));
+            File.WriteAllText(map, "map");
+            try
+            {
+                WithSchedulingService(new JobEngineScheduler(), () =>
+                {
+                    var client = new ChannelFactory<IStreamedDataService>(Binding, "net.tcp://127.0.0.1:27792/NTM/StreamedData").CreateChannel();
+                    Assert.Equal("map", new StreamReader(client.GetStreamedData(Guid.NewGuid(), map)).ReadToEnd());
+                    var other = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+                    Assert.Throws<FaultException<ValteMex.NTM.JobSchedulingService.Contract.Faults.NTMJobsFault>>(() => client.GetStreamedData(Guid.NewGuid(), other));
+                });
+            }
+            finally
+            {
+                File.Delete(map);
+            }
+        }
+
         /// <summary>
         /// 171's services started by their own start, with the job engine's scheduler for the test and
         /// its (empty) store of scheduled jobs, which the service reads when it starts monitoring.
