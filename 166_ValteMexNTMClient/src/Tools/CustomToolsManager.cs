@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
@@ -55,7 +56,7 @@ namespace ValteMex.NTM.Client.Tools
                         // Convert deprecated Binaryformat file to json format
                         using (var stream = File.OpenRead(_configPath))
                         {
-                            var formatter = new BinaryFormatter();
+                            var formatter = new BinaryFormatter { Binder = new ToolsBinder() };
 #pragma warning disable SYSLIB0011
                             tools = (CustomToolsCollection)formatter.Deserialize(stream);
 #pragma warning restore SYSLIB0011
@@ -172,6 +173,20 @@ namespace ValteMex.NTM.Client.Tools
             if (File.Exists(path))
             {
                 File.Delete(path);
+            }
+        }
+
+        /// <summary>
+        /// Binds only the two types that a binary-format tools file holds; a file naming any other
+        /// type is refused before that type is created.
+        /// </summary>
+        private sealed class ToolsBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                if (typeName == typeof(CustomToolsCollection).FullName) return typeof(CustomToolsCollection);
+                if (typeName == typeof(CustomToolDefinition).FullName) return typeof(CustomToolDefinition);
+                throw new SerializationException($"{typeName} is not a custom tools type");
             }
         }
     }
