@@ -10,7 +10,7 @@ namespace ValteMex.JobEngine.Security
 		private const string Type = "http://www.w3.org/2001/04/xmlenc#Element";
 		private const string AesUri = "http://www.w3.org/2001/04/xmlenc#aes256-cbc";
 		private const string TripleDESUri = "http://www.w3.org/2001/04/xmlenc#tripledes-cbc";
-		private const string KeyEncAlgorithm = "http://www.w3.org/2001/04/xmlenc#rsa-1_5";
+		private const string KeyEncAlgorithm = "http://www.w3.org/2001/04/xmlenc#rsa-oaep-mgf1p";
 
 	    static XmlEncryptionHelper()
 	    {
@@ -37,7 +37,7 @@ namespace ValteMex.JobEngine.Security
 				};
 
 				var encryptedKey = new EncryptedKey();
-				byte[] encryptedSymKey = EncryptedXml.EncryptKey(symmetricAlgorithm.Key, rsa, false);
+				byte[] encryptedSymKey = EncryptedXml.EncryptKey(symmetricAlgorithm.Key, rsa, true);
 				encryptedKey.CipherData = new CipherData(encryptedSymKey);
 				encryptedKey.EncryptionMethod = new EncryptionMethod(KeyEncAlgorithm);
 				var dataRef = new DataReference();
