@@ -33,7 +33,7 @@ namespace ValteMex.Administration.InstallExecutor.InstallerConditions
         public ConditionResult CanBeInstalled()
         {
             // Platform.Any means no requirement and always counts as suitable. A mismatch gives
-            // Unknown rather than a hard rejection, so the caller decides what to do with it.
+            // Warning rather than a hard rejection, so the caller decides what to do with it.
             return requiredCpu != systemInfoCollector.GetCpu() && requiredCpu != Platform.Any
                 ? ConditionResult.Warning
                 : ConditionResult.Allow;
