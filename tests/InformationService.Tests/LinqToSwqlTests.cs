@@ -65,6 +65,18 @@ namespace InformationService.Tests
         }
 
         [Fact]
+        public void GroupedAndSortedQuery_WritesGroupByBeforeOrderBy()
+        {
+            var ctx = new SwisContext(new TableProxy(null));
+            var query = ctx.Entity<EventTypes>()
+                .OrderBy(e => e.Name)
+                .GroupingBy(e => new object[] { e.Name }, (e, a) => new { e.Name, Max = a.Max(e.EventType) });
+
+            string swql = query.ToString().Replace("\r", "");
+            Assert.Equal("SELECT t0.Name,MAX(t0.EventType) AS EventType\nFROM Orion.EventTypes AS t0\nGROUP BY t0.Name\nORDER BY t0.Name", swql);
+        }
+
+        [Fact]
         public void Query_RowsComeBackProjected()
         {
             var table = new DataTable();

@@ -139,20 +139,20 @@ namespace ValteMex.InformationService.Linq.SWQL
                 selectNode.Where.Accept(this);
             }
 
-            // Clauses are written in the order ORDER BY, GROUP BY, WITH ROWS, WITH LIMITATION.
+            // Clauses are written in the order GROUP BY, ORDER BY, WITH ROWS, WITH LIMITATION.
             // Each starts on its own line at the current indent.
-            if (selectNode.OrderBy != null)
-            {
-                swqlCommand.Append(Environment.NewLine);
-                swqlCommand.Append(indent);
-                selectNode.OrderBy.Accept(this);
-            }
-
             if (selectNode.GroupBy != null)
             {
                 swqlCommand.Append(Environment.NewLine);
                 swqlCommand.Append(indent);
                 selectNode.GroupBy.Accept(this);
+            }
+
+            if (selectNode.OrderBy != null)
+            {
+                swqlCommand.Append(Environment.NewLine);
+                swqlCommand.Append(indent);
+                selectNode.OrderBy.Accept(this);
             }
 
             if (selectNode.WithRows != null)
