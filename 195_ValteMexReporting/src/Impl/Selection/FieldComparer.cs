@@ -18,13 +18,12 @@ namespace ValteMex.Reporting.Impl.Selection
         public bool Equals(Field x, Field y)
         {
             // RefIDs are compared case-sensitively here, while GetHashCode ignores case. This
-            // still keeps the hash contract, since fields equal under this test also hash alike,
-            // as long as their DataTypeInfo values hash equally.
+            // still keeps the hash contract, since fields equal under this test also hash alike.
             return string.Equals((string)x.RefID, (string)y.RefID);
         }
 
         /// <summary>
-        /// Gets a hash code for a field based on the <see cref="Field.RefID"/> and <see cref="Field.DataTypeInfo"/> properties
+        /// Gets a hash code for a field based on the <see cref="Field.RefID"/> property
         /// </summary>
         /// <param name="obj">The field to compute the hash for</param>
         /// <returns>A hash for the specified field</returns>
@@ -35,10 +34,6 @@ namespace ValteMex.Reporting.Impl.Selection
             // Flipping the low bit does not change which fields collide; it only shifts every hash
             // by the same amount.
             result ^= 1;
-            // The hash mixes in DataTypeInfo, which Equals ignores. Two fields with the same RefID
-            // but different DataTypeInfo can be equal yet hash differently, so hash-based sets may
-            // keep both.
-            result ^= obj.DataTypeInfo.GetHashCode();
             return result;
         }
     }
