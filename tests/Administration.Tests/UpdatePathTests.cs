@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using ValteMex.Administration.DataProviders;
 using ValteMex.Administration.ProductCatalog.Model;
 using ValteMex.Administration.UpdatePathResolver;
+using ValteMex.Administration.UpdatePathResolver.Conditions;
 using ValteMex.Administration.UpdatePathResolver.Conditions.Exceptions;
 using ValteMex.Administration.Utils.Logger;
 using ValteMex.Administration.UpdatePathResolver.WebPua;
@@ -94,6 +95,28 @@ namespace Administration.Tests
             var chain = resolver.GetUninstallChain(new[] { new PackageReference("CORE", release.Version), new PackageReference("CORE", hotfix.Version) });
 
             Assert.Same(release, Assert.Single(chain));
+        }
+
+        private class Models : IProductModelProvider
+        {
+            private readonly ProductModel[] models;
+            public Models(params ProductModel[] models) { this.models = models; }
+            public ProductModel GetProductModel(string id, Version version) => models.FirstOrDefault(m => m.Id == id && m.Version == version);
+            public ProductModel GetProductModel(PackageReference packageReference) => GetProductModel(packageReference.Name, packageReference.Version);
+        }
+
+        [Fact]
+        public void EveryMissingRequirementOfAProductIsReported()
+        {
+            var first = new ProductModel { Id = "A", Version = new Version(1, 0), Type = PackageType.OrionPackage };
+            var second = new ProductModel { Id = "B", Version = new Version(1, 0), Type = PackageType.OrionPackage };
+            var product = new ProductModel { Id = "CORE", Version = new Version(2023, 2, 0, 0), Requirements = new[] { new PackageReference("A", first.Version), new PackageReference("B", second.Version) } };
+            var condition = new SourceEnvironmentDependentProductMissingPathCalculationCondition(new Models(first, second, product));
+
+            var ex = Assert.Throws<SourceEnvironmentDependentProductMissingException>(() => condition.Evaluate(new ConditionParameters { InstalledProducts = new[] { product }, ProductsSelectedByUser = new ProductModel[0] }));
+
+            Assert.Equal(new[] { first, second }, ex.MissingProductModels);
+            Assert.Same(product, Assert.Single(ex.ProductsWithErrors));
         }
 
         public void Dispose() => listener.Close();

@@ -87,8 +87,9 @@ namespace ValteMex.Administration.UpdatePathResolver.Conditions
             // out through the null-conditional. ToArray before Any makes every requirement run, so
             // all missing ones get recorded, not just the first.
             if (newProduct.Requirements.Select(packageReference => this.productModelProvider.GetProductModel(packageReference.Name, packageReference.Version))
-                .Where(product => product?.Type == PackageType.OrionPackage).ToArray()
-                .Any(product => this.RequiredAndCompatibleProductIsNotInstalled(parameters, product, result)))
+                .Where(product => product?.Type == PackageType.OrionPackage)
+                .Select(product => this.RequiredAndCompatibleProductIsNotInstalled(parameters, product, result)).ToArray()
+                .Any(missing => missing))
             {
                 result.ProductsWithErrors.Add(newProduct);
             }
