@@ -153,10 +153,10 @@ namespace ValteMex.Administration.Installer.Hubs
                     return;
                 }
 
-                // Only InProgress and Finishing events repeating the last percent are dropped,
-                // e.g. 40 then 40 sends one; Failed, Completed and Cancelled always go through.
-                if (LastPercent == content.Percent && (content.Status == ProgressStatus.Running ||
-                    content.Status == ProgressStatus.Running))
+                // Only progress events repeating the last percent are dropped, e.g. 40 then 40
+                // sends one; Failed, Completed, Cancelled and reboot notices always go through.
+                if (LastPercent == content.Percent && content.Status == ProgressStatus.Running &&
+                    content.EventType == InstallExecutorEventType.Progress)
                 {
                     return;
                 }
@@ -200,8 +200,8 @@ namespace ValteMex.Administration.Installer.Hubs
 
 
         /// <summary>
-        /// Uses Finishing rather than InProgress so uninstall progress shares the duplicate-percent
-        /// filter with reboot notices.
+        /// Sent as a Running progress event, so uninstall progress shares the duplicate-percent
+        /// filter with install progress.
         /// </summary>
         public void PublishUninstallationProgress(int percent, string message)
         {
@@ -227,8 +227,8 @@ namespace ValteMex.Administration.Installer.Hubs
 
         public void PublishRebootRequired()
         {
-            // Reuses the last percent sent, so the progress bar holds where it was; as a Finishing
-            // event at that same percent, the duplicate filter drops it.
+            // Reuses the last percent sent, so the progress bar holds where it was; as a reboot
+            // notice, not a progress event, the duplicate filter lets it through.
             PublishInstallationProgressEvent(new InstallationProgressEventContent
             {
                 Status = ProgressStatus.Running,
