@@ -48,11 +48,9 @@ namespace ValteMex.Administration.ActiveDiagnosticsManager.ActiveDiagnosticsFile
 				return ActiveDiagnosticsGetFileResult.CreateOldVersion();
 			}
 			DownloadResult downloadResult = DownloadFile(activeDiagsInstallChainItem.InstallerChecksum, activeDiagsInstallChainItem.InstallerRepository);
-			// The first location is read before the status is checked, so an empty location list
-			// throws even when the download failed.
-			Uri resultUri = new Uri(downloadResult.InstallerLocations.First());
 			if (downloadResult.Status == ProgressStatus.Succeeded)
 			{
+				Uri resultUri = new Uri(downloadResult.InstallerLocations.First());
 				return ActiveDiagnosticsGetFileResult.CreateSucceded(resultUri, activeDiagsInstallChainItem.ProductVersion);
 			}
 			return ActiveDiagnosticsGetFileResult.CreateFailed();

@@ -1,0 +1,46 @@
+using System;
+using ValteMex.Administration.ActiveDiagnosticsManager.ActiveDiagnosticsFileProviders;
+using ValteMex.Administration.Common.ObjectModel;
+using ValteMex.Administration.Contract;
+using ValteMex.Administration.Downloader;
+using ValteMex.Administration.Utils.Logger;
+using SystemWrapper.IO;
+using Xunit;
+
+namespace Administration.Tests
+{
+    public class InstallChainActiveDiagnosticsTests
+    {
+        // The downloader's task factory; a request it refuses builds no task.
+        private class NoTaskFactory : IDownloadTaskFactory
+        {
+            public IDownloadTask CreateTask(DownloadResource downloadResource, DownloadOptions downloadOptions) => null;
+        }
+
+        // A chain item whose installer has no checksum: the downloader refuses the request and
+        // returns no installer locations, so the downloader falls back to the embedded file.
+        [Fact]
+        public void RefusedDownloadFromInstallChainEndsAsFailedResult()
+        {
+            Func<Type, ValteMex.Administration.Contract.Logger.ILogger> loggerFactory = type => new ValteMexLogAdapter(type);
+            var downloads = new DownloadRequestFactory(tasks => null, new NoTaskFactory(), new FileWrap(), loggerFactory);
+            var chain = new InstallChainModel
+            {
+                InstallChain = new[]
+                {
+                    new InstallChainItem
+                    {
+                        InstallerUpgradeCode = "AF0FAFB4-42DE-4E58-B256-DD75CA14B870",
+                        ProductVersion = new Version(2024, 1),
+                        InstallerRepository = new Uri("http://127.0.0.1/ActiveDiagnostics.msi")
+                    }
+                }
+            };
+
+            var result = new InstallChainActiveDiagnosticsFileProvider(downloads, loggerFactory).GetFile(new Version(2023, 2), chain);
+
+            Assert.Equal(ActiveDiagnosticsGetFileStatus.Failed, result.Status);
+            Assert.Null(result.FilePath);
+        }
+    }
+}
