@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
@@ -5,6 +6,7 @@ using ValteMex.Administration.Contract.Utils;
 
 namespace ValteMex.Administration.Contract.Host.Options
 {
+    [Serializable]
     public class ValidationResult
     {
         public bool IsValid { get; }

@@ -1,5 +1,8 @@
+using System;
+
 namespace ValteMex.Administration.Contract.Host.Options
 {
+    [Serializable]
     public class ValidationRuleResult
     {
         public string OptionName { get; }

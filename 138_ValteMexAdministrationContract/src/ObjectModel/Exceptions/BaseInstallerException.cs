@@ -16,6 +16,8 @@ namespace ValteMex.Administration.Contract.ObjectModel.Exceptions
         /// </summary>
         protected string message;
 
+        private const string InstallerMessage = "InstallerMessage";
+
         protected BaseInstallerException(string message, string description, string resolution, string kbArticleLink)
         {
             this.message = message;
@@ -26,6 +28,19 @@ namespace ValteMex.Administration.Contract.ObjectModel.Exceptions
 
         protected BaseInstallerException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
+            message = info.GetString(InstallerMessage);
+            Description = info.GetString(nameof(Description));
+            Resolution = info.GetString(nameof(Resolution));
+            KbArticleLink = info.GetString(nameof(KbArticleLink));
+        }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue(InstallerMessage, message);
+            info.AddValue(nameof(Description), Description);
+            info.AddValue(nameof(Resolution), Resolution);
+            info.AddValue(nameof(KbArticleLink), KbArticleLink);
         }
 
         /// <summary>
