@@ -1,8 +1,10 @@
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.Models;
+using ValteMex.Orion.Core.Common.Models.Alerts;
 using Xunit;
 
 namespace OrionCore.Tests
@@ -43,5 +45,19 @@ namespace OrionCore.Tests
             read = (Interface)formatter.Deserialize(stream);
             Assert.Equal("noc", read.CustomProperties["OWNER"]);
         }
+
+        [Fact]
+        public void AlertRequestsExportAsTwoContractsForTheActionService()
+        {
+            var exporter = new XsdDataContractExporter();
+            exporter.Export(new[] { typeof(PageableActiveAlertRequest), typeof(PageableActiveAlertObjectRequest) });
+
+            var schema = new StringBuilder();
+            foreach (System.Xml.Schema.XmlSchema part in exporter.Schemas.Schemas("http://schemas.valtemex.com/2008/Core"))
+                part.Write(new StringWriter(schema));
+            Assert.Contains("name=\"PageableActiveAlertRequest\"", schema.ToString());
+            Assert.Contains("name=\"PageableActiveAlertObjectRequest\"", schema.ToString());
+        }
+
     }
 }

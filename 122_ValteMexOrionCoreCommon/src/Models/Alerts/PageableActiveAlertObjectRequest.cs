@@ -5,11 +5,11 @@ using System.Runtime.Serialization;
 namespace ValteMex.Orion.Core.Common.Models.Alerts
 {
     /// <summary>
-    /// The contract name "PageableActiveAlertRequest" differs from the class name, so renaming
-    /// either side breaks the contract.
+    /// The contract name "PageableActiveAlertObjectRequest" keeps it apart from PageableActiveAlertRequest,
+    /// which the same service contract uses.
     /// </summary>
     [Serializable]
-    [DataContract(Name = "PageableActiveAlertRequest", Namespace = "http://schemas.valtemex.com/2008/Core")]
+    [DataContract(Name = "PageableActiveAlertObjectRequest", Namespace = "http://schemas.valtemex.com/2008/Core")]
     public class PageableActiveAlertObjectRequest
     {
         [DataMember]
