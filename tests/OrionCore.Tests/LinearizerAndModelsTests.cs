@@ -5,6 +5,7 @@ using System.Text;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.Models;
 using ValteMex.Orion.Core.Common.Models.Alerts;
+using ValteMex.Orion.Core.Common.Models.Mib;
 using Xunit;
 
 namespace OrionCore.Tests
@@ -59,5 +60,17 @@ namespace OrionCore.Tests
             Assert.Contains("name=\"PageableActiveAlertObjectRequest\"", schema.ToString());
         }
 
+        [Fact]
+        public void OidVariableTypeCrossesTheWireUnderItsOwnName()
+        {
+            var serializer = new NetDataContractSerializer();
+            var stream = new MemoryStream();
+            serializer.WriteObject(stream, new Oid { VariableType = OidVariableType.Enumeration });
+            Assert.Contains(">Enumeration</VariableType>", Encoding.UTF8.GetString(stream.ToArray()));
+
+            stream = new MemoryStream();
+            serializer.WriteObject(stream, new Oid { VariableType = OidVariableType.Sequence });
+            Assert.Contains(">Sequence</VariableType>", Encoding.UTF8.GetString(stream.ToArray()));
+        }
     }
 }

@@ -33,9 +33,9 @@ namespace ValteMex.Orion.Core.Common.Models.Mib
         [EnumMember]ByteValue,
 
         /// <summary>
-        /// Set explicitly, so these numbers do not follow the member above.
+        /// Set explicitly to the numbers skipped before MacAddress and WirelessRate.
         /// </summary>
-        [EnumMember]Enumeration = 12,
-        [EnumMember]Sequence = 17,
+        [EnumMember]Enumeration = 2,
+        [EnumMember]Sequence = 7,
     }
 }
