@@ -5,7 +5,7 @@ namespace ValteMex.Orion.Core.Common
     public static class OIDHelper
     {
         /// <summary>
-        /// Each prefix gets a trailing dot only when it is longer than the input, so an exact match
+        /// Each prefix gets a trailing dot only when it is shorter than the input, so an exact match
         /// like "...3.612" passes while "...3.6120" does not. A null argument throws
         /// NullReferenceException.
         /// </summary>
@@ -92,11 +92,11 @@ namespace ValteMex.Orion.Core.Common
         }
 
         /// <summary>
-        /// Returns oid unchanged when the input is no shorter than it.
+        /// Returns oid unchanged when the input is no longer than it.
         /// </summary>
         private static String Extend(String oid, int length)
         {
-            if (oid.Length > length)
+            if (oid.Length < length)
                 return oid + ".";
             else
                 return oid;
