@@ -37,7 +37,7 @@ namespace ValteMex.Orion.Core.Common.i18n
 						TokenSubstitution.Parse(
 							reader,
 							writer,
-							allowDeferals ? TokenSubstitutionSequence.EscapeHtml : TokenSubstitutionSequence.EscapeNone);
+							allowDeferals ? TokenSubstitutionSequence.AllowDeferrals : TokenSubstitutionSequence.DisallowDeferrals);
 						return writer.ToString();
 					}
 				}
