@@ -69,13 +69,7 @@ namespace ValteMex.Netflow.Common.IPGroupSynchronization.NetFlowIPGroupManagers
 
 		public void UpdateRelation(int relationId, int? newNetFlowIpGroupId)
 		{
-			// A null target group means nothing to change; no call is made to the service.
-			if (newNetFlowIpGroupId.HasValue == false)
-			{
-				Log.Debug($"Update of Relation with ID {relationId} skipped. New NetFlow IP Group ID not set. No update needed.");
-				return;
-			}
-
+			// A null target group clears the relation's group, as the interface describes.
 			var items = new Dictionary<string, object>
 			{
 				{ "IPGroupID", newNetFlowIpGroupId }
