@@ -112,11 +112,11 @@ namespace ValteMex.NTM.Discovery.PluginAdapters
         }
 
         /// <summary>
-        /// Calling .Value throws InvalidOperationException when the vendor name has no row.
+        /// A vendor name with no row gives 0, as the database's lookup does.
         /// </summary>
         int IDiscoveryDatabaseDAL.GetEnterpriseID(string vendorName)
         {
-            return GetEnterpriseID(vendorName).Value;
+            return GetEnterpriseID(vendorName) ?? 0;
         }
 
         private struct InterfaceDetails
