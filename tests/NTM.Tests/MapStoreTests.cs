@@ -123,5 +123,18 @@ namespace NTM.Tests
                 Assert.Equal("private", stored.Community);
             }
         }
+
+        [Fact]
+        public void MapDetailsReadFromAnEmptyTableAreNone()
+        {
+            using (var provider = new SQLiteConnectionProvider(_mapFile, Schema, () => null))
+            {
+                provider.CreateTargetDatabase();
+                var details = OpenMap(provider).GetDataAccessor<ValteMex.NTM.Data.DAL.Contracts.IMapDetailsDataAccessor>();
+                details.Clear();
+
+                Assert.Null(details.GetMapDetails());
+            }
+        }
 }
 }

@@ -15,11 +15,11 @@ namespace ValteMex.NTM.Data.DAL
         public MapDetails GetMapDetails()
         {
             InitValidator();
-            // Reads only the first row. On an empty table, Read returns false and GetString then
-            // throws.
+            // Reads only the first row. An empty table gives null.
             return sqlHelper.ExecuteReader(null, "Select * FROM MapDetails", reader =>
             {
-                reader.Read();
+                if (!reader.Read())
+                    return null;
                 return new MapDetails
                 {
                     MapVersion = reader.GetString(0),

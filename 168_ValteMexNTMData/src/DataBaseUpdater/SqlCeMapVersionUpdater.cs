@@ -78,7 +78,7 @@ namespace ValteMex.NTM.Data.DataBaseUpdater
             var iFactory = new DirectDataAccessorsFactory();
 
             iFactory.Initialize(new DefaultStorage(_connection));
-            return iFactory.GetDataAccessor<IMapDetailsDataAccessor>().GetMapDetails().MapVersion;
+            return iFactory.GetDataAccessor<IMapDetailsDataAccessor>().GetMapDetails()?.MapVersion;
         }
 
         #endregion
