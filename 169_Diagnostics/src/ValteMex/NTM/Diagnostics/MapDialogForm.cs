@@ -89,12 +89,13 @@ namespace ValteMex.NTM.Diagnostics
                 txtMapFile.Text = dialog.FileName.Trim();
 
                 // Looks up a stored credential keyed by the selected map path and reads it only
-                // when one exists.
+                // when one exists; its password (null when there is none) opens the map.
                 var provider = new ManagedCredential(txtMapFile.Text);
                 if (provider.Exists())
                 {
                     provider.Read();
                 }
+                Password = provider.Password;
             }
         }
 
