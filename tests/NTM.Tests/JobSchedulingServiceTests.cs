@@ -231,6 +231,40 @@ namespace NTM.Tests
             }
         }
 
+        [Fact]
+        public void AStoredJobsFrequencyIsReadAsTheTickCountItIsStoredAs()
+        {
+            var engineData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ValteMex", "JobEngine.v2", "Data");
+            using (Shared.MachineFileLock.Take(engineData, "jobengine.test.lock"))
+            {
+                // The store that ScheduledJobHelper reads (the ConnectionString setting), under the lock that
+                // WithSchedulingService holds while the service uses the same file.
+                var jobId = Guid.NewGuid();
+                SQLiteConnection.CreateFile("NTMJobScheduling.test.db");
+                try
+                {
+                    using (var connection = new SQLiteConnection("Data Source=NTMJobScheduling.test.db;Enlist=False"))
+                    using (var command = connection.CreateCommand())
+                    {
+                        connection.Open();
+                        command.CommandText = "CREATE TABLE ScheduledJob (JobID GUID, NotificationAddress TEXT, Job TEXT, Frequency INTEGER, InitialWait INTEGER, IsOneShot INTEGER, State TEXT, RunAtTime DATETIME, CronExpression TEXT)";
+                        command.ExecuteNonQuery();
+                        command.CommandText = "INSERT INTO ScheduledJob (JobID, NotificationAddress, Job, Frequency) VALUES (@JobID, '', @Job, 5000000)";
+                        command.Parameters.AddWithValue("@JobID", jobId);
+                        command.Parameters.AddWithValue("@Job", JobDescription.ToXml(new JobDescription { TypeName = typeof(SeedRouterJob).AssemblyQualifiedName }));
+                        command.ExecuteNonQuery();
+                    }
+
+                    // Half a second in ticks.
+                    Assert.Equal(TimeSpan.FromTicks(5000000), new ScheduledJobHelper().GetScheduledJobById(jobId).Frequency);
+                }
+                finally
+                {
+                    File.Delete("NTMJobScheduling.test.db");
+                }
+            }
+        }
+
         /// <summary>
         /// 171's services started by their own start, with the job engine's scheduler for the test and
         /// its (empty) store of scheduled jobs, which the service reads when it starts monitoring.

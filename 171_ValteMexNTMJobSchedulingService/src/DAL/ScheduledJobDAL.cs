@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.Common;
-using System.Globalization;
 
 using ValteMex.JobEngine;
 using ValteMex.NTM.Data;
@@ -27,21 +26,16 @@ namespace ValteMex.NTM.JobSchedulingService.DAL
                 {
                     TimeSpan frequency;
 
-                    // The stored interval is read as a 64-bit integer; TimeSpan.TryParse on its
-                    // digits reads them as a day count, so small values become days. Values too
-                    // large for that fall back to ticks.
-                    if (!TimeSpan.TryParse(reader.GetInt64(3).ToString(CultureInfo.InvariantCulture), out frequency))
+                    // The stored interval is a tick count, read as a 64-bit integer.
+                    try
                     {
-                        try
-                        {
-                            frequency = TimeSpan.FromTicks(reader.GetInt64(3));
-                        }
-                        catch
-                        {
-                            // An unreadable interval becomes zero instead of failing the whole
-                            // load.
-                            frequency = TimeSpan.Zero;
-                        }
+                        frequency = TimeSpan.FromTicks(reader.GetInt64(3));
+                    }
+                    catch
+                    {
+                        // An unreadable interval becomes zero instead of failing the whole
+                        // load.
+                        frequency = TimeSpan.Zero;
                     }
 
                     return new ScheduledJob
