@@ -38,8 +38,10 @@ namespace ValteMex.NTM.Client.UndoRedo
         {
             Log.Debug("IconSizeChangedCommand Undo begin");
             var historyService = userControlNevron.HistoryService;
-            // The diagram's own history step for the resize is undone first, then history is
-            // paused so the manual size changes below record nothing.
+            // The caller has already undone the diagram's own history step for the resize, so
+            // Redo then Undo leaves the diagram history there; history is then paused so the
+            // manual size changes below record nothing.
+            historyService.Redo();
             historyService.Undo();
             historyService.Pause();
             var currentState = userControlNevron.IsUndoInProgress;
@@ -65,10 +67,11 @@ namespace ValteMex.NTM.Client.UndoRedo
         {
             Log.Debug("IconSizeChangedCommand Redo begin");
             var historyService = userControlNevron.HistoryService;
-            // Redo then Undo leaves the diagram history at the same position while keeping it in
-            // step with this command; the sizes are then set explicitly.
-            historyService.Redo();
+            // The caller has already redone the diagram's own history step for the resize, so
+            // Undo then Redo leaves the diagram history there, in step with this command; the
+            // sizes are then set explicitly.
             historyService.Undo();
+            historyService.Redo();
             historyService.Pause();
             var currentState = userControlNevron.IsUndoInProgress;
             userControlNevron.IsUndoInProgress = false;
