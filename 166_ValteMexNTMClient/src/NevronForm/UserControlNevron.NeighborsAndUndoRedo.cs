@@ -311,13 +311,13 @@ namespace ValteMex.NTM.Client.NevronForm
                 }
 
                 if (_edgeToolTip != null) _edgeToolTip.Hide();
-                AllowRemoveNode = AllowRemoveEdge = IsUndoInProgress = true;
                 var transaction = HistoryService.RedoStack.Count > 0 ?
                     HistoryService.RedoStack[HistoryService.RedoStack.Count - 1] : null;
 
-                // This return skips the flag reset further down, so IsUndoInProgress,
-                // AllowRemoveNode and AllowRemoveEdge remain true.
+                // This return comes before IsUndoInProgress, AllowRemoveNode and AllowRemoveEdge
+                // are set, so it leaves them as they were.
                 if (transaction == null) return;
+                AllowRemoveNode = AllowRemoveEdge = IsUndoInProgress = true;
                 string commandName = transaction.Description;
 
                 if (commandName.Equals(UndoRedoManager.NextRedoCommandName))
