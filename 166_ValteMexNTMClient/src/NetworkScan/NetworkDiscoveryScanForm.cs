@@ -769,8 +769,8 @@ namespace ValteMex.NTM.Client.NetworkScan
                     // True only when the new setting is AutoMerging and currProfile's mode is not.
                     isChangedToAutoMerge = DiscoveredSettings.JobConfiguration.DiscoverySavingMode == (int)DiscoverySavingMode.Automatically
                                                 && currProfile.DiscoverySavingMode != DiscoverySavingMode.Automatically;
-                    // True only when both the new setting and currProfile's mode are AutoMerging.
-                    isChangedFromAutoMerge = DiscoveredSettings.JobConfiguration.DiscoverySavingMode == (int)DiscoverySavingMode.Automatically
+                    // True only when currProfile's mode is AutoMerging and the new setting is not.
+                    isChangedFromAutoMerge = DiscoveredSettings.JobConfiguration.DiscoverySavingMode != (int)DiscoverySavingMode.Automatically
                                                 && currProfile.DiscoverySavingMode == DiscoverySavingMode.Automatically;
                 }
             }
