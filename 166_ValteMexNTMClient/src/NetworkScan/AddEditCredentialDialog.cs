@@ -51,6 +51,8 @@ namespace ValteMex.NTM.Client.NetworkScan
         {
             InitializeComponent();
             TestInitialization();
+            // A test still running when the dialog closes is stopped and its job cancelled.
+            FormClosing += (s, e) => Cancel();
         }
 
         public void Initialize<TDetailsControll>(Func<UiCredentialItem, bool> saveFunc, UiCredentialItem credentialItem, string linkData)
