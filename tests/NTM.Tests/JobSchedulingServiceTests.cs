@@ -78,6 +78,9 @@ namespace NTM.Tests
     [Collection(SnmpdOnAgentPort.Collection)]
     public class JobSchedulingServiceTests
     {
+        /// <summary>The job engine's table of scheduled jobs, which 171 reads.</summary>
+        private const string ScheduledJobTable = "CREATE TABLE ScheduledJob (JobID GUID, NotificationAddress TEXT, Job TEXT, Frequency INTEGER, InitialWait INTEGER, IsOneShot INTEGER, State TEXT, RunAtTime DATETIME, CronExpression TEXT)";
+
         private static readonly NetTcpBinding Binding = new NetTcpBinding(SecurityMode.None);
 
         [Fact]
@@ -247,7 +250,7 @@ namespace NTM.Tests
                     using (var command = connection.CreateCommand())
                     {
                         connection.Open();
-                        command.CommandText = "CREATE TABLE ScheduledJob (JobID GUID, NotificationAddress TEXT, Job TEXT, Frequency INTEGER, InitialWait INTEGER, IsOneShot INTEGER, State TEXT, RunAtTime DATETIME, CronExpression TEXT)";
+                        command.CommandText = ScheduledJobTable;
                         command.ExecuteNonQuery();
                         command.CommandText = "INSERT INTO ScheduledJob (JobID, NotificationAddress, Job, Frequency) VALUES (@JobID, '', @Job, 5000000)";
                         command.Parameters.AddWithValue("@JobID", jobId);
@@ -281,7 +284,7 @@ namespace NTM.Tests
                 using (var command = connection.CreateCommand())
                 {
                     connection.Open();
-                    command.CommandText = "CREATE TABLE ScheduledJob (JobID GUID, NotificationAddress TEXT, Job TEXT, Frequency INTEGER, InitialWait INTEGER, IsOneShot INTEGER, State TEXT, RunAtTime DATETIME, CronExpression TEXT)";
+                    command.CommandText = ScheduledJobTable;
                     command.ExecuteNonQuery();
                 }
 
