@@ -88,6 +88,17 @@ namespace InformationService.Tests
         }
 
         [Fact]
+        public void WhereClauseSubqueryStripper_RemovesInListWithASubqueryAmongItsValues()
+        {
+            var select = ParseSingle("SELECT n.NodeID FROM Orion.Nodes n " +
+                "WHERE n.Status = 1 AND n.NodeID IN (1, (SELECT TOP 1 NodeID FROM Orion.Volumes))");
+
+            string where = WhereClauseSubqueryStripper.Strip(select.WhereClause).Expression.ToString();
+
+            Assert.Equal("([n].[Status] = 1)", where);
+        }
+
+        [Fact]
         public void MalformedQuery_IsRefusedWithSyntaxError()
         {
             Assert.Throws<SWQLSyntaxException>(() => ParseSingle("SELECT NodeID FROM Orion.Nodes WHERE NodeID = = 1"));

@@ -115,8 +115,9 @@ namespace ValteMex.Data.Query.Processor
 			}
 
 			// Any other operator, such as a comparison, cannot stand without both operands and is
-			// removed.
-			if ((left == null) || (right == null))
+			// removed, as is one whose operand lost a subquery: an IN list without it would narrow
+			// the condition.
+			if ((left == null) || (right == null) || (left != binary.Left) || (right != binary.Right))
 			{
 				return null;
 			}
