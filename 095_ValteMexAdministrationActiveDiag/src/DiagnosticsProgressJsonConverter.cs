@@ -38,6 +38,8 @@ namespace ValteMex.Administration.ActiveDiagnosticsManager
             diagnosticsProgress.Status = progress.Status;
             diagnosticsProgress.Message = progress.Message;
             diagnosticsProgress.Percent = progress.Percent;
+            diagnosticsProgress.IsGlobalIssue = jObject.Value<bool>("isGlobalIssue");
+            diagnosticsProgress.IsMainPollerIssue = jObject.Value<bool>("isMainPollerIssue");
             diagnosticsProgress.CustomerIssues = DeserializeCustomerIssues(serializer, jObject).ToArray();
             return diagnosticsProgress;
         }

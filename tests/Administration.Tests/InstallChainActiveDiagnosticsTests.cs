@@ -1,4 +1,6 @@
 using System;
+using Newtonsoft.Json;
+using ValteMex.Administration.ActiveDiagnosticsManager;
 using ValteMex.Administration.ActiveDiagnosticsManager.ActiveDiagnosticsFileProviders;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Contract;
@@ -41,6 +43,19 @@ namespace Administration.Tests
 
             Assert.Equal(ActiveDiagnosticsGetFileStatus.Failed, result.Status);
             Assert.Null(result.FilePath);
+        }
+
+        // Progress stored for a server goes to JSON and back through the converter; the server
+        // groups carry the global and main poller flags.
+        [Fact]
+        public void ProgressReadBackFromJsonKeepsGlobalAndMainPollerIssueFlags()
+        {
+            string json = JsonConvert.SerializeObject(new DiagnosticsProgress { IsGlobalIssue = true, IsMainPollerIssue = true });
+
+            var progress = JsonConvert.DeserializeObject<DiagnosticsProgress>(json, new DiagnosticsProgressJsonConverter());
+
+            Assert.True(progress.IsGlobalIssue);
+            Assert.True(progress.IsMainPollerIssue);
         }
     }
 }
