@@ -46,8 +46,8 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 					IObservable<DiagnosticsProgress> progressObservable = client.GetPreflightCheckResults(installChain, PreflightCheckScope.AllTests);
 					// The client observable is shared (Publish/RefCount), so this subscription and
 					// the caller's subscription drive the same run.
-					subscription = progressObservable.Subscribe(OnNext, OnError, OnCompleted);
 					isPreflightCheckRunning = true;
+					subscription = progressObservable.Subscribe(OnNext, OnError, OnCompleted);
 					return progressObservable;
 				}
 

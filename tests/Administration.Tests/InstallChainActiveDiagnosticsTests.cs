@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Reactive.Linq;
 using Newtonsoft.Json;
+using Valtemex.Administration.ActiveDiagnosticsManager;
 using ValteMex.Administration.ActiveDiagnosticsManager;
 using ValteMex.Administration.ActiveDiagnosticsManager.ActiveDiagnosticsFileProviders;
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.Contract;
+using ValteMex.Administration.Contract.Installer.i18n;
 using ValteMex.Administration.Downloader;
 using ValteMex.Administration.Utils.Logger;
 using SystemWrapper.IO;
@@ -17,6 +21,40 @@ namespace Administration.Tests
         private class NoTaskFactory : IDownloadTaskFactory
         {
             public IDownloadTask CreateTask(DownloadResource downloadResource, DownloadOptions downloadOptions) => null;
+        }
+
+        // A client whose checks report one progress and complete while they are subscribed to.
+        private class ImmediateClient : IDiagnosticsClient
+        {
+            public int Runs;
+
+            public IObservable<DiagnosticsProgress> GetPreflightCheckResults(InstallChainModel installChain, PreflightCheckScope scope)
+            {
+                Runs++;
+                return Observable.Return(new DiagnosticsProgress { Message = "Disk space checked" });
+            }
+
+            public void Cancel()
+            {
+            }
+        }
+
+        private class RecordingReporter : IDiagnosticsReporter
+        {
+            public readonly List<string> Messages = new List<string>();
+
+            public void PublishPreflightProgress(DiagnosticsProgress progress) => Messages.Add(progress.Message);
+
+            public void ClearPreflightCheckResults()
+            {
+            }
+        }
+
+        private class SameTextTranslator : ITranslator
+        {
+            public string Translate(string input, params object[] args) => input;
+
+            public IDictionary<string, string> GetAllTranslations() => new Dictionary<string, string>();
         }
 
         // A chain item whose installer has no checksum: the downloader refuses the request and
@@ -43,6 +81,20 @@ namespace Administration.Tests
 
             Assert.Equal(ActiveDiagnosticsGetFileStatus.Failed, result.Status);
             Assert.Null(result.FilePath);
+        }
+
+        [Fact]
+        public void CheckThatReportsDuringSubscribeIsPublishedAndTheNextCheckStarts()
+        {
+            var client = new ImmediateClient();
+            var reporter = new RecordingReporter();
+            var manager = new DiagnosticsManager(client, reporter, new SameTextTranslator());
+
+            manager.StartPreflightCheck(new InstallChainModel());
+            manager.StartPreflightCheck(new InstallChainModel());
+
+            Assert.Equal(2, client.Runs);
+            Assert.Equal(new[] { "Disk space checked", "Preflight check completed", "Disk space checked", "Preflight check completed" }, reporter.Messages);
         }
 
         // Progress stored for a server goes to JSON and back through the converter; the server
