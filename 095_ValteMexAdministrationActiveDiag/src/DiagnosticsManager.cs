@@ -90,11 +90,11 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 			{
 				diagnosticsReporter.PublishPreflightProgress(GetStatus(ProgressStatus.Failed, err.Message, 100));
 				isPreflightCheckRunning = false;
+				// Disposed under the lock, so a check started right after the reset keeps its own
+				// subscription; if the callback fires during Subscribe, subscription still holds null
+				// or the previous check's.
+				subscription?.Dispose();
 			}
-
-			// Disposed outside the lock; subscription can still be null if the callback fires
-			// during Subscribe.
-			subscription?.Dispose();
 		}
 
 		private void OnCompleted()
@@ -106,9 +106,8 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 			lock (syncRoot)
 			{
 				isPreflightCheckRunning = false;
+				subscription?.Dispose();
 			}
-			
-			subscription?.Dispose();
 		}
 
 		private DiagnosticsProgress GetStatus(ProgressStatus status, string message, int percent)
