@@ -1,12 +1,17 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.Practices.TransientFaultHandling;
 using ValteMex.ApiProxyFactory;
 using ValteMex.Data;
 using ValteMex.Data.SQL;
+using ValteMex.Database.Shared;
+using ISqlHelper = ValteMex.Database.Shared.Helpers.ISqlHelper;
 using ValteMex.HighAvailability.Contract.Model;
 using ValteMex.Orion.FluentSqlClientProxy;
 using ValteMex.Orion.HighAvailability.Api.DataAccess;
@@ -36,6 +41,28 @@ namespace Data.Tests
             Assert.Throws<SqlException>(() => SqlHelper.ExecuteScalar(command));
             Assert.Equal(UnreachableSqlServer.Value, DatabaseFunctions.ConnectionString);
             Assert.Equal("@id", command.Parameters[0].ParameterName);
+        }
+
+        // Hands the shared SQL helper one open in-memory SQLite connection as the one it opens itself.
+        private sealed class SQLiteConnectionFactory : IConnectionFactory
+        {
+            public readonly SQLiteConnection Connection = new SQLiteConnection("Data Source=:memory:");
+
+            public Task<IDbConnection> CreateAndOpenAsync(CancellationToken cancellation = default) => Task.FromResult(CreateAndOpen());
+            public IDbConnection CreateAndOpen() { Connection.Open(); return Connection; }
+            public SqlConnection RetrieveSqlConnection(IDbConnection connection) => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public async Task DatabaseSharedSqlHelper_ReaderAsyncThatFailsClosesTheConnectionItOpened()
+        {
+            var factory = new SQLiteConnectionFactory();
+            var disposed = false;
+            factory.Connection.Disposed += (sender, e) => disposed = true;
+            ISqlHelper helper = new ValteMex.Database.Shared.Helpers.SqlHelper(factory);
+
+            await Assert.ThrowsAsync<SQLiteException>(() => helper.ExecuteReaderAsync("SELECT Value FROM Missing"));
+            Assert.True(disposed);
         }
 
         [Fact]

@@ -36,13 +36,21 @@ namespace ValteMex.Database.Shared.Helpers
         {
             Check.NotNull(sql, nameof(sql));
             // No using here, because the connection has to outlive this method and is handed to
-            // the reader wrapper.
+            // the reader wrapper; only a failed query disposes it here.
             var connectionWrapper = await WrapConnectionAsync(connection, cancellation).ConfigureAwait(false);
-            var result = await ExecuteReaderAsync(connectionWrapper.Connection, sql, transaction, parameters, commandType, cancellation).ConfigureAwait(false);
+            try
+            {
+                var result = await ExecuteReaderAsync(connectionWrapper.Connection, sql, transaction, parameters, commandType, cancellation).ConfigureAwait(false);
 
-            // Disposing this wrapper disposes the inner reader first and only then the connection
-            // it may own.
-            return new DbReaderWrapper(connectionWrapper, result);
+                // Disposing this wrapper disposes the inner reader first and only then the connection
+                // it may own.
+                return new DbReaderWrapper(connectionWrapper, result);
+            }
+            catch
+            {
+                connectionWrapper.Dispose();
+                throw;
+            }
         }
 
         IDataReader ISqlHelper.ExecuteReader(string sql, IDbConnection connection, IDbTransaction transaction, IEnumerable<KeyValuePair<string, object>> parameters, CommandType commandType)
