@@ -66,6 +66,18 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void DatabaseSharedSqlHelper_ReaderThatFailsClosesTheConnectionItOpened()
+        {
+            var factory = new SQLiteConnectionFactory();
+            var disposed = false;
+            factory.Connection.Disposed += (sender, e) => disposed = true;
+            ISqlHelper helper = new ValteMex.Database.Shared.Helpers.SqlHelper(factory);
+
+            Assert.Throws<SQLiteException>(() => helper.ExecuteReader("SELECT Value FROM Missing"));
+            Assert.True(disposed);
+        }
+
+        [Fact]
         public void FluentSqlClientProxy_TakesItsConnectionFromDatabaseFunctions()
         {
             using (var proxy = new FluentSqlClientProxyFactory().Create(RetryStrategy.NoRetry))

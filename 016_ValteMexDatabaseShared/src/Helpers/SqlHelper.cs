@@ -57,9 +57,17 @@ namespace ValteMex.Database.Shared.Helpers
         {
             Check.NotNull(sql, nameof(sql));
             var connectionWrapper = WrapConnection(connection);
-            var result = ExecuteReader(connectionWrapper.Connection, sql, transaction, parameters, commandType);
+            try
+            {
+                var result = ExecuteReader(connectionWrapper.Connection, sql, transaction, parameters, commandType);
 
-            return new DbReaderWrapper(connectionWrapper, result);
+                return new DbReaderWrapper(connectionWrapper, result);
+            }
+            catch
+            {
+                connectionWrapper.Dispose();
+                throw;
+            }
         }
 
         async Task<T> ISqlHelper.ExecuteScalarAsync<T>(string sql, IDbConnection connection, IDbTransaction transaction, IEnumerable<KeyValuePair<string, object>> parameters, CommandType commandType, CancellationToken cancellation)
