@@ -99,8 +99,17 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
 		public IDataReader ExecuteReader(SqlCommand command)
 		{
 			// The reader owns the connection and closes it when the reader is closed; the caller
-			// must dispose the reader.
-			return SqlHelper.ExecuteReader(command, this.CreateConnection(), null, CommandBehavior.CloseConnection);
+			// must dispose the reader. A query that fails disposes the connection here.
+			var conn = this.CreateConnection();
+			try
+			{
+				return SqlHelper.ExecuteReader(command, conn, null, CommandBehavior.CloseConnection);
+			}
+			catch
+			{
+				conn.Dispose();
+				throw;
+			}
 		}
 
 		public async Task<DbDataReader> ExecuteReaderAsync(SqlCommand command)
@@ -110,19 +119,27 @@ namespace ValteMex.Orion.LogMgmt.Common.Storage
 				throw new ArgumentNullException(nameof(command));
 			}
 
-			// The connection is not in a using; if ExecuteReaderAsync throws, nothing here closes
-			// it.
+			// The connection is not in a using, because the returned reader owns it; if
+			// ExecuteReaderAsync throws, the catch below disposes it.
 			var conn = this.CreateConnection();
-			command.Connection = conn;
-			SqlLogging.LogSql(command);
+			try
+			{
+				command.Connection = conn;
+				SqlLogging.LogSql(command);
 
-			var stopwatch = Stopwatch.StartNew();
-			// CloseConnection ties the connection's lifetime to the returned reader.
-			var ret = await command.ExecuteReaderAsync(CommandBehavior.CloseConnection).ConfigureAwait(false);
+				var stopwatch = Stopwatch.StartNew();
+				// CloseConnection ties the connection's lifetime to the returned reader.
+				var ret = await command.ExecuteReaderAsync(CommandBehavior.CloseConnection).ConfigureAwait(false);
 
-			LogLongRunningQuery(stopwatch, command);
+				LogLongRunningQuery(stopwatch, command);
 
-			return ret;
+				return ret;
+			}
+			catch
+			{
+				conn.Dispose();
+				throw;
+			}
 		}
 
         public object ExecuteScalar(SqlCommand command)
