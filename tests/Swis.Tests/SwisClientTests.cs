@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.ServiceModel;
 using ValteMex.InformationService.Contract2;
 using ValteMex.Orion.Core.Common.Swis;
+using ValteMex.Orion.Swis.Client.Swis;
 using Xunit;
 
 namespace Swis.Tests
@@ -70,6 +72,29 @@ namespace Swis.Tests
                 var fault = Assert.Throws<FaultException<InfoServiceFaultContract>>(() => swis.Query("SELECT Name FROM Test.Missing"));
 
                 Assert.Contains("Test.Missing", fault.Detail.Message);
+            }
+        }
+
+        [Fact]
+        public void HighAvailabilityFactoryKeepsItsHostWhenTheNewHostsFactoryFails()
+        {
+            var hostnames = new Queue<string>(new[] { "main", "backup", "main" });
+            using (var host = new SwisHost())
+            using (var factory = new HighAvailabilityAwareSwisConnectionProxyFactory(hostnames.Dequeue, name => name == "main"
+                ? new SwisConnectionProxyFactory(host.Address, SwisHost.Binding(), null, 1, 1)
+                : throw new InvalidOperationException("no factory for " + name)))
+            {
+                using (var swis = (HighAvailabilityAwareSwisConnectionProxyFactory.SwisConnectionProxyWrapper)factory.CreateConnection())
+                {
+                    // As a call that finds main unreachable does: the next connection looks the host up again.
+                    swis.Context.SetCheckForHostnameChangeOnException(new EndpointNotFoundException("main unreachable"));
+                }
+                Assert.Throws<InvalidOperationException>(() => factory.CreateConnection());
+
+                using (SwisConnectionProxy swis = factory.CreateConnection())
+                {
+                    Assert.Equal("Alpha", swis.Query("SELECT Name FROM Test.Item WHERE ItemID = 1").Rows[0]["Name"]);
+                }
             }
         }
     }

@@ -147,12 +147,12 @@ namespace ValteMex.Orion.Swis.Client.Swis
                 }
 
                 // Disposes the outgoing context after the swap; on the first call it is null and
-                // using skips disposal. If newContextFactory throws, the old context is still
-                // disposed but the field keeps pointing at it.
+                // using skips disposal. If newContextFactory throws, the old context stays current
+                // and undisposed.
+                Log.InfoFormat("Setting connection host to: {0}", newTargetHostname);
+                var newContextInstance = newContextFactory(newTargetHostname);
                 using(_proxyFactoryContext)
                 {
-                    Log.InfoFormat("Setting connection host to: {0}", newTargetHostname);
-                    var newContextInstance = newContextFactory(newTargetHostname);
                     _proxyFactoryContext = newContextInstance;
                     return newContextInstance;
                 }
