@@ -306,17 +306,18 @@ namespace ValteMex.Diagnostics.Tasks.Extension
         {
             try
             {
-                // Mutates InstanceName, so each later query prefixes the machine name again.
-                InstanceName = System.Environment.MachineName + "\\" + InstanceName;
+                // Instance names in this category are prefixed with the machine name; InstanceName
+                // itself is left as configured, so each query prefixes it once.
+                var instanceName = System.Environment.MachineName + "\\" + InstanceName;
 
                 if (CounterNameIsRegex)
                 {
                     var category = new PerformanceCounterCategory(CategoryName);
-                    ListInstances(category, InstanceName, CounterName);
+                    ListInstances(category, instanceName, CounterName);
                 }
                 else
                 {
-                    PerformanceCounter item = GetPeformanceCounter(CategoryName, CounterName, InstanceName);
+                    PerformanceCounter item = GetPeformanceCounter(CategoryName, CounterName, instanceName);
                     ProcessCounter(item);
                 }
             }
