@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Serialization;
+using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -197,35 +198,56 @@ namespace ValteMex.NTM.Client.NetworkScan
         {
             pollingThread = new Thread(() =>
             {
-                using (var svc = new SchedulingSvcClient())
+                try
                 {
-                    JobStatus status = JobStatus.Pending;
-                    // Checks once per second until Finished or Failed, so the first status request
-                    // happens after one second.
-                    while (status != JobStatus.Finished && status != JobStatus.Failed)
+                    using (var svc = new SchedulingSvcClient())
                     {
-                        Thread.Sleep(1000);
-                        status = svc.GetJobStatus(jobId);
-                    }
-                    this.isFailed = false;
-                    // Status is read again here. A failed job is removed from the service and
-                    // the inputs are restored before JobFinished is raised.
-                    if (JobStatus.Failed == svc.GetJobStatus(jobId))
-                    {
-						svc.RemoveJobs(new [] { jobId });
-                        this.isFailed = true;
-
-                        if (this.progressLab.InvokeRequired)
+                        JobStatus status = JobStatus.Pending;
+                        // Checks once per second until Finished or Failed, so the first status request
+                        // happens after one second.
+                        while (status != JobStatus.Finished && status != JobStatus.Failed)
                         {
-                            if (isWindowHandleAvaliable)
-                            {
-                                Invoke(new Action(() => FormDefaultState()));
-                            }
+                            Thread.Sleep(1000);
+                            status = svc.GetJobStatus(jobId);
                         }
-                        else
-						{
-                            FormDefaultState();
-						}
+                        this.isFailed = false;
+                        // Status is read again here. A failed job is removed from the service and
+                        // the inputs are restored before JobFinished is raised.
+                        if (JobStatus.Failed == svc.GetJobStatus(jobId))
+                        {
+							svc.RemoveJobs(new [] { jobId });
+                            this.isFailed = true;
+
+                            if (this.progressLab.InvokeRequired)
+                            {
+                                if (isWindowHandleAvaliable)
+                                {
+                                    Invoke(new Action(() => FormDefaultState()));
+                                }
+                            }
+                            else
+							{
+                                FormDefaultState();
+							}
+                        }
+                        this.JobFinished(this, null);
+                    }
+                }
+                catch (CommunicationException)
+                {
+                    // A failed service call, such as a lost connection (logged by the client),
+                    // ends the poll as a failed job does.
+                    this.isFailed = true;
+                    if (this.progressLab.InvokeRequired)
+                    {
+                        if (isWindowHandleAvaliable)
+                        {
+                            Invoke(new Action(() => FormDefaultState()));
+                        }
+                    }
+                    else
+                    {
+                        FormDefaultState();
                     }
                     this.JobFinished(this, null);
                 }
