@@ -225,6 +225,25 @@ namespace Reporting.Tests
         }
 
         [Fact]
+        public void SecondSectionStartsWithItsColumnAndNoGutter()
+        {
+            var fields = new CustomSwqlQueryTests.ColumnFields("Caption", "Vendor");
+            var source = new DataSource { RefId = Guid.NewGuid(), Type = DataSourceType.CustomSWQL, MasterEntity = "Orion.Nodes", CommandText = "SELECT N.Caption, N.Vendor FROM Orion.Nodes N" };
+            var table = new TableConfiguration
+            {
+                RefId = Guid.NewGuid(),
+                Columns = fields.GetFields().Select(f => new TableColumn { RefId = Guid.NewGuid(), Field = f, DisplayName = f.Name }).ToArray()
+            };
+            var report = OneTableReport(source, table);
+            var second = new Section { RefId = Guid.NewGuid(), Columns = new[] { new SectionColumn { RefId = Guid.NewGuid(), Cells = new[] { new SectionCell { RefId = Guid.NewGuid(), ConfigId = table.RefId, DataSelectionRefId = source.RefId, RenderProvider = TableRenderer.Moniker } } } } };
+            report.Sections = new[] { report.Sections[0], second };
+
+            string page = Render(new WebConsoleReport(report, fields, new NodesService()));
+
+            Assert.Contains($"<table class='sw-rpt-section' sw:id='{second.RefId}' style='table-layout: fixed; width: 100%;'><tr>\n<td class='sw-rpt-column' sw:id='{second.Columns[0].RefId}'", page);
+        }
+
+        [Fact]
         public void MinOfAGroupMergedIntoItsParentIsTheSmallerValue()
         {
             var min = new IntAggregate(Aggregate.Min, null);

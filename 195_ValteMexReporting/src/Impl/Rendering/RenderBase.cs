@@ -163,6 +163,7 @@ namespace ValteMex.Reporting.Impl.Rendering
             // Later DoColumn calls read _section to compute widths, so SectionStart must run
             // first.
             _section = section;
+            _lastGutter = null;
             return true;
         }
 
@@ -227,8 +228,8 @@ namespace ValteMex.Reporting.Impl.Rendering
             }
 
             writer.WriteLine(_restrict ? "</div>" : "</td>");
-            // _lastGutter is never reset between sections, so the first column of a new section
-            // gets a leading gutter from the previous section's last column.
+            // SectionStart clears _lastGutter, so the first column of a section gets no leading
+            // gutter.
             _lastGutter = column.ColumnGutter ?? DefaultColumnGutterPx;
         }
 
