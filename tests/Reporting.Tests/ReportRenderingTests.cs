@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Web.UI;
+using System.Xml.Linq;
 using ValteMex.Orion.Core.Common;
 using ValteMex.Orion.Core.Common.InformationService;
 using ValteMex.Orion.Core.Reporting;
@@ -13,6 +14,7 @@ using ValteMex.Reporting.Impl.Data.Aggregation;
 using ValteMex.Reporting.Impl.Data.Transform;
 using ValteMex.Reporting.Impl.Presentation;
 using ValteMex.Reporting.Impl.Rendering;
+using ValteMex.Reporting.Impl.Tables;
 using ValteMex.Reporting.Models;
 using ValteMex.Reporting.Models.Data;
 using ValteMex.Reporting.Models.Layout;
@@ -241,6 +243,48 @@ namespace Reporting.Tests
             string page = Render(new WebConsoleReport(report, fields, new NodesService()));
 
             Assert.Contains($"<table class='sw-rpt-section' sw:id='{second.RefId}' style='table-layout: fixed; width: 100%;'><tr>\n<td class='sw-rpt-column' sw:id='{second.Columns[0].RefId}'", page);
+        }
+
+        /// <summary>
+        /// A plug-in transform that shows its value as it is and sums it with the double aggregate.
+        /// </summary>
+        public sealed class PlainSumTransform : IDataTransformer
+        {
+            public void Init(DataTransformer transformer) { }
+            public Type GetOuputType() => null;
+            public FieldRef[] GetRequiredProperties() => null;
+            public object Transform(object[] queriedValues, int[] ordinals) => queriedValues[ordinals[0]];
+            public Func<object[], object> GetTransformDelegate(Type[] valueType, int[] ordinals) => x => x[ordinals[0]];
+            public IDataAggregator GetAggregator(Type[] valueType, int[] ordinals, Aggregate mode) => new DoubleAggregate(mode, ordinals);
+        }
+
+        [Fact]
+        public void TableGroupGetsTheSumOfItsRows()
+        {
+            var transforms = new DataTransformRepository();
+            transforms.Register(new DataTransformer { TransformId = "plain", CodeBase = "Reporting.Tests.ReportRenderingTests+PlainSumTransform, Reporting.Tests", Config = new XElement("transformer") });
+            var fields = new CustomSwqlQueryTests.ColumnFields("Caption", "Interfaces");
+            fields.GetFields().Last().DataTypeInfo = new DataDeclaration { DataType = new DataType("System.Int32"), DeclType = DataDeclarationType.Integer };
+            var source = new DataSource { RefId = Guid.NewGuid(), Type = DataSourceType.CustomSWQL, MasterEntity = "Orion.Nodes", CommandText = "SELECT N.Caption, N.Interfaces FROM Orion.Nodes N" };
+            var table = new TableConfiguration
+            {
+                RefId = Guid.NewGuid(),
+                Columns = fields.GetFields().Select(f => new TableColumn { RefId = Guid.NewGuid(), Field = f, DisplayName = f.Name }).ToArray()
+            };
+            table.Columns[1].TransformId = "plain";
+            table.Columns[1].Summary = new TableColumnSummary { Calculation = Aggregate.Sum };
+            var rows = new DataTable();
+            rows.Columns.Add("Caption");
+            rows.Columns.Add("Interfaces", typeof(int));
+            rows.Rows.Add("core-sw1", 24);
+            rows.Rows.Add("edge-rt2", 4);
+            var query = new DataTableQueryCustomSWQL(new InformationServiceProxyCreator(() => new NodesService(rows)), fields, source);
+            var pre = new DataTablePreProcessor(source, query, table, transforms, null);
+            var post = new DataTablePostProcessor(new DataTableRequester(query, pre, table, transforms), table);
+
+            post.PostProcess();
+
+            Assert.Equal(new object[] { null, 28.0 }, post.Root.Aggregates);
         }
 
         [Fact]

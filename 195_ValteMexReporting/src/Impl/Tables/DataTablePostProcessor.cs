@@ -112,6 +112,7 @@ public class DataTablePostProcessor
             // The values are gathered per column for this group.
             if (coord != null) tempArray[i] = coord.CurrentValue(true);
         }
+        group.Aggregates = tempArray;
 
         if (Deep)
         {

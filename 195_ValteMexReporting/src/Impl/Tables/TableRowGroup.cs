@@ -26,6 +26,12 @@ public class TableRowGroup
     public Dictionary<object, TableRowGroup> ChildGroups { get; }
 
     /// <summary>
+    /// Per column, the aggregate of this group's own rows; null for a column without an
+    /// aggregator, and null as a whole when the table has none.
+    /// </summary>
+    public object[] Aggregates { get; set; }
+
+    /// <summary>
     /// Files the rows under child groups keyed by the value in column indentColumns[0], then
     /// below them by indentColumns[1], and so on.
     /// </summary>
