@@ -41,18 +41,19 @@ namespace OrionCore.Tests
         }
 
         /// <summary>
-        /// The host's part: an engine over the math functions with one variable, x = 2.
+        /// The host's part: an engine over the math functions (or the given ones) with one variable, x = 2.
         /// </summary>
         private sealed class MathEvaluator : ExprEvaluationEngine
         {
-            public MathEvaluator()
+            public MathEvaluator(IFunctionsDefinition functions = null)
             {
                 VariableConvertor = name => new Variable { Name = name, Type = typeof(double), Value = 2.0 };
+                Functions = functions ?? new MathFunctionsDefinition();
             }
 
             protected override IEnumerable<string> AllowedVariables => new[] { "x" };
 
-            protected override IFunctionsDefinition Functions { get; } = new MathFunctionsDefinition();
+            protected override IFunctionsDefinition Functions { get; }
 
             public double Run(string expression) => Evaluate(expression);
         }
@@ -71,6 +72,15 @@ namespace OrionCore.Tests
             var unknown = Assert.Throws<InvalidInputException>(() => evaluator.Run("Foo(1) + ${y}"));
             Assert.Contains(unknown.Errors, e => e.Type == ExprEvalErrorType.UnknownFunction && e.InvalidText == "Foo");
             Assert.Contains(unknown.Errors, e => e.Type == ExprEvalErrorType.UnknownVariable && e.InvalidText == "y");
+        }
+
+        [Fact]
+        public void ExpressionEvaluatorCallsConversionsAggregatedWithTheMathFunctions()
+        {
+            var evaluator = new MathEvaluator(new AggreageteFunctionsDefinition(new IFunctionsDefinition[] { new MathFunctionsDefinition(), new ConvertingFunctionsDefinition() }));
+
+            Assert.Equal(35.6, evaluator.Run("CToF(${x})"), 10);
+            Assert.Equal(4096.0, evaluator.Run("Pow(${x}, 2) * MegaToKilo(1)"));
         }
 
         [Fact]

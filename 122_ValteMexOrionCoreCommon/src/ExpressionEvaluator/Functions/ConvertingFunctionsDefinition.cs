@@ -15,7 +15,7 @@ namespace ValteMex.Orion.Core.Common.ExpressionEvaluator.Functions
     /// entry carries its call stub, a category and a double-to-double expression tree.
     /// </summary>
     [Serializable]
-    public class ConvertingFunctionsDefinition
+    public class ConvertingFunctionsDefinition : IFunctionsDefinition
     {
         /// <summary>
         /// Binary multiples, each 1024 times the one before: 1024, 1024^2, 1024^3, 1024^4. They are
