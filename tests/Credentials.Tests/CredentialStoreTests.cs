@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using ValteMex.Orion.Core.Models.Credentials;
 using ValteMex.Orion.Core.Models.Enums;
@@ -130,6 +131,29 @@ namespace Credentials.Tests
             Assert.True(broken.IsBroken);
             Assert.Equal("u", broken.Username);
             Assert.Null(broken.Password);
+        }
+
+        [Fact]
+        public void CachedNameLookupMatchesTheWholeNameAsTheDatabaseDoes()
+        {
+            Manager.AddCredential("Orion", new SnmpCredentialsV2 { Name = "public", Community = "public" });
+            Manager.AddCredential("Orion", new SnmpCredentialsV2 { Name = "public backup", Community = "backup" });
+            // The host's part: the cache loads from this store in place of the database.
+            var proxyField = typeof(CredentialCache).GetField("_databaseProxy", BindingFlags.NonPublic | BindingFlags.Static);
+            proxyField.SetValue(null, _store);
+            SharedCredentialsSettings.Instance.SharedCredentialCacheEnabled = true;
+            try
+            {
+                CredentialCache.ClearCache();
+                var found = new DatabaseProxy().GetCredentials(typeof(SnmpCredentialsV2), "Orion", "public", false);
+                Assert.Equal(new[] { "public" }, found.Select(c => c.Name));
+            }
+            finally
+            {
+                CredentialCache.ClearCache();
+                SharedCredentialsSettings.Instance.SharedCredentialCacheEnabled = false;
+                proxyField.SetValue(null, null);
+            }
         }
 
         /// <summary>

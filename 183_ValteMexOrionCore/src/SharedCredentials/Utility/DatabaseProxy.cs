@@ -197,9 +197,9 @@ namespace ValteMex.Orion.Core.SharedCredentials.Utility
                 // When includeDerivedTypes is true the type is not compared at all, so
                 // credentialType may be null here.
                 bool typeCondition = includeDerivedTypes || credentialType == null || credentialType.FullName == credential.CredentialType;
-                // This is a plain substring match on the name, so wildcard characters are matched
-                // literally.
-                bool nameCondition = string.IsNullOrEmpty(name) || credential.Name.Contains(name);
+                // The whole name must match, ignoring case as the database's LIKE does under its
+                // default collation; wildcard characters are matched literally.
+                bool nameCondition = string.IsNullOrEmpty(name) || credential.Name.Equals(name, StringComparison.OrdinalIgnoreCase);
                 return ownerCondition && idCondition && typeCondition && nameCondition;
             }).ToArray();
         }
