@@ -86,21 +86,10 @@ namespace ValteMex.Orion.Core.Common.Proxy.I18N
                 }
                 else
                 {
-                    GetUserDefaultLCID();
-
-                    /* Use cchName as input 0 to get the size of the locale name buffer.
+                    /* LCIDToLocaleName, like GetUserDefaultLocaleName, exists only from Vista on, so the
+                     * name of the user's default LCID is taken from the framework's culture data.
                      */
-                    int len = LCIDToLocaleName(LOCALE_USER_DEFAULT, langName, 0, 0);
-                    // The preceding call with a zero buffer length only reports the required
-                    // length, including the terminating null. The buffer is then recreated at
-                    // exactly that size before the second call fills it.
-                    langName = new StringBuilder(len);
-                    if (LCIDToLocaleName(LOCALE_USER_DEFAULT, langName, len, 0) == ERROR_INSUFFICIENT_BUFFER)
-                    {
-                        throw new Exception(
-                            String.Format("LCIDToLocaleName requested buffer {0} was too small.", len)
-                            );
-                    }
+                    langName = new StringBuilder(new CultureInfo(GetUserDefaultLCID()).Name);
                 }
             }
             catch (Exception ex)

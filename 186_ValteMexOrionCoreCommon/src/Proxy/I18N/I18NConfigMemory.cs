@@ -59,13 +59,9 @@ namespace ValteMex.Orion.Core.Common.Proxy.I18N
                 {
                     var lcid = GetUserDefaultLCID();
 
-                    // Passing a buffer size of 0 asks for the required length, which includes the
-                    // terminating null.
-                    var length = LCIDToLocaleName(LOCALE_USER_DEFAULT, locale, 0, 0);
-                    locale = new StringBuilder(length);
-                    if (LCIDToLocaleName(LOCALE_USER_DEFAULT, locale, length, 0)
-                        == ERROR_INSUFFICIENT_BUFFER)
-                        throw new Exception(string.Format("LCIDToLocaleName requested buffer {0} was too small.", length));
+                    // LCIDToLocaleName, like GetUserDefaultLocaleName, exists only from Vista on, so
+                    // the name of the user's default LCID is taken from the framework's culture data.
+                    locale = new StringBuilder(new CultureInfo(lcid).Name);
                 }
             }
             catch (Exception e)
