@@ -77,11 +77,12 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
         {
             get
             {
-                // A changed main poller host invalidates the cache; mainPollerHostName is only set
-                // after a successful fetch.
+                // A changed main poller host invalidates both lists, as they share the host name;
+                // mainPollerHostName is only set after a successful fetch.
                 if (mainPollerHostName != mainPollerHostNameProvider.GetMainPollerHostName())
                 {
                     packages = null;
+                    installedPackages = null;
                 }
 
                 if (packages == null)
@@ -107,6 +108,7 @@ namespace ValteMex.Administration.SystemInfoCollector.Detectors
             {
                 if (mainPollerHostName != mainPollerHostNameProvider.GetMainPollerHostName())
                 {
+                    packages = null;
                     installedPackages = null;
                 }
 
