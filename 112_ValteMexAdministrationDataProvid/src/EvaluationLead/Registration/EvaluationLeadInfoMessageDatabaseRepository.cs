@@ -70,9 +70,8 @@ namespace ValteMex.Administration.DataProviders.EvaluationLead.Registration
             logger.Debug($"Update EvaluationLeadInfoMessages called.");
             try
             {
-                // This update path does not encrypt Message, unlike the add path, so the value
-                // passed in is written exactly as given.
-                sqlDatabase.Execute(new UpdateEvaluationLeadInfoMessageSqlQuery(evaluationLeadInfoMessage));
+                // Message is plain text, as read; the command encrypts it as the add path does.
+                sqlDatabase.Execute(new UpdateEvaluationLeadInfoMessageSqlQuery(evaluationLeadInfoMessage, cryptoHelper));
             }
             catch (Exception ex)
             {

@@ -1,11 +1,12 @@
 using ValteMex.Administration.Common.ObjectModel;
 using ValteMex.Administration.DataProviders.SqlClient;
+using ValteMex.Orion.Security;
 
 namespace ValteMex.Administration.DataProviders.EvaluationLead.Registration
 {
     /// <summary>
-    /// Writes Message and RetriesCount for the given Id; Message is bound as given, with no
-    /// encryption in this class.
+    /// Writes Message and RetriesCount for the given Id; Message is given in plain text and is
+    /// encrypted before the update, as the add command stores it.
     /// </summary>
     public class UpdateEvaluationLeadInfoMessageSqlQuery : SqlDbCommand
     {
@@ -15,10 +16,10 @@ namespace ValteMex.Administration.DataProviders.EvaluationLead.Registration
 
         public int RetriesCount { get; set; }
 
-        public UpdateEvaluationLeadInfoMessageSqlQuery(EvaluationLeadInfoMessage evaluationLeadInfoMessage)
+        public UpdateEvaluationLeadInfoMessageSqlQuery(EvaluationLeadInfoMessage evaluationLeadInfoMessage, ICryptoHelper cryptoHelper)
         {
             Id = evaluationLeadInfoMessage.Id;
-            Message = evaluationLeadInfoMessage.Message;
+            Message = cryptoHelper.GetEncrypted(evaluationLeadInfoMessage.Message);
             RetriesCount = evaluationLeadInfoMessage.RetriesCount;
         }
 
