@@ -31,7 +31,7 @@ namespace ValteMex.Administration.Installer.AuxiliarySuites
         /// </summary>
         public override bool IsMandatory => false;
 
-        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Uninstall;
+        public override ExecutionScenario ExecutionScenario => ExecutionScenario.Update;
 
         public AdditionalEnginesCheckSuite(ICurrentOrionConfiguration installationSession, ITranslator translator, Func<Type,ILogger> loggerFactory)
         {
