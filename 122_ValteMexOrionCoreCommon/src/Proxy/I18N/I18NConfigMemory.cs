@@ -29,10 +29,6 @@ namespace ValteMex.Orion.Core.Common.Proxy.I18N
         /// Ref: http://msdn.microsoft.com/en-us/library/dd373814%28VS.85%29.aspx
         /// </summary>
         private const int LOCALE_NAME_MAX_LENGTH = 85;
-        /// <summary>
-        /// Passed to LCIDToLocaleName as the LCID that selects the current user's default locale.
-        /// </summary>
-        private const int LOCALE_USER_DEFAULT = 1024;
         private const int ERROR_INSUFFICIENT_BUFFER = 122;
 
         /// <summary>
@@ -49,9 +45,6 @@ namespace ValteMex.Orion.Core.Common.Proxy.I18N
         #region Unmanaged Functions
         [DllImport("kernel32.dll")]
         private static extern int GetUserDefaultLCID();
-
-        [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern int LCIDToLocaleName(Int32 ICID, [MarshalAs(UnmanagedType.LPTStr)] StringBuilder lpName, int cchName, int dwFlags);
 
         [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern int GetUserDefaultLocaleName([MarshalAs(UnmanagedType.LPTStr)] StringBuilder lpLocaleName,

@@ -14,7 +14,6 @@ namespace ValteMex.Orion.Core.Common.Proxy.I18N
     public class I18NConfigMemory
     {
         private const int LOCALE_NAME_MAX_LENGTH = 85;
-        private const int LOCALE_USER_DEFAULT = 0x0400;
         private const int ERROR_INSUFFICIENT_BUFFER = 122;
         private static readonly Log log = new Log();
         /// <summary>
@@ -27,9 +26,6 @@ namespace ValteMex.Orion.Core.Common.Proxy.I18N
 
         [DllImport("kernel32.dll")]
         private static extern int GetUserDefaultLCID();
-
-        [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        static extern int LCIDToLocaleName(int ICID, [MarshalAs(UnmanagedType.LPTStr)] StringBuilder lpName, int cchName, int dwFlags);
 
         [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         static extern int GetUserDefaultLocaleName([MarshalAs(UnmanagedType.LPTStr)] StringBuilder lpLocaleName, int cchLocaleName);
