@@ -38,11 +38,11 @@ namespace Valtemex.Administration.ActiveDiagnosticsManager
 		{
 			lock (syncRoot)
 			{
-				// Earlier results are cleared on every call, even when the call is rejected
-				// because a check is already running.
-				diagnosticsReporter.ClearPreflightCheckResults();
 				if (!isPreflightCheckRunning)
 				{
+					// Earlier results are cleared only when a new check starts; a call rejected
+					// because a check is already running keeps the running check's results.
+					diagnosticsReporter.ClearPreflightCheckResults();
 					IObservable<DiagnosticsProgress> progressObservable = client.GetPreflightCheckResults(installChain, PreflightCheckScope.AllTests);
 					// The client observable is shared (Publish/RefCount), so this subscription and
 					// the caller's subscription drive the same run.

@@ -45,7 +45,17 @@ namespace Administration.Tests
 
             public void PublishPreflightProgress(DiagnosticsProgress progress) => Messages.Add(progress.Message);
 
-            public void ClearPreflightCheckResults()
+            public int Clears;
+
+            public void ClearPreflightCheckResults() => Clears++;
+        }
+
+        // A client whose check keeps running until it is cancelled.
+        private class RunningClient : IDiagnosticsClient
+        {
+            public IObservable<DiagnosticsProgress> GetPreflightCheckResults(InstallChainModel installChain, PreflightCheckScope scope) => Observable.Never<DiagnosticsProgress>();
+
+            public void Cancel()
             {
             }
         }
@@ -95,6 +105,19 @@ namespace Administration.Tests
 
             Assert.Equal(2, client.Runs);
             Assert.Equal(new[] { "Disk space checked", "Preflight check completed", "Disk space checked", "Preflight check completed" }, reporter.Messages);
+        }
+
+        [Fact]
+        public void StartRejectedWhileACheckRunsKeepsTheRunningChecksResults()
+        {
+            var reporter = new RecordingReporter();
+            var manager = new DiagnosticsManager(new RunningClient(), reporter, new SameTextTranslator());
+
+            manager.StartPreflightCheck(new InstallChainModel());
+            manager.StartPreflightCheck(new InstallChainModel());
+
+            Assert.Equal(1, reporter.Clears);
+            Assert.Equal(new[] { "Preflight check already running" }, reporter.Messages);
         }
 
         // Progress stored for a server goes to JSON and back through the converter; the server
